@@ -1,0 +1,6 @@
+namespace BluePanel {
+    using System.Windows;
+    
+    public partial class App : Application {
+    }
+}

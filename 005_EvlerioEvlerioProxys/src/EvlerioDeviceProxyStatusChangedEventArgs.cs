@@ -1,0 +1,21 @@
+using System;
+using Evlerio.Event;
+
+namespace Evlerio.EvlerioProxys
+{
+	/// <summary>
+	/// The status flag carries the device status event value chosen in UpdateDeviceStatus, or zero
+	/// for the first report.
+	/// </summary>
+	public class EvlerioDeviceProxyStatusChangedEventArgs : EvlerioEventArgs
+	{
+		public bool _online;
+        public UInt16 _statusFlag;
+
+		public EvlerioDeviceProxyStatusChangedEventArgs(bool online, UInt16 status):base()
+		{
+			_online = online;
+            _statusFlag = status;
+		}
+	}
+}

@@ -1,0 +1,18 @@
+using System.Xml.XPath;
+
+namespace Evlerio.EvlerioComponentDefinition
+{
+	public class ContainerLibrary : ComponentLibrary
+	{
+		public ContainerLibrary () : base ()
+		{
+		}
+
+		protected override ComponentDefinition GenerateNewDefinition ()
+		{
+			ContainerDefinition compDef = new ContainerDefinition ();
+		
+			return compDef;
+		}
+	}
+}

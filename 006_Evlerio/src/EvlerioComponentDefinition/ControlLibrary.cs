@@ -1,0 +1,18 @@
+using System.Xml.XPath;
+
+namespace Evlerio.EvlerioComponentDefinition
+{
+	public class ControlLibrary : ComponentLibrary
+	{
+		public ControlLibrary () : base ()
+		{
+		}
+
+		protected override ComponentDefinition GenerateNewDefinition ()
+		{
+			ControlDefinition compDef = new ControlDefinition ();
+		
+			return compDef;
+		}
+	}
+}

@@ -1,0 +1,29 @@
+namespace Evlerio.EvlerioComponentDefinition
+{
+    // System
+    using System.Xml.XPath;
+
+    // Utilities
+    using Evlerio.Utilities;
+
+    /*  ***** Description ***** 
+        System Component Defintion
+    */
+    public class SystemComponentDefinition : ManufacturerDefinition
+    {
+
+        public SystemComponentDefinition()
+        {
+        }
+
+        /// <summary>
+        /// Adds nothing to loading; this class only takes the manufacturer field from its base.
+        /// </summary>
+        public override uint LoadXML(XPathNavigator nav)
+        {
+            uint ret_value = base.LoadXML(nav);
+            return ret_value;
+        }
+    }
+
+}

@@ -1,0 +1,21 @@
+using System.Xml.XPath;
+using Evlerio.ObjectID;
+using Evlerio.Utilities;
+
+namespace Evlerio.EvlerioComponentDefinition
+{
+	public class IODefinition : ComponentDefinition
+	{
+		public IODefinition():base()
+		{
+		}
+
+		public override uint LoadXML (XPathNavigator nav)
+		{
+			uint error = base.LoadXML (nav);
+
+				
+			return error;
+		}
+	}
+}

@@ -1,0 +1,19 @@
+using System.Xml.XPath;
+
+namespace Evlerio.EvlerioComponentDefinition
+{
+	public class MiniPanelLibrary : ComponentLibrary
+	{
+		public MiniPanelLibrary () : base ()
+		{
+		}
+
+		protected override ComponentDefinition GenerateNewDefinition ()
+		{
+			MiniPanelDefinition compDef = new MiniPanelDefinition ();
+		
+			return compDef;
+		}
+
+	}
+}

@@ -1,0 +1,12 @@
+namespace Evlerio.GalteRel.Editors
+{
+    /// <summary>
+    /// Editor with no behaviour of its own beyond the base editor.
+    /// </summary>
+    class EvlerioPCPanelEditor : EvlerioBaseEditor
+    {
+        public EvlerioPCPanelEditor()
+        {
+        }
+    }
+}

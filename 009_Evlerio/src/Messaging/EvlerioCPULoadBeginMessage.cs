@@ -1,0 +1,158 @@
+using System.Linq;
+using System.IO;
+
+using Evlerio.ObjectID;
+using Evlerio.Communication;
+using Evlerio.Utility;
+
+
+namespace Evlerio.Messaging
+{
+	/// <summary>
+	/// Wraps a CPULoadBeginPayload behind the CPU message header and forwards load and read calls
+	/// to it.
+	/// </summary>
+	public class EvlerioCPULoadBeginMessage : EvlerioCPUMessage
+	{
+		#region Constants
+
+		// size constants
+
+		#endregion
+
+		#region Variables
+
+		#endregion
+
+		#region Constructor
+
+		public EvlerioCPULoadBeginMessage()
+		{
+			// use default values from base class
+			_messPayload = new CPULoadBeginPayload();
+		}
+
+		#endregion
+
+		#region EvlerioMessage virtual methods
+
+		/// <summary>
+		/// Header size plus the payload's own size. With no payload, only the header counts.
+		/// </summary>
+		public override uint CalculateMessageSize()
+		{
+			uint messageSize =
+				EvlerioMessage.CalculateMessageSize_EvlerioMessage(this);
+			if (_messPayload != null)
+			{
+				messageSize += 
+					_messPayload.CalculateMessageSize();
+			}
+			return messageSize;
+		}
+	
+		#endregion
+
+		#region EvlerioCPUMessage virtual methods
+
+		public override bool ReadByteArray(BinaryReader reader)
+		{
+			bool retVal = false;
+			if (!EvlerioCPUMessage.ReadByteArray_EvlerioCPUMessage(this, reader))
+			{
+				XapTrace.TraceText((uint)TraceFlags.ERROR,
+					"Load Begin - Read Error");
+
+				return false;
+			}
+
+			// Read only after the CPU header parsed. The cast throws if the payload is not a
+			// CPULoadBeginPayload.
+			retVal = ((CPULoadBeginPayload)_messPayload).ReadByteArray(reader);
+			
+			return retVal;		
+		}
+		
+		public override bool WriteByteArray(BinaryWriter writer)
+		{
+			bool retVal = false;
+			if (!EvlerioCPUMessage.WriteByteArray_EvlerioCPUMessage(this, writer))
+			{
+				XapTrace.TraceText((uint)TraceFlags.ERROR,
+					"Load Begin - Write Error");
+
+				return false;
+			}
+
+			// Header first, then payload, the same order ReadByteArray expects.
+			retVal = ((CPULoadBeginPayload)_messPayload).WriteByteArray(writer);
+
+			return retVal;		
+		}
+		
+		#endregion
+
+		#region EvlerioCPUMessage implemented methods
+
+		public override void LoadMessage(EvlerioDeviceID deviceID,
+			EvlerioDSPParameterID paramID, int value)
+		{
+			// Header fields are loaded before the null check, so they are set even when there is
+			// no payload.
+			EvlerioCPUMessage.LoadMessage_EvlerioCPUMessage(this, deviceID, paramID, value);
+			if (_messPayload == null)
+			{
+				XapTrace.TraceText((uint)TraceFlags.ERROR,
+					"Network message payload is null");
+
+				return;
+			}
+			((CPULoadBeginPayload)_messPayload).LoadMessage(deviceID, paramID, value);
+		}
+
+		public override int ReadFromMessage(
+			EvlerioDeviceID deviceID, EvlerioDSPParameterID paramID)
+		{		
+			EvlerioCPUMessage.ReadFromMessage_EvlerioCPUMessage(this, deviceID, paramID);
+			if (_messPayload == null)
+			{
+				XapTrace.TraceText((uint)TraceFlags.ERROR,
+					"Network message payload is null");
+
+				return 0;
+			}
+			return 	((CPULoadBeginPayload)_messPayload).ReadFromMessage(
+				deviceID, paramID);
+		}
+		/// <summary>
+		/// Hands the load type to the payload. With no payload, the call only traces.
+		/// </summary>
+		public void LoadMessageBuffer(byte loadType)
+		{
+			if (_messPayload == null)
+			{
+				XapTrace.TraceText((uint)TraceFlags.ERROR,
+					"Network message payload is null");
+
+				return;
+			}
+			((CPULoadBeginPayload)_messPayload).LoadMessageBuffer(loadType);
+		}
+		/// <summary>
+		/// With no payload, loadType keeps the caller's value.
+		/// </summary>
+		public void ReadMessageBuffer(ref byte loadType)
+		{
+			if (_messPayload == null)
+			{
+				XapTrace.TraceText((uint)TraceFlags.ERROR,
+					"Network message payload is null");
+
+				return;
+			}
+			((CPULoadBeginPayload)_messPayload).ReadMessageBuffer(ref loadType);
+		}
+
+		#endregion
+	}
+}

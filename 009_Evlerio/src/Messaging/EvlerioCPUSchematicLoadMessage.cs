@@ -1,0 +1,126 @@
+using Evlerio;
+using System.IO;
+
+namespace Evlerio.Messaging
+{
+	/// <summary>
+	/// Class Declarations
+	/// </summary>
+	public class EvlerioCPUSchematicLoadMessage : EvlerioCPUMessage
+	{
+        /// <summary>
+        /// Constructor Function
+        /// 
+        /// </summary>
+    	public EvlerioCPUSchematicLoadMessage()
+		{
+			// The payload type is fixed here, and the casts in the methods below rely on it.
+			_messPayload = new CPUSchematicLoadPayload();
+		}
+		#region Private or Protected Members
+
+		private const ushort NULLTERM = 0;
+
+		#endregion
+
+		#region Public Methods
+
+		/// <summary>
+		/// Total size is the message header plus the schematic payload's own size.
+		/// </summary>
+		public override uint CalculateMessageSize()
+		{
+			uint size;
+			//Calculate packet size
+			size = base.CalculateMessageSize();
+			if (_messPayload != null)
+				size = size + _messPayload.CalculateMessageSize();
+			return size;
+		}
+
+		/// <summary>
+		/// The recalculated size is discarded here, so it has no effect on any stored value.
+		/// </summary>
+		public void LoadMessageBuffer(uint schematicSize, byte[] schematicData)
+		{
+			if (_messPayload == null)
+			{
+				LogFile.WriteLine(LogFile.LEVEL_SEVERE, "EvlerioCPUCommandMessage.LoadMessageBuffer: Message Load Failure");
+				return;
+			}
+
+			//Load Payload
+			((CPUSchematicLoadPayload)_messPayload).LoadMessageBuffer(schematicSize, schematicData);
+
+			//Calculate the payload size from payload object
+			CalculateMessageSize();
+		}
+
+		/// <summary>
+		/// Sets only the size on the payload and leaves the buffer untouched.
+		/// </summary>
+		public void LoadMessageSize(uint schematicSize)
+		{
+			if (_messPayload == null)
+			{
+				LogFile.WriteLine(LogFile.LEVEL_SEVERE, "EvlerioCPUCommandMessage.LoadMessageBuffer: Message Load Failure");
+				return;
+			}
+
+			//Load Payload
+			((CPUSchematicLoadPayload)_messPayload).LoadMessageSize(schematicSize);			
+		}
+
+		/// DESCRIPTION		: 
+		/// This method loads the message buffer
+		/// 
+		public override bool ReadByteArray(BinaryReader reader)
+		{
+			bool retVal = false;
+			bool success;
+
+			//Request to Header class
+			success = base.ReadByteArray(reader);
+			if (success != true)
+			{
+				LogFile.WriteLine(LogFile.LEVEL_SEVERE, "EvlerioCPUCommandMessage.ReadByteArray : Message Read Failure");
+				return retVal;
+			}
+
+			//Request to Command Payload class
+			retVal = ((CPUSchematicLoadPayload)_messPayload).ReadByteArray(reader);
+
+			return retVal;
+		}
+
+		/// DESCRIPTION		: 
+		/// This method returns the message buffer
+		/// 
+		public override bool WriteByteArray(BinaryWriter writer)
+		{
+			bool retVal = false;
+			bool success;
+
+			//Update Command Message with Header info
+			//Request to Header class
+			success = base.WriteByteArray(writer);
+			if (success != true)
+			{
+				LogFile.WriteLine(LogFile.LEVEL_SEVERE, "EvlerioCPUCommandMessage.ReadByteArray : Header Read Failure");
+				return retVal;
+			}
+
+			retVal = ((CPUSchematicLoadPayload)_messPayload).WriteByteArray(writer);
+			return retVal;
+		}
+
+		/// <summary>
+		/// Returns the size held by the schematic payload.
+		/// </summary>
+		public uint GetBufferSchematicSize()
+		{
+			return ((CPUSchematicLoadPayload)_messPayload).GetBufferSchematicSize();
+		}
+		#endregion
+	}
+}

@@ -1,0 +1,136 @@
+using System;
+using System.Net;
+using System.Net.Sockets;
+using System.Runtime.CompilerServices;
+using System.Threading;
+using Evlerio.Messaging;
+using Evlerio.ObjectID;
+using Evlerio.Utilities;
+
+namespace Evlerio.Network
+{
+	/// <summary>
+	/// TCP listener that accepts one client at a time and raises DSPValueUpdate for each DSP write
+	/// message it reads.
+	/// </summary>
+	public class EvlerioDSPMessageTCPServer : EvlerioNetwork
+	{
+		private	static	NetworkDSPEventHandler	_TalveToDSPEvent		= null;			// event handle for adding network details
+		private			Thread					_TalveToListenerThread;				// listener thread
+		private TcpListener _tcpListener;
+
+		public EvlerioDSPMessageTCPServer()													// constructor
+		{
+			EvlerioNetworkLibrary.LogDebugInfo ((uint)3, "EvlerioDSPMessageTCPServer() - Integrator Network DSP Receiver constructed !!");
+			_TalveToListenerThread	= new Thread (NetworkThreadCode);						// let thread invoke the following method
+		}
+
+
+		public static event NetworkDSPEventHandler DSPValueUpdate								// add DSP handler
+		{
+			[MethodImpl (MethodImplOptions.Synchronized)]
+			add		{ _TalveToDSPEvent  = (NetworkDSPEventHandler)Delegate.Combine (_TalveToDSPEvent, value); }
+			[MethodImpl (MethodImplOptions.Synchronized)]
+			remove	{ _TalveToDSPEvent  = (NetworkDSPEventHandler)Delegate.Remove  (_TalveToDSPEvent, value); }
+		}
+		public void StartServer ()															// start the Network server thread
+		{
+			if (_TalveToListenerThread != null)											// has thread instanced
+			{
+				_TalveToListenerThread.Start ();											// go for it
+			}
+			else
+			{
+				EvlerioNetworkLibrary.LogDebugInfo ((uint)2, "EvlerioDSPMessageTCPServer() - Network X-DSP Receiver Thread was not properly instanced !");
+			}
+		}
+		/// <summary>
+		/// Stopping the listener makes a blocked AcceptTcpClient throw, which ends the outer loop
+		/// through the catch below.
+		/// </summary>
+		public void StopServer ()															// stop the Network server thread
+		{
+			if (_TalveToListenerThread != null)												// instance exists
+			{
+				if (_tcpListener != null)
+				{
+					_tcpListener.Stop ();
+				}
+			}
+		}
+
+		private void NetworkThreadCode ()													// listener thread
+		{
+			string ipAddr;
+			EvlerioDSPWriteMessage xDspMessage = new EvlerioDSPWriteMessage ();				// data structure to hold parameter data
+			EvlerioDeviceID xDev = new EvlerioDeviceID ();									// just like the cat !
+			EvlerioDSPParameterID xParam = new EvlerioDSPParameterID ();						// (dito)
+			// One Read may return part of a message or several messages; each Read result is
+			// parsed as one message.
+			byte[] packetData = new byte[4194304];											// buffer size = 4Mb
+			int packetLength;																// number of bytes in buffer
+			Boolean repeat = true;															// init flag
+			// The handler set is captured once at thread start, so handlers added later are not
+			// raised by this thread.
+			NetworkDSPEventHandler networkDSPEvent	=	_TalveToDSPEvent;					// who's using now
+
+			try
+			{
+				while (true)																// forever loop
+				{
+					ipAddr = EvlerioMac._formatStringToIP (EvlerioSystemSettings._localIpAddress);					// save server ip address
+					IPAddress addr = IPAddress.Parse (ipAddr);								// get IP addr class
+					// A new listener is created and started for every client connection.
+					_tcpListener = new TcpListener (addr, TCP_SERVER_PORT);				// unlimited time to block
+					_tcpListener.Start ();													// bind listener
+
+					TcpClient xClient = _tcpListener.AcceptTcpClient ();
+					NetworkStream xNwStream = xClient.GetStream ();
+
+					// After one client disconnects, repeat stays false, so later clients are
+					// accepted and closed without their data being read.
+					while (repeat)															// initial loop forever
+					{
+						try
+						{
+							packetLength = xNwStream.Read (packetData, 0, packetData.Length);	// replace udp
+							if (packetLength > 0)												// have data
+							{
+								NetworkUtilities._suffitalveToLog (packetData, "EvlerioDSPMessageTCPServer()", packetLength);
+								if (!xDspMessage._loadMessageBuffer (packetData))				// failed to load
+								{
+									EvlerioNetworkLibrary.LogDebugInfo ((uint)2, "EvlerioDSPMessageTCPServer() - fail to load");
+								}
+								else
+								{
+									int updateValue = xDspMessage._readFromMessage (xDev, xParam);	// read back individual value
+									if (networkDSPEvent != null)									// if event is created
+									{
+										EvlerioNetworkDSPEventArgs eventInfo = new EvlerioNetworkDSPEventArgs (updateValue, xDev.Clone (), xParam.Clone ());	// create new event argument
+										networkDSPEvent (this, eventInfo);							// notify callers
+									}
+								}
+								repeat = true;												// another pass
+							}
+							else															// no connection; not data
+							{
+								// A zero-byte Read means the peer closed the connection.
+								repeat = false;												// terminate
+							}
+						}
+						catch (Exception ex1)
+						{
+							EvlerioNetworkLibrary.LogDebugInfo ((uint)2, "EvlerioDSPMessageTCPServer() - Network X-DSP Receiver Thread caught: " + ex1);
+						}
+					}
+					xNwStream.Close();														// free stream
+					xClient.Close ();														// free connection
+				}
+			}
+			catch (Exception ex)
+			{
+				EvlerioNetworkLibrary.LogDebugInfo ((uint)2, "EvlerioDSPMessageTCPServer() - Network X-DSP Receiver Thread caught: " + ex);
+			}
+		}
+	}
+}

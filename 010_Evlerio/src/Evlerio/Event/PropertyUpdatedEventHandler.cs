@@ -1,0 +1,8 @@
+namespace Evlerio.Event
+{
+    /// <summary>
+    /// Signature for handlers of property updates; the event data is
+    /// EvlerioPropertyUpdatedEventArgs.
+    /// </summary>
+    public delegate void PropertyUpdatedEventHandler(object sender, EvlerioPropertyUpdatedEventArgs e);
+}

@@ -1,0 +1,162 @@
+using System;
+using System.Collections.Generic;
+using System.Windows;
+using System.CodeDom.Compiler;
+using Evlerio.Event;
+
+namespace Evlerio.Utilities
+{
+	/// <summary>
+	/// Tracks names in use, compared case-insensitively. The dictionary key is the lowercased name
+	/// and the value keeps the caller's spelling.
+	/// </summary>
+	public class EvlerioUniqueObjectName
+	{
+		public EvlerioUniqueObjectName()
+		{
+		}
+
+		public void AddObjectName(string name)
+		{
+			if (name == null || name == "")
+			{
+				EvlerioLibException.SendEMail(EvlerioLibExceptionLevel.EXCEPTION, "Invalid name passed.");
+				return;
+			}
+			// ToLower uses the current culture, and lookup and removal use the same folding.
+			string key = name.ToLower();
+			try
+			{
+				// A duplicate makes Add throw. The exception is reported and the first spelling
+				// stays.
+				this.m_objectNames.Add(key, name);
+			}
+			catch (Exception ex)
+			{
+				EvlerioLibException.SendEMail(EvlerioLibExceptionLevel.EXCEPTION, string.Format("Object exist: {0}", name));
+				if (ex != null)
+				{
+					if (ex.Message != null)
+					{
+						EvlerioLibException.SendEMail(EvlerioLibExceptionLevel.EXCEPTION, string.Format("Exception Message: {0}", (object)ex.Message));
+					}
+				}
+			}
+		}
+
+		public bool IsObjectNameUsed(string name)
+		{
+			if (name == null || name == "")
+			{
+				EvlerioLibException.SendEMail(EvlerioLibExceptionLevel.EXCEPTION, "Invalid name passed.");
+				// Null or empty counts as used, so callers never treat it as free.
+				return true;
+			}
+			string key = name.ToLower();
+			return this.m_objectNames.ContainsKey(key);
+		}
+
+		public string GenerateName(string basename)
+		{
+			// A free name is returned unchanged.
+			if (!this.IsObjectNameUsed(basename))
+			{
+				return basename;
+			}
+			int i = -1;
+			for (int j = 0; j < EvlerioUniqueObjectName.s_nameSeparators.Length; j++)
+			{
+				int num = basename.LastIndexOf(EvlerioUniqueObjectName.s_nameSeparators[j]);
+				if (num > i)
+				{
+					i = num;
+				}
+			}
+			int num2 = 1;
+			if (i >= 0)
+			{
+				string text = basename.Substring(i + 1);
+				try
+				{
+					num2 = Convert.ToInt32(text);
+					basename = basename.Substring(0, i + 1);
+				}
+				catch (Exception)
+				{
+					num2 = 1;
+					basename += "_Copy_";
+				}
+			}
+			else
+			{
+				num2 = 1;
+				basename += "_Copy_";
+			}
+			// Copy numbers stop below MAX_COPY_NUMBER. If all are taken, the result is null.
+			while (num2 < EvlerioUniqueObjectName.MAX_COPY_NUMBER)
+			{
+				string text2 = basename + "_Copy_" + num2.ToString();
+				if (!this.IsObjectNameUsed(text2))
+				{
+					return text2;
+				}
+				num2++;
+			}
+			EvlerioLibException.SendEMail(EvlerioLibExceptionLevel.EXCEPTION, "Failed to generate unique name");
+			return null;
+		}
+
+		public void RemoveObjectName(string name)
+		{
+			if (name == null || name == "")
+			{
+				EvlerioLibException.SendEMail(EvlerioLibExceptionLevel.EXCEPTION, "Invalid name passed.");
+				return;
+			}
+			string key = name.ToLower();
+			try
+			{
+				// Removing an unknown name returns false without throwing, so it is silently
+				// ignored.
+				this.m_objectNames.Remove(key);
+			}
+			catch (Exception ex)
+			{
+				EvlerioLibException.SendEMail(EvlerioLibExceptionLevel.EXCEPTION, string.Format("Invalid name passed: {0}", name));
+				if (ex != null)
+				{
+					if (ex.Message != null)
+					{
+						EvlerioLibException.SendEMail(EvlerioLibExceptionLevel.EXCEPTION, string.Format("Exception Message: {0}", (object)ex.Message));
+					}
+				}
+			}
+		}
+
+		public void Cleanup()
+		{
+			try
+			{
+				this.m_objectNames.Clear();
+			}
+			catch (Exception ex)
+			{
+				if (ex != null)
+				{
+					if (ex.Message != null)
+					{
+						EvlerioLibException.SendEMail(EvlerioLibExceptionLevel.EXCEPTION, string.Format("Exception Message: {0}", (object)ex.Message));
+					}
+				}
+			}
+		}
+
+		private const int MAX_COPY_NUMBER = 1000000;
+
+		private const string COPY_SUFFIX = "_Copy_";
+
+		private static char[] s_nameSeparators;
+
+		private Dictionary<string, string> m_objectNames = new Dictionary<string, string>();
+	}
+}

@@ -1,0 +1,206 @@
+using System;
+using System.Windows;
+using System.Windows.Controls;
+using Evlerio.Utilities;
+using Evlerio.Logger;
+using System.Windows.Input;
+using System.Windows.Media;
+
+namespace Evlerio.Windows.Utilities
+{
+    /// <summary>
+    /// Drop-down of strings. The first item, AUU.DEFAULT_STRING, stands for no value and is written
+    /// to the property as null.
+    /// </summary>
+    public class StringComboBox : PropertyInputUI
+    {
+        private ComboBox _comboBox;
+        private String _value;
+
+        public StringComboBox()
+        {
+        }
+        public void Initialize(EvlerioPropertyType type, StackPanel maingrid, String objname, String[] values)
+        {
+            base.Initialize(type, maingrid, objname);
+
+            if ((maingrid == null) || (objname == null) || (objname.Equals("")))
+            {
+                Logger.PrintString2(LogLevel.EVLERIO_LOG_WARNING, "null argument exception");
+                return;
+            }
+            if (_comboBox == null)
+            {
+                _comboBox = FindObjFromStackPanel(maingrid, objname) as ComboBox;
+            }
+            if (_comboBox == null)
+            {
+                Logger.PrintString2(LogLevel.EVLERIO_LOG_WARNING, "combo box " + objname);
+                return;
+            }
+
+            _comboBox.SelectionChanged += (SelectionChangedEventHandler)EventHandlerValueChanged;
+            _comboBox.KeyDown += new KeyEventHandler(EventHandlerKeypressed);
+        }
+        public override void SetEditable(bool edit)
+        {
+            base.SetEditable(edit);
+            if (_comboBox != null)
+            {
+                _comboBox.Opacity = (edit ? 1 : NON_EDITABLE_OPACITY);
+                // Each item is cast to ComboBoxItem, so the list must hold only ComboBoxItems, as
+                // SetSelectionValues adds.
+                foreach (ComboBoxItem item in _comboBox.Items)
+                {
+                    item.IsEnabled = edit;
+                }
+            }
+        }
+
+        public override void SetMultipleDataValue()
+        {
+            if (_comboBox != null)
+            {
+                // Handlers are detached while Text is set, so this programmatic change is not
+                // committed. Removing with a new delegate instance works because delegates compare
+                // by target and method.
+                _comboBox.SelectionChanged -= (SelectionChangedEventHandler)EventHandlerValueChanged;
+                _comboBox.KeyDown -= new KeyEventHandler(EventHandlerKeypressed);
+                _comboBox.Text = COMBO_BOX_EMPTY_SELECTION_TEXT;
+                _comboBox.SelectionChanged += (SelectionChangedEventHandler)EventHandlerValueChanged;
+                _comboBox.KeyDown += new KeyEventHandler(EventHandlerKeypressed);
+            }
+        }
+
+        public void SetSelectionValues(String[] values)
+        {
+            if (_comboBox != null)
+            {
+                if (_comboBox.Items != null)
+                {
+                    _comboBox.Items.Clear();
+
+                    int valueLength;
+                    int i;
+                    // The default item is always first. It stays selected when _value matches no
+                    // entry. Example: values {"a","b"} with _value "b" gives DEFAULT, a, b with b
+                    // selected.
+                    ComboBoxItem ci = new ComboBoxItem();
+                    ci.BorderBrush = new SolidColorBrush();
+                    ci.Height = _comboBox.Height;
+                    ci.Width = _comboBox.Width;
+                    ci.Foreground = _comboBox.Foreground;
+                    ci.Background = _comboBox.Background;
+                    ci.HorizontalContentAlignment = HorizontalAlignment.Stretch;
+                    ci.VerticalContentAlignment = VerticalAlignment.Stretch;
+                    ci.Content = AUU.DEFAULT_STRING;
+                    _comboBox.Items.Add(ci);
+                    ComboBoxItem comboxItem = ci;
+
+                    if (values != null && values.Length > 0)
+                    {
+                        valueLength = values.Length;
+                        for (i = 0; i < valueLength; ++i)
+                        {
+                            ci = new ComboBoxItem();
+                            ci.BorderBrush = new SolidColorBrush();
+                            ci.Height = _comboBox.Height;
+                            ci.Width = _comboBox.Width;
+                            ci.Foreground = _comboBox.Foreground;
+                            ci.Background = _comboBox.Background;
+                            ci.HorizontalContentAlignment = HorizontalAlignment.Stretch;
+                            ci.VerticalContentAlignment = VerticalAlignment.Stretch;
+                            ci.Content = values[i];
+                            // Entries must be non-null. If _value occurs more than once, the last
+                            // match is selected.
+                            if (values[i].Equals(_value))
+                                comboxItem = ci;
+                            _comboBox.Items.Add(ci);
+                        }
+                    }
+
+                    // Handlers are attached here, so this selection reaches
+                    // EventHandlerValueChanged. It writes only if the item differs from _value or
+                    // a differing multi-edit is active.
+                    _comboBox.SelectedItem = comboxItem;
+                }
+            }
+        }
+        public void SetStringValue(String value)
+        {
+            if (_comboBox != null)
+            {
+                _comboBox.SelectionChanged -= (SelectionChangedEventHandler)EventHandlerValueChanged;
+                _comboBox.KeyDown -= new KeyEventHandler(EventHandlerKeypressed);
+
+                // Null is stored as the default text, so _value is never null after this call.
+                if (value != null)
+                    _value = value;
+                else
+                    _value = AUU.DEFAULT_STRING;
+
+                _comboBox.Text = _value;
+
+                _comboBox.SelectionChanged += (SelectionChangedEventHandler)EventHandlerValueChanged;
+                _comboBox.KeyDown += new KeyEventHandler(EventHandlerKeypressed);
+            }
+        }
+        private void EventHandlerValueChanged(Object sender, SelectionChangedEventArgs e)
+        {
+            String newValue;
+            if (_comboBox == null || _comboBox.SelectedItem == null)
+            {
+                return;
+            }
+            try
+            {
+                // Items must be ComboBoxItems with string content. Anything else throws into the
+                // catch.
+                newValue = (String)((ComboBoxItem)_comboBox.SelectedItem).Content;
+
+                if (IsRollBacking(this, newValue))
+                    return;
+
+                // In a differing multi-edit, even an unchanged choice is written, so every
+                // selected item receives it.
+                if (((_isMultiEdit == true) && (_isSameData == false)) || (newValue != _value))
+                {
+                    _value = newValue;
+
+                    String settingValue;
+                    // The default entry clears the property by writing null.
+                    if (_value.Equals(AUU.DEFAULT_STRING))
+                        settingValue = null;
+                    else
+                        settingValue = _value;
+
+                    EvlerioPropertyData widgetData = EvlerioPropertyData.GetDataObject(_type);
+                    Boolean ret = widgetData.SetValue(settingValue);
+                    
+                    RaiseValueChangedEvent(widgetData);
+                }
+
+            }
+            catch (Exception error)
+            {
+                Logger.PrintString2(LogLevel.EVLERIO_LOG_ERROR, "combox changes failed due to" + error.Message);
+
+                // The multi-edit rollback covers all selected controls, so the local rollback is
+                // skipped.
+                if (_isMultiEdit && _isSameData == false)
+                {
+                    RollbackAllMultiSelValues(this);
+                    return;
+                }
+
+                _comboBox.Text = _value; //roll back
+            }
+        }
+
+        private void EventHandlerKeypressed(Object sender, KeyEventArgs e)
+        {
+            // Every key reaching this handler is marked handled, so none bubbles further.
+            e.Handled = true;
+        }
+    }
+}
