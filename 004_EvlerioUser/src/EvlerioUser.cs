@@ -5,7 +5,7 @@ using System.Xml.XPath;
 using System.ComponentModel;
 using Evlerio.Utilities;
 using Evlerio.Event;
-using Convert = Evlerio.Utilities.Convert;
+using Convert = Evlerio.Utilities.EvlerioXMLConvert;
 namespace Evlerio.User
 {
 	public partial class EvlerioUser
@@ -107,7 +107,7 @@ namespace Evlerio.User
 
 			if(fs == null)
 			{
-				EvlerioLogger.Instance().Log(EvlerioLogger.LOGLEVEL.LOG_ERROR, 
+				EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, 
 					"Attempted to update an XML file using a NULL FileStream");
 				return false;
 			}
@@ -137,10 +137,10 @@ namespace Evlerio.User
 					      + (m_bAdministrator ? Convert.ToTrueString() : Convert.ToFalseString())
 						  + Convert.ToXMLTag(false, c_strUserChildAdmin);
 				
-				WriteString(fs, strXML);
+				EvlerioUtility.FileAddText(fs, strXML);
 
 				strXML = Convert.ToXMLTag(false, c_strUserRootNode);
-				WriteString(fs, strXML);
+				EvlerioUtility.FileAddText(fs, strXML);
 
 
 				m_userStatus = EvlerioUserStatus.XML_UPDATED;
@@ -243,18 +243,18 @@ namespace Evlerio.User
 		{
 			if(propertyList == null)
 			{
-				EvlerioLogger.Instance().Log(EvlerioLogger.LOGLEVEL.LOG_ERROR, 
+				EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, 
 					"EvlerioUser.LoadPropertyAttributes() was passed an empty EvlerioSystemProperties list.");
 				return false;
 			}
 			
-			propertyList.Add(EvlerioPropertyType.USER_USER_NAME, m_userName, 
+			propertyList.AddProperty(EvlerioPropertyType.USER_NAME, m_userName, 
 				false, null, null);
-			propertyList.Add(EvlerioPropertyType.USER_USER_FULL_NAME, m_userFullName, 
+			propertyList.AddProperty(EvlerioPropertyType.USER_FULL_NAME, m_userFullName, 
 				false, null, null);
-			propertyList.Add(EvlerioPropertyType.USER_PASSWORD, m_userPassword, 
+			propertyList.AddProperty(EvlerioPropertyType.USER_PASSWORD, m_userPassword, 
 				false, null, null);
-			propertyList.Add(EvlerioPropertyType.USER_ADMINISTRATOR, m_bAdministrator, 
+			propertyList.AddProperty(EvlerioPropertyType.USER_ADMIN, m_bAdministrator, 
 				false, null, null);
 				
 			return true;
@@ -279,33 +279,33 @@ namespace Evlerio.User
 
 			switch(propType)
 			{
-				case EvlerioPropertyType.USER_USER_NAME:
-				propertyData.GetPropertyValue(out strValue);
+				case EvlerioPropertyType.USER_NAME:
+				propertyData.GetPropertyData(ref strValue);
 				m_userName = strValue;
 				bUpdated = true;					
 				break;
 
-				case EvlerioPropertyType.USER_USER_FULL_NAME:
-				propertyData.GetPropertyValue(out strValue);
+				case EvlerioPropertyType.USER_FULL_NAME:
+				propertyData.GetPropertyData(ref strValue);
 				m_userFullName = strValue;
 				bUpdated = true;					
 				break;
 
 				case EvlerioPropertyType.USER_PASSWORD:
-					propertyData.GetPropertyValue(out strValue);
+					propertyData.GetPropertyData(ref strValue);
 					m_userPassword = strValue;
 					bUpdated = true;					
 					break;
 
-				case EvlerioPropertyType.USER_ADMINISTRATOR:
-					propertyData.GetPropertyValue(out bBoolValue);
+				case EvlerioPropertyType.USER_ADMIN:
+					propertyData.GetPropertyData(ref bBoolValue);
 					m_bAdministrator = bBoolValue;
 					bUpdated = true;					
 					break;
 					
 
 				default:
-					EvlerioLogger.Instance().Log(EvlerioLogger.LOGLEVEL.LOG_ERROR,
+					EvlerioLogger.Log(EvlerioLogger.LOG_ERROR,
 						"Unknown property type passed to the 'update' function.");
 					return false;
 			}

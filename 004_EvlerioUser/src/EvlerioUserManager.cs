@@ -90,12 +90,12 @@ namespace Evlerio.User
 					EvlerioSystemSettings._init_user_xml_file_path;
 				if(!File.Exists(installPath))
 				{
-					EvlerioLogger.Instance().Log(EvlerioLogger.LOGLEVEL.LOG_ERROR,
+					EvlerioLogger.Log(EvlerioLogger.LOG_ERROR,
 						"No user XML file found in storage or install path during user intialization!");
 					return;
 				}
 
-				EvlerioLogger.Instance().Log(EvlerioLogger.LOGLEVEL.LOG_DEBUG, 
+				EvlerioLogger.Log(EvlerioLogger.LOG_DEBUG, 
 					"No User file found, copying placeholder over from install directory.");
 
 				//
@@ -109,7 +109,7 @@ namespace Evlerio.User
 
 			if(!File.Exists(userFilePath))
 			{
-				EvlerioLogger.Instance().Log(EvlerioLogger.LOGLEVEL.LOG_ERROR,
+				EvlerioLogger.Log(EvlerioLogger.LOG_ERROR,
 					"After XUser initialization attempted to copy placeholder file from install directory, no file was found!");
 				return;
 			}
@@ -160,9 +160,9 @@ namespace Evlerio.User
 
 						xmlRoot = newUser.GetUserName();
 
-						if(xmlRoot != null && !m_uniqueUserName.UserNameExists(xmlRoot))
+						if(xmlRoot != null && !m_uniqueUserName.IsObjectNameUsed(xmlRoot))
 						{
-							m_uniqueUserName.LockInUniqueName(xmlRoot);
+							m_uniqueUserName.AddObjectName(xmlRoot);
 							lock(m_userListingSync)
 							{
 								m_userListing[xmlRoot] = newUser;
@@ -170,7 +170,7 @@ namespace Evlerio.User
 						}
 						else
 						{
-							EvlerioLogger.Instance().Log(EvlerioLogger.LOGLEVEL.LOG_ERROR,
+							EvlerioLogger.Log(EvlerioLogger.LOG_ERROR,
 								"Error adding userName, the user name is null or already exists: " + xmlRoot);
 						}
 					}
@@ -185,7 +185,7 @@ namespace Evlerio.User
 				else
 					errorString = "Unknown Exception";
 
-				EvlerioLogger.Instance().Log(EvlerioLogger.LOGLEVEL.LOG_ERROR,
+				EvlerioLogger.Log(EvlerioLogger.LOG_ERROR,
 					"Caught exception attempting to load user Xml file: " + errorString);
 			}
 
@@ -212,7 +212,7 @@ namespace Evlerio.User
 
 			if(m_userListing == null)
 			{
-				EvlerioLogger.Instance().Log(EvlerioLogger.LOGLEVEL.LOG_ERROR,
+				EvlerioLogger.Log(EvlerioLogger.LOG_ERROR,
 					"UpdateSystemUserXML() attempted to update XML with NULL listing");
 				return;
 			}
@@ -225,7 +225,7 @@ namespace Evlerio.User
 			lock(m_FileLock)
 			{
 				fs = new FileStream(useTempUserFile, FileMode.Create);
-				EvlerioUser.WriteString(fs, EvlerioXMLTags.Instance().OpenTag(EvlerioXMLType.TYPEUSER));
+				EvlerioXMLFile.WriteXMLHeader(fs, EvlerioXMLType.SYSTEM_XML);
 
 				lock(m_userListingSync)
 				{
@@ -266,7 +266,7 @@ namespace Evlerio.User
 					lock(m_userListingSync)
 					{
 						m_userListing.Remove(szDeletedUserName);
-						m_uniqueUserName.ReturnUniqueName(szDeletedUserName);
+						m_uniqueUserName.RemoveObjectName(szDeletedUserName);
 					}
 
 					if(eventHandler != null)
@@ -276,6 +276,8 @@ namespace Evlerio.User
 					}
 
 				}
+
+				EvlerioXMLFile.WriteXMLFooter(fs);
 
 				//
 				// Flush and close the file.
@@ -305,7 +307,7 @@ namespace Evlerio.User
 		{
 			if(userName == null || m_userListing == null)
 			{
-				EvlerioLogger.Instance().Log(EvlerioLogger.LOGLEVEL.LOG_ERROR,
+				EvlerioLogger.Log(EvlerioLogger.LOG_ERROR,
 					"EvlerioUserManager.GetUser() received an invalid argument");
 				return null;
 			}
@@ -321,11 +323,11 @@ namespace Evlerio.User
 		{
 			if(m_uniqueUserName != null)
 			{
-				return m_uniqueUserName.GetNextUniqueName(basename);
+				return m_uniqueUserName.GenerateName(basename);
 			}
 			else
 			{
-				EvlerioLogger.Instance().Log(EvlerioLogger.LOGLEVEL.LOG_ERROR,
+				EvlerioLogger.Log(EvlerioLogger.LOG_ERROR,
 					"EvlerioUserManager.GetNextUserName() is not initialized.");
 				return basename;
 			}
@@ -340,7 +342,7 @@ namespace Evlerio.User
 
 			if (m_userListing == null)
 			{
-				EvlerioLogger.Instance().Log(EvlerioLogger.LOGLEVEL.LOG_ERROR,
+				EvlerioLogger.Log(EvlerioLogger.LOG_ERROR,
 					"EvlerioUserManager.GetUserNameList() is called but the list is null");
 				return null;
 			}
@@ -378,13 +380,13 @@ namespace Evlerio.User
 			//
 			// Reserve this user name and create the user object
 			//
-			if(m_uniqueUserName.UserNameExists(userName))
+			if(m_uniqueUserName.IsObjectNameUsed(userName))
 			{
 				return null;
 			}
 
 			newUser = new EvlerioUser(userName);
-			m_uniqueUserName.LockInUniqueName(userName);
+			m_uniqueUserName.AddObjectName(userName);
 			lock(m_userListingSync)
 			{
 				m_userListing[userName] = newUser;

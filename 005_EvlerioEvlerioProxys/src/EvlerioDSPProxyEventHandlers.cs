@@ -12,7 +12,7 @@ namespace Evlerio.EvlerioProxys
 	public delegate void DeviceModifiedEventHandler(object sender, EvlerioDeviceProxyNewDeviceEventArgs e);
 
 	// Device Uploaded Progress
-	public delegate void DeviceUploadProgressEventHandler(object sender, EvlerioDeviceProxyUploadProgressEventArgs e);
+	public delegate void DeviceProxyUploadProgressEventHandler(object sender, EvlerioDeviceProxyUploadProgressEventArgs e);
 
 	// Device Uploaded Config File from processor
 	public delegate void DeviceConfigFileUploadedEventHandler(object sender, EvlerioDeviceProxyConfigFileUploadEventArgs e);

@@ -211,12 +211,12 @@ namespace Evlerio.EvlerioProxys
 				if (!_dspProxyTable.Contains( _dspProxyKey ))
 					_dspProxyTable.Add(_dspProxyKey, this);
 				else
-					EvlerioLogger.Log(EvlerioLogger.LOG_WARN, 
+					EvlerioLogger.Log(EvlerioLogger.LOG_WARNING, 
 						String.Format("EvlerioDSPProxyObject->Initialize: Duplicating control object proxy detected {0}. Skipping", 
 						_dspProxyKey));
 			}
 
-			_MD = (DSPModulesDefinition)ComponentLibraryManager.GetComponentDefinition(LibraryType.DSP_MODULES, dspID.GetModuleDefinitionName());
+			_MD = (DSPModulesDefinition)ComponentLibraryManager.GetComponentDefinition(LibraryType.DSP_COMPONENT, dspID.GetModuleDefinitionName());
 
           if (_MD != null)
           {
@@ -224,7 +224,7 @@ namespace Evlerio.EvlerioProxys
 
               if (_dspParamDefinitionCache == null)
               {
-                  EvlerioLogger.Log(EvlerioLogger.LOG_WARN, "EvlerioDSPProxyObject->Initialize: Null Parameter definition");
+                  EvlerioLogger.Log(EvlerioLogger.LOG_WARNING, "EvlerioDSPProxyObject->Initialize: Null Parameter definition");
               }
               else
               {
@@ -484,7 +484,7 @@ namespace Evlerio.EvlerioProxys
 			{
 				if(_status != ProxyStatus.UPDATE_NETWORK)
 				{
-					EvlerioLogger.Log(EvlerioLogger.LOG_WARN, 
+					EvlerioLogger.Log(EvlerioLogger.LOG_WARNING, 
 						"EvlerioDSPProxyObject->ProcessNetworkStatus - Proxy Object already changed status");
 					return false;
 				}
@@ -690,7 +690,7 @@ namespace Evlerio.EvlerioProxys
 
 			if(!ProcessNetworkStatus(ref updateNetworkValue)) 
 			{
-				EvlerioLogger.Log(EvlerioLogger.LOG_WARN, 
+				EvlerioLogger.Log(EvlerioLogger.LOG_WARNING, 
 					"EvlerioDSPProxyObject->ProcessNetworkUpdate - Do Not Need to Update Network anymore ... return");
 				return;
 			}

@@ -11,7 +11,7 @@ namespace Evlerio.EvlerioProxys
 	/// clients, and they route network events to the matching instance. Instance members send
 	/// commands to one device and verify uploads by reading them back.
 	/// </summary>
-	public class EvlerioDeviceProxyObject
+	public partial class EvlerioDeviceProxyObject
 	{
 		#region internal properties
 
@@ -62,7 +62,7 @@ namespace Evlerio.EvlerioProxys
         public event DeviceModifiedEventHandler DeviceNetworkModified;
         public event DeviceModifiedEventHandler DeviceLastPresetRecallUpdate;
         public event DeviceModifiedEventHandler DeviceNetlistRenewed;
-        public event DeviceUploadProgressEventHandler UploadProgress;
+        public event DeviceProxyUploadProgressEventHandler UploadProgress;
         public event StatusChangedEventHandler DeviceTCPTestOkay;
         public event StatusChangedEventHandler DeviceUDPTestOkay;
         public static event DeviceConfigFileUploadedEventHandler ConfigFileUploaded;
@@ -88,7 +88,7 @@ namespace Evlerio.EvlerioProxys
 		{
             if (deviceID == null)
             {
-                Evlerio.Utilities.EvlerioLogger.Log(Utilities.EvlerioLogLevel.Error, "EvlerioDeviceProxyObject->Initialize: Null deviceID. Cannot proceed");
+                Evlerio.Utilities.EvlerioLogger.Log(Utilities.EvlerioLogger.LOG_ERROR, "EvlerioDeviceProxyObject->Initialize: Null deviceID. Cannot proceed");
                 return;
             }
 
@@ -166,7 +166,7 @@ namespace Evlerio.EvlerioProxys
             
             if (e == null)
             {
-                Evlerio.Utilities.EvlerioLogger.Log(Utilities.EvlerioLogLevel.Error, "EvlerioDeviceProxyObject->NetThread_DeviceUDPTestOkayHandler: Null event passed");
+                Evlerio.Utilities.EvlerioLogger.Log(Utilities.EvlerioLogger.LOG_ERROR, "EvlerioDeviceProxyObject->NetThread_DeviceUDPTestOkayHandler: Null event passed");
                 return;
             }
 
@@ -189,7 +189,7 @@ namespace Evlerio.EvlerioProxys
 
             if (e == null)
             {
-                Evlerio.Utilities.EvlerioLogger.Log(Utilities.EvlerioLogLevel.Error, "EvlerioDeviceProxyObject->NetThread_DeviceTCPTestOkayHandler: Null event passed");
+                Evlerio.Utilities.EvlerioLogger.Log(Utilities.EvlerioLogger.LOG_ERROR, "EvlerioDeviceProxyObject->NetThread_DeviceTCPTestOkayHandler: Null event passed");
                 return;
             }
 
@@ -360,7 +360,7 @@ namespace Evlerio.EvlerioProxys
 			// therefore only ever receive online or offline.
 			if (_status == DeviceProxyStatus.UNKNOWN)
 			{
-				Evlerio.Utilities.EvlerioLogger.Log(Utilities.EvlerioLogLevel.Error, "EvlerioDeviceProxyObject->UpdateProxyStatus: Invalid Device Proxy Status of UNKNOWN");
+				Evlerio.Utilities.EvlerioLogger.Log(Utilities.EvlerioLogger.LOG_ERROR, "EvlerioDeviceProxyObject->UpdateProxyStatus: Invalid Device Proxy Status of UNKNOWN");
 				return;
 			}
             
@@ -449,7 +449,7 @@ namespace Evlerio.EvlerioProxys
 
             if (e == null)
             {
-                Evlerio.Utilities.EvlerioLogger.Log(Utilities.EvlerioLogLevel.Error, "EvlerioDeviceProxyObject->NetThread_NetworkDeviceUpdateHandler: Null event passed");
+                Evlerio.Utilities.EvlerioLogger.Log(Utilities.EvlerioLogger.LOG_ERROR, "EvlerioDeviceProxyObject->NetThread_NetworkDeviceUpdateHandler: Null event passed");
                 return;
             }
 
@@ -499,7 +499,7 @@ namespace Evlerio.EvlerioProxys
 
             if (e == null)
             {
-                Evlerio.Utilities.EvlerioLogger.Log(Utilities.EvlerioLogLevel.Error, "EvlerioDeviceProxyObject->NetThread_NetworkDeviceShortUpdateHandler: Null event passed");
+                Evlerio.Utilities.EvlerioLogger.Log(Utilities.EvlerioLogger.LOG_ERROR, "EvlerioDeviceProxyObject->NetThread_NetworkDeviceShortUpdateHandler: Null event passed");
                 return;
             }
 
@@ -531,7 +531,7 @@ namespace Evlerio.EvlerioProxys
 
             if (e == null)
             {
-                Evlerio.Utilities.EvlerioLogger.Log(Utilities.EvlerioLogLevel.Error, "EvlerioDeviceProxyObject->NetThread_NetworkDeviceHeartBeatInfoHandler: Null event passed");
+                Evlerio.Utilities.EvlerioLogger.Log(Utilities.EvlerioLogger.LOG_ERROR, "EvlerioDeviceProxyObject->NetThread_NetworkDeviceHeartBeatInfoHandler: Null event passed");
                 return;
             }
 
@@ -555,7 +555,7 @@ namespace Evlerio.EvlerioProxys
 
             if (e == null)
             {
-                Evlerio.Utilities.EvlerioLogger.Log(Utilities.EvlerioLogLevel.Error, "EvlerioDeviceProxyObject->NetThread_NetworkDeviceLastPresetRecallInfoHandler: Null event passed");
+                Evlerio.Utilities.EvlerioLogger.Log(Utilities.EvlerioLogger.LOG_ERROR, "EvlerioDeviceProxyObject->NetThread_NetworkDeviceLastPresetRecallInfoHandler: Null event passed");
                 return;
             }
 
@@ -590,7 +590,7 @@ namespace Evlerio.EvlerioProxys
 
             if (e == null)
             {
-                Evlerio.Utilities.EvlerioLogger.Log(Utilities.EvlerioLogLevel.Error, "EvlerioDeviceProxyObject->NetThread_NetworkDeviceNetlistRenewedInfoHandler: Null event passed");
+                Evlerio.Utilities.EvlerioLogger.Log(Utilities.EvlerioLogger.LOG_ERROR, "EvlerioDeviceProxyObject->NetThread_NetworkDeviceNetlistRenewedInfoHandler: Null event passed");
                 return;
             }
 
@@ -630,7 +630,7 @@ namespace Evlerio.EvlerioProxys
             
             if (e == null)
             {
-                Evlerio.Utilities.EvlerioLogger.Log(Utilities.EvlerioLogLevel.Error, "EvlerioDeviceProxyObject->NetThread_DeviceUploadProgressHandler: Null event passed");
+                Evlerio.Utilities.EvlerioLogger.Log(Utilities.EvlerioLogger.LOG_ERROR, "EvlerioDeviceProxyObject->NetThread_DeviceUploadProgressHandler: Null event passed");
                 return;
             }
 
@@ -643,7 +643,7 @@ namespace Evlerio.EvlerioProxys
             {
                 proxy.UpdateKeepAliveTimer();
                 
-                DeviceUploadProgressEventHandler uploadEvent = proxy.UploadProgress;
+                DeviceProxyUploadProgressEventHandler uploadEvent = proxy.UploadProgress;
                 if (uploadEvent != null)
                 {
                     // The network arguments are copied field by field into proxy arguments.
@@ -763,7 +763,7 @@ namespace Evlerio.EvlerioProxys
 			// aborts before anything is written.
 			if (!(_netConfigClient.SynchronizedSchematicInfoReadClient(_deviceID, ref rdSchematicSize, ref rdSchematicHash)))
 			{
-				Evlerio.Utilities.EvlerioLogger.Log(Utilities.EvlerioLogLevel.Error, "EvlerioDeviceProxyObject->StartDeviceNetlistSchematicLoad: Error in obtaining schematic infor from device");
+				Evlerio.Utilities.EvlerioLogger.Log(Utilities.EvlerioLogger.LOG_ERROR, "EvlerioDeviceProxyObject->StartDeviceNetlistSchematicLoad: Error in obtaining schematic infor from device");
                 message = Evlerio.Utilities.EvlerioLiteral.GetString(Evlerio.Utilities.EvlerioLiteralID.UPLOAD_FAILED_SYNCHRONIZED_MESSAGE);
                 Evlerio.Windows.Utilities.EvlerioWindowsUtility.ShowErrorMessageBox(message);
                 return false;
@@ -780,7 +780,7 @@ namespace Evlerio.EvlerioProxys
                     !_netConfigClient.SynchronizedNetlistInfoWriteClient(_deviceID, netlistSize, netlistHash) ||
                     !_netConfigClient.SynchronizedUploadNetListReadClient(_deviceID, ref rdNetlistData, ref rdPermID, ref rdDynamicID, ref rdModNumber, ref rdChannelNumber, ref rdAuxNumber, ref rdParamNumber, ref rdModType, ref rdDefaultValue, ref rdModName, ref rdNetworkConf))
 				{
-					Evlerio.Utilities.EvlerioLogger.Log(Utilities.EvlerioLogLevel.Error, "EvlerioDeviceProxyObject->StartDeviceNetlistSchematicLoad: Error in writing Netlist data");
+					Evlerio.Utilities.EvlerioLogger.Log(Utilities.EvlerioLogger.LOG_ERROR, "EvlerioDeviceProxyObject->StartDeviceNetlistSchematicLoad: Error in writing Netlist data");
                     message = Evlerio.Utilities.EvlerioLiteral.GetString(Evlerio.Utilities.EvlerioLiteralID.UPLOAD_FAILED_SYNCHRONIZED_MESSAGE);
                     Evlerio.Windows.Utilities.EvlerioWindowsUtility.ShowErrorMessageBox(message);
                     return false;
@@ -964,7 +964,7 @@ namespace Evlerio.EvlerioProxys
 
 				if (!match)
 				{
-					Evlerio.Utilities.EvlerioLogger.Log(Utilities.EvlerioLogLevel.Error, "EvlerioDeviceProxyObject->StartDeviceNetlistSchematicLoad: Netlist Verification failed");
+					Evlerio.Utilities.EvlerioLogger.Log(Utilities.EvlerioLogger.LOG_ERROR, "EvlerioDeviceProxyObject->StartDeviceNetlistSchematicLoad: Netlist Verification failed");
                     message = Evlerio.Utilities.EvlerioLiteral.GetString(Evlerio.Utilities.EvlerioLiteralID.UPLOAD_FAILED_SYNCHRONIZED_MESSAGE);
                     Evlerio.Windows.Utilities.EvlerioWindowsUtility.ShowErrorMessageBox(message);
                     return false;
@@ -984,7 +984,7 @@ namespace Evlerio.EvlerioProxys
                     !_netConfigClient.SynchronizedSchematicInfoWriteClient(_deviceID, schematicSize, schematicHash) ||
                     !_netConfigClient.SynchronizedUploadSchematicReadClient(_deviceID, ref rdSchematicSize, ref rdSchematicData))
                 {
-                    Evlerio.Utilities.EvlerioLogger.Log(Utilities.EvlerioLogLevel.Error, "EvlerioDeviceProxyObject->StartDeviceNetlistSchematicLoad: Error in writing Schematic data");
+                    Evlerio.Utilities.EvlerioLogger.Log(Utilities.EvlerioLogger.LOG_ERROR, "EvlerioDeviceProxyObject->StartDeviceNetlistSchematicLoad: Error in writing Schematic data");
                     message = Evlerio.Utilities.EvlerioLiteral.GetString(Evlerio.Utilities.EvlerioLiteralID.UPLOAD_FAILED_SYNCHRONIZED_MESSAGE);
                     Evlerio.Windows.Utilities.EvlerioWindowsUtility.ShowErrorMessageBox(message);
                     return false;
@@ -1011,7 +1011,7 @@ namespace Evlerio.EvlerioProxys
 
                 if (!match)
                 {
-                    Evlerio.Utilities.EvlerioLogger.Log(Utilities.EvlerioLogLevel.Error, "EvlerioDeviceProxyObject->StartDeviceNetlistSchematicLoad: Schematic Verification failed");
+                    Evlerio.Utilities.EvlerioLogger.Log(Utilities.EvlerioLogger.LOG_ERROR, "EvlerioDeviceProxyObject->StartDeviceNetlistSchematicLoad: Schematic Verification failed");
                     message = Evlerio.Utilities.EvlerioLiteral.GetString(Evlerio.Utilities.EvlerioLiteralID.UPLOAD_FAILED_SYNCHRONIZED_MESSAGE);
                     Evlerio.Windows.Utilities.EvlerioWindowsUtility.ShowErrorMessageBox(message);
                     return false;
@@ -1034,7 +1034,7 @@ namespace Evlerio.EvlerioProxys
                 if (!_netConfigClient.SynchronizedUpload3rdPartyConfigWriteClient(_deviceID, rdPartyData) ||
                     !_netConfigClient.SynchronizedUpload3rdPartyConfigReadClient(_deviceID, ref rdNetlistData))
                 {
-                    Evlerio.Utilities.EvlerioLogger.Log(Utilities.EvlerioLogLevel.Error, "EvlerioDeviceProxyObject->StartDeviceNetlistSchematicLoad: Error in writing 3rd Party Config data");
+                    Evlerio.Utilities.EvlerioLogger.Log(Utilities.EvlerioLogger.LOG_ERROR, "EvlerioDeviceProxyObject->StartDeviceNetlistSchematicLoad: Error in writing 3rd Party Config data");
                     message = Evlerio.Utilities.EvlerioLiteral.GetString(Evlerio.Utilities.EvlerioLiteralID.UPLOAD_FAILED_SYNCHRONIZED_MESSAGE);
                     Evlerio.Windows.Utilities.EvlerioWindowsUtility.ShowErrorMessageBox(message);
                     return false;
@@ -1059,7 +1059,7 @@ namespace Evlerio.EvlerioProxys
 
                 if (!match)
                 {
-                    Evlerio.Utilities.EvlerioLogger.Log(Utilities.EvlerioLogLevel.Error, "EvlerioDeviceProxyObject->StartDeviceNetlistSchematicLoad: 3rd Party Config Verification failed");
+                    Evlerio.Utilities.EvlerioLogger.Log(Utilities.EvlerioLogger.LOG_ERROR, "EvlerioDeviceProxyObject->StartDeviceNetlistSchematicLoad: 3rd Party Config Verification failed");
                     message = Evlerio.Utilities.EvlerioLiteral.GetString(Evlerio.Utilities.EvlerioLiteralID.UPLOAD_FAILED_SYNCHRONIZED_MESSAGE);
                     Evlerio.Windows.Utilities.EvlerioWindowsUtility.ShowErrorMessageBox(message);
                     return false;
@@ -1070,7 +1070,7 @@ namespace Evlerio.EvlerioProxys
             // uploaded.
             if (!_netConfigClient.SynchronizedDeviceNameWriteClient(_deviceID, deviceName))
             {
-                Evlerio.Utilities.EvlerioLogger.Log(Utilities.EvlerioLogLevel.Error, "EvlerioDeviceProxyObject->StartDeviceNetlistSchematicLoad: Device Name Set Failed");
+                Evlerio.Utilities.EvlerioLogger.Log(Utilities.EvlerioLogger.LOG_ERROR, "EvlerioDeviceProxyObject->StartDeviceNetlistSchematicLoad: Device Name Set Failed");
                 message = Evlerio.Utilities.EvlerioLiteral.GetString(Evlerio.Utilities.EvlerioLiteralID.UPLOAD_FAILED_RENAME_MESSAGE);
                 Evlerio.Windows.Utilities.EvlerioWindowsUtility.ShowErrorMessageBox(message);
                 return false;
@@ -1085,7 +1085,7 @@ namespace Evlerio.EvlerioProxys
         {
             if (!_netConfigClient.SynchronizedDeviceNameWriteClient(_deviceID, deviceName))
             {
-                Evlerio.Utilities.EvlerioLogger.Log(Utilities.EvlerioLogLevel.Error, "EvlerioDeviceProxyObject->SynchronizedDeviceNameLoad: Device Name Set Failed");
+                Evlerio.Utilities.EvlerioLogger.Log(Utilities.EvlerioLogger.LOG_ERROR, "EvlerioDeviceProxyObject->SynchronizedDeviceNameLoad: Device Name Set Failed");
                 message = Evlerio.Utilities.EvlerioLiteral.GetString(Evlerio.Utilities.EvlerioLiteralID.UPLOAD_FAILED_RENAME_MESSAGE);
                 Evlerio.Windows.Utilities.EvlerioWindowsUtility.ShowErrorMessageBox(message);
                 return false;
@@ -1101,7 +1101,7 @@ namespace Evlerio.EvlerioProxys
 			
 			if (!_netConfigClient.SynchronizedNetlistRunClient(_deviceID))
 			{
-				Evlerio.Utilities.EvlerioLogger.Log(Utilities.EvlerioLogLevel.Error, "EvlerioDeviceProxyObject->StartDeviceNetlistSchematicLoad: Error Resetting device for new Netlist");
+				Evlerio.Utilities.EvlerioLogger.Log(Utilities.EvlerioLogger.LOG_ERROR, "EvlerioDeviceProxyObject->StartDeviceNetlistSchematicLoad: Error Resetting device for new Netlist");
                 message = Evlerio.Utilities.EvlerioLiteral.GetString(Evlerio.Utilities.EvlerioLiteralID.UPLOAD_FAILED_NETLIST_RUN_MESSAGE);
                 Evlerio.Windows.Utilities.EvlerioWindowsUtility.ShowErrorMessageBox(message);
                 return false;
@@ -1117,7 +1117,7 @@ namespace Evlerio.EvlerioProxys
         {
             if (!_netConfigClient.SynchronizedSetConsoleAppClient(_deviceID, app))
             {
-                Evlerio.Utilities.EvlerioLogger.Log(Utilities.EvlerioLogLevel.Error, "EvlerioDeviceProxyObject->SynchronizedDeviceSetConsoleApp: Error Setting console application");
+                Evlerio.Utilities.EvlerioLogger.Log(Utilities.EvlerioLogger.LOG_ERROR, "EvlerioDeviceProxyObject->SynchronizedDeviceSetConsoleApp: Error Setting console application");
                 return false;
             }
 
@@ -1132,7 +1132,7 @@ namespace Evlerio.EvlerioProxys
 		{
 			if (!_netConfigClient.SynchronizedInitializedDeviceClient(_deviceID))
 			{
-				Evlerio.Utilities.EvlerioLogger.Log(Utilities.EvlerioLogLevel.Error, "EvlerioDeviceProxyObject->SynchronizedInitializedDevice: Device Initialization Failed");
+				Evlerio.Utilities.EvlerioLogger.Log(Utilities.EvlerioLogger.LOG_ERROR, "EvlerioDeviceProxyObject->SynchronizedInitializedDevice: Device Initialization Failed");
                 message = string.Format(Evlerio.Utilities.EvlerioLiteral.GetString(
                     Evlerio.Utilities.EvlerioLiteralID.UPLOAD_FAILED_FIRMWARE_MESSAGE),
                     _deviceID.GetDeviceName(),
@@ -1162,7 +1162,7 @@ namespace Evlerio.EvlerioProxys
 
             if (!_netConfigClient.SynchronizedPresetInfoReadClient(_deviceID, ref rdPresetEnables, ref rdPresetNames, ref rdPresetHashs))
 			{
-				Evlerio.Utilities.EvlerioLogger.Log(Utilities.EvlerioLogLevel.Error, "EvlerioDeviceProxyObject->SynchronizedDevicePresetLoad: Error reading preset info from device");
+				Evlerio.Utilities.EvlerioLogger.Log(Utilities.EvlerioLogger.LOG_ERROR, "EvlerioDeviceProxyObject->SynchronizedDevicePresetLoad: Error reading preset info from device");
                 message = Evlerio.Utilities.EvlerioLiteral.GetString(Evlerio.Utilities.EvlerioLiteralID.UPLOAD_FAILED_PRESET_MESSAGE);
                 Evlerio.Windows.Utilities.EvlerioWindowsUtility.ShowErrorMessageBox(message);
                 return false;
@@ -1184,7 +1184,7 @@ namespace Evlerio.EvlerioProxys
                         !_netConfigClient.SynchronizedUploadPresetWriteClient(_deviceID, (UInt16)preset, (UInt32)presetData[preset].Length, presetData[preset]) ||
                         !_netConfigClient.SynchronizedUploadPresetReadClient(_deviceID, (UInt16)preset, (UInt32)rdPresetData.Length, ref rdPresetData))
                     {
-                        Evlerio.Utilities.EvlerioLogger.Log(Utilities.EvlerioLogLevel.Error, "EvlerioDeviceProxyObject->SynchronizedDevicePresetLoad: Error loading preset data to device. Operation aborted");
+                        Evlerio.Utilities.EvlerioLogger.Log(Utilities.EvlerioLogger.LOG_ERROR, "EvlerioDeviceProxyObject->SynchronizedDevicePresetLoad: Error loading preset data to device. Operation aborted");
                         message = Evlerio.Utilities.EvlerioLiteral.GetString(Evlerio.Utilities.EvlerioLiteralID.UPLOAD_FAILED_PRESET_MESSAGE);
                         Evlerio.Windows.Utilities.EvlerioWindowsUtility.ShowErrorMessageBox(message);
                         return false;
@@ -1202,7 +1202,7 @@ namespace Evlerio.EvlerioProxys
 
                     if (!match)
                     {
-                        Evlerio.Utilities.EvlerioLogger.Log(Utilities.EvlerioLogLevel.Error, "EvlerioDeviceProxyObject->SynchronizedDevicePresetLoad: Error loading preset data to device. Verification Error. Operation aborted");
+                        Evlerio.Utilities.EvlerioLogger.Log(Utilities.EvlerioLogger.LOG_ERROR, "EvlerioDeviceProxyObject->SynchronizedDevicePresetLoad: Error loading preset data to device. Verification Error. Operation aborted");
                         message = Evlerio.Utilities.EvlerioLiteral.GetString(Evlerio.Utilities.EvlerioLiteralID.UPLOAD_FAILED_PRESET_MESSAGE);
                         Evlerio.Windows.Utilities.EvlerioWindowsUtility.ShowErrorMessageBox(message);
                         return false;
@@ -1219,7 +1219,7 @@ namespace Evlerio.EvlerioProxys
 			// so a failed upload leaves the old mask in place.
 			if(modified && !_netConfigClient.SynchronizedPresetEnableMaskWriteClient(_deviceID, presetEnables))
 			{
-				Evlerio.Utilities.EvlerioLogger.Log(Utilities.EvlerioLogLevel.Error, "EvlerioDeviceProxyObject->SynchronizedDevicePresetLoad: Error Updating Preset Mask to device. Operation aborted");
+				Evlerio.Utilities.EvlerioLogger.Log(Utilities.EvlerioLogger.LOG_ERROR, "EvlerioDeviceProxyObject->SynchronizedDevicePresetLoad: Error Updating Preset Mask to device. Operation aborted");
                 message = Evlerio.Utilities.EvlerioLiteral.GetString(Evlerio.Utilities.EvlerioLiteralID.UPLOAD_FAILED_PRESET_MESSAGE);
                 Evlerio.Windows.Utilities.EvlerioWindowsUtility.ShowErrorMessageBox(message);
                 return false;
@@ -1252,7 +1252,7 @@ namespace Evlerio.EvlerioProxys
                 !_netConfigClient.SynchronizedNetlistInfoWriteClient(_deviceID, miniPanelSize, miniPanelHash) ||
 				!_netConfigClient.SynchronizedUploadPanelMiniReadClient(_deviceID, ref rdMiniPanelSize, ref rdMiniPanelData))
 			{
-				Evlerio.Utilities.EvlerioLogger.Log(Utilities.EvlerioLogLevel.Error, "EvlerioDeviceProxyObject->SynchronizedDeviceMiniPanelLoad: Error in writing mini panel data");
+				Evlerio.Utilities.EvlerioLogger.Log(Utilities.EvlerioLogger.LOG_ERROR, "EvlerioDeviceProxyObject->SynchronizedDeviceMiniPanelLoad: Error in writing mini panel data");
                 message = string.Format(Evlerio.Utilities.EvlerioLiteral.GetString(
                     Evlerio.Utilities.EvlerioLiteralID.UPLOAD_FAILED_MINIPANEL_MESSAGE),
                     _deviceID.GetDeviceName(),
@@ -1270,7 +1270,7 @@ namespace Evlerio.EvlerioProxys
             }
             if (!match)
             {
-                Evlerio.Utilities.EvlerioLogger.Log(Utilities.EvlerioLogLevel.Error, "EvlerioDeviceProxyObject->SynchronizedDeviceMiniPanelLoad: Error loading panel mini data to device. Verification Error. Operation aborted");
+                Evlerio.Utilities.EvlerioLogger.Log(Utilities.EvlerioLogger.LOG_ERROR, "EvlerioDeviceProxyObject->SynchronizedDeviceMiniPanelLoad: Error loading panel mini data to device. Verification Error. Operation aborted");
                 message = string.Format(Evlerio.Utilities.EvlerioLiteral.GetString(
                     Evlerio.Utilities.EvlerioLiteralID.UPLOAD_FAILED_MINIPANEL_MESSAGE),
                     _deviceID.GetDeviceName(),
@@ -1291,7 +1291,7 @@ namespace Evlerio.EvlerioProxys
                 !_netConfigClient.SynchronizedSchematicInfoWriteClient(_deviceID, miniPanelXMLSize, miniPanelXMLHash) ||
 				!_netConfigClient.SynchronizedUploadSchematicReadClient(_deviceID, ref rdMiniPanelXMLSize, ref rdMiniPanelXMLData))
 			{
-				Evlerio.Utilities.EvlerioLogger.Log(Utilities.EvlerioLogLevel.Error, "EvlerioDeviceProxyObject->SynchronizedDeviceMiniPanelLoad: Error in writing mini panel XML data");
+				Evlerio.Utilities.EvlerioLogger.Log(Utilities.EvlerioLogger.LOG_ERROR, "EvlerioDeviceProxyObject->SynchronizedDeviceMiniPanelLoad: Error in writing mini panel XML data");
                 message = string.Format(Evlerio.Utilities.EvlerioLiteral.GetString(
                     Evlerio.Utilities.EvlerioLiteralID.UPLOAD_FAILED_MINIPANEL_MESSAGE),
                     _deviceID.GetDeviceName(),
@@ -1320,7 +1320,7 @@ namespace Evlerio.EvlerioProxys
 
             if (!match)
             {
-                Evlerio.Utilities.EvlerioLogger.Log(Utilities.EvlerioLogLevel.Error, "EvlerioDeviceProxyObject->SynchronizedDeviceMiniPanelLoad: Mini Panel XML Verification failed");
+                Evlerio.Utilities.EvlerioLogger.Log(Utilities.EvlerioLogger.LOG_ERROR, "EvlerioDeviceProxyObject->SynchronizedDeviceMiniPanelLoad: Mini Panel XML Verification failed");
                 message = string.Format(Evlerio.Utilities.EvlerioLiteral.GetString(
                     Evlerio.Utilities.EvlerioLiteralID.UPLOAD_FAILED_MINIPANEL_MESSAGE),
                     _deviceID.GetDeviceName(),
@@ -1332,7 +1332,7 @@ namespace Evlerio.EvlerioProxys
 
 			if(!_netConfigClient.SynchronizedDeviceNameWriteClient(_deviceID, deviceName))
 			{
-				Evlerio.Utilities.EvlerioLogger.Log(Utilities.EvlerioLogLevel.Error, "EvlerioDeviceProxyObject->SynchronizedDeviceMiniPanelLoad: Device Name Set Failed");
+				Evlerio.Utilities.EvlerioLogger.Log(Utilities.EvlerioLogger.LOG_ERROR, "EvlerioDeviceProxyObject->SynchronizedDeviceMiniPanelLoad: Device Name Set Failed");
                 message = Evlerio.Utilities.EvlerioLiteral.GetString(Evlerio.Utilities.EvlerioLiteralID.UPLOAD_FAILED_RENAME_MESSAGE);
                 Evlerio.Windows.Utilities.EvlerioWindowsUtility.ShowErrorMessageBox(message);
                 return false;
@@ -1359,7 +1359,7 @@ namespace Evlerio.EvlerioProxys
         {
             if(!_netConfigClient.SynchronizedNeuPanelWriteClient(_deviceID, filename, neuPanelXMLSize, neuPanelXMLData))
             {
-                Evlerio.Utilities.EvlerioLogger.Log(Utilities.EvlerioLogLevel.Error, "EvlerioDeviceProxyObject->SynchronizedDeviceNeuPanelLoad: Error in writing Neupanel XML data");
+                Evlerio.Utilities.EvlerioLogger.Log(Utilities.EvlerioLogger.LOG_ERROR, "EvlerioDeviceProxyObject->SynchronizedDeviceNeuPanelLoad: Error in writing Neupanel XML data");
                 message = Evlerio.Utilities.EvlerioLiteral.GetString(Evlerio.Utilities.EvlerioLiteralID.NEU_PANEL_UPLOAD_FAILED_MESSAGE);
                 Evlerio.Windows.Utilities.EvlerioWindowsUtility.ShowErrorMessageBox(message);
                 return false;
@@ -1391,7 +1391,7 @@ namespace Evlerio.EvlerioProxys
 
                         if(!_netConfigClient.SynchronizedPanelImageWriteClient(_deviceID, (string)imageFiles[i], imgSize, img))
                         {
-                            Evlerio.Utilities.EvlerioLogger.Log(Utilities.EvlerioLogLevel.Error, String.Format("EvlerioDeviceProxyObject->SynchronizedDeviceNeuPanelLoad: Error on Loading Image File \"{0}\" to device.", (string)imageFiles[i]));
+                            Evlerio.Utilities.EvlerioLogger.Log(Utilities.EvlerioLogger.LOG_ERROR, String.Format("EvlerioDeviceProxyObject->SynchronizedDeviceNeuPanelLoad: Error on Loading Image File \"{0}\" to device.", (string)imageFiles[i]));
                             message = String.Format(Evlerio.Utilities.EvlerioLiteral.GetString(Evlerio.Utilities.EvlerioLiteralID.NEU_PANEL_IMAGE_UPLOAD_FAILED_MESSAGE), (string)imageFiles[i]);
                             Evlerio.Windows.Utilities.EvlerioWindowsUtility.ShowErrorMessageBox(message);
                             return false;
@@ -1399,7 +1399,7 @@ namespace Evlerio.EvlerioProxys
                     }
                     catch(Exception)
                     {
-                        Evlerio.Utilities.EvlerioLogger.Log(Utilities.EvlerioLogLevel.Error, String.Format("EvlerioDeviceProxyObject->SynchronizedDeviceNeuPanelLoad: Error on Reading Image File \"{0}\".", (string)imageFiles[i]));
+                        Evlerio.Utilities.EvlerioLogger.Log(Utilities.EvlerioLogger.LOG_ERROR, String.Format("EvlerioDeviceProxyObject->SynchronizedDeviceNeuPanelLoad: Error on Reading Image File \"{0}\".", (string)imageFiles[i]));
                         message = String.Format(Evlerio.Utilities.EvlerioLiteral.GetString(
                             Evlerio.Utilities.EvlerioLiteralID.NEU_PANEL_IMAGE_UPLOAD_FAILED_MESSAGE), (string)imageFiles[i]);
                         Evlerio.Windows.Utilities.EvlerioWindowsUtility.ShowErrorMessageBox(message);
@@ -1410,7 +1410,7 @@ namespace Evlerio.EvlerioProxys
 
             if (!_netConfigClient.SynchronizedDeviceNameWriteClient(_deviceID, name))
             {
-                Evlerio.Utilities.EvlerioLogger.Log(Utilities.EvlerioLogLevel.Error, "EvlerioDeviceProxyObject->SynchronizedDeviceNeuPanelLoad: Device Name Set Failed");
+                Evlerio.Utilities.EvlerioLogger.Log(Utilities.EvlerioLogger.LOG_ERROR, "EvlerioDeviceProxyObject->SynchronizedDeviceNeuPanelLoad: Device Name Set Failed");
                 message = Evlerio.Utilities.EvlerioLiteral.GetString(Evlerio.Utilities.EvlerioLiteralID.UPLOAD_FAILED_RENAME_MESSAGE);
                 Evlerio.Windows.Utilities.EvlerioWindowsUtility.ShowErrorMessageBox(message);
                 return false;
@@ -1429,7 +1429,7 @@ namespace Evlerio.EvlerioProxys
         {
             if (!_netConfigClient.SynchronizedPanelTouchFirmwareWriteClient(_deviceID, filename, neuPanelTouchFirmwareSize, neuPanelTouchFirmwareData))
             {
-                Evlerio.Utilities.EvlerioLogger.Log(Utilities.EvlerioLogLevel.Error, "EvlerioDeviceProxyObject->SynchronizedDeviceNeuPanelTouchFirmwareLoad: Error in writing Neupanel Touch Firmware data");
+                Evlerio.Utilities.EvlerioLogger.Log(Utilities.EvlerioLogger.LOG_ERROR, "EvlerioDeviceProxyObject->SynchronizedDeviceNeuPanelTouchFirmwareLoad: Error in writing Neupanel Touch Firmware data");
                 message = Evlerio.Utilities.EvlerioLiteral.GetString(Evlerio.Utilities.EvlerioLiteralID.PROJECT_TOUCH_FAILED_MESSAGE);
                 Evlerio.Windows.Utilities.EvlerioWindowsUtility.ShowErrorMessageBox(message);
                 return false;
@@ -1444,7 +1444,7 @@ namespace Evlerio.EvlerioProxys
 		{
             if (!_netConfigClient.SynchronizedEthernetInfoWriteClient(_deviceID, newDevice))
 			{
-				Evlerio.Utilities.EvlerioLogger.Log(Utilities.EvlerioLogLevel.Error, "EvlerioDeviceProxyObject->SynchronizedDeviceEthernetInfoLoad: Error in writing ethernet info to device");
+				Evlerio.Utilities.EvlerioLogger.Log(Utilities.EvlerioLogger.LOG_ERROR, "EvlerioDeviceProxyObject->SynchronizedDeviceEthernetInfoLoad: Error in writing ethernet info to device");
                 message = Evlerio.Utilities.EvlerioLiteral.GetString(Evlerio.Utilities.EvlerioLiteralID.NETWORK_CHANGE_FAILED_MESSAGE);
                 Evlerio.Windows.Utilities.EvlerioWindowsUtility.ShowErrorMessageBox(message);
                 return false;
@@ -1458,7 +1458,7 @@ namespace Evlerio.EvlerioProxys
 		{
             if (!_netConfigClient.SynchronizedPasswordWriteClient(_deviceID, password))
 			{
-				Evlerio.Utilities.EvlerioLogger.Log(Utilities.EvlerioLogLevel.Error, "EvlerioDeviceProxyObject->SynchronizedDevicePasswordLoad: Error in writing password to device");
+				Evlerio.Utilities.EvlerioLogger.Log(Utilities.EvlerioLogger.LOG_ERROR, "EvlerioDeviceProxyObject->SynchronizedDevicePasswordLoad: Error in writing password to device");
                 message = Evlerio.Utilities.EvlerioLiteral.GetString(Evlerio.Utilities.EvlerioLiteralID.PASSWORD_CHANGE_FAILED_MESSAGE);
                 Evlerio.Windows.Utilities.EvlerioWindowsUtility.ShowErrorMessageBox(message);
                 return false;
@@ -1471,7 +1471,7 @@ namespace Evlerio.EvlerioProxys
         {
             if (!_netConfigClient.SynchronizedTCPTestWriteClient(_deviceID))
             {
-                Evlerio.Utilities.EvlerioLogger.Log(Utilities.EvlerioLogLevel.Error, "EvlerioDeviceProxyObject->SynchronizedDeviceTCPTest: Error in writing TCP test to device");
+                Evlerio.Utilities.EvlerioLogger.Log(Utilities.EvlerioLogger.LOG_ERROR, "EvlerioDeviceProxyObject->SynchronizedDeviceTCPTest: Error in writing TCP test to device");
                 message = Evlerio.Utilities.EvlerioLiteral.GetString(Evlerio.Utilities.EvlerioLiteralID.TCP_TEST_FAILED_MESSAGE);
                 Evlerio.Windows.Utilities.EvlerioWindowsUtility.ShowErrorMessageBox(message);
                 return false;
@@ -1500,14 +1500,14 @@ namespace Evlerio.EvlerioProxys
 
             if (!_netConfigClient.SynchronizedDeviceRTCReadClient(_deviceID, ref rdStr))
             {
-                Evlerio.Utilities.EvlerioLogger.Log(Utilities.EvlerioLogLevel.Error, "EvlerioDeviceProxyObject->SynchronizedSyncRTC: Error on reading device clock");
+                Evlerio.Utilities.EvlerioLogger.Log(Utilities.EvlerioLogger.LOG_ERROR, "EvlerioDeviceProxyObject->SynchronizedSyncRTC: Error on reading device clock");
                 message = Evlerio.Utilities.EvlerioLiteral.GetString(Evlerio.Utilities.EvlerioLiteralID.SYNC_DATE_TIME_FAIL_MESSAGE);
                 return false;
             }
 
             if (!_netConfigClient.SynchronizedDeviceRTCWriteClient(_deviceID))
             {
-                Evlerio.Utilities.EvlerioLogger.Log(Utilities.EvlerioLogLevel.Error, "EvlerioDeviceProxyObject->SynchronizedSyncRTC: Error on writing device clock");
+                Evlerio.Utilities.EvlerioLogger.Log(Utilities.EvlerioLogger.LOG_ERROR, "EvlerioDeviceProxyObject->SynchronizedSyncRTC: Error on writing device clock");
                 message = Evlerio.Utilities.EvlerioLiteral.GetString(Evlerio.Utilities.EvlerioLiteralID.SYNC_DATE_TIME_FAIL_MESSAGE);
                 return false;
             }
@@ -1520,7 +1520,7 @@ namespace Evlerio.EvlerioProxys
 
             if (!_netConfigClient.SynchronizedDeviceRTCReadClient(_deviceID, ref rdStr))
             {
-                Evlerio.Utilities.EvlerioLogger.Log(Utilities.EvlerioLogLevel.Error, "EvlerioDeviceProxyObject->SynchronizedCheckRTC: Error on reading device clock");
+                Evlerio.Utilities.EvlerioLogger.Log(Utilities.EvlerioLogger.LOG_ERROR, "EvlerioDeviceProxyObject->SynchronizedCheckRTC: Error on reading device clock");
                 message = Evlerio.Utilities.EvlerioLiteral.GetString(Evlerio.Utilities.EvlerioLiteralID.SYNC_DATE_TIME_FAIL_MESSAGE);
                 return false;
             }
@@ -1536,7 +1536,7 @@ namespace Evlerio.EvlerioProxys
         {
             if (!_netConfigClient.SynchronizedDNSSetupClient(_deviceID, ip))
             {
-                Evlerio.Utilities.EvlerioLogger.Log(Utilities.EvlerioLogLevel.Error, "EvlerioDeviceProxyObject->SynchronizedDeviceDNSLoad: Error in writing DNS IP to device");
+                Evlerio.Utilities.EvlerioLogger.Log(Utilities.EvlerioLogger.LOG_ERROR, "EvlerioDeviceProxyObject->SynchronizedDeviceDNSLoad: Error in writing DNS IP to device");
                 message = Evlerio.Utilities.EvlerioLiteral.GetString(Evlerio.Utilities.EvlerioLiteralID.DNS_UPDATE_FAIL_MESSAGE);
                 Evlerio.Windows.Utilities.EvlerioWindowsUtility.ShowErrorMessageBox(message);
                 return false;
@@ -1548,7 +1548,7 @@ namespace Evlerio.EvlerioProxys
         {
             if (!_netConfigClient.SynchronizedTimeZoneSetupClient(_deviceID, timezone, ntpEnable))
             {
-                Evlerio.Utilities.EvlerioLogger.Log(Utilities.EvlerioLogLevel.Error, "EvlerioDeviceProxyObject->SynchronizedDeviceTimeZoneLoad: Error in writing Time Zone to device");
+                Evlerio.Utilities.EvlerioLogger.Log(Utilities.EvlerioLogger.LOG_ERROR, "EvlerioDeviceProxyObject->SynchronizedDeviceTimeZoneLoad: Error in writing Time Zone to device");
                 message = Evlerio.Utilities.EvlerioLiteral.GetString(Evlerio.Utilities.EvlerioLiteralID.TIME_ZONE_UPDATE_FAIL_MESSAGE);
                 Evlerio.Windows.Utilities.EvlerioWindowsUtility.ShowErrorMessageBox(message);
                 return false;
@@ -1562,7 +1562,7 @@ namespace Evlerio.EvlerioProxys
         {
             if (!_netConfigClient.SynchronizedEmailSetupClient(_deviceID, receiver, sender, server, port, loginName, password))
             {
-                Evlerio.Utilities.EvlerioLogger.Log(Utilities.EvlerioLogLevel.Error, "EvlerioDeviceProxyObject->SynchronizedDeviceEmailLoad: Error in writing Email Setting to device");
+                Evlerio.Utilities.EvlerioLogger.Log(Utilities.EvlerioLogger.LOG_ERROR, "EvlerioDeviceProxyObject->SynchronizedDeviceEmailLoad: Error in writing Email Setting to device");
                 message = Evlerio.Utilities.EvlerioLiteral.GetString(Evlerio.Utilities.EvlerioLiteralID.CENTRO_EMAIL_UPDATE_FAIL_MESSAGE);
                 Evlerio.Windows.Utilities.EvlerioWindowsUtility.ShowErrorMessageBox(message);
                 return false;
@@ -1581,7 +1581,7 @@ namespace Evlerio.EvlerioProxys
         {
             if (!_netConfigClient.SynchronizedCentroInfoReadClient(_deviceID, ref dnsIP, ref timezone, ref ntpEnabled, ref receiver, ref sender, ref server, ref port, ref loginName, ref password))
             {
-                Evlerio.Utilities.EvlerioLogger.Log(Utilities.EvlerioLogLevel.Error, "EvlerioDeviceProxyObject->SynchronizedDeviceCentroInfoRead: Error in reading Centro Info from device");
+                Evlerio.Utilities.EvlerioLogger.Log(Utilities.EvlerioLogger.LOG_ERROR, "EvlerioDeviceProxyObject->SynchronizedDeviceCentroInfoRead: Error in reading Centro Info from device");
                 return false;
             }
             return true;
@@ -1622,7 +1622,7 @@ namespace Evlerio.EvlerioProxys
 			if (!(_netConfigClient.SynchronizedNetlistInfoReadClient(_deviceID, ref rdNetlistSize, ref rdNetlistHash) &&
 				_netConfigClient.SynchronizedSchematicInfoReadClient(_deviceID, ref rdSchematicSize, ref rdSchematicHash)))
 			{
-				Evlerio.Utilities.EvlerioLogger.Log(Utilities.EvlerioLogLevel.Error, "EvlerioDeviceProxyObject->SynchronizedCheckAndGetDeviceNetlistSchematic: Error on setting Netlist or Schematic Info");
+				Evlerio.Utilities.EvlerioLogger.Log(Utilities.EvlerioLogger.LOG_ERROR, "EvlerioDeviceProxyObject->SynchronizedCheckAndGetDeviceNetlistSchematic: Error on setting Netlist or Schematic Info");
                 message = Evlerio.Utilities.EvlerioLiteral.GetString(Evlerio.Utilities.EvlerioLiteralID.RETRIEVE_SCHEMATIC_FAIL_MESSAGE);
                 return false;
 			}
@@ -1671,7 +1671,7 @@ namespace Evlerio.EvlerioProxys
 				if(!(_netConfigClient.SynchronizedUploadNetListReadClient(_deviceID, ref rdNetlistData, ref rdPermID, ref rdDynamicID, ref rdModNumber, ref rdChannelNumber, ref rdAuxNumber, ref rdParamNumber, ref rdModType, ref rdDefaultValue, ref rdModName, ref rdNetworkConf)) ||
                     !(_netConfigClient.SynchronizedUploadSchematicReadClient(_deviceID, ref rdSchematicSize, ref rdSchematicData)))
 				{
-					Evlerio.Utilities.EvlerioLogger.Log(Utilities.EvlerioLogLevel.Error, "EvlerioDeviceProxyObject->SynchronizedCheckAndGetDeviceNetlistSchematic: Error in Reading Schematic data");
+					Evlerio.Utilities.EvlerioLogger.Log(Utilities.EvlerioLogger.LOG_ERROR, "EvlerioDeviceProxyObject->SynchronizedCheckAndGetDeviceNetlistSchematic: Error in Reading Schematic data");
                     message = Evlerio.Utilities.EvlerioLiteral.GetString(Evlerio.Utilities.EvlerioLiteralID.RETRIEVE_SCHEMATIC_FAIL_MESSAGE);
                     return false;
 				}
@@ -1734,7 +1734,7 @@ namespace Evlerio.EvlerioProxys
 
 			if (!(_netConfigClient.SynchronizedNetlistInfoReadClient(_deviceID, ref rdNetlistSize, ref rdNetlistHash)))
 			{
-				Evlerio.Utilities.EvlerioLogger.Log(Utilities.EvlerioLogLevel.Error, "EvlerioDeviceProxyObject->SynchronizedCheckAndGetDeviceNetlist: Error on setting Netlist Info");
+				Evlerio.Utilities.EvlerioLogger.Log(Utilities.EvlerioLogger.LOG_ERROR, "EvlerioDeviceProxyObject->SynchronizedCheckAndGetDeviceNetlist: Error on setting Netlist Info");
                 message = Evlerio.Utilities.EvlerioLiteral.GetString(Evlerio.Utilities.EvlerioLiteralID.RETRIEVE_SCHEMATIC_FAIL_MESSAGE);
                 return false;
 			}
@@ -1767,11 +1767,11 @@ namespace Evlerio.EvlerioProxys
 			{
 				// This is logged at error level even though it is the normal path whenever the
 				// device netlist differs.
-				Evlerio.Utilities.EvlerioLogger.Log(Utilities.EvlerioLogLevel.Error, String.Format("EvlerioDeviceProxyObject->SynchronizedCheckAndGetDeviceNetlist: retrieving Netlist for Device \"{0}\"", _deviceID.GetDeviceName()));
+				Evlerio.Utilities.EvlerioLogger.Log(Utilities.EvlerioLogger.LOG_ERROR, String.Format("EvlerioDeviceProxyObject->SynchronizedCheckAndGetDeviceNetlist: retrieving Netlist for Device \"{0}\"", _deviceID.GetDeviceName()));
 
 				if (!(_netConfigClient.SynchronizedUploadNetListReadClient(_deviceID, ref rdNetlistData, ref rdPermID, ref rdDynamicID, ref rdModNumber, ref rdChannelNumber, ref rdAuxNumber, ref rdParamNumber, ref rdModType, ref rdDefaultValue, ref rdModName, ref rdNetworkConf)))
 				{
-					Evlerio.Utilities.EvlerioLogger.Log(Utilities.EvlerioLogLevel.Error, "EvlerioDeviceProxyObject->SynchronizedCheckAndGetDeviceNetlist: Error in Reading Schematic data");
+					Evlerio.Utilities.EvlerioLogger.Log(Utilities.EvlerioLogger.LOG_ERROR, "EvlerioDeviceProxyObject->SynchronizedCheckAndGetDeviceNetlist: Error in Reading Schematic data");
                     message = Evlerio.Utilities.EvlerioLiteral.GetString(Evlerio.Utilities.EvlerioLiteralID.RETRIEVE_SCHEMATIC_FAIL_MESSAGE);
                     return false;
                 }
@@ -1807,7 +1807,7 @@ namespace Evlerio.EvlerioProxys
 		{
 			if (!_netConfigClient.SynchronizeDeviceCurrentValueReadClient(_deviceID, ref dataSize, ref valueData))
 			{
-				Evlerio.Utilities.EvlerioLogger.Log(Utilities.EvlerioLogLevel.Error, "EvlerioDeviceProxyObject->SynchronizedCurrentValueRead: Error in Reading Current Value Data");
+				Evlerio.Utilities.EvlerioLogger.Log(Utilities.EvlerioLogger.LOG_ERROR, "EvlerioDeviceProxyObject->SynchronizedCurrentValueRead: Error in Reading Current Value Data");
                 message = Evlerio.Utilities.EvlerioLiteral.GetString(Evlerio.Utilities.EvlerioLiteralID.RETRIEVE_SCHEMATIC_FAIL_MESSAGE);
                 return false;
             }
@@ -1836,7 +1836,7 @@ namespace Evlerio.EvlerioProxys
 			if (!_netConfigClient.SynchronizedFirmwareWriteClient(_deviceID, firmwareData, loadType) ||
 				!_netConfigClient.SynchronizedFirmwareReadClient(_deviceID, ref rdFirmwareData, loadType))
 			{
-				Evlerio.Utilities.EvlerioLogger.Log(Utilities.EvlerioLogLevel.Error, "EvlerioDeviceProxyObject->SynchronizedDeviceFirmwareUpgrade: Error in writing Firmware data");
+				Evlerio.Utilities.EvlerioLogger.Log(Utilities.EvlerioLogger.LOG_ERROR, "EvlerioDeviceProxyObject->SynchronizedDeviceFirmwareUpgrade: Error in writing Firmware data");
                 message = string.Format(Evlerio.Utilities.EvlerioLiteral.GetString(
                     Evlerio.Utilities.EvlerioLiteralID.UPLOAD_FAILED_FIRMWARE_MESSAGE),
                     _deviceID.GetDeviceName(),
@@ -1865,7 +1865,7 @@ namespace Evlerio.EvlerioProxys
 
             if (!match)
             {
-                Evlerio.Utilities.EvlerioLogger.Log(Utilities.EvlerioLogLevel.Error, "EvlerioDeviceProxyObject->SynchronizedDeviceFirmwareUpgrade: Firmware Verification failed");
+                Evlerio.Utilities.EvlerioLogger.Log(Utilities.EvlerioLogger.LOG_ERROR, "EvlerioDeviceProxyObject->SynchronizedDeviceFirmwareUpgrade: Firmware Verification failed");
                 message = string.Format(Evlerio.Utilities.EvlerioLiteral.GetString(
                     Evlerio.Utilities.EvlerioLiteralID.UPLOAD_FAILED_FIRMWARE_MESSAGE),
                     _deviceID.GetDeviceName(),
@@ -1897,7 +1897,7 @@ namespace Evlerio.EvlerioProxys
             if (!_netConfigClient.SynchronizedZipFirmwareWriteClient(_deviceID, firmwareData, loadType) ||
                 !_netConfigClient.SynchronizedZipFirmwareReadClient(_deviceID, ref rdFirmwareData, loadType))
             {
-                Evlerio.Utilities.EvlerioLogger.Log(Utilities.EvlerioLogLevel.Error, "EvlerioDeviceProxyObject->SynchronizedDeviceZipFirmwareUpgrade: Error in writing Firmware data");
+                Evlerio.Utilities.EvlerioLogger.Log(Utilities.EvlerioLogger.LOG_ERROR, "EvlerioDeviceProxyObject->SynchronizedDeviceZipFirmwareUpgrade: Error in writing Firmware data");
                 message = string.Format(Evlerio.Utilities.EvlerioLiteral.GetString(
                     Evlerio.Utilities.EvlerioLiteralID.UPLOAD_FAILED_FIRMWARE_MESSAGE),
                     _deviceID.GetDeviceName(),
@@ -1926,7 +1926,7 @@ namespace Evlerio.EvlerioProxys
 
             if (!match)
             {
-                Evlerio.Utilities.EvlerioLogger.Log(Utilities.EvlerioLogLevel.Error, "EvlerioDeviceProxyObject->SynchronizedDeviceZipFirmwareUpgrade: Firmware Verification failed");
+                Evlerio.Utilities.EvlerioLogger.Log(Utilities.EvlerioLogger.LOG_ERROR, "EvlerioDeviceProxyObject->SynchronizedDeviceZipFirmwareUpgrade: Firmware Verification failed");
                 message = string.Format(Evlerio.Utilities.EvlerioLiteral.GetString(
                     Evlerio.Utilities.EvlerioLiteralID.UPLOAD_FAILED_FIRMWARE_MESSAGE),
                     _deviceID.GetDeviceName(),
@@ -1980,7 +1980,7 @@ namespace Evlerio.EvlerioProxys
 		{
 			if (!_netConfigClient.SynchronizedDeviceFlashWriteClient(_deviceID, action))
 			{
-				Evlerio.Utilities.EvlerioLogger.Log(Utilities.EvlerioLogLevel.Error, "EvlerioDeviceProxyObject->SynchronizedDeviceFlash: Error setting Device Flashing status");
+				Evlerio.Utilities.EvlerioLogger.Log(Utilities.EvlerioLogger.LOG_ERROR, "EvlerioDeviceProxyObject->SynchronizedDeviceFlash: Error setting Device Flashing status");
                 message = Evlerio.Utilities.EvlerioLiteral.GetString(Evlerio.Utilities.EvlerioLiteralID.DEVICE_FLASH_FAILED_MESSAGE);
                 Evlerio.Windows.Utilities.EvlerioWindowsUtility.ShowErrorMessageBox(message);
                 return false;
@@ -1992,7 +1992,7 @@ namespace Evlerio.EvlerioProxys
 		{
 			if (!_netConfigClient.SynchronizedDeviceMuteWriteClient(_deviceID, action))
 			{
-				Evlerio.Utilities.EvlerioLogger.Log(Utilities.EvlerioLogLevel.Error, "EvlerioDeviceProxyObject->SynchronizedDeviceMute: Error setting Device Mute status");
+				Evlerio.Utilities.EvlerioLogger.Log(Utilities.EvlerioLogger.LOG_ERROR, "EvlerioDeviceProxyObject->SynchronizedDeviceMute: Error setting Device Mute status");
                 message = Evlerio.Utilities.EvlerioLiteral.GetString(Evlerio.Utilities.EvlerioLiteralID.DEVICE_MUTE_FAILED_MESSAGE);
                 Evlerio.Windows.Utilities.EvlerioWindowsUtility.ShowErrorMessageBox(message);
                 return false;
@@ -2010,7 +2010,7 @@ namespace Evlerio.EvlerioProxys
             // hash, is rejected before any network traffic.
             if (fileName == null || fileName == "" || fileSize <= 0 || fileHash == null || fileHash == "" || fileData == null || fileData.Length != fileSize)
             {
-                Evlerio.Utilities.EvlerioLogger.Log(Utilities.EvlerioLogLevel.Error, "EvlerioDeviceProxyObject->SynchronizedDeviceFileLoad: Error in file name or hash");
+                Evlerio.Utilities.EvlerioLogger.Log(Utilities.EvlerioLogger.LOG_ERROR, "EvlerioDeviceProxyObject->SynchronizedDeviceFileLoad: Error in file name or hash");
                 message = Evlerio.Utilities.EvlerioLiteral.GetString(Evlerio.Utilities.EvlerioLiteralID.FILE_LOAD_FAIL_MESSAGE);
                 Evlerio.Windows.Utilities.EvlerioWindowsUtility.ShowErrorMessageBox(message);
                 return false;
@@ -2020,7 +2020,7 @@ namespace Evlerio.EvlerioProxys
             // sent.
             if (!forceReload && !_netConfigClient.SynchronizedFileInfoReadClient(_deviceID, fileName, ref rdFileHash, ref rdFileSize))
             {
-                Evlerio.Utilities.EvlerioLogger.Log(Utilities.EvlerioLogLevel.Error, "EvlerioDeviceProxyObject->SynchronizedDeviceFileLoad: Error in obtaining file info from device");
+                Evlerio.Utilities.EvlerioLogger.Log(Utilities.EvlerioLogger.LOG_ERROR, "EvlerioDeviceProxyObject->SynchronizedDeviceFileLoad: Error in obtaining file info from device");
                 message = Evlerio.Utilities.EvlerioLiteral.GetString(Evlerio.Utilities.EvlerioLiteralID.FILE_LOAD_FAIL_MESSAGE);
                 Evlerio.Windows.Utilities.EvlerioWindowsUtility.ShowErrorMessageBox(message);
                 return false;
@@ -2042,7 +2042,7 @@ namespace Evlerio.EvlerioProxys
                 !(fileHash == rdFileHash && fileSize == rdFileSize) ||
                 !_netConfigClient.SynchronizedFileReadClient(_deviceID, fileName, rdFileHash, rdFileSize, rdFileData))
             {
-                Evlerio.Utilities.EvlerioLogger.Log(Utilities.EvlerioLogLevel.Error, "EvlerioDeviceProxyObject->SynchronizedDeviceFileLoad: Error in obtaining file info from device");
+                Evlerio.Utilities.EvlerioLogger.Log(Utilities.EvlerioLogger.LOG_ERROR, "EvlerioDeviceProxyObject->SynchronizedDeviceFileLoad: Error in obtaining file info from device");
                 message = Evlerio.Utilities.EvlerioLiteral.GetString(Evlerio.Utilities.EvlerioLiteralID.FILE_LOAD_FAIL_MESSAGE);
                 Evlerio.Windows.Utilities.EvlerioWindowsUtility.ShowErrorMessageBox(message);
                 return false;
@@ -2064,7 +2064,7 @@ namespace Evlerio.EvlerioProxys
 
             if(!match)
             {
-                Evlerio.Utilities.EvlerioLogger.Log(Utilities.EvlerioLogLevel.Error, "EvlerioDeviceProxyObject->SynchronizedDeviceFileLoad: Error in obtaining file info from device");
+                Evlerio.Utilities.EvlerioLogger.Log(Utilities.EvlerioLogger.LOG_ERROR, "EvlerioDeviceProxyObject->SynchronizedDeviceFileLoad: Error in obtaining file info from device");
                 message = Evlerio.Utilities.EvlerioLiteral.GetString(Evlerio.Utilities.EvlerioLiteralID.FILE_LOAD_FAIL_MESSAGE);
                 Evlerio.Windows.Utilities.EvlerioWindowsUtility.ShowErrorMessageBox(message);
                 return false;
@@ -2077,7 +2077,7 @@ namespace Evlerio.EvlerioProxys
         {
             if (fileName == null || fileName == "")
             {
-                Evlerio.Utilities.EvlerioLogger.Log(Utilities.EvlerioLogLevel.Error, "EvlerioDeviceProxyObject->SynchronizedDeviceProjectListFileRead: Error in file name");
+                Evlerio.Utilities.EvlerioLogger.Log(Utilities.EvlerioLogger.LOG_ERROR, "EvlerioDeviceProxyObject->SynchronizedDeviceProjectListFileRead: Error in file name");
                 message = string.Format(Evlerio.Utilities.EvlerioLiteral.GetString(Evlerio.Utilities.EvlerioLiteralID.UPLOAD_PROJECT_LIST_FAIL_MESSAGE), fileName, _deviceID.GetDeviceName());
                 Evlerio.Windows.Utilities.EvlerioWindowsUtility.ShowErrorMessageBox(message);
                 return false;
@@ -2087,7 +2087,7 @@ namespace Evlerio.EvlerioProxys
             // current state.
             if (!_netConfigClient.SynchronizedUpdateProjectListClient(_deviceID))
             {
-                Evlerio.Utilities.EvlerioLogger.Log(Utilities.EvlerioLogLevel.Error, "EvlerioDeviceProxyObject->SynchronizedDeviceProjectListFileRead: Error in updating the project list file");
+                Evlerio.Utilities.EvlerioLogger.Log(Utilities.EvlerioLogger.LOG_ERROR, "EvlerioDeviceProxyObject->SynchronizedDeviceProjectListFileRead: Error in updating the project list file");
                 message = string.Format(Evlerio.Utilities.EvlerioLiteral.GetString(Evlerio.Utilities.EvlerioLiteralID.UPLOAD_PROJECT_LIST_FAIL_MESSAGE), fileName, _deviceID.GetDeviceName());
                 Evlerio.Windows.Utilities.EvlerioWindowsUtility.ShowErrorMessageBox(message);
                 return false;
@@ -2100,7 +2100,7 @@ namespace Evlerio.EvlerioProxys
         {
             if (fileName == null || fileName == "")
             {
-                Evlerio.Utilities.EvlerioLogger.Log(Utilities.EvlerioLogLevel.Error, "EvlerioDeviceProxyObject->SynchronizedDeviceFileRead: Error in file name");
+                Evlerio.Utilities.EvlerioLogger.Log(Utilities.EvlerioLogger.LOG_ERROR, "EvlerioDeviceProxyObject->SynchronizedDeviceFileRead: Error in file name");
                 message = string.Format(Evlerio.Utilities.EvlerioLiteral.GetString(Evlerio.Utilities.EvlerioLiteralID.UPLOAD_PROJECT_LIST_FAIL_MESSAGE), fileName, _deviceID.GetDeviceName());
                 Evlerio.Windows.Utilities.EvlerioWindowsUtility.ShowErrorMessageBox(message);
                 return false;
@@ -2109,7 +2109,7 @@ namespace Evlerio.EvlerioProxys
             // A reported size of 0 counts as a failure, even when the info read succeeds.
             if (!_netConfigClient.SynchronizedFileInfoReadClient(_deviceID, fileName, ref fileHash, ref fileSize) || fileSize <= 0)
             {
-                Evlerio.Utilities.EvlerioLogger.Log(Utilities.EvlerioLogLevel.Error, "EvlerioDeviceProxyObject->SynchronizedDeviceFileRead: Error in obtaining file info from device");
+                Evlerio.Utilities.EvlerioLogger.Log(Utilities.EvlerioLogger.LOG_ERROR, "EvlerioDeviceProxyObject->SynchronizedDeviceFileRead: Error in obtaining file info from device");
                 message = string.Format(Evlerio.Utilities.EvlerioLiteral.GetString(Evlerio.Utilities.EvlerioLiteralID.UPLOAD_PROJECT_LIST_FAIL_MESSAGE), fileName, _deviceID.GetDeviceName());
                 Evlerio.Windows.Utilities.EvlerioWindowsUtility.ShowErrorMessageBox(message);
                 return false;
@@ -2121,7 +2121,7 @@ namespace Evlerio.EvlerioProxys
             
             if (!_netConfigClient.SynchronizedFileReadClient(_deviceID, fileName, fileHash, fileSize, fileData))
             {
-                Evlerio.Utilities.EvlerioLogger.Log(Utilities.EvlerioLogLevel.Error, "EvlerioDeviceProxyObject->SynchronizedDeviceFileRead: Error in obtaining file info from device");
+                Evlerio.Utilities.EvlerioLogger.Log(Utilities.EvlerioLogger.LOG_ERROR, "EvlerioDeviceProxyObject->SynchronizedDeviceFileRead: Error in obtaining file info from device");
                 message = string.Format(Evlerio.Utilities.EvlerioLiteral.GetString(Evlerio.Utilities.EvlerioLiteralID.UPLOAD_PROJECT_LIST_FAIL_MESSAGE), fileName, _deviceID.GetDeviceName());
                 Evlerio.Windows.Utilities.EvlerioWindowsUtility.ShowErrorMessageBox(message);
                 return false;
@@ -2134,7 +2134,7 @@ namespace Evlerio.EvlerioProxys
         {
             if (!_netConfigClient.SynchronizedDeviceClearAllUserDataClient(_deviceID))
             {
-                Evlerio.Utilities.EvlerioLogger.Log(Utilities.EvlerioLogLevel.Error, "EvlerioDeviceProxyObject->SynchronizedDeviceClearAllUserData: Error in clearing user data");
+                Evlerio.Utilities.EvlerioLogger.Log(Utilities.EvlerioLogger.LOG_ERROR, "EvlerioDeviceProxyObject->SynchronizedDeviceClearAllUserData: Error in clearing user data");
                 message = string.Format(Evlerio.Utilities.EvlerioLiteral.GetString(Evlerio.Utilities.EvlerioLiteralID.CLEAR_ALL_USER_DATA_FAIL_MESSAGE), _deviceID.GetDeviceName());
                 Evlerio.Windows.Utilities.EvlerioWindowsUtility.ShowErrorMessageBox(message);
                 return false;
@@ -2147,7 +2147,7 @@ namespace Evlerio.EvlerioProxys
         {
             if (!_netConfigClient.SynchronizedFileDeleteClient(_deviceID, filename))
             {
-                Evlerio.Utilities.EvlerioLogger.Log(Utilities.EvlerioLogLevel.Error, "EvlerioDeviceProxyObject->SynchronizedDeviceFileDelete: Error in clearing user data");
+                Evlerio.Utilities.EvlerioLogger.Log(Utilities.EvlerioLogger.LOG_ERROR, "EvlerioDeviceProxyObject->SynchronizedDeviceFileDelete: Error in clearing user data");
                 message = string.Format(Evlerio.Utilities.EvlerioLiteral.GetString(Evlerio.Utilities.EvlerioLiteralID.DELETE_FILE_FAIL_MESSAGE), filename, _deviceID.GetDeviceName());
                 Evlerio.Windows.Utilities.EvlerioWindowsUtility.ShowErrorMessageBox(message);
                 return false;

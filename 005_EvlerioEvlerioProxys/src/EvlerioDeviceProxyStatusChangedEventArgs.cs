@@ -4,8 +4,8 @@ using Evlerio.Event;
 namespace Evlerio.EvlerioProxys
 {
 	/// <summary>
-	/// The status flag carries the device status event value chosen in UpdateDeviceStatus, or zero
-	/// for the first report.
+	/// The status flag carries the device status flags of a heartbeat, or zero for other
+	/// reports.
 	/// </summary>
 	public class EvlerioDeviceProxyStatusChangedEventArgs : EvlerioEventArgs
 	{

@@ -24,11 +24,6 @@ namespace Evlerio.EvlerioDevices
 	/// </summary>
 	public delegate void NewDeviceEventHandler(object sender, EvlerioDeviceProxyNewDeviceEventArgs e);
 
-	/// <summary>
-	/// Event handler to handle the status change of the device properties.
-	/// </summary>
-	public delegate void StatusChangedEventHandler(object sender, EvlerioDeviceProxyStatusChangedEventArgs e);
-
 	public delegate void NetworkDeviceModifiedEventHandler(object sender, EvlerioDevicePropertyChangedEventArgs e);
 
 	/// <summary>

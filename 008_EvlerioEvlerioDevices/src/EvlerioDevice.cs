@@ -150,19 +150,19 @@ namespace Evlerio.EvlerioDevices
                 filename = EvlerioSystemSettings._application_install_directory + "XMLs\\" + SYSTEM_DEVICE_XML_FILE;
                 if (!File.Exists(filename))
                 {
-                    EvlerioLogger.Log(EvlerioLoggerLevel.L_ERROR, String.Format("EvlerioDevice->LoadSystemDevice: File not exists: {0}. Abort Device Loading", filename));
+                    EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, String.Format("EvlerioDevice->LoadSystemDevice: File not exists: {0}. Abort Device Loading", filename));
                     return false;
                 }
 
-                EvlerioLogger.Log(EvlerioLoggerLevel.L_INFORM, "EvlerioDevice->LoadSystemDevice:User System Device XML not found, creating from system default");
+                EvlerioLogger.Log(EvlerioLogger.LOG_INFO, "EvlerioDevice->LoadSystemDevice:User System Device XML not found, creating from system default");
                 // Copy the default
                 if (File.Exists(filename))
                     File.Copy(filename, userFilename);
             }
 
-            if (EvlerioXMLFile.RetrieveEvlerioXMLType(userFilename) != EvlerioXMLType.DEVICE)
+            if (EvlerioXMLFile.RetrieveEvlerioXMLType(userFilename) != EvlerioXMLType.SYSTEM_XML)
             {
-                EvlerioLogger.Log(EvlerioLoggerLevel.L_ERROR, String.Format("EvlerioDevice->LoadSystemDevice: Invalid XML file: {0}", userFilename));
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, String.Format("EvlerioDevice->LoadSystemDevice: Invalid XML file: {0}", userFilename));
                 return false;
             }
 
@@ -190,7 +190,7 @@ namespace Evlerio.EvlerioDevices
                 {
                     errorMsg = "Null Exception e";
                 }
-                EvlerioLogger.Log(EvlerioLoggerLevel.L_ERROR, String.Format("EvlerioDevice->LoadSystemDevice: Load Error {0}", errorMsg));
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, String.Format("EvlerioDevice->LoadSystemDevice: Load Error {0}", errorMsg));
                 return false;
             }
             return true;
@@ -215,7 +215,7 @@ namespace Evlerio.EvlerioDevices
             FileStream th = File.Open(tempPath, FileMode.Create);
 
             // Add XML header at the beginning
-            EvlerioXMLFile.WriteXMLHeader(th, EvlerioXMLType.DEVICE);
+            EvlerioXMLFile.WriteXMLHeader(th, EvlerioXMLType.SYSTEM_XML);
 
             String tempString = String.Format("  <{0}>\n", DEVICES_NODE);
             EvlerioUtility.FileAddText(th, tempString);
@@ -430,18 +430,18 @@ namespace Evlerio.EvlerioDevices
 
             if (macAdd != EvlerioUtility.MacAddressToString(_deviceMac))
             {
-                EvlerioLogger.Log(EvlerioLoggerLevel.L_WARNING, "EvlerioDevice->LoadXML: Mac address not match with device ID, use Device ID to override");
+                EvlerioLogger.Log(EvlerioLogger.LOG_WARNING, "EvlerioDevice->LoadXML: Mac address not match with device ID, use Device ID to override");
             }
 
             // Locate device definition
             if (_deviceModelName != null && _deviceModelName != "")
             {
-                _deviceDefinition = (DeviceDefinition)ComponentLibraryManager.GetComponentDefinition(LibraryType.CT_DEVICE, _deviceModelName);
+                _deviceDefinition = (DeviceDefinition)ComponentLibraryManager.GetComponentDefinition(LibraryType.DEVICE_COMPONENT, _deviceModelName);
             }
             else
             {
-                _deviceDefinition = (DeviceDefinition)ComponentLibraryManager.GetComponentDefinition(LibraryType.CT_DEVICE, UNKNOWN_DEVICE_MODEL_NAME);
-                EvlerioLogger.Log(EvlerioLoggerLevel.L_WARNING, "EvlerioDevice->LoadXML: Device Model Name is Null. Setting as unknown device");
+                _deviceDefinition = (DeviceDefinition)ComponentLibraryManager.GetComponentDefinition(LibraryType.DEVICE_COMPONENT, UNKNOWN_DEVICE_MODEL_NAME);
+                EvlerioLogger.Log(EvlerioLogger.LOG_WARNING, "EvlerioDevice->LoadXML: Device Model Name is Null. Setting as unknown device");
             }
 
             iterator = nav.Select(CURRENT_PANEL_NODE);
@@ -492,7 +492,7 @@ namespace Evlerio.EvlerioDevices
             // Check incoming valid filestream
             if (fs == null)
             {
-                EvlerioLogger.Log(EvlerioLoggerLevel.L_ERROR, "EvlerioDevice->UpdateXML: Null file stream");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "EvlerioDevice->UpdateXML: Null file stream");
                 return false;
             }
 
@@ -683,7 +683,7 @@ namespace Evlerio.EvlerioDevices
         {
             if (proxy == null)
             {
-                EvlerioLogger.Log(EvlerioLoggerLevel.L_ERROR, "EvlerioDevice->SetDeviceProxy: Null proxy object detected. cannot setup device properly");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "EvlerioDevice->SetDeviceProxy: Null proxy object detected. cannot setup device properly");
                 return;
             }
 
@@ -709,7 +709,7 @@ namespace Evlerio.EvlerioDevices
                  new Evlerio.EvlerioProxys.DeviceModifiedEventHandler(NetThread_DeviceNetlistRenewedUpdateHandler);
 
             _proxy.UploadProgress +=
-                 new Evlerio.EvlerioProxys.DeviceUploadProgressEventHandler(NetThread_UploadProgressHandler);
+                 new Evlerio.EvlerioProxys.DeviceProxyUploadProgressEventHandler(NetThread_UploadProgressHandler);
 
             _proxy.DeviceTCPTestOkay +=
                 new Evlerio.EvlerioProxys.StatusChangedEventHandler(netThread_TCPTestOkayHandler);
@@ -730,7 +730,7 @@ namespace Evlerio.EvlerioDevices
                 _deviceReady = false;
                 return;
             }
-            EvlerioLogger.Log(EvlerioLoggerLevel.L_ERROR, "EvlerioDevice->ApplyPreset: no proxy found. Cannot Apply Preset");
+            EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "EvlerioDevice->ApplyPreset: no proxy found. Cannot Apply Preset");
         }
 
 
@@ -743,7 +743,7 @@ namespace Evlerio.EvlerioDevices
                 _proxy.StartDeviceInitialized();
                 return;
             }
-            EvlerioLogger.Log(EvlerioLoggerLevel.L_ERROR, "EvlerioDevice->StartDeviceInitialized: No proxy found. Cannot Set Device Initialized");
+            EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "EvlerioDevice->StartDeviceInitialized: No proxy found. Cannot Set Device Initialized");
         }
 
 
@@ -759,7 +759,7 @@ namespace Evlerio.EvlerioDevices
                 _deviceReady = false;
                 return;
             }
-            EvlerioLogger.Log(EvlerioLoggerLevel.L_ERROR, "EvlerioDevice->ResetDevice: No proxy found. Cannot Reset Device");
+            EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "EvlerioDevice->ResetDevice: No proxy found. Cannot Reset Device");
         }
 
         //==================================================================
@@ -1644,7 +1644,7 @@ namespace Evlerio.EvlerioDevices
         {
             if (_proxy == null)
             {
-                EvlerioLogger.Log(EvlerioLoggerLevel.L_ERROR, "EvlerioDevice->IsOnline: Device Proxy is null, cannot determine status");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "EvlerioDevice->IsOnline: Device Proxy is null, cannot determine status");
                 return false;
             }
 
@@ -1721,7 +1721,7 @@ namespace Evlerio.EvlerioDevices
         {
             if (_deviceModelName != null && _deviceModelName != "")
             {
-                _deviceDefinition = (DeviceDefinition)ComponentLibraryManager.GetComponentDefinition(LibraryType.CT_DEVICE, _deviceModelName);
+                _deviceDefinition = (DeviceDefinition)ComponentLibraryManager.GetComponentDefinition(LibraryType.DEVICE_COMPONENT, _deviceModelName);
             }
         }
 
@@ -1914,7 +1914,7 @@ namespace Evlerio.EvlerioDevices
 
             if (e == null)
             {
-                EvlerioLogger.Log(EvlerioLoggerLevel.L_ERROR, "EvlerioDevice->NetThread_DeviceOnlineStatusUpdateHandler: Event argument is null. not processed");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "EvlerioDevice->NetThread_DeviceOnlineStatusUpdateHandler: Event argument is null. not processed");
                 return;
             }
 
@@ -1931,7 +1931,7 @@ namespace Evlerio.EvlerioDevices
             }
             else
             {
-                if (_deviceDefinition.IsOnlineCheckSchematic() || _deviceDefinition.IsOnlineCheckMiniPanel() 
+                if (_deviceDefinition == null || _deviceDefinition.IsOnlineCheckSchematic() || _deviceDefinition.IsOnlineCheckMiniPanel() 
                          || _deviceDefinition.IsOnlineCheckTouchPanel() || _deviceDefinition.IsOnlineCheckClock())
                 {
                     _deviceReady = false;
@@ -1958,7 +1958,7 @@ namespace Evlerio.EvlerioDevices
         {
         	if (e == null)
         	{
-        		EvlerioLogger.Log(EvlerioLoggerLevel.L_ERROR, "EvlerioDevice->NetThread_DeviceHeartBeatUpdateHandler: Event argument is null. not processed");
+        		EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "EvlerioDevice->NetThread_DeviceHeartBeatUpdateHandler: Event argument is null. not processed");
         		return;
         	}
 
@@ -2124,7 +2124,7 @@ namespace Evlerio.EvlerioDevices
             {
                 if (_deviceLastRecalledPreset != deviceObject.GetDeviceLastRecalledPreset())
                 {
-                    EvlerioLogger.Log(EvlerioLoggerLevel.L_ERROR, String.Format("EvlerioDevice->NetThread_DeviceLastPresetRecallUpdateHandler: Update Preset value old {0} new {1}", _deviceLastRecalledPreset, deviceObject.GetDeviceLastRecalledPreset()));
+                    EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, String.Format("EvlerioDevice->NetThread_DeviceLastPresetRecallUpdateHandler: Update Preset value old {0} new {1}", _deviceLastRecalledPreset, deviceObject.GetDeviceLastRecalledPreset()));
                     _deviceLastRecalledPreset = deviceObject.GetDeviceLastRecalledPreset();
 
                     deviceCheckAndGetNetlistSchematic();
@@ -2136,7 +2136,7 @@ namespace Evlerio.EvlerioDevices
                 }
                 else
                 {
-                    EvlerioLogger.Log(EvlerioLoggerLevel.L_ERROR, String.Format("EvlerioDevice->NetThread_DeviceLastPresetRecallUpdateHandler: Same Preset value detected old {0} new {1}", _deviceLastRecalledPreset, deviceObject.GetDeviceLastRecalledPreset()));
+                    EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, String.Format("EvlerioDevice->NetThread_DeviceLastPresetRecallUpdateHandler: Same Preset value detected old {0} new {1}", _deviceLastRecalledPreset, deviceObject.GetDeviceLastRecalledPreset()));
                 }
             }
         }
@@ -2227,13 +2227,13 @@ namespace Evlerio.EvlerioDevices
 
             if (!File.Exists(_netlistDataFileName))
             {
-                EvlerioLogger.Log(EvlerioLoggerLevel.L_ERROR, String.Format("EvlerioDevice->StartDeviceDefaultNetlistSchematicInitialize: Default Netlist Data file \"{0}\" does not exists!", _netlistDataFileName));
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, String.Format("EvlerioDevice->StartDeviceDefaultNetlistSchematicInitialize: Default Netlist Data file \"{0}\" does not exists!", _netlistDataFileName));
                 errormsg = String.Format(EvlerioLiteral.GetString(EvlerioLiteralID.L_INVALID_DEVICE_NETLIST_DATA_FILE), _netlistDataFileName);
                 return false;
             }
             if (!File.Exists(_schematicFileName))
             {
-                EvlerioLogger.Log(EvlerioLoggerLevel.L_ERROR, String.Format("EvlerioDevice->StartDeviceDefaultNetlistSchematicInitialize: Default Schematic Data file \"{0}\" does not exists!", _schematicFileName));
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, String.Format("EvlerioDevice->StartDeviceDefaultNetlistSchematicInitialize: Default Schematic Data file \"{0}\" does not exists!", _schematicFileName));
                 errormsg = String.Format(EvlerioLiteral.GetString(EvlerioLiteralID.L_INVALID_DEVICE_SCHEMATIC_FILE), _schematicFileName);
                 return false;
             }
@@ -2243,7 +2243,7 @@ namespace Evlerio.EvlerioDevices
                 if (loadNetlistDataFromFile(_netlistDataFileName) == false ||
                     loadSchematicDataFromFile(_schematicFileName) == false)
                 {
-                    EvlerioLogger.Log(EvlerioLoggerLevel.L_ERROR, "EvlerioDevice->StartDeviceDefaultNetlistSchematicInitialize: Error loading in Schematic Data File or Preset Data File. Operation aborted!");
+                    EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "EvlerioDevice->StartDeviceDefaultNetlistSchematicInitialize: Error loading in Schematic Data File or Preset Data File. Operation aborted!");
                     return false;
                 }
             }
@@ -2271,13 +2271,13 @@ namespace Evlerio.EvlerioDevices
 
             if (!File.Exists(_netlistDataFileName))
             {
-                EvlerioLogger.Log(EvlerioLoggerLevel.L_ERROR, String.Format("EvlerioDevice->SynchronizedDeviceDefaultSchematicInitialize: Default Netlist Data file \"{0}\" does not exists!", _netlistDataFileName));
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, String.Format("EvlerioDevice->SynchronizedDeviceDefaultSchematicInitialize: Default Netlist Data file \"{0}\" does not exists!", _netlistDataFileName));
                 errormsg = String.Format(EvlerioLiteral.GetString(EvlerioLiteralID.L_INVALID_DEVICE_NETLIST_DATA_FILE), _netlistDataFileName);
                 return false;
             }
             if (!File.Exists(_schematicFileName))
             {
-                EvlerioLogger.Log(EvlerioLoggerLevel.L_ERROR, String.Format("EvlerioDevice->SynchronizedDeviceDefaultSchematicInitialize: Default Schematic Data file \"{0}\" does not exists!", _schematicFileName));
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, String.Format("EvlerioDevice->SynchronizedDeviceDefaultSchematicInitialize: Default Schematic Data file \"{0}\" does not exists!", _schematicFileName));
                 errormsg = String.Format(EvlerioLiteral.GetString(EvlerioLiteralID.L_INVALID_DEVICE_SCHEMATIC_FILE), _schematicFileName);
                 return false;
             }
@@ -2287,7 +2287,7 @@ namespace Evlerio.EvlerioDevices
                 if (loadNetlistDataFromFile(_netlistDataFileName) == false ||
                     loadSchematicDataFromFile(_schematicFileName) == false)
                 {
-                    EvlerioLogger.Log(EvlerioLoggerLevel.L_ERROR, "EvlerioDevice->SynchronizedDeviceDefaultSchematicInitialize: Error loading in Schematic Data File or Preset Data File. Operation aborted!");
+                    EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "EvlerioDevice->SynchronizedDeviceDefaultSchematicInitialize: Error loading in Schematic Data File or Preset Data File. Operation aborted!");
                     return false;
                 }
             }
@@ -2312,13 +2312,13 @@ namespace Evlerio.EvlerioDevices
 
             if (!File.Exists(_netlistDataFileName))
             {
-                EvlerioLogger.Log(EvlerioLoggerLevel.L_ERROR, String.Format("EvlerioDevice->SynchronizedDeviceBurnInTestInitialize: Burn In Test Netlist Data file \"{0}\" does not exists!", _netlistDataFileName));
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, String.Format("EvlerioDevice->SynchronizedDeviceBurnInTestInitialize: Burn In Test Netlist Data file \"{0}\" does not exists!", _netlistDataFileName));
                 errormsg = String.Format(EvlerioLiteral.GetString(EvlerioLiteralID.L_INVALID_DEVICE_NETLIST_DATA_FILE), _netlistDataFileName);
                 return false;
             }
             if (!File.Exists(_schematicFileName))
             {
-                EvlerioLogger.Log(EvlerioLoggerLevel.L_ERROR, String.Format("EvlerioDevice->SynchronizedDeviceBurnInTestInitialize: Burn In Test Schematic Data file \"{0}\" does not exists!", _schematicFileName));
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, String.Format("EvlerioDevice->SynchronizedDeviceBurnInTestInitialize: Burn In Test Schematic Data file \"{0}\" does not exists!", _schematicFileName));
                 errormsg = String.Format(EvlerioLiteral.GetString(EvlerioLiteralID.L_INVALID_DEVICE_SCHEMATIC_FILE), _schematicFileName);
                 return false;
             }
@@ -2327,7 +2327,7 @@ namespace Evlerio.EvlerioDevices
                 if (loadNetlistDataFromFile(_netlistDataFileName) == false ||
                     loadSchematicDataFromFile(_schematicFileName) == false)
                 {
-                    EvlerioLogger.Log(EvlerioLoggerLevel.L_ERROR, "EvlerioDevice->SynchronizedDeviceBurnInTestInitialize: Error loading in Schematic Data File or Preset Data File. Operation aborted!");
+                    EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "EvlerioDevice->SynchronizedDeviceBurnInTestInitialize: Error loading in Schematic Data File or Preset Data File. Operation aborted!");
                     return false;
                 }
             }
@@ -2351,13 +2351,13 @@ namespace Evlerio.EvlerioDevices
 
             if (!File.Exists(_netlistDataFileName))
             {
-                EvlerioLogger.Log(EvlerioLoggerLevel.L_ERROR, String.Format("EvlerioDevice->SynchronizedDeviceQCTestInitialize: QC Test Netlist Data file \"{0}\" does not exists!", _netlistDataFileName));
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, String.Format("EvlerioDevice->SynchronizedDeviceQCTestInitialize: QC Test Netlist Data file \"{0}\" does not exists!", _netlistDataFileName));
                 errormsg = String.Format(EvlerioLiteral.GetString(EvlerioLiteralID.L_INVALID_DEVICE_NETLIST_DATA_FILE), _netlistDataFileName);
                 return false;
             }
             if (!File.Exists(_schematicFileName))
             {
-                EvlerioLogger.Log(EvlerioLoggerLevel.L_ERROR, String.Format("EvlerioDevice->SynchronizedDeviceQCTestInitialize: QC Test Schematic Data file \"{0}\" does not exists!", _schematicFileName));
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, String.Format("EvlerioDevice->SynchronizedDeviceQCTestInitialize: QC Test Schematic Data file \"{0}\" does not exists!", _schematicFileName));
                 errormsg = String.Format(EvlerioLiteral.GetString(EvlerioLiteralID.L_INVALID_DEVICE_SCHEMATIC_FILE), _schematicFileName);
                 return false;
             }
@@ -2367,7 +2367,7 @@ namespace Evlerio.EvlerioDevices
                 if (loadNetlistDataFromFile(_netlistDataFileName) == false ||
                     loadSchematicDataFromFile(_schematicFileName) == false)
                 {
-                    EvlerioLogger.Log(EvlerioLoggerLevel.L_ERROR, "EvlerioDevice->SynchronizedDeviceQCTestInitialize: Error loading in Schematic Data File or Preset Data File. Operation aborted!");
+                    EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "EvlerioDevice->SynchronizedDeviceQCTestInitialize: Error loading in Schematic Data File or Preset Data File. Operation aborted!");
                     return false;
                 }
             }
@@ -2429,25 +2429,25 @@ namespace Evlerio.EvlerioDevices
 
             if (!File.Exists(_netlistDataFileName))
             {
-                EvlerioLogger.Log(EvlerioLoggerLevel.L_ERROR, String.Format("EvlerioDevice->StartDeviceNetlistSchematicLoad: Netlist Data file \"{0}\" does not exists!", _netlistDataFileName));
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, String.Format("EvlerioDevice->StartDeviceNetlistSchematicLoad: Netlist Data file \"{0}\" does not exists!", _netlistDataFileName));
                 errormsg = String.Format(EvlerioLiteral.GetString(EvlerioLiteralID.L_INVALID_DEVICE_NETLIST_DATA_FILE), _netlistDataFileName);
                 return false;
             }
             if (!File.Exists(_schematicFileName))
             {
-                EvlerioLogger.Log(EvlerioLoggerLevel.L_ERROR, String.Format("EvlerioDevice->StartDeviceNetlistSchematicLoad: Schematic Data file \"{0}\" does not exists!", _schematicFileName));
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, String.Format("EvlerioDevice->StartDeviceNetlistSchematicLoad: Schematic Data file \"{0}\" does not exists!", _schematicFileName));
                 errormsg = String.Format(EvlerioLiteral.GetString(EvlerioLiteralID.L_INVALID_DEVICE_SCHEMATIC_FILE), _schematicFileName);
                 return false;
             }
             if (!File.Exists(_presetDataFileName))
             {
-                EvlerioLogger.Log(EvlerioLoggerLevel.L_ERROR, String.Format("EvlerioDevice->StartDeviceNetlistSchematicLoad: Preset Data file \"{0}\" does not exists!", _presetDataFileName));
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, String.Format("EvlerioDevice->StartDeviceNetlistSchematicLoad: Preset Data file \"{0}\" does not exists!", _presetDataFileName));
                 errormsg = String.Format(EvlerioLiteral.GetString(EvlerioLiteralID.L_INVALID_DEVICE_PRESET_DATA_FILE), _presetDataFileName);
                 return false;
             }
             if (!File.Exists(_3rdPartyConfigFileName))
             {
-                EvlerioLogger.Log(EvlerioLoggerLevel.L_ERROR, String.Format("EvlerioDevice->StartDeviceNetlistSchematicLoad: 3rd Party Data file \"{0}\" does not exists!", _3rdPartyConfigFileName));
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, String.Format("EvlerioDevice->StartDeviceNetlistSchematicLoad: 3rd Party Data file \"{0}\" does not exists!", _3rdPartyConfigFileName));
                 errormsg = String.Format(EvlerioLiteral.GetString(EvlerioLiteralID.L_INVALID_DEVICE_PRESET_DATA_FILE), _3rdPartyConfigFileName);
                 return false;
             }
@@ -2457,7 +2457,7 @@ namespace Evlerio.EvlerioDevices
                 if ((loadNetlistDataFromFile(_netlistDataFileName) == false) || (loadSchematicDataFromFile(_schematicFileName) == false)
                      || (loadPresetDataFromFile(_presetDataFileName) == false) || (load3rdPartyDataFromFile(_3rdPartyConfigFileName) == false))
                 {
-                    EvlerioLogger.Log(EvlerioLoggerLevel.L_ERROR, "EvlerioDevice->StartDeviceNetlistSchematicLoad: Error loading in Schematic Data File or Preset Data File. Operation aborted!");
+                    EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "EvlerioDevice->StartDeviceNetlistSchematicLoad: Error loading in Schematic Data File or Preset Data File. Operation aborted!");
                     return false;
                 }
             }
@@ -2483,7 +2483,7 @@ namespace Evlerio.EvlerioDevices
 
             if (!File.Exists(_schematicFileName))
             {
-                EvlerioLogger.Log(EvlerioLoggerLevel.L_ERROR, String.Format("EvlerioDevice->StartCheckDeviceSchematicLayout: Schematic Data file \"{0}\" does not exists!", _schematicFileName));
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, String.Format("EvlerioDevice->StartCheckDeviceSchematicLayout: Schematic Data file \"{0}\" does not exists!", _schematicFileName));
                 errormsg = String.Format(EvlerioLiteral.GetString(EvlerioLiteralID.L_INVALID_DEVICE_SCHEMATIC_FILE), _schematicFileName);
                 return false;
             }
@@ -2492,7 +2492,7 @@ namespace Evlerio.EvlerioDevices
             {
                 if (loadSchematicDataFromFile(_schematicFileName) == false)
                 {
-                    EvlerioLogger.Log(EvlerioLoggerLevel.L_ERROR, "EvlerioDevice->StartCheckDeviceSchematicLayout: Error loading in Schematic Data File or Preset Data File. Operation aborted!");
+                    EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "EvlerioDevice->StartCheckDeviceSchematicLayout: Error loading in Schematic Data File or Preset Data File. Operation aborted!");
                     return false;
                 }
             }
@@ -2529,7 +2529,7 @@ namespace Evlerio.EvlerioDevices
             {
                 if (_proxy == null)
                 {
-                    EvlerioLogger.Log(EvlerioLoggerLevel.L_ERROR, "EvlerioDevice->deviceCheckAndGetNetlistSchematic: Error checking netlist - Proxy is null");
+                    EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "EvlerioDevice->deviceCheckAndGetNetlistSchematic: Error checking netlist - Proxy is null");
                     return;
                 }
 
@@ -2540,11 +2540,11 @@ namespace Evlerio.EvlerioDevices
                 newSchematic = true;
                 if (loadNetlistDataFromFile(_netlistDataFileName) == false)
                 {
-                    EvlerioLogger.Log(EvlerioLoggerLevel.L_WARNING, "EvlerioDevice->deviceCheckAndGetNetlistSchematic: Error loading in Schematic Data File. Assume netlist data not available");
+                    EvlerioLogger.Log(EvlerioLogger.LOG_WARNING, "EvlerioDevice->deviceCheckAndGetNetlistSchematic: Error loading in Schematic Data File. Assume netlist data not available");
                 }
                 if (loadSchematicDataFromFile(_schematicFileName) == false)
                 {
-                    EvlerioLogger.Log(EvlerioLoggerLevel.L_WARNING, "EvlerioDevice->deviceCheckAndGetNetlistSchematic: Error loading in Schematic layout File. Assume layout data not available");
+                    EvlerioLogger.Log(EvlerioLogger.LOG_WARNING, "EvlerioDevice->deviceCheckAndGetNetlistSchematic: Error loading in Schematic layout File. Assume layout data not available");
                 }
 
                 // If GUI, we need both netlist & schematic layout
@@ -2556,7 +2556,7 @@ namespace Evlerio.EvlerioDevices
                             ref _netlistModType, ref _netlistDefaultValue, ref _netlistModuleName, ref _netlistNetworkConf,
                             ref _schematicHash, ref _schematicData, ref _schematicSize, ref errorMsg) == false)
                     {
-                        EvlerioLogger.Log(EvlerioLoggerLevel.L_ERROR, "EvlerioDevice->deviceCheckAndGetNetlistSchematic: Error checking netlist and schematic");
+                        EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "EvlerioDevice->deviceCheckAndGetNetlistSchematic: Error checking netlist and schematic");
                         _deviceSyncSchematicInProgress = false;
                         return;
                     }
@@ -2574,7 +2574,7 @@ namespace Evlerio.EvlerioDevices
                             ref _netlistModNumber, ref _netlistChannelNumber, ref _netlistAuxNumber, ref _netlistParamNumber,
                             ref _netlistModType, ref _netlistDefaultValue, ref _netlistModuleName, ref _netlistNetworkConf, ref errorMsg) == false)
                     {
-                        EvlerioLogger.Log(EvlerioLoggerLevel.L_ERROR, "EvlerioDevice->deviceCheckAndGetNetlistSchematic: Error checking netlist");
+                        EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "EvlerioDevice->deviceCheckAndGetNetlistSchematic: Error checking netlist");
                         _deviceSyncSchematicInProgress = false;
                         return;
                     }
@@ -2620,7 +2620,7 @@ namespace Evlerio.EvlerioDevices
                     }
                     catch (Exception)
                     {
-                        EvlerioLogger.Log(EvlerioLoggerLevel.L_ERROR, "EvlerioDevice->deviceCheckAndGetNetlistSchematic: Cannot write netlist data to file");
+                        EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "EvlerioDevice->deviceCheckAndGetNetlistSchematic: Cannot write netlist data to file");
                         _deviceSyncSchematicInProgress = false;
                         return;
                     }
@@ -2644,7 +2644,7 @@ namespace Evlerio.EvlerioDevices
                         }
                         catch (Exception)
                         {
-                            EvlerioLogger.Log(EvlerioLoggerLevel.L_ERROR, "EvlerioDevice->deviceCheckAndGetNetlistSchematic: Cannot write schematic layout data to file");
+                            EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "EvlerioDevice->deviceCheckAndGetNetlistSchematic: Cannot write schematic layout data to file");
                             _deviceSyncSchematicInProgress = false;
                             return;
                         }
@@ -2675,7 +2675,7 @@ namespace Evlerio.EvlerioDevices
                 Byte[] currentValueBuffer = new byte[20992];
                 if (_proxy == null || _proxy.SynchronizedCurrentValueRead(ref currentValueBufferSize, ref currentValueBuffer, ref errorMsg) == false)
                 {
-                    EvlerioLogger.Log(EvlerioLoggerLevel.L_ERROR, "EvlerioDevice->deviceCheckAndGetNetlistSchematic: Error getting current value");
+                    EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "EvlerioDevice->deviceCheckAndGetNetlistSchematic: Error getting current value");
                     _deviceSyncSchematicInProgress = false;
                     return;
                 }
@@ -2715,7 +2715,7 @@ namespace Evlerio.EvlerioDevices
                 || currentValueData == null
                 )
             {
-                EvlerioLogger.Log(EvlerioLoggerLevel.L_ERROR, "EvlerioDevice->applyDeviceCurrentValue: Null array list cannot apply current value");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "EvlerioDevice->applyDeviceCurrentValue: Null array list cannot apply current value");
                 return;
             }
             try
@@ -2761,7 +2761,7 @@ namespace Evlerio.EvlerioDevices
 
                         if (modName != null)
                         {
-                            DSPModulesDefinition moduleDef = (DSPModulesDefinition)ComponentLibraryManager.GetComponentDefinition(LibraryType.CT_DSP, modName);
+                            DSPModulesDefinition moduleDef = (DSPModulesDefinition)ComponentLibraryManager.GetComponentDefinition(LibraryType.DSP_COMPONENT, modName);
                             if (moduleDef != null)
                             {
                                 defID = moduleDef.GetDefinitionID();
@@ -2769,7 +2769,7 @@ namespace Evlerio.EvlerioDevices
                             else
                             {
                                 defID = 0;
-                                EvlerioLogger.Log(EvlerioLoggerLevel.L_ERROR, String.Format("EvlerioDevice->applyDeviceCurrentValue: Invalid DSP Component {0}", modName));
+                                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, String.Format("EvlerioDevice->applyDeviceCurrentValue: Invalid DSP Component {0}", modName));
                                 continue;
                             }
 
@@ -2807,18 +2807,18 @@ namespace Evlerio.EvlerioDevices
                         }
                         else
                         {
-                            EvlerioLogger.Log(EvlerioLoggerLevel.L_ERROR, String.Format("EvlerioDevice->applyDeviceCurrentValue: Cannot locate module object name for Perm ID {0}. Skipping the data.", modID));
+                            EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, String.Format("EvlerioDevice->applyDeviceCurrentValue: Cannot locate module object name for Perm ID {0}. Skipping the data.", modID));
                         }
                     }
                     else
                     {
-                        EvlerioLogger.Log(EvlerioLoggerLevel.L_ERROR, String.Format("EvlerioDevice->applyDeviceCurrentValue: Module Perm ID \"{0}\" beyond max. Skipping the data.", modID));
+                        EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, String.Format("EvlerioDevice->applyDeviceCurrentValue: Module Perm ID \"{0}\" beyond max. Skipping the data.", modID));
                     }
                 }
             }
             catch (Exception ex)
             {
-                EvlerioLogger.Log(EvlerioLoggerLevel.L_ERROR, String.Format("EvlerioDevice->applyDeviceCurrentValue: Error appling device data : {0}", ex.Message));
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, String.Format("EvlerioDevice->applyDeviceCurrentValue: Error appling device data : {0}", ex.Message));
             }
         }
 
@@ -2829,13 +2829,13 @@ namespace Evlerio.EvlerioDevices
 
             if (_proxy == null)
             {
-                EvlerioLogger.Log(EvlerioLoggerLevel.L_ERROR, "EvlerioDevice->deviceClearAllUserData: Error deleting all user data - Proxy is null");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "EvlerioDevice->deviceClearAllUserData: Error deleting all user data - Proxy is null");
                 return;
             }
 
            if (_proxy.SynchronizedDeviceClearAllUserData(ref errorMsg) == false)
             {
-                EvlerioLogger.Log(EvlerioLoggerLevel.L_ERROR, "EvlerioDevice->deviceClearAllUserData: Error deleting all user data");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "EvlerioDevice->deviceClearAllUserData: Error deleting all user data");
                 return;
             }
 
@@ -2864,13 +2864,13 @@ namespace Evlerio.EvlerioDevices
 
             if (_proxy == null)
             {
-                EvlerioLogger.Log(EvlerioLoggerLevel.L_ERROR, "EvlerioDevice->deviceEthernetInfoLoad: Error setting Ethernet info - Proxy is null");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "EvlerioDevice->deviceEthernetInfoLoad: Error setting Ethernet info - Proxy is null");
                 return;
             }
 
             if (_proxy.SynchronizedDeviceEthernetInfoLoad(_newDevice, ref errorMsg) == false)
             {
-                EvlerioLogger.Log(EvlerioLoggerLevel.L_ERROR, "EvlerioDevice->deviceEthernetInfoLoad: Error setting Ethernet info");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "EvlerioDevice->deviceEthernetInfoLoad: Error setting Ethernet info");
                 return;
             }
         }
@@ -2881,13 +2881,13 @@ namespace Evlerio.EvlerioDevices
 
             if (_proxy == null)
             {
-                EvlerioLogger.Log(EvlerioLoggerLevel.L_ERROR, "EvlerioDevice->devicePasswordLoad: Error setting Ethernet info - Proxy is null");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "EvlerioDevice->devicePasswordLoad: Error setting Ethernet info - Proxy is null");
                 return;
             }
 
             if (_proxy.SynchronizedDevicePasswordLoad(_newPassword, ref errorMsg) == false)
             {
-                EvlerioLogger.Log(EvlerioLoggerLevel.L_ERROR, "EvlerioDevice->devicePasswordLoad: Error setting Ethernet info");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "EvlerioDevice->devicePasswordLoad: Error setting Ethernet info");
                 return;
             }
         }
@@ -2902,7 +2902,7 @@ namespace Evlerio.EvlerioDevices
                 {
                     if (_proxy.SynchronizedDeviceNameLoad(_targetDeviceName, ref errorMsg) == false)
                     {
-                        EvlerioLogger.Log(EvlerioLoggerLevel.L_ERROR, "EvlerioDevice->deviceNameLoad: Error loading device name");
+                        EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "EvlerioDevice->deviceNameLoad: Error loading device name");
                         _proxy.ForceDeviceOffline();
                         return;
                     }
@@ -2928,7 +2928,7 @@ namespace Evlerio.EvlerioDevices
             {
                 if (_proxy.SynchronizedSyncRTC(ref errorMsg) == false)
                 {
-                    EvlerioLogger.Log(EvlerioLoggerLevel.L_ERROR, "EvlerioDevice->deviceSyncRTC: Error sync device clock");
+                    EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "EvlerioDevice->deviceSyncRTC: Error sync device clock");
                     return;
                 }
                 this.deviceCheckRTC();
@@ -2993,7 +2993,7 @@ namespace Evlerio.EvlerioDevices
             {
                 if (_proxy.SynchronizedDeviceDNSLoad(_deviceDNSIP, ref errorMsg) == false)
                 {
-                    EvlerioLogger.Log(EvlerioLoggerLevel.L_ERROR, "EvlerioDevice->deviceDNSSetup: Error setting DSN server IP");
+                    EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "EvlerioDevice->deviceDNSSetup: Error setting DSN server IP");
                     return;
                 }
             }
@@ -3007,7 +3007,7 @@ namespace Evlerio.EvlerioDevices
             {
                 if (_proxy.SynchronizedDeviceTimeZoneLoad(_deviceTimeZone, _deviceNTPEnable, ref errorMsg) == false)
                 {
-                    EvlerioLogger.Log(EvlerioLoggerLevel.L_ERROR, "EvlerioDevice->deviceTimeZoneSetup: Error setting Time Zone");
+                    EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "EvlerioDevice->deviceTimeZoneSetup: Error setting Time Zone");
                     return;
                 }
             }
@@ -3021,7 +3021,7 @@ namespace Evlerio.EvlerioDevices
                 if (_proxy.SynchronizedDeviceEmailLoad(_deviceEmailReceiver, _deviceEmailSender, _deviceEmailServer,
                           _deviceEmailPort, _deviceEmailLoginName, _deviceEmailPassword,  ref errorMsg) == false)
                 {
-                    EvlerioLogger.Log(EvlerioLoggerLevel.L_ERROR, "EvlerioDevice->deviceEmailSetup: Error setting Email service");
+                    EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "EvlerioDevice->deviceEmailSetup: Error setting Email service");
                     return;
                 }
             }
@@ -3046,7 +3046,7 @@ namespace Evlerio.EvlerioDevices
                             _3rdPartyConfigData, _3rdPartyConfigSize, 
                             ref errorRequiringModelReload, ref errorMsg) == false)
                     {
-                        EvlerioLogger.Log(EvlerioLoggerLevel.L_ERROR, "EvlerioDevice->deviceDefaultNetlistSchematicInitialize: Netlist load error");
+                        EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "EvlerioDevice->deviceDefaultNetlistSchematicInitialize: Netlist load error");
                         _proxy.ForceDeviceOffline();
                         return;
                     }
@@ -3054,7 +3054,7 @@ namespace Evlerio.EvlerioDevices
                     // Send "initialize device" command to identify skip the initial behavior
                     if (_proxy.SynchronizedInitializedDevice(ref errorMsg) == false)
                     {
-                        EvlerioLogger.Log(EvlerioLoggerLevel.L_ERROR, "EvlerioDevice->deviceDefaultNetlistSchematicInitialize: Device Initialize error");
+                        EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "EvlerioDevice->deviceDefaultNetlistSchematicInitialize: Device Initialize error");
                         _proxy.ForceDeviceOffline();
                         return;
                     }
@@ -3063,11 +3063,11 @@ namespace Evlerio.EvlerioDevices
                     {
                         if (_proxy.SynchronizedDeviceSetConsoleApp(ref errorMsg, (byte) 0) == false)
                         {
-                            EvlerioLogger.Log(EvlerioLoggerLevel.L_ERROR, "EvlerioDevice->deviceDefaultNetlistSchematicInitialize: Device set console application error");
+                            EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "EvlerioDevice->deviceDefaultNetlistSchematicInitialize: Device set console application error");
                         }
                         if (_proxy.SynchronizedDeviceNetlistRun(ref errorMsg) == false)
                         {
-                            EvlerioLogger.Log(EvlerioLoggerLevel.L_ERROR, "EvlerioDevice->deviceDefaultNetlistSchematicInitialize: Netlist Run error");
+                            EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "EvlerioDevice->deviceDefaultNetlistSchematicInitialize: Netlist Run error");
                             _proxy.ForceDeviceOffline();
                             return;
                         }
@@ -3080,7 +3080,7 @@ namespace Evlerio.EvlerioDevices
                         Byte[] currentValueBuffer = new byte[20992];
                         if (_proxy.SynchronizedCurrentValueRead(ref currentValueBufferSize, ref currentValueBuffer, ref errorMsg) == false)
                         {
-                           EvlerioLogger.Log(EvlerioLoggerLevel.L_ERROR, "EvlerioDevice->deviceDefaultNetlistSchematicInitialize: Error getting current value");
+                           EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "EvlerioDevice->deviceDefaultNetlistSchematicInitialize: Error getting current value");
                             _proxy.ForceDeviceOffline();
                             return ;
                         }
@@ -3109,14 +3109,14 @@ namespace Evlerio.EvlerioDevices
             String errorMsg = null;
             Boolean errorRequiringModelReload = false;
 
-            EvlerioLogger.Log(EvlerioLoggerLevel.L_ERROR, String.Format("EvlerioDevice->deviceNetlistSchematicLoad: Loading Netlist & Schematic for Device \"{0}\"", _deviceName));
+            EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, String.Format("EvlerioDevice->deviceNetlistSchematicLoad: Loading Netlist & Schematic for Device \"{0}\"", _deviceName));
 
             lock (_dataLoadingLock)
             {
                 if (_proxy != null)
                 {
                     _deviceReady = false;
-                    EvlerioLogger.Log(EvlerioLoggerLevel.L_ERROR, String.Format("EvlerioDevice->deviceNetlistSchematicLoad: Start to load Netlist and Schematic for Device \"{0}\"", _deviceName));
+                    EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, String.Format("EvlerioDevice->deviceNetlistSchematicLoad: Start to load Netlist and Schematic for Device \"{0}\"", _deviceName));
                     // Load netlist first
                     if (_proxy.SynchronizedDeviceNetlistSchematicLoad(_targetDeviceName, _forceReload,
                             _netlistHash, _netlistSize,
@@ -3127,7 +3127,7 @@ namespace Evlerio.EvlerioDevices
                             _3rdPartyConfigData, _3rdPartyConfigSize,
                             ref errorRequiringModelReload, ref errorMsg) == false)
                     {
-                        EvlerioLogger.Log(EvlerioLoggerLevel.L_ERROR, "EvlerioDevice->deviceNetlistSchematicLoad: Netlist load error");
+                        EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "EvlerioDevice->deviceNetlistSchematicLoad: Netlist load error");
                         _proxy.ForceDeviceOffline();
                         return;
                     }
@@ -3135,21 +3135,21 @@ namespace Evlerio.EvlerioDevices
 					// Load Preset Files:_presetEnables, _presetNames, _presetHashs
                     if (_proxy.SynchronizedDevicePresetLoad(_presetEnables, _presetNames, _presetHashs, _presetData, ref errorMsg) == false)
                     {
-                        EvlerioLogger.Log(EvlerioLoggerLevel.L_ERROR, "EvlerioDevice->deviceNetlistSchematicLoad: Preset Load error");
+                        EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "EvlerioDevice->deviceNetlistSchematicLoad: Preset Load error");
                         _proxy.ForceDeviceOffline();
                         return;
                     }
 
-                    EvlerioLogger.Log(EvlerioLoggerLevel.L_ERROR, String.Format("EvlerioDevice->deviceNetlistSchematicLoad: Start to Netlist RUN for Device \"{0}\"", _deviceName));
+                    EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, String.Format("EvlerioDevice->deviceNetlistSchematicLoad: Start to Netlist RUN for Device \"{0}\"", _deviceName));
                     if (errorRequiringModelReload)
                     {
                         if (_proxy.SynchronizedDeviceSetConsoleApp(ref errorMsg, (byte) 0) == false)
                         {
-                            EvlerioLogger.Log(EvlerioLoggerLevel.L_ERROR, "EvlerioDevice->deviceNetlistSchematicLoad: Device set console application error");
+                            EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "EvlerioDevice->deviceNetlistSchematicLoad: Device set console application error");
                         }
                         if (_proxy.SynchronizedDeviceNetlistRun(ref errorMsg) == false)
                         {
-                            EvlerioLogger.Log(EvlerioLoggerLevel.L_ERROR, "EvlerioDevice->deviceNetlistSchematicLoad: Netlist Run error");
+                            EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "EvlerioDevice->deviceNetlistSchematicLoad: Netlist Run error");
                             _proxy.ForceDeviceOffline();
                             return;
                         }
@@ -3162,7 +3162,7 @@ namespace Evlerio.EvlerioDevices
                         Byte[] currentValueBuffer = new byte[20992];
                         if (_proxy.SynchronizedCurrentValueRead(ref currentValueBufferSize, ref currentValueBuffer, ref errorMsg) == false)
                         {
-                            EvlerioLogger.Log(EvlerioLoggerLevel.L_ERROR, "EvlerioDevice->deviceNetlistSchematicLoad: Error getting current value");
+                            EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "EvlerioDevice->deviceNetlistSchematicLoad: Error getting current value");
                             _proxy.ForceDeviceOffline();
                             return;
                         }
@@ -3190,7 +3190,7 @@ namespace Evlerio.EvlerioDevices
         {
             String errorMsg = null;
 
-            EvlerioLogger.Log(EvlerioLoggerLevel.L_ERROR, String.Format("EvlerioDevice->deviceMiniPanelLoad: Loading Mini Panel for Device \"{0}\"", _deviceName));
+            EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, String.Format("EvlerioDevice->deviceMiniPanelLoad: Loading Mini Panel for Device \"{0}\"", _deviceName));
 
             lock (_dataLoadingLock)
             {
@@ -3202,7 +3202,7 @@ namespace Evlerio.EvlerioDevices
                     if (_proxy.SynchronizedDeviceMiniPanelLoad(_targetDeviceName, _miniPanelHash, _miniPanelSize, _miniPanelData, 
                        _miniPanelXMLHash, _miniPanelXMLData, _miniPanelXMLSize, ref errorMsg) == false)
                     {
-                        EvlerioLogger.Log(EvlerioLoggerLevel.L_ERROR, "EvlerioDevice->deviceMiniPanelLoad: Mini Panel load error");
+                        EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "EvlerioDevice->deviceMiniPanelLoad: Mini Panel load error");
                         _proxy.ForceDeviceOffline();
                         return;
                     }
@@ -3237,13 +3237,13 @@ namespace Evlerio.EvlerioDevices
             _miniPanelXMLFileName = EvlerioSystemSettings._user_system_directory + this.GetDeviceID() + "MiniPanel.xml";
             if (!File.Exists(_miniPanelFileName))
             {
-                EvlerioLogger.Log(EvlerioLoggerLevel.L_ERROR, String.Format("EvlerioDevice->StartDeviceMiniPanelLoad: Mini Panel Data file \"{0}\" does not exists!", _miniPanelFileName));
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, String.Format("EvlerioDevice->StartDeviceMiniPanelLoad: Mini Panel Data file \"{0}\" does not exists!", _miniPanelFileName));
                 errormsg = String.Format(EvlerioLiteral.GetString(EvlerioLiteralID.L_INVALID_DEVICE_MINI_PANEL_DATA_FILE), _miniPanelFileName);
                 return false;
             }
             if (!File.Exists(_miniPanelXMLFileName))
             {
-                EvlerioLogger.Log(EvlerioLoggerLevel.L_ERROR, String.Format("EvlerioDevice->StartDeviceMiniPanelLoad: Mini Panel XML file \"{0}\" does not exists!", _miniPanelXMLFileName));
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, String.Format("EvlerioDevice->StartDeviceMiniPanelLoad: Mini Panel XML file \"{0}\" does not exists!", _miniPanelXMLFileName));
                 errormsg = String.Format(EvlerioLiteral.GetString(EvlerioLiteralID.L_INVALID_DEVICE_MINI_PANEL_XML_FILE), _miniPanelXMLFileName);
                 return false;
             }
@@ -3263,7 +3263,7 @@ namespace Evlerio.EvlerioDevices
                 }
                 catch (Exception)
                 {
-                    EvlerioLogger.Log(EvlerioLoggerLevel.L_ERROR, "EvlerioDevice->StartDeviceMiniPanelLoad: Error loading in Mini Panel Data");
+                    EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "EvlerioDevice->StartDeviceMiniPanelLoad: Error loading in Mini Panel Data");
                     errormsg = String.Format(EvlerioLiteral.GetString(EvlerioLiteralID.L_RELOAD_DEVICE_MINI_PANEL_DATA_FILE));
                     return false;
                 }
@@ -3279,7 +3279,7 @@ namespace Evlerio.EvlerioDevices
                 }
                 catch (Exception)
                 {
-                    EvlerioLogger.Log(EvlerioLoggerLevel.L_ERROR, "EvlerioDevice->StartDeviceMiniPanelLoad: Error loading in Mini Panel Data");
+                    EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "EvlerioDevice->StartDeviceMiniPanelLoad: Error loading in Mini Panel Data");
                     errormsg = String.Format(EvlerioLiteral.GetString(EvlerioLiteralID.L_RELOAD_DEVICE_MINI_PANEL_XML_DATA_FILE));
                     return false;
                 }
@@ -3300,7 +3300,7 @@ namespace Evlerio.EvlerioDevices
         {
             String errorMsg = null;
 
-            EvlerioLogger.Log(EvlerioLoggerLevel.L_ERROR, String.Format("EvlerioDevice->deviceNeuPanelLoad: Loading Panel for Device \"{0}\"", _deviceName));
+            EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, String.Format("EvlerioDevice->deviceNeuPanelLoad: Loading Panel for Device \"{0}\"", _deviceName));
 
             lock (_dataLoadingLock)
             {
@@ -3312,7 +3312,7 @@ namespace Evlerio.EvlerioDevices
                     if (_proxy.SynchronizedDeviceNeuPanelLoad(_targetDeviceName, _neuPanelFileName, _neuPanelImageNames,
                                  _neuPanelXMLHash, _neuPanelXMLData, _neuPanelXMLSize, ref errorMsg) == false)
                     {
-                        EvlerioLogger.Log(EvlerioLoggerLevel.L_ERROR, "EvlerioDevice->deviceNeuPanelLoad: NeuPanel load error");
+                        EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "EvlerioDevice->deviceNeuPanelLoad: NeuPanel load error");
                         _proxy.ForceDeviceOffline();
                         return;
                     }
@@ -3350,7 +3350,7 @@ namespace Evlerio.EvlerioDevices
             _neuPanelXMLFileName = EvlerioSystemSettings._user_system_directory + this.GetDeviceID() + xmlFileName;
             if (!File.Exists(_neuPanelXMLFileName))
             {
-                EvlerioLogger.Log(EvlerioLoggerLevel.L_ERROR, String.Format("EvlerioDevice->StartDeviceNeuPanelLoad: NeuPanel XML file \"{0}\" does not exists!", _neuPanelXMLFileName));
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, String.Format("EvlerioDevice->StartDeviceNeuPanelLoad: NeuPanel XML file \"{0}\" does not exists!", _neuPanelXMLFileName));
                 errormsg = String.Format(EvlerioLiteral.GetString(EvlerioLiteralID.L_INVALID_DEVICE_NEUPANEL_XML_FILE), _neuPanelXMLFileName);
                 return false;
             }
@@ -3369,7 +3369,7 @@ namespace Evlerio.EvlerioDevices
                 }
                 catch (Exception)
                 {
-                    EvlerioLogger.Log(EvlerioLoggerLevel.L_ERROR, "EvlerioDevice->StartDeviceNeuPanelLoad: Error loading in NeuPanel Data");
+                    EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "EvlerioDevice->StartDeviceNeuPanelLoad: Error loading in NeuPanel Data");
                     errormsg = String.Format(EvlerioLiteral.GetString(EvlerioLiteralID.L_RELOAD_DEVICE_NEUPANEL_XML_DATA_FILE));
                     return false;
                 }
@@ -3388,7 +3388,7 @@ namespace Evlerio.EvlerioDevices
         {
             String errorMsg = null;
 
-            EvlerioLogger.Log(EvlerioLoggerLevel.L_ERROR, String.Format("EvlerioDevice->deviceNeuPanelTouchFirmwareLoad: Loading Panel Touch firmware for Device \"{0}\"", _deviceName));
+            EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, String.Format("EvlerioDevice->deviceNeuPanelTouchFirmwareLoad: Loading Panel Touch firmware for Device \"{0}\"", _deviceName));
 
             lock (_dataLoadingLock)
             {
@@ -3399,7 +3399,7 @@ namespace Evlerio.EvlerioDevices
                     // Load NeuPanel Touch firmware data file
                     if (_proxy.SynchronizedDeviceNeuPanelTouchFirmwareLoad(_newPanelTouchFirmwareFilename, _firmwareData, _firmwareSize,  ref errorMsg) == false)
                     {
-                        EvlerioLogger.Log(EvlerioLoggerLevel.L_ERROR, "EvlerioDevice->deviceNeuPanelTouchFirmwareLoad: NeuPanel Touch Firmware load error");
+                        EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "EvlerioDevice->deviceNeuPanelTouchFirmwareLoad: NeuPanel Touch Firmware load error");
                         _proxy.ForceDeviceOffline();
                         return;
                     }
@@ -3442,7 +3442,7 @@ namespace Evlerio.EvlerioDevices
 
                     if (_proxy.SynchronizedDeviceFirmwareUpgrade(_firmwareData, _firmwareLoadType, ref errorMsg) == false)
                     {
-                        EvlerioLogger.Log(EvlerioLoggerLevel.L_ERROR, "EvlerioDevice->deviceFirmwareUpgrade: Firmware Upgrade error");
+                        EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "EvlerioDevice->deviceFirmwareUpgrade: Firmware Upgrade error");
                         _proxy.ForceDeviceOffline();
                         return;
                     }
@@ -3460,7 +3460,7 @@ namespace Evlerio.EvlerioDevices
                 {
                     if (_proxy.SynchronizedDeviceZipFirmwareUpgrade(_firmwareData, _firmwareLoadType, ref errorMsg) == false)
                     {
-                        EvlerioLogger.Log(EvlerioLoggerLevel.L_ERROR, "EvlerioDevice->deviceZipFirmwareUpgrade: Firmware Upgrade error");
+                        EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "EvlerioDevice->deviceZipFirmwareUpgrade: Firmware Upgrade error");
                         _proxy.ForceDeviceOffline();
                         return;
                     }
@@ -3476,7 +3476,7 @@ namespace Evlerio.EvlerioDevices
 
             if (firmwareData == null || firmwareData.Length <= 0)
             {
-                EvlerioLogger.Log(EvlerioLoggerLevel.L_ERROR, "EvlerioDevice->StartDeviceFirmwareUpload: Firmware Upgrade data bufffer empty");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "EvlerioDevice->StartDeviceFirmwareUpload: Firmware Upgrade data bufffer empty");
                 errormsg = EvlerioLiteral.GetString(EvlerioLiteralID.L_DEVICE_FW_DATA_BUFFER_EMPTY);
                 return false;
             }
@@ -3514,7 +3514,7 @@ namespace Evlerio.EvlerioDevices
 
             if (firmwareData == null || firmwareData.Length <= 0)
             {
-                EvlerioLogger.Log(EvlerioLoggerLevel.L_ERROR, "EvlerioDevice->StartDeviceZipFirmwareUpload: Firmware Upgrade data bufffer empty");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "EvlerioDevice->StartDeviceZipFirmwareUpload: Firmware Upgrade data bufffer empty");
                 errormsg = EvlerioLiteral.GetString(EvlerioLiteralID.L_DEVICE_FW_DATA_BUFFER_EMPTY);
                 return false;
             }
@@ -3550,7 +3550,7 @@ namespace Evlerio.EvlerioDevices
         {
             if (firmwareData == null || firmwareData.Length <= 0)
             {
-                EvlerioLogger.Log(EvlerioLoggerLevel.L_ERROR, "EvlerioDevice->StartDeviceUSBFirmwareUpload: Firmware Upgrade data bufffer empty");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "EvlerioDevice->StartDeviceUSBFirmwareUpload: Firmware Upgrade data bufffer empty");
                 errormsg = EvlerioLiteral.GetString(EvlerioLiteralID.L_DEVICE_FW_DATA_BUFFER_EMPTY);
                 return false;
             }
@@ -3559,7 +3559,7 @@ namespace Evlerio.EvlerioDevices
             {
                 if (_proxy.SynchronizedDeviceUSBFirmwareUpgrade(firmwareData, firmwareSize, GetDeviceModelBaseName(), port, ref errormsg) == false)
                 {
-                    EvlerioLogger.Log(EvlerioLoggerLevel.L_ERROR, "EvlerioDevice->StartDeviceUSBFirmwareUpload: Firmware Upgrade error");
+                    EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "EvlerioDevice->StartDeviceUSBFirmwareUpload: Firmware Upgrade error");
                     return false;
                 }
             }
@@ -3626,7 +3626,7 @@ namespace Evlerio.EvlerioDevices
             {
                 if (_proxy.SynchronizedDeviceFlash(1, ref errorMsg) == false)
                 {
-                    EvlerioLogger.Log(EvlerioLoggerLevel.L_ERROR, "EvlerioDevice->deviceSetFlashOn: Error turn on Device Flash");
+                    EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "EvlerioDevice->deviceSetFlashOn: Error turn on Device Flash");
                     return;
                 }
             }
@@ -3639,7 +3639,7 @@ namespace Evlerio.EvlerioDevices
             {
                 if (_proxy.SynchronizedDeviceFlash(0, ref errorMsg) == false)
                 {
-                    EvlerioLogger.Log(EvlerioLoggerLevel.L_ERROR, "EvlerioDevice->deviceSetFlashOff: Error turn off Device Flash");
+                    EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "EvlerioDevice->deviceSetFlashOff: Error turn off Device Flash");
                     return;
                 }
             }
@@ -3677,7 +3677,7 @@ namespace Evlerio.EvlerioDevices
             {
                 if (_proxy.SynchronizedDeviceMute(1, ref errorMsg) == false)
                 {
-                    EvlerioLogger.Log(EvlerioLoggerLevel.L_ERROR, "EvlerioDevice->deviceSetMuteOn: Error turn on Device Mute");
+                    EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "EvlerioDevice->deviceSetMuteOn: Error turn on Device Mute");
                     return;
                 }
             }
@@ -3690,7 +3690,7 @@ namespace Evlerio.EvlerioDevices
             {
                 if (_proxy.SynchronizedDeviceMute(0, ref errorMsg) == false)
                 {
-                    EvlerioLogger.Log(EvlerioLoggerLevel.L_ERROR, "EvlerioDevice->deviceSetMuteOff: Error turn off Device Mute");
+                    EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "EvlerioDevice->deviceSetMuteOff: Error turn off Device Mute");
                     return;
                 }
             }
@@ -3729,7 +3729,7 @@ namespace Evlerio.EvlerioDevices
             {
                 if (_proxy.SynchronizedDeviceTCPTest(ref errorMsg) == false)
                 {
-                    EvlerioLogger.Log(EvlerioLoggerLevel.L_ERROR, "EvlerioDevice->deviceTCPTest: Error Sending TCP test");
+                    EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "EvlerioDevice->deviceTCPTest: Error Sending TCP test");
                     return;
                 }
             }
@@ -3743,7 +3743,7 @@ namespace Evlerio.EvlerioDevices
             {
                 if (_proxy.SynchronizedDeviceUDPTest(ref errorMsg) == false)
                 {
-                    EvlerioLogger.Log(EvlerioLoggerLevel.L_ERROR, "EvlerioDevice->deviceUDPTest: Error Sending UDP test");
+                    EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "EvlerioDevice->deviceUDPTest: Error Sending UDP test");
                     return;
                 }
             }
@@ -3799,7 +3799,7 @@ namespace Evlerio.EvlerioDevices
             {
                 if (_proxy.SynchronizedDeviceNameLoad(_deviceName, ref errorMsg) == false)
                 {
-                    EvlerioLogger.Log(EvlerioLoggerLevel.L_ERROR, String.Format("EvlerioDevice->deviceFileListLoad: Error loading device name : {0}", errorMsg));
+                    EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, String.Format("EvlerioDevice->deviceFileListLoad: Error loading device name : {0}", errorMsg));
                 }
             }
             
@@ -3844,13 +3844,13 @@ namespace Evlerio.EvlerioDevices
                     {
                         if (_proxy.SynchronizedDeviceFileLoad(_remoteFileNames[i], hashCode, fileSize, filedata, false, ref errorMsg) == false)
                         {
-                            EvlerioLogger.Log(EvlerioLoggerLevel.L_ERROR, String.Format("EvlerioDevice->deviceFileListLoad: Error loading in File to Device : {0}", _remoteFileNames[i]));
+                            EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, String.Format("EvlerioDevice->deviceFileListLoad: Error loading in File to Device : {0}", _remoteFileNames[i]));
                         }
                     }
                 }
                 catch (Exception ex)
                 {
-                    EvlerioLogger.Log(EvlerioLoggerLevel.L_ERROR, String.Format("EvlerioDevice->deviceFileListLoad: Error loading in File to Device : {0}",ex.Message));
+                    EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, String.Format("EvlerioDevice->deviceFileListLoad: Error loading in File to Device : {0}",ex.Message));
                     return;
                 }
             }
@@ -3887,7 +3887,7 @@ namespace Evlerio.EvlerioDevices
                     {
                         if (_proxy.SynchronizedDeviceFileRead(_remoteFileNames[i], ref hashCode, ref fileSize, ref fileData, ref errorMsg) == false)
                         {
-                            EvlerioLogger.Log(EvlerioLoggerLevel.L_ERROR, String.Format("EvlerioDevice->deviceFileListRead: Error reading File from Device : {0}", _remoteFileNames[i]));
+                            EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, String.Format("EvlerioDevice->deviceFileListRead: Error reading File from Device : {0}", _remoteFileNames[i]));
                         }
                     }
 
@@ -3897,7 +3897,7 @@ namespace Evlerio.EvlerioDevices
                 }
                 catch (Exception ex)
                 {
-                    EvlerioLogger.Log(EvlerioLoggerLevel.L_ERROR, String.Format("EvlerioDevice->deviceFileListRead: Error reading File from Device : {0}",ex.Message));
+                    EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, String.Format("EvlerioDevice->deviceFileListRead: Error reading File from Device : {0}",ex.Message));
                     return;
                 }
             }
@@ -3934,7 +3934,7 @@ namespace Evlerio.EvlerioDevices
                     {
                         if (_proxy.SynchronizedDeviceProjectListFileRead(_remoteFileNames[i], ref hashCode, ref fileSize, ref fileData, ref errorMsg) == false)
                         {
-                            EvlerioLogger.Log(EvlerioLoggerLevel.L_ERROR, String.Format("EvlerioDevice->deviceProjectListRead: Error reading File from Device : {0}", _remoteFileNames[i]));
+                            EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, String.Format("EvlerioDevice->deviceProjectListRead: Error reading File from Device : {0}", _remoteFileNames[i]));
                         }
                     }
 
@@ -3944,7 +3944,7 @@ namespace Evlerio.EvlerioDevices
                 }
                 catch (Exception ex)
                 {
-                    EvlerioLogger.Log(EvlerioLoggerLevel.L_ERROR, String.Format("EvlerioDevice->deviceProjectListRead: Error reading File from Device : {0}", ex.Message));
+                    EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, String.Format("EvlerioDevice->deviceProjectListRead: Error reading File from Device : {0}", ex.Message));
                     return;
                 }
             }
@@ -3976,13 +3976,13 @@ namespace Evlerio.EvlerioDevices
                     {
                         if (_proxy.SynchronizedDeviceFileDelete(_remoteFileNames[i], ref errorMsg) == false)
                         {
-                            EvlerioLogger.Log(EvlerioLoggerLevel.L_ERROR, String.Format("EvlerioDevice->deviceFileListRead: Error deleting File from Device : {0}", _remoteFileNames[i]));
+                            EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, String.Format("EvlerioDevice->deviceFileListRead: Error deleting File from Device : {0}", _remoteFileNames[i]));
                         }
                     }
                 }
                 catch (Exception ex)
                 {
-                    EvlerioLogger.Log(EvlerioLoggerLevel.L_ERROR, String.Format("EvlerioDevice->deviceFileListRead: Error reading File from Device : {0}", ex.Message));
+                    EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, String.Format("EvlerioDevice->deviceFileListRead: Error reading File from Device : {0}", ex.Message));
                     return;
                 }
             }
@@ -4189,7 +4189,7 @@ namespace Evlerio.EvlerioDevices
             }
             catch (Exception)
             {
-                EvlerioLogger.Log(EvlerioLoggerLevel.L_ERROR, "EvlerioDevice->LoadSchematicDataFromFile: Error loading in Schematic Data");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "EvlerioDevice->LoadSchematicDataFromFile: Error loading in Schematic Data");
                 return false;
             }
             return true;
@@ -4238,7 +4238,7 @@ namespace Evlerio.EvlerioDevices
             }
             catch (Exception)
             {
-                EvlerioLogger.Log(EvlerioLoggerLevel.L_ERROR, String.Format("EvlerioDevice->LoadNetlistDataFromFile: Error loading in Netlist Data from file \"{0}\"", filename));
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, String.Format("EvlerioDevice->LoadNetlistDataFromFile: Error loading in Netlist Data from file \"{0}\"", filename));
                 return false;
             }
             return true;
@@ -4306,7 +4306,7 @@ namespace Evlerio.EvlerioDevices
             }
             catch (Exception)
             {
-                EvlerioLogger.Log(EvlerioLoggerLevel.L_ERROR, "EvlerioDevice->loadPresetDataFromFile: Error loading in Preset Data");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "EvlerioDevice->loadPresetDataFromFile: Error loading in Preset Data");
                 return false;
             }
             return true;
@@ -4328,7 +4328,7 @@ namespace Evlerio.EvlerioDevices
             }
             catch (Exception)
             {
-                EvlerioLogger.Log(EvlerioLoggerLevel.L_ERROR, "EvlerioDevice->load3rdPartyDataFromFile: Error loading in 3rd Party Data");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "EvlerioDevice->load3rdPartyDataFromFile: Error loading in 3rd Party Data");
                 return false;
             }
             return true;
@@ -4354,7 +4354,7 @@ namespace Evlerio.EvlerioDevices
 
             if (propertyList == null)
             {
-                EvlerioLogger.Log(EvlerioLoggerLevel.L_ERROR, "EvlerioDevice->LoadPropertyAttributes: Null property List passed");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "EvlerioDevice->LoadPropertyAttributes: Null property List passed");
                 return false;
             }
 
@@ -4364,13 +4364,13 @@ namespace Evlerio.EvlerioDevices
             propertyList.AddProperty(EvlerioPropertyType.DEVICE_VERSION, _deviceVersion, true, null, null);
             propertyList.AddProperty(EvlerioPropertyType.DEVICE_ANALOG_ID, (ushort)_deviceAnalogInfo[0], true, null, null);
             propertyList.AddProperty(EvlerioPropertyType.DEVICE_ANALOG_VERSION, (ushort)_deviceAnalogInfo[1], true, null, null);
-            propertyList.AddProperty(EvlerioPropertyType.DEVICE_PANEL_ID, (ushort)_deviceFrontPanelInfo[0], true, null, null);
-            propertyList.AddProperty(EvlerioPropertyType.DEVICE_PANEL_VERSION, (ushort)_deviceFrontPanelInfo[1], true, null, null);
+            propertyList.AddProperty(EvlerioPropertyType.DEVICE_FP_ID, (ushort)_deviceFrontPanelInfo[0], true, null, null);
+            propertyList.AddProperty(EvlerioPropertyType.DEVICE_FP_VERSION, (ushort)_deviceFrontPanelInfo[1], true, null, null);
             if (_deviceDefinition != null)
             {
-                propertyList.AddProperty(EvlerioPropertyType.DEVICE_MODEL, _deviceDefinition.GetDescription(), true, null, null);
+                propertyList.AddProperty(EvlerioPropertyType.DEVICE_TYPE, _deviceDefinition.GetDescription(), true, null, null);
             }
-            propertyList.AddProperty(EvlerioPropertyType.DEVICE_INITIALIZED, !_deviceUnInitialized, true, null, null);
+            propertyList.AddProperty(EvlerioPropertyType.DEVICE_IS_INITIALIZED, !_deviceUnInitialized, true, null, null);
             propertyList.AddProperty(EvlerioPropertyType.DEVICE_IP, EvlerioUtility.IpAddressToString(_deviceIp), true, null, null);
             propertyList.AddProperty(EvlerioPropertyType.DEVICE_MAC, EvlerioUtility.MacAddressToString(_deviceMac), true, null, null);
             propertyList.AddProperty(EvlerioPropertyType.DEVICE_GATEWAY, EvlerioUtility.IpAddressToString(_deviceGateway), true, null, null);
@@ -4406,7 +4406,7 @@ namespace Evlerio.EvlerioDevices
             {
                 statusString = "Ready";
             }
-            propertyList.AddProperty(EvlerioPropertyType.DEVICE_STATUS, statusString, true, null, null);
+            propertyList.AddProperty(EvlerioPropertyType.DEVICE_STATUS_MESSAGE, statusString, true, null, null);
 
             return true;
         }
@@ -4469,7 +4469,7 @@ namespace Evlerio.EvlerioDevices
                     updated = true;
                     break;
                 default:
-                    EvlerioLogger.Log(EvlerioLoggerLevel.L_ERROR, "EvlerioDevice->UpdatePropertyAtributes: Non-editable attribute passed in. Ignore");
+                    EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "EvlerioDevice->UpdatePropertyAtributes: Non-editable attribute passed in. Ignore");
                     return false;
             }
 

@@ -263,7 +263,7 @@ namespace Evlerio.EvlerioDevices
                 System.IO.FileStream ofs = System.IO.File.Open(temp_file_name, System.IO.FileMode.Create);
 
                 //first write header
-                EvlerioXMLFile.WriteXMLHeader(ofs, EvlerioXMLType.Device);
+                EvlerioXMLFile.WriteXMLHeader(ofs, EvlerioXMLType.SYSTEM_XML);
 
                 string addString = String.Format("  <{0}>\n", DEVICES_NODE);
                 EvlerioUtility.FileAddText(ofs, addString);

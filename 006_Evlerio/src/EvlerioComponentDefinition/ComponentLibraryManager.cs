@@ -1,9 +1,6 @@
 using System;
 using Evlerio;
-using EvlerioXmlParserUtility;
 using Evlerio.Utilities;
-using Evlerio.EvlerioConfiguration.ArrayedParams;
-using Evlerio.DeviceDefination;
 
 namespace Evlerio.EvlerioComponentDefinition
 {
@@ -232,7 +229,7 @@ namespace Evlerio.EvlerioComponentDefinition
                 default:
                     break;
             }
-            EvlerioLogger.Log(ErrorLevel.CONDITION, "ComponentLibraryManager->GetComponentDefinition: Invalid Library or library is null");
+            EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "ComponentLibraryManager->GetComponentDefinition: Invalid Library or library is null");
             return null;
         }
         /// <summary>
@@ -348,7 +345,7 @@ namespace Evlerio.EvlerioComponentDefinition
 
             // Reached when no loaded library has the id, and also when no library is loaded at
             // all. The same message is logged in both cases.
-            EvlerioLogger.Log(ErrorLevel.CONDITION, "ComponentLibraryManager->GetComponentDefinition: Invalid Library or library is null");
+            EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "ComponentLibraryManager->GetComponentDefinition: Invalid Library or library is null");
             return null;
         }
         /// <summary>
@@ -423,7 +420,7 @@ namespace Evlerio.EvlerioComponentDefinition
                     break;
             }
 
-            EvlerioLogger.Log(ErrorLevel.CONDITION, "ComponentLibraryManager->GetComponentDefinition: Invalid Library or library is null");
+            EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "ComponentLibraryManager->GetComponentDefinition: Invalid Library or library is null");
             return null;
         }
 
@@ -537,7 +534,7 @@ namespace Evlerio.EvlerioComponentDefinition
                 }
             }
 
-            EvlerioLogger.Log(ErrorLevel.CONDITION, "ComponentLibraryManager->GetComponentDefinition: Invalid Library or library is null");
+            EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "ComponentLibraryManager->GetComponentDefinition: Invalid Library or library is null");
             return null;
         }
 
@@ -613,7 +610,7 @@ namespace Evlerio.EvlerioComponentDefinition
                     break;
             }
 
-            EvlerioLogger.Log(ErrorLevel.CONDITION, "ComponentLibraryManager->ComponentIDToName: Invalid Library or library is null");
+            EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "ComponentLibraryManager->ComponentIDToName: Invalid Library or library is null");
             return null;
         }
 
@@ -689,7 +686,7 @@ namespace Evlerio.EvlerioComponentDefinition
                     break;
             }
 
-            EvlerioLogger.Log(ErrorLevel.CONDITION, "ComponentLibraryManager->ComponentIDToName: Invalid Library or library is null");
+            EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "ComponentLibraryManager->ComponentIDToName: Invalid Library or library is null");
             return null;
         }
 
@@ -765,7 +762,7 @@ namespace Evlerio.EvlerioComponentDefinition
                     break;
             }
 
-            EvlerioLogger.Log(ErrorLevel.CONDITION, "ComponentLibraryManager->ComponentNametoID: Invalid Library or library is null");
+            EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "ComponentLibraryManager->ComponentNametoID: Invalid Library or library is null");
             return 0;
         }
 

@@ -68,14 +68,14 @@ namespace Evlerio.EvlerioComponentDefinition
         /// <summary>
         /// IO pin dimension [IO GROUP][IO TYPE][INPUT/OUTPUT]
         /// </summary>
-        private uint[,,] _ioDimension = new uint[(int)IOGroupType.IO_MAX_GROUP,(int)IOPointType.IO_MAX_TYPE,(int)IOINOUT.IO_MAX_INOUT];
+        private uint[,,] _ioDimension = new uint[EvlerioIOPoint.MAX_IO_GROUP,EvlerioIOPoint.MAX_IO_TYPE,EvlerioIOPoint.MAX_IO_INOUT];
 
         /// <summary>
         /// IO pin label array 
         /// [IO GROUP 1-3][IO TYPE 1-9][INPUT/OUTPUT]
         /// [IO MAX PINS (32 for Dolby)]
         /// </summary>
-        private string[,,,] _pinLabels = new string[(int)IOGroupType.IO_MAX_GROUP,(int)IOPointType.IO_MAX_TYPE,(int)IOINOUT.IO_MAX_INOUT,MAX_IO_PINS];
+        private string[,,,] _pinLabels = new string[EvlerioIOPoint.MAX_IO_GROUP,EvlerioIOPoint.MAX_IO_TYPE,EvlerioIOPoint.MAX_IO_INOUT,MAX_IO_PINS];
 
         /// <summary>
         /// Valid IO groups that the instrument allow
@@ -138,51 +138,51 @@ namespace Evlerio.EvlerioComponentDefinition
 
 
                 // Get I/O Size
-                for(i=0; i<(int)IOGroupType.IO_MAX_GROUP; i++)
+                for(i=0; i<EvlerioIOPoint.MAX_IO_GROUP; i++)
                 {
                     // Every group and type pair is given a value, and a missing count becomes 0.
                     // The label loops below rely on these counts, so this loop must run first.
-                    for(j=0; j<(int)IOPointType.IO_MAX_TYPE; j++)
+                    for(j=0; j<EvlerioIOPoint.MAX_IO_TYPE; j++)
                     {
                         // Input
                         tagName = COMPONENT_GROUP + i + "_" + COMPONENT_TYPE
                                      + j + "_IN";
                         strValue = ioPinXml.GetAttribute(tagName, string.Empty);
-                        _ioDimension[i,j,(int)IOINOUT.IO_INPUT] = (strValue == null || strValue == "") ? 0 : Convert.ToUInt32(strValue);
+                        _ioDimension[i,j,(int)IOINOUT.IN] = (strValue == null || strValue == "") ? 0 : Convert.ToUInt32(strValue);
 
                         // Output
                         tagName = COMPONENT_GROUP + i + "_" + COMPONENT_TYPE
                                      + j + "_OUT";
                         strValue = ioPinXml.GetAttribute(tagName, string.Empty);
-                        _ioDimension[i,j,(int)IOINOUT.IO_OUTPUT] = (strValue == null || strValue == "") ? 0 : Convert.ToUInt32(strValue);
+                        _ioDimension[i,j,(int)IOINOUT.OUT] = (strValue == null || strValue == "") ? 0 : Convert.ToUInt32(strValue);
                     }
 
                 }
 
 
                 // Get I/O Label Array (pre-defined labels)
-                for(i=0; i<(int)IOGroupType.IO_MAX_GROUP; i++)
+                for(i=0; i<EvlerioIOPoint.MAX_IO_GROUP; i++)
                 {
                     // A pin count above MAX_IO_PINS (32) makes the label write go outside the
                     // array and throw.
-                    for(j=0; j<(int)IOPointType.IO_MAX_TYPE; j++)
+                    for(j=0; j<EvlerioIOPoint.MAX_IO_TYPE; j++)
                     {
                         // Input
-                        for(l=0; l<(long)_ioDimension[i,j,(int)IOINOUT.IO_INPUT]; l++)
+                        for(l=0; l<(long)_ioDimension[i,j,(int)IOINOUT.IN]; l++)
                         {
                             tagName = COMPONENT_GROUP + i + "_" + COMPONENT_TYPE
                                          + j + "_" + COMPONENT_IN + l;
                     
-                            _pinLabels[i,j,(int)IOINOUT.IO_INPUT,l] = ioPinXml.GetAttribute(tagName, string.Empty);
+                            _pinLabels[i,j,(int)IOINOUT.IN,l] = ioPinXml.GetAttribute(tagName, string.Empty);
                         
                         }
                         // Output
-                        for(l=0; l<(long)_ioDimension[i,j,(int)IOINOUT.IO_OUTPUT]; l++)
+                        for(l=0; l<(long)_ioDimension[i,j,(int)IOINOUT.OUT]; l++)
                         {
                             tagName = COMPONENT_GROUP + i + "_" + COMPONENT_TYPE
                                          + j + "_" + COMPONENT_OUT + l;
                     
-                            _pinLabels[i,j,(int)IOINOUT.IO_OUTPUT,l] = ioPinXml.GetAttribute(tagName, string.Empty);
+                            _pinLabels[i,j,(int)IOINOUT.OUT,l] = ioPinXml.GetAttribute(tagName, string.Empty);
                         
                         }
                     }
@@ -212,19 +212,17 @@ namespace Evlerio.EvlerioComponentDefinition
         }
 
         /// <summary>
-        /// Returns null and logs an error when an index is out of range. The check compares with
-        /// "&gt;" on the MAX values and on the pin count. So a value equal to a MAX, or num equal
-        /// to the count, passes the check. At the MAX values the array access throws. When num
-        /// equals the count, the result is null or a stale label.
+        /// Returns null and logs an error when an index is out of range, that is at or above a MAX
+        /// value or, for num, at or above the pin count.
         /// </summary>
         public string GetComponentPinLabel(IOGroupType group, IOPointType type, IOINOUT inout, uint num)
         {
-            if((uint)group > (uint)IOGroupType.IO_MAX_GROUP ||
-               (uint)type  > (uint)IOPointType.IO_MAX_TYPE ||
-               (uint)inout > (uint)IOINOUT.IO_MAX_INOUT ||
-                num        > _ioDimension[(int)group,(int)type,(int)inout])
+            if((uint)group >= (uint)EvlerioIOPoint.MAX_IO_GROUP ||
+               (uint)type  >= (uint)EvlerioIOPoint.MAX_IO_TYPE ||
+               (uint)inout >= (uint)EvlerioIOPoint.MAX_IO_INOUT ||
+                num        >= _ioDimension[(int)group,(int)type,(int)inout])
             {
-                EvlerioLogger.Log(LogLevelType.LOG_ERROR_MESSAGE,"EvlerioConnectivityComponentDefinition->GetComponentPinLabel: Invalid array boundary");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR,"EvlerioConnectivityComponentDefinition->GetComponentPinLabel: Invalid array boundary");
                 return null;
             }
 
@@ -280,16 +278,15 @@ namespace Evlerio.EvlerioComponentDefinition
         }
 
         /// <summary>
-        /// Returns 0 for an out-of-range index. Because the check uses "&gt;", a value equal to a
-        /// MAX still reaches the array and throws.
+        /// Returns 0 for an out-of-range index, one at or above its MAX value.
         /// </summary>
         public uint GetComponentDimension(IOGroupType group, IOPointType type, IOINOUT inout)
         {
-            if((uint)group > (uint)IOGroupType.IO_MAX_GROUP ||
-               (uint)type  > (uint)IOPointType.IO_MAX_TYPE ||
-               (uint)inout > (uint)IOINOUT.IO_MAX_INOUT)
+            if((uint)group >= (uint)EvlerioIOPoint.MAX_IO_GROUP ||
+               (uint)type  >= (uint)EvlerioIOPoint.MAX_IO_TYPE ||
+               (uint)inout >= (uint)EvlerioIOPoint.MAX_IO_INOUT)
             {
-                EvlerioLogger.Log(LogLevelType.LOG_ERROR_MESSAGE,"EvlerioConnectivityComponentDefinition->GetComponentDimension: Invalid array boundary");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR,"EvlerioConnectivityComponentDefinition->GetComponentDimension: Invalid array boundary");
                 return 0;
             }
 

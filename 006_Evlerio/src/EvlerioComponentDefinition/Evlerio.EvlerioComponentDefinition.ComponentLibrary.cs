@@ -44,19 +44,19 @@ namespace Evlerio.EvlerioComponentDefinition
             string              absPath;    // Absolute path for the xml file to be Loaded
             string              te;         // general Exception e
             // If the Library xml file doesn't exist, stop
-             absPath = EvlerioSystemSettings._application_install_directory + "XMLs\\" + filename;
+             absPath = System.IO.Path.Combine(EvlerioSystemSettings._application_install_directory, "XMLs", filename);
             // The existence and type checks log and return before any parsing, so a wrong file
             // never reaches the reader.
             if (!System.IO.File.Exists(absPath))   
             {
-                EvlerioLogger.Log(EvlerioLogger.LevelId.Error, String.Format("EvlerioComponentLibrary->LoadLibraryXML: File not exists: {0}", absPath));
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, String.Format("EvlerioComponentLibrary->LoadLibraryXML: File not exists: {0}", absPath));
                 return false;
             }
 
             // Check if the file is the xml file for library
-			if (EvlerioXMLFile.RetrieveEvlerioXMLType(absPath) != EvlerioXMLType.FILE_LIBRARY)
+			if (EvlerioXMLFile.RetrieveEvlerioXMLType(absPath) != EvlerioXMLType.SYSTEM_XML)
             {
-                EvlerioLogger.Log(EvlerioLogger.LevelId.Error, String.Format("EvlerioComponentLibrary->LoadLibraryXML: Invalid XML file: {0}", absPath));
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, String.Format("EvlerioComponentLibrary->LoadLibraryXML: Invalid XML file: {0}", absPath));
 				return false;
             }
                         
@@ -102,7 +102,7 @@ namespace Evlerio.EvlerioComponentDefinition
                         {
                             // The first definition with an id is kept; later ones with the same id
                             // are logged and dropped.
-                            EvlerioLogger.Log(EvlerioLogger.LevelId.Error, 
+                            EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, 
                                 String.Format("EvlerioComponentLibrary->LoadLibraryXML: Duplicate definition ID {0}. Definition ignored", definitionID));
                         }
                         else
@@ -112,7 +112,7 @@ namespace Evlerio.EvlerioComponentDefinition
                     }
                     else
                     {
-                        EvlerioLogger.Log(EvlerioLogger.LevelId.Error, "EvlerioComponentLibrary->LoadLibraryXML: Failed to generate Component Definition Object");
+                        EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "EvlerioComponentLibrary->LoadLibraryXML: Failed to generate Component Definition Object");
                     }
                 }
             }
@@ -124,7 +124,7 @@ namespace Evlerio.EvlerioComponentDefinition
                 else
                     te = "Null Exception e";
 
-                EvlerioLogger.Log(EvlerioLogger.LevelId.Error, String.Format("EvlerioComponentLibrary->LoadLibraryXML: Load Error {0}",te));
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, String.Format("EvlerioComponentLibrary->LoadLibraryXML: Load Error {0}",te));
                 return false;
             }
             
@@ -277,7 +277,7 @@ namespace Evlerio.EvlerioComponentDefinition
                 return definition.GetName();
             else
             {
-                EvlerioLogger.Log(EvlerioLogger.LevelId.Error, String.Format("ZalronixComponentLibrary->ComponentIDToName: ID \"{0}\" not found", id));
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, String.Format("ZalronixComponentLibrary->ComponentIDToName: ID \"{0}\" not found", id));
                 return null;
             }
         }
@@ -289,7 +289,7 @@ namespace Evlerio.EvlerioComponentDefinition
                 return definition.GetDescription();
             else
             {
-                EvlerioLogger.Log(EvlerioLogger.LevelId.Error, String.Format("ZalronixComponentLibrary->ComponentIDToDesc: ID \"{0}\" not found", id));
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, String.Format("ZalronixComponentLibrary->ComponentIDToDesc: ID \"{0}\" not found", id));
                 return null;
             }
         }
@@ -308,7 +308,7 @@ namespace Evlerio.EvlerioComponentDefinition
                     return definition.GetDefinitionID();
                 }
             }
-            EvlerioLogger.Log(EvlerioLogger.LevelId.Error, String.Format("ZalronixComponentLibrary->ComponentNametoID: Name \"{0}\" not found", name));
+            EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, String.Format("ZalronixComponentLibrary->ComponentNametoID: Name \"{0}\" not found", name));
             return 0;
         }
     }

@@ -109,7 +109,7 @@ namespace Evlerio.ObjectID
         {
             if(dspid == null)
             {
-                EvlerioLogger.Log(LogLevelType.LOG_ERROR_MESSAGE, "EvlerioDSPModuleID->Copy: Null DSP ID");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "EvlerioDSPModuleID->Copy: Null DSP ID");
                 return;
             }
 

@@ -2,6 +2,7 @@ using System.IO;
 
 using TalveTo.Runtime;
 using Evlerio.ObjectID;
+using Evlerio.Utilities;
 
 namespace Evlerio.Messaging
 {
@@ -51,7 +52,7 @@ namespace Evlerio.Messaging
             if (!base.ReadByteArray(reader))
             {
                 // Error: could not read byte array
-                Log.Add(2, StringTable.Get(2453));
+                EvlerioLogger.Log(2, StringTable.Get(2453));
                 return false;
             }
 
@@ -59,7 +60,7 @@ namespace Evlerio.Messaging
             // it in place.
             if (_cpuConfigData == null)
             {
-                Log.Add(2, StringTable.Get(2609));
+                EvlerioLogger.Log(2, StringTable.Get(2609));
                 return false;
             }
 
@@ -91,7 +92,7 @@ namespace Evlerio.Messaging
             // Checked before the header, so a missing buffer writes nothing at all.
             if (_cpuConfigData == null)
             {
-                Log.Add(2, StringTable.Get(2609));
+                EvlerioLogger.Log(2, StringTable.Get(2609));
                 return false;
             }
 
@@ -99,7 +100,7 @@ namespace Evlerio.Messaging
             if (!base.WriteByteArray(writer))
             {
                 // Error: could not write byte array
-                Log.Add(2, StringTable.Get(2751));
+                EvlerioLogger.Log(2, StringTable.Get(2751));
                 return false;
             }
 
@@ -122,7 +123,7 @@ namespace Evlerio.Messaging
             // Null or empty input is logged and leaves the previous data unchanged.
             if (data == null || data.Length <= 0)
             {
-                Log.Add(2, StringTable.Get(2909));
+                EvlerioLogger.Log(2, StringTable.Get(2909));
                 return;
             }
 

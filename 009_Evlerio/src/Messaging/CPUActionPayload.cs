@@ -1,6 +1,6 @@
 using System;
 using System.IO;
-using Evlerio.Util;
+using Evlerio.Utilities;
 
 namespace Evlerio.Messaging
 {
@@ -20,7 +20,7 @@ namespace Evlerio.Messaging
 
         public override UInt32 CalculateMessageSize()
         {
-            return _messagePacketSize + MAX_SEND_BUFF_SIZE;
+            return base.CalculateMessageSize() + MAX_SEND_BUFF_SIZE;
         }
 
         /// <summary>
@@ -30,10 +30,10 @@ namespace Evlerio.Messaging
         {
             if (!base.ReadByteArray(reader))
             {
-                TraceManager.TraceMessage(EvlerioSourceLevels.Error, Lang.HEADER_NOT_FULLY_READ);
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, Lang.HEADER_NOT_FULLY_READ);
                 return false;
             }
-            _cpuAction = EvlerioBinaryReader.ReadByte(reader);
+            _cpuAction = reader.ReadByte();
             return true;
         }
 
@@ -41,10 +41,10 @@ namespace Evlerio.Messaging
         {
             if (!base.WriteByteArray(writer))
             {
-                TraceManager.TraceMessage(EvlerioSourceLevels.Error, Lang.HEADER_NOT_FULLY_WRITTEN);
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, Lang.HEADER_NOT_FULLY_WRITTEN);
                 return false;
             }
-            EvlerioBinaryWriter.WriteByte(writer, _cpuAction);
+            writer.Write(_cpuAction);
             return true;
         }
 

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using Evlerio.Utilities;
 
 namespace Evlerio.Messaging
 {
@@ -33,7 +34,7 @@ namespace Evlerio.Messaging
 
         public CPUDeviceCentroInfoPayload()
         {
-            _cpuCommand = (ushort)MessgeToCPUCommand.CPU_DEVICE_CENTROINFO_SETTING;
+            _cpuCommand = (ushort)CPUPayloadCommand.CPU_READ_CENTROL_INFO_REQUEST;
         }
 
         public override UInt32 CalculateMessageSize()
@@ -58,25 +59,25 @@ namespace Evlerio.Messaging
 
             if (!base.ReadByteArray(reader))
             {
-                EvlerioLogger.Log(EvlerioLogLevel.LOG_ERROR, "CPUDeviceCentroInfoPayload :: Read Error !!");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "CPUDeviceCentroInfoPayload :: Read Error !!");
                 return false;
             }
             // The read order must match the write order exactly: flag, time zone, DNS, receiver,
             // sender, server, port, login, password.
-            _ntpEnable = EvlerioSerializer.ReadByte(reader);
-            data = EvlerioSerializer.ReadCharArray(reader, X_MAX_TIME_ZONE_CHAR);
+            _ntpEnable = reader.ReadByte();
+            data = reader.ReadChars(X_MAX_TIME_ZONE_CHAR);
 
             for (i = 0; i < 4; i++)
             {
-                _dnsIPAddress[i] = EvlerioSerializer.ReadByte(reader);
+                _dnsIPAddress[i] = reader.ReadByte();
             }
 
-            receiver = EvlerioSerializer.ReadCharArray(reader, X_MAX_EMAIL_CHAR + 1);
-            sender = EvlerioSerializer.ReadCharArray(reader, X_MAX_EMAIL_CHAR + 1);
-            mailserver = EvlerioSerializer.ReadCharArray(reader, X_MAX_EMAIL_CHAR + 1);
-            port = EvlerioSerializer.ReadCharArray(reader, X_MAX_EMAIL_CHAR / 5);
-            loginName = EvlerioSerializer.ReadCharArray(reader, X_MAX_EMAIL_CHAR + 1);
-            password = EvlerioSerializer.ReadCharArray(reader, X_MAX_EMAIL_CHAR + 1);
+            receiver = reader.ReadChars(X_MAX_EMAIL_CHAR + 1);
+            sender = reader.ReadChars(X_MAX_EMAIL_CHAR + 1);
+            mailserver = reader.ReadChars(X_MAX_EMAIL_CHAR + 1);
+            port = reader.ReadChars(X_MAX_EMAIL_CHAR / 5);
+            loginName = reader.ReadChars(X_MAX_EMAIL_CHAR + 1);
+            password = reader.ReadChars(X_MAX_EMAIL_CHAR + 1);
 
             // Each field is cut at its first NUL or its first character of 0xFD or above. A field
             // with no terminator keeps its full width.
@@ -86,49 +87,49 @@ namespace Evlerio.Messaging
                 if (data[i] >= 0xFD) break;
             }
 
-            _timeZone = EvlerioConverter.CharArrayToString_s(data, 0, i);
+            _timeZone = new string(data, 0, i);
 
             for (i = 0; i < X_MAX_EMAIL_CHAR + 1; i++)
             {
                 if (receiver[i] == 0) break;
                 if (receiver[i] >= 0xFD) break;
             }
-            _emailReceiver = EvlerioConverter.CharArrayToString_s(receiver, 0, i);
+            _emailReceiver = new string(receiver, 0, i);
 
             for (i = 0; i < X_MAX_EMAIL_CHAR + 1; i++)
             {
                 if (sender[i] == 0) break;
                 if (sender[i] >= 0xFD) break;
             }
-            _emailSender = EvlerioConverter.CharArrayToString_s(sender, 0, i);
+            _emailSender = new string(sender, 0, i);
 
             for (i = 0; i < X_MAX_EMAIL_CHAR + 1; i++)
             {
                 if (mailserver[i] == 0) break;
                 if (mailserver[i] >= 0xFD) break;
             }
-            _emailServer = EvlerioConverter.CharArrayToString_s(mailserver, 0, i);
+            _emailServer = new string(mailserver, 0, i);
 
             for (i = 0; i < X_MAX_EMAIL_CHAR / 5; i++)
             {
                 if (port[i] == 0) break;
                 if (port[i] >= 0xFD) break;
             }
-            _emailPort = EvlerioConverter.CharArrayToString_s(port, 0, i);
+            _emailPort = new string(port, 0, i);
 
             for (i = 0; i < X_MAX_EMAIL_CHAR + 1; i++)
             {
                 if (loginName[i] == 0) break;
                 if (loginName[i] >= 0xFD) break;
             }
-            _emailLoginName = EvlerioConverter.CharArrayToString_s(loginName, 0, i);
+            _emailLoginName = new string(loginName, 0, i);
 
             for (i = 0; i < X_MAX_EMAIL_CHAR + 1; i++)
             {
                 if (password[i] == 0) break;
                 if (password[i] >= 0xFD) break;
             }
-            _emailPassword = EvlerioConverter.CharArrayToString_s(password, 0, i);
+            _emailPassword = new string(password, 0, i);
 
             return true;
         }
@@ -146,56 +147,56 @@ namespace Evlerio.Messaging
 
             if (!base.WriteByteArray(writer))
             {
-                EvlerioLogger.Log(EvlerioLogLevel.LOG_ERROR, "CPUMessage :: WriteByteArray :: BaseWrite failed !!");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "CPUMessage :: WriteByteArray :: BaseWrite failed !!");
                 return false;
             }
 
-            if (EvlerioConverter.StringLenght_s(_timeZone) > X_MAX_TIME_ZONE_CHAR)
+            if (_timeZone.Length > X_MAX_TIME_ZONE_CHAR)
                 size = X_MAX_TIME_ZONE_CHAR;
             else
-                size = EvlerioConverter.StringLenght_s(_timeZone);
+                size = _timeZone.Length;
 
-            EvlerioConverter.StringToCharArray_s(_timeZone, 0, data, 0, size);
+            _timeZone.CopyTo(0, data, 0, size);
 
             // Values are clipped to the field width. A value that fills all 33 slots is sent with
             // no NUL terminator.
-            size = EvlerioConverter.StringLenght_s(_emailReceiver) > X_MAX_EMAIL_CHAR + 1 ? X_MAX_EMAIL_CHAR + 1 : EvlerioConverter.StringLenght_s(_emailReceiver);
-            EvlerioConverter.StringToCharArray_s(_emailReceiver, 0, receiver, 0, size);
+            size = _emailReceiver.Length > X_MAX_EMAIL_CHAR + 1 ? X_MAX_EMAIL_CHAR + 1 : _emailReceiver.Length;
+            _emailReceiver.CopyTo(0, receiver, 0, size);
 
-            size = EvlerioConverter.StringLenght_s(_emailSender) > X_MAX_EMAIL_CHAR + 1 ? X_MAX_EMAIL_CHAR + 1 : EvlerioConverter.StringLenght_s(_emailSender);
-            EvlerioConverter.StringToCharArray_s(_emailSender, 0, sender, 0, size);
+            size = _emailSender.Length > X_MAX_EMAIL_CHAR + 1 ? X_MAX_EMAIL_CHAR + 1 : _emailSender.Length;
+            _emailSender.CopyTo(0, sender, 0, size);
 
-            size = EvlerioConverter.StringLenght_s(_emailServer) > X_MAX_EMAIL_CHAR + 1 ? X_MAX_EMAIL_CHAR + 1 : EvlerioConverter.StringLenght_s(_emailServer);
-            EvlerioConverter.StringToCharArray_s(_emailServer, 0, mailserver, 0, size);
+            size = _emailServer.Length > X_MAX_EMAIL_CHAR + 1 ? X_MAX_EMAIL_CHAR + 1 : _emailServer.Length;
+            _emailServer.CopyTo(0, mailserver, 0, size);
 
-            size = EvlerioConverter.StringLenght_s(_emailPort) > X_MAX_EMAIL_CHAR / 5 ? X_MAX_EMAIL_CHAR / 5 : EvlerioConverter.StringLenght_s(_emailPort);
-            EvlerioConverter.StringToCharArray_s(_emailPort, 0, port, 0, size);
+            size = _emailPort.Length > X_MAX_EMAIL_CHAR / 5 ? X_MAX_EMAIL_CHAR / 5 : _emailPort.Length;
+            _emailPort.CopyTo(0, port, 0, size);
 
-            size = EvlerioConverter.StringLenght_s(_emailLoginName) > X_MAX_EMAIL_CHAR + 1 ? X_MAX_EMAIL_CHAR + 1 : EvlerioConverter.StringLenght_s(_emailLoginName);
-            EvlerioConverter.StringToCharArray_s(_emailLoginName, 0, loginName, 0, size);
+            size = _emailLoginName.Length > X_MAX_EMAIL_CHAR + 1 ? X_MAX_EMAIL_CHAR + 1 : _emailLoginName.Length;
+            _emailLoginName.CopyTo(0, loginName, 0, size);
 
-            size = EvlerioConverter.StringLenght_s(_emailPassword) > X_MAX_EMAIL_CHAR + 1 ? X_MAX_EMAIL_CHAR + 1 : EvlerioConverter.StringLenght_s(_emailPassword);
-            EvlerioConverter.StringToCharArray_s(_emailPassword, 0, password, 0, size);
+            size = _emailPassword.Length > X_MAX_EMAIL_CHAR + 1 ? X_MAX_EMAIL_CHAR + 1 : _emailPassword.Length;
+            _emailPassword.CopyTo(0, password, 0, size);
 
-            EvlerioSerializer.WriteByte(writer, _ntpEnable);
-            EvlerioSerializer.WriteCharArray(writer, data);
+            writer.Write(_ntpEnable);
+            writer.Write(data);
 
             for (i = 0; i < 4; i++)
             {
-                EvlerioSerializer.WriteByte(writer, _dnsIPAddress[i]);
+                writer.Write(_dnsIPAddress[i]);
             }
 
-            EvlerioSerializer.WriteCharArray(writer, receiver);
-            EvlerioSerializer.WriteCharArray(writer, sender);
-            EvlerioSerializer.WriteCharArray(writer, mailserver);
-            EvlerioSerializer.WriteCharArray(writer, port);
-            EvlerioSerializer.WriteCharArray(writer, loginName);
-            EvlerioSerializer.WriteCharArray(writer, password);
+            writer.Write(receiver);
+            writer.Write(sender);
+            writer.Write(mailserver);
+            writer.Write(port);
+            writer.Write(loginName);
+            writer.Write(password);
 
             // Writes the 768-byte tail from _cpuDummy. The read path does not consume this tail.
             for (i = 0; i < CentroDummySize; i++)
             {
-                EvlerioSerializer.WriteByte(writer, _cpuDummy[i]);
+                writer.Write(_cpuDummy[i]);
             }
             return true;
         }
@@ -212,7 +213,7 @@ namespace Evlerio.Messaging
                 dnsIP[i] = _dnsIPAddress != null ? _dnsIPAddress[i] : (Byte)0;
 
             timezone = _timeZone;
-            ntpEnable = EvlerioConverter.ByteToBool_s(_ntpEnable);
+            ntpEnable = (_ntpEnable != 0);
             receiver = _emailReceiver;
             sender = _emailSender;
             server = _emailServer;

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using Evlerio.Utilities;
 
 namespace Evlerio.Messaging
 {
@@ -14,7 +15,7 @@ namespace Evlerio.Messaging
 
         public CPUDeviceDNSSetupPayload()
         {
-            _cpuCommand = (ushort)MessgeToCPUCommand.CPU_DEVICE_DNS_SETTING;
+            _cpuCommand = (ushort)CPUPayloadCommand.CPU_WRITE_DNS_SERVER_REQUEST;
         }
 
         public override UInt32 CalculateMessageSize()
@@ -28,13 +29,13 @@ namespace Evlerio.Messaging
         {
             if (!base.ReadByteArray(reader))
             {
-                EvlerioLogger.Log(EvlerioLogLevel.LOG_ERROR, "CPUDeviceDNSSetupPayload :: Read Error !!");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "CPUDeviceDNSSetupPayload :: Read Error !!");
                 return false;
             }
 
             for (int i = 0; i < 4; i++)
             {
-                _dnsIPAddress[i] = EvlerioSerializer.ReadByte(reader);
+                _dnsIPAddress[i] = reader.ReadByte();
             }
 
             return true;
@@ -44,13 +45,13 @@ namespace Evlerio.Messaging
         {
             if (!base.WriteByteArray(writer))
             {
-                EvlerioLogger.Log(EvlerioLogLevel.LOG_ERROR, "CPUMessage :: WriteByteArray :: BaseWrite failed !!");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "CPUMessage :: WriteByteArray :: BaseWrite failed !!");
                 return false;
             }
 
             for (int i = 0; i < 4; i++)
             {
-                EvlerioSerializer.WriteByte(writer, _dnsIPAddress[i]);
+                writer.Write(_dnsIPAddress[i]);
             }
 
             return true;

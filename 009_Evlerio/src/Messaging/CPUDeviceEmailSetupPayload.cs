@@ -1,6 +1,6 @@
 using System;
 using System.IO;
-using Evlerio.Util;
+using Evlerio.Utilities;
 
 namespace Evlerio.Messaging
 {
@@ -43,7 +43,7 @@ namespace Evlerio.Messaging
         /// </summary>
         public override UInt32 CalculateMessageSize()
         {
-            return _messagePacketSize + MAX_SEND_BUFF_SIZE;
+            return base.CalculateMessageSize() + MAX_SEND_BUFF_SIZE;
         }
 
         /// <summary>
@@ -65,16 +65,16 @@ namespace Evlerio.Messaging
             // previous values.
             if (!base.ReadByteArray(reader))
             {
-                TraceManager.TraceMessage(EvlerioSourceLevels.Error, Lang.HEADER_NOT_FULLY_READ);
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, Lang.HEADER_NOT_FULLY_READ);
                 return false;
             }
 
-            receiverBuffer = EvlerioBinaryReader.ReadBytes(reader, EMAIL_NAME_SIZE);
-            senderBuffer = EvlerioBinaryReader.ReadBytes(reader, EMAIL_NAME_SIZE);
-            serverBuffer = EvlerioBinaryReader.ReadBytes(reader, EMAIL_NAME_SIZE);
-            portBuffer = EvlerioBinaryReader.ReadBytes(reader, EMAIL_PORT_SIZE);
-            loginNameBuffer = EvlerioBinaryReader.ReadBytes(reader, EMAIL_NAME_SIZE);
-            passwordBuffer = EvlerioBinaryReader.ReadBytes(reader, EMAIL_NAME_SIZE);
+            receiverBuffer = reader.ReadChars(EMAIL_NAME_SIZE);
+            senderBuffer = reader.ReadChars(EMAIL_NAME_SIZE);
+            serverBuffer = reader.ReadChars(EMAIL_NAME_SIZE);
+            portBuffer = reader.ReadChars(EMAIL_PORT_SIZE);
+            loginNameBuffer = reader.ReadChars(EMAIL_NAME_SIZE);
+            passwordBuffer = reader.ReadChars(EMAIL_NAME_SIZE);
 
             // A field ends at the first 0 or at any value of 253 or more. A field with neither
             // yields all 33 characters, and a leading terminator yields an empty string.
@@ -83,21 +83,21 @@ namespace Evlerio.Messaging
                 if (receiverBuffer[index] == 0 || receiverBuffer[index] >= 253)
                     break;
             }
-            _emailReceiver = EvlerioString.GetString(receiverBuffer, 0, index);
+            _emailReceiver = new string(receiverBuffer, 0, index);
 
             for (index = 0; index < EMAIL_NAME_SIZE; ++index)
             {
                 if (senderBuffer[index] == 0 || senderBuffer[index] >= 253)
                     break;
             }
-            _emailSender = EvlerioString.GetString(senderBuffer, 0, index);
+            _emailSender = new string(senderBuffer, 0, index);
 
             for (index = 0; index < EMAIL_NAME_SIZE; ++index)
             {
                 if (serverBuffer[index] == 0 || serverBuffer[index] >= 253)
                     break;
             }
-            _emailServer = EvlerioString.GetString(serverBuffer, 0, index);
+            _emailServer = new string(serverBuffer, 0, index);
 
             // Unlike the other loops, this one is also bounded by the returned buffer's length.
             for (index = 0; index < EMAIL_PORT_SIZE && index < portBuffer.Length; ++index)
@@ -105,21 +105,21 @@ namespace Evlerio.Messaging
                 if (portBuffer[index] == 0 || portBuffer[index] >= 253)
                     break;
             }
-            _emailPort = EvlerioString.GetString(portBuffer, 0, index);
+            _emailPort = new string(portBuffer, 0, index);
 
             for (index = 0; index < EMAIL_NAME_SIZE; ++index)
             {
                 if (loginNameBuffer[index] == 0 || loginNameBuffer[index] >= 253)
                     break;
             }
-            _emailLoginName = EvlerioString.GetString(loginNameBuffer, 0, index);
+            _emailLoginName = new string(loginNameBuffer, 0, index);
 
             for (index = 0; index < EMAIL_NAME_SIZE; ++index)
             {
                 if (passwordBuffer[index] == 0 || passwordBuffer[index] >= 253)
                     break;
             }
-            _emailPassword = EvlerioString.GetString(passwordBuffer, 0, index);
+            _emailPassword = new string(passwordBuffer, 0, index);
 
             return true;
         }
@@ -141,33 +141,33 @@ namespace Evlerio.Messaging
 
             if (!base.WriteByteArray(writer))
             {
-                TraceManager.TraceMessage(EvlerioSourceLevels.Error, Lang.HEADER_NOT_FULLY_WRITTEN);
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, Lang.HEADER_NOT_FULLY_WRITTEN);
                 return false;
             }
 
             // Longer strings are cut to the field width. A 40-character receiver sends only its
             // first 33 characters, with no terminator.
             length = (_emailReceiver.Length > EMAIL_NAME_SIZE) ? EMAIL_NAME_SIZE : _emailReceiver.Length;
-            EvlerioString.CopyString(_emailReceiver, 0, receiverBuffer, 0, length);
+            _emailReceiver.CopyTo(0, receiverBuffer, 0, length);
             length = (_emailSender.Length > EMAIL_NAME_SIZE) ? EMAIL_NAME_SIZE : _emailSender.Length;
-            EvlerioString.CopyString(_emailSender, 0, senderBuffer, 0, length);
+            _emailSender.CopyTo(0, senderBuffer, 0, length);
             length = (_emailServer.Length > EMAIL_NAME_SIZE) ? EMAIL_NAME_SIZE : _emailServer.Length;
-            EvlerioString.CopyString(_emailServer, 0, serverBuffer, 0, length);
+            _emailServer.CopyTo(0, serverBuffer, 0, length);
             length = (_emailPort.Length > EMAIL_PORT_SIZE) ? EMAIL_PORT_SIZE : _emailPort.Length;
-            EvlerioString.CopyString(_emailPort, 0, portBuffer, 0, length);
+            _emailPort.CopyTo(0, portBuffer, 0, length);
             length = (_emailLoginName.Length > EMAIL_NAME_SIZE) ? EMAIL_NAME_SIZE : _emailLoginName.Length;
-            EvlerioString.CopyString(_emailLoginName, 0, loginNameBuffer, 0, length);
+            _emailLoginName.CopyTo(0, loginNameBuffer, 0, length);
             length = (_emailPassword.Length > EMAIL_NAME_SIZE) ? EMAIL_NAME_SIZE : _emailPassword.Length;
-            EvlerioString.CopyString(_emailPassword, 0, passwordBuffer, 0, length);
+            _emailPassword.CopyTo(0, passwordBuffer, 0, length);
 
             // The buffers start zeroed, so unused tail bytes go out as 0. Each field is always
             // written at full width, whatever the string length.
-            EvlerioBinaryWriter.WriteBytes(writer, receiverBuffer);
-            EvlerioBinaryWriter.WriteBytes(writer, senderBuffer);
-            EvlerioBinaryWriter.WriteBytes(writer, serverBuffer);
-            EvlerioBinaryWriter.WriteBytes(writer, portBuffer);
-            EvlerioBinaryWriter.WriteBytes(writer, loginNameBuffer);
-            EvlerioBinaryWriter.WriteBytes(writer, passwordBuffer);
+            writer.Write(receiverBuffer);
+            writer.Write(senderBuffer);
+            writer.Write(serverBuffer);
+            writer.Write(portBuffer);
+            writer.Write(loginNameBuffer);
+            writer.Write(passwordBuffer);
 
             return true;
         }

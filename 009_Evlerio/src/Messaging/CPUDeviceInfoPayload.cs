@@ -1,8 +1,8 @@
 using System;
 using System.IO;
 using Evlerio.Network;
-using Evlerio.UtilityHelper;
 using Evlerio.ObjectID;
+using Evlerio.Utilities;
 
 namespace Evlerio.Messaging
 {
@@ -77,7 +77,7 @@ namespace Evlerio.Messaging
         /// </summary>
         public CPUDeviceInfoPayload()
         {
-            _cpuCommand = (ushort)CPUCommandType.CPU_READ_HW_INFO;
+            _cpuCommand = (ushort)CPUPayloadCommand.CPU_READ_DEVICE_INFO_REQUEST;
         }
         #endregion
 
@@ -119,7 +119,7 @@ namespace Evlerio.Messaging
             // read the message base class
             if (!base.ReadByteArray(reader))
             {
-                LogHandle.SendLog(LogSeverity.ERROR, "Calling the read byte function of base class CPUPayload fails.");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "Calling the read byte function of base class CPUPayload fails.");
                 return false;
             }
 
@@ -129,16 +129,16 @@ namespace Evlerio.Messaging
 
             // Each text field takes its full fixed width on the wire, even when the text is
             // shorter.
-            tempModelName = BinaryFileUtility.ReadCHAR(reader, CPU_DEVICE_NAME_SIZE);
-            tempVersionNumber = BinaryFileUtility.ReadCHAR(reader, CPU_VERSION_NUMBER_SIZE);
-            tempPassword0 = BinaryFileUtility.ReadCHAR(reader, X_MAX_PASSWORD_NAME);
-            tempPassword1 = BinaryFileUtility.ReadCHAR(reader, X_MAX_PASSWORD_NAME);
-            tempPassword2 = BinaryFileUtility.ReadCHAR(reader, X_MAX_PASSWORD_NAME);
-            tempPassword3 = BinaryFileUtility.ReadCHAR(reader, X_MAX_PASSWORD_NAME);
-            tempPassword4 = BinaryFileUtility.ReadCHAR(reader, X_MAX_PASSWORD_NAME);
-            tempPassword5 = BinaryFileUtility.ReadCHAR(reader, X_MAX_PASSWORD_NAME);
-            tempPassword6 = BinaryFileUtility.ReadCHAR(reader, X_MAX_PASSWORD_NAME);
-            tempPassword7 = BinaryFileUtility.ReadCHAR(reader, X_MAX_PASSWORD_NAME);
+            tempModelName = reader.ReadChars(CPU_DEVICE_NAME_SIZE);
+            tempVersionNumber = reader.ReadChars(CPU_VERSION_NUMBER_SIZE);
+            tempPassword0 = reader.ReadChars(X_MAX_PASSWORD_NAME);
+            tempPassword1 = reader.ReadChars(X_MAX_PASSWORD_NAME);
+            tempPassword2 = reader.ReadChars(X_MAX_PASSWORD_NAME);
+            tempPassword3 = reader.ReadChars(X_MAX_PASSWORD_NAME);
+            tempPassword4 = reader.ReadChars(X_MAX_PASSWORD_NAME);
+            tempPassword5 = reader.ReadChars(X_MAX_PASSWORD_NAME);
+            tempPassword6 = reader.ReadChars(X_MAX_PASSWORD_NAME);
+            tempPassword7 = reader.ReadChars(X_MAX_PASSWORD_NAME);
 
             for (loop = 0; loop < 6; loop++)
                 _cpuMacAddress[loop] = reader.ReadByte();
@@ -152,14 +152,14 @@ namespace Evlerio.Messaging
             for (loop = 0; loop < 4; loop++)
                 _cpuSubnetMask[loop] = reader.ReadByte();
 
-            tempCPUDeviceName = BinaryFileUtility.ReadCHAR(reader, X_MAX_DEVICE_NAME);
+            tempCPUDeviceName = reader.ReadChars(X_MAX_DEVICE_NAME);
 
             _cpuDHCP = reader.ReadByte();
             _cpuLastRecalledPreset = reader.ReadByte();
             _cpuDeviceUnInitialized = reader.ReadByte();
             // The boot ID is the only multi-byte number here; its bytes are swapped on read and
             // swapped back on write, so both sides must keep the same conversion.
-            _cpuDeviceBootID = Endian.SwapUInt16(reader.ReadUInt16());
+            _cpuDeviceBootID = EvlerioUtility.SwapUInt16(reader.ReadUInt16());
             for (loop = 0; loop < 2; loop++)
                 _cpuFrontPanelInfo[loop] = reader.ReadByte();
 
@@ -281,7 +281,7 @@ namespace Evlerio.Messaging
 
             if (!base.WriteByteArray(writer))
             {
-                LogHandle.SendLog(LogSeverity.ERROR, "Calling the write byte function of base class CPUPayload fails.");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "Calling the write byte function of base class CPUPayload fails.");
                 return false;
             }
 
@@ -384,16 +384,16 @@ namespace Evlerio.Messaging
             for (loop = 0; loop < 2; loop++)
                 writer.Write(_cpuAnalogInfo[loop]);
 
-            BinaryFileUtility.WriteCHAR(writer, tempModelName);
-            BinaryFileUtility.WriteCHAR(writer, tempVersionNumber);
-            BinaryFileUtility.WriteCHAR(writer, tempPassword0);
-            BinaryFileUtility.WriteCHAR(writer, tempPassword1);
-            BinaryFileUtility.WriteCHAR(writer, tempPassword2);
-            BinaryFileUtility.WriteCHAR(writer, tempPassword3);
-            BinaryFileUtility.WriteCHAR(writer, tempPassword4);
-            BinaryFileUtility.WriteCHAR(writer, tempPassword5);
-            BinaryFileUtility.WriteCHAR(writer, tempPassword6);
-            BinaryFileUtility.WriteCHAR(writer, tempPassword7);
+            writer.Write(tempModelName);
+            writer.Write(tempVersionNumber);
+            writer.Write(tempPassword0);
+            writer.Write(tempPassword1);
+            writer.Write(tempPassword2);
+            writer.Write(tempPassword3);
+            writer.Write(tempPassword4);
+            writer.Write(tempPassword5);
+            writer.Write(tempPassword6);
+            writer.Write(tempPassword7);
 
             for (loop = 0; loop < 6; loop++)
                 writer.Write(_cpuMacAddress[loop]);
@@ -407,14 +407,14 @@ namespace Evlerio.Messaging
             for (loop = 0; loop < 4; loop++)
                 writer.Write(_cpuSubnetMask[loop]);
 
-            BinaryFileUtility.WriteCHAR(writer, tempCPUDeviceName);
+            writer.Write(tempCPUDeviceName);
 
             writer.Write(_cpuDHCP);
             writer.Write(_cpuLastRecalledPreset);
             writer.Write(_cpuDeviceUnInitialized);
 
             // Swapped back to the same byte order that ReadByteArray undoes.
-            writer.Write(Endian.SwapUInt16(_cpuDeviceBootID));
+            writer.Write(EvlerioUtility.SwapUInt16(_cpuDeviceBootID));
 
             for (loop = 0; loop < 2; loop++)
                 writer.Write(_cpuFrontPanelInfo[loop]);
@@ -463,41 +463,41 @@ namespace Evlerio.Messaging
 
             if (deviceID != null)
             {
-                this._cpuDeviceName = deviceID.DeviceName;
+                this._cpuDeviceName = deviceID.GetDeviceName();
                 // Array lengths are not checked here; WriteByteArray indexes fixed counts, so
                 // these arrays need at least 2, 6 or 4 bytes as their fields require.
-                this._cpuAnalogInfo = deviceID.ADCSettings;
-                this._cpuFrontPanelInfo = deviceID.FrontPanelSettings;
-                this._cpuModelName = deviceID.ModelName;
-                this._cpuVersionNumber = deviceID.VersionNumber;
-                this._cpuMacAddress = deviceID.MACAddress;
-                this._cpuIPAddress = deviceID.IPAddress;
-                this._cpuSubnetMask = deviceID.SubnetMask;
-                this._cpuGateway = deviceID.Gateway;
+                this._cpuAnalogInfo = deviceID.GetDeviceAnalogInfo();
+                this._cpuFrontPanelInfo = deviceID.GetDeviceFrontPanelInfo();
+                this._cpuModelName = deviceID.GetDeviceModelName();
+                this._cpuVersionNumber = deviceID.GetDeviceVersion();
+                this._cpuMacAddress = deviceID.GetDeviceMac();
+                this._cpuIPAddress = deviceID.GetDeviceIp();
+                this._cpuSubnetMask = deviceID.GetDeviceSubnetMask();
+                this._cpuGateway = deviceID.GetDeviceGateway();
                 // Boolean flags go onto the wire as 0 or 1.
-                this._cpuDHCP = Convert.ToByte(deviceID.DHCP);
-                this._cpuDeviceBootID = deviceID.BootID;
-                this._cpuPassword0 = deviceID.Password0;
-                this._cpuPassword1 = deviceID.Password1;
-                this._cpuPassword2 = deviceID.Password2;
-                this._cpuPassword3 = deviceID.Password3;
-                this._cpuPassword4 = deviceID.Password4;
-                this._cpuPassword5 = deviceID.Password5;
-                this._cpuPassword6 = deviceID.Password6;
-                this._cpuPassword7 = deviceID.Password7;
+                this._cpuDHCP = Convert.ToByte(deviceID.GetDeviceDHCP());
+                this._cpuDeviceBootID = deviceID.GetDeviceBootID();
+                this._cpuPassword0 = deviceID.GetPassword0();
+                this._cpuPassword1 = deviceID.GetPassword1();
+                this._cpuPassword2 = deviceID.GetPassword2();
+                this._cpuPassword3 = deviceID.GetPassword3();
+                this._cpuPassword4 = deviceID.GetPassword4();
+                this._cpuPassword5 = deviceID.GetPassword5();
+                this._cpuPassword6 = deviceID.GetPassword6();
+                this._cpuPassword7 = deviceID.GetPassword7();
                 // Last recalled preset and the uninitialized flag are not loaded, so they keep
                 // their previous or default values when written.
-                this._cpuDeviceUpgradeErrorCode = deviceID.DeviceUpgradeStatus;
-                this._cpuDeviceDSPStatus = deviceID.DeviceDSPStatus;
-                this._dante1IPAddress = deviceID.Secondary1IPAddress;
-                this._dante1Gateway = deviceID.Secondary1Gateway;
-                this._dante1SubnetMask = deviceID.Secondary1Subnet;
-                this._dante1DHCP = Convert.ToByte(deviceID.Secondary1DHCP);
-                this._dante2IPAddress = deviceID.Secondary2IPAddress;
-                this._dante2Gateway = deviceID.Secondary2Gateway;
-                this._dante2SubnetMask = deviceID.Secondary2Subnet;
-                this._dante2DHCP = Convert.ToByte(deviceID.Secondary2DHCP);
-                this._consoleApp = deviceID.ConsoleAppStatus;
+                this._cpuDeviceUpgradeErrorCode = deviceID.GetDeviceUpgradeErrorCode();
+                this._cpuDeviceDSPStatus = deviceID.GetDeviceDSPStatus();
+                this._dante1IPAddress = deviceID.GetDanteIp_1();
+                this._dante1Gateway = deviceID.GetDanteGateway_1();
+                this._dante1SubnetMask = deviceID.GetDanteSubnetMask_1();
+                this._dante1DHCP = Convert.ToByte(deviceID.GetDanteDHCP_1());
+                this._dante2IPAddress = deviceID.GetDanteIp_2();
+                this._dante2Gateway = deviceID.GetDanteGateway_2();
+                this._dante2SubnetMask = deviceID.GetDanteSubnetMask_2();
+                this._dante2DHCP = Convert.ToByte(deviceID.GetDanteDHCP_2());
+                this._consoleApp = deviceID.GetConsoleApp();
             }
         }
 
@@ -511,38 +511,38 @@ namespace Evlerio.Messaging
 
             if (deviceID != null)
             {
-                deviceID.DeviceName = this._cpuDeviceName;
-                deviceID.ADCSettings = this._cpuAnalogInfo;
-                deviceID.FrontPanelSettings = this._cpuFrontPanelInfo;
-                deviceID.ModelName = this._cpuModelName;
-                deviceID.VersionNumber = this._cpuVersionNumber;
-                deviceID.Password0 = this._cpuPassword0;
-                deviceID.Password1 = this._cpuPassword1;
-                deviceID.Password2 = this._cpuPassword2;
-                deviceID.Password3 = this._cpuPassword3;
-                deviceID.Password4 = this._cpuPassword4;
-                deviceID.Password5 = this._cpuPassword5;
-                deviceID.Password6 = this._cpuPassword6;
-                deviceID.Password7 = this._cpuPassword7;
-                deviceID.MACAddress = this._cpuMacAddress;
-                deviceID.IPAddress = this._cpuIPAddress;
-                deviceID.SubnetMask = this._cpuSubnetMask;
-                deviceID.Gateway = this._cpuGateway;
-                deviceID.DHCP = (this._cpuDHCP == 0 ? false : true);
-                deviceID.Uninitialized = (this._cpuDeviceUnInitialized == 0 ? false : true);
-                deviceID.BootID = this._cpuDeviceBootID;
-                deviceID.LastPreset = this._cpuLastRecalledPreset;
-                deviceID.DeviceUpgradeStatus = this._cpuDeviceUpgradeErrorCode;
-                deviceID.DeviceDSPStatus = this._cpuDeviceDSPStatus;
-                deviceID.Secondary1IPAddress = this._dante1IPAddress;
-                deviceID.Secondary1Gateway = this._dante1Gateway;
-                deviceID.Secondary1Subnet = this._dante1SubnetMask;
-                deviceID.Secondary1DHCP = (this._dante1DHCP == 0 ? false : true);
-                deviceID.Secondary2IPAddress = this._dante2IPAddress;
-                deviceID.Secondary2Gateway = this._dante2Gateway;
-                deviceID.Secondary2Subnet = this._dante2SubnetMask;
-                deviceID.Secondary2DHCP = (this._dante2DHCP == 0 ? false : true);
-                deviceID.ConsoleAppStatus = this._consoleApp;
+                deviceID.SetDeviceName(this._cpuDeviceName);
+                deviceID.SetDeviceAnalogInfo(this._cpuAnalogInfo);
+                deviceID.SetDeviceFrontPanelInfo(this._cpuFrontPanelInfo);
+                deviceID.SetDeviceModelName(this._cpuModelName);
+                deviceID.SetDeviceVersion(this._cpuVersionNumber);
+                deviceID.SetDevicePassword0(this._cpuPassword0);
+                deviceID.SetDevicePassword1(this._cpuPassword1);
+                deviceID.SetDevicePassword2(this._cpuPassword2);
+                deviceID.SetDevicePassword3(this._cpuPassword3);
+                deviceID.SetDevicePassword4(this._cpuPassword4);
+                deviceID.SetDevicePassword5(this._cpuPassword5);
+                deviceID.SetDevicePassword6(this._cpuPassword6);
+                deviceID.SetDevicePassword7(this._cpuPassword7);
+                deviceID.SetDeviceMac(this._cpuMacAddress);
+                deviceID.SetDeviceIp(this._cpuIPAddress);
+                deviceID.SetDeviceSubnetMask(this._cpuSubnetMask);
+                deviceID.SetDeviceGateway(this._cpuGateway);
+                deviceID.SetDeviceDHCP((this._cpuDHCP == 0 ? false : true));
+                deviceID.SetDeviceUnInitialized((this._cpuDeviceUnInitialized == 0 ? false : true));
+                deviceID.SetDeviceBootID(this._cpuDeviceBootID);
+                deviceID.SetDeviceLastRecalledPreset(this._cpuLastRecalledPreset);
+                deviceID.SetDeviceUpgradeErrorCode(this._cpuDeviceUpgradeErrorCode);
+                deviceID.SetDeviceDSPStatus(this._cpuDeviceDSPStatus);
+                deviceID.SetDanteIp_1(this._dante1IPAddress);
+                deviceID.SetDanteGateway_1(this._dante1Gateway);
+                deviceID.SetDanteSubnetMask_1(this._dante1SubnetMask);
+                deviceID.SetDanteDHCP_1((this._dante1DHCP == 0 ? false : true));
+                deviceID.SetDanteIp_2(this._dante2IPAddress);
+                deviceID.SetDanteGateway_2(this._dante2Gateway);
+                deviceID.SetDanteSubnetMask_2(this._dante2SubnetMask);
+                deviceID.SetDanteDHCP_2((this._dante2DHCP == 0 ? false : true));
+                deviceID.SetConsoleApp(this._consoleApp);
             }
             return 0;
         }

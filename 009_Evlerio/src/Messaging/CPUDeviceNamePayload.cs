@@ -1,6 +1,7 @@
 using System.IO;
 using TalveTo.Runtime;
 using Evlerio.ObjectID;
+using Evlerio.Utilities;
 
 namespace Evlerio.Messaging
 {
@@ -45,7 +46,7 @@ namespace Evlerio.Messaging
             if (!base.ReadByteArray(reader))
             {
                 // Error: could not read byte array
-                Log.Add(2, StringTable.Get(2017));
+                EvlerioLogger.Log(2, StringTable.Get(2017));
                 return false;
             }
 
@@ -75,7 +76,7 @@ namespace Evlerio.Messaging
             if (!base.WriteByteArray(writer))
             {
                 // Error: could not write byte array
-                Log.Add(2, StringTable.Get(2157));
+                EvlerioLogger.Log(2, StringTable.Get(2157));
                 return false;
             }
 
@@ -100,7 +101,7 @@ namespace Evlerio.Messaging
             // null.
             if (name == null || name == "")
             {
-                Log.Add(1, StringTable.Get(2299));
+                EvlerioLogger.Log(1, StringTable.Get(2299));
                 _cpuDeviceName = "";
             }
             else

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using Evlerio.Utilities;
 
 namespace Evlerio.Messaging
 {
@@ -20,7 +21,7 @@ namespace Evlerio.Messaging
 
         public CPUDeviceTimeZoneSetupPayload()
         {
-            _cpuCommand = (ushort)MessgeToCPUCommand.CPU_DEVICE_TIMEZONE_SETTING;
+            _cpuCommand = (ushort)CPUPayloadCommand.CPU_WRITE_TIME_ZONE_SETUP_REQUEST;
         }
 
         public override UInt32 CalculateMessageSize()
@@ -37,11 +38,11 @@ namespace Evlerio.Messaging
 
             if (!base.ReadByteArray(reader))
             {
-                EvlerioLogger.Log(EvlerioLogLevel.LOG_ERROR, "CPUMessage :: Read :: BaseRead failed !!");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "CPUMessage :: Read :: BaseRead failed !!");
                 return false;
             }
-            _ntpEnable = EvlerioSerializer.ReadByte(reader);
-            data = EvlerioSerializer.ReadCharArray(reader, X_MAX_TIME_ZONE_CHAR);
+            _ntpEnable = reader.ReadByte();
+            data = reader.ReadChars(X_MAX_TIME_ZONE_CHAR);
 
             // Stops at the first NUL or at a character of 0xFD or above, so padding or filler is
             // left out of the string.
@@ -51,7 +52,7 @@ namespace Evlerio.Messaging
                 if (data[i] >= 0xFD) break;
             }
 
-            _timeZone = EvlerioConverter.CharArrayToString_s(data, 0, i);
+            _timeZone = new string(data, 0, i);
 
             return true;
         }
@@ -63,21 +64,21 @@ namespace Evlerio.Messaging
 
             if (!base.WriteByteArray(writer))
             {
-                EvlerioLogger.Log(EvlerioLogLevel.LOG_ERROR, "CPUMessage :: WriteByteArray :: BaseWrite failed !!");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "CPUMessage :: WriteByteArray :: BaseWrite failed !!");
                 return false;
             }
 
             // Names longer than 80 characters are cut to 80 so the field width never changes.
-            if (EvlerioConverter.StringLenght_s(_timeZone) > X_MAX_TIME_ZONE_CHAR)
+            if (_timeZone.Length > X_MAX_TIME_ZONE_CHAR)
                 size = X_MAX_TIME_ZONE_CHAR;
             else
-                size = EvlerioConverter.StringLenght_s(_timeZone);
+                size = _timeZone.Length;
 
-            EvlerioConverter.StringToCharArray_s(_timeZone, 0, data, 0, size);
+            _timeZone.CopyTo(0, data, 0, size);
 
-            EvlerioSerializer.WriteByte(writer, _ntpEnable);
+            writer.Write(_ntpEnable);
             // The whole 80-slot array is written, and unused slots stay zero as padding.
-            EvlerioSerializer.WriteCharArray(writer, data);
+            writer.Write(data);
 
             return true;
         }
@@ -86,7 +87,7 @@ namespace Evlerio.Messaging
 
         public void LoadMessageBuffer(String timezone, bool ntpEnable)
         {
-            _ntpEnable = EvlerioConverter.BoolToByte_s(ntpEnable);
+            _ntpEnable = (byte)(ntpEnable ? 1 : 0);
             _timeZone = timezone;
         }
     }

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using TalveTo.Runtime;
 using Evlerio.ObjectID;
+using Evlerio.Utilities;
 
 namespace Evlerio.Messaging
 {
@@ -58,7 +59,7 @@ namespace Evlerio.Messaging
             if (!base.ReadByteArray(reader))
             {
                 // Error: could not read byte array
-                Log.Add(2, StringTable.Get(1727));
+                EvlerioLogger.Log(2, StringTable.Get(1727));
                 return false;
             }
 
@@ -120,7 +121,7 @@ namespace Evlerio.Messaging
             if (!base.WriteByteArray(writer))
             {
                 // Error: could not write byte array
-                Log.Add(2, StringTable.Get(1871));
+                EvlerioLogger.Log(2, StringTable.Get(1871));
                 return false;
             }
 
@@ -172,19 +173,19 @@ namespace Evlerio.Messaging
             {
                 // Each address is later written as exactly four bytes, so the device arrays need
                 // at least four entries.
-                _cpuIPAddress = deviceID.CPUIPAddress;
-                _cpuSubnetMask = deviceID.CPUSubnetMask;
-                _cpuGateway = deviceID.CPUGateway;
+                _cpuIPAddress = deviceID.GetDeviceIp();
+                _cpuSubnetMask = deviceID.GetDeviceSubnetMask();
+                _cpuGateway = deviceID.GetDeviceGateway();
                 // Convert.ToByte maps true to 1 and false to 0.
-                _cpuDHCP = Convert.ToByte(deviceID.CPUDHCP);
-                _dante1IPAddress = deviceID.Dante1IPAddress;
-                _dante1SubnetMask = deviceID.Dante1SubnetMask;
-                _dante1Gateway = deviceID.Dante1Gateway;
-                _dante1DHCP = Convert.ToByte(deviceID.Dante1DHCP);
-                _dante2IPAddress = deviceID.Dante2IPAddress;
-                _dante2SubnetMask = deviceID.Dante2SubnetMask;
-                _dante2Gateway = deviceID.Dante2Gateway;
-                _dante2DHCP = Convert.ToByte(deviceID.Dante2DHCP);
+                _cpuDHCP = Convert.ToByte(deviceID.GetDeviceDHCP());
+                _dante1IPAddress = deviceID.GetDanteIp_1();
+                _dante1SubnetMask = deviceID.GetDanteSubnetMask_1();
+                _dante1Gateway = deviceID.GetDanteGateway_1();
+                _dante1DHCP = Convert.ToByte(deviceID.GetDanteDHCP_1());
+                _dante2IPAddress = deviceID.GetDanteIp_2();
+                _dante2SubnetMask = deviceID.GetDanteSubnetMask_2();
+                _dante2Gateway = deviceID.GetDanteGateway_2();
+                _dante2DHCP = Convert.ToByte(deviceID.GetDanteDHCP_2());
             }
         }
 
@@ -198,21 +199,21 @@ namespace Evlerio.Messaging
 
             if (deviceID != null)
             {
-                deviceID.CPUIPAddress = _cpuIPAddress;
-                deviceID.CPUGateway = _cpuGateway;
-                deviceID.CPUSubnetMask = _cpuSubnetMask;
+                deviceID.SetDeviceIp(_cpuIPAddress);
+                deviceID.SetDeviceGateway(_cpuGateway);
+                deviceID.SetDeviceSubnetMask(_cpuSubnetMask);
                 // Any nonzero flag byte counts as DHCP on.
-                deviceID.CPUDHCP = _cpuDHCP == 0 ? false : true;
+                deviceID.SetDeviceDHCP(_cpuDHCP == 0 ? false : true);
 
-                deviceID.Dante1IPAddress = _dante1IPAddress;
-                deviceID.Dante1Gateway = _dante1Gateway;
-                deviceID.Dante1SubnetMask = _dante1SubnetMask;
-                deviceID.Dante1DHCP = _dante1DHCP == 0 ? false : true;
+                deviceID.SetDanteIp_1(_dante1IPAddress);
+                deviceID.SetDanteGateway_1(_dante1Gateway);
+                deviceID.SetDanteSubnetMask_1(_dante1SubnetMask);
+                deviceID.SetDanteDHCP_1(_dante1DHCP == 0 ? false : true);
 
-                deviceID.Dante2IPAddress = _dante2IPAddress;
-                deviceID.Dante2Gateway = _dante2Gateway;
-                deviceID.Dante2SubnetMask = _dante2SubnetMask;
-                deviceID.Dante2DHCP = _dante2DHCP == 0 ? false : true;
+                deviceID.SetDanteIp_2(_dante2IPAddress);
+                deviceID.SetDanteGateway_2(_dante2Gateway);
+                deviceID.SetDanteSubnetMask_2(_dante2SubnetMask);
+                deviceID.SetDanteDHCP_2(_dante2DHCP == 0 ? false : true);
             }
             return 0;
         }

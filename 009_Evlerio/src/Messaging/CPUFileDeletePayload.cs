@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 
-using Evlerio.Utility;
+using Evlerio.Utilities;
 
 
 namespace Evlerio.Messaging
@@ -43,7 +43,7 @@ namespace Evlerio.Messaging
 		public override uint CalculateMessageSize()
 		{
 			uint messageSize =
-				CPUPayload.CalculateMessageSize_CPUPayload(this) +
+				base.CalculateMessageSize() +
 				CPU_FILE_FULL_NAME_LENGTH;
 				
 			return messageSize;
@@ -58,9 +58,9 @@ namespace Evlerio.Messaging
 			int i;
 			char[] cpuFileFullName = new char[CPU_FILE_FULL_NAME_LENGTH];
 				
-			if (!CPUPayload.ReadByteArray_CPUPayload(this, reader))
+			if (!base.ReadByteArray(reader))
 			{
-				XapTrace.TraceText((uint)TraceFlags.ERROR,
+				EvlerioLogger.Log(EvlerioLogger.LOG_ERROR,
 					"CPU File Delete Read ByteArray Error");
 
 				return false;
@@ -89,9 +89,9 @@ namespace Evlerio.Messaging
 			// characters.
 			char[] cpuFileFullName = new char[CPU_FILE_FULL_NAME_LENGTH];
 
-			if (!CPUPayload.WriteByteArray_CPUPayload(this, writer))
+			if (!base.WriteByteArray(writer))
 			{
-				XapTrace.TraceText((uint)TraceFlags.ERROR,
+				EvlerioLogger.Log(EvlerioLogger.LOG_ERROR,
 					"CPU File Delete Write ByteArray Error");
 
 				return false;
@@ -121,7 +121,7 @@ namespace Evlerio.Messaging
 			// A null or empty name is ignored and leaves the previous name in place.
 			if (name == null || name == "")
 			{
-				XapTrace.TraceText((uint)TraceFlags.WARNING,
+				EvlerioLogger.Log(EvlerioLogger.LOG_WARNING,
 					"CPU File Delete Name is invalid, Exit");
 
 				return;

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.IO;
 
 using Evlerio.ObjectID;
+using Evlerio.Utilities;
 
 namespace Evlerio.Messaging
 {
@@ -53,14 +54,14 @@ namespace Evlerio.Messaging
             if (!base.ReadByteArray(reader))
             {
                 // Error: could not read byte array
-                Log.Add(2, StringTable.Get(1346));
+                EvlerioLogger.Log(2, StringTable.Get(1346));
                 return false;
             }
 
             // ReadChars decodes using the reader's encoding, so 32 characters take exactly 32
             // bytes only when every character is single-byte.
             fileHash = reader.ReadChars(32);
-            _cpuFileSize = ByteOrder.Swap(reader.ReadUInt32());
+            _cpuFileSize = EvlerioUtility.SwapUInt32(reader.ReadUInt32());
 
             // The hash ends at the first NUL or a character of 253 or above. For example, "AB"
             // followed by NULs gives "AB".
@@ -88,7 +89,7 @@ namespace Evlerio.Messaging
             if (!base.WriteByteArray(writer))
             {
                 // Error: could not write byte array
-                Log.Add(2, StringTable.Get(1482));
+                EvlerioLogger.Log(2, StringTable.Get(1482));
                 return false;
             }
 
@@ -115,7 +116,7 @@ namespace Evlerio.Messaging
             // null; this is logged at level 1.
             if (hash == null || hash == "")
             {
-                Log.Add(1, StringTable.Get(1620));
+                EvlerioLogger.Log(1, StringTable.Get(1620));
                 _cpuFileHash = "";
             }
             else

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using Evlerio.Utilities;
 
 namespace Evlerio.Messaging
 {
@@ -17,14 +18,14 @@ namespace Evlerio.Messaging
 
 		public CPUFileInfoReadPayload ()										// default contructor
 		{
-			_cpuCommand			=	CpuCommandDefinition.CPU_X_FILE_INFO_READ;
+			_cpuCommand			=	(ushort)CPUPayloadCommand.CPU_READ_DEVICE_FILE_INFO_REQUEST;
 		}
 
 		public override uint CalculateMessageSize ()			// override virtual function
 		{
-			uint	messSize = CalculateCpuMetaDataMessageSize ();					// calculate the meta data size
+			uint	messSize = base.CalculateMessageSize ();					// calculate the meta data size
 
-			messSize += (uint)CpuCommandDefinition.MAX_CPU_FILE_NAME_CHARS;			// add static name size
+			messSize += (uint)MAX_CPU_FILE_NAME_CHARS;			// add static name size
 
 			return	messSize;														// return the current size
 		}
@@ -36,7 +37,7 @@ namespace Evlerio.Messaging
 
 			if (!base.ReadByteArray (reader))											// read header        
 			{
-				EvlerioNetworkLibrary.LogDebugInfo ((uint)2, "Fail to read the CPU File Info Read packet.");
+				EvlerioLogger.Log(2, "Fail to read the CPU File Info Read packet.");
 				return	false;
 			}
 
@@ -67,7 +68,7 @@ namespace Evlerio.Messaging
 
 			if (!base.WriteByteArray (writer))											// write header        
 			{
-				EvlerioNetworkLibrary.LogDebugInfo ((uint)2, "Fail to write the CPU File Info Read packet.");
+				EvlerioLogger.Log(2, "Fail to write the CPU File Info Read packet.");
 				return	false;
 			}
 
@@ -85,7 +86,7 @@ namespace Evlerio.Messaging
 			// Null or empty becomes "", so WriteByteArray never sees a null name after this call.
 			if (name == null || name == "")
 			{
-				EvlerioNetworkLibrary.LogDebugInfo ((uint)1, "Loading null or empty file name");
+				EvlerioLogger.Log(1, "Loading null or empty file name");
 				_cpuFileName = "";
 				return;
 			}

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 
 using Evlerio.ObjectID;
+using Evlerio.Utilities;
 
 namespace Evlerio.Messaging
 {
@@ -25,7 +26,7 @@ namespace Evlerio.Messaging
 
         public CPUFileLoadBeginPayload()
         {
-            _cpuCommand = (ushort)MessgeToCPUCommand.CPU_DEVICE_BEGIN_LOADDING_FILE;
+            _cpuCommand = (ushort)CPUPayloadCommand.CPU_WRITE_DEVICE_FILE_BEGIN_REQUEST;
         }
 
         public override UInt32 CalculateMessageSize()
@@ -44,14 +45,14 @@ namespace Evlerio.Messaging
 
             if (!base.ReadByteArray(reader))
             {
-                EvlerioLogger.Log(EvlerioLogLevel.LOG_ERROR, "CPUMessage :: Read :: BaseRead failed !!");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "CPUMessage :: Read :: BaseRead failed !!");
                 return false;
             }
 
-            filename = EvlerioSerializer.ReadCharArray(reader, X_MAX_FILE_NAME_LENGTH);
-            filehash = EvlerioSerializer.ReadCharArray(reader, X_MAX_FILE_HASH_LENGTH);
+            filename = reader.ReadChars(X_MAX_FILE_NAME_LENGTH);
+            filehash = reader.ReadChars(X_MAX_FILE_HASH_LENGTH);
             // The size arrives in network byte order and is turned into host order.
-            _cpuFileSize = EvlerioConverter.NetworkToHostOrderUint_s(EvlerioSerializer.ReadUint(reader));
+            _cpuFileSize = EvlerioUtility.SwapUInt32(reader.ReadUInt32());
 
             // The name and hash each end at their first NUL or first character of 0xFD or above.
             for (i = 0; i < X_MAX_FILE_NAME_LENGTH; i++)
@@ -60,7 +61,7 @@ namespace Evlerio.Messaging
                 if (filename[i] >= 0xFD) break;
             }
 
-            _cpuFileFullName = EvlerioConverter.CharArrayToString_s(filename, 0, i);
+            _cpuFileFullName = new string(filename, 0, i);
 
             for (i = 0; i < X_MAX_FILE_HASH_LENGTH; i++)
             {
@@ -68,7 +69,7 @@ namespace Evlerio.Messaging
                 if (filehash[i] >= 0xFD) break;
             }
 
-            _cpuFileHash = EvlerioConverter.CharArrayToString_s(filehash, 0, i);
+            _cpuFileHash = new string(filehash, 0, i);
 
             return true;
         }
@@ -80,31 +81,31 @@ namespace Evlerio.Messaging
 
             if (!base.WriteByteArray(writer))
             {
-                EvlerioLogger.Log(EvlerioLogLevel.LOG_ERROR, "CPUMessage :: WriteByteArray :: BaseWrite failed !!");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "CPUMessage :: WriteByteArray :: BaseWrite failed !!");
                 return false;
             }
 
             // A null name or hash is sent as an all-zero field of full width.
             if (_cpuFileFullName != null)
             {
-                int size = EvlerioConverter.StringLenght_s(_cpuFileFullName) > X_MAX_FILE_NAME_LENGTH ? X_MAX_FILE_NAME_LENGTH : EvlerioConverter.StringLenght_s(_cpuFileFullName);
-                EvlerioConverter.StringToCharArray_s(_cpuFileFullName, 0, filename, 0, size);
+                int size = _cpuFileFullName.Length > X_MAX_FILE_NAME_LENGTH ? X_MAX_FILE_NAME_LENGTH : _cpuFileFullName.Length;
+                _cpuFileFullName.CopyTo(0, filename, 0, size);
             }
             else
                 filename[0] = '\0';
 
             if (_cpuFileHash != null)
             {
-                int size = EvlerioConverter.StringLenght_s(_cpuFileHash) > X_MAX_FILE_HASH_LENGTH ? X_MAX_FILE_HASH_LENGTH : EvlerioConverter.StringLenght_s(_cpuFileHash);
-                EvlerioConverter.StringToCharArray_s(_cpuFileHash, 0, filehash, 0, size);
+                int size = _cpuFileHash.Length > X_MAX_FILE_HASH_LENGTH ? X_MAX_FILE_HASH_LENGTH : _cpuFileHash.Length;
+                _cpuFileHash.CopyTo(0, filehash, 0, size);
             }
             else
                 filehash[0] = '\0';
 
-            EvlerioSerializer.WriteCharArray(writer, filename);
-            EvlerioSerializer.WriteCharArray(writer, filehash);
+            writer.Write(filename);
+            writer.Write(filehash);
             // The size is converted to network order before being written, matching the read side.
-            EvlerioSerializer.WriteUint(writer, EvlerioConverter.HostToNetworkOrderUint_s(_cpuFileSize));
+            writer.Write(EvlerioUtility.SwapUInt32(_cpuFileSize));
 
             return true;
         }
@@ -118,7 +119,7 @@ namespace Evlerio.Messaging
         {
             if (name == null || name.Equals(""))
             {
-                EvlerioLogger.Log(EvlerioLogLevel.LOG_ERROR, "CPUFileLoadBeginPayload :: LoadMessageBuffer :: Name is null !!");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "CPUFileLoadBeginPayload :: LoadMessageBuffer :: Name is null !!");
                 return;
             }
 

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using Evlerio.ObjectID;
+using Evlerio.Utilities;
 
 namespace Evlerio.Messaging
 {
@@ -25,12 +26,12 @@ namespace Evlerio.Messaging
 
 		public CPUFileLoadPayload()												// default contructor
 		{
-			_cpuCommand			=	CpuCommandDefinition.CPU_X_FILE_LOAD;
+			_cpuCommand			=	(ushort)CPUPayloadCommand.CPU_WRITE_DEVICE_FILE_REQUEST;
 		}
 
 		public override uint CalculateMessageSize ()			// override virtual function
 		{
-			uint	messSize = CalculateCpuMetaDataMessageSize ();					// calculate the meta data size
+			uint	messSize = base.CalculateMessageSize ();					// calculate the meta data size
 
 			if (_cpuFileSize > 0)												// valid filesize
 			{
@@ -60,7 +61,7 @@ namespace Evlerio.Messaging
 
 			if (!base.ReadByteArray (reader))											// read header        
 			{
-				EvlerioNetworkLibrary.LogDebugInfo ((uint)2, "Fail to read the CPU file segment packet.");
+				EvlerioLogger.Log(2, "Fail to read the CPU file segment packet.");
 				return	false;
 			}
 			// Segment numbers at or past the end of the file read no body bytes but still return
@@ -85,7 +86,7 @@ namespace Evlerio.Messaging
 				// consumed.
 				if (bufferEndIdx >= _cpuFileSize)										// at end
 				{
-					bufferEndIdx	= NetworkUtilities._calculateByteCeiling (_cpuFileSize);	// calculate 4 byte boundary
+					bufferEndIdx	= (int)((_cpuFileSize + 3) & ~3u);	// calculate 4 byte boundary
 				}
 				// Clamps the read to the buffer so padding beyond the end of a short buffer is not
 				// stored.
@@ -103,7 +104,7 @@ namespace Evlerio.Messaging
 			}
 			else
 			{
-				EvlerioNetworkLibrary.LogDebugInfo ((uint)2, "Bytes read unexpectedly returned 0.");
+				EvlerioLogger.Log(2, "Bytes read unexpectedly returned 0.");
 			}
 
 			return	true;															// done
@@ -117,7 +118,7 @@ namespace Evlerio.Messaging
 		{
 			if (!base.WriteByteArray (writer))											// write header        
 			{
-				EvlerioNetworkLibrary.LogDebugInfo ((uint)2, "Fail to write the CPU file segment packet.");
+				EvlerioLogger.Log(2, "Fail to write the CPU file segment packet.");
 				return	false;
 			}
 			if (_cpuFileSize > (_cpuPayloadNumber * X_FILE_SEGMENT_SIZE))				// sanity check
@@ -141,7 +142,7 @@ namespace Evlerio.Messaging
 			}
 			else
 			{
-				EvlerioNetworkLibrary.LogDebugInfo ((uint)2, "Bytes written unexpectedly returned 0.");
+				EvlerioLogger.Log(2, "Bytes written unexpectedly returned 0.");
 			}
 
 			return	true;
@@ -155,11 +156,11 @@ namespace Evlerio.Messaging
 		{
 			if (fileSize <= 0  ||  fileData == null  ||  fileData.Length <= 0)
 			{
-				EvlerioNetworkLibrary.LogDebugInfo ((uint)2, "invalid arguments to Load Message Buffer");
-				EvlerioNetworkLibrary.LogDebugInfo ((uint)2, "fileSize - " + fileSize);
+				EvlerioLogger.Log(2, "invalid arguments to Load Message Buffer");
+				EvlerioLogger.Log(2, "fileSize - " + fileSize);
 				if (fileData == null)
 				{
-					EvlerioNetworkLibrary.LogDebugInfo ((uint)2, "fileData == null");
+					EvlerioLogger.Log(2, "fileData == null");
 				}
 				return;															// done
 			}
@@ -177,7 +178,7 @@ namespace Evlerio.Messaging
 		{
 			if (fileSize <= 0)
 			{
-				EvlerioNetworkLibrary.LogDebugInfo ((uint)2, "invalid arguments to Load Message Buffer");
+				EvlerioLogger.Log(2, "invalid arguments to Load Message Buffer");
 				return;															// done
 			}
 

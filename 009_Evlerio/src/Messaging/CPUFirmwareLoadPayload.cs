@@ -3,7 +3,7 @@ using System.Linq;
 
 using System.IO;
 using Evlerio.ObjectID;
-using Evlerio.Utility;
+using Evlerio.Utilities;
 
 
 
@@ -47,7 +47,7 @@ namespace Evlerio.Messaging
 		public override uint CalculateMessageSize()
 		{
 			uint messageSize =
-				CPUPayload.CalculateMessageSize_CPUPayload(this);
+				base.CalculateMessageSize();
 			if (_cpuFirmwareData != null)
 			{
 				messageSize += X_FIRMWARE_SEGMENT_SIZE;
@@ -61,9 +61,9 @@ namespace Evlerio.Messaging
 
 		public override bool ReadByteArray(BinaryReader reader)
 		{
-			if (!CPUPayload.ReadByteArray_CPUPayload(this, reader))
+			if (!base.ReadByteArray(reader))
 			{
-				XapTrace.TraceText((uint)TraceFlags.ERROR,
+				EvlerioLogger.Log(EvlerioLogger.LOG_ERROR,
 					"M761CPU Load firmware Read ByteArray Error");
 
 				return false;
@@ -75,7 +75,7 @@ namespace Evlerio.Messaging
 			if (_cpuFirmwareData == null || ((_cpuPayloadNumber + 1) * 
 				X_FIRMWARE_SEGMENT_SIZE > _cpuFirmwareData.Length))
 			{
-				XapTrace.TraceText((uint)TraceFlags.ERROR,
+				EvlerioLogger.Log(EvlerioLogger.LOG_ERROR,
 					"M761CPU Load firmware segment size Error");
 
 				return false;
@@ -98,14 +98,14 @@ namespace Evlerio.Messaging
 			// Checked before the header so nothing is written when there is no image.
 			if (_cpuFirmwareData == null)
 			{
-				XapTrace.TraceText((uint)TraceFlags.ERROR,
+				EvlerioLogger.Log(EvlerioLogger.LOG_ERROR,
 					"M761CPU Load firmware Write ByteArray Error");
 
 				return false;
 			}
-			if (!CPUPayload.WriteByteArray_CPUPayload(this, writer))
+			if (!base.WriteByteArray(writer))
 			{
-				XapTrace.TraceText((uint)TraceFlags.ERROR,
+				EvlerioLogger.Log(EvlerioLogger.LOG_ERROR,
 					"M761CPU Load firmware Write ByteArray Error");
 				// This will cause the transfer to stop when there is an error in
 				// writing to the packet.
@@ -115,7 +115,7 @@ namespace Evlerio.Messaging
 			if (_cpuFirmwareData == null || ((_cpuPayloadNumber + 1) * 
 				X_FIRMWARE_SEGMENT_SIZE > _cpuFirmwareData.Length))
 			{
-				XapTrace.TraceText((uint)TraceFlags.ERROR,
+				EvlerioLogger.Log(EvlerioLogger.LOG_ERROR,
 					"M761CPU Load firmware segment size Error");
 
 				return false;
@@ -141,7 +141,7 @@ namespace Evlerio.Messaging
 		{
 			if (firmware == null || firmware.Length <= 0)
 			{
-				XapTrace.TraceText((uint)TraceFlags.ERROR,
+				EvlerioLogger.Log(EvlerioLogger.LOG_ERROR,
 					"Firmware Load Data is emptt");
 
 				return;

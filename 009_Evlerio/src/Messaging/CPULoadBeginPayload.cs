@@ -1,4 +1,5 @@
 using System;
+using Evlerio.Utilities;
 
 namespace Evlerio.Messaging
 {
@@ -30,7 +31,7 @@ namespace Evlerio.Messaging
         {
             if(!base.ReadByteArray(reader))
             {
-                EvlerioLog.AddNetworkLogMessage((int)(EvlerioNetworkLogLevel.LOG_LEVEL_ERROR), "Failed to read the superclass information");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "Failed to read the superclass information");
                 return false;
             }
 
@@ -45,7 +46,7 @@ namespace Evlerio.Messaging
         {
             if(!base.WriteByteArray(writer))
             {
-                EvlerioLog.AddNetworkLogMessage((int)(EvlerioNetworkLogLevel.LOG_LEVEL_ERROR), "Failed to write the superclass information");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "Failed to write the superclass information");
                 return false;
             }
 

@@ -4,6 +4,7 @@ namespace Evlerio.Messaging
     using System.IO;
     using Evlerio.ObjectID;
     using Evlerio.Utilities;
+    using TalveTo.Runtime;
 
     /// <summary>
     /// Netlist payload: a 32-bit big-endian size followed by a 32-character name field, 36 bytes in
@@ -33,13 +34,13 @@ namespace Evlerio.Messaging
 
             if (!base.ReadByteArray(reader))
             {
-                EvlerioLog.Error(LanguageString._389);
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, StringTable.Get(389));
                 return false;
             }
 
             // Size is read before the name, the same order WriteByteArray uses.
-            _cpuNetlistSize = BigEndianConvert32(ReadUInt32(reader));
-            temp = ReadBytes(reader, NETLIST_NAME_LENGTH);
+            _cpuNetlistSize = EvlerioUtility.SwapUInt32(reader.ReadUInt32());
+            temp = reader.ReadChars(NETLIST_NAME_LENGTH);
 
             //	Trim array into string
             for (count = 0; count < NETLIST_NAME_LENGTH; count++)
@@ -65,7 +66,7 @@ namespace Evlerio.Messaging
 
             if (!base.WriteByteArray(writer))
             {
-                EvlerioLog.Error(LanguageString._400);
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, StringTable.Get(400));
                 return false;
             }
 
@@ -80,8 +81,8 @@ namespace Evlerio.Messaging
             {
                 data[0] = '\0';
             }
-            Write(writer, BigEndianConvert32(_cpuNetlistSize));
-            Write(writer, data);
+            writer.Write(EvlerioUtility.SwapUInt32(_cpuNetlistSize));
+            writer.Write(data);
 
             return true;
         }
@@ -103,7 +104,7 @@ namespace Evlerio.Messaging
             // unchanged.
             if (name == null || name.Equals(""))
             {
-                EvlerioLog.Error(LanguageString._411);
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, StringTable.Get(411));
                 return;
             }
 

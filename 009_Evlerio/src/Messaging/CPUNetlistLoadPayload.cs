@@ -3,6 +3,7 @@ using Evlerio.Messaging;
 using Evlerio.ObjectID;
 using System;
 using System.IO;
+using Evlerio.Utilities;
 
 namespace Evlerio.Messaging
 {
@@ -75,7 +76,7 @@ namespace Evlerio.Messaging
             //Request to Header class
             if (base.ReadByteArray(reader) != true)
             {
-                LogFile.WriteLine(LogFile.LEVEL_SEVERE, "CPUNetlistLoadPayload.ReadByteArray: Command Read Failure");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "CPUNetlistLoadPayload.ReadByteArray: Command Read Failure");
                 return false;
             }
 
@@ -88,7 +89,7 @@ namespace Evlerio.Messaging
                 if ((segmentBuffer == null) || (segmentStart < 0) ||
                     (segmentBuffer.Length - segmentStart < X_NETLIST_SEGMENT_SIZE))
                 {
-                    LogFile.WriteLine(LogFile.LEVEL_SEVERE, "CPUNetlistLoadPayload.ReadByteArray: Netlist Segment Out Of Range");
+                    EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "CPUNetlistLoadPayload.ReadByteArray: Netlist Segment Out Of Range");
                     return false;
                 }
 
@@ -114,7 +115,7 @@ namespace Evlerio.Messaging
             // Writing needs loaded tables, because a selected segment is taken straight from them.
             if (_cpuNetlistData == null)
             {
-                LogFile.WriteLine(LogFile.LEVEL_SEVERE, "CPUNetlistLoadPayload.WriteByteArray: Netlist Buffer Empty");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "CPUNetlistLoadPayload.WriteByteArray: Netlist Buffer Empty");
                 return false;
             }
 
@@ -122,7 +123,7 @@ namespace Evlerio.Messaging
             //Request to Header class
             if (base.WriteByteArray(writer) != true)
             {
-                LogFile.WriteLine(LogFile.LEVEL_SEVERE, "CPUNetlistLoadPayload.WriteByteArray: Command Write Failure");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "CPUNetlistLoadPayload.WriteByteArray: Command Write Failure");
                 return false;
             }
 
@@ -164,7 +165,7 @@ namespace Evlerio.Messaging
                 (modName == null) || (modName.Length <= 0) ||
                 (networkConf == null) || (networkConf.Length <= 0))
             {
-                LogFile.WriteLine(LogFile.LEVEL_SEVERE, "CPUNetlistLoadPayload.LoadMessageBuffer: Command Load Validation Failure");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "CPUNetlistLoadPayload.LoadMessageBuffer: Command Load Validation Failure");
                 return;
             }
 

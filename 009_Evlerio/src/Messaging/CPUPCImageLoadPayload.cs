@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 
 using Evlerio.ObjectID;
-using Evlerio.Utility;
+using Evlerio.Utilities;
 
 
 namespace Evlerio.Messaging
@@ -47,7 +47,7 @@ namespace Evlerio.Messaging
 		public override uint CalculateMessageSize()
 		{
 			uint messageSize =
-				CPUPCPayload.CalculateMessageSize_CPUPCPayload(this) +
+				base.CalculateMessageSize() +
 					CPU_IMAGE_PAYLOAD_LENGTH; 	// Filename and data size
 			messageSize += _cpuImageSize;
 			return messageSize;
@@ -62,9 +62,9 @@ namespace Evlerio.Messaging
 			int i;
 			char[] cpuImageName = new char[CPU_IMAGE_NAME_LENGTH];
 
-			if (!CPUPCPayload.ReadByteArray_CPUPCPayload(this, reader))
+			if (!base.ReadByteArray(reader))
 			{
-				XapTrace.TraceText((uint)TraceFlags.ERROR,
+				EvlerioLogger.Log(EvlerioLogger.LOG_ERROR,
 					"M761CPU Load image Read ByteArray Error");
 
 				return false;
@@ -74,13 +74,13 @@ namespace Evlerio.Messaging
 			cpuImageName = reader.ReadChars(CPU_IMAGE_NAME_LENGTH);
 			// The size comes before the data. It must fit in an int and, on a seekable stream, in
 			// the bytes left, before anything is allocated.
-			_cpuImageSize = NetworkUtility.NetworkToHostOrder(
+			_cpuImageSize = EvlerioUtility.SwapUInt32(
 				reader.ReadUInt32());
 			if (_cpuImageSize > int.MaxValue ||
 				(reader.BaseStream.CanSeek &&
 				_cpuImageSize > reader.BaseStream.Length - reader.BaseStream.Position))
 			{
-				XapTrace.TraceText((uint)TraceFlags.ERROR,
+				EvlerioLogger.Log(EvlerioLogger.LOG_ERROR,
 					"M761CPU Load image size Error");
 
 				return false;
@@ -111,15 +111,15 @@ namespace Evlerio.Messaging
 			// Checked before the header so a payload without data writes nothing.
 			if (_cpuImageData == null)
 			{
-				XapTrace.TraceText((uint)TraceFlags.ERROR,
+				EvlerioLogger.Log(EvlerioLogger.LOG_ERROR,
 					"M761CPU Load image Write ByteArray Error");
 
 				return false;
 			}
 
-			if (!CPUPCPayload.WriteByteArray_CPUPCPayload(this, writer))
+			if (!base.WriteByteArray(writer))
 			{
-				XapTrace.TraceText((uint)TraceFlags.ERROR,
+				EvlerioLogger.Log(EvlerioLogger.LOG_ERROR,
 					"M761CPU Load image Write ByteArray Error");
 
 				return false;
@@ -138,7 +138,7 @@ namespace Evlerio.Messaging
 			// Name as 32 characters, NUL-padded or cut, then the size, then the raw data bytes.
 			writer.Write(cpuImageName);
 			writer.Write(
-				NetworkUtility.HostToNetworkOrder(_cpuImageSize));	
+				EvlerioUtility.SwapUInt32(_cpuImageSize));	
 
 			for (i = 0; i < _cpuImageData.Length; i++)
 			{
@@ -159,14 +159,14 @@ namespace Evlerio.Messaging
 		{
 			if (name == null || name == "")
 			{
-				XapTrace.TraceText((uint)TraceFlags.ERROR,
+				EvlerioLogger.Log(EvlerioLogger.LOG_ERROR,
 					"Load Image Name is invalid");
 
 				return;
 			}
 			if (size <= 0 || data == null || data.Length <= 0)
 			{
-				XapTrace.TraceText((uint)TraceFlags.ERROR,
+				EvlerioLogger.Log(EvlerioLogger.LOG_ERROR,
 					"Load Image data is empty");
 
 				return;

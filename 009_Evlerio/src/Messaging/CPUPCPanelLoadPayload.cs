@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using Evlerio.ObjectID;
+using Evlerio.Utilities;
 
 namespace Evlerio.Messaging
 {
@@ -21,7 +22,7 @@ namespace Evlerio.Messaging
 
 		public CPUPCPanelLoadPayload() 
 		{
-			_cpuCommand = (ushort)CPUCommand.PCLoadPanel;
+			_cpuCommand = (ushort)CPUPayloadCommand.CPUPC_WRITE_PANEL_LOAD_REQUEST;
 		}
 
 		public override uint CalculateMessageSize()
@@ -43,25 +44,25 @@ namespace Evlerio.Messaging
 
 			if (!base.ReadByteArray(reader))
 			{
-				CCSError(2, "CPU basic payload read error");
+				EvlerioLogger.Log(2, "CPU basic payload read error");
 				return false;
 			}
 			
 			panelName = reader.ReadChars(CPU_PC_PANEL_NAME_SIZE);
-			_cpuPanelSize = Endian.Swap(reader.ReadUInt32());
+			_cpuPanelSize = EvlerioUtility.SwapUInt32(reader.ReadUInt32());
 			// The cap keeps the 4 byte alignment below from going past int.MaxValue.
 			if (_cpuPanelSize > (UInt32)(int.MaxValue - 3))
 			{
-				CCSError(2, "CPU panel size exceeds message length");
+				EvlerioLogger.Log(2, "CPU panel size exceeds message length");
 				return false;
 			}
 
 			// Reads the padded length, e.g. a size of 10 reads 12 bytes.
-			totalLength = MathUtil.Align4(_cpuPanelSize);
+			totalLength = (int)((_cpuPanelSize + 3) & ~3u);
 			if ((totalLength < 0) ||
 				(reader.BaseStream.CanSeek && totalLength > reader.BaseStream.Length - reader.BaseStream.Position))
 			{
-				CCSError(2, "CPU panel size exceeds message length");
+				EvlerioLogger.Log(2, "CPU panel size exceeds message length");
 				return false;
 			}
 
@@ -89,13 +90,13 @@ namespace Evlerio.Messaging
 			
 			if (_cpuPanelData == null)
 			{
-				CCSError(2, "CPU panel data is null");
+				EvlerioLogger.Log(2, "CPU panel data is null");
 				return false;
 			}
 
 			if (!base.WriteByteArray(writer))
 			{
-				CCSError(2, "CPU basic payload write error");
+				EvlerioLogger.Log(2, "CPU basic payload write error");
 				return false;
 			}
 
@@ -114,7 +115,7 @@ namespace Evlerio.Messaging
 			// Writing a char array uses the writer's encoding, so the output is 32 bytes only when
 			// each character encodes to one byte.
 			writer.Write(panelName);  // null writer array writes phrase to 32 bytes
-			writer.Write(Endian.Swap((UInt32)_cpuPanelSize));
+			writer.Write(EvlerioUtility.SwapUInt32((UInt32)_cpuPanelSize));
 			// Writes the data array's actual length, which may differ from the size written before
 			// it.
 			for (int count = 0; count < _cpuPanelData.Length; count++)
@@ -129,20 +130,20 @@ namespace Evlerio.Messaging
 		{
 			if ((name == null) || name.Equals(""))
 			{
-				CCSError(2, "Invalid PC panel bitmap name");
+				EvlerioLogger.Log(2, "Invalid PC panel bitmap name");
 				return;
 			}
 
 			// size is unsigned, so size <= 0 only catches zero.
 			if ((size <= 0) || (data == null) || (data.Length <= 0))
 			{
-				CCSError(2, "Invalid PC panel bitmap data");
+				EvlerioLogger.Log(2, "Invalid PC panel bitmap data");
 				return;
 			}
 
 			_cpuPanelName = name;
 			// The size is rounded up to 8, e.g. 13 becomes 16, while data keeps its own length.
-			_cpuPanelSize = MathUtil.Align8(size);
+			_cpuPanelSize = (size + 7) & ~7u;
 			_cpuPanelData = data;
 		}
 
@@ -157,7 +158,7 @@ namespace Evlerio.Messaging
 			buffer = _cpuPanelData;
 			// Realigning does nothing to a loaded size, which is already a multiple of 8, but does
 			// change a size read from a message.
-			return MathUtil.Align8(_cpuPanelSize);
+			return (_cpuPanelSize + 7) & ~7u;
 		}
 
 		public override int ReadFromMessage(EvlerioDeviceID deviceID, EvlerioDSPParameterID paramID)

@@ -1,7 +1,7 @@
 using System;
 using System.IO;
 using Evlerio.ObjectID;
-using Evlerio.Utility;
+using Evlerio.Utilities;
 
 namespace Evlerio.Messaging
 {
@@ -59,7 +59,7 @@ namespace Evlerio.Messaging
 			char[] name = new char[X_FIRMWARE_NAME_SIZE];
 
 			if (!base.ReadByteArray (reader)) {
-				VConsole.WriteLine (this, VText.ErrorReadingMessage, 2);
+				EvlerioLogger.Log(2, VText.ErrorReadingMessage);
 				return false;
 			}
 			
@@ -69,7 +69,7 @@ namespace Evlerio.Messaging
 			this._cpuFirmwareSize = Convert.ToUInt32 (reader.ReadUInt32 ());
 			// Sizes above int.MaxValue are rejected so the cast to int below cannot go negative.
 			if (this._cpuFirmwareSize > int.MaxValue) {
-				VConsole.WriteLine (this, VText.BadCPUPayloadData, 2);
+				EvlerioLogger.Log(2, VText.BadCPUPayloadData);
 				return false;
 			}
 			i = (int)this._cpuFirmwareSize;
@@ -107,11 +107,11 @@ namespace Evlerio.Messaging
 			int i, maxLength;
 			char[] name = new char[X_FIRMWARE_NAME_SIZE];
 			if (this._cpuFirmwareData == null) {
-				VConsole.WriteLine (this, VText.XNullMsg, 2);
+				EvlerioLogger.Log(2, VText.XNullMsg);
 				return false;
 			}
 			if (!base.WriteByteArray (writer)) {
-				VConsole.WriteLine (this, VText.ErrorWritingMessage, 2);
+				EvlerioLogger.Log(2, VText.ErrorWritingMessage);
 				return false;
 			}
 			if (this._cpuFirmwareName != null) {
@@ -145,13 +145,13 @@ namespace Evlerio.Messaging
 		public void LoadMessageBuffer (string name, uint size, byte[] data)
 		{
 			if ((name == null) || (name == "")) {
-				VConsole.WriteLine (this, VText.badArgument, 2);
+				EvlerioLogger.Log(2, VText.badArgument);
 				return;
 			}
 			// Invalid arguments leave the earlier name, size and data unchanged. The size is not
 			// checked against data.Length.
 			if ((size <= 0) || (data == null) || (data.Length <= 0)) {
-				VConsole.WriteLine (this, VText.badArgument, 2);
+				EvlerioLogger.Log(2, VText.badArgument);
 				return;
 			}
 			this._cpuFirmwareName = name;

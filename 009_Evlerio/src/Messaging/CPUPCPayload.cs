@@ -28,7 +28,7 @@ namespace Evlerio.Messaging
         {
             if (!base.ReadByteArray(reader))
             {
-                Log.Write(LogLevel.ERR, "Failed to read cpu pc payload as the parent class failed to do so");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "Failed to read cpu pc payload as the parent class failed to do so");
                 return false;
             }
 
@@ -40,7 +40,7 @@ namespace Evlerio.Messaging
         /// </summary>
         override public bool WriteByteArray(BinaryWriter writer)
         {
-            if (!base.WriteByteArray(writer)) { Log.Write(LogLevel.ERR, "Failed to write cpu pc payload as the parent class failed to do so"); return false; }
+            if (!base.WriteByteArray(writer)) { EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "Failed to write cpu pc payload as the parent class failed to do so"); return false; }
 
             return true;
         }
@@ -58,8 +58,8 @@ namespace Evlerio.Messaging
             temp1 = (UInt16)((length & 0xFFFF0000) >> 16);
             temp2 = (UInt16)(length & 0x0000FFFF);
 
-            this.SetPresetNumber(temp1);
-            this.SetSequenceNumber(temp2);
+            this.LoadMessagePresetNumber(temp1);
+            this.LoadMessageSequence(temp2);
 
         }
 
@@ -69,12 +69,11 @@ namespace Evlerio.Messaging
             UInt16 temp2 = 0;
             UInt32 retVal = 0;
 
-            temp1 = this.PayloadNumber();
-            temp2 = this.PresetNumber();
+            temp1 = this.ReadPresetNumberFromMessage();
+            temp2 = this.ReadPayloadNumberFromMessage();
 
-            // This reassembles the value from PayloadNumber as the high half and PresetNumber as
-            // the low half, which is not the same pair of fields that LoadExtendedMessageLength
-            // writes.
+            // PresetNumber is the high half and PayloadNumber the low half, as
+            // LoadExtendedMessageLength writes them.
             retVal = temp1 * 256u * 256u + temp2;
 
             return retVal;

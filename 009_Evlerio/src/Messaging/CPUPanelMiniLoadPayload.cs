@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using Evlerio.ObjectID;
+using Evlerio.Utilities;
 
 namespace Evlerio.Messaging
 {
@@ -22,7 +23,7 @@ namespace Evlerio.Messaging
 
 		public CPUPanelMiniLoadPayload()												// default contructor
 		{
-			_cpuCommand			=	CpuCommandDefinition.CPU_PANEL_MINI_LOAD;
+			_cpuCommand			=	(ushort)CPUPayloadCommand.CPU_WRITE_PANEL_MINI_LOAD_REQUEST;
 		}
 
 		/// <summary>
@@ -31,7 +32,7 @@ namespace Evlerio.Messaging
 		/// </summary>
 		public override uint CalculateMessageSize ()			// override virtual function
 		{
-			uint	messSize = CalculateCpuMetaDataMessageSize ();					// calculate the meta data size
+			uint	messSize = base.CalculateMessageSize ();					// calculate the meta data size
 
 			if( _cpuPanelMiniData != null )
 			{
@@ -51,7 +52,7 @@ namespace Evlerio.Messaging
 
 			if (!base.ReadByteArray (reader))											// read header        
 			{
-				EvlerioNetworkLibrary.LogDebugInfo ((uint)2, "Fail to read the CPU Panel Mini segment packet.");
+				EvlerioLogger.Log(2, "Fail to read the CPU Panel Mini segment packet.");
 				return	false;
 			}
 			if (_cpuPanelMiniSize > (_cpuPayloadNumber * X_PANEL_MINI_SEGMENT_SIZE))				// sanity check
@@ -63,7 +64,7 @@ namespace Evlerio.Messaging
 				// the full 1024 bytes.
 				if (bufferEndIdx >= _cpuPanelMiniSize)										// at end
 				{
-					bufferEndIdx	= NetworkUtilities._calculateByteCeiling (_cpuPanelMiniSize);	// calculate 4 byte boundary
+					bufferEndIdx	= (int)((_cpuPanelMiniSize + 3) & ~3u);	// calculate 4 byte boundary
 				}
 				// Clamps the read to the buffer length so no index runs past the array.
 				if (bufferEndIdx >= _cpuPanelMiniData.Length)								// error condition
@@ -80,7 +81,7 @@ namespace Evlerio.Messaging
 			}
 			else
 			{
-				EvlerioNetworkLibrary.LogDebugInfo ((uint)2, "Bytes read unexpectedly returned 0.");
+				EvlerioLogger.Log(2, "Bytes read unexpectedly returned 0.");
 			}
 
 			return	true;															// done
@@ -94,12 +95,12 @@ namespace Evlerio.Messaging
 		{
 			if (_cpuPanelMiniData == null)
 			{
-				EvlerioNetworkLibrary.LogDebugInfo ((uint)2, "Fail to write the CPU Panel Mini segment packet. no data to write");
+				EvlerioLogger.Log(2, "Fail to write the CPU Panel Mini segment packet. no data to write");
 				return false;
 			}
 			if (!base.WriteByteArray (writer))											// write header        
 			{
-				EvlerioNetworkLibrary.LogDebugInfo ((uint)2, "Fail to write the CPU Panel Mini segment packet.");
+				EvlerioLogger.Log(2, "Fail to write the CPU Panel Mini segment packet.");
 				return	false;
 			}
 			if (_cpuPanelMiniSize > (_cpuPayloadNumber * X_PANEL_MINI_SEGMENT_SIZE))				// sanity check
@@ -123,7 +124,7 @@ namespace Evlerio.Messaging
 			}
 			else
 			{
-				EvlerioNetworkLibrary.LogDebugInfo ((uint)2, "Bytes written unexpectedly returned 0.");
+				EvlerioLogger.Log(2, "Bytes written unexpectedly returned 0.");
 			}
 
 			return	true;
@@ -137,7 +138,7 @@ namespace Evlerio.Messaging
 		{
 			if (dataSize <= 0 || data == null || data.Length <= 0)
 			{
-				EvlerioNetworkLibrary.LogDebugInfo ((uint)2, "invalid arguments to Load Message Buffer");
+				EvlerioLogger.Log(2, "invalid arguments to Load Message Buffer");
 				return;															// done
 			}
 
@@ -150,7 +151,7 @@ namespace Evlerio.Messaging
 		{
 			if (dataSize <= 0)
 			{
-				EvlerioNetworkLibrary.LogDebugInfo ((uint)2, "invalid arguments to Load Message Buffer");
+				EvlerioLogger.Log(2, "invalid arguments to Load Message Buffer");
 				return;															// done
 			}
 

@@ -3,6 +3,7 @@ using Evlerio.Messaging;
 using Evlerio.ObjectID;
 using System;
 using System.IO;
+using Evlerio.Utilities;
 
 namespace Evlerio.Messaging
 {
@@ -31,6 +32,7 @@ namespace Evlerio.Messaging
 		/// The password always travels as a fixed field of 8 characters.
 		/// </summary>
 		private const ushort PASSWD_SIZE = 8;
+		private const ushort NULLTERM = 0;
 
 		#endregion
 		#region Protected or Private Members
@@ -55,12 +57,12 @@ namespace Evlerio.Messaging
 			//Request to Header class
 			if (base.ReadByteArray(reader) != true)
 			{
-				LogFile.WriteLine(LogFile.LEVEL_SEVERE, "CPUPasswordPayload.ReadByteArray: Command Read Failure");
+				EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "CPUPasswordPayload.ReadByteArray: Command Read Failure");
 				return false;
 			}
 
 			//Add command specific bytes
-			toBeReadBytes = SerializableObject.ReadFixedByteArrayStyle(reader, PASSWD_SIZE);
+			toBeReadBytes = reader.ReadChars(PASSWD_SIZE);
 
 			//Extract string and trunct beyond null/trash characters
 			for (i = 0; i < PASSWD_SIZE; i++)
@@ -88,7 +90,7 @@ namespace Evlerio.Messaging
 			//Request to Header class
 			if (base.WriteByteArray(writer) != true)
 			{
-				LogFile.WriteLine(LogFile.LEVEL_SEVERE, "CPUPasswordPayload.WriteByteArray: Command Write Failure");
+				EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "CPUPasswordPayload.WriteByteArray: Command Write Failure");
 				return false;
 			}
 
@@ -101,7 +103,7 @@ namespace Evlerio.Messaging
 
 			_password.CopyTo(0, toBeWrittenBytes, 0, count);
 
-			SerializableObject.WriteFixedByteArrayStyle(writer, toBeWrittenBytes);
+			writer.Write(toBeWrittenBytes);
 
 			return true;
 		}
@@ -115,7 +117,7 @@ namespace Evlerio.Messaging
 			//
 			if ((name == null) || ((name == "")))
 			{
-				LogFile.WriteLine(LogFile.LEVEL_WARN, "CPUPasswordPayload.LoadMessageBuffer: Command Load Validation Failure");
+				EvlerioLogger.Log(EvlerioLogger.LOG_WARNING, "CPUPasswordPayload.LoadMessageBuffer: Command Load Validation Failure");
 				_password = "";
 			}
 			else

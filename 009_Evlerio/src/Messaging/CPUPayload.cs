@@ -1,6 +1,7 @@
 using System.IO;
 using TalveTo.Runtime;
 using Evlerio.ObjectID;
+using Evlerio.Utilities;
 
 namespace Evlerio.Messaging
 {
@@ -15,6 +16,9 @@ namespace Evlerio.Messaging
         /// number.
         /// </summary>
         const ushort X_CPU_PAYLOAD_SIZE = 6;
+        protected const ushort PAYLOAD_STATIC_SIZE = X_CPU_PAYLOAD_SIZE;   // command, preset number, payload number
+        protected const int MAX_CPU_FILE_NAME_CHARS = 120;                  // file name field width on the wire
+        protected const int MAX_CPU_PRESET_NAME_CHARS = 32;                 // preset name field width on the wire
         protected ushort _cpuCommand;
         protected ushort _cpuPresetNumber;
         protected ushort _cpuPayloadNumber;
@@ -45,15 +49,15 @@ namespace Evlerio.Messaging
             if (!base.ReadByteArray(reader))
             {
                 // Error: could not read byte array
-                Log.Add(2, StringTable.Get(1));
+                EvlerioLogger.Log(2, StringTable.Get(1));
                 return false;
             }
 
             // The read order must match WriteByteArray exactly. Each field passes through
-            // ByteOrder.Swap on both sides.
-            _cpuCommand = ByteOrder.Swap(reader.ReadUInt16());
-            _cpuPresetNumber = ByteOrder.Swap(reader.ReadUInt16());
-            _cpuPayloadNumber = ByteOrder.Swap(reader.ReadUInt16());
+            // EvlerioUtility.SwapUInt16 on both sides.
+            _cpuCommand = EvlerioUtility.SwapUInt16(reader.ReadUInt16());
+            _cpuPresetNumber = EvlerioUtility.SwapUInt16(reader.ReadUInt16());
+            _cpuPayloadNumber = EvlerioUtility.SwapUInt16(reader.ReadUInt16());
 
             return true;
         }
@@ -69,15 +73,15 @@ namespace Evlerio.Messaging
             if (!base.WriteByteArray(writer))
             {
                 // Error: could not write byte array
-                Log.Add(2, StringTable.Get(120));
+                EvlerioLogger.Log(2, StringTable.Get(120));
                 return false;
             }
 
             // Same order and swapping as ReadByteArray; changing only one side breaks the round
             // trip.
-            writer.Write(ByteOrder.Swap(_cpuCommand));
-            writer.Write(ByteOrder.Swap(_cpuPresetNumber));
-            writer.Write(ByteOrder.Swap(_cpuPayloadNumber));
+            writer.Write(EvlerioUtility.SwapUInt16(_cpuCommand));
+            writer.Write(EvlerioUtility.SwapUInt16(_cpuPresetNumber));
+            writer.Write(EvlerioUtility.SwapUInt16(_cpuPayloadNumber));
 
             return true;
         }

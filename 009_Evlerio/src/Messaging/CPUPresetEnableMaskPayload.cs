@@ -1,8 +1,8 @@
 using System;
 using System.IO;
 using Evlerio.Network;
-using Evlerio.UtilityHelper;
 using Evlerio.ObjectID;
+using Evlerio.Utilities;
 
 namespace Evlerio.Messaging
 {
@@ -20,7 +20,7 @@ namespace Evlerio.Messaging
         protected byte[] _cpuDevicePresetEnableMask = new byte[MESS_PAYLOAD_PRESET_ENABLE_MASK];
         public CPUPresetEnableMaskPayload()
         {
-            _cpuCommand = (ushort)CPUCommandType.CPU_READ_PRESET_WRITE_PRESET;
+            _cpuCommand = (ushort)CPUPayloadCommand.CPU_WRITE_PRESET_ENABLE_MASK_REQUEST;
         }
         /// <summary>
         /// This functions overrides the base class function. It calculates the message 
@@ -47,7 +47,7 @@ namespace Evlerio.Messaging
             // Now read the base class, Always check whether the base class is completely read
             if (!base.ReadByteArray(reader))
             {
-                LogHandle.SendLog(LogSeverity.ERROR, "Calling the read byte function of base class CPUPayload fails.");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "Calling the read byte function of base class CPUPayload fails.");
                 return false;
             }
 
@@ -72,7 +72,7 @@ namespace Evlerio.Messaging
             // Always write the base class first to the buffer, then only this class data
             if (!base.WriteByteArray(writer))
             {
-                LogHandle.SendLog(LogSeverity.ERROR, "Calling the write byte function of base class CPUPayload fails.");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "Calling the write byte function of base class CPUPayload fails.");
                 return false;
             }
 
@@ -95,7 +95,7 @@ namespace Evlerio.Messaging
             // the caller sees only a log entry.
             if ((mask == null) || (mask.Length != MESS_PAYLOAD_PRESET_ENABLE_MASK))
             {
-                LogHandle.SendLog(LogSeverity.ERROR, "Input buffer passed to NetworkPresetEnableMaskPayload is incorrect");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "Input buffer passed to NetworkPresetEnableMaskPayload is incorrect");
                 return;
             }
 
@@ -118,7 +118,7 @@ namespace Evlerio.Messaging
 
             if ((mask == null) || (mask.Length != MESS_PAYLOAD_PRESET_ENABLE_MASK))
             {
-                LogHandle.SendLog(LogSeverity.ERROR, "Input buffer passed to NetworkPresetEnableMaskPayload is incorrect");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "Input buffer passed to NetworkPresetEnableMaskPayload is incorrect");
                 return;
             }
 

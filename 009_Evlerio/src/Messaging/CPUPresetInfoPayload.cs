@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using Evlerio.Utilities;
 
 namespace Evlerio.Messaging
 {
@@ -26,12 +27,12 @@ namespace Evlerio.Messaging
 
 		public CPUPresetInfoPayload()												// default contructor
 		{
-			_cpuCommand			=	CpuCommandDefinition.CPU_DULE_PRESET_INFO;
+			_cpuCommand			=	(ushort)CPUPayloadCommand.CPU_READ_PRESET_INFO_REQUEST;
 		}
 
 		public override uint CalculateMessageSize ()			// override virtual function
 		{
-			uint	messSize = CalculateCpuMetaDataMessageSize ();					// calculate the meta data size
+			uint	messSize = base.CalculateMessageSize ();					// calculate the meta data size
 
 			// 1 enable byte, 32 name and 32 hash chars, which assumes a 32-char name field and one
 			// byte per char on the wire.
@@ -48,7 +49,7 @@ namespace Evlerio.Messaging
 
 			if (!base.ReadByteArray (reader))											// read header        
 			{
-				EvlerioNetworkLibrary.LogDebugInfo ((uint)2, "Fail to read the CPU Preset Info packet.");
+				EvlerioLogger.Log(2, "Fail to read the CPU Preset Info packet.");
 				return	false;
 			}
 
@@ -87,7 +88,7 @@ namespace Evlerio.Messaging
 
 			if (!base.WriteByteArray (writer))											// write header        
 			{
-				EvlerioNetworkLibrary.LogDebugInfo ((uint)2, "Fail to write the CPU Preset Info packet.");
+				EvlerioLogger.Log(2, "Fail to write the CPU Preset Info packet.");
 				return	false;
 			}
 
@@ -112,7 +113,7 @@ namespace Evlerio.Messaging
 		{
 			if (name == null || name == "")
 			{
-				EvlerioNetworkLibrary.LogDebugInfo ((uint)2, "Loading null or empty preset name");
+				EvlerioLogger.Log(2, "Loading null or empty preset name");
 				return;
 			}
 

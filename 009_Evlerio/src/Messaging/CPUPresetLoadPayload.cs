@@ -2,7 +2,6 @@ using System;
 using System.IO;
 
 
-using Evlerio.Core;
 using Evlerio.ObjectID;
 using Evlerio.Utilities;
 
@@ -101,7 +100,7 @@ namespace Evlerio.Messaging
 			if ( !base.ReadByteArray (reader) ) 
 				{
 
-				EvlerioLog.WriteLine (EvlerioLog.LogLevelMedAsInt (),
+				EvlerioLogger.Log(EvlerioLogger.LOG_DEBUG,
 									 "CPUPresetLoadPayload-ReadByteArray-Failed to read the message"
 									 );
 				return false;
@@ -113,7 +112,7 @@ namespace Evlerio.Messaging
 				int max = index + X_PRESET_SEGMENT_SIZE;
 				if (max >= _cpuPresetSize)
 					{
-					max = EvlerioUtilities.CreateIntObject(_cpuPresetSize);
+					max = (int)_cpuPresetSize;
 					}
 				if (max >= _cpuPresetData.Length)
 					{
@@ -121,13 +120,13 @@ namespace Evlerio.Messaging
 					}
 				while (index < max)
 					{
-					_cpuPresetData[index] = EvlerioProtocolUtilitiesObjectFactory.ReadByte(reader);
+					_cpuPresetData[index] = reader.ReadByte();
 					index++;
 					}
 				}
 			else
 				{
-				EvlerioLog.WriteLine (EvlerioLog.LogLevelMedAsInt (), "CPUPresetLoadPayload : Read Bytearray - Index bigger than total size");
+				EvlerioLogger.Log(EvlerioLogger.LOG_DEBUG, "CPUPresetLoadPayload : Read Bytearray - Index bigger than total size");
 				}
 
 			return true;
@@ -144,7 +143,7 @@ namespace Evlerio.Messaging
 			if ( _cpuPresetData == null )
 				{
 
-				EvlerioLog.WriteLine (EvlerioLog.LogLevelMedAsInt (),
+				EvlerioLogger.Log(EvlerioLogger.LOG_DEBUG,
 									 "CPUPresetLoadPayload-WriteByteArray-Payload data not prepared!"
 									 );
 				return false;
@@ -153,7 +152,7 @@ namespace Evlerio.Messaging
 			if ( false == base.WriteByteArray (writer) ) 
 				{
 
-				EvlerioLog.WriteLine (EvlerioLog.LogLevelMedAsInt (),
+				EvlerioLogger.Log(EvlerioLogger.LOG_DEBUG,
 									 "CPUPresetLoadPayload-WriteByteArray-Failed to read the message"
 									 );
 				return false;
@@ -168,18 +167,18 @@ namespace Evlerio.Messaging
 					{
 					if (index < limit)
 						{
-						EvlerioProtocolUtilitiesObjectFactory.WriteByte (writer, _cpuPresetData[index]);
+						writer.Write(_cpuPresetData[index]);
 						}
 					else
 						{
-						EvlerioProtocolUtilitiesObjectFactory.WriteByte (writer, 0);
+						writer.Write((byte)0);
 						}
 					index++;
 					}
 				}
 			else
 				{
-				EvlerioLog.WriteLine (EvlerioLog.LogLevelMedAsInt (), "CPUPresetLoadPayload : Write Bytearray - Index bigger than total size");
+				EvlerioLogger.Log(EvlerioLogger.LOG_DEBUG, "CPUPresetLoadPayload : Write Bytearray - Index bigger than total size");
 				}
 
 			return true;
@@ -199,11 +198,11 @@ namespace Evlerio.Messaging
 				}
 			else
 				{
-				EvlerioLog.WriteLine (EvlerioLog.LogLevelMedAsInt (), "CPUPresetLoadPayload : Load Message Buffer - Invalid message");
-				EvlerioLog.WriteLine (EvlerioLog.LogLevelMedAsInt (), "CPUPresetLoadPayload : Load Message Buffer - Size " + presetSize);
+				EvlerioLogger.Log(EvlerioLogger.LOG_DEBUG, "CPUPresetLoadPayload : Load Message Buffer - Invalid message");
+				EvlerioLogger.Log(EvlerioLogger.LOG_DEBUG, "CPUPresetLoadPayload : Load Message Buffer - Size " + presetSize);
 				if (presetData == null)
 					{
-					EvlerioLog.WriteLine (EvlerioLog.LogLevelMedAsInt (), "CPUPresetLoadPayload : Load Message Buffer - Data is Null");
+					EvlerioLogger.Log(EvlerioLogger.LOG_DEBUG, "CPUPresetLoadPayload : Load Message Buffer - Data is Null");
 					}
 				}
 			
@@ -221,7 +220,7 @@ namespace Evlerio.Messaging
 				}
 			else
 				{
-				EvlerioLog.WriteLine (EvlerioLog.LogLevelMedAsInt (), "CPUPresetLoadPayload : Load Message Buffer - Invalid Size");
+				EvlerioLogger.Log(EvlerioLogger.LOG_DEBUG, "CPUPresetLoadPayload : Load Message Buffer - Invalid Size");
 				}
 			}
         /// <summary>

@@ -3,6 +3,7 @@ using Evlerio.Messaging;
 using Evlerio.ObjectID;
 using System;
 using System.IO;
+using Evlerio.Utilities;
 
 namespace Evlerio.Messaging
 {
@@ -32,6 +33,7 @@ namespace Evlerio.Messaging
 		/// length.
 		/// </summary>
 		private const ushort RTCSIZE = 19;
+		private const ushort NULLTERM = 0;
 
 		#endregion
 		#region Protected or Private Members
@@ -56,12 +58,12 @@ namespace Evlerio.Messaging
 			//Request to Header class
 			if (base.ReadByteArray(reader) != true)
 			{
-				LogFile.WriteLine(LogFile.LEVEL_SEVERE, "CPURTCPayload.ReadByteArray: Command Read Failure");
+				EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "CPURTCPayload.ReadByteArray: Command Read Failure");
 				return false;
 			}
 
 			//Add command specific bytes
-			toBeReadBytes = SerializableObject.ReadFixedByteArrayStyle(reader, RTCSIZE);
+			toBeReadBytes = reader.ReadChars(RTCSIZE);
 
 			//Extract string and trunct beyond null/trash characters
 			for (i = 0; i < RTCSIZE; i++)
@@ -89,7 +91,7 @@ namespace Evlerio.Messaging
 			//Request to Header class
 			if (base.WriteByteArray(writer) != true)
 			{
-				LogFile.WriteLine(LogFile.LEVEL_SEVERE, "CPURTCPayload.WriteByteArray: Command Write Failure");
+				EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "CPURTCPayload.WriteByteArray: Command Write Failure");
 				return false;
 			}
 
@@ -102,7 +104,7 @@ namespace Evlerio.Messaging
 
 			_cpuClock.CopyTo(0, toBeWrittenBytes, 0, count);
 
-			SerializableObject.WriteFixedByteArrayStyle(writer, toBeWrittenBytes);
+			writer.Write(toBeWrittenBytes);
 
 			return true;
 		}
@@ -116,7 +118,7 @@ namespace Evlerio.Messaging
 			//
 			if ((clock == null) || ((clock == "")))
 			{
-				LogFile.WriteLine(LogFile.LEVEL_WARN, "CPURTCPayload.LoadMessageBuffer: Command Load Validation Failure");
+				EvlerioLogger.Log(EvlerioLogger.LOG_WARNING, "CPURTCPayload.LoadMessageBuffer: Command Load Validation Failure");
 				_cpuClock = "";
 			}
 			else

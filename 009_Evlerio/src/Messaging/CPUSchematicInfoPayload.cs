@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 
 
-using Evlerio.Core;
 using Evlerio.ObjectID;
 using Evlerio.Utilities;
 
@@ -79,16 +78,16 @@ namespace Evlerio.Messaging
 			if ( !base.ReadByteArray (reader) ) 
 					{
 
-					EvlerioLog.WriteLine (EvlerioLog.LogLevelMedAsInt (),
+					EvlerioLogger.Log(EvlerioLogger.LOG_DEBUG,
 										 "CPUSchematicInfoPayload-ReadByteArray-Failed to read the message"
 										 );
 					return false;
 					}
 
 
-			_cpuSchematicSize = EvlerioArchitectureUtilitiesObjectFactory.CreateFormatUINT ( EvlerioProtocolUtilitiesObjectFactory.ReadUINT (reader));
+			_cpuSchematicSize = EvlerioUtility.SwapUInt32 ( reader.ReadUInt32 ());
 
-			tempArray         = EvlerioProtocolUtilitiesObjectFactory.ReadCharacterArray (reader, _cpuSchematicInfoPayloadSize - 4);
+			tempArray         = reader.ReadChars (_cpuSchematicInfoPayloadSize - 4);
 
 			tempCounter       = 0;
 
@@ -99,7 +98,7 @@ namespace Evlerio.Messaging
  
                 }
 
-			_cpuSchematicName = EvlerioUtilities.CreateStringFromData(tempArray, 0, tempCounter);
+			_cpuSchematicName = new string(tempArray, 0, tempCounter);
 
 			return true;
 			}
@@ -118,7 +117,7 @@ namespace Evlerio.Messaging
 			if ( !base.WriteByteArray (writer) ) 
 				{
 
-				EvlerioLog.WriteLine (EvlerioLog.LogLevelMedAsInt (),
+				EvlerioLogger.Log(EvlerioLogger.LOG_DEBUG,
 					                 "CPUSchematicInfoPayload-WriteByteArray-Failed to read the message"
 							         );
 			
@@ -139,8 +138,8 @@ namespace Evlerio.Messaging
 				}
 
 
-			EvlerioProtocolUtilitiesObjectFactory.WriteUINT (writer, EvlerioArchitectureUtilitiesObjectFactory.CreateFormatUINT (_cpuSchematicSize));
-			EvlerioProtocolUtilitiesObjectFactory.WriteCharacterArray (writer, tempArray);
+			writer.Write (EvlerioUtility.SwapUInt32 (_cpuSchematicSize));
+			writer.Write (tempArray);
 
 			return true;
 			}
@@ -185,7 +184,7 @@ namespace Evlerio.Messaging
 
 			if ( name == null || name == "" )
 				{
-				EvlerioLog.WriteLine (EvlerioLog.LogLevelMedAsInt (), "CPUSchematicInfoPayload : Schematic Name Not Specified");
+				EvlerioLogger.Log(EvlerioLogger.LOG_DEBUG, "CPUSchematicInfoPayload : Schematic Name Not Specified");
 				return;
 				}
 

@@ -2,6 +2,7 @@ using System.IO;
 
 using TalveTo.Runtime;
 using Evlerio.ObjectID;
+using Evlerio.Utilities;
 
 namespace Evlerio.Messaging
 {
@@ -55,7 +56,7 @@ namespace Evlerio.Messaging
             if (!base.ReadByteArray(reader))
             {
                 // Error: could not read byte array
-                Log.Add(2, StringTable.Get(241));
+                EvlerioLogger.Log(2, StringTable.Get(241));
                 return false;
             }
 
@@ -86,7 +87,7 @@ namespace Evlerio.Messaging
             else
             {
                 // A segment past the end is logged, but the method still reports success.
-                Log.Add(2, StringTable.Get(387));
+                EvlerioLogger.Log(2, StringTable.Get(387));
             }
 
             return true;
@@ -103,7 +104,7 @@ namespace Evlerio.Messaging
             if (!base.WriteByteArray(writer))
             {
                 // Error: could not write byte array
-                Log.Add(2, StringTable.Get(551));
+                EvlerioLogger.Log(2, StringTable.Get(551));
                 return false;
             }
 
@@ -127,7 +128,7 @@ namespace Evlerio.Messaging
             }
             else
             {
-                Log.Add(2, StringTable.Get(699));
+                EvlerioLogger.Log(2, StringTable.Get(699));
             }
 
             return true;
@@ -143,10 +144,10 @@ namespace Evlerio.Messaging
             // Null or empty input is logged and leaves the previous size and data unchanged.
             if (schematicSize <= 0 || schematicData == null || schematicData.Length <= 0)
             {
-                Log.Add(2, StringTable.Get(867));
-                Log.Add(2, string.Format(StringTable.Get(994), schematicSize));
+                EvlerioLogger.Log(2, StringTable.Get(867));
+                EvlerioLogger.Log(2, string.Format(StringTable.Get(994), schematicSize));
                 if (schematicData == null)
-                    Log.Add(2, StringTable.Get(1099));
+                    EvlerioLogger.Log(2, StringTable.Get(1099));
                 return;
             }
 
@@ -161,7 +162,7 @@ namespace Evlerio.Messaging
         {
             if (schematicSize <= 0)
             {
-                Log.Add(2, StringTable.Get(1216));
+                EvlerioLogger.Log(2, StringTable.Get(1216));
                 return;
             }
 

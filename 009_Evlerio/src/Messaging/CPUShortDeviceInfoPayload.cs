@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using Evlerio.Utilities;
 
 namespace Evlerio.Messaging
 {
@@ -33,7 +34,7 @@ namespace Evlerio.Messaging
 
         public CPUShortDeviceInfoPayload()
         {
-            _cpuCommand = (ushort)MessgeToCPUCommand.CPU_REQUEST_SHORT_DEVICEINFO;
+            _cpuCommand = (ushort)CPUPayloadCommand.CPU_READ_SHORT_DEVICE_INFO_REQUEST;
         }
 
         public override UInt32 CalculateMessageSize()
@@ -50,33 +51,33 @@ namespace Evlerio.Messaging
 
             if (!base.ReadByteArray(reader))
             {
-                EvlerioLogger.Log(EvlerioLogLevel.LOG_ERROR, "CPUShortDeviceInfoPayload :: Read Error");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "CPUShortDeviceInfoPayload :: Read Error");
                 return false;
             }
 
-            _cpuLastRecalledPreset = EvlerioSerializer.ReadByte(reader);
-            name = EvlerioSerializer.ReadCharArray(reader, X_MAX_DEVICE_NAME_CHAR);
+            _cpuLastRecalledPreset = reader.ReadByte();
+            name = reader.ReadChars(X_MAX_DEVICE_NAME_CHAR);
 
             for (i = 0; i < X_MAX_DEVICE_MAC_ADDRESS_CHAR; i++)
             {
-                _cpuMacAddress[i] = EvlerioSerializer.ReadByte(reader);
+                _cpuMacAddress[i] = reader.ReadByte();
             }
             for (i = 0; i < X_MAX_DEVICE_IP_ADDRESS_CHAR; i++)
             {
-                _cpuIPAddress[i] = EvlerioSerializer.ReadByte(reader);
+                _cpuIPAddress[i] = reader.ReadByte();
             }
             for (i = 0; i < X_MAX_DEVICE_GATEWAY_ADDRESS_CHAR; i++)
             {
-                _cpuGateway[i] = EvlerioSerializer.ReadByte(reader);
+                _cpuGateway[i] = reader.ReadByte();
             }
             for (i = 0; i < X_MAX_DEVICE_SUBNETMASK_ADDRESS_CHAR; i++)
             {
-                _cpuSubnetMask[i] = EvlerioSerializer.ReadByte(reader);
+                _cpuSubnetMask[i] = reader.ReadByte();
             }
             // The padding is read into _cpuDummy so the reader ends up after the full 128 bytes.
             for (i = 0; i < X_MAX_DUMMY_ADDRESS_CHAR; i++)
             {
-                _cpuDummy[i] = EvlerioSerializer.ReadByte(reader);
+                _cpuDummy[i] = reader.ReadByte();
             }
 
             for (i = 0; i < X_MAX_DEVICE_NAME_CHAR; i++)
@@ -85,7 +86,7 @@ namespace Evlerio.Messaging
                 if (name[i] >= 0xFD) break;
             }
 
-            _cpuModelName = EvlerioConverter.CharArrayToString_s(name, 0, i);
+            _cpuModelName = new string(name, 0, i);
             return true;
         }
 
@@ -96,43 +97,43 @@ namespace Evlerio.Messaging
 
             if (!base.WriteByteArray(writer))
             {
-                EvlerioLogger.Log(EvlerioLogLevel.LOG_ERROR, "CPUShortDeviceInfoPayload :: Write Error");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "CPUShortDeviceInfoPayload :: Write Error");
                 return false;
             }
 
-            EvlerioSerializer.WriteByte(writer, _cpuLastRecalledPreset);
+            writer.Write(_cpuLastRecalledPreset);
 
             // A null name still writes 32 zero characters so the layout keeps its width.
             if (_cpuModelName != null)
             {
-                size = EvlerioConverter.StringLenght_s(_cpuModelName) > X_MAX_DEVICE_NAME_CHAR ? X_MAX_DEVICE_NAME_CHAR : EvlerioConverter.StringLenght_s(_cpuModelName);
-                EvlerioConverter.StringToCharArray_s(_cpuModelName, 0, name, 0, size);
+                size = _cpuModelName.Length > X_MAX_DEVICE_NAME_CHAR ? X_MAX_DEVICE_NAME_CHAR : _cpuModelName.Length;
+                _cpuModelName.CopyTo(0, name, 0, size);
             }
             else
             {
                 name[0] = '\0';
             }
-            EvlerioSerializer.WriteCharArray(writer, name);
+            writer.Write(name);
 
             for (i = 0; i < X_MAX_DEVICE_MAC_ADDRESS_CHAR; i++)
             {
-                EvlerioSerializer.WriteByte(writer, _cpuMacAddress[i]);
+                writer.Write(_cpuMacAddress[i]);
             }
             for (i = 0; i < X_MAX_DEVICE_IP_ADDRESS_CHAR; i++)
             {
-                EvlerioSerializer.WriteByte(writer, _cpuIPAddress[i]);
+                writer.Write(_cpuIPAddress[i]);
             }
             for (i = 0; i < X_MAX_DEVICE_GATEWAY_ADDRESS_CHAR; i++)
             {
-                EvlerioSerializer.WriteByte(writer, _cpuGateway[i]);
+                writer.Write(_cpuGateway[i]);
             }
             for (i = 0; i < X_MAX_DEVICE_SUBNETMASK_ADDRESS_CHAR; i++)
             {
-                EvlerioSerializer.WriteByte(writer, _cpuSubnetMask[i]);
+                writer.Write(_cpuSubnetMask[i]);
             }
             for (i = 0; i < X_MAX_DUMMY_ADDRESS_CHAR; i++)
             {
-                EvlerioSerializer.WriteByte(writer, _cpuDummy[i]);
+                writer.Write(_cpuDummy[i]);
             }
 
             return true;
@@ -150,11 +151,11 @@ namespace Evlerio.Messaging
 
             if (deviceID != null)
             {
-                _cpuModelName = deviceID.ModelName;
-                _cpuMacAddress = deviceID.MacAddress;
-                _cpuIPAddress = deviceID.IPAddress;
-                _cpuSubnetMask = deviceID.SubnetMask;
-                _cpuGateway = deviceID.Gateway;
+                _cpuModelName = deviceID.GetDeviceModelName();
+                _cpuMacAddress = deviceID.GetDeviceMac();
+                _cpuIPAddress = deviceID.GetDeviceIp();
+                _cpuSubnetMask = deviceID.GetDeviceSubnetMask();
+                _cpuGateway = deviceID.GetDeviceGateway();
             }
         }
 
@@ -165,12 +166,12 @@ namespace Evlerio.Messaging
             if (deviceID != null)
             {
                 // Passes the payload's own arrays out, so deviceID shares them with this payload.
-                deviceID.LastRecalledPreset = _cpuLastRecalledPreset;
-                deviceID.ModelName = _cpuModelName;
-                deviceID.MacAddress = _cpuMacAddress;
-                deviceID.IPAddress = _cpuIPAddress;
-                deviceID.Gateway = _cpuGateway;
-                deviceID.SubnetMask = _cpuSubnetMask;
+                deviceID.SetDeviceLastRecalledPreset(_cpuLastRecalledPreset);
+                deviceID.SetDeviceModelName(_cpuModelName);
+                deviceID.SetDeviceMac(_cpuMacAddress);
+                deviceID.SetDeviceIp(_cpuIPAddress);
+                deviceID.SetDeviceGateway(_cpuGateway);
+                deviceID.SetDeviceSubnetMask(_cpuSubnetMask);
             }
 
             // Always returns 0, whatever the base call returned.

@@ -1,7 +1,7 @@
 using System;
 using System.IO;
 using Evlerio.ObjectID;
-using Evlerio.Utility;
+using Evlerio.Utilities;
 
 namespace Evlerio.Messaging
 {
@@ -75,7 +75,7 @@ namespace Evlerio.Messaging
 		public override bool ReadByteArray (BinaryReader reader)
 		{
 			if (!base.ReadByteArray (reader)) {
-				VConsole.WriteLine (this, VText.ErrorReadingCPUHeader, 2);
+				EvlerioLogger.Log(2, VText.ErrorReadingCPUHeader);
 				return false;
 			}
 			
@@ -93,10 +93,10 @@ namespace Evlerio.Messaging
 					iMinIndex = _cpuFirmwareData.Length;
 				}
 				for (i = iMaxIndex; i < iMinIndex; i++) {
-					this._cpuFirmwareData [i] = SystemHandler.SReadTool.ReadByte(reader);
+					this._cpuFirmwareData [i] = reader.ReadByte();
 				}
 			} else {
-				VConsole.WriteLine (this, VText.BadCPUPayloadData, 2);
+				EvlerioLogger.Log(2, VText.BadCPUPayloadData);
 			}
 			// This returns true even when no segment bytes were read.
 			return true;
@@ -105,16 +105,16 @@ namespace Evlerio.Messaging
 		public override bool WriteByteArray (BinaryWriter writer)
 		{
 			if (this._cpuFirmwareData == null) {
-				VConsole.WriteLine (this, VText.XNullMsg, 2);
+				EvlerioLogger.Log(2, VText.XNullMsg);
 				return false;
 			}
 			// Data is checked before the header is written, so a missing image writes nothing.
 			if (!base.WriteByteArray (writer)) {
-				VConsole.WriteLine (this, VText.ErrorWritingCPUHeader, 2);
+				EvlerioLogger.Log(2, VText.ErrorWritingCPUHeader);
 				return false;
 			}
 			if (this._cpuFirmwareData == null) {
-				VConsole.WriteLine (this, VText.XNullMsg, 2);
+				EvlerioLogger.Log(2, VText.XNullMsg);
 				return false;
 			}
 			
@@ -133,7 +133,7 @@ namespace Evlerio.Messaging
 					writer.Write (this._cpuFirmwareData [i]);
 				}
 			} else {
-				VConsole.WriteLine (this, VText.BadCPUPayloadData, 2);
+				EvlerioLogger.Log(2, VText.BadCPUPayloadData);
 			}
 			return true;
 		}
@@ -151,7 +151,7 @@ namespace Evlerio.Messaging
 			// An empty or null image leaves the previous data unchanged. The array is kept by
 			// reference, not copied.
 			if (firmware == null || firmware.Length <= 0) {
-				VConsole.WriteLine (this, VText.XNullMsg, 2);
+				EvlerioLogger.Log(2, VText.XNullMsg);
 				return;
 			}
 			this._cpuFirmwareData = firmware;

@@ -1,8 +1,7 @@
 using System;
 using System.IO;
 using Evlerio.ObjectID;
-using Evlerio.Communication;
-using Evlerio.Utility;
+using Evlerio.Utilities;
 
 
 namespace Evlerio.Messaging
@@ -68,13 +67,13 @@ namespace Evlerio.Messaging
 			
 			// The count is a big-endian 16-bit value, and it decides how many nested write
 			// payloads follow in the stream.
-			_dspParameterCount = NetworkUtility.NetworkToHostOrder(
+			_dspParameterCount = EvlerioUtility.SwapUInt16(
 				reader.ReadUInt16()); 
 
 			// Checked before the loop so a bad count cannot index past the 70-slot array.
 			if (_dspParameterCount > MAX_MULTI_DSP_DATA_VALUES)
 			{
-				XapTrace.TraceText((uint)TraceFlags.ERROR,
+				EvlerioLogger.Log(EvlerioLogger.LOG_ERROR,
 					String.Format("DSP Multi Payload exceeds maximum allowed size, " +
 					"{0} values, max. value is 68", _dspParameterCount));
 
@@ -102,13 +101,13 @@ namespace Evlerio.Messaging
 			}
 			if (_dspParameterCount > MAX_MULTI_DSP_DATA_VALUES)
 			{
-				XapTrace.TraceText((uint)TraceFlags.ERROR,
+				EvlerioLogger.Log(EvlerioLogger.LOG_ERROR,
 					String.Format("DSP Multi Payload exceeds maximum allowed size, " +
 					"{0} values, max. value is 68", _dspParameterCount));
 
 				return false;
 			}
-			writer.Write(NetworkUtility.HostToNetworkOrder(_dspParameterCount));
+			writer.Write(EvlerioUtility.SwapUInt16(_dspParameterCount));
 				
 			// Every slot below the count must already hold a payload.
 			for (int i = 0; i < _dspParameterCount; i++)
@@ -135,7 +134,7 @@ namespace Evlerio.Messaging
 			// The parameter ID is ignored here; each nested payload carries its own.
 			if (paramID != null)
 			{
-				XapTrace.TraceText((uint)TraceFlags.WARNING,
+				EvlerioLogger.Log(EvlerioLogger.LOG_WARNING,
 					"EvlerioDSPParameterID is ignored");
 			}
 		}

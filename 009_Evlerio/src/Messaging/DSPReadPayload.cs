@@ -3,6 +3,7 @@ namespace Evlerio.Messaging
     using System;
     using System.IO;
     using Evlerio.ObjectID;
+    using Evlerio.Utilities;
 
     /// <summary>
     /// DSP parameter address on the wire: 8-byte module name, instance, 16-bit big-endian bitfield,
@@ -58,12 +59,12 @@ namespace Evlerio.Messaging
             }
 
             // The field order here must match WriteByteArray, or every later field is misread.
-            temp = ReadBytes(reader, MODULE_NAME_LENGTH);
-            _dspModuleInstance = ReadByte(reader);
-            _dspBitfield = BigEndianConvert16(ReadUInt16(reader));
-            _dspOffset = ReadByte(reader);
-            _dspSeq = ReadByte(reader);
-            _dspArray = ReadByte(reader);
+            temp = reader.ReadChars(MODULE_NAME_LENGTH);
+            _dspModuleInstance = reader.ReadByte();
+            _dspBitfield = EvlerioUtility.SwapUInt16(reader.ReadUInt16());
+            _dspOffset = reader.ReadByte();
+            _dspSeq = reader.ReadByte();
+            _dspArray = reader.ReadByte();
 
             //	Trim array into string
             for (count = 0; count < MODULE_NAME_LENGTH; count++)
@@ -114,12 +115,12 @@ namespace Evlerio.Messaging
                 _dspBitfield &= 0x7FFF;
             }
 
-            Write(writer, data);
-            Write(writer, _dspModuleInstance);
-            Write(writer, BigEndianConvert16(_dspBitfield));
-            Write(writer, _dspOffset);
-            Write(writer, _dspSeq);
-            Write(writer, _dspArray);
+            writer.Write(data);
+            writer.Write(_dspModuleInstance);
+            writer.Write(EvlerioUtility.SwapUInt16(_dspBitfield));
+            writer.Write(_dspOffset);
+            writer.Write(_dspSeq);
+            writer.Write(_dspArray);
 
             return true;
         }
@@ -130,14 +131,14 @@ namespace Evlerio.Messaging
 
             if (paramID != null)
             {
-                _dspModuleName = paramID.GetParamModuleName();
+                _dspModuleName = paramID.GetModuleDefinitionName();
                 // Convert.ToByte throws OverflowException for an instance above 255; the three
                 // output fields below are masked to 8 bits first, so they cannot overflow.
-                _dspModuleInstance = System.Convert.ToByte(paramID.GetParamInstance());
-                _dspBitfield = paramID.GetParamBitfield();
-                _dspOffset = System.Convert.ToByte(paramID.GetParamOutputOffset() & 0xFF);
-                _dspSeq = System.Convert.ToByte(paramID.GetParamOutputSeq() & 0xFF);
-                _dspArray = System.Convert.ToByte(paramID.GetParamOutputArray() & 0xFF);
+                _dspModuleInstance = System.Convert.ToByte(paramID.GetModulePermID());
+                _dspBitfield = paramID.GetModuleType();
+                _dspOffset = System.Convert.ToByte(paramID.GetChannelID() & 0xFF);
+                _dspSeq = System.Convert.ToByte(paramID.GetAuxID() & 0xFF);
+                _dspArray = System.Convert.ToByte(paramID.GetParameterID() & 0xFF);
             }
         }
 
@@ -149,12 +150,12 @@ namespace Evlerio.Messaging
         {
             if (paramID != null)
             {
-                paramID.SetParamModuleName(_dspModuleName);
-                paramID.SetParamInstance(System.Convert.ToByte(_dspModuleInstance));
-                paramID.SetParamBitfield(_dspBitfield);
-                paramID.SetParamOutputOffset(System.Convert.ToByte(_dspOffset));
-                paramID.SetParamOutputSeq(System.Convert.ToByte(_dspSeq));
-                paramID.SetParamOutputArray(System.Convert.ToByte(_dspArray));
+                paramID.SetModuleDefinitionName(_dspModuleName);
+                paramID.SetModulePermID(System.Convert.ToByte(_dspModuleInstance));
+                paramID.SetModuleType(_dspBitfield);
+                paramID.SetChannelID(System.Convert.ToByte(_dspOffset));
+                paramID.SetAuxID(System.Convert.ToByte(_dspSeq));
+                paramID.SetParameterID(System.Convert.ToByte(_dspArray));
             }
 
             return base.ReadFromMessage(deviceID, paramID);

@@ -3,6 +3,7 @@ namespace Evlerio.Messaging
     using System;
     using System.IO;
     using Evlerio.ObjectID;
+    using Evlerio.Utilities;
 
     /// <summary>
     /// DSP address followed by a 4-byte big-endian signed value; the write flag defaults to true so
@@ -34,7 +35,7 @@ namespace Evlerio.Messaging
                 return false;
             }
 
-            _dspValue = BigEndianConvert32(ReadInt32(reader));
+            _dspValue = EvlerioUtility.SwapInt32(reader.ReadInt32());
 
             return true;
         }
@@ -46,7 +47,7 @@ namespace Evlerio.Messaging
                 return false;
             }
 
-            Write(writer, BigEndianConvert32(_dspValue));
+            writer.Write(EvlerioUtility.SwapInt32(_dspValue));
 
             return true;
         }

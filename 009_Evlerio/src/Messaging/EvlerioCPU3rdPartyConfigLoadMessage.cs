@@ -36,21 +36,21 @@ namespace Evlerio.Messaging
 
 
         /// <summary>
-        /// Loads the payload data and then recomputes the transport checksum, so the checksum
-        /// always matches the data just loaded.
+        /// Loads the payload data and then refreshes the stored length, which sizes the transport
+        /// checksum, so the checksum always matches the data just loaded.
         /// </summary>
         public void LoadMessageBuffer(Byte[] data)
         {
             if (_messPayload == null)
             {
-                EvlerioLog.Error(EvlerioLog.BufferEmpty);
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, VText.BufferEmpty);
                 return;
             }
 
             ((CPU3rdPartyConfigLoadPayload)_messPayload).LoadMessageBuffer(data);
-            // Must follow the payload load; calling it first would leave the checksum covering the
-            // old data.
-            SetCPUMessageTransportChecksum();
+            // Must follow the payload load; calling it first would leave the length (and the
+            // checksum span) of the old data.
+            ReLoadMessageLength();
         }
 
 
@@ -62,7 +62,7 @@ namespace Evlerio.Messaging
             // right offset.
             if (!base.ReadByteArray(reader))
             {
-                EvlerioLog.Error(EvlerioLog.ReadingBufferEmpty);
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, VText.ReadingBufferEmpty);
                 return false;
             }
 
@@ -78,7 +78,7 @@ namespace Evlerio.Messaging
 
             if (!base.WriteByteArray(writer))
             {
-                EvlerioLog.Error(EvlerioLog.WritingBufferEmpty);
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, VText.WritingBufferEmpty);
                 return false;
             }
 

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 
 using Evlerio.ObjectID;
+using Evlerio.Utilities;
 
 namespace Evlerio.Messaging
 {
@@ -35,7 +36,7 @@ namespace Evlerio.Messaging
 
             if (!base.ReadByteArray(reader))
             {
-                EvlerioLogger.Log(EvlerioLogLevel.LOG_ERROR, "CPUMessage :: Read :: BaseRead failed !!");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "CPUMessage :: Read :: BaseRead failed !!");
                 return false;
             }
 
@@ -50,7 +51,7 @@ namespace Evlerio.Messaging
 
             if (!base.WriteByteArray(writer))
             {
-                EvlerioLogger.Log(EvlerioLogLevel.LOG_ERROR, "CPUMessage :: WriteByteArray :: BaseWrite failed !!");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "CPUMessage :: WriteByteArray :: BaseWrite failed !!");
                 return false;
             }
 
@@ -68,7 +69,7 @@ namespace Evlerio.Messaging
 
             if (_messPayload == null)
             {
-                EvlerioLogger.Log(EvlerioLogLevel.LOG_ERROR, "CPUActionMessage :: LoadMessage error");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "CPUActionMessage :: LoadMessage error");
                 return;
             }
 
@@ -84,7 +85,7 @@ namespace Evlerio.Messaging
 
             if (_messPayload == null)
             {
-                EvlerioLogger.Log(EvlerioLogLevel.LOG_ERROR, "CPUActionMessage :: ReadFromMessage error");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "CPUActionMessage :: ReadFromMessage error");
                 return 0;
             }
 
@@ -95,7 +96,7 @@ namespace Evlerio.Messaging
         {
             if (_messPayload == null)
             {
-                EvlerioLogger.Log(EvlerioLogLevel.LOG_ERROR, "CPUActionMessage :: LoadMessageBuffer error");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "CPUActionMessage :: LoadMessageBuffer error");
                 return;
             }
 
@@ -109,7 +110,7 @@ namespace Evlerio.Messaging
         {
             if (_messPayload == null)
             {
-                EvlerioLogger.Log(EvlerioLogLevel.LOG_ERROR, "CPUActionMessage :: ReadMessageBuffer error");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "CPUActionMessage :: ReadMessageBuffer error");
                 return;
             }
 

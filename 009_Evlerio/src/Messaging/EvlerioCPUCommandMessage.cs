@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using Evlerio.Utilities;
 
 namespace Evlerio.Messaging
 {
@@ -23,7 +24,7 @@ namespace Evlerio.Messaging
 
 		public override uint CalculateMessageSize ()	// override virtual function
 		{
-			uint	messSize = CalculateCpuMessageSize ();					// header structure
+			uint	messSize = base.CalculateMessageSize ();					// header structure
 
 			if (_messPayload != null)									// valid payload
 			{
@@ -39,7 +40,7 @@ namespace Evlerio.Messaging
 
 			if (!base.ReadByteArray (reader))								// read header        
 			{
-				EvlerioNetworkLibrary.LogDebugInfo ((uint)2, "Fail to read the CPU command message.");
+				EvlerioLogger.Log(2, "Fail to read the CPU command message.");
 				return	false;
 			}
 			retValue	= _messPayload.ReadByteArray (reader);				// read body
@@ -52,7 +53,7 @@ namespace Evlerio.Messaging
 
 			if (!base.WriteByteArray (writer))								// write header        
 			{
-				EvlerioNetworkLibrary.LogDebugInfo ((uint)2, "Fail to write the CPU command message.");
+				EvlerioLogger.Log(2, "Fail to write the CPU command message.");
 				return	false;
 			}
 			retValue	= _messPayload.WriteByteArray (writer);				// write body

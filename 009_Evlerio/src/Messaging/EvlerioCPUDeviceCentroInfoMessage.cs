@@ -1,5 +1,4 @@
 using System;
-using Evlerio.Unit;
 using Evlerio.Utilities;
 using Evlerio.ObjectID;
 
@@ -17,10 +16,10 @@ namespace Evlerio.Messaging
         public override UInt32 CalculateMessageSize()
         {
             // Header length plus payload size; a null payload adds nothing.
-            UInt32 size = CommonHeaderLength;
+            UInt32 size = base.CalculateMessageSize();
             
             if (_messPayload != null)
-                size += _messPayload.Size;
+                size += _messPayload.CalculateMessageSize();
 
             return size;
         }
@@ -29,14 +28,14 @@ namespace Evlerio.Messaging
         {
             bool isStatus = false;
 
-            if (ReadHeader(reader) == false)
+            if (base.ReadByteArray(reader) == false)
             {
-                Logger.Log(LogLevel.ERROR, StringLiteral.TCP_FAIL_READ_CENTROLINK);
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, StringLiteral.TCP_FAIL_READ_CENTROLINK);
                 return false;
             }
 
             // The cast throws if _messPayload holds any other payload type.
-            isStatus = Payload.ReadByteArray((CPUDeviceCentroInfoPayload)_messPayload, reader);
+            isStatus = ((CPUDeviceCentroInfoPayload)_messPayload).ReadByteArray(reader);
             return isStatus;
         }
 
@@ -44,13 +43,13 @@ namespace Evlerio.Messaging
         {
             bool isStatus = false;
 
-            if (WriteHeader(writer) == false)
+            if (base.WriteByteArray(writer) == false)
             {
-                Logger.Log(LogLevel.ERROR, StringLiteral.TCP_FAIL_WRITE_CENTROLINK);
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, StringLiteral.TCP_FAIL_WRITE_CENTROLINK);
 	            return false;
             }
 
-            isStatus = Payload.WriteByteArray((CPUDeviceCentroInfoPayload)_messPayload, writer);
+            isStatus = ((CPUDeviceCentroInfoPayload)_messPayload).WriteByteArray(writer);
             return isStatus;
         }
 
@@ -60,11 +59,11 @@ namespace Evlerio.Messaging
 
             if (_messPayload == null)
             {
-                Logger.Log(LogLevel.ERROR, StringLiteral.SHOULD_NEVER_HAPPEN_NULL_MESSAGE_PAYLOAD);
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, StringLiteral.SHOULD_NEVER_HAPPEN_NULL_MESSAGE_PAYLOAD);
                 return;
             }
 
-            ((CPUDeviceCentroInfoPayload)_messPayload).LoadPayload(deviceID, paramID, value);
+            ((CPUDeviceCentroInfoPayload)_messPayload).LoadMessage(deviceID, paramID, value);
         }
 
         public override int ReadFromMessage(EvlerioDeviceID deviceID, EvlerioDSPParameterID paramID)
@@ -74,11 +73,11 @@ namespace Evlerio.Messaging
 
             if (_messPayload == null)
             {
-                Logger.Log(LogLevel.ERROR, StringLiteral.SHOULD_NEVER_HAPPEN_NULL_MESSAGE_PAYLOAD);
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, StringLiteral.SHOULD_NEVER_HAPPEN_NULL_MESSAGE_PAYLOAD);
                 return 0;
             }
 
-            return ((CPUDeviceCentroInfoPayload)_messPayload).ReadPayload(deviceID, paramID);
+            return ((CPUDeviceCentroInfoPayload)_messPayload).ReadFromMessage(deviceID, paramID);
         }
 
         /// <summary>
@@ -91,11 +90,11 @@ namespace Evlerio.Messaging
         {
             if(_messPayload == null)
             {
-                Logger.Log(LogLevel.ERROR, StringLiteral.SHOULD_NEVER_HAPPEN_NULL_MESSAGE_PAYLOAD);
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, StringLiteral.SHOULD_NEVER_HAPPEN_NULL_MESSAGE_PAYLOAD);
                 return;
             }
 
-            ((CPUDeviceCentroInfoPayload)_messPayload).Read(ref dnsIP, ref timezone, ref ntpEnable,
+            ((CPUDeviceCentroInfoPayload)_messPayload).ReadMessageBuffer(ref dnsIP, ref timezone, ref ntpEnable,
                                                             ref receiver, ref sender, ref server,
                                                             ref port, ref loginName, ref password);
         }

@@ -1,5 +1,6 @@
 using System.IO;
 using Evlerio.ObjectID;
+using Evlerio.Utilities;
 
 namespace Evlerio.Messaging
 {
@@ -35,7 +36,7 @@ namespace Evlerio.Messaging
 
 			if (!base.ReadByteArray(reader))
 			{
-				CCSError(2, "received message is not a device email response");
+				EvlerioLogger.Log(2, "received message is not a device email response");
 				return false;
 			}
 
@@ -52,7 +53,7 @@ namespace Evlerio.Messaging
 
 			if (!base.WriteByteArray(writer))
 			{
-				CCSError(2, "device email payload wrong message type so can't be written");
+				EvlerioLogger.Log(2, "device email payload wrong message type so can't be written");
 				return false;
 			}
 
@@ -70,7 +71,7 @@ namespace Evlerio.Messaging
 
 			if (_messPayload == null)
 			{
-				CCSError(2, "invalid CPU payload computer");
+				EvlerioLogger.Log(2, "invalid CPU payload computer");
 				return;
 			}
 
@@ -83,7 +84,7 @@ namespace Evlerio.Messaging
 
 			if (_messPayload == null)
 			{
-				CCSError(2, "invalid CPU payload computer");
+				EvlerioLogger.Log(2, "invalid CPU payload computer");
 				return 0;
 			}
 
@@ -99,7 +100,7 @@ namespace Evlerio.Messaging
 		{
 			if (_messPayload == null)
 			{
-				CCSError(2, "invalid CPU payload computer");
+				EvlerioLogger.Log(2, "invalid CPU payload computer");
 				return;
 			}
 

@@ -1,6 +1,7 @@
 using System;
 
 using Evlerio.ObjectID;
+using Evlerio.Utilities;
 
 namespace Evlerio.Messaging
 {
@@ -36,7 +37,7 @@ namespace Evlerio.Messaging
 
             if (!base.ReadByteArray(reader))
             {
-                EvlerioLog.AddNetworkLogMessage((int)(EvlerioNetworkLogLevel.LOG_LEVEL_ERROR), "Failed to read the superclass information");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "Failed to read the superclass information");
 
                 return false;
             }
@@ -54,7 +55,7 @@ namespace Evlerio.Messaging
 
             if (!base.WriteByteArray(writer))
             {
-                EvlerioLog.AddNetworkLogMessage((int)(EvlerioNetworkLogLevel.LOG_LEVEL_ERROR), "Failed to write the superclass information");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "Failed to write the superclass information");
 
                 return false;
             }
@@ -70,12 +71,12 @@ namespace Evlerio.Messaging
 
             if (_messPayload == null)
             {
-                EvlerioLog.AddNetworkLogMessage((Int32)EvlerioNetworkLogLevel.LOG_LEVEL_ERROR, "DSP Payload contents are null");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "DSP Payload contents are null");
 
                 return;
             }
 
-            ((CPUDeviceNamePayload)_messPayload).LoadMessageBuffer(deviceID, paramID, value);
+            ((CPUDeviceNamePayload)_messPayload).LoadMessage(deviceID, paramID, value);
         }
 
         public override Int32 ReadFromMessage(EvlerioDeviceID deviceID, EvlerioDSPParameterID paramID)
@@ -85,12 +86,12 @@ namespace Evlerio.Messaging
 
             if (_messPayload == null)
             {
-                EvlerioLog.AddNetworkLogMessage((int)(EvlerioNetworkLogLevel.LOG_LEVEL_ERROR), "DSP Payload contents are null");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "DSP Payload contents are null");
 
                 return 0;
             }
 
-            return ((CPUDeviceNamePayload)_messPayload).ReadMessageBuffer(deviceID, paramID);
+            return ((CPUDeviceNamePayload)_messPayload).ReadFromMessage(deviceID, paramID);
         }
 
         /// <summary>
@@ -100,7 +101,7 @@ namespace Evlerio.Messaging
         {
             if (_messPayload == null)
             {
-                EvlerioLog.AddNetworkLogMessage((int)(EvlerioNetworkLogLevel.LOG_LEVEL_ERROR), "CPU Payload contents are null");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "CPU Payload contents are null");
 
                 return;
             }
@@ -115,7 +116,7 @@ namespace Evlerio.Messaging
         {
             if (_messPayload == null)
             {
-                EvlerioLog.AddNetworkLogMessage((int)(EvlerioNetworkLogLevel.LOG_LEVEL_ERROR), "CPU Payload contents are null");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "CPU Payload contents are null");
 
                 return;
             }

@@ -1,6 +1,6 @@
 using System.IO;
 using Evlerio.ObjectID;
-using Evlerio.Utility;
+using Evlerio.Utilities;
 
 namespace Evlerio.Messaging
 {
@@ -32,7 +32,7 @@ namespace Evlerio.Messaging
 		/// </summary>
 		public override uint CalculateMessageSize ()
 		{
-			uint size = CalculateHeaderSize();
+			uint size = base.CalculateMessageSize();
 			if (this._messPayload != null)
 				size += this._messPayload.CalculateMessageSize();
 			return size;
@@ -45,8 +45,8 @@ namespace Evlerio.Messaging
 		{
 			bool bres = false;
 
-			if(!this.ReadByteArrayHeader(reader)){
-				VConsole.WriteLine(this, VText.ErrorReadingMessage, 2);
+			if(!base.ReadByteArray(reader)){
+				EvlerioLogger.Log(2, VText.ErrorReadingMessage);
 				return false;
 			}
 			bres = ((CPUDeviceTimeZoneSetupPayload)this._messPayload).ReadByteArray(reader);
@@ -61,8 +61,8 @@ namespace Evlerio.Messaging
 		{
 			bool bres = false;
 
-			if(!this.WriteByteArrayHeader(writer)){
-				VConsole.WriteLine(this, VText.ErrorWritingMessage, 2);
+			if(!base.WriteByteArray(writer)){
+				EvlerioLogger.Log(2, VText.ErrorWritingMessage);
 				return false;
 			}
 			bres = ((CPUDeviceTimeZoneSetupPayload)this._messPayload).WriteByteArray(writer);
@@ -77,7 +77,7 @@ namespace Evlerio.Messaging
 		{
 			base.LoadMessage (deviceID, paramID, value);
 			if(this._messPayload == null) {
-				VConsole.WriteLine (this, VText.XNullMsg, 2);
+				EvlerioLogger.Log(2, VText.XNullMsg);
 				return;
 			}
 			((CPUDeviceTimeZoneSetupPayload)this._messPayload).LoadMessage(deviceID, paramID, value);
@@ -89,7 +89,7 @@ namespace Evlerio.Messaging
 			// The base value is discarded; the payload value is returned.
 			int val = base.ReadFromMessage (deviceID, paramID);
 			if(this._messPayload == null) {
-				VConsole.WriteLine (this, VText.XNullMsg, 2);
+				EvlerioLogger.Log(2, VText.XNullMsg);
 				return 0;
 			}
 			return ((CPUDeviceTimeZoneSetupPayload)this._messPayload).ReadFromMessage(deviceID, paramID);
@@ -103,7 +103,7 @@ namespace Evlerio.Messaging
 		public void LoadMessageBuffer (string timezone, bool ntpEnable)
 		{
 			if (this._messPayload == null) {
-				VConsole.WriteLine (this, VText.XNullMsg, 2);
+				EvlerioLogger.Log(2, VText.XNullMsg);
 				return;
 			}
 			((CPUDeviceTimeZoneSetupPayload)this._messPayload).LoadMessageBuffer(timezone, ntpEnable);

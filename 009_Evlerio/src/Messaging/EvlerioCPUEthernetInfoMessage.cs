@@ -41,7 +41,7 @@ namespace Evlerio.Messaging
             // aligned with the wire order.
             if (!base.ReadByteArray(reader))
             {
-                EvlerioLog.Error(EvlerioLog.Error_BufferEmpty);
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, VText.Error_BufferEmpty);
                 return false;
             }
 
@@ -57,7 +57,7 @@ namespace Evlerio.Messaging
 
             if (!base.WriteByteArray(writer))
             {
-                EvlerioLog.Error(EvlerioLog.Error_Writing);
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, VText.Error_Writing);
                 return false;
             }
 
@@ -73,7 +73,7 @@ namespace Evlerio.Messaging
 
             if (_messPayload == null)
             {
-                EvlerioLog.Error(EvlerioLog.Error_BufferEmpty);
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, VText.Error_BufferEmpty);
                 return;
             }
 
@@ -89,7 +89,7 @@ namespace Evlerio.Messaging
 
             if (_messPayload == null)
             {
-                EvlerioLog.Error(EvlerioLog.BufferEmpty);
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, VText.BufferEmpty);
                 return 0;
             }
 
@@ -103,7 +103,7 @@ namespace Evlerio.Messaging
         {
             if (_messPayload == null)
             {
-                EvlerioLog.Error(EvlerioLog.BufferEmpty);
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, VText.BufferEmpty);
                 return;
             }
 

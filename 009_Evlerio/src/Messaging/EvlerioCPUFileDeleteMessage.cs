@@ -2,6 +2,7 @@ using System;
 using System.IO;
 
 using Evlerio.ObjectID;
+using Evlerio.Utilities;
 
 namespace Evlerio.Messaging
 {
@@ -35,7 +36,7 @@ namespace Evlerio.Messaging
 
             if (!base.ReadByteArray(reader))
             {
-                EvlerioLogger.Log(EvlerioLogLevel.LOG_ERROR, "CPUMessage :: Read :: BaseRead failed !!");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "CPUMessage :: Read :: BaseRead failed !!");
                 return false;
             }
 
@@ -50,7 +51,7 @@ namespace Evlerio.Messaging
 
             if (!base.WriteByteArray(writer))
             {
-                EvlerioLogger.Log(EvlerioLogLevel.LOG_ERROR, "CPUMessage :: WriteByteArray :: BaseWrite failed !!");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "CPUMessage :: WriteByteArray :: BaseWrite failed !!");
                 return false;
             }
 
@@ -68,7 +69,7 @@ namespace Evlerio.Messaging
 
             if (_messPayload == null)
             {
-                EvlerioLogger.Log(EvlerioLogLevel.LOG_ERROR, "CPUFileDeleteMessage :: LoadMessage error");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "CPUFileDeleteMessage :: LoadMessage error");
                 return;
             }
 
@@ -85,7 +86,7 @@ namespace Evlerio.Messaging
 
             if (_messPayload == null)
             {
-                EvlerioLogger.Log(EvlerioLogLevel.LOG_ERROR, "CPUFileDeleteMessage :: ReadFromMessage error");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "CPUFileDeleteMessage :: ReadFromMessage error");
                 return 0;
             }
 
@@ -96,7 +97,7 @@ namespace Evlerio.Messaging
         {
             if (_messPayload == null)
             {
-                EvlerioLogger.Log(EvlerioLogLevel.LOG_ERROR, "CPUFileDeleteMessage :: LoadMessageBuffer error");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "CPUFileDeleteMessage :: LoadMessageBuffer error");
                 return;
             }
 
@@ -110,7 +111,7 @@ namespace Evlerio.Messaging
         {
             if (_messPayload == null)
             {
-                EvlerioLogger.Log(EvlerioLogLevel.LOG_ERROR, "CPUFileDeleteMessage :: ReadMessageBuffer error");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "CPUFileDeleteMessage :: ReadMessageBuffer error");
                 return 0;
             }
 

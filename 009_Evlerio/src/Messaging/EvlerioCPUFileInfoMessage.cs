@@ -1,6 +1,6 @@
 using System.IO;
 using Evlerio.ObjectID;
-using Evlerio.Utility;
+using Evlerio.Utilities;
 
 namespace Evlerio.Messaging
 {
@@ -28,7 +28,7 @@ namespace Evlerio.Messaging
         /// </summary>
         public override uint CalculateMessageSize()
         {
-            uint size = CalculateHeaderSize();
+            uint size = base.CalculateMessageSize();
             if (this._messPayload != null)
                 size += this._messPayload.CalculateMessageSize();
             return size;
@@ -41,9 +41,9 @@ namespace Evlerio.Messaging
         {
             bool bres = false;
 
-            if (!this.ReadByteArrayHeader(reader))
+            if (!base.ReadByteArray(reader))
             {
-                VConsole.WriteLine(this, VText.ErrorReadingMessage, 2);
+                EvlerioLogger.Log(2, VText.ErrorReadingMessage);
                 return false;
             }
             bres = ((CPUFileInfoPayload)this._messPayload).ReadByteArray(reader);
@@ -58,9 +58,9 @@ namespace Evlerio.Messaging
         {
             bool bres = false;
 
-            if (!this.WriteByteArrayHeader(writer))
+            if (!base.WriteByteArray(writer))
             {
-                VConsole.WriteLine(this, VText.ErrorWritingMessage, 2);
+                EvlerioLogger.Log(2, VText.ErrorWritingMessage);
                 return false;
             }
             bres = ((CPUFileInfoPayload)this._messPayload).WriteByteArray(writer);
@@ -76,7 +76,7 @@ namespace Evlerio.Messaging
             base.LoadMessage(deviceID, paramID, value);
             if (this._messPayload == null)
             {
-                VConsole.WriteLine(this, VText.XNullMsg, 2);
+                EvlerioLogger.Log(2, VText.XNullMsg);
                 return;
             }
             ((CPUFileInfoPayload)this._messPayload).LoadMessage(deviceID, paramID, value);
@@ -88,7 +88,7 @@ namespace Evlerio.Messaging
             base.ReadFromMessage(deviceID, paramID);
             if (this._messPayload == null)
             {
-                VConsole.WriteLine(this, VText.XNullMsg, 2);
+                EvlerioLogger.Log(2, VText.XNullMsg);
                 return 0;
             }
             return ((CPUFileInfoPayload)this._messPayload).ReadFromMessage(deviceID, paramID);
@@ -102,7 +102,7 @@ namespace Evlerio.Messaging
         {
             if (this._messPayload == null)
             {
-                VConsole.WriteLine(this, VText.MNullPayload, 2);
+                EvlerioLogger.Log(2, VText.MNullPayload);
                 return;
             }
             ((CPUFileInfoPayload)this._messPayload).LoadMessageBuffer(hash, size);
@@ -112,7 +112,7 @@ namespace Evlerio.Messaging
         {
             if (this._messPayload == null)
             {
-                VConsole.WriteLine(this, VText.MNullPayload, 2);
+                EvlerioLogger.Log(2, VText.MNullPayload);
                 return 0;
             }
             return ((CPUFileInfoPayload)this._messPayload).ReadMessageBuffer(ref hash);

@@ -1,6 +1,7 @@
 using System;
 
 using Evlerio.ObjectID;
+using Evlerio.Utilities;
 
 
 namespace Evlerio.Messaging
@@ -38,7 +39,7 @@ namespace Evlerio.Messaging
 
             if (!base.ReadByteArray(reader))
             {
-                EvlerioLog.AddNetworkLogMessage((int)(EvlerioNetworkLogLevel.LOG_LEVEL_ERROR), "Failed to read the superclass information");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "Failed to read the superclass information");
 
                 return false;
             }
@@ -55,7 +56,7 @@ namespace Evlerio.Messaging
 
             if (!base.WriteByteArray(writer))
             {
-                EvlerioLog.AddNetworkLogMessage((int)(EvlerioNetworkLogLevel.LOG_LEVEL_ERROR), "Failed to write the superclass information");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "Failed to write the superclass information");
 
                 return false;
             }
@@ -71,12 +72,12 @@ namespace Evlerio.Messaging
 
             if (_messPayload == null)
             {
-                EvlerioLog.AddNetworkLogMessage((Int32)EvlerioNetworkLogLevel.LOG_LEVEL_ERROR, "DSP Payload contents are null");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "DSP Payload contents are null");
 
                 return;
             }
 
-            ((CPUFileLoadBeginPayload)_messPayload).LoadMessageBuffer(deviceID, paramID, value);
+            ((CPUFileLoadBeginPayload)_messPayload).LoadMessage(deviceID, paramID, value);
         }
 
         public override Int32 ReadFromMessage(EvlerioDeviceID deviceID, EvlerioDSPParameterID paramID)
@@ -86,12 +87,12 @@ namespace Evlerio.Messaging
 
             if (_messPayload == null)
             {
-                EvlerioLog.AddNetworkLogMessage((int)(EvlerioNetworkLogLevel.LOG_LEVEL_ERROR), "DSP Payload contents are null");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "DSP Payload contents are null");
 
                 return 0;
             }
 
-            return ((CPUFileLoadBeginPayload)_messPayload).ReadMessageBuffer(deviceID, paramID);
+            return ((CPUFileLoadBeginPayload)_messPayload).ReadFromMessage(deviceID, paramID);
         }
 
         /// <summary>
@@ -101,7 +102,7 @@ namespace Evlerio.Messaging
         {
             if (_messPayload == null)
             {
-                EvlerioLog.AddNetworkLogMessage((int)(EvlerioNetworkLogLevel.LOG_LEVEL_ERROR), "CPU Payload contents are null");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "CPU Payload contents are null");
 
                 return;
             }
@@ -116,7 +117,7 @@ namespace Evlerio.Messaging
         {
             if (_messPayload == null)
             {
-                EvlerioLog.AddNetworkLogMessage((int)(EvlerioNetworkLogLevel.LOG_LEVEL_ERROR), "CPU Payload contents are null");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "CPU Payload contents are null");
 
                 return 0;
             }

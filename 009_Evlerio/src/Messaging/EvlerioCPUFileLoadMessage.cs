@@ -1,10 +1,10 @@
 using Evlerio;
 using Evlerio.Messaging;
 using Evlerio.Network;
-using Evlerio.Utility;
 using Evlerio.ObjectID;
 using System.IO;
 using System.Net.Sockets;
+using Evlerio.Utilities;
 
 namespace Evlerio.Messaging
 {
@@ -48,21 +48,21 @@ namespace Evlerio.Messaging
 		}
 
 		/// <summary>
-		/// The recalculated size is discarded here, so it has no effect on any stored value.
+		/// The stored message length is refreshed after the payload is loaded.
 		/// </summary>
 		public void LoadMessageBuffer(uint fileSize, byte[] fileData)
 		{
 			if (_messPayload == null)
 			{
-				LogFile.WriteLine(LogFile.LEVEL_SEVERE, "EvlerioCPUCommandMessage.LoadMessageBuffer: Message Load Failure");
+				EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "EvlerioCPUCommandMessage.LoadMessageBuffer: Message Load Failure");
 				return;
 			}
 			
 			//Load Payload
 			((CPUFileLoadPayload)_messPayload).LoadMessageBuffer(fileSize, fileData);
 			
-			//Calculate the payload size from payload object
-			CalculateMessageSize();
+			//Refresh the message length from the payload object
+			ReLoadMessageLength();
 		}
 
 		/// <summary>
@@ -72,7 +72,7 @@ namespace Evlerio.Messaging
 		{
 			if (_messPayload == null)
 			{
-				LogFile.WriteLine(LogFile.LEVEL_SEVERE, "EvlerioCPUCommandMessage.LoadMessageBuffer: Message Load Failure");
+				EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "EvlerioCPUCommandMessage.LoadMessageBuffer: Message Load Failure");
 				return;
 			}
 
@@ -92,7 +92,7 @@ namespace Evlerio.Messaging
 			success = base.ReadByteArray(reader);
 			if (success != true)
 			{
-				LogFile.WriteLine(LogFile.LEVEL_SEVERE, "EvlerioCPUCommandMessage.ReadByteArray : Message Read Failure");
+				EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "EvlerioCPUCommandMessage.ReadByteArray : Message Read Failure");
 				return retVal;
 			}
 
@@ -114,7 +114,7 @@ namespace Evlerio.Messaging
 			success = base.WriteByteArray(writer);
 			if (success != true)
 			{
-				LogFile.WriteLine(LogFile.LEVEL_SEVERE, "EvlerioCPUCommandMessage.ReadByteArray : Header Read Failure");
+				EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "EvlerioCPUCommandMessage.ReadByteArray : Header Read Failure");
 				return retVal;
 			}
 

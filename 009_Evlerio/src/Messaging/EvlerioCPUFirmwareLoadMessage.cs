@@ -1,6 +1,6 @@
 using System.IO;
 using Evlerio.ObjectID;
-using Evlerio.Utility;
+using Evlerio.Utilities;
 
 namespace Evlerio.Messaging
 {
@@ -31,7 +31,7 @@ namespace Evlerio.Messaging
 
 		public override uint CalculateMessageSize ()
 		{
-			uint size = CalculateHeaderSize ();
+			uint size = base.CalculateMessageSize();
 			if (this._messPayload != null)
 				size += this._messPayload.CalculateMessageSize ();
 			return size;
@@ -74,20 +74,20 @@ namespace Evlerio.Messaging
 		public void LoadMessageBuffer (byte[] firmware)
 		{
 			if (this._messPayload == null) {
-				VConsole.WriteLine (this, VText.XNullMsg, 2);
+				EvlerioLogger.Log(2, VText.XNullMsg);
 				return;
 			}
 			((CPUFirmwareLoadPayload)this._messPayload).LoadMessageBuffer (firmware);
 			// The CPU header is loaded after the payload so it reflects the new firmware data.
-			this.LoadCPUHeader ();		//internal call
+			this.ReLoadMessageLength ();		//internal call
 		}
 
 		public override bool ReadByteArray (BinaryReader reader)
 		{
 			bool bres = false;
 
-			if (!this.ReadByteArrayHeader (reader)) {
-				VConsole.WriteLine (this, VText.ErrorReadingMessage, 2);
+			if (!base.ReadByteArray(reader)) {
+				EvlerioLogger.Log(2, VText.ErrorReadingMessage);
 				return false;
 			}
 			bres = ((CPUFirmwareLoadPayload)this._messPayload).ReadByteArray (reader);
@@ -98,8 +98,8 @@ namespace Evlerio.Messaging
 		{
 			bool bres = false;
 
-			if (!this.WriteByteArrayHeader (writer)) {
-				VConsole.WriteLine (this, VText.ErrorWritingMessage, 2);
+			if (!base.WriteByteArray(writer)) {
+				EvlerioLogger.Log(2, VText.ErrorWritingMessage);
 				return false;
 			}
 			bres = ((CPUFirmwareLoadPayload)this._messPayload).WriteByteArray (writer);

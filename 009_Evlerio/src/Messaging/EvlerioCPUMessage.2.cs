@@ -1,8 +1,8 @@
 using System;
 using System.IO;
 using Evlerio.Network;
-using Evlerio.UtilityHelper;
 using Evlerio.ObjectID;
+using Evlerio.Utilities;
 
 
 namespace Evlerio.Messaging
@@ -50,7 +50,7 @@ namespace Evlerio.Messaging
             // Now read the base class, Always check whether the base class is completely read
             if (!base.ReadByteArray(reader))
             {
-                LogHandle.SendLog(LogSeverity.ERROR, "Calling the read byte function of base class EvlerioMessage fails.");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "Calling the read byte function of base class EvlerioMessage fails.");
                 return false;
             }
 
@@ -72,7 +72,7 @@ namespace Evlerio.Messaging
             // Always write the base class first to the buffer, then only this class data
             if (!base.WriteByteArray(writer))
             {
-                LogHandle.SendLog(LogSeverity.ERROR, "Calling the write byte function of base class EvlerioMessage fails.");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "Calling the write byte function of base class EvlerioMessage fails.");
                 return false;
             }
 
@@ -89,7 +89,7 @@ namespace Evlerio.Messaging
             base.LoadMessage(deviceID, paramID, value);
             if (_messPayload == null)
             {
-                LogHandle.SendLog(LogSeverity.ERROR, "Netlist message info is null");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "Netlist message info is null");
                 return;
             }
             ((CPUNetlistInfoPayload)(_messPayload)).LoadMessage(deviceID, paramID, value);
@@ -106,7 +106,7 @@ namespace Evlerio.Messaging
             int status = base.ReadFromMessage(deviceID, paramID);
             if (_messPayload == null)
             {
-                LogHandle.SendLog(LogSeverity.ERROR, "Netlist message info is null");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "Netlist message info is null");
                 return 0;
             }
             return ((CPUNetlistInfoPayload)(_messPayload)).ReadFromMessage(deviceID, paramID);
@@ -120,7 +120,7 @@ namespace Evlerio.Messaging
         {
             if (_messPayload == null)
             {
-                LogHandle.SendLog(LogSeverity.ERROR, "Netlist message info is null");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "Netlist message info is null");
                 return;
             }
             ((CPUNetlistInfoPayload)(_messPayload)).LoadMessageBuffer(name, size);
@@ -133,7 +133,7 @@ namespace Evlerio.Messaging
         {
             if (_messPayload == null)
             {
-                LogHandle.SendLog(LogSeverity.ERROR, "Netlist message info is null");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "Netlist message info is null");
                 return 0;
             }
             return ((CPUNetlistInfoPayload)(_messPayload)).ReadMessageBuffer(ref name);
@@ -183,7 +183,7 @@ namespace Evlerio.Messaging
             // Now read the base class, Always check whether the base class is completely read
             if (!base.ReadByteArray(reader))
             {
-                LogHandle.SendLog(LogSeverity.ERROR, "Calling the read byte function of base class EvlerioMessage fails.");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "Calling the read byte function of base class EvlerioMessage fails.");
                 return false;
             }
 
@@ -204,7 +204,7 @@ namespace Evlerio.Messaging
             // Always write the base class first to the buffer, then only this class data
             if (!base.WriteByteArray(writer))
             {
-                LogHandle.SendLog(LogSeverity.ERROR, "Calling the write byte function of base class EvlerioMessage fails.");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "Calling the write byte function of base class EvlerioMessage fails.");
                 return false;
             }
 
@@ -221,7 +221,7 @@ namespace Evlerio.Messaging
             base.LoadMessage(deviceID, paramID, value);
             if (_messPayload == null)
             {
-                LogHandle.SendLog(LogSeverity.ERROR, "File read message info is null");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "File read message info is null");
                 return;
             }
             ((CPUFileInfoReadPayload)(_messPayload)).LoadMessage(deviceID, paramID, value);
@@ -237,7 +237,7 @@ namespace Evlerio.Messaging
             int status = base.ReadFromMessage(deviceID, paramID);
             if (_messPayload == null)
             {
-                LogHandle.SendLog(LogSeverity.ERROR, "File read message info is null");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "File read message info is null");
                 return 0;
             }
             return ((CPUFileInfoReadPayload)(_messPayload)).ReadFromMessage(deviceID, paramID);
@@ -247,7 +247,7 @@ namespace Evlerio.Messaging
         {
             if (_messPayload == null)
             {
-                LogHandle.SendLog(LogSeverity.ERROR, "File read message info is null");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "File read message info is null");
                 return;
             }
             ((CPUFileInfoReadPayload)(_messPayload)).LoadMessageBuffer(name);
@@ -260,7 +260,7 @@ namespace Evlerio.Messaging
         {
             if (_messPayload == null)
             {
-                LogHandle.SendLog(LogSeverity.ERROR, "File read message info is null");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "File read message info is null");
                 return;
             }
             ((CPUFileInfoReadPayload)(_messPayload)).ReadMessageBuffer(ref name);

@@ -14,6 +14,7 @@ namespace Evlerio.Messaging
     {
         #region constants
         private const ushort X_PAYLOAD_CPU_EXT_MESSAGE_LENGTH = 0;
+        protected const ushort CPU_MESSAGE_STATIC_SIZE = X_BASE_MESSAGE_LENGTH;   // message header without the start and stop flags
 
         //******* DSP Payload constants ******
         private const int X_CPU_PAYLOAD_VALIDATE_INDEX = 19;                    //Validate Payload Length
@@ -50,7 +51,7 @@ namespace Evlerio.Messaging
 
             // A short or null buffer returns CPU_READ_STATUS_REQUEST, so that value also stands
             // for "unreadable".
-            if (buffer == null || buffer.Length < X_CPU_PAYLOAD_VALIDATE_INDEX + 2) { Log.Write(LogLevel.ERR, "Failed to get command from message"); return CPUPayloadCommand.CPU_READ_STATUS_REQUEST; }
+            if (buffer == null || buffer.Length < X_CPU_PAYLOAD_VALIDATE_INDEX + 2) { EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "Failed to get command from message"); return CPUPayloadCommand.CPU_READ_STATUS_REQUEST; }
 
             //get the command
             byte byte0 = buffer[X_CPU_PAYLOAD_VALIDATE_INDEX];
@@ -58,7 +59,7 @@ namespace Evlerio.Messaging
             // passed through htons, like the header length.
             byte byte1 = buffer[X_CPU_PAYLOAD_VALIDATE_INDEX + 1];
             ushort temp = (ushort)(byte0 + (byte1 * 256));
-            temp = EndianSrvs.htons(temp);
+            temp = EvlerioUtility.SwapUInt16(temp);
             command = (CPUPayloadCommand)temp;
 
             return command;
@@ -77,45 +78,45 @@ namespace Evlerio.Messaging
 
         virtual public void LoadMessageCommand(CPUPayloadCommand command)
         {
-            if (_messPayload == null) { Log.Write(LogLevel.ERR, "Failed to load message command to null message"); return; }
+            if (_messPayload == null) { EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "Failed to load message command to null message"); return; }
 
-            _messPayload.SetCommand(command);
+            _messPayload.LoadMessageCommand(command);
         }
 
         virtual public void LoadMessageSequence(ushort num)
         {
             // This throws if no subclass has created a payload.
-            _messPayload.SetSequenceNumber(num);
+            _messPayload.LoadMessageSequence(num);
         }
 
         virtual public void LoadMessagePresetNumber(ushort num)
         {
-            _messPayload.SetPresetNumber(num);
+            _messPayload.LoadMessagePresetNumber(num);
         }
 
         public CPUPayloadCommand ReadCommandFromMessage()
         {
             if (_messPayload == null)
             {
-                Log.Write(LogLevel.ERR, "Failed to read command from null message");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "Failed to read command from null message");
                 return CPUPayloadCommand.CPU_READ_STATUS_REQUEST;
             }
 
-            return _messPayload.Command();
+            return _messPayload.ReadCommandFromMessage();
         }
 
         public ushort ReadPresetNumberFromMessage()
         {
-            if (_messPayload == null) { Log.Write(LogLevel.ERR, "Failed to read preset number from null message"); return 0; }
+            if (_messPayload == null) { EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "Failed to read preset number from null message"); return 0; }
 
-            return _messPayload.PresetNumber();
+            return _messPayload.ReadPresetNumberFromMessage();
         }
 
         public ushort ReadPayloadNumberFromMessage()
         {
-            if (_messPayload == null) { Log.Write(LogLevel.ERR, "Failed to read payload number from null message"); return 0; }
+            if (_messPayload == null) { EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "Failed to read payload number from null message"); return 0; }
 
-            return _messPayload.PayloadNumber();
+            return _messPayload.ReadPayloadNumberFromMessage();
         }
     }
 }

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 
 using Evlerio.ObjectID;
+using Evlerio.Utilities;
 
 namespace Evlerio.Messaging
 {
@@ -34,14 +35,14 @@ namespace Evlerio.Messaging
         {
             if (_messPayload == null)
             {
-                EvlerioLogger.Log(EvlerioLogLevel.LOG_ERROR, "CPUNetlistLoadMessage :: LoadMessageBuffer Error !!");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "CPUNetlistLoadMessage :: LoadMessageBuffer Error !!");
                 return;
             }
 
             ((CPUNetlistLoadPayload)_messPayload).LoadMessageBuffer(data, permID, dynamicID, modNumber, channelNumber, auxNumber, paramNumber, modType, defaultValue, modName, networkConf);
             // LoadMessage runs after the payload is filled so the base message reflects the new
             // contents.
-            LoadMessage();
+            LoadMessage(null, null, 0);
         }
 
         public override bool ReadByteArray(System.IO.BinaryReader reader)
@@ -50,7 +51,7 @@ namespace Evlerio.Messaging
 
             if (!base.ReadByteArray(reader))
             {
-                EvlerioLogger.Log(EvlerioLogLevel.LOG_ERROR, "CPUMessage :: Read :: BaseRead failed !!");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "CPUMessage :: Read :: BaseRead failed !!");
                 return false;
             }
 
@@ -65,7 +66,7 @@ namespace Evlerio.Messaging
 
             if (!base.WriteByteArray(writer))
             {
-                EvlerioLogger.Log(EvlerioLogLevel.LOG_ERROR, "CPUMessage :: WriteByteArray :: BaseWrite failed !!");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "CPUMessage :: WriteByteArray :: BaseWrite failed !!");
                 return false;
             }
 

@@ -1,5 +1,4 @@
 using System;
-using Evlerio.Unit;
 using Evlerio.Utilities;
 using Evlerio.ObjectID;
 
@@ -16,12 +15,11 @@ namespace Evlerio.Messaging
 
         public override UInt32 CalculateMessageSize()
         {
-            // Built on the base class size, unlike the CPU messages, which start from
-            // CommonHeaderLength.
+            // Built on the base class size (the message header).
             UInt32 size = base.CalculateMessageSize();
             
             if (_messPayload != null)
-                size += _messPayload.Size;
+                size += _messPayload.CalculateMessageSize();
             
             return size;
         }
@@ -30,14 +28,14 @@ namespace Evlerio.Messaging
         {
             bool isStatus = false;
 
-            if (ReadHeader(reader) == false)
+            if (base.ReadByteArray(reader) == false)
             {
-                Logger.Log(LogLevel.ERROR, StringLiteral.TCP_FAIL_READ_CPU_PC_IMAGELOAD);
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, StringLiteral.TCP_FAIL_READ_CPU_PC_IMAGELOAD);
                 return false;
             }
             
             // The cast throws if _messPayload was replaced with another payload type.
-            isStatus = Payload.ReadByteArray((CPUPCImageLoadPayload)_messPayload, reader);
+            isStatus = ((CPUPCImageLoadPayload)_messPayload).ReadByteArray(reader);
             return isStatus;
         }
 
@@ -45,13 +43,13 @@ namespace Evlerio.Messaging
         {
             bool isStatus = false;
 
-            if (WriteHeader(writer) == false)
+            if (base.WriteByteArray(writer) == false)
             {
-                Logger.Log(LogLevel.ERROR, StringLiteral.TCP_FAIL_WRITE_CPU_PC_IMAGELOAD);
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, StringLiteral.TCP_FAIL_WRITE_CPU_PC_IMAGELOAD);
 	            return false;
             }
 
-            isStatus = Payload.WriteByteArray((CPUPCImageLoadPayload)_messPayload, writer);
+            isStatus = ((CPUPCImageLoadPayload)_messPayload).WriteByteArray(writer);
             return isStatus;
         }
 
@@ -59,14 +57,14 @@ namespace Evlerio.Messaging
         {
             if (_messPayload == null)
             {
-                Logger.Log(LogLevel.ERROR, StringLiteral.SHOULD_NEVER_HAPPEN_NULL_MESSAGE_PAYLOAD);
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, StringLiteral.SHOULD_NEVER_HAPPEN_NULL_MESSAGE_PAYLOAD);
                 return;
             }
 
-            ((CPUPCImageLoadPayload)_messPayload).Load(name, size, data);
-            // The checksum is recalculated after the buffer is loaded, so loading the payload any
-            // other way leaves it stale.
-            GenerateChecksum();
+            ((CPUPCImageLoadPayload)_messPayload).LoadMessageBuffer(name, size, data);
+            // The length, which sizes the checksum, is refreshed after the buffer is loaded, so
+            // loading the payload any other way leaves it stale.
+            ReLoadMessageLength();
         }
 
         public override void LoadMessage(EvlerioDeviceID deviceID, EvlerioDSPParameterID paramID, int value)
@@ -75,24 +73,24 @@ namespace Evlerio.Messaging
 
             if (_messPayload == null)
             {
-                Logger.Log(LogLevel.ERROR, StringLiteral.SHOULD_NEVER_HAPPEN_NULL_MESSAGE_PAYLOAD);
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, StringLiteral.SHOULD_NEVER_HAPPEN_NULL_MESSAGE_PAYLOAD);
                 return;
             }
 
-            ((CPUPCImageLoadPayload)_messPayload).LoadPayload(deviceID, paramID, value);
+            ((CPUPCImageLoadPayload)_messPayload).LoadMessage(deviceID, paramID, value);
         }
 
         public UInt32 ReadMessageBuffer(ref string name, ref byte[] buffer)
         {
             if (_messPayload == null)
             {
-                Logger.Log(LogLevel.ERROR, StringLiteral.SHOULD_NEVER_HAPPEN_NULL_MESSAGE_PAYLOAD);
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, StringLiteral.SHOULD_NEVER_HAPPEN_NULL_MESSAGE_PAYLOAD);
                 return 0;
             }
 
             // Returns 0 when there is no payload; otherwise the value comes from the payload's
-            // Read.
-            return ((CPUPCImageLoadPayload)_messPayload).Read(ref name, ref buffer);
+            // ReadMessageBuffer.
+            return ((CPUPCImageLoadPayload)_messPayload).ReadMessageBuffer(ref name, ref buffer);
         }
 
         public override int ReadFromMessage(EvlerioDeviceID deviceID, EvlerioDSPParameterID paramID)
@@ -101,11 +99,11 @@ namespace Evlerio.Messaging
 
             if (_messPayload == null)
             {
-                Logger.Log(LogLevel.ERROR, StringLiteral.SHOULD_NEVER_HAPPEN_NULL_MESSAGE_PAYLOAD);
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, StringLiteral.SHOULD_NEVER_HAPPEN_NULL_MESSAGE_PAYLOAD);
                 return 0;
             }
 
-            return ((CPUPCImageLoadPayload)_messPayload).ReadPayload(deviceID, paramID);
+            return ((CPUPCImageLoadPayload)_messPayload).ReadFromMessage(deviceID, paramID);
         }
 	}
 }

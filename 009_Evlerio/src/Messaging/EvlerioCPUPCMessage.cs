@@ -38,14 +38,14 @@ namespace Evlerio.Messaging
         /// </summary>
         public void LoadExtendedMessageLength(uint length)
         {
-            if (_messPayload == null) { Log.Write(LogLevel.ERR, "Failed to write a null cpu pc message payload"); return; }
+            if (_messPayload == null) { EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "Failed to write a null cpu pc message payload"); return; }
 
             ((CPUPCPayload)_messPayload).LoadExtendedMessageLength(length);
         }
 
         public uint ReadExtendedMessageLength()
         {
-            if (_messPayload == null) { Log.Write(LogLevel.ERR, "Failed to read a null cpu pc message payload"); return 0; }
+            if (_messPayload == null) { EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "Failed to read a null cpu pc message payload"); return 0; }
 
             return ((CPUPCPayload)_messPayload).ReadExtendedMessageLength();
         }

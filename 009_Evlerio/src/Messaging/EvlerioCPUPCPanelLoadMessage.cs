@@ -46,7 +46,7 @@ namespace Evlerio.Messaging
         {
             bool ret = false;
 
-            if (!base.ReadByteArray(reader)) { Log.Write(LogLevel.ERR, "Failed to read byte array for cpu pc panel load message"); return false; }
+            if (!base.ReadByteArray(reader)) { EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "Failed to read byte array for cpu pc panel load message"); return false; }
 
             ret = ((CPUPCPanelLoadPayload)_messPayload).ReadByteArray(reader);
 
@@ -59,7 +59,7 @@ namespace Evlerio.Messaging
         public override bool WriteByteArray(BinaryWriter writer)
         {
             bool ret = false;
-            if (!base.WriteByteArray(writer)) { Log.Write(LogLevel.ERR, "Failed to write byte array to cpu pc panel load message"); return false; }
+            if (!base.WriteByteArray(writer)) { EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "Failed to write byte array to cpu pc panel load message"); return false; }
 
             ret = ((CPUPCPanelLoadPayload)_messPayload).WriteByteArray(writer);
 
@@ -72,7 +72,7 @@ namespace Evlerio.Messaging
         /// </summary>
         public void LoadMessageBuffer(string name, UInt32 size, byte[] data)
         {
-            if (_messPayload == null) { Log.Write(LogLevel.ERR, "Failed to load message buffer into null pc panel load message"); return; }
+            if (_messPayload == null) { EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "Failed to load message buffer into null pc panel load message"); return; }
 
             ((CPUPCPanelLoadPayload)_messPayload).LoadMessageBuffer(name, size, data);
 
@@ -84,14 +84,14 @@ namespace Evlerio.Messaging
         {
             base.LoadMessage(deviceID, paramID, value);
 
-            if (_messPayload == null) { Log.Write(LogLevel.ERR, "Failed to prepare for loading of file download request into this null message"); return; }
+            if (_messPayload == null) { EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "Failed to prepare for loading of file download request into this null message"); return; }
 
             ((CPUPCPanelLoadPayload)_messPayload).LoadMessage(deviceID, paramID, value);
         }
 
         public UInt32 ReadMessageBuffer(ref string name, ref byte[] buffer)
         {
-            if (_messPayload == null) { Log.Write(LogLevel.ERR, "Failed to read message buffer from null pc panel load message"); return 0; }
+            if (_messPayload == null) { EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "Failed to read message buffer from null pc panel load message"); return 0; }
 
             return ((CPUPCPanelLoadPayload)_messPayload).ReadMessageBuffer(ref name, ref buffer);
         }
@@ -102,7 +102,7 @@ namespace Evlerio.Messaging
             // comes from the panel load payload.
             int result = base.ReadFromMessage(deviceID, paramID);
 
-            if (_messPayload == null) { Log.Write(LogLevel.ERR, "Failed to read from message the miginal pa net header request"); return 0; }
+            if (_messPayload == null) { EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "Failed to read from message the miginal pa net header request"); return 0; }
 
             return ((CPUPCPanelLoadPayload)_messPayload).ReadFromMessage(deviceID, paramID);
         }

@@ -1,6 +1,6 @@
 using System.IO;
 using Evlerio.ObjectID;
-using Evlerio.Utility;
+using Evlerio.Utilities;
 
 namespace Evlerio.Messaging
 {
@@ -29,7 +29,7 @@ namespace Evlerio.Messaging
 		/// </summary>
 		public override uint CalculateMessageSize ()
 		{
-			uint size = CalculateHeaderSize ();
+			uint size = base.CalculateMessageSize();
 			if (this._messPayload != null)
 				size += this._messPayload.CalculateMessageSize ();
 			return size;
@@ -42,8 +42,8 @@ namespace Evlerio.Messaging
 		{
 			bool bres = false;
 
-			if (!this.ReadByteArrayHeader (reader)) {
-				VConsole.WriteLine (this, VText.ErrorReadingMessage, 2);
+			if (!base.ReadByteArray(reader)) {
+				EvlerioLogger.Log(2, VText.ErrorReadingMessage);
 				return false;
 			}
 			bres = ((CPUPCPanelTouchFirmwareLoadPayload)this._messPayload).ReadByteArray (reader);
@@ -58,8 +58,8 @@ namespace Evlerio.Messaging
 		{
 			bool bres = false;
 
-			if (!this.WriteByteArrayHeader (writer)) {
-				VConsole.WriteLine (this, VText.ErrorWritingMessage, 2);
+			if (!base.WriteByteArray(writer)) {
+				EvlerioLogger.Log(2, VText.ErrorWritingMessage);
 				return false;
 			}
 			bres = ((CPUPCPanelTouchFirmwareLoadPayload)this._messPayload).WriteByteArray (writer);
@@ -80,20 +80,20 @@ namespace Evlerio.Messaging
 		public void LoadMessageBuffer (string name, uint size, byte[] data)
 		{
 			if(this._messPayload == null) {
-				VConsole.WriteLine (this, VText.XNullMsg, 2);
+				EvlerioLogger.Log(2, VText.XNullMsg);
 				return;
 			}
 			((CPUPCPanelTouchFirmwareLoadPayload)this._messPayload).LoadMessageBuffer (name, size, data);
 			// The CPU header is loaded after the payload so that it is built from the payload data
 			// just set.
-			this.LoadCPUHeader ();
+			this.ReLoadMessageLength ();
 		}
 
 		public override void LoadMessage (EvlerioDeviceID deviceID, EvlerioDSPParameterID paramID, int value)
 		{
 			base.LoadMessage (deviceID, paramID, value);
 			if(this._messPayload == null) {
-				VConsole.WriteLine (this, VText.XNullMsg, 2);
+				EvlerioLogger.Log(2, VText.XNullMsg);
 				return;
 			}
 			((CPUPCPanelTouchFirmwareLoadPayload)this._messPayload).LoadMessage (deviceID, paramID, value);
@@ -111,7 +111,7 @@ namespace Evlerio.Messaging
 		public uint ReadMessageBuffer (ref string name, ref byte[] buffer)
 		{
 			if(this._messPayload == null) {
-				VConsole.WriteLine (this, VText.XNullMsg, 2);
+				EvlerioLogger.Log(2, VText.XNullMsg);
 				return 0;
 			}
 			return ((CPUPCPanelTouchFirmwareLoadPayload)this._messPayload).ReadMessageBuffer (ref name, ref buffer);
@@ -125,7 +125,7 @@ namespace Evlerio.Messaging
 		{
 			int val = base.ReadFromMessage (deviceID, paramID);
 			if(this._messPayload == null) {
-				VConsole.WriteLine (this, VText.XNullMsg, 2);
+				EvlerioLogger.Log(2, VText.XNullMsg);
 				return 0;
 			}
 			return ((CPUPCPanelTouchFirmwareLoadPayload)this._messPayload).ReadFromMessage (deviceID, paramID);

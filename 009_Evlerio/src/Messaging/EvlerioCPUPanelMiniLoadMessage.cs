@@ -2,6 +2,7 @@ using System;
 using System.IO;
 
 using Evlerio.ObjectID;
+using Evlerio.Utilities;
 
 namespace Evlerio.Messaging
 {
@@ -36,19 +37,19 @@ namespace Evlerio.Messaging
         {
             if (_messPayload == null)
             {
-                EvlerioLogger.Log(EvlerioLogLevel.LOG_ERROR, "CPUPanelMiniLoadMessage :: LoadMessageBuffer Error !!");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "CPUPanelMiniLoadMessage :: LoadMessageBuffer Error !!");
                 return;
             }
 
             ((CPUPanelMiniLoadPayload)_messPayload).LoadMessageBuffer(size, data);
-            LoadMessage();
+            LoadMessage(null, null, 0);
         }
 
         public void LoadMessageSize(UInt32 panelSize)
         {
             if (_messPayload == null)
             {
-                EvlerioLogger.Log(EvlerioLogLevel.LOG_ERROR, "CPUPanelMiniLoadMessage :: LoadMessageSize Error !!");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "CPUPanelMiniLoadMessage :: LoadMessageSize Error !!");
                 return;
             }
 
@@ -60,7 +61,7 @@ namespace Evlerio.Messaging
         /// </summary>
         public UInt32 GetBufferDataSize()
         {
-            return ((CPUPanelMiniLoadPayload)_messPayload).GetDataSize();
+            return ((CPUPanelMiniLoadPayload)_messPayload).GetBufferMiniDataSize();
         }
 
         public override bool ReadByteArray(System.IO.BinaryReader reader)
@@ -69,7 +70,7 @@ namespace Evlerio.Messaging
             
             if (!base.ReadByteArray(reader))
             {
-                EvlerioLogger.Log(EvlerioLogLevel.LOG_ERROR, "CPUMessage :: Read :: BaseRead failed !!");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "CPUMessage :: Read :: BaseRead failed !!");
                 return false;
             }
 
@@ -85,7 +86,7 @@ namespace Evlerio.Messaging
 
             if (!base.WriteByteArray(writer))
             {
-                EvlerioLogger.Log(EvlerioLogLevel.LOG_ERROR, "CPUMessage :: WriteByteArray :: BaseWrite failed !!");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "CPUMessage :: WriteByteArray :: BaseWrite failed !!");
                 return false;
             }
 

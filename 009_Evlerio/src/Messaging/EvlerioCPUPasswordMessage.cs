@@ -2,7 +2,7 @@ using System.Linq;
 using System.IO;
 
 using Evlerio.ObjectID;
-using Evlerio.Utility;
+using Evlerio.Utilities;
 
 
 namespace Evlerio.Messaging
@@ -40,7 +40,7 @@ namespace Evlerio.Messaging
 		public override uint CalculateMessageSize()
 		{
 			uint messageSize =
-				EvlerioMessage.CalculateMessageSize_EvlerioMessage(this);
+				base.CalculateMessageSize();
 			if (_messPayload != null)
 			{
 				messageSize += 
@@ -56,9 +56,9 @@ namespace Evlerio.Messaging
 		public override bool ReadByteArray(BinaryReader reader)
 		{
 			bool retVal = false;
-			if (!EvlerioCPUMessage.ReadByteArray_EvlerioCPUMessage(this, reader))
+			if (!base.ReadByteArray(reader))
 			{
-				XapTrace.TraceText((uint)TraceFlags.ERROR,
+				EvlerioLogger.Log(EvlerioLogger.LOG_ERROR,
 					"Password - Read Error");
 
 				return false;
@@ -75,9 +75,9 @@ namespace Evlerio.Messaging
 		{
 			bool retVal = false;
 
-			if (!EvlerioCPUMessage.WriteByteArray_EvlerioCPUMessage(this, writer))
+			if (!base.WriteByteArray(writer))
 			{
-				XapTrace.TraceText((uint)TraceFlags.ERROR,
+				EvlerioLogger.Log(EvlerioLogger.LOG_ERROR,
 					"Load Begin - Write Error");
 
 				return false;
@@ -98,10 +98,10 @@ namespace Evlerio.Messaging
 		{
 			// Header fields are loaded before the null check, so they are set even when there is
 			// no payload.
-			EvlerioCPUMessage.LoadMessage_EvlerioCPUMessage(this, deviceID, paramID, value);
+			base.LoadMessage(deviceID, paramID, value);
 			if (_messPayload == null)
 			{
-				XapTrace.TraceText((uint)TraceFlags.ERROR,
+				EvlerioLogger.Log(EvlerioLogger.LOG_ERROR,
 					"Network message payload is null");
 
 				return;
@@ -112,10 +112,10 @@ namespace Evlerio.Messaging
 		public override int ReadFromMessage(
 			EvlerioDeviceID deviceID, EvlerioDSPParameterID paramID)
 		{		
-			EvlerioCPUMessage.ReadFromMessage_EvlerioCPUMessage(this, deviceID, paramID);
+			base.ReadFromMessage(deviceID, paramID);
 			if (_messPayload == null)
 			{
-				XapTrace.TraceText((uint)TraceFlags.ERROR,
+				EvlerioLogger.Log(EvlerioLogger.LOG_ERROR,
 					"Network message payload is null");
 
 				return 0;
@@ -130,7 +130,7 @@ namespace Evlerio.Messaging
 		{
 			if (_messPayload == null)
 			{
-				XapTrace.TraceText((uint)TraceFlags.ERROR, "No memory for Payload..."); 
+				EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "No memory for Payload..."); 
 
 				return;
 			}
@@ -143,7 +143,7 @@ namespace Evlerio.Messaging
 		{
 			if (_messPayload == null)
 			{
-				XapTrace.TraceText((uint)TraceFlags.ERROR, "No memory for Payload..."); 
+				EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "No memory for Payload..."); 
 
 				return;
 			}

@@ -42,7 +42,7 @@ namespace Evlerio.Messaging
             // returned.
             if (!base.ReadByteArray(reader))
             {
-                EvlerioLog.Error(EvlerioLog.Error_BufferEmpty);
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, VText.Error_BufferEmpty);
                 return false;
             }
 
@@ -60,7 +60,7 @@ namespace Evlerio.Messaging
 
             if (!base.WriteByteArray(writer))
             {
-                EvlerioLog.Error(EvlerioLog.Error_Writing);
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, VText.Error_Writing);
                 return false;
             }
 
@@ -80,7 +80,7 @@ namespace Evlerio.Messaging
 
             if (_messPayload == null)
             {
-                EvlerioLog.Error(EvlerioLog.Error_BufferEmpty);
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, VText.Error_BufferEmpty);
                 return;
             }
 
@@ -94,7 +94,7 @@ namespace Evlerio.Messaging
 
             if (_messPayload == null)
             {
-                EvlerioLog.Error(EvlerioLog.BufferEmpty);
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, VText.BufferEmpty);
                 return 0;
             }
 
@@ -108,7 +108,7 @@ namespace Evlerio.Messaging
         {
             if (this._messPayload == null)
             {
-                EvlerioLog.Error(EvlerioLog.BufferEmpty);
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, VText.BufferEmpty);
                 return;
             }
 
@@ -119,7 +119,7 @@ namespace Evlerio.Messaging
         {
             if (_messPayload == null)
             {
-                EvlerioLog.Error(EvlerioLog.BufferEmpty);
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, VText.BufferEmpty);
                 return;
             }
 

@@ -1,5 +1,4 @@
 using System;
-using Evlerio.Unit;
 using Evlerio.Utilities;
 using Evlerio.ObjectID;
 
@@ -23,27 +22,28 @@ namespace Evlerio.Messaging
 		{
             for(int i = 0; i < MAX_PRESET_NAME_MULTI_PAYLOAD_NUMBER; i++)
                 _presetInfoMultiPayload[i] = new CPUPayload();
-            _messPayload = new CPUPayload();
+            // The message's own payload is the first slot, the one that goes on the wire first, so
+            // the command and numbers read from a received frame are the frame's.
+            _messPayload = _presetInfoMultiPayload[0];
 		}
 
         public override UInt32 CalculateMessageSize()
         {
-            // The sum starts from the common header length, not the base class size, and adds
-            // every slot.
-            UInt32 size = CommonHeaderLength;
+            // The sum starts from the message header length and adds every slot.
+            UInt32 size = base.CalculateMessageSize();
             
             for (int i = 0; i < MAX_PRESET_NAME_MULTI_PAYLOAD_NUMBER; i++)
                 if (_presetInfoMultiPayload[i] != null)
-                    size += _presetInfoMultiPayload[i].Size;
+                    size += _presetInfoMultiPayload[i].CalculateMessageSize();
 
             return size;
         }
 
         public override bool ReadByteArray(System.IO.BinaryReader reader)
         {
-            if (ReadHeader(reader) == false)
+            if (base.ReadByteArray(reader) == false)
             {
-                Logger.Log(LogLevel.ERROR, StringLiteral.TCP_FAIL_READ_CPU_PRESET_INFO);
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, StringLiteral.TCP_FAIL_READ_CPU_PRESET_INFO);
                 return false;
             }
 
@@ -53,7 +53,7 @@ namespace Evlerio.Messaging
             {
                 if (_presetInfoMultiPayload[i] != null)
                 {
-                    if (Payload.ReadByteArray(_presetInfoMultiPayload[i], reader) == false)
+                    if (_presetInfoMultiPayload[i].ReadByteArray(reader) == false)
                         return false;
                 }
                 else return false;
@@ -64,9 +64,9 @@ namespace Evlerio.Messaging
 
         public override bool WriteByteArray(System.IO.BinaryWriter writer)
         {
-            if (WriteHeader(writer) == false)
+            if (base.WriteByteArray(writer) == false)
             {
-                Logger.Log(LogLevel.ERROR, StringLiteral.TCP_FAIL_WRITE_CPU_PRESET_INFO);
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, StringLiteral.TCP_FAIL_WRITE_CPU_PRESET_INFO);
                 return false;
             }
 
@@ -76,7 +76,7 @@ namespace Evlerio.Messaging
             {
                 if (_presetInfoMultiPayload[i] != null)
                 {
-                    if (Payload.WriteByteArray(_presetInfoMultiPayload[i], writer) == false)
+                    if (_presetInfoMultiPayload[i].WriteByteArray(writer) == false)
                         return false;
                 }
                 else return false;
@@ -91,7 +91,7 @@ namespace Evlerio.Messaging
 
             if (_messPayload == null)
             {
-                Logger.Log(LogLevel.ERROR, StringLiteral.SHOULD_NEVER_HAPPEN_NULL_MESSAGE_PAYLOAD);
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, StringLiteral.SHOULD_NEVER_HAPPEN_NULL_MESSAGE_PAYLOAD);
                 return;
             }
         }
@@ -104,7 +104,7 @@ namespace Evlerio.Messaging
 
             if (_messPayload == null)
             {
-                Logger.Log(LogLevel.ERROR, "Shouldn't never happen - null message payload");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "Shouldn't never happen - null message payload");
                 return 0;
             }
 		   
@@ -115,7 +115,7 @@ namespace Evlerio.Messaging
         {
             if (_presetInfoMultiPayload == null)
             {
-                Logger.Log(LogLevel.ERROR, StringLiteral.SHOULD_NEVER_HAPPEN_NULL_MESSAGE_PAYLOAD);
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, StringLiteral.SHOULD_NEVER_HAPPEN_NULL_MESSAGE_PAYLOAD);
                 return;
             }
 
@@ -125,7 +125,7 @@ namespace Evlerio.Messaging
             for (int i = 0; i < MAX_PRESET_NAME_MULTI_PAYLOAD_NUMBER; i++)
             {
                 if (_presetInfoMultiPayload[i] != null)
-                    _presetInfoMultiPayload[i].LoadCommand(command);
+                    _presetInfoMultiPayload[i].LoadMessageCommand(command);
             }
         }
 
@@ -133,7 +133,7 @@ namespace Evlerio.Messaging
         {
             if (_presetInfoMultiPayload == null)
             {
-                Logger.Log(LogLevel.ERROR, StringLiteral.SHOULD_NEVER_HAPPEN_NULL_MESSAGE_PAYLOAD);
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, StringLiteral.SHOULD_NEVER_HAPPEN_NULL_MESSAGE_PAYLOAD);
                 return;
             }
 
@@ -142,7 +142,7 @@ namespace Evlerio.Messaging
             for (int i = 0; i < MAX_PRESET_NAME_MULTI_PAYLOAD_NUMBER; i++)
             {
                 if (_presetInfoMultiPayload[i] != null)
-                    _presetInfoMultiPayload[i].LoadNumber(num++);
+                    _presetInfoMultiPayload[i].LoadMessagePresetNumber(num++);
             }
         }
 	}

@@ -2,12 +2,13 @@ using System;
 using System.Linq;
 using System.IO;
 using Evlerio.ObjectID;
+using Evlerio.Utilities;
 
 namespace Evlerio.Messaging
 {
 	/// <summary>
 	/// Reply carrying exactly ten preset entries, serialized one after another after the common
-	/// header; the header's own payload is a plain CPUPayload.
+	/// header; the header's own payload is the first entry.
 	/// </summary>
 	public class EvlerioCPUPresetInfoMultiResponseMessage : EvlerioCPUMessage
 	{
@@ -25,7 +26,9 @@ namespace Evlerio.Messaging
 				_messPresetPayload[count] = new CPUPresetInfoPayload();
 			}
 			
-			_messPayload = new CPUPayload();
+			// The message's own payload is the first entry, the one that goes on the wire first, so
+			// the command and numbers read from a received frame are the frame's.
+			_messPayload = _messPresetPayload[0];
 		}
 
 		public override uint CalculateMessageSize()
@@ -49,7 +52,7 @@ namespace Evlerio.Messaging
 		{
 			if (!base.ReadByteArray(reader))
 			{
-				CCSError(2, "received message is not a preset info response");
+				EvlerioLogger.Log(2, "received message is not a preset info response");
 				return false;
 			}
 
@@ -79,7 +82,7 @@ namespace Evlerio.Messaging
 		{
 			if (!base.WriteByteArray(writer))
 			{
-				CCSError(2, "preset info response payload wrong message type so can't be written");
+				EvlerioLogger.Log(2, "preset info response payload wrong message type so can't be written");
 				return false;
 			}
 
@@ -107,7 +110,7 @@ namespace Evlerio.Messaging
 
 			if (_messPayload == null)
 			{
-				CCSError(2, "invalid CPU payload computer");
+				EvlerioLogger.Log(2, "invalid CPU payload computer");
 				return;
 			}
 		}
@@ -118,7 +121,7 @@ namespace Evlerio.Messaging
 
 			if (_messPayload == null)
 			{
-				CCSError(2, "invalid CPU payload computer");
+				EvlerioLogger.Log(2, "invalid CPU payload computer");
 				return 0;
 			}
 
@@ -131,7 +134,7 @@ namespace Evlerio.Messaging
 		{
 			if (_messPresetPayload == null)
 			{
-				CCSError(2, "invalid array preset payload");
+				EvlerioLogger.Log(2, "invalid array preset payload");
 				return;
 			}
 
@@ -150,7 +153,7 @@ namespace Evlerio.Messaging
 		{
 			if (_messPresetPayload == null)
 			{
-				CCSError(2, "invalid array preset payload");
+				EvlerioLogger.Log(2, "invalid array preset payload");
 				return;
 			}
 			
@@ -169,7 +172,7 @@ namespace Evlerio.Messaging
 		{
 			if (_messPresetPayload == null)
 			{
-				CCSError(2, "invalid array preset payload");
+				EvlerioLogger.Log(2, "invalid array preset payload");
 				return;
 			}
 
@@ -191,7 +194,7 @@ namespace Evlerio.Messaging
 		{
 			if (_messPresetPayload == null)
 			{
-				CCSError(2, "invalid array preset payload");
+				EvlerioLogger.Log(2, "invalid array preset payload");
 				return;
 			}
 
@@ -199,7 +202,7 @@ namespace Evlerio.Messaging
 			// items or indexing throws.
 			if (names.Count() != MAX_PRESET_NAME_MULTI_PAYLOAD_NUMBER)
 			{
-				CCSError(2, "invalid array preset payload");
+				EvlerioLogger.Log(2, "invalid array preset payload");
 				return;
 			}
 			
@@ -216,7 +219,7 @@ namespace Evlerio.Messaging
 		{
 			if (_messPresetPayload == null)
 			{
-				CCSError(2, "invalid array preset payload");
+				EvlerioLogger.Log(2, "invalid array preset payload");
 				return;
 			}
 
@@ -224,7 +227,7 @@ namespace Evlerio.Messaging
 			// least ten long.
 			if (names.Count() != MAX_PRESET_NAME_MULTI_PAYLOAD_NUMBER)
 			{
-				CCSError(2, "invalid array preset payload");
+				EvlerioLogger.Log(2, "invalid array preset payload");
 				return;
 			}
 			

@@ -1,6 +1,7 @@
 using System;
 
 using Evlerio.ObjectID;
+using Evlerio.Utilities;
 
 namespace Evlerio.Messaging
 {
@@ -36,7 +37,7 @@ namespace Evlerio.Messaging
 
             if (!base.ReadByteArray(reader))
             {
-                EvlerioLog.AddNetworkLogMessage((int)(EvlerioNetworkLogLevel.LOG_LEVEL_ERROR), "Failed to read the superclass information");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "Failed to read the superclass information");
 
                 return false;
             }
@@ -53,7 +54,7 @@ namespace Evlerio.Messaging
 
             if (!base.WriteByteArray(writer))
             {
-                EvlerioLog.AddNetworkLogMessage((int)(EvlerioNetworkLogLevel.LOG_LEVEL_ERROR), "Failed to write the superclass information");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "Failed to write the superclass information");
 
                 return false;
             }
@@ -69,12 +70,12 @@ namespace Evlerio.Messaging
 
             if (_messPayload == null)
             {
-                EvlerioLog.AddNetworkLogMessage((Int32)EvlerioNetworkLogLevel.LOG_LEVEL_ERROR, "DSP Payload contents are null");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "DSP Payload contents are null");
 
                 return;
             }
 
-            ((CPURTCPayload)_messPayload).LoadMessageBuffer(deviceID, paramID, value);
+            ((CPURTCPayload)_messPayload).LoadMessage(deviceID, paramID, value);
         }
 
         public override Int32 ReadFromMessage(EvlerioDeviceID deviceID, EvlerioDSPParameterID paramID)
@@ -84,12 +85,12 @@ namespace Evlerio.Messaging
 
             if (_messPayload == null)
             {
-                EvlerioLog.AddNetworkLogMessage((int)(EvlerioNetworkLogLevel.LOG_LEVEL_ERROR), "DSP Payload contents are null");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "DSP Payload contents are null");
 
                 return 0;
             }
 
-            return ((CPURTCPayload)_messPayload).ReadMessageBuffer(deviceID, paramID);
+            return ((CPURTCPayload)_messPayload).ReadFromMessage(deviceID, paramID);
         }
 
         /// <summary>
@@ -99,7 +100,7 @@ namespace Evlerio.Messaging
         {
             if (_messPayload == null)
             {
-                EvlerioLog.AddNetworkLogMessage((int)(EvlerioNetworkLogLevel.LOG_LEVEL_ERROR), "CPU Payload contents are null");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "CPU Payload contents are null");
 
                 return;
             }
@@ -114,7 +115,7 @@ namespace Evlerio.Messaging
         {
             if (_messPayload == null)
             {
-                EvlerioLog.AddNetworkLogMessage((int)(EvlerioNetworkLogLevel.LOG_LEVEL_ERROR), "CPU Payload contents are null");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "CPU Payload contents are null");
 
                 return;
             }

@@ -1,5 +1,6 @@
 using Evlerio;
 using System.IO;
+using Evlerio.Utilities;
 
 namespace Evlerio.Messaging
 {
@@ -39,21 +40,21 @@ namespace Evlerio.Messaging
 		}
 
 		/// <summary>
-		/// The recalculated size is discarded here, so it has no effect on any stored value.
+		/// The stored message length is refreshed after the payload is loaded.
 		/// </summary>
 		public void LoadMessageBuffer(uint schematicSize, byte[] schematicData)
 		{
 			if (_messPayload == null)
 			{
-				LogFile.WriteLine(LogFile.LEVEL_SEVERE, "EvlerioCPUCommandMessage.LoadMessageBuffer: Message Load Failure");
+				EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "EvlerioCPUCommandMessage.LoadMessageBuffer: Message Load Failure");
 				return;
 			}
 
 			//Load Payload
 			((CPUSchematicLoadPayload)_messPayload).LoadMessageBuffer(schematicSize, schematicData);
 
-			//Calculate the payload size from payload object
-			CalculateMessageSize();
+			//Refresh the message length from the payload object
+			ReLoadMessageLength();
 		}
 
 		/// <summary>
@@ -63,7 +64,7 @@ namespace Evlerio.Messaging
 		{
 			if (_messPayload == null)
 			{
-				LogFile.WriteLine(LogFile.LEVEL_SEVERE, "EvlerioCPUCommandMessage.LoadMessageBuffer: Message Load Failure");
+				EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "EvlerioCPUCommandMessage.LoadMessageBuffer: Message Load Failure");
 				return;
 			}
 
@@ -83,7 +84,7 @@ namespace Evlerio.Messaging
 			success = base.ReadByteArray(reader);
 			if (success != true)
 			{
-				LogFile.WriteLine(LogFile.LEVEL_SEVERE, "EvlerioCPUCommandMessage.ReadByteArray : Message Read Failure");
+				EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "EvlerioCPUCommandMessage.ReadByteArray : Message Read Failure");
 				return retVal;
 			}
 
@@ -106,7 +107,7 @@ namespace Evlerio.Messaging
 			success = base.WriteByteArray(writer);
 			if (success != true)
 			{
-				LogFile.WriteLine(LogFile.LEVEL_SEVERE, "EvlerioCPUCommandMessage.ReadByteArray : Header Read Failure");
+				EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "EvlerioCPUCommandMessage.ReadByteArray : Header Read Failure");
 				return retVal;
 			}
 

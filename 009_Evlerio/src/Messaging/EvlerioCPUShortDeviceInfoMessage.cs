@@ -46,7 +46,7 @@ namespace Evlerio.Messaging
         {
             bool ret = false;
 
-            if (!base.ReadByteArray(reader)) { Log.Write(LogLevel.ERR, "Failed to read byte array for cpu short device info message"); return false; }
+            if (!base.ReadByteArray(reader)) { EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "Failed to read byte array for cpu short device info message"); return false; }
 
             // The cast requires that _messPayload is the CPUShortDeviceInfoPayload set in the
             // constructor. Reassigning it to another type makes this throw.
@@ -61,7 +61,7 @@ namespace Evlerio.Messaging
         public override bool WriteByteArray(BinaryWriter writer)
         {
             bool ret = false;
-            if (!base.WriteByteArray(writer)) { Log.Write(LogLevel.ERR, "Failed to write byte array to cpu short device info message"); return false; }
+            if (!base.WriteByteArray(writer)) { EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "Failed to write byte array to cpu short device info message"); return false; }
 
             ret = ((CPUShortDeviceInfoPayload)_messPayload).WriteByteArray(writer);
 
@@ -74,7 +74,7 @@ namespace Evlerio.Messaging
             // payload fills in its own fields.
             base.LoadMessage(deviceID, paramID, value);
 
-            if (_messPayload == null) { Log.Write(LogLevel.ERR, "Failed to load cpu short device info message response"); return; }
+            if (_messPayload == null) { EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "Failed to load cpu short device info message response"); return; }
 
             ((CPUShortDeviceInfoPayload)_messPayload).LoadMessage(deviceID, paramID, value);
         }
@@ -84,7 +84,7 @@ namespace Evlerio.Messaging
             // The base result is discarded. The value returned comes only from the payload.
             int result = base.ReadFromMessage(deviceID, paramID);
 
-            if (_messPayload == null) { Log.Write(LogLevel.ERR, "Failed to read from message the cpu short device info message response"); return 0; }
+            if (_messPayload == null) { EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "Failed to read from message the cpu short device info message response"); return 0; }
 
             return ((CPUShortDeviceInfoPayload)_messPayload).ReadFromMessage(deviceID, paramID);
         }

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using Evlerio.Utilities;
 
 namespace Evlerio.Messaging
 {
@@ -26,7 +27,7 @@ namespace Evlerio.Messaging
 
 		public override uint CalculateMessageSize ()	// override virtual function
 		{
-			uint	messSize = CalculateCpuMessageSize ();					// header structure
+			uint	messSize = base.CalculateMessageSize ();					// header structure
 
 			if (_messPayload != null)									// valid payload
 			{
@@ -43,7 +44,7 @@ namespace Evlerio.Messaging
 		{
 			if (_messPayload != null)									// valid payload
 			{
-				return CPUZipFirmwareLoadPayload.GetNumIterations((CPUZipFirmwareLoadPayload)_messPayload);											// return loaded payload value
+				return ((CPUZipFirmwareLoadPayload)_messPayload).GetMaxSegment();											// return loaded payload value
 			}
 
 			return	0;
@@ -66,14 +67,14 @@ namespace Evlerio.Messaging
 		{
 			if (_messPayload == null)									// invalid payload
 			{
-				EvlerioNetworkLibrary.LogDebugInfo ((uint)2, "invalid payload cast");
+				EvlerioLogger.Log(2, "invalid payload cast");
 				return;													// done
 			}
 
 			// The message size must be recomputed after loading, because the payload size depends
 			// on the firmware buffer.
-			CPUZipFirmwareLoadPayload.LoadMessageBuffer ((CPUZipFirmwareLoadPayload)_messPayload, firmware);			// do this internally	
-			_updateMessageSize ();										// finally update the message size
+			((CPUZipFirmwareLoadPayload)_messPayload).LoadMessageBuffer (firmware);			// do this internally	
+			ReLoadMessageLength ();										// finally update the message size
 		}
 
 		/// <summary>
@@ -86,7 +87,7 @@ namespace Evlerio.Messaging
 
 			if (!base.ReadByteArray (reader))									// read header        
 			{
-				EvlerioNetworkLibrary.LogDebugInfo ((uint)2, "Fail to read the CPU image message.");
+				EvlerioLogger.Log(2, "Fail to read the CPU image message.");
 				return	false;
 			}
 			retValue	= _messPayload.ReadByteArray (reader);					// read body
@@ -99,7 +100,7 @@ namespace Evlerio.Messaging
 
 			if (!base.WriteByteArray (writer))									// write header        
 			{
-				EvlerioNetworkLibrary.LogDebugInfo ((uint)2, "Fail to write the CPU image message.");
+				EvlerioLogger.Log(2, "Fail to write the CPU image message.");
 				return	false;
 			}
 			retValue	= _messPayload.WriteByteArray (writer);					// write body

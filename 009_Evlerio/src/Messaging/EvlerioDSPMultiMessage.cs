@@ -2,7 +2,6 @@ using System;
 using System.IO;
 
 
-using Evlerio.Core;
 using Evlerio.ObjectID;
 using Evlerio.Utilities;
 
@@ -35,7 +34,7 @@ namespace Evlerio.Messaging
 			{
 
 
-			this.LoadPayloadType (PayloadType.MULTI_DSP_PAYLOAD);
+			this.LoadMessageHeaderPayloadType (PayloadType.MULTI_DSP_PAYLOAD);
 
 			_messPayload     = new DSPMultiPayload () ;
 
@@ -55,7 +54,7 @@ namespace Evlerio.Messaging
 
 			if ( _messPayload != null )
 				{
-				size += _messPayload.CalculatePayloadSize ();
+				size += _messPayload.CalculateMessageSize ();
 				}
 
 
@@ -76,7 +75,7 @@ namespace Evlerio.Messaging
 				if ( !base.ReadByteArray (reader) ) 
 					{
 
-					EvlerioLog.WriteLine (EvlerioLog.LogLevelMedAsInt (),
+					EvlerioLogger.Log(EvlerioLogger.LOG_DEBUG,
 										 "EvlerioDSPMultiMessage-ReadByteArray-Failed to read the message"
 										 );
 					return false;
@@ -98,7 +97,7 @@ namespace Evlerio.Messaging
 			if ( base.WriteByteArray ( writer ) == false )
 				{
 
-				EvlerioLog.WriteLine (EvlerioLog.LogLevelMedAsInt (),
+				EvlerioLogger.Log(EvlerioLogger.LOG_DEBUG,
  					        "EvlerioDSPMultiMessage-WriteByteArray-Failed to read the message"
 							);
 			
@@ -122,16 +121,16 @@ namespace Evlerio.Messaging
 		public override void LoadMessage ( EvlerioDeviceID deviceID, EvlerioDSPParameterID paramID, int value ) 
 			{
 
-			base.LoadMessageDevice (deviceID, paramID, value);
+			base.LoadMessage (deviceID, paramID, value);
 			if ( paramID != null )
 				{
-				 this.LoadPayloadType (PayloadType.DSP_PAYLOAD);
+				 this.LoadMessageHeaderPayloadType (PayloadType.DSP_PAYLOAD);
 				}
 
 			if ( _messPayload == null )
 				{
-				EvlerioLog.WriteLine (
-					EvlerioLog.LogLevelMedAsInt (), "EvlerioDSPMultiMessage : LoadMessage - Payload Not Created "
+				EvlerioLogger.Log(
+					EvlerioLogger.LOG_DEBUG, "EvlerioDSPMultiMessage : LoadMessage - Payload Not Created "
 					);
 				return ;
 				}
@@ -155,8 +154,8 @@ namespace Evlerio.Messaging
 
 			if (  _messPayload == null)
 				{
-				EvlerioLog.WriteLine (
-					EvlerioLog.LogLevelMedAsInt (), "EvlerioDSPMultiMessage : ReadFromMessage - Payload Not Created "
+				EvlerioLogger.Log(
+					EvlerioLogger.LOG_DEBUG, "EvlerioDSPMultiMessage : ReadFromMessage - Payload Not Created "
 					);
 				return 0 ;
 				}
@@ -175,8 +174,8 @@ namespace Evlerio.Messaging
 
 			if (  _messPayload == null)
 				{
-				EvlerioLog.WriteLine (
-					EvlerioLog.LogLevelMedAsInt (), "EvlerioDSPMultiMessage : ReadFromMessage - Payload Not Created "
+				EvlerioLogger.Log(
+					EvlerioLogger.LOG_DEBUG, "EvlerioDSPMultiMessage : ReadFromMessage - Payload Not Created "
 					);
 				return null ;
 				}

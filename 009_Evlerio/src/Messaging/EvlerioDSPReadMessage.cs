@@ -1,6 +1,7 @@
 using System;
 
 using Evlerio.ObjectID;
+using Evlerio.Utilities;
 
 namespace Evlerio.Messaging
 {
@@ -17,7 +18,7 @@ namespace Evlerio.Messaging
         /* internal operations */
         public EvlerioDSPReadMessage() : base()
         {
-            SetPayloadType(PayloadType.DSP_PAYLOAD);
+            LoadMessageHeaderPayloadType(PayloadType.DSP_PAYLOAD);
 
             _messPayload = new DSPReadPayload();
         }
@@ -42,7 +43,7 @@ namespace Evlerio.Messaging
             // The header must be read first; on failure the payload is left untouched.
             if (!base.ReadByteArray(reader))
             {
-                EvlerioLog.AddNetworkLogMessage((int)(EvlerioNetworkLogLevel.LOG_LEVEL_ERROR), "Failed to read the superclass information");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "Failed to read the superclass information");
 
                 return false;
             }
@@ -59,7 +60,7 @@ namespace Evlerio.Messaging
 
             if (!base.WriteByteArray(writer))
             {
-                EvlerioLog.AddNetworkLogMessage((int)(EvlerioNetworkLogLevel.LOG_LEVEL_ERROR), "Failed to write the superclass information");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "Failed to write the superclass information");
 
                 return false;
             }
@@ -77,17 +78,17 @@ namespace Evlerio.Messaging
             // the type from the constructor.
             if (paramID != null)
             {
-                SetPayloadType(PayloadType.DSP_PAYLOAD);
+                LoadMessageHeaderPayloadType(PayloadType.DSP_PAYLOAD);
             }
 
             if (_messPayload == null)
             {
-                EvlerioLog.AddNetworkLogMessage((Int32)EvlerioNetworkLogLevel.LOG_LEVEL_ERROR, "DSP Payload contents are null");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "DSP Payload contents are null");
 
                 return;
             }
 
-            _messPayload.LoadMessageBuffer(deviceID, paramID, value);
+            _messPayload.LoadMessage(deviceID, paramID, value);
         }
 
         /// <summary>
@@ -100,12 +101,12 @@ namespace Evlerio.Messaging
 
             if (_messPayload == null)
             {
-                EvlerioLog.AddNetworkLogMessage((int)(EvlerioNetworkLogLevel.LOG_LEVEL_ERROR), "DSP Payload contents are null");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "DSP Payload contents are null");
 
                 return 0;
             }
 
-            return _messPayload.ReadMessageBuffer(deviceID, paramID);
+            return _messPayload.ReadFromMessage(deviceID, paramID);
         }
     }
 }

@@ -1,6 +1,7 @@
 using System;
 
 using Evlerio.ObjectID;
+using Evlerio.Utilities;
 
 namespace Evlerio.Messaging
 {
@@ -17,7 +18,7 @@ namespace Evlerio.Messaging
         /* internal operations */
         public EvlerioDSPWriteMessage() : base()
         {
-            SetPayloadType(PayloadType.DSP_PAYLOAD);
+            LoadMessageHeaderPayloadType(PayloadType.DSP_PAYLOAD);
 
             _messPayload = new DSPWritePayload();
         }
@@ -42,7 +43,7 @@ namespace Evlerio.Messaging
             // The header comes before the payload; the field order must match the device.
             if (!base.ReadByteArray(reader))
             {
-                EvlerioLog.AddNetworkLogMessage((int)(EvlerioNetworkLogLevel.LOG_LEVEL_ERROR), "Failed to read the superclass information");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "Failed to read the superclass information");
 
                 return false;
             }
@@ -58,7 +59,7 @@ namespace Evlerio.Messaging
 
             if (!base.WriteByteArray(writer))
             {
-                EvlerioLog.AddNetworkLogMessage((int)(EvlerioNetworkLogLevel.LOG_LEVEL_ERROR), "Failed to write the superclass information");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "Failed to write the superclass information");
 
                 return false;
             }
@@ -75,17 +76,17 @@ namespace Evlerio.Messaging
             // A null paramID keeps the payload type set in the constructor.
             if (paramID != null)
             {
-                SetPayloadType(PayloadType.DSP_PAYLOAD);
+                LoadMessageHeaderPayloadType(PayloadType.DSP_PAYLOAD);
             }
 
             if (_messPayload == null)
             {
-                EvlerioLog.AddNetworkLogMessage((Int32)EvlerioNetworkLogLevel.LOG_LEVEL_ERROR, "DSP Payload contents are null");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "DSP Payload contents are null");
 
                 return;
             }
 
-            _messPayload.LoadMessageBuffer(deviceID, paramID, value);
+            _messPayload.LoadMessage(deviceID, paramID, value);
         }
 
         public override Int32 ReadFromMessage(EvlerioDeviceID deviceID, EvlerioDSPParameterID paramID)
@@ -95,12 +96,12 @@ namespace Evlerio.Messaging
 
             if (_messPayload == null)
             {
-                EvlerioLog.AddNetworkLogMessage((int)(EvlerioNetworkLogLevel.LOG_LEVEL_ERROR), "DSP Payload contents are null");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "DSP Payload contents are null");
 
                 return 0;
             }
 
-            return _messPayload.ReadMessageBuffer(deviceID, paramID);
+            return _messPayload.ReadFromMessage(deviceID, paramID);
         }
 
     }

@@ -115,18 +115,18 @@ namespace Evlerio.Messaging
             ushort msgLength;
             uint fullLength;
 
-            if (bytes == null) { Log.Write(LogLevel.ERR, "Failed to validate null message"); return 0; }
+            if (bytes == null) { EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "Failed to validate null message"); return 0; }
 
             //smallest message
             if (bytes.Length < X_MESSAGE_MIN_LENGTH)
             {
-                Log.Write(LogLevel.WRN, String.Format("Failed to valid message due to invalid length {0}", bytes.Length));
+                EvlerioLogger.Log(EvlerioLogger.LOG_WARNING, String.Format("Failed to valid message due to invalid length {0}", bytes.Length));
                 return 0;
             }
 
             if (bytes[0] != X_MESSAGE_START_FLAG)
             {
-                Log.Write(LogLevel.WRN, String.Format("Failed to valid message with invalid start indicator {0:X}", bytes[0]));
+                EvlerioLogger.Log(EvlerioLogger.LOG_WARNING, String.Format("Failed to valid message with invalid start indicator {0:X}", bytes[0]));
                 return 0;
             }
 
@@ -136,7 +136,7 @@ namespace Evlerio.Messaging
             // Bytes 1 and 2 are combined low-first and then passed through htons. For example,
             // bytes 0x00 0x14 give 0x1400, which htons turns into 20, so the frame is 22 bytes.
             msgLength = (ushort)(byte1 + (byte0 * 256));
-            msgLength = EndianSrvs.htons(msgLength);
+            msgLength = EvlerioUtility.SwapUInt16(msgLength);
             fullLength = (uint)msgLength + X_START_STOP_LENGTH; //start/ end byte includes
 
             // A length of 0xFFFF is the marker for an extended message, so only values below it
@@ -145,12 +145,12 @@ namespace Evlerio.Messaging
             {
                 if (bytes.Length < fullLength)
                 {
-                    Log.Write(LogLevel.WRN, String.Format("Failed to valid message since actual length is less than packet length {0}", fullLength));
+                    EvlerioLogger.Log(EvlerioLogger.LOG_WARNING, String.Format("Failed to valid message since actual length is less than packet length {0}", fullLength));
                     return 0;
                 }
                 else
                 {
-                    return fullLength;
+                    return ValidateMessageFrame(bytes, fullLength);
                 }
             }
             else
@@ -161,7 +161,7 @@ namespace Evlerio.Messaging
                 // ready and extended message
                 if (bytes.Length < EXTEDED_MESSAGE_LENGTH_OFFSET + 4)
                 {
-                    Log.Write(LogLevel.WRN, String.Format("Message length {0} too short for an extended message", bytes.Length));
+                    EvlerioLogger.Log(EvlerioLogger.LOG_WARNING, String.Format("Message length {0} too short for an extended message", bytes.Length));
                     return 0;
                 }
 
@@ -169,10 +169,10 @@ namespace Evlerio.Messaging
                 // each through htons. The byte at offset 21 is not used.
                 byte6 = bytes[EXTEDED_MESSAGE_LENGTH_OFFSET + 1];
                 byte6 *= 256;
-                byte6 = EndianSrvs.htons(byte6);
+                byte6 = EvlerioUtility.SwapUInt16(byte6);
                 byte7 = bytes[EXTEDED_MESSAGE_LENGTH_OFFSET + 2];
                 byte7 += (ushort)(bytes[EXTEDED_MESSAGE_LENGTH_OFFSET + 3] * 256);
-                byte7 = EndianSrvs.htons(byte7);
+                byte7 = EvlerioUtility.SwapUInt16(byte7);
 
                 // For example, a high part of 1 and a low part of 0x0010 give 65552 + 2 = 65554
                 // bytes.
@@ -181,11 +181,11 @@ namespace Evlerio.Messaging
 
                 if (bytes.Length < fullLength)
                 {
-                    Log.Write(LogLevel.WRN, String.Format("Packet too short for Extented message, supposed {0}", fullLength));
+                    EvlerioLogger.Log(EvlerioLogger.LOG_WARNING, String.Format("Packet too short for Extented message, supposed {0}", fullLength));
                     return 0;
                 }
 
-                return fullLength;
+                return ValidateMessageFrame(bytes, fullLength);
             }
         }
 
@@ -197,7 +197,7 @@ namespace Evlerio.Messaging
         {
             byte pltype;
 
-            if (bytes == null) { Log.Write(LogLevel.ERR, "Failed to get payload type from null message"); return PayloadType.INVALID; }
+            if (bytes == null) { EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "Failed to get payload type from null message"); return PayloadType.INVALID; }
 
             pltype = bytes[X_MESSAGE_LENGTH_INDEX];
 
@@ -225,18 +225,18 @@ namespace Evlerio.Messaging
             ushort msgLength2;
             uint msgLength;
 
-            if (bytes == null) { Log.Write(LogLevel.ERR, "Failed to reading message from null buffer"); return false; }
+            if (bytes == null) { EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "Failed to reading message from null buffer"); return false; }
 
             if (bytes.Length < X_MESSAGE_MIN_LENGTH)
             {
-                Log.Write(LogLevel.WRN, String.Format("Failed to reading message from buffer size {0}", bytes.Length));
+                EvlerioLogger.Log(EvlerioLogger.LOG_WARNING, String.Format("Failed to reading message from buffer size {0}", bytes.Length));
                 return false;
             }
 
             byte byte1 = bytes[1];
             byte byte0 = bytes[2];
             msgLength2 = (ushort)(byte1 + (byte0 * 256));
-            msgLength2 = EndianSrvs.htons(msgLength2);
+            msgLength2 = EvlerioUtility.SwapUInt16(msgLength2);
 
             // If the 0xFFFF marker appears but the buffer is too short to hold the extended field,
             // the message is read as a normal one with length 0xFFFF.
@@ -249,10 +249,10 @@ namespace Evlerio.Messaging
                 {
                     byte6 = bytes[EXTEDED_MESSAGE_LENGTH_OFFSET + 1];
                     byte6 *= 256;
-                    byte6 = EndianSrvs.htons(byte6);
+                    byte6 = EvlerioUtility.SwapUInt16(byte6);
                     byte7 = bytes[EXTEDED_MESSAGE_LENGTH_OFFSET + 2];
                     byte7 += (ushort)(bytes[EXTEDED_MESSAGE_LENGTH_OFFSET + 3] * 256);
-                    byte7 = EndianSrvs.htons(byte7);
+                    byte7 = EvlerioUtility.SwapUInt16(byte7);
                     msgLength = byte6 * 256u * 256u + byte7;
                     this._messExtended = true;
                 }
@@ -271,18 +271,18 @@ namespace Evlerio.Messaging
             //the length does not match hte buffer
             if (bytes.Length < msgLength)
             {
-                Log.Write(LogLevel.WRN, String.Format("Failed to reading message from buffer size {0} of recorded message {1}", bytes.Length, msgLength));
+                EvlerioLogger.Log(EvlerioLogger.LOG_WARNING, String.Format("Failed to reading message from buffer size {0} of recorded message {1}", bytes.Length, msgLength));
                 return false;
             }
 
             BinaryReader reader = new BinaryReader(new MemoryStream(bytes, false));
             try
             {
-                _messStartFlag = ArraySrvs.ReadByteFromReader(reader);
+                _messStartFlag = reader.ReadByte();
 
                 ret = this.ReadByteArray(reader);
 
-                _messStopFlag = ArraySrvs.ReadByteFromReader(reader);
+                _messStopFlag = reader.ReadByte();
             }
             finally
             {
@@ -305,24 +305,24 @@ namespace Evlerio.Messaging
             byte crc;
             uint temp;
 
-            if (bytes == null) { Log.Write(LogLevel.ERR, "Failed to write message into a null buffer"); return false; }
+            if (bytes == null) { EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "Failed to write message into a null buffer"); return false; }
 
             // The buffer must fit the stored length plus both flags. The checksum below covers
             // exactly that span.
             if (bytes.Length < (_messLength + X_START_STOP_LENGTH))
             {
-                Log.Write(LogLevel.WRN, String.Format("Failed to write message into a small buffer {0}", bytes.Length));
+                EvlerioLogger.Log(EvlerioLogger.LOG_WARNING, String.Format("Failed to write message into a small buffer {0}", bytes.Length));
                 return false;
             }
 
             BinaryWriter writer = new BinaryWriter(new MemoryStream(bytes, true));
             try
             {
-                ArraySrvs.WriteByteToWriter(writer, _messStartFlag);
+                writer.Write(_messStartFlag);
 
                 ret = this.WriteByteArray(writer);
 
-                ArraySrvs.WriteByteToWriter(writer, _messStopFlag);
+                writer.Write(_messStopFlag);
             }
             finally
             {
@@ -331,7 +331,7 @@ namespace Evlerio.Messaging
             }
 
             // The checksum is patched in after the whole frame has been serialized, because it
-            // sums the bytes that were written, including the checksum slot's prior value.
+            // sums the bytes that were written (all but the checksum slot).
             temp = _messLength + X_START_STOP_LENGTH;
             crc = ComputeMessageCRC(bytes, temp);
             bytes[X_MESSAGE_CRC_INDEX] = crc;
@@ -344,22 +344,22 @@ namespace Evlerio.Messaging
         /// </summary>    
         virtual public bool ReadByteArray(BinaryReader reader)
         {
-            _messLength = EndianSrvs.htons(ArraySrvs.read_u16(reader));
-            _messCRC = ArraySrvs.ReadByteFromReader(reader);
-            _messPortType = ArraySrvs.ReadByteFromReader(reader);
+            _messLength = EvlerioUtility.SwapUInt16(reader.ReadUInt16());
+            _messCRC = reader.ReadByte();
+            _messPortType = reader.ReadByte();
 
             for (int i = 0; i < 6; i++)
             {
-                _messSourceID[i] = ArraySrvs.ReadByteFromReader(reader);
+                _messSourceID[i] = reader.ReadByte();
             }
 
             for (int i = 0; i < 6; i++)
             {
-                _messDestID[i] = ArraySrvs.ReadByteFromReader(reader);
+                _messDestID[i] = reader.ReadByte();
             }
 
-            _messPLType = ArraySrvs.ReadByteFromReader(reader);
-            _messResult = ArraySrvs.ReadByteFromReader(reader);
+            _messPLType = reader.ReadByte();
+            _messResult = reader.ReadByte();
             
             return true;
         }
@@ -384,29 +384,29 @@ namespace Evlerio.Messaging
                 tempLength = (ushort)(_messLength);
             }
 
-            ArraySrvs.write_u16(writer, EndianSrvs.htons(tempLength));
+            writer.Write(EvlerioUtility.SwapUInt16(tempLength));
 
-            ArraySrvs.WriteByteToWriter(writer, _messCRC);
-            ArraySrvs.WriteByteToWriter(writer, _messPortType);
+            writer.Write(_messCRC);
+            writer.Write(_messPortType);
 
             for (int i = 0; i < 6; i++)
             {
-                ArraySrvs.WriteByteToWriter(writer, _messSourceID[i]);
+                writer.Write(_messSourceID[i]);
             }
 
             for (int i = 0; i < 6; i++)
             {
-                ArraySrvs.WriteByteToWriter(writer, _messDestID[i]);
+                writer.Write(_messDestID[i]);
             }
             
-            ArraySrvs.WriteByteToWriter(writer, _messPLType);
-            ArraySrvs.WriteByteToWriter(writer, _messResult);
+            writer.Write(_messPLType);
+            writer.Write(_messResult);
             return true;
         }
 
         /// <summary>
-        /// This base version only sets the TCP port, the destination MAC and the first four bytes
-        /// of the device ID as the destination IP, then refreshes the length. The paramID and value
+        /// This base version only sets the TCP port, the destination MAC and the device IP as the
+        /// destination IP, then refreshes the length. The paramID and value
         /// arguments are not used here.
         /// </summary>
         virtual public void LoadMessage(EvlerioDeviceID deviceID, EvlerioDSPParameterID paramID, int value)
@@ -414,8 +414,8 @@ namespace Evlerio.Messaging
             if (deviceID != null)
             {
                 LoadMessageHeaderPortType(PortType.TCP);
-                LoadMessageHeaderDestinationID(deviceID.ToMacAddress());
-                byte[] id = deviceID.ToByteArray();
+                LoadMessageHeaderDestinationID(deviceID.GetDeviceMac());
+                byte[] id = deviceID.GetDeviceIp();
                 for (int i = 0; i < 4; i++) { _macDestinationIP[i] = id[i]; }
             }
 
@@ -424,19 +424,19 @@ namespace Evlerio.Messaging
 
         virtual public int ReadFromMessage(EvlerioDeviceID deviceID, EvlerioDSPParameterID paramID)
         {
-            if (deviceID != null) { deviceID.Load(_messSourceID.ToObject32()); }
+            if (deviceID != null) { deviceID.SetDeviceMac(_messSourceID); }
 
             if (paramID != null)
             {
-                // Which header address identifies the parameter depends on whether the local
-                // machine check succeeds.
-                if (EvlerioIPAddressService.IsLocalMachineIPAddress())
+                // A message sent by this machine names the parameter's device in the
+                // destination address; one received from a device, in the source address.
+                if (CheckSourceMacAddress(EvlerioSystemSettings._macAddress))
                 {
-                    paramID.Load(_messDestID.ToObject32());
+                    paramID.SetDevicePhysicalID(EvlerioUtility.MacAddressToULong(_messDestID));
                 }
                 else
                 {
-                    paramID.Load(_messSourceID.ToObject32());
+                    paramID.SetDevicePhysicalID(EvlerioUtility.MacAddressToULong(_messSourceID));
                 }
             }
 
@@ -452,7 +452,7 @@ namespace Evlerio.Messaging
         {
             if (sourceID == null || sourceID.Length != 6)
             {
-                Log.Write(LogLevel.ERR, "Failed to load sourceID");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "Failed to load sourceID");
                 return;
             }
 
@@ -463,7 +463,7 @@ namespace Evlerio.Messaging
         {
             if (destID == null || destID.Length != 6)
             {
-                Log.Write(LogLevel.ERR, "Failed to load destinationID");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "Failed to load destinationID");
                 return;
             }
             for (int i = 0; i < 6; i++) { _messDestID[i] = destID[i]; }
@@ -551,7 +551,7 @@ namespace Evlerio.Messaging
         {
             if (macAddr == null || macAddr.Length != 6)
             {
-                Log.Write(LogLevel.ERR, "Failed to check mac address with null or invalid mac address");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "Failed to check mac address with null or invalid mac address");
                 return false;
             }
 
@@ -575,7 +575,7 @@ namespace Evlerio.Messaging
 
             if (macAddr == null || macAddr.Length != 6)
             {
-                Log.Write(LogLevel.ERR, "Failed to check mac address with null or invalid mac address");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "Failed to check mac address with null or invalid mac address");
                 return false;
             }
 
@@ -605,7 +605,7 @@ namespace Evlerio.Messaging
             // make sure they are valid pointers
             if (msg == null || msg.Length != length || enc_msg == null || enc_msg.Length != length * 2 - 2)
             {
-                Log.Write(LogLevel.ERR, "Failed to encode message due to invalid array size");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "Failed to encode message due to invalid array size");
                 return;
             }
 
@@ -634,7 +634,7 @@ namespace Evlerio.Messaging
             // make sure they are valid pointers
             if (msg == null || msg.Length < msgLength || enc_msg == null || enc_msg.Length < length)
             {
-                Log.Write(LogLevel.ERR, "Failed to decode message due to invalid array size");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "Failed to decode message due to invalid array size");
                 return;
             }
 
@@ -651,6 +651,27 @@ namespace Evlerio.Messaging
             msg[msgLength - 1] = enc_msg[length - 1];
         }
 
+        /// <summary>
+        /// A frame of fullLength bytes must end with the stop flag and carry the checksum that
+        /// WriteMessage puts at offset 3; otherwise 0 is returned.
+        /// </summary>
+        static uint ValidateMessageFrame(byte[] bytes, uint fullLength)
+        {
+            if (bytes[fullLength - 1] != X_MESSAGE_STOP_FLAG)
+            {
+                EvlerioLogger.Log(EvlerioLogger.LOG_WARNING, String.Format("Failed to valid message with invalid stop indicator {0:X}", bytes[fullLength - 1]));
+                return 0;
+            }
+
+            if (bytes[X_MESSAGE_CRC_INDEX] != ComputeMessageCRC(bytes, fullLength))
+            {
+                EvlerioLogger.Log(EvlerioLogger.LOG_WARNING, String.Format("Failed to valid message with invalid checksum {0:X}", bytes[X_MESSAGE_CRC_INDEX]));
+                return 0;
+            }
+
+            return fullLength;
+        }
+
         static byte ComputeMessageCRC(byte[] buffer, UInt32 bufferlen)
         {
             int byteSum = 0;                          // reset crc
@@ -661,8 +682,8 @@ namespace Evlerio.Messaging
                 return 0;
             }
 
-            //sum up the message between the start and stop flags
-            for (int i = 1; i < bufferlen - 1; i++) { byteSum += buffer[i]; }
+            //sum up the message between the start and stop flags, without the checksum slot itself
+            for (int i = 1; i < bufferlen - 1; i++) { if (i != X_MESSAGE_CRC_INDEX) { byteSum += buffer[i]; } }
 
             XMessageCRC = (byte)(byteSum & 0x00FF);
             return XMessageCRC;

@@ -3,12 +3,10 @@ using System.Collections;
 using System.Threading;
 using System.Net.Sockets;
 using System.IO;
-using XUtil.Data;
-using XUtil.Log;
-using XUtil.Messaging;
 using Evlerio.ObjectID;
 using Evlerio.Messaging;
-using XUtil.Util;
+using Evlerio.Utilities;
+using TalveTo.Runtime;
 
 namespace Evlerio.Network{
 public class EvlerioConfigMessageTCPClient : EvlerioNetwork{
@@ -77,7 +75,7 @@ public class EvlerioConfigMessageTCPClient : EvlerioNetwork{
 		{
 
             EvlerioCPUCommandMessage initFlagRequestMsg = new EvlerioCPUCommandMessage();
-            initFlagRequestMsg.SetCPUCommand(CPUPayloadCommand.CPU_WRITE_UNINIT_FLAG_REQUEST,deviceID,0,0);
+            initFlagRequestMsg.PrepareCPUMessage(CPUPayloadCommand.CPU_WRITE_UNINIT_FLAG_REQUEST,deviceID,0,0);
 
 			lock(_lock)
 			{
@@ -94,7 +92,7 @@ public class EvlerioConfigMessageTCPClient : EvlerioNetwork{
         }
         else
 		{
-			Logger.Write(LogLevel.Error, StringTable.Get(24595));
+			EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, StringTable.Get(24595));
 		}
 	}
 
@@ -111,7 +109,7 @@ public class EvlerioConfigMessageTCPClient : EvlerioNetwork{
 		if (recvThread != null)
 		{
             EvlerioCPUCommandMessage resetDeviceRequestMsg = new EvlerioCPUCommandMessage();
-            resetDeviceRequestMsg.SetCPUCommand(CPUPayloadCommand.CPU_WRITE_RESET_DEVICE_REQUEST,deviceID,0,0);
+            resetDeviceRequestMsg.PrepareCPUMessage(CPUPayloadCommand.CPU_WRITE_RESET_DEVICE_REQUEST,deviceID,0,0);
 
 			lock(_lock)
 			{
@@ -123,7 +121,7 @@ public class EvlerioConfigMessageTCPClient : EvlerioNetwork{
         }
         else
 		{
-			Logger.Write(LogLevel.Error, StringTable.Get(24829));
+			EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, StringTable.Get(24829));
 		}
 	}
 
@@ -140,7 +138,7 @@ public class EvlerioConfigMessageTCPClient : EvlerioNetwork{
 		{
 
             EvlerioCPUCommandMessage reloadConfigRequestMsg = new EvlerioCPUCommandMessage();
-            reloadConfigRequestMsg.SetCPUCommand(CPUPayloadCommand.CPU_WRITE_RELOAD_CONFIG_REQUEST,deviceID,0,0);
+            reloadConfigRequestMsg.PrepareCPUMessage(CPUPayloadCommand.CPU_WRITE_RELOAD_CONFIG_REQUEST,deviceID,0,0);
 
 			lock(_lock)
 			{
@@ -152,7 +150,7 @@ public class EvlerioConfigMessageTCPClient : EvlerioNetwork{
         }
         else
 		{
-			Logger.Write(LogLevel.Error, StringTable.Get(25051));
+			EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, StringTable.Get(25051));
 		}
 	}
 
@@ -168,7 +166,7 @@ public class EvlerioConfigMessageTCPClient : EvlerioNetwork{
 		if (recvThread != null)
 		{
             EvlerioCPUCommandMessage clearConfigRequestMsg = new EvlerioCPUCommandMessage();
-            clearConfigRequestMsg.SetCPUCommand(CPUPayloadCommand.CPU_WRITE_CLEAR_CONFIG_REQUEST,deviceID,0,0);
+            clearConfigRequestMsg.PrepareCPUMessage(CPUPayloadCommand.CPU_WRITE_CLEAR_CONFIG_REQUEST,deviceID,0,0);
 
 			lock(_lock)
 			{
@@ -180,7 +178,7 @@ public class EvlerioConfigMessageTCPClient : EvlerioNetwork{
         }
         else
 		{
-			Logger.Write(LogLevel.Error, StringTable.Get(25287));
+			EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, StringTable.Get(25287));
 		}
 	}
 
@@ -188,7 +186,7 @@ public class EvlerioConfigMessageTCPClient : EvlerioNetwork{
 
 	/// <summary>
 	/// Sends a preset recall in the background. The preset number travels in the message's
-	/// _presetNumber field, not in the SetCPUCommand arguments.
+	/// preset number field, not in the PrepareCPUMessage arguments.
 	/// </summary>
 	public void StartCPUPresetRecallClient(EvlerioDeviceID deviceID, ushort presetNum)
 	{
@@ -199,8 +197,8 @@ public class EvlerioConfigMessageTCPClient : EvlerioNetwork{
 		{
 
             EvlerioCPUCommandMessage recallRequestMsg = new EvlerioCPUCommandMessage();
-            recallRequestMsg.SetCPUCommand(CPUPayloadCommand.CPU_WRITE_PRESET_RECALL_REQUEST,deviceID,0,0);
-            recallRequestMsg._presetNumber = presetNum;
+            recallRequestMsg.PrepareCPUMessage(CPUPayloadCommand.CPU_WRITE_PRESET_RECALL_REQUEST,deviceID,0,0);
+            recallRequestMsg.LoadMessagePresetNumber(presetNum);
 
 			lock(_lock)
 			{
@@ -212,7 +210,7 @@ public class EvlerioConfigMessageTCPClient : EvlerioNetwork{
         }
         else
 		{
-			Logger.Write(LogLevel.Error, StringTable.Get(25521));
+			EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, StringTable.Get(25521));
 		}
 	}
 
@@ -238,21 +236,21 @@ public class EvlerioConfigMessageTCPClient : EvlerioNetwork{
         {
 
             netlistLoadMsg = new EvlerioCPUNetlistLoadMessage();
-            netlistLoadMsg.SetCPUCommand(CPUPayloadCommand.CPU_WRITE_NETLIST_LOAD_REQUEST, deviceID,0,0);
+            netlistLoadMsg.PrepareCPUMessage(CPUPayloadCommand.CPU_WRITE_NETLIST_LOAD_REQUEST, deviceID,0,0);
 
-            netlistLoadMsg.SetPayloadNetlistLoad(data,
+            netlistLoadMsg.LoadMessageBuffer(data,
                                                     permID,dynamicID,
                                                     modNumber,channelNumber,
                                                     auxNumber,paramNumber,
                                                     modType,defaultValue,
                                                     modName,networkConf);
 
-			progressArgs = EvlerioNetworkUploadProgressEventArgs.Create(
-				            deviceID.BufferID(), StringTable.Get(25745), false, 0, 0 /*progress*/, true);
+			progressArgs = new EvlerioNetworkUploadProgressEventArgs(
+				            deviceID.GetDeviceID(), StringTable.Get(25745), false, 0, 0 /*progress*/, true);
 
             // The section count is fixed at 64 here rather than derived from the payload size,
             // unlike the schematic, panel and file transfers.
-            bReturn = UploadMessageSynchronized(deviceID, netlistLoadMsg, null,
+            bReturn = SendCPUMessageSequenceAndGetReply(deviceID, netlistLoadMsg, null,
                 64,
                 0, 0,
                 CPUPayloadCommand.CPU_WRITE_NETLIST_LOAD_BEGIN_REQUEST,
@@ -262,8 +260,8 @@ public class EvlerioConfigMessageTCPClient : EvlerioNetwork{
 
             if (DeviceNetlsitUploadDone != null)
             {
-				EvlerioNetworkUploadProgressEventArgs readargs = EvlerioNetworkUploadProgressEventArgs.Create(
-					            deviceID.BufferID(), StringTable.Get(25745), true, 0, 100, bReturn);
+				EvlerioNetworkUploadProgressEventArgs readargs = new EvlerioNetworkUploadProgressEventArgs(
+					            deviceID.GetDeviceID(), StringTable.Get(25745), true, 0, 100, bReturn);
                 DeviceNetlsitUploadDone(this, readargs);
             }
 
@@ -271,7 +269,7 @@ public class EvlerioConfigMessageTCPClient : EvlerioNetwork{
         }
         catch (Exception e)
         {
-			Logger.Write(LogLevel.Error, StringTable.Get(25784) + e.ToString());
+			EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, StringTable.Get(25784) + e.ToString());
 			return false;
 		}
 
@@ -302,21 +300,21 @@ public class EvlerioConfigMessageTCPClient : EvlerioNetwork{
 			// construct the netlist load request message for read
 
             netlistLoadMsg = new EvlerioCPUNetlistLoadMessage();
-            netlistLoadMsg.SetCPUCommand(CPUPayloadCommand.CPU_READ_NETLIST_LOAD_RESPONSE,
+            netlistLoadMsg.PrepareCPUMessage(CPUPayloadCommand.CPU_READ_NETLIST_LOAD_RESPONSE,
                                                 deviceID,0,0);
-            netlistLoadMsg.SetPayloadNetlistLoad(data,
+            netlistLoadMsg.LoadMessageBuffer(data,
                                                     permID,dynamicID,
                                                     modNumber,channelNumber,
                                                     auxNumber,paramNumber,
                                                     modType,defaultValue,
                                                     modName,networkConf);
 
-			progressArgs = EvlerioNetworkUploadProgressEventArgs.Create(
-				            deviceID.BufferID(), StringTable.Get(25948), false, 0, 0 /*progress*/, true);
+			progressArgs = new EvlerioNetworkUploadProgressEventArgs(
+				            deviceID.GetDeviceID(), StringTable.Get(25948), false, 0, 0 /*progress*/, true);
 
             // The null write message and the filled read message select read mode. This also
             // applies to every other read in the class.
-            bReturn = UploadMessageSynchronized(deviceID, null, netlistLoadMsg,
+            bReturn = SendCPUMessageSequenceAndGetReply(deviceID, null, netlistLoadMsg,
                 64,
                 0, 0,
                 CPUPayloadCommand.CPU_READ_NETLIST_LOAD_BEGIN_REQUEST,
@@ -326,8 +324,8 @@ public class EvlerioConfigMessageTCPClient : EvlerioNetwork{
 
             if (DeviceNetlistReadDone != null)
             {
-				EvlerioNetworkUploadProgressEventArgs readargs = EvlerioNetworkUploadProgressEventArgs.Create(
-					            deviceID.BufferID(), StringTable.Get(25948), true, 0, 100, bReturn);
+				EvlerioNetworkUploadProgressEventArgs readargs = new EvlerioNetworkUploadProgressEventArgs(
+					            deviceID.GetDeviceID(), StringTable.Get(25948), true, 0, 100, bReturn);
                 DeviceNetlistReadDone(this, readargs);
             }
 
@@ -335,7 +333,7 @@ public class EvlerioConfigMessageTCPClient : EvlerioNetwork{
         }
         catch (Exception e)
         {
-			Logger.Write(LogLevel.Error, StringTable.Get(25987) + e.ToString());
+			EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, StringTable.Get(25987) + e.ToString());
 			return false;
 		}
 
@@ -344,8 +342,8 @@ public class EvlerioConfigMessageTCPClient : EvlerioNetwork{
 	}
 
 	/// <summary>
-	/// Writes a schematic. The section count is taken from the full gateway command length, header
-	/// included, not from schematicSize alone.
+	/// Writes a schematic. The section count is taken from the schematic size held by the
+	/// message, in 512-byte sections.
 	/// </summary>
 	public bool SynchronizedUploadSchematicWriteClient(EvlerioDeviceID deviceID, uint schematicSize,byte[] schematicData)
 	{
@@ -357,14 +355,14 @@ public class EvlerioConfigMessageTCPClient : EvlerioNetwork{
         {
 
             netlistLoadMsg = new EvlerioCPUSchematicLoadMessage();
-            netlistLoadMsg.SetCPUCommand(CPUPayloadCommand.CPU_WRITE_SCHEMATIC_LOAD_REQUEST,
+            netlistLoadMsg.PrepareCPUMessage(CPUPayloadCommand.CPU_WRITE_SCHEMATIC_LOAD_REQUEST,
                                                 deviceID,0,0);
-            netlistLoadMsg.SetPayloadSchematicLoad(schematicSize,schematicData);
+            netlistLoadMsg.LoadMessageBuffer(schematicSize,schematicData);
 
-			EvlerioNetworkUploadProgressEventArgs progressArgs = EvlerioNetworkUploadProgressEventArgs.Create(
-				            deviceID.BufferID(), StringTable.Get(26149), false, 0, 0 /*progress*/, true);
+			EvlerioNetworkUploadProgressEventArgs progressArgs = new EvlerioNetworkUploadProgressEventArgs(
+				            deviceID.GetDeviceID(), StringTable.Get(26149), false, 0, 0 /*progress*/, true);
 	
-			uint sendingBytes = netlistLoadMsg.GetGatewayCommandLength();
+			uint sendingBytes = netlistLoadMsg.GetBufferSchematicSize();
 			
 	        // Rounds up to whole 512-byte sections. For example, 1300 bytes gives 2 full sections
 	        // plus a 276-byte remainder, so 3 sections; exactly 1024 gives 2.
@@ -375,7 +373,7 @@ public class EvlerioConfigMessageTCPClient : EvlerioNetwork{
 			else
 	        	sectionNum = (int)(sendingBytes/512)+1;
 	
-            bReturn = UploadMessageSynchronized(deviceID, netlistLoadMsg, null,
+            bReturn = SendCPUMessageSequenceAndGetReply(deviceID, netlistLoadMsg, null,
                 sectionNum,
                 0, 0,
                 CPUPayloadCommand.CPU_WRITE_SCHEMATIC_LOAD_BEGIN_REQUEST,
@@ -385,8 +383,8 @@ public class EvlerioConfigMessageTCPClient : EvlerioNetwork{
 
             if (DeviceSchematicUploadDone != null)
             {
-				EvlerioNetworkUploadProgressEventArgs readargs = EvlerioNetworkUploadProgressEventArgs.Create(
-					            deviceID.BufferID(), StringTable.Get(26192), true, 0, 100, bReturn);
+				EvlerioNetworkUploadProgressEventArgs readargs = new EvlerioNetworkUploadProgressEventArgs(
+					            deviceID.GetDeviceID(), StringTable.Get(26192), true, 0, 100, bReturn);
                 DeviceSchematicUploadDone(this, readargs);
             }
 
@@ -394,7 +392,7 @@ public class EvlerioConfigMessageTCPClient : EvlerioNetwork{
         }
         catch (Exception e)
         {
-			Logger.Write(LogLevel.Error, StringTable.Get(26241) + e.ToString());
+			EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, StringTable.Get(26241) + e.ToString());
 			return false;
 		}
 
@@ -422,37 +420,37 @@ public class EvlerioConfigMessageTCPClient : EvlerioNetwork{
         {
 	        // Make the schematic load request message for read
             netlistLoadMsg = new EvlerioCPUSchematicLoadMessage();
-            netlistLoadMsg.SetCPUCommand(CPUPayloadCommand.CPU_READ_SCHEMATIC_LOAD_RESPONSE,
+            netlistLoadMsg.PrepareCPUMessage(CPUPayloadCommand.CPU_READ_SCHEMATIC_LOAD_RESPONSE,
                                                 deviceID,0,0);
-            netlistLoadMsg.SetPayloadSchematicLoad(schematicSize,schematicData);
+            netlistLoadMsg.LoadMessageBuffer(schematicSize,schematicData);
 
-			EvlerioNetworkUploadProgressEventArgs progressArgs = EvlerioNetworkUploadProgressEventArgs.Create(
-				            deviceID.BufferID(), StringTable.Get(26409), false, 0, 0 /*progress*/, true);
+			EvlerioNetworkUploadProgressEventArgs progressArgs = new EvlerioNetworkUploadProgressEventArgs(
+				            deviceID.GetDeviceID(), StringTable.Get(26409), false, 0, 0 /*progress*/, true);
 
             // pre-read the schematic file information
             readMessage = new EvlerioCPUCommandMessage();
-            ((EvlerioCPUCommandMessage)readMessage).SetCPUCommand(
+            ((EvlerioCPUCommandMessage)readMessage).PrepareCPUMessage(
             					CPUPayloadCommand.CPU_READ_SCHEMATIC_INFO_REQUEST,
             					deviceID,0,0);
 
 		    schematicInfoMessage = new EvlerioCPUSchematicInfoMessage();            			
-            schematicInfoMessage.SetCPUCommand(
+            schematicInfoMessage.PrepareCPUMessage(
             					CPUPayloadCommand.CPU_READ_SCHEMATIC_INFO_RESPONSE,
             					deviceID,0,0);
 
-			responseMessage = this.TransmitMessageSynchronized_Read(readMessage,schematicInfoMessage,false);
+			responseMessage = this.SendCPUMessageAndGetReply(readMessage,schematicInfoMessage,false);
 
             // If the info request fails, no transfer is tried. The Done event still fires, with
             // success set to false and the unchanged size.
-            if ((responseMessage == null) || responseMessage.GetGatewayResult() != 0)
+            if ((responseMessage == null) || responseMessage.MessageHeaderResultCode() != 0)
             {
-				Logger.Write(LogLevel.Error, StringTable.Get(26452));
+				EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, StringTable.Get(26452));
 				bReturn = false;
 			}
 			else
 			{
 	            // The hash is fetched here but not returned. Only the size drives the transfer.
-	            schematicSize = schematicInfoMessage.GetPayloadSchematicInfo(ref fileHash);
+	            schematicSize = schematicInfoMessage.ReadMessageBuffer(ref fileHash);
 
 				// data section + dummy sectioin len
 				if (schematicSize%512 == 0)
@@ -462,9 +460,9 @@ public class EvlerioConfigMessageTCPClient : EvlerioNetwork{
 
 	            // The message size is updated before the transfer so the read buffer matches the
 	            // device's reported length.
-	            netlistLoadMsg.SetPayloadSchematicSize(schematicSize);
+	            netlistLoadMsg.LoadMessageSize(schematicSize);
 
-	            bReturn = UploadMessageSynchronized(deviceID, null,netlistLoadMsg, sectionNum,
+	            bReturn = SendCPUMessageSequenceAndGetReply(deviceID, null,netlistLoadMsg, sectionNum,
 	                0, 0,
 	                CPUPayloadCommand.CPU_READ_SCHEMATIC_LOAD_BEGIN_REQUEST,
 	                CPUPayloadCommand.CPU_READ_SCHEMATIC_LOAD_REQUEST,
@@ -474,8 +472,8 @@ public class EvlerioConfigMessageTCPClient : EvlerioNetwork{
 
             if (DeviceSchematicReadDone != null)
             {
-				EvlerioNetworkUploadProgressEventArgs readargs = EvlerioNetworkUploadProgressEventArgs.Create(
-					            deviceID.BufferID(), StringTable.Get(26728), true, schematicSize, 100, bReturn);
+				EvlerioNetworkUploadProgressEventArgs readargs = new EvlerioNetworkUploadProgressEventArgs(
+					            deviceID.GetDeviceID(), StringTable.Get(26728), true, schematicSize, 100, bReturn);
                 DeviceSchematicReadDone(this, readargs);
             }
 
@@ -483,7 +481,7 @@ public class EvlerioConfigMessageTCPClient : EvlerioNetwork{
         }
         catch (Exception e)
         {
-			Logger.Write(LogLevel.Error, StringTable.Get(26777) + e.ToString());
+			EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, StringTable.Get(26777) + e.ToString());
 			return false;
 		}
 
@@ -507,10 +505,10 @@ public class EvlerioConfigMessageTCPClient : EvlerioNetwork{
 
 			// then, begin to upload the preset
             presetLoadMsg = new EvlerioCPUPresetLoadMessage();
-            presetLoadMsg.SetCPUCommand(CPUPayloadCommand.CPU_WRITE_PRESET_LOAD_REQUEST,
+            presetLoadMsg.PrepareCPUMessage(CPUPayloadCommand.CPU_WRITE_PRESET_LOAD_REQUEST,
                                                 deviceID,0,0);
-            presetLoadMsg.SetPayloadPresetLoad(presetSize,presetData);
-            presetLoadMsg._presetNumber = presetNum;
+            presetLoadMsg.LoadMessageBuffer(presetSize,presetData);
+            presetLoadMsg.LoadMessagePresetNumber(presetNum);
 
 			// data section + dummy sectioin len
 			if (presetSize%512 == 0)
@@ -520,10 +518,10 @@ public class EvlerioConfigMessageTCPClient : EvlerioNetwork{
 
 			// The number is shown 1-based in the progress text, so preset 0 appears as 1.
 			string desc = StringTable.Get(26917) + (presetNum + 1);
-			EvlerioNetworkUploadProgressEventArgs progressArgs = EvlerioNetworkUploadProgressEventArgs.Create(
-				            deviceID.BufferID(), desc, false, 0, 0 /*progress*/, true);
+			EvlerioNetworkUploadProgressEventArgs progressArgs = new EvlerioNetworkUploadProgressEventArgs(
+				            deviceID.GetDeviceID(), desc, false, 0, 0 /*progress*/, true);
 
-            bReturn = UploadMessageSynchronized(deviceID, presetLoadMsg, null,
+            bReturn = SendCPUMessageSequenceAndGetReply(deviceID, presetLoadMsg, null,
                 sectionNum,
                 presetNum, 0,
                 CPUPayloadCommand.CPU_WRITE_PRESET_LOAD_BEGIN_REQUEST,
@@ -533,8 +531,8 @@ public class EvlerioConfigMessageTCPClient : EvlerioNetwork{
 
             if (DevicePresetUploadDone != null)
             {
-				EvlerioNetworkUploadProgressEventArgs readargs = EvlerioNetworkUploadProgressEventArgs.Create(
-					            deviceID.BufferID(), StringTable.Get(26960), true, 0, 100, bReturn);
+				EvlerioNetworkUploadProgressEventArgs readargs = new EvlerioNetworkUploadProgressEventArgs(
+					            deviceID.GetDeviceID(), StringTable.Get(26960), true, 0, 100, bReturn);
                 DevicePresetUploadDone(this, readargs);
             }
 
@@ -542,7 +540,7 @@ public class EvlerioConfigMessageTCPClient : EvlerioNetwork{
         }
         catch (Exception e)
         {
-			Logger.Write(LogLevel.Error, StringTable.Get(26999) + e.ToString());
+			EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, StringTable.Get(26999) + e.ToString());
 			return false;
 		}
 
@@ -566,21 +564,21 @@ public class EvlerioConfigMessageTCPClient : EvlerioNetwork{
 
 			// then, begin to upload the preset
             presetLoadMsg = new EvlerioCPUPresetLoadMessage();
-            presetLoadMsg.SetCPUCommand(CPUPayloadCommand.CPU_READ_PRESET_LOAD_RESPONSE,
+            presetLoadMsg.PrepareCPUMessage(CPUPayloadCommand.CPU_READ_PRESET_LOAD_RESPONSE,
                                                 deviceID,0,0);
-            presetLoadMsg.SetPayloadPresetLoad(presetSize,presetData);
-            presetLoadMsg._presetNumber = presetNum;
-            presetLoadMsg._resLength = 0x5200;
+            presetLoadMsg.LoadMessageBuffer(presetSize,presetData);
+            presetLoadMsg.LoadMessagePresetNumber(presetNum);
+            presetLoadMsg.LoadMessageSize(0x5200);
 
 			string desc = StringTable.Get(27133) + (presetNum + 1);
 
 			// 0x5200 is exactly 20992 bytes, so this is 41 sections of 512 with no remainder.
 			sectionNum = 0x5200/512;
-			EvlerioNetworkUploadProgressEventArgs progressArgs = EvlerioNetworkUploadProgressEventArgs.Create(
-				            deviceID.BufferID(), desc, false, 0, 0 /*progress*/, true);
+			EvlerioNetworkUploadProgressEventArgs progressArgs = new EvlerioNetworkUploadProgressEventArgs(
+				            deviceID.GetDeviceID(), desc, false, 0, 0 /*progress*/, true);
 
 
-            bReturn = UploadMessageSynchronized(deviceID, null, presetLoadMsg, sectionNum,
+            bReturn = SendCPUMessageSequenceAndGetReply(deviceID, null, presetLoadMsg, sectionNum,
                 presetNum, 0,
                 CPUPayloadCommand.CPU_READ_PRESET_LOAD_BEGIN_REQUEST,
                 CPUPayloadCommand.CPU_READ_PRESET_LOAD_REQUEST,
@@ -590,8 +588,8 @@ public class EvlerioConfigMessageTCPClient : EvlerioNetwork{
 
             if (DevicePresetReadDone != null)
             {
-				EvlerioNetworkUploadProgressEventArgs readargs = EvlerioNetworkUploadProgressEventArgs.Create(
-					            deviceID.BufferID(), StringTable.Get(27176), true, 0x5200, 100, bReturn);
+				EvlerioNetworkUploadProgressEventArgs readargs = new EvlerioNetworkUploadProgressEventArgs(
+					            deviceID.GetDeviceID(), StringTable.Get(27176), true, 0x5200, 100, bReturn);
                 DevicePresetReadDone(this, readargs);
             }
 
@@ -599,7 +597,7 @@ public class EvlerioConfigMessageTCPClient : EvlerioNetwork{
         }
         catch (Exception e)
         {
-			Logger.Write(LogLevel.Error, StringTable.Get(27215) + e.ToString());
+			EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, StringTable.Get(27215) + e.ToString());
 			return false;
 		}
 
@@ -619,13 +617,13 @@ public class EvlerioConfigMessageTCPClient : EvlerioNetwork{
         {
 
             EvlerioCPU3rdPartyConfigLoadMessage configLoadMsg = new EvlerioCPU3rdPartyConfigLoadMessage();
-            configLoadMsg.SetCPUCommand(CPUPayloadCommand.CPU_WRITE_3RD_PARTY_CONFIG_REQUEST, deviceID,0,0);
-            configLoadMsg.SetPayloadConfigLoad(data);
+            configLoadMsg.PrepareCPUMessage(CPUPayloadCommand.CPU_WRITE_3RD_PARTY_CONFIG_REQUEST, deviceID,0,0);
+            configLoadMsg.LoadMessageBuffer(data);
 
-			EvlerioNetworkUploadProgressEventArgs progressArgs = EvlerioNetworkUploadProgressEventArgs.Create(
-				            deviceID.BufferID(), StringTable.Get(27375), false, 0, 0 /*progress*/, true);
+			EvlerioNetworkUploadProgressEventArgs progressArgs = new EvlerioNetworkUploadProgressEventArgs(
+				            deviceID.GetDeviceID(), StringTable.Get(27375), false, 0, 0 /*progress*/, true);
 
-            bReturn = UploadMessageSynchronized(deviceID, configLoadMsg, null, 16,0,0, 
+            bReturn = SendCPUMessageSequenceAndGetReply(deviceID, configLoadMsg, null, 16,0,0, 
                         CPUPayloadCommand.CPU_WRITE_3RD_PARTY_CONFIG_BEGIN_REQUEST,
                         CPUPayloadCommand.CPU_WRITE_3RD_PARTY_CONFIG_REQUEST,
                         CPUPayloadCommand.CPU_WRITE_3RD_PARTY_CONFIG_END_REQUEST,
@@ -634,8 +632,8 @@ public class EvlerioConfigMessageTCPClient : EvlerioNetwork{
 
             if (Device3rdPartyConfigUploadDone != null)
             {
-				EvlerioNetworkUploadProgressEventArgs readargs = EvlerioNetworkUploadProgressEventArgs.Create(
-					            deviceID.BufferID(), StringTable.Get(27375), true, 0, 100, bReturn);
+				EvlerioNetworkUploadProgressEventArgs readargs = new EvlerioNetworkUploadProgressEventArgs(
+					            deviceID.GetDeviceID(), StringTable.Get(27375), true, 0, 100, bReturn);
                 Device3rdPartyConfigUploadDone(this, readargs);
             }
 
@@ -643,7 +641,7 @@ public class EvlerioConfigMessageTCPClient : EvlerioNetwork{
         }
         catch (Exception e)
         {
-			Logger.Write(LogLevel.Error, StringTable.Get(27434) + e.ToString());
+			EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, StringTable.Get(27434) + e.ToString());
 			return false;
 		}
 
@@ -661,14 +659,14 @@ public class EvlerioConfigMessageTCPClient : EvlerioNetwork{
         {
 
             EvlerioCPU3rdPartyConfigLoadMessage configLoadMsg = new EvlerioCPU3rdPartyConfigLoadMessage();
-            configLoadMsg.SetCPUCommand(CPUPayloadCommand.CPU_READ_3RD_PARTY_CONFIG_RESPONSE, deviceID,0,0);
-            configLoadMsg.SetPayloadConfigLoad(data);
+            configLoadMsg.PrepareCPUMessage(CPUPayloadCommand.CPU_READ_3RD_PARTY_CONFIG_RESPONSE, deviceID,0,0);
+            configLoadMsg.LoadMessageBuffer(data);
 
-			EvlerioNetworkUploadProgressEventArgs progressArgs = EvlerioNetworkUploadProgressEventArgs.Create(
-				            deviceID.BufferID(), StringTable.Get(27612), false, 0, 0 /*progress*/, true);
+			EvlerioNetworkUploadProgressEventArgs progressArgs = new EvlerioNetworkUploadProgressEventArgs(
+				            deviceID.GetDeviceID(), StringTable.Get(27612), false, 0, 0 /*progress*/, true);
 
 
-            bReturn = UploadMessageSynchronized(deviceID, null, configLoadMsg,16,0,0, 
+            bReturn = SendCPUMessageSequenceAndGetReply(deviceID, null, configLoadMsg,16,0,0, 
 					        CPUPayloadCommand.CPU_READ_3RD_PARTY_CONFIG_BEGIN_REQUEST,
 					        CPUPayloadCommand.CPU_READ_3RD_PARTY_CONFIG_REQUEST,
 					        CPUPayloadCommand.CPU_READ_3RD_PARTY_CONFIG_END_REQUEST,
@@ -676,8 +674,8 @@ public class EvlerioConfigMessageTCPClient : EvlerioNetwork{
 
             if (Device3rdPartyConfigReadDone != null)
             {
-				EvlerioNetworkUploadProgressEventArgs readargs = EvlerioNetworkUploadProgressEventArgs.Create(
-					            deviceID.BufferID(), StringTable.Get(27612), true, 0, 100, bReturn);
+				EvlerioNetworkUploadProgressEventArgs readargs = new EvlerioNetworkUploadProgressEventArgs(
+					            deviceID.GetDeviceID(), StringTable.Get(27612), true, 0, 100, bReturn);
                 Device3rdPartyConfigReadDone(this, readargs);
             }
 
@@ -685,7 +683,7 @@ public class EvlerioConfigMessageTCPClient : EvlerioNetwork{
 		}
 		catch (Exception e)
 		{
-			Logger.Write(LogLevel.Error, StringTable.Get(27671) + e.ToString());
+			EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, StringTable.Get(27671) + e.ToString());
 			return false;
 		}
 
@@ -703,18 +701,18 @@ public class EvlerioConfigMessageTCPClient : EvlerioNetwork{
 		{
 	
 	        EvlerioCPUNetlistInfoMessage netlistInfoMsg = new EvlerioCPUNetlistInfoMessage();
-	        netlistInfoMsg.SetCPUCommand(CPUPayloadCommand.CPU_WRITE_NETLIST_INFO_REQUEST,deviceID,0,0);
-	        netlistInfoMsg.SetPayloadNetlistInfo(netlistName,netlistSize);
+	        netlistInfoMsg.PrepareCPUMessage(CPUPayloadCommand.CPU_WRITE_NETLIST_INFO_REQUEST,deviceID,0,0);
+	        netlistInfoMsg.LoadMessageBuffer(netlistName,netlistSize);
 	
 	        if (this.TransmitMessageSynchronized(netlistInfoMsg, false) == false)
 	        {
-				Logger.Write(LogLevel.Error, StringTable.Get(27847));
+				EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, StringTable.Get(27847));
 				return false;
 			}
 		}
 		catch (Exception e)
 		{
-			Logger.Write(LogLevel.Error, StringTable.Get(28109) + e.ToString());
+			EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, StringTable.Get(28109) + e.ToString());
 			return false;
 		}
 
@@ -735,26 +733,26 @@ public class EvlerioConfigMessageTCPClient : EvlerioNetwork{
 		try
 		{		
             requestMessage = new EvlerioCPUCommandMessage();
-            requestMessage.SetCPUCommand(CPUPayloadCommand.CPU_READ_NETLIST_INFO_REQUEST, deviceID,0,0);
+            requestMessage.PrepareCPUMessage(CPUPayloadCommand.CPU_READ_NETLIST_INFO_REQUEST, deviceID,0,0);
 
             netlistInfoMsg = new EvlerioCPUNetlistInfoMessage();
-            netlistInfoMsg.SetCPUCommand(CPUPayloadCommand.CPU_READ_NETLIST_INFO_RESPONSE, deviceID,0,0);
+            netlistInfoMsg.PrepareCPUMessage(CPUPayloadCommand.CPU_READ_NETLIST_INFO_RESPONSE, deviceID,0,0);
 
-			responseMessage = this.TransmitMessageSynchronized_Read(requestMessage,netlistInfoMsg,false);
+			responseMessage = this.SendCPUMessageAndGetReply(requestMessage,netlistInfoMsg,false);
 
-            if ((responseMessage == null) || responseMessage.GetGatewayResult() != 0)
+            if ((responseMessage == null) || responseMessage.MessageHeaderResultCode() != 0)
             {
-				Logger.Write(LogLevel.Error, StringTable.Get(28269));
+				EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, StringTable.Get(28269));
 				return false;
 			}
 
-			size = netlistInfoMsg.GetPayloadNetlistInfo(ref hashcode);
+			size = netlistInfoMsg.ReadMessageBuffer(ref hashcode);
 
 
             if (DeviceNetlistInfoRead != null)
             {
-				EvlerioNetworkConfigInfoEventArgs args = EvlerioNetworkConfigInfoEventArgs.Create();
-				args.SetArgs(deviceID.BufferID(),hashcode, size);
+				EvlerioNetworkConfigInfoEventArgs args = new EvlerioNetworkConfigInfoEventArgs();
+				args.SetNetlistInfo(deviceID.GetDeviceID(),hashcode, size);
 
 				DeviceNetlistInfoRead(this,args);
 			}
@@ -762,7 +760,7 @@ public class EvlerioConfigMessageTCPClient : EvlerioNetwork{
 		}
 		catch (Exception e)
 		{
-			Logger.Write(LogLevel.Error, StringTable.Get(28529) + e.ToString());
+			EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, StringTable.Get(28529) + e.ToString());
 			return false;
 		}
 
@@ -775,18 +773,18 @@ public class EvlerioConfigMessageTCPClient : EvlerioNetwork{
 		{
 	
 	        EvlerioCPUSchematicInfoMessage schematicInfoMsg = new EvlerioCPUSchematicInfoMessage();
-	        schematicInfoMsg.SetCPUCommand(CPUPayloadCommand.CPU_WRITE_SCHEMATIC_INFO_REQUEST,deviceID,0,0);
-	        schematicInfoMsg.SetPayloadSchematicInfo(schematicID,schematicSize);
+	        schematicInfoMsg.PrepareCPUMessage(CPUPayloadCommand.CPU_WRITE_SCHEMATIC_INFO_REQUEST,deviceID,0,0);
+	        schematicInfoMsg.LoadMessageBuffer(schematicID,schematicSize);
 	
 	        if (this.TransmitMessageSynchronized(schematicInfoMsg, false) == false)
 	        {
-				Logger.Write(LogLevel.Error, StringTable.Get(28687));
+				EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, StringTable.Get(28687));
 				return false;
 			}
 		}
 		catch (Exception e)
 		{
-			Logger.Write(LogLevel.Error, StringTable.Get(28957) + e.ToString());
+			EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, StringTable.Get(28957) + e.ToString());
 			return false;
 		}
 
@@ -806,25 +804,25 @@ public class EvlerioConfigMessageTCPClient : EvlerioNetwork{
 		try
 		{		
             requestMessage = new EvlerioCPUCommandMessage();
-            requestMessage.SetCPUCommand(CPUPayloadCommand.CPU_READ_SCHEMATIC_INFO_REQUEST, deviceID,0,0);
+            requestMessage.PrepareCPUMessage(CPUPayloadCommand.CPU_READ_SCHEMATIC_INFO_REQUEST, deviceID,0,0);
 
             schematicInfoMsg = new EvlerioCPUSchematicInfoMessage();
-            schematicInfoMsg.SetCPUCommand(CPUPayloadCommand.CPU_READ_SCHEMATIC_INFO_RESPONSE, deviceID,0,0);
+            schematicInfoMsg.PrepareCPUMessage(CPUPayloadCommand.CPU_READ_SCHEMATIC_INFO_RESPONSE, deviceID,0,0);
 
-			responseMessage = this.TransmitMessageSynchronized_Read(requestMessage,schematicInfoMsg,false);
+			responseMessage = this.SendCPUMessageAndGetReply(requestMessage,schematicInfoMsg,false);
 
-            if ((responseMessage == null) || responseMessage.GetGatewayResult() != 0)
+            if ((responseMessage == null) || responseMessage.MessageHeaderResultCode() != 0)
             {
-				Logger.Write(LogLevel.Error, StringTable.Get(29121));
+				EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, StringTable.Get(29121));
 				return false;
 			}
 
-			size = schematicInfoMsg.GetPayloadSchematicInfo(ref hashcode);
+			size = schematicInfoMsg.ReadMessageBuffer(ref hashcode);
 
 		}
 		catch (Exception e)
 		{
-			Logger.Write(LogLevel.Error, StringTable.Get(29393) + e.ToString());
+			EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, StringTable.Get(29393) + e.ToString());
 			return false;
 		}
 
@@ -856,15 +854,15 @@ public class EvlerioConfigMessageTCPClient : EvlerioNetwork{
 		{
 
 	        requestMsg = new EvlerioCPUPresetInfoMultiRequestMessage();
-	        requestMsg.SetCPUCommand(CPUPayloadCommand.CPU_READ_PRESET_INFO_REQUEST,deviceID,0,0);
-			requestMsg.SetPayloadRequest(CPUPayloadCommand.CPU_READ_PRESET_INFO_REQUEST);
+	        requestMsg.PrepareCPUMessage(CPUPayloadCommand.CPU_READ_PRESET_INFO_REQUEST,deviceID,0,0);
+			requestMsg.LoadMessageCommand(CPUPayloadCommand.CPU_READ_PRESET_INFO_REQUEST);
 
             responseMsg = new EvlerioCPUPresetInfoMultiResponseMessage();
-            responseMsg.SetCPUCommand(CPUPayloadCommand.CPU_READ_PRESET_INFO_RESPONSE,
+            responseMsg.PrepareCPUMessage(CPUPayloadCommand.CPU_READ_PRESET_INFO_RESPONSE,
                                         deviceID,0,0);
 											
-			EvlerioNetworkUploadProgressEventArgs args = EvlerioNetworkUploadProgressEventArgs.Create(
-				            deviceID.BufferID(), StringTable.Get(29555), false, 0, 0, bSuccessProgress);
+			EvlerioNetworkUploadProgressEventArgs args = new EvlerioNetworkUploadProgressEventArgs(
+				            deviceID.GetDeviceID(), StringTable.Get(29555), false, 0, 0, bSuccessProgress);
 
 			for (int i = 0; i<total; i++)
 			{
@@ -873,19 +871,19 @@ public class EvlerioConfigMessageTCPClient : EvlerioNetwork{
 				presetNumber = (ushort)(10*i);
 				
 				// This presetNumber is an index, not really the preset number
-				requestMsg._presetNumber = presetNumber;
+				requestMsg.LoadMessagePresetNumber(presetNumber);
 
 				// The same response object is reused for every block, so its contents are copied
 				// out before the next request.
-				tempMsg = (EvlerioCPUPresetInfoMultiResponseMessage)this.TransmitMessageSynchronized_Read(requestMsg,responseMsg,false);
+				tempMsg = (EvlerioCPUPresetInfoMultiResponseMessage)this.SendCPUMessageAndGetReply(requestMsg,responseMsg,false);
 
-				if (tempMsg == null || tempMsg.GetGatewayResult() != 0)
+				if (tempMsg == null || tempMsg.MessageHeaderResultCode() != 0)
 				{
-					Logger.Write(LogLevel.Error, StringTable.Get(29610));
+					EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, StringTable.Get(29610));
 					bSuccessProgress = false;
 					break;
 				}
-				tempMsg.GetPayloadGlobalResponse(ref enables,ref names,ref hashs);
+				tempMsg.ReadMessageBuffer(ref enables,ref names,ref hashs);
 
 				// Copies block entries 0 to 9 into caller positions presetNumber to
 				// presetNumber+9.
@@ -923,7 +921,7 @@ public class EvlerioConfigMessageTCPClient : EvlerioNetwork{
             {
 				// The Done event carries only the buffer ID. The preset data reaches the caller
 				// through the ref arrays.
-				EvlerioNetworkPresetInfoEventArgs readargs = EvlerioNetworkPresetInfoEventArgs.Create(deviceID.BufferID(),0,0,null,null);
+				EvlerioNetworkPresetInfoEventArgs readargs = new EvlerioNetworkPresetInfoEventArgs(deviceID.GetDeviceID(),0,0,null,null);
                 DevicePresetInfoReadDone(this, readargs);
             }
 
@@ -932,7 +930,7 @@ public class EvlerioConfigMessageTCPClient : EvlerioNetwork{
 		}
 		catch (Exception e)
 		{
-			Logger.Write(LogLevel.Error, StringTable.Get(29884) + e.ToString());
+			EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, StringTable.Get(29884) + e.ToString());
 			return false;
 		}
 
@@ -949,17 +947,17 @@ public class EvlerioConfigMessageTCPClient : EvlerioNetwork{
 		{
 	
 	        EvlerioCPUPresetEnableMaskMessage enableReadMsg = new EvlerioCPUPresetEnableMaskMessage();
-	        enableReadMsg.SetCPUCommand(CPUPayloadCommand.CPU_WRITE_PRESET_ENABLE_MASK_REQUEST,deviceID,0,0);
-	        enableReadMsg.SetPayloadEnableMask(mask);
+	        enableReadMsg.PrepareCPUMessage(CPUPayloadCommand.CPU_WRITE_PRESET_ENABLE_MASK_REQUEST,deviceID,0,0);
+	        enableReadMsg.LoadMessageBuffer(mask);
 
 	        if (this.TransmitMessageSynchronized(enableReadMsg, false)==false)
 	        {
-				Logger.Write(LogLevel.Error, StringTable.Get(30040));
+				EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, StringTable.Get(30040));
 			}
 		}
 		catch (Exception e)
 		{
-			Logger.Write(LogLevel.Error, StringTable.Get(30324) + e.ToString());
+			EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, StringTable.Get(30324) + e.ToString());
 			return false;
 		}
 
@@ -986,25 +984,25 @@ public class EvlerioConfigMessageTCPClient : EvlerioNetwork{
 
 			// then, begin to read
             presetLoadMsg = new EvlerioCPUPresetLoadMessage();
-            presetLoadMsg.SetCPUCommand(CPUPayloadCommand.CPU_READ_PRESET_LOAD_RESPONSE, deviceID,0,0);
-            presetLoadMsg.SetPayloadPresetLoad(dataSize,valueData);
-            presetLoadMsg._presetNumber = 70;
-            presetLoadMsg._resLength = 0x5200;
+            presetLoadMsg.PrepareCPUMessage(CPUPayloadCommand.CPU_READ_PRESET_LOAD_RESPONSE, deviceID,0,0);
+            presetLoadMsg.LoadMessageBuffer(dataSize,valueData);
+            presetLoadMsg.LoadMessagePresetNumber(70);
+            presetLoadMsg.LoadMessageSize(0x5200);
 
 
-			EvlerioNetworkUploadProgressEventArgs args = EvlerioNetworkUploadProgressEventArgs.Create(
-				            deviceID.BufferID(), StringTable.Get(30506), false, 0, 0 /*progress*/, true);
+			EvlerioNetworkUploadProgressEventArgs args = new EvlerioNetworkUploadProgressEventArgs(
+				            deviceID.GetDeviceID(), StringTable.Get(30506), false, 0, 0 /*progress*/, true);
 
 
 			// Reads the number back from the message so the upload uses the same value the message
 			// holds.
-			presetNum = presetLoadMsg.GetPayloadPresetNumber();
+			presetNum = presetLoadMsg.ReadPresetNumberFromMessage();
 			
 			
 			// data section + dummy sectioin len
 			sectionNum = 0x5200/512;
 
-            bReturn = UploadMessageSynchronized(deviceID, null, presetLoadMsg, sectionNum,
+            bReturn = SendCPUMessageSequenceAndGetReply(deviceID, null, presetLoadMsg, sectionNum,
                 presetNum, 0,
                 CPUPayloadCommand.CPU_READ_PRESET_LOAD_BEGIN_REQUEST,
                 CPUPayloadCommand.CPU_READ_PRESET_LOAD_REQUEST,
@@ -1012,8 +1010,8 @@ public class EvlerioConfigMessageTCPClient : EvlerioNetwork{
                 DeviceValueReadProgress, args);
             if (DeviceValueReadDone != null)
             {
-				EvlerioNetworkUploadProgressEventArgs readargs = EvlerioNetworkUploadProgressEventArgs.Create(
-					            deviceID.BufferID(), StringTable.Get(30506), true,
+				EvlerioNetworkUploadProgressEventArgs readargs = new EvlerioNetworkUploadProgressEventArgs(
+					            deviceID.GetDeviceID(), StringTable.Get(30506), true,
 					            0x5200, 100, bReturn);
                 DeviceValueReadDone(this,readargs);
             }
@@ -1022,7 +1020,7 @@ public class EvlerioConfigMessageTCPClient : EvlerioNetwork{
         }
         catch (Exception e)
         {
-			Logger.Write(LogLevel.Error, StringTable.Get(30563) + e.ToString());
+			EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, StringTable.Get(30563) + e.ToString());
 			return false;
 		}
 
@@ -1032,8 +1030,8 @@ public class EvlerioConfigMessageTCPClient : EvlerioNetwork{
 
 
 	/// <summary>
-	/// Writes the mini panel file. The section count is based on the gateway command length in
-	/// 1024-byte sections. For example, 2500 bytes gives 3.
+	/// Writes the mini panel file. The section count is based on the panel size held by the
+	/// message in 1024-byte sections. For example, 2500 bytes gives 3.
 	/// </summary>
 	public bool SynchronizedUploadPanelMiniWriteClient(EvlerioDeviceID deviceID, uint panelSize,byte[] panelData)
 	{
@@ -1046,14 +1044,14 @@ public class EvlerioConfigMessageTCPClient : EvlerioNetwork{
         {
 
 			panelLoadMsg = new EvlerioCPUPanelMiniLoadMessage();
-			panelLoadMsg.SetCPUCommand(CPUPayloadCommand.CPU_WRITE_PANEL_MINI_LOAD_REQUEST,
+			panelLoadMsg.PrepareCPUMessage(CPUPayloadCommand.CPU_WRITE_PANEL_MINI_LOAD_REQUEST,
 												deviceID,0,0);
-			panelLoadMsg.SetPayloadPanelMiniLoad(panelSize,panelData);
+			panelLoadMsg.LoadMessageBuffer(panelSize,panelData);
 
-			EvlerioNetworkUploadProgressEventArgs progressArgs = EvlerioNetworkUploadProgressEventArgs.Create(
-				            deviceID.BufferID(), StringTable.Get(30745), false, 0, 0 /*progress*/, true);
+			EvlerioNetworkUploadProgressEventArgs progressArgs = new EvlerioNetworkUploadProgressEventArgs(
+				            deviceID.GetDeviceID(), StringTable.Get(30745), false, 0, 0 /*progress*/, true);
 		
-			uint sendingBytes = panelLoadMsg.GetGatewayCommandLength();
+			uint sendingBytes = panelLoadMsg.GetBufferDataSize();
 			
 			// data section + dummy sectioin len
 			if (sendingBytes%1024 == 0)
@@ -1061,7 +1059,7 @@ public class EvlerioConfigMessageTCPClient : EvlerioNetwork{
 			else
 				sectionNum = (int)(sendingBytes/1024)+1;
 
-			bReturn = UploadMessageSynchronized(deviceID, panelLoadMsg, null,
+			bReturn = SendCPUMessageSequenceAndGetReply(deviceID, panelLoadMsg, null,
 										sectionNum, 0, 0, 
 										CPUPayloadCommand.CPU_WRITE_PANEL_MINI_LOAD_BEGIN_REQUEST,
 										CPUPayloadCommand.CPU_WRITE_PANEL_MINI_LOAD_REQUEST,
@@ -1070,8 +1068,8 @@ public class EvlerioConfigMessageTCPClient : EvlerioNetwork{
 
             if (DevicePanelMiniUploadDone != null)
             {
-				EvlerioNetworkUploadProgressEventArgs readargs = EvlerioNetworkUploadProgressEventArgs.Create(
-					            deviceID.BufferID(), StringTable.Get(30745), true, 0, 100, bReturn);
+				EvlerioNetworkUploadProgressEventArgs readargs = new EvlerioNetworkUploadProgressEventArgs(
+					            deviceID.GetDeviceID(), StringTable.Get(30745), true, 0, 100, bReturn);
                 DevicePanelMiniUploadDone(this, readargs);
             }
 
@@ -1079,7 +1077,7 @@ public class EvlerioConfigMessageTCPClient : EvlerioNetwork{
         }
         catch (Exception e)
         {
-			Logger.Write(LogLevel.Error, StringTable.Get(30786) + e.ToString());
+			EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, StringTable.Get(30786) + e.ToString());
 			return false;
 		}
 
@@ -1106,36 +1104,36 @@ public class EvlerioConfigMessageTCPClient : EvlerioNetwork{
         {
 
 			panelLoadMsg = new EvlerioCPUPanelMiniLoadMessage();
-			panelLoadMsg.SetCPUCommand(CPUPayloadCommand.CPU_READ_PANEL_MINI_LOAD_RESPONSE,
+			panelLoadMsg.PrepareCPUMessage(CPUPayloadCommand.CPU_READ_PANEL_MINI_LOAD_RESPONSE,
 												deviceID,0,0);
-			panelLoadMsg.SetPayloadPanelMiniLoad(panelSize,panelData);
+			panelLoadMsg.LoadMessageBuffer(panelSize,panelData);
 
-			EvlerioNetworkUploadProgressEventArgs progressArgs = EvlerioNetworkUploadProgressEventArgs.Create(
-				            deviceID.BufferID(), StringTable.Get(30954), false, 0, 0 /*progress*/, true);
+			EvlerioNetworkUploadProgressEventArgs progressArgs = new EvlerioNetworkUploadProgressEventArgs(
+				            deviceID.GetDeviceID(), StringTable.Get(30954), false, 0, 0 /*progress*/, true);
 
             // pre-read the netlist file information for the file size
             readMessage = new EvlerioCPUCommandMessage();
-            ((EvlerioCPUCommandMessage)readMessage).SetCPUCommand(
+            ((EvlerioCPUCommandMessage)readMessage).PrepareCPUMessage(
             					CPUPayloadCommand.CPU_READ_NETLIST_INFO_REQUEST,
             					deviceID,0,0);
 
 		    netlistInfoMessage = new EvlerioCPUNetlistInfoMessage();            			
-		    netlistInfoMessage.SetCPUCommand(
+		    netlistInfoMessage.PrepareCPUMessage(
             					CPUPayloadCommand.CPU_READ_NETLIST_INFO_RESPONSE,
             					deviceID,0,0);
 
-			responseMessage = this.TransmitMessageSynchronized_Read(readMessage,netlistInfoMessage,false);
+			responseMessage = this.SendCPUMessageAndGetReply(readMessage,netlistInfoMessage,false);
 
-            if ((responseMessage == null) || responseMessage.GetGatewayResult() != 0)
+            if ((responseMessage == null) || responseMessage.MessageHeaderResultCode() != 0)
             {
-				Logger.Write(LogLevel.Error, StringTable.Get(30995));
+				EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, StringTable.Get(30995));
 				bReturn = false;
 			}
 			else
 			{
 	            // The netlist info size becomes the panel size. It is rounded up to 1024-byte
 	            // sections below.
-	            panelSize = netlistInfoMessage.GetPayloadNetlistInfo(ref hashCode);
+	            panelSize = netlistInfoMessage.ReadMessageBuffer(ref hashCode);
 
 				// data section + dummy sectioin len
 				if (panelSize%1024 == 0)
@@ -1143,9 +1141,9 @@ public class EvlerioConfigMessageTCPClient : EvlerioNetwork{
 				else
 					sectionNum = (int)(panelSize/1024)+1;
 
-				panelLoadMsg.SetPayloadPanelMiniSize(panelSize);
+				panelLoadMsg.LoadMessageSize(panelSize);
 
-				bReturn = UploadMessageSynchronized(deviceID, null, panelLoadMsg,
+				bReturn = SendCPUMessageSequenceAndGetReply(deviceID, null, panelLoadMsg,
 											sectionNum, 0, 0, 
 											CPUPayloadCommand.CPU_READ_PANEL_MINI_LOAD_BEGIN_REQUEST,
 											CPUPayloadCommand.CPU_READ_PANEL_MINI_LOAD_REQUEST,
@@ -1155,8 +1153,8 @@ public class EvlerioConfigMessageTCPClient : EvlerioNetwork{
 
             if (DevicePanelMiniReadDone != null)
             {
-				EvlerioNetworkUploadProgressEventArgs readargs = EvlerioNetworkUploadProgressEventArgs.Create(
-					            deviceID.BufferID(), StringTable.Get(31277), true, panelSize, 100, bReturn);
+				EvlerioNetworkUploadProgressEventArgs readargs = new EvlerioNetworkUploadProgressEventArgs(
+					            deviceID.GetDeviceID(), StringTable.Get(31277), true, panelSize, 100, bReturn);
                 DevicePanelMiniReadDone(this, readargs);
             }
 
@@ -1164,7 +1162,7 @@ public class EvlerioConfigMessageTCPClient : EvlerioNetwork{
         }
         catch (Exception e)
         {
-			Logger.Write(LogLevel.Error, StringTable.Get(31320) + e.ToString());
+			EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, StringTable.Get(31320) + e.ToString());
 			return false;
 		}
 
@@ -1184,13 +1182,13 @@ public class EvlerioConfigMessageTCPClient : EvlerioNetwork{
         {
 
 			panelLoadMsg = new EvlerioCPUPCPanelLoadMessage();
-			panelLoadMsg.SetCPUCommand(CPUPayloadCommand.CPUPC_WRITE_PANEL_LOAD_REQUEST,
+			panelLoadMsg.PrepareCPUMessage(CPUPayloadCommand.CPUPC_WRITE_PANEL_LOAD_REQUEST,
 												deviceID,0,0);
-			panelLoadMsg.SetPayloadPCPanelLoad(filename,panelSize,panelData);
+			panelLoadMsg.LoadMessageBuffer(filename,panelSize,panelData);
 
 	        if (this.TransmitMessageSynchronized(panelLoadMsg, false)==false)
 	        {
-				Logger.Write(LogLevel.Error, StringTable.Get(31486));
+				EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, StringTable.Get(31486));
 				return false;
 			}
 
@@ -1198,7 +1196,7 @@ public class EvlerioConfigMessageTCPClient : EvlerioNetwork{
         }
         catch (Exception e)
         {
-			Logger.Write(LogLevel.Error, StringTable.Get(31738) + e.ToString());
+			EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, StringTable.Get(31738) + e.ToString());
 			return false;
 		}
 
@@ -1217,13 +1215,13 @@ public class EvlerioConfigMessageTCPClient : EvlerioNetwork{
         {
 
 			imageLoadMsg = new EvlerioCPUPCImageLoadMessage();
-			imageLoadMsg.SetCPUCommand(CPUPayloadCommand.CPUPC_WRITE_PANEL_IMAGE_LOAD_REQUEST,
+			imageLoadMsg.PrepareCPUMessage(CPUPayloadCommand.CPUPC_WRITE_PANEL_IMAGE_LOAD_REQUEST,
 												deviceID,0,0);
-			imageLoadMsg.SetPayloadPCImageLoad(name,imageSize,imageData);
+			imageLoadMsg.LoadMessageBuffer(name,imageSize,imageData);
 
 	        if (this.TransmitMessageSynchronized(imageLoadMsg, false)==false)
 	        {
-				Logger.Write(LogLevel.Error, StringTable.Get(31892));
+				EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, StringTable.Get(31892));
 				return false;
 			}
 
@@ -1231,7 +1229,7 @@ public class EvlerioConfigMessageTCPClient : EvlerioNetwork{
         }
         catch (Exception e)
         {
-			Logger.Write(LogLevel.Error, StringTable.Get(32160) + e.ToString());
+			EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, StringTable.Get(32160) + e.ToString());
 			return false;
 		}
 
@@ -1250,13 +1248,13 @@ public class EvlerioConfigMessageTCPClient : EvlerioNetwork{
         {
 
 			imageLoadMsg = new EvlerioCPUPCPanelTouchFirmwareLoadMessage();
-			imageLoadMsg.SetCPUCommand(CPUPayloadCommand.CPUPC_WRITE_PANEL_FIRMWARE_LOAD_REQUEST,
+			imageLoadMsg.PrepareCPUMessage(CPUPayloadCommand.CPUPC_WRITE_PANEL_FIRMWARE_LOAD_REQUEST,
 												deviceID,0,0);
-			imageLoadMsg.SetPayloadPCPanelTouchFirmwareLoad(name,imageSize,imageData);
+			imageLoadMsg.LoadMessageBuffer(name,imageSize,imageData);
 
 	        if (this.TransmitMessageSynchronized(imageLoadMsg, false)==false)
 	        {
-				Logger.Write(LogLevel.Error, StringTable.Get(32318));
+				EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, StringTable.Get(32318));
 				return false;
 			}
 
@@ -1264,7 +1262,7 @@ public class EvlerioConfigMessageTCPClient : EvlerioNetwork{
         }
         catch (Exception e)
         {
-			Logger.Write(LogLevel.Error, StringTable.Get(32620) + e.ToString());
+			EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, StringTable.Get(32620) + e.ToString());
 			return false;
 		}
 
@@ -1289,18 +1287,18 @@ public class EvlerioConfigMessageTCPClient : EvlerioNetwork{
 
             firmwareMsg = new EvlerioCPUFirmwareLoadMessage();
 			// set to upgrade request id for upgrade	
-            firmwareMsg.SetCPUCommand(CPUPayloadCommand.CPU_WRITE_DIGITAL_UPGRADE_REQUEST,
+            firmwareMsg.PrepareCPUMessage(CPUPayloadCommand.CPU_WRITE_DIGITAL_UPGRADE_REQUEST,
                                                 deviceID,0,0);
 
-            firmwareMsg.SetPayloadFirmwareLoad(firmware);
-            firmwareMsg.SetPayloadLoadType(loadType);
+            firmwareMsg.LoadMessageBuffer(firmware);
+            firmwareMsg.SetLoadType(loadType);
 
-			progressArgs = EvlerioNetworkUploadProgressEventArgs.Create(
-				            deviceID.BufferID(), StringTable.Get(32794), false, 0, 0 /*progress*/, true);
+			progressArgs = new EvlerioNetworkUploadProgressEventArgs(
+				            deviceID.GetDeviceID(), StringTable.Get(32794), false, 0, 0 /*progress*/, true);
             // The payload length value is passed directly as the section-count argument.
-            uint len = firmwareMsg.GetPayloadFirmwareLoadLength();
+            uint len = firmwareMsg.GetMaxSegment();
 																
-            bReturn = UploadMessageSynchronized(deviceID, firmwareMsg, null,
+            bReturn = SendCPUMessageSequenceAndGetReply(deviceID, firmwareMsg, null,
                 (int)len,
                 0, loadType,
                 CPUPayloadCommand.CPU_WRITE_DIGITAL_UPGRADE_BEGIN_REQUEST,
@@ -1310,8 +1308,8 @@ public class EvlerioConfigMessageTCPClient : EvlerioNetwork{
 
             if (DeviceFirmwareUploadDone != null)
             {
-				EvlerioNetworkUploadProgressEventArgs readargs = EvlerioNetworkUploadProgressEventArgs.Create(
-					            deviceID.BufferID(), StringTable.Get(32794), true, 0, 100, bReturn);
+				EvlerioNetworkUploadProgressEventArgs readargs = new EvlerioNetworkUploadProgressEventArgs(
+					            deviceID.GetDeviceID(), StringTable.Get(32794), true, 0, 100, bReturn);
                 DeviceFirmwareUploadDone(this, readargs);
             }
 
@@ -1319,7 +1317,7 @@ public class EvlerioConfigMessageTCPClient : EvlerioNetwork{
         }
         catch (Exception e)
         {
-			Logger.Write(LogLevel.Error, StringTable.Get(32841) + e.ToString());
+			EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, StringTable.Get(32841) + e.ToString());
 			return false;
 		}
 
@@ -1342,17 +1340,17 @@ public class EvlerioConfigMessageTCPClient : EvlerioNetwork{
 
             firmwareMsg = new EvlerioCPUZipFirmwareLoadMessage();
 			// set to upgrade request id for upgrade	
-            firmwareMsg.SetCPUCommand(CPUPayloadCommand.CPU_WRITE_DIGITAL_UPGRADE_REQUEST,
+            firmwareMsg.PrepareCPUMessage(CPUPayloadCommand.CPU_WRITE_DIGITAL_UPGRADE_REQUEST,
                                                 deviceID,0,0);
 
-            firmwareMsg.SetPayloadZipFirmwareLoad(firmware);
-            firmwareMsg.SetPayloadLoadType(loadType);
+            firmwareMsg.LoadMessageBuffer(firmware);
+            firmwareMsg.SetLoadType(loadType);
 
-			progressArgs = EvlerioNetworkUploadProgressEventArgs.Create(
-				            deviceID.BufferID(), StringTable.Get(32794), false, 0, 0 /*progress*/, true);
-            uint len = firmwareMsg.GetPayloadFirmwareLoadLength();
+			progressArgs = new EvlerioNetworkUploadProgressEventArgs(
+				            deviceID.GetDeviceID(), StringTable.Get(32794), false, 0, 0 /*progress*/, true);
+            uint len = firmwareMsg.GetMaxSegment();
 
-            bReturn = UploadMessageSynchronized(deviceID, firmwareMsg, null,
+            bReturn = SendCPUMessageSequenceAndGetReply(deviceID, firmwareMsg, null,
                 (int)len,
                 0, loadType,
                 CPUPayloadCommand.CPU_WRITE_DIGITAL_UPGRADE_BEGIN_REQUEST,
@@ -1362,15 +1360,15 @@ public class EvlerioConfigMessageTCPClient : EvlerioNetwork{
 
             if (DeviceFirmwareUploadDone != null)
             {
-				EvlerioNetworkUploadProgressEventArgs readargs = EvlerioNetworkUploadProgressEventArgs.Create(
-					            deviceID.BufferID(), StringTable.Get(32794), true, 0, 100, bReturn);
+				EvlerioNetworkUploadProgressEventArgs readargs = new EvlerioNetworkUploadProgressEventArgs(
+					            deviceID.GetDeviceID(), StringTable.Get(32794), true, 0, 100, bReturn);
                 DeviceFirmwareUploadDone(this, readargs);
             }
 
         }
         catch (Exception e)
         {
-			Logger.Write(LogLevel.Error, StringTable.Get(32995) + e.ToString());
+			EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, StringTable.Get(32995) + e.ToString());
 			return false;
 		}
 
@@ -1393,17 +1391,17 @@ public class EvlerioConfigMessageTCPClient : EvlerioNetwork{
         try
         {
             firmwareMsg = new EvlerioCPUFirmwareLoadMessage();
-            firmwareMsg.SetCPUCommand(CPUPayloadCommand.CPU_READ_DIGITAL_UPGRADE_RESPONSE,
+            firmwareMsg.PrepareCPUMessage(CPUPayloadCommand.CPU_READ_DIGITAL_UPGRADE_RESPONSE,
                                                 deviceID,0,0);
 
-            firmwareMsg.SetPayloadFirmwareLoad(firmware);
-            firmwareMsg.SetPayloadLoadType(loadType);
+            firmwareMsg.LoadMessageBuffer(firmware);
+            firmwareMsg.SetLoadType(loadType);
 
-			progressArgs = EvlerioNetworkUploadProgressEventArgs.Create(
-				            deviceID.BufferID(), StringTable.Get(33155), false, 0, 0 /*progress*/, true);
-            uint len = firmwareMsg.GetPayloadFirmwareLoadLength();
+			progressArgs = new EvlerioNetworkUploadProgressEventArgs(
+				            deviceID.GetDeviceID(), StringTable.Get(33155), false, 0, 0 /*progress*/, true);
+            uint len = firmwareMsg.GetMaxSegment();
 
-            bReturn = UploadMessageSynchronized(deviceID, null, firmwareMsg,
+            bReturn = SendCPUMessageSequenceAndGetReply(deviceID, null, firmwareMsg,
                 (int)len,
                 0, loadType,
                 CPUPayloadCommand.CPU_READ_DIGITAL_UPGRADE_BEGIN_REQUEST,
@@ -1413,8 +1411,8 @@ public class EvlerioConfigMessageTCPClient : EvlerioNetwork{
 
             if (DeviceFirmwareReadDone != null)
             {
-				EvlerioNetworkUploadProgressEventArgs readargs = EvlerioNetworkUploadProgressEventArgs.Create(
-					            deviceID.BufferID(), StringTable.Get(33198), true, 0, 100, bReturn);
+				EvlerioNetworkUploadProgressEventArgs readargs = new EvlerioNetworkUploadProgressEventArgs(
+					            deviceID.GetDeviceID(), StringTable.Get(33198), true, 0, 100, bReturn);
                 DeviceFirmwareReadDone(this, readargs);
             }
 
@@ -1422,7 +1420,7 @@ public class EvlerioConfigMessageTCPClient : EvlerioNetwork{
         }
         catch (Exception e)
         {
-			Logger.Write(LogLevel.Error, StringTable.Get(33245) + e.ToString());
+			EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, StringTable.Get(33245) + e.ToString());
 			return false;
 		}
 
@@ -1442,17 +1440,17 @@ public class EvlerioConfigMessageTCPClient : EvlerioNetwork{
         try
         {
             firmwareMsg = new EvlerioCPUZipFirmwareLoadMessage();
-            firmwareMsg.SetCPUCommand(CPUPayloadCommand.CPU_READ_DIGITAL_UPGRADE_RESPONSE,
+            firmwareMsg.PrepareCPUMessage(CPUPayloadCommand.CPU_READ_DIGITAL_UPGRADE_RESPONSE,
                                                 deviceID,0,0);
 
-            firmwareMsg.SetPayloadZipFirmwareLoad(firmware);
-            firmwareMsg.SetPayloadLoadType(loadType);
+            firmwareMsg.LoadMessageBuffer(firmware);
+            firmwareMsg.SetLoadType(loadType);
 
-			progressArgs = EvlerioNetworkUploadProgressEventArgs.Create(
-				            deviceID.BufferID(), StringTable.Get(33155), false, 0, 0 /*progress*/, true);
-            uint len = firmwareMsg.GetPayloadFirmwareLoadLength();
+			progressArgs = new EvlerioNetworkUploadProgressEventArgs(
+				            deviceID.GetDeviceID(), StringTable.Get(33155), false, 0, 0 /*progress*/, true);
+            uint len = firmwareMsg.GetMaxSegment();
 
-            bReturn = UploadMessageSynchronized(deviceID, null, firmwareMsg,
+            bReturn = SendCPUMessageSequenceAndGetReply(deviceID, null, firmwareMsg,
                 (int)len,
                 0, loadType,
                 CPUPayloadCommand.CPU_READ_DIGITAL_UPGRADE_BEGIN_REQUEST,
@@ -1462,8 +1460,8 @@ public class EvlerioConfigMessageTCPClient : EvlerioNetwork{
 
             if (DeviceFirmwareReadDone != null)
             {
-				EvlerioNetworkUploadProgressEventArgs readargs = EvlerioNetworkUploadProgressEventArgs.Create(
-					            deviceID.BufferID(), StringTable.Get(33198), true, 0, 100, bReturn);
+				EvlerioNetworkUploadProgressEventArgs readargs = new EvlerioNetworkUploadProgressEventArgs(
+					            deviceID.GetDeviceID(), StringTable.Get(33198), true, 0, 100, bReturn);
                 DeviceFirmwareReadDone(this, readargs);
             }
 
@@ -1471,7 +1469,7 @@ public class EvlerioConfigMessageTCPClient : EvlerioNetwork{
         }
         catch (Exception e)
         {
-			Logger.Write(LogLevel.Error, StringTable.Get(33409) + e.ToString());
+			EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, StringTable.Get(33409) + e.ToString());
 			return false;
 		}
 
@@ -1489,18 +1487,18 @@ public class EvlerioConfigMessageTCPClient : EvlerioNetwork{
 		{
 	
 	        EvlerioCPUCommandMessage initFlagMsg = new EvlerioCPUCommandMessage();
-	        initFlagMsg.SetCPUCommand(CPUPayloadCommand.CPU_WRITE_UNINIT_FLAG_REQUEST,
+	        initFlagMsg.PrepareCPUMessage(CPUPayloadCommand.CPU_WRITE_UNINIT_FLAG_REQUEST,
 	                                deviceID,0,0);
 	
 	        if (this.TransmitMessageSynchronized(initFlagMsg, false)==false)
 	        {
-				Logger.Write(LogLevel.Error, StringTable.Get(33579));
+				EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, StringTable.Get(33579));
 				return false;
 			}
 		}
 		catch (Exception e)
 		{
-			Logger.Write(LogLevel.Error, StringTable.Get(33853) + e.ToString());
+			EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, StringTable.Get(33853) + e.ToString());
 			return false;
 		}
 
@@ -1517,18 +1515,18 @@ public class EvlerioConfigMessageTCPClient : EvlerioNetwork{
 		try
 		{
 	        EvlerioCPUCommandMessage firmwareUpgradeRunMsg = new EvlerioCPUCommandMessage();
-	        firmwareUpgradeRunMsg.SetCPUCommand(CPUPayloadCommand.CPU_WRITE_UPGRADE_RUN_REQUEST,
+	        firmwareUpgradeRunMsg.PrepareCPUMessage(CPUPayloadCommand.CPU_WRITE_UPGRADE_RUN_REQUEST,
 	                                deviceID,0,0);
 	
 	        if (this.TransmitMessageSynchronized(firmwareUpgradeRunMsg, true)==false)
 	        {
-				Logger.Write(LogLevel.Error, StringTable.Get(34027));
+				EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, StringTable.Get(34027));
 				return false;
 			}
 		}
 		catch (Exception e)
 		{
-			Logger.Write(LogLevel.Error, StringTable.Get(34309) + e.ToString());
+			EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, StringTable.Get(34309) + e.ToString());
 			return false;
 		}
 
@@ -1550,21 +1548,21 @@ public class EvlerioConfigMessageTCPClient : EvlerioNetwork{
 		{
 	
 	        EvlerioCPUEthernetInfoMessage ethernetMsg = new EvlerioCPUEthernetInfoMessage();
-	        ethernetMsg.SetCPUCommand(CPUPayloadCommand.CPU_WRITE_ETHERNET_INFO_REQUEST,
+	        ethernetMsg.PrepareCPUMessage(CPUPayloadCommand.CPU_WRITE_ETHERNET_INFO_REQUEST,
 	                                deviceID,0,0);
 	        
-	        ethernetMsg.SetPayloadEthernetInfo(newDevice);
+	        ethernetMsg.LoadMessageBuffer(newDevice);
 	
 	        if (this.TransmitMessageSynchronized(ethernetMsg, true)==false)
 	        {
-				Logger.Write(LogLevel.Error, StringTable.Get(34473));
+				EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, StringTable.Get(34473));
 				return false;
 			}
 
 		}
 		catch (Exception e)
 		{
-			Logger.Write(LogLevel.Error, StringTable.Get(34737) + e.ToString());
+			EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, StringTable.Get(34737) + e.ToString());
 			return false;
 		}
 
@@ -1577,22 +1575,22 @@ public class EvlerioConfigMessageTCPClient : EvlerioNetwork{
 		try
 		{
 	        EvlerioCPUDeviceNameMessage deviceNameMsg = new EvlerioCPUDeviceNameMessage();
-	        deviceNameMsg.SetCPUCommand(CPUPayloadCommand.CPU_WRITE_DEVICE_NAME_REQUEST,
+	        deviceNameMsg.PrepareCPUMessage(CPUPayloadCommand.CPU_WRITE_DEVICE_NAME_REQUEST,
 	        
 	                                deviceID,0,0);
 	        
-	        deviceNameMsg.SetPayloadDeviceName(deviceName);
+	        deviceNameMsg.LoadMessageBuffer(deviceName);
 	
 	        if (this.TransmitMessageSynchronized(deviceNameMsg, false) == false)
 	        {
-					Logger.Write(LogLevel.Error, StringTable.Get(34899));
+					EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, StringTable.Get(34899));
 					return false;
 			}
 
 		}
 		catch (Exception e)
 		{
-			Logger.Write(LogLevel.Error, StringTable.Get(35157) + e.ToString());
+			EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, StringTable.Get(35157) + e.ToString());
 			return false;
 		}
 
@@ -1605,22 +1603,22 @@ public class EvlerioConfigMessageTCPClient : EvlerioNetwork{
 		try
 		{
 	        EvlerioCPURTCMessage rtcMsg = new EvlerioCPURTCMessage();
-	        rtcMsg.SetCPUCommand(CPUPayloadCommand.CPU_WRITE_REAL_TIME_CLOCK_REQUEST,
+	        rtcMsg.PrepareCPUMessage(CPUPayloadCommand.CPU_WRITE_REAL_TIME_CLOCK_REQUEST,
 	                                deviceID,0,0);
 	        
 	        // The device clock is set from the local time of this machine when the call is made.
-	        rtcMsg.SetPayloadRTC(DateTime.Now);
+	        rtcMsg.LoadMessageBuffer(EvlerioUtility.GetCurrentDateTime());
 	
 	        if (this.TransmitMessageSynchronized(rtcMsg, false) == false)
 	        {
-					Logger.Write(LogLevel.Error, StringTable.Get(35315));
+					EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, StringTable.Get(35315));
 					return false;
 			}
 
 		}
 		catch (Exception e)
 		{
-			Logger.Write(LogLevel.Error, StringTable.Get(35579) + e.ToString());
+			EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, StringTable.Get(35579) + e.ToString());
 			return false;
 		}
 
@@ -1636,26 +1634,26 @@ public class EvlerioConfigMessageTCPClient : EvlerioNetwork{
 		try
 		{		
             requestMessage = new EvlerioCPUCommandMessage();
-            requestMessage.SetCPUCommand(CPUPayloadCommand.CPU_READ_REAL_TIME_CLOCK_REQUEST, deviceID,0,0);
+            requestMessage.PrepareCPUMessage(CPUPayloadCommand.CPU_READ_REAL_TIME_CLOCK_REQUEST, deviceID,0,0);
 
             rtcMsg = new EvlerioCPURTCMessage();
-            rtcMsg.SetCPUCommand(CPUPayloadCommand.CPU_READ_REAL_TIME_CLOCK_RESPONSE, deviceID,0,0);
+            rtcMsg.PrepareCPUMessage(CPUPayloadCommand.CPU_READ_REAL_TIME_CLOCK_RESPONSE, deviceID,0,0);
 
-			responseMessage = this.TransmitMessageSynchronized_Read(requestMessage,rtcMsg,false);
+			responseMessage = this.SendCPUMessageAndGetReply(requestMessage,rtcMsg,false);
 
-            if ((responseMessage == null) || responseMessage.GetGatewayResult() != 0)
+            if ((responseMessage == null) || responseMessage.MessageHeaderResultCode() != 0)
             {
-				Logger.Write(LogLevel.Error, StringTable.Get(35735));
+				EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, StringTable.Get(35735));
 				return false;
 			}
 
 			// The clock text is assigned only after a successful reply. On failure the caller's
 			// string is unchanged.
-			rtcMsg.GetPayloadRTC(ref clock);
+			rtcMsg.ReadMessageBuffer(ref clock);
 		}
 		catch (Exception e)
 		{
-			Logger.Write(LogLevel.Error, StringTable.Get(35981) + e.ToString());
+			EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, StringTable.Get(35981) + e.ToString());
 			return false;
 		}
 
@@ -1674,22 +1672,22 @@ public class EvlerioConfigMessageTCPClient : EvlerioNetwork{
 		try
 		{
 	        EvlerioCPUPasswordMessage passwordMsg = new EvlerioCPUPasswordMessage();
-	        passwordMsg.SetCPUCommand(CPUPayloadCommand.CPU_WRITE_PASSWORD0_REQUEST,
+	        passwordMsg.PrepareCPUMessage(CPUPayloadCommand.CPU_WRITE_PASSWORD0_REQUEST,
 	        
 	                                deviceID,0,0);
 	        
-	        passwordMsg.SetPayloadPassword(password);
+	        passwordMsg.LoadMessageBuffer(password);
 	
 	        if (this.TransmitMessageSynchronized(passwordMsg, false) == false)
 	        {
-					Logger.Write(LogLevel.Error, StringTable.Get(34899));
+					EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, StringTable.Get(34899));
 					return false;
 			}
 
 		}
 		catch (Exception e)
 		{
-			Logger.Write(LogLevel.Error, StringTable.Get(35157) + e.ToString());
+			EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, StringTable.Get(35157) + e.ToString());
 			return false;
 		}
 
@@ -1703,18 +1701,18 @@ public class EvlerioConfigMessageTCPClient : EvlerioNetwork{
 		{
 	
 	        EvlerioCPUCommandMessage netlistRunMsg = new EvlerioCPUCommandMessage();
-	        netlistRunMsg.SetCPUCommand(CPUPayloadCommand.CPU_WRITE_NETLIST_RUN_REQUEST,
+	        netlistRunMsg.PrepareCPUMessage(CPUPayloadCommand.CPU_WRITE_NETLIST_RUN_REQUEST,
 	                                deviceID,0,0);
 	        
 	        if (this.TransmitMessageSynchronized(netlistRunMsg, false)==false)
 	        {
-				Logger.Write(LogLevel.Error, StringTable.Get(36135));
+				EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, StringTable.Get(36135));
 				return false;
 			}
 		}
 		catch (Exception e)
 		{
-			Logger.Write(LogLevel.Error, StringTable.Get(36383) + e.ToString());
+			EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, StringTable.Get(36383) + e.ToString());
 			return false;
 		}
 
@@ -1727,20 +1725,20 @@ public class EvlerioConfigMessageTCPClient : EvlerioNetwork{
 		{
 	
 	        EvlerioCPUActionMessage consoleAppSetMsg = new EvlerioCPUActionMessage();
-	        consoleAppSetMsg.SetCPUCommand(CPUPayloadCommand.CPU_WRITE_CONSOLE_APP_REQUEST,
+	        consoleAppSetMsg.PrepareCPUMessage(CPUPayloadCommand.CPU_WRITE_CONSOLE_APP_REQUEST,
 	                                deviceID,0,0);
 	        
-			consoleAppSetMsg.SetPayloadAction(app);
+			consoleAppSetMsg.LoadMessageBuffer(app);
 	
 	        if (this.TransmitMessageSynchronized(consoleAppSetMsg, false)==false)
 	        {
-				Logger.Write(LogLevel.Error, StringTable.Get(36531));
+				EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, StringTable.Get(36531));
 				return false;
 			}
 		}
 		catch (Exception e)
 		{
-			Logger.Write(LogLevel.Error, StringTable.Get(36793) + e.ToString());
+			EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, StringTable.Get(36793) + e.ToString());
 			return false;
 		}
 
@@ -1753,20 +1751,20 @@ public class EvlerioConfigMessageTCPClient : EvlerioNetwork{
 		{
 	
 	        EvlerioCPUActionMessage consoleAppSetMsg = new EvlerioCPUActionMessage();
-	        consoleAppSetMsg.SetCPUCommand(CPUPayloadCommand.CPU_WRITE_DEVICE_FLASH_REQUEST,
+	        consoleAppSetMsg.PrepareCPUMessage(CPUPayloadCommand.CPU_WRITE_DEVICE_FLASH_REQUEST,
 	                                deviceID,0,0);
 	        
-			consoleAppSetMsg.SetPayloadAction(action);
+			consoleAppSetMsg.LoadMessageBuffer(action);
 	
 	        if (this.TransmitMessageSynchronized(consoleAppSetMsg, false)==false)
 	        {
-				Logger.Write(LogLevel.Error, StringTable.Get(36947));
+				EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, StringTable.Get(36947));
 				return false;
 			}
 		}
 		catch (Exception e)
 		{
-			Logger.Write(LogLevel.Error, StringTable.Get(37209) + e.ToString());
+			EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, StringTable.Get(37209) + e.ToString());
 			return false;
 		}
 
@@ -1780,20 +1778,20 @@ public class EvlerioConfigMessageTCPClient : EvlerioNetwork{
 		{
 	
 	        EvlerioCPUActionMessage consoleAppSetMsg = new EvlerioCPUActionMessage();
-	        consoleAppSetMsg.SetCPUCommand(CPUPayloadCommand.CPU_WRITE_DEVICE_MUTE_REQUEST,
+	        consoleAppSetMsg.PrepareCPUMessage(CPUPayloadCommand.CPU_WRITE_DEVICE_MUTE_REQUEST,
 	                                deviceID,0,0);
 	        
-			consoleAppSetMsg.SetPayloadAction(action);
+			consoleAppSetMsg.LoadMessageBuffer(action);
 	
 	        if (this.TransmitMessageSynchronized(consoleAppSetMsg, false)==false)
 	        {
-				Logger.Write(LogLevel.Error, StringTable.Get(37369));
+				EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, StringTable.Get(37369));
 				return false;
 			}
 		}
 		catch (Exception e)
 		{
-			Logger.Write(LogLevel.Error, StringTable.Get(37627) + e.ToString());
+			EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, StringTable.Get(37627) + e.ToString());
 			return false;
 		}
 
@@ -1809,24 +1807,24 @@ public class EvlerioConfigMessageTCPClient : EvlerioNetwork{
 		try
 		{
 	        EvlerioCPUCommandMessage tcpTestMsg = new EvlerioCPUCommandMessage();
-	        tcpTestMsg.SetCPUCommand(CPUPayloadCommand.CPU_WRITE_TCP_TEST_REQUEST, deviceID,0,0);
+	        tcpTestMsg.PrepareCPUMessage(CPUPayloadCommand.CPU_WRITE_TCP_TEST_REQUEST, deviceID,0,0);
 	        
 	        if (this.TransmitMessageSynchronized(tcpTestMsg, false)==false)
 	        {
-				Logger.Write(LogLevel.Error, StringTable.Get(37785));
+				EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, StringTable.Get(37785));
 				return false;
 			}
 
 		}
 		catch (Exception e)
 		{
-			Logger.Write(LogLevel.Error, StringTable.Get(38013) + e.ToString());
+			EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, StringTable.Get(38013) + e.ToString());
 			return false;
 		}
 
         if (DeviceTCPTestOkay != null)
         {
-            EvlerioNetworkDeviceInfoEventArgs args = EvlerioNetworkDeviceInfoEventArgs.Create(deviceID.BufferID(), deviceID, 0);
+            EvlerioNetworkDeviceInfoEventArgs args = new EvlerioNetworkDeviceInfoEventArgs(deviceID.GetDeviceID(), deviceID, 0);
 			DeviceTCPTestOkay(this,args);
 
 		}
@@ -1854,26 +1852,26 @@ public class EvlerioConfigMessageTCPClient : EvlerioNetwork{
 
 			// Upload the file content
             fileLoadMessage = new EvlerioCPUFileLoadMessage();
-            fileLoadMessage.SetCPUCommand(CPUPayloadCommand.CPU_WRITE_DEVICE_FILE_REQUEST,
+            fileLoadMessage.PrepareCPUMessage(CPUPayloadCommand.CPU_WRITE_DEVICE_FILE_REQUEST,
                                                 deviceID,0,0);
-			fileLoadMessage.SetPayloadFileLoad(fileSize,fileData); 
+			fileLoadMessage.LoadMessageBuffer(fileSize,fileData); 
 
 			// BEGIN
 		    EvlerioCPUFileLoadBeginMessage fileLoadBeginMessage = new EvlerioCPUFileLoadBeginMessage();
-            fileLoadBeginMessage.SetCPUCommand(CPUPayloadCommand.CPU_WRITE_DEVICE_FILE_BEGIN_REQUEST,
+            fileLoadBeginMessage.PrepareCPUMessage(CPUPayloadCommand.CPU_WRITE_DEVICE_FILE_BEGIN_REQUEST,
                                                 deviceID,0,0);
 
-			fileLoadBeginMessage.SetPayloadFileLoadBegin(fileName,fileHash,fileSize);
-            fileLoadBeginMessage._presetNumber = 0;
+			fileLoadBeginMessage.LoadMessageBuffer(fileName,fileHash,fileSize);
+            fileLoadBeginMessage.LoadMessagePresetNumber(0);
 
 			// END
 			EvlerioCPUCommandMessage fileLoadEndMessage = new EvlerioCPUCommandMessage();
-            fileLoadEndMessage.SetCPUCommand(CPUPayloadCommand.CPU_WRITE_DEVICE_FILE_END_REQUEST,
+            fileLoadEndMessage.PrepareCPUMessage(CPUPayloadCommand.CPU_WRITE_DEVICE_FILE_END_REQUEST,
                                                 deviceID,0,0);
-            fileLoadEndMessage._presetNumber = 0;
+            fileLoadEndMessage.LoadMessagePresetNumber(0);
 
-			EvlerioNetworkUploadProgressEventArgs progressArgs = EvlerioNetworkUploadProgressEventArgs.Create(
-				            deviceID.BufferID(), StringTable.Get(38165), false, 0, 0 /*progress*/, true);
+			EvlerioNetworkUploadProgressEventArgs progressArgs = new EvlerioNetworkUploadProgressEventArgs(
+				            deviceID.GetDeviceID(), StringTable.Get(38165), false, 0, 0 /*progress*/, true);
 
 			// data section + dummy sectioin len
 			if (fileSize%4096 == 0)
@@ -1882,7 +1880,7 @@ public class EvlerioConfigMessageTCPClient : EvlerioNetwork{
 	        	sectionNum = (int)(fileSize/4096)+1;
 
 
-            bReturn = UploadMessageSynchronized(deviceID, fileLoadMessage, null, sectionNum,
+            bReturn = SendCPUMessageSequenceAndGetReply(deviceID, fileLoadMessage, null, sectionNum,
                 0, 0,
                 fileLoadBeginMessage,
                 fileLoadEndMessage,
@@ -1890,8 +1888,8 @@ public class EvlerioConfigMessageTCPClient : EvlerioNetwork{
 
             if (DeviceFileLoadDone != null)
             {
-				EvlerioNetworkUploadProgressEventArgs readargs = EvlerioNetworkUploadProgressEventArgs.Create(
-					            deviceID.BufferID(), StringTable.Get(38165), true, 0, 100, bReturn);
+				EvlerioNetworkUploadProgressEventArgs readargs = new EvlerioNetworkUploadProgressEventArgs(
+					            deviceID.GetDeviceID(), StringTable.Get(38165), true, 0, 100, bReturn);
                 DeviceFileLoadDone(this, readargs);
             }
 
@@ -1899,7 +1897,7 @@ public class EvlerioConfigMessageTCPClient : EvlerioNetwork{
         }
         catch (Exception e)
         {
-			Logger.Write(LogLevel.Error, StringTable.Get(38204) + e.ToString());
+			EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, StringTable.Get(38204) + e.ToString());
 			return false;
 		}
 
@@ -1930,33 +1928,33 @@ public class EvlerioConfigMessageTCPClient : EvlerioNetwork{
 		{
 			// First, send out the request 
 			readFileRequestMsg = new EvlerioCPUCommandMessage();
-            readFileRequestMsg.SetCPUCommand(CPUPayloadCommand.CPU_READ_DEVICE_FILE_REQUEST,
+            readFileRequestMsg.PrepareCPUMessage(CPUPayloadCommand.CPU_READ_DEVICE_FILE_REQUEST,
                                                 deviceID,0,0);
-            readFileRequestMsg._presetNumber = 0;
+            readFileRequestMsg.LoadMessagePresetNumber(0);
 
 
 			// Upload the file content
             fileLoadMessage = new EvlerioCPUFileLoadMessage();
-            fileLoadMessage.SetCPUCommand(CPUPayloadCommand.CPU_READ_DEVICE_FILE_RESPONSE,
+            fileLoadMessage.PrepareCPUMessage(CPUPayloadCommand.CPU_READ_DEVICE_FILE_RESPONSE,
                                                 deviceID,0,0);
-			fileLoadMessage.SetPayloadFileLoad(fileSize,fileData); 
+			fileLoadMessage.LoadMessageBuffer(fileSize,fileData); 
 
 			// BEGIN
             jumboFileInfoMessage = new EvlerioCPUFileLoadBeginMessage();
-            jumboFileInfoMessage.SetCPUCommand(CPUPayloadCommand.CPU_READ_DEVICE_FILE_BEGIN_REQUEST,
+            jumboFileInfoMessage.PrepareCPUMessage(CPUPayloadCommand.CPU_READ_DEVICE_FILE_BEGIN_REQUEST,
                                                 deviceID,0,0);
-			jumboFileInfoMessage.SetPayloadFileLoadBegin(fileName,fileHash,fileSize);
-            jumboFileInfoMessage._presetNumber = 0;
+			jumboFileInfoMessage.LoadMessageBuffer(fileName,fileHash,fileSize);
+            jumboFileInfoMessage.LoadMessagePresetNumber(0);
 
 
 			// END
 			fileLoadEndMessage = new EvlerioCPUCommandMessage();
-            fileLoadEndMessage.SetCPUCommand(CPUPayloadCommand.CPU_READ_DEVICE_FILE_END_REQUEST,
+            fileLoadEndMessage.PrepareCPUMessage(CPUPayloadCommand.CPU_READ_DEVICE_FILE_END_REQUEST,
                                                 deviceID,0,0);
-            fileLoadEndMessage._presetNumber = 0;
+            fileLoadEndMessage.LoadMessagePresetNumber(0);
 
-			EvlerioNetworkUploadProgressEventArgs progressArgs = EvlerioNetworkUploadProgressEventArgs.Create(
-				            deviceID.BufferID(), StringTable.Get(38348), false, 0, 0 /*progress*/, true);
+			EvlerioNetworkUploadProgressEventArgs progressArgs = new EvlerioNetworkUploadProgressEventArgs(
+				            deviceID.GetDeviceID(), StringTable.Get(38348), false, 0, 0 /*progress*/, true);
 
 			// data section + dummy sectioin len
 			if (fileSize%4096 == 0)
@@ -1965,7 +1963,7 @@ public class EvlerioConfigMessageTCPClient : EvlerioNetwork{
 	        	sectionNum = (int)(fileSize/4096)+1;
 
 
-            bReturn = UploadMessageSynchronized(deviceID, readFileRequestMsg, fileLoadMessage,sectionNum,
+            bReturn = SendCPUMessageSequenceAndGetReply(deviceID, readFileRequestMsg, fileLoadMessage,sectionNum,
                 0, 0,
                 jumboFileInfoMessage,
                 fileLoadEndMessage,
@@ -1975,7 +1973,7 @@ public class EvlerioConfigMessageTCPClient : EvlerioNetwork{
         }
         catch (Exception e)
         {
-			Logger.Write(LogLevel.Error, StringTable.Get(38387) + e.ToString());
+			EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, StringTable.Get(38387) + e.ToString());
 			return false;
 		}
 
@@ -1997,27 +1995,27 @@ public class EvlerioConfigMessageTCPClient : EvlerioNetwork{
 		{		
 
             EvlerioCPUFileInfoReadMessage requestMessage = new EvlerioCPUFileInfoReadMessage();
-            requestMessage.SetCPUCommand(CPUPayloadCommand.CPU_READ_DEVICE_FILE_INFO_REQUEST, deviceID,0,0);
-			requestMessage.SetPayloadFileInfoRead(fileName);
+            requestMessage.PrepareCPUMessage(CPUPayloadCommand.CPU_READ_DEVICE_FILE_INFO_REQUEST, deviceID,0,0);
+			requestMessage.LoadMessageBuffer(fileName);
 
 
             responseMessage = new EvlerioCPUFileInfoMessage();
-            responseMessage.SetCPUCommand(CPUPayloadCommand.CPU_READ_DEVICE_FILE_INFO_RESPONSE, deviceID,0,0);
+            responseMessage.PrepareCPUMessage(CPUPayloadCommand.CPU_READ_DEVICE_FILE_INFO_RESPONSE, deviceID,0,0);
 
 
-			EvlerioCPUMessage tempMessage = this.TransmitMessageSynchronized_Read(requestMessage,responseMessage,false);
+			EvlerioCPUMessage tempMessage = this.SendCPUMessageAndGetReply(requestMessage,responseMessage,false);
 
-            if ((tempMessage == null) || tempMessage.GetGatewayResult() != 0)
+            if ((tempMessage == null) || tempMessage.MessageHeaderResultCode() != 0)
             {
-				Logger.Write(LogLevel.Error, StringTable.Get(38531));
+				EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, StringTable.Get(38531));
 				return false;
 			}
 
-			fileSize=responseMessage.GetPayloadFileInfo(ref fileHash);
+			fileSize=responseMessage.ReadMessageBuffer(ref fileHash);
 		}
 		catch (Exception e)
 		{
-			Logger.Write(LogLevel.Error, StringTable.Get(38783) + e.ToString());
+			EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, StringTable.Get(38783) + e.ToString());
 			return false;
 		}
 
@@ -2031,17 +2029,17 @@ public class EvlerioConfigMessageTCPClient : EvlerioNetwork{
 		try
 		{
 	        EvlerioCPUCommandMessage clearConfigMsg = new EvlerioCPUCommandMessage();
-	        clearConfigMsg.SetCPUCommand(CPUPayloadCommand.CPU_WRITE_CLEAR_CONFIG_REQUEST, deviceID,0,0);
+	        clearConfigMsg.PrepareCPUMessage(CPUPayloadCommand.CPU_WRITE_CLEAR_CONFIG_REQUEST, deviceID,0,0);
 	        
 	        if (this.TransmitMessageSynchronized(clearConfigMsg, false)==false)
 	        {
-				Logger.Write(LogLevel.Error, StringTable.Get(38935));
+				EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, StringTable.Get(38935));
 				return false;
 			}
 		}
 		catch (Exception e)
 		{
-			Logger.Write(LogLevel.Error, StringTable.Get(39173) + e.ToString());
+			EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, StringTable.Get(39173) + e.ToString());
 			return false;
 		}
 
@@ -2056,17 +2054,17 @@ public class EvlerioConfigMessageTCPClient : EvlerioNetwork{
 		try
 		{
 	        EvlerioCPUCommandMessage msg = new EvlerioCPUCommandMessage();
-	        msg.SetCPUCommand(CPUPayloadCommand.CPU_WRITE_CLEAR_ALL_USER_DATA_REQUEST, deviceID,0,0);
+	        msg.PrepareCPUMessage(CPUPayloadCommand.CPU_WRITE_CLEAR_ALL_USER_DATA_REQUEST, deviceID,0,0);
 
 	        if (this.TransmitMessageSynchronized(msg, false)==false)
 	        {
-				Logger.Write(LogLevel.Error, StringTable.Get(39335));
+				EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, StringTable.Get(39335));
 				return false;
 			}
 		}
 		catch (Exception e)
 		{
-			Logger.Write(LogLevel.Error, StringTable.Get(39583) + e.ToString());
+			EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, StringTable.Get(39583) + e.ToString());
 			return false;
 		}
 
@@ -2078,19 +2076,19 @@ public class EvlerioConfigMessageTCPClient : EvlerioNetwork{
 		try
 		{
 	        EvlerioCPUFileDeleteMessage deleteFileMsg = new EvlerioCPUFileDeleteMessage();
-	        deleteFileMsg.SetCPUCommand(CPUPayloadCommand.CPU_WRITE_DELETE_FILE_REQUEST, deviceID,0,0);
+	        deleteFileMsg.PrepareCPUMessage(CPUPayloadCommand.CPU_WRITE_DELETE_FILE_REQUEST, deviceID,0,0);
 
-			deleteFileMsg.SetPayloadFileDelete(fileName);
+			deleteFileMsg.LoadMessageBuffer(fileName);
 	        
 	        if (this.TransmitMessageSynchronized(deleteFileMsg, false)==false)
 	        {
-				Logger.Write(LogLevel.Error, StringTable.Get(39755));
+				EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, StringTable.Get(39755));
 				return false;
 			}
 		}
 		catch (Exception e)
 		{
-			Logger.Write(LogLevel.Error, StringTable.Get(39979) + e.ToString());
+			EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, StringTable.Get(39979) + e.ToString());
 			return false;
 		}
 
@@ -2102,18 +2100,18 @@ public class EvlerioConfigMessageTCPClient : EvlerioNetwork{
 		try
 		{
 	        EvlerioCPUCommandMessage updateProjectListMsg = new EvlerioCPUCommandMessage();
-	        updateProjectListMsg.SetCPUCommand(CPUPayloadCommand.CPU_WRITE_UPDATE_PROJECT_LIST_REQUEST,
+	        updateProjectListMsg.PrepareCPUMessage(CPUPayloadCommand.CPU_WRITE_UPDATE_PROJECT_LIST_REQUEST,
 	                                deviceID,0,0);
 	        
 	        if (this.TransmitMessageSynchronized(updateProjectListMsg, false)==false)
 	        {
-				Logger.Write(LogLevel.Error, StringTable.Get(40127));
+				EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, StringTable.Get(40127));
 				return false;
 			}
 		}
 		catch (Exception e)
 		{
-			Logger.Write(LogLevel.Error, StringTable.Get(40405) + e.ToString());
+			EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, StringTable.Get(40405) + e.ToString());
 			return false;
 		}
 
@@ -2129,20 +2127,20 @@ public class EvlerioConfigMessageTCPClient : EvlerioNetwork{
 		{
 	
 	        EvlerioCPUDeviceDNSSetupMessage ethernetMsg = new EvlerioCPUDeviceDNSSetupMessage();
-	        ethernetMsg.SetCPUCommand(CPUPayloadCommand.CPU_WRITE_DNS_SERVER_REQUEST,
+	        ethernetMsg.PrepareCPUMessage(CPUPayloadCommand.CPU_WRITE_DNS_SERVER_REQUEST,
 	                                deviceID,0,0);
 	        
-	        ethernetMsg.SetPayloadDNSInfo(ip);
+	        ethernetMsg.LoadMessageBuffer(ip);
 	
 	        if (this.TransmitMessageSynchronized(ethernetMsg, false)==false)
 	        {
-				Logger.Write(LogLevel.Error, StringTable.Get(40567));
+				EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, StringTable.Get(40567));
 				return false;
 			}
 		}
 		catch (Exception e)
 		{
-			Logger.Write(LogLevel.Error, StringTable.Get(40807) + e.ToString());
+			EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, StringTable.Get(40807) + e.ToString());
 			return false;
 		}
 
@@ -2158,20 +2156,20 @@ public class EvlerioConfigMessageTCPClient : EvlerioNetwork{
 		{
 	
 	        EvlerioCPUDeviceTimeZoneSetupMessage timeZoneMsg = new EvlerioCPUDeviceTimeZoneSetupMessage();
-	        timeZoneMsg.SetCPUCommand(CPUPayloadCommand.CPU_WRITE_TIME_ZONE_SETUP_REQUEST,
+	        timeZoneMsg.PrepareCPUMessage(CPUPayloadCommand.CPU_WRITE_TIME_ZONE_SETUP_REQUEST,
 	                                deviceID,0,0);
 	        
-	        timeZoneMsg.SetPayloadTimeZoneSetup(timezone,ntpEnable);
+	        timeZoneMsg.LoadMessageBuffer(timezone,ntpEnable);
 	
 	        if (this.TransmitMessageSynchronized(timeZoneMsg, false)==false)
 	        {
-				Logger.Write(LogLevel.Error, StringTable.Get(40951));
+				EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, StringTable.Get(40951));
 				return false;
 			}
 		}
 		catch (Exception e)
 		{
-			Logger.Write(LogLevel.Error, StringTable.Get(41213) + e.ToString());
+			EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, StringTable.Get(41213) + e.ToString());
 			return false;
 		}
 
@@ -2189,20 +2187,20 @@ public class EvlerioConfigMessageTCPClient : EvlerioNetwork{
 		{
 	
 	        EvlerioCPUDeviceEmailSetupMessage emailMsg = new EvlerioCPUDeviceEmailSetupMessage();
-	        emailMsg.SetCPUCommand(CPUPayloadCommand.CPU_WRITE_EMAIL_SETUP_REQUEST,
+	        emailMsg.PrepareCPUMessage(CPUPayloadCommand.CPU_WRITE_EMAIL_SETUP_REQUEST,
 	                                deviceID,0,0);
 	        
-	        emailMsg.SetPayloadEmailSetup(receiver,sender,server,port,loginName,password);
+	        emailMsg.LoadMessageBuffer(receiver,sender,server,port,loginName,password);
 	
 	        if (this.TransmitMessageSynchronized(emailMsg, false)==false)
 	        {
-				Logger.Write(LogLevel.Error, StringTable.Get(41367));
+				EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, StringTable.Get(41367));
 				return false;
 			}
 		}
 		catch (Exception e)
 		{
-			Logger.Write(LogLevel.Error, StringTable.Get(41615) + e.ToString());
+			EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, StringTable.Get(41615) + e.ToString());
 			return false;
 		}
 
@@ -2232,27 +2230,27 @@ public class EvlerioConfigMessageTCPClient : EvlerioNetwork{
             requestMessage = new EvlerioCPUCommandMessage();
             // The command names use the CENTROL spelling, while the method and message type say
             // Centro.
-            requestMessage.SetCPUCommand(CPUPayloadCommand.CPU_READ_CENTROL_INFO_REQUEST, deviceID,0,0);
+            requestMessage.PrepareCPUMessage(CPUPayloadCommand.CPU_READ_CENTROL_INFO_REQUEST, deviceID,0,0);
 
             responseMessage = new EvlerioCPUDeviceCentroInfoMessage();
-            responseMessage.SetCPUCommand(CPUPayloadCommand.CPU_READ_CENTROL_INFO_RESPONSE, deviceID,0,0);
+            responseMessage.PrepareCPUMessage(CPUPayloadCommand.CPU_READ_CENTROL_INFO_RESPONSE, deviceID,0,0);
 
-			EvlerioCPUMessage tempMessage = this.TransmitMessageSynchronized_Read(requestMessage,responseMessage,false);
+			EvlerioCPUMessage tempMessage = this.SendCPUMessageAndGetReply(requestMessage,responseMessage,false);
 
-            if ((tempMessage == null) || tempMessage.GetGatewayResult() != 0)
+            if ((tempMessage == null) || tempMessage.MessageHeaderResultCode() != 0)
             {
-				Logger.Write(LogLevel.Error, StringTable.Get(41763));
+				EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, StringTable.Get(41763));
 				return false;
 			}
 
-			responseMessage.GetPayloadCentroInfo(ref dnsIP,ref timezone,ref ntpEnabled,
+			responseMessage.ReadMessageBuffer(ref dnsIP,ref timezone,ref ntpEnabled,
 												ref receiver,ref sender,ref server,ref port,
 												ref loginName, ref password);
 
 		}
 		catch (Exception e)
 		{
-			Logger.Write(LogLevel.Error, StringTable.Get(42003) + e.ToString());
+			EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, StringTable.Get(42003) + e.ToString());
 			return false;
 		}
 
@@ -2274,14 +2272,14 @@ public class EvlerioConfigMessageTCPClient : EvlerioNetwork{
             if ((obj == null) || ((EvlerioNetworkThreadArguments)obj)._deviceID == null ||
 				((EvlerioNetworkThreadArguments)obj)._xMessage == null)
 			{
-				Logger.Write(LogLevel.Error, StringTable.Get(42159));
+				EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, StringTable.Get(42159));
 				return;
 			}
 			
 			message = ((EvlerioNetworkThreadArguments)obj)._xMessage;
 			if (this.TransmitMessageSynchronized(message, false)==false)
 			{
-				Logger.Write(LogLevel.Error, StringTable.Get(42357));
+				EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, StringTable.Get(42357));
 			}
 
 			lock(_lock)
@@ -2295,7 +2293,7 @@ public class EvlerioConfigMessageTCPClient : EvlerioNetwork{
 		}
 		catch (Exception e)
 		{
-			Logger.Write(LogLevel.Error, StringTable.Get(42617) + e.ToString());
+			EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, StringTable.Get(42617) + e.ToString());
 			lock(_lock)
 			{
             	if (g_threadPool.ContainsKey(Thread.CurrentThread.ManagedThreadId))
@@ -2321,7 +2319,7 @@ public class EvlerioConfigMessageTCPClient : EvlerioNetwork{
             if ((obj == null) || ((EvlerioNetworkThreadArguments)obj)._deviceID == null ||
 				((EvlerioNetworkThreadArguments)obj)._xMessage == null)
 			{
-				Logger.Write(LogLevel.Error, StringTable.Get(42777));
+				EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, StringTable.Get(42777));
 				return;
 			}
 
@@ -2329,7 +2327,7 @@ public class EvlerioConfigMessageTCPClient : EvlerioNetwork{
 
 			if (!this.TransmitMessageSynchronized(message, true))
 			{
-				Logger.Write(LogLevel.Error, StringTable.Get(42963));
+				EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, StringTable.Get(42963));
 			}
 
 			lock(_lock)
@@ -2340,7 +2338,7 @@ public class EvlerioConfigMessageTCPClient : EvlerioNetwork{
 		}
 		catch (Exception e)
 		{
-			Logger.Write(LogLevel.Error, StringTable.Get(43201) + e.ToString());
+			EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, StringTable.Get(43201) + e.ToString());
 			lock(_lock)
 			{
             	if (g_threadPool.ContainsKey(Thread.CurrentThread.ManagedThreadId))
@@ -2364,7 +2362,7 @@ public class EvlerioConfigMessageTCPClient : EvlerioNetwork{
             if ((obj == null) || ((EvlerioNetworkThreadArguments)obj)._deviceID == null ||
 				((EvlerioNetworkThreadArguments)obj)._xMessage == null)
 			{
-				Logger.Write(LogLevel.Error, StringTable.Get(43349));
+				EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, StringTable.Get(43349));
 				return;
 			}
 			
@@ -2372,7 +2370,7 @@ public class EvlerioConfigMessageTCPClient : EvlerioNetwork{
 			
 			if (!this.TransmitMessageSynchronized(message, true))
 			{
-				Logger.Write(LogLevel.Error, StringTable.Get(43549));
+				EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, StringTable.Get(43549));
 			}
 
 			lock(_lock)
@@ -2384,7 +2382,7 @@ public class EvlerioConfigMessageTCPClient : EvlerioNetwork{
 		}
 		catch (Exception e)
 		{
-			Logger.Write(LogLevel.Error, StringTable.Get(43801) + e.ToString());
+			EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, StringTable.Get(43801) + e.ToString());
 			lock(_lock)
 			{
             	if (g_threadPool.ContainsKey(Thread.CurrentThread.ManagedThreadId))
@@ -2409,7 +2407,7 @@ public class EvlerioConfigMessageTCPClient : EvlerioNetwork{
             if ((obj == null) || ((EvlerioNetworkThreadArguments)obj)._deviceID == null ||
 				((EvlerioNetworkThreadArguments)obj)._xMessage == null)
 			{
-				Logger.Write(LogLevel.Error, StringTable.Get(43963));
+				EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, StringTable.Get(43963));
 				return;
 			}
 			
@@ -2417,7 +2415,7 @@ public class EvlerioConfigMessageTCPClient : EvlerioNetwork{
 			
 			if (!this.TransmitMessageSynchronized(message, false))
 			{
-				Logger.Write(LogLevel.Error, StringTable.Get(44151));
+				EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, StringTable.Get(44151));
 			}
 
 			lock(_lock)
@@ -2429,7 +2427,7 @@ public class EvlerioConfigMessageTCPClient : EvlerioNetwork{
 		}
 		catch (Exception e)
 		{
-			Logger.Write(LogLevel.Error, StringTable.Get(44393) + e.ToString());
+			EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, StringTable.Get(44393) + e.ToString());
 			lock(_lock)
 			{
             	if (g_threadPool.ContainsKey(Thread.CurrentThread.ManagedThreadId))
@@ -2450,16 +2448,16 @@ public class EvlerioConfigMessageTCPClient : EvlerioNetwork{
 
 		if (message == null)
 		{
-			Logger.Write(LogLevel.Error, StringTable.Get(44543));
+			EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, StringTable.Get(44543));
 			return false;
 		}
 
 		// A null response template means only the gateway result of the reply is checked.
-		responseMessage = this.TransmitMessageSynchronized_Read((EvlerioCPUMessage)message, null, wait);
+		responseMessage = this.SendCPUMessageAndGetReply((EvlerioCPUMessage)message, null, wait);
 
-		if ((responseMessage == null) || responseMessage.GetGatewayResult() != 0)
+		if ((responseMessage == null) || responseMessage.MessageHeaderResultCode() != 0)
 		{
-			Logger.Write(LogLevel.Error, StringTable.Get(44725));
+			EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, StringTable.Get(44725));
 			return false;
 		}
 

@@ -5,15 +5,9 @@ using System.Net.Sockets;
 using System.Threading;
 using System.Runtime.CompilerServices;
 
-using Evlerio.Core;
-using Evlerio.Interface;
-using Evlerio.Configuration;
-using Evlerio.Presets;
-using Evlerio.ProgramLoad;
 using Evlerio.Messaging;
 using Evlerio.ObjectID;
 using Evlerio.Utilities;
-using Evlerio.UIControls;
 
 namespace Evlerio.Network 
     {
@@ -29,7 +23,7 @@ namespace Evlerio.Network
 
         public EvlerioConfigMessageTCPServer()
             {
-            EvlerioLog.WriteLine (EvlerioLog.LogLevelLowAsInt(), "EvlerioConfigMessageTCPServer : " +
+            EvlerioLogger.Log(EvlerioLogger.LOG_DEBUG, "EvlerioConfigMessageTCPServer : " +
                                 "Constructing");
 
             //-- Create the server thread--
@@ -147,14 +141,14 @@ namespace Evlerio.Network
 
              if (null != _tcpServerThread) 
                 {
-                EvlerioSystemUtilities.StartThread (_tcpServerThread);
+                _tcpServerThread.Start ();
                 }// if (null != _tcpServerThread) 
 
             else
                 {
 
                 //-- !!Error --
-                EvlerioLog.WriteLine(EvlerioLog.LogLevelMedAsInt(), "StartUDPServer : " +
+                EvlerioLogger.Log(EvlerioLogger.LOG_DEBUG, "StartUDPServer : " +
                                     "Server thread not initialized"
                                     );
 
@@ -210,20 +204,20 @@ namespace Evlerio.Network
 
 			//-- Variable Declaration --
 
-			EvlerioCPUPCPanelLoadMessage panelLoadMessage = EvlerioMessagingObjectFactory.CreateCPUPCPanelLoadMessageObject();
-			EvlerioCPUPCImageLoadMessage imageLoadMessage = EvlerioMessagingObjectFactory.CreateCPUPCImageLoadMessageObject();
-			EvlerioCPUDeviceNameMessage deviceNameMessage = EvlerioMessagingObjectFactory.CreateCPUDeviceNameMessageObject();
+			EvlerioCPUPCPanelLoadMessage panelLoadMessage = new EvlerioCPUPCPanelLoadMessage();
+			EvlerioCPUPCImageLoadMessage imageLoadMessage = new EvlerioCPUPCImageLoadMessage();
+			EvlerioCPUDeviceNameMessage deviceNameMessage = new EvlerioCPUDeviceNameMessage();
 
-			EvlerioCPUCommandMessage messageCPUTCPTestRequest = EvlerioMessagingObjectFactory.CreateCPUCommandMessageObject();		// TCP test request message
-			EvlerioCPUCommandMessage cpuResponseCommandMessage = EvlerioMessagingObjectFactory.CreateCPUCommandMessageObject();	// Response message
-			EvlerioCPUCommandMessage resetDeviceCommandMessage = EvlerioMessagingObjectFactory.CreateCPUCommandMessageObject();	// Reset device command message
-			EvlerioCPUActionMessage deviceFlashingCommandMessage = EvlerioMessagingObjectFactory.CreateCPUActionMessageObject();	// Flashing action message
+			EvlerioCPUCommandMessage messageCPUTCPTestRequest = new EvlerioCPUCommandMessage();		// TCP test request message
+			EvlerioCPUCommandMessage cpuResponseCommandMessage = new EvlerioCPUCommandMessage();	// Response message
+			EvlerioCPUCommandMessage resetDeviceCommandMessage = new EvlerioCPUCommandMessage();	// Reset device command message
+			EvlerioCPUActionMessage deviceFlashingCommandMessage = new EvlerioCPUActionMessage();	// Flashing action message
 			PayloadType payloadType;
 			CPUPayloadCommand payloadCommand;
 
-			EvlerioDeviceID deviceID = EvlerioDeviceIDFactory.CreateDeviceID ();
+			EvlerioDeviceID deviceID = new EvlerioDeviceID ();
         
-			EvlerioDSPParameterID paramID = EvlerioDSPParameterIDFactory.CreateDSPParameterID();
+			EvlerioDSPParameterID paramID = new EvlerioDSPParameterID();
 			byte[] receivedData = new byte[4194304];
 
 			while (false == _performedStop)
@@ -231,17 +225,17 @@ namespace Evlerio.Network
 
 				try {
 
-	                string ip4Address = EvlerioNetworkUtilities.GetDeviceIpAddress(EvlerioSystemSettings._localIpAddress);
+	                string ip4Address = EvlerioUtility.IpAddressToString(EvlerioSystemSettings._localIpAddress);
 	                IPAddress local_address = IPAddress.Parse(ip4Address);
 	                _tcpListener = new TcpListener(local_address, TCP_SERVER_PORT);
 
 	                // call the start of the server here
-	                EvlerioNetworkUtilities.StartListening(_tcpListener);
+	                _tcpListener.Start();
 	            
 					_keepConnection = true;
 
-	                _tcpAcceptedClient = EvlerioNetworkUtilities.AcceptTcpClient(_tcpListener);
-	                 _tnwStream = EvlerioNetworkUtilities.GetNetworkStream(_tcpAcceptedClient);
+	                _tcpAcceptedClient = _tcpListener.AcceptTcpClient();
+	                 _tnwStream = _tcpAcceptedClient.GetStream();
 
 					while (_keepConnection)
 	                    {
@@ -250,49 +244,49 @@ namespace Evlerio.Network
 	                        {
 							bool requestProcessed;
 
-							int bytesRead = EvlerioNetworkUtilities.NetworkStreamRead(_tnwStream, receivedData, 0, receivedData.Length);
+							int bytesRead = _tnwStream.Read(receivedData, 0, receivedData.Length);
 							if (bytesRead > 2) {
 
-								EvlerioLog.Printh( ref receivedData, "EvlerioConfigMessageTCPServer : Received", bytesRead );
+								EvlerioLogger.DumpMsg( receivedData, "EvlerioConfigMessageTCPServer : Received", bytesRead );
 								//-- Forming the length and processing the packets --
 
 								ushort tempLength     = (ushort) (receivedData[1] + receivedData[2] * 256 );
-								uint dataLength		  = EvlerioArchitectureUtilitiesObjectFactory.CreateFormatUINT (tempLength );
+								uint dataLength		  = EvlerioUtility.SwapUInt16 (tempLength );
 								bool shouldDataBeMoreThan255 = ( dataLength == 65535 );
 
 								if ((shouldDataBeMoreThan255) && ( bytesRead >= 25 ))
 									{
 									ushort highWord		  = (ushort) (receivedData[21] + receivedData[22] * 256 );
-									highWord			  = (ushort) EvlerioArchitectureUtilitiesObjectFactory.CreateFormatUINT (highWord );
+									highWord			  = (ushort) EvlerioUtility.SwapUInt16 (highWord );
 									ushort lowWord		  = (ushort) (receivedData[23] + receivedData[24] * 256 );
-									lowWord				  = (ushort) EvlerioArchitectureUtilitiesObjectFactory.CreateFormatUINT (lowWord );
+									lowWord				  = (ushort) EvlerioUtility.SwapUInt16 (lowWord );
 									dataLength			  = highWord * 256u * 256u + lowWord;
 									}
 
 								while (bytesRead < dataLength + 2)
 	                                {
 
-									int ret = EvlerioNetworkUtilities.NetworkStreamRead (_tnwStream, receivedData, bytesRead, receivedData.Length - bytesRead);
+									int ret = _tnwStream.Read (receivedData, bytesRead, receivedData.Length - bytesRead);
 									bytesRead += ret;
 
 									if ( (shouldDataBeMoreThan255) && ( dataLength == 65535 ) &&
 										 ( bytesRead >= 25 ) )
 										{
 										ushort highWord		  = (ushort) (receivedData[21] + receivedData[22] * 256 );
-										highWord			  = (ushort) EvlerioArchitectureUtilitiesObjectFactory.CreateFormatUINT (highWord );
+										highWord			  = (ushort) EvlerioUtility.SwapUInt16 (highWord );
 										ushort lowWord		  = (ushort) (receivedData[23] + receivedData[24] * 256 );
-										lowWord				  = (ushort) EvlerioArchitectureUtilitiesObjectFactory.CreateFormatUINT (lowWord );
+										lowWord				  = (ushort) EvlerioUtility.SwapUInt16 (lowWord );
 										dataLength			  = highWord * 256u * 256u + lowWord;
 										}
 
 	                                }
 					   
-								payloadType  = EvlerioProtocolObjectFactory.CreatePayloadTypeObject(receivedData);
+								payloadType  = EvlerioMessage.ChecktMessageHeaderPayloadType(receivedData);
 
 								switch (payloadType)
 									{
 									case PayloadType.CPU_PAYLOAD :
-										payloadCommand = EvlerioProtocolUtilitiesObjectFactory.CreateCPUPayloadCommandObject(receivedData);
+										payloadCommand = EvlerioCPUMessage.GetMessageCommand(receivedData);
 									
 										switch ( payloadCommand )
 											{
@@ -301,22 +295,22 @@ namespace Evlerio.Network
 
 												//-- Move back pointer to start of message and load message struct with info -->
 
-												if (EvlerioMessageUtilitiesObjectFactory.LoadMessageStructure (messageCPUTCPTestRequest, receivedData)) 
+												if (messageCPUTCPTestRequest.ReadMessage (receivedData)) 
 													{
-													cpuResponseCommandMessage.LoadMessage (
+													cpuResponseCommandMessage.PrepareCPUMessage (
 														CPUPayloadCommand.CPU_WRITE_TCP_TEST_RESPONSE , 
 														deviceID , 
 														0, 
 														0
 														);
 
-													LoadAndSend (this, _tnwStream, messageCPUTCPTestRequest, cpuResponseCommandMessage );
+													SendTCPCPUResponseMessage (_tnwStream, messageCPUTCPTestRequest, cpuResponseCommandMessage );
 	                                       
-													}// if (EvlerioMessageUtilitiesObjectFactory.LoadMessageStructure (messageCPUTCPTestRequest, receivedData)) 
+													}// if (messageCPUTCPTestRequest.ReadMessage (receivedData)) 
 
 												else
 													{
-													EvlerioLog.WriteLine(EvlerioLog.LogLevelMedAsInt(), "EvlerioConfigMessageTCPServer : TCP Test - Unable to load the Message");
+													EvlerioLogger.Log(EvlerioLogger.LOG_DEBUG, "EvlerioConfigMessageTCPServer : TCP Test - Unable to load the Message");
 													}
 
 												break;
@@ -326,26 +320,26 @@ namespace Evlerio.Network
 
 												//-- parse the packet here --//
 
-												if ( EvlerioMessageUtilitiesObjectFactory.LoadMessageStructure (deviceNameMessage, receivedData ) )
+												if ( deviceNameMessage.ReadMessage (receivedData) )
 													{
 
 													//-- Acknowledge every request, the status tells whether it was processed --
 													requestProcessed = ProcessDeviceNameRequest ( deviceNameMessage );
 
-													cpuResponseCommandMessage.LoadMessage (
+													cpuResponseCommandMessage.PrepareCPUMessage (
 														CPUPayloadCommand.CPU_WRITE_DEVICE_NAME_RESPONSE , 
 														deviceID , 
 														0, 
 														(true == requestProcessed ? (byte)0 : (byte)1)
 														);
 	                                                
-													LoadAndSend ( this, _tnwStream, deviceNameMessage, cpuResponseCommandMessage );
+													SendTCPCPUResponseMessage (_tnwStream, deviceNameMessage, cpuResponseCommandMessage );
 
 													}// if ( LoadMessageStructure ( deviceNameMessage, receivedData ) )
 
 												else
 													{
-													EvlerioLog.WriteLine(EvlerioLog.LogLevelMedAsInt(), "EvlerioConfigMessageTCPServer : Device Name Change - Unable to load the Message");
+													EvlerioLogger.Log(EvlerioLogger.LOG_DEBUG, "EvlerioConfigMessageTCPServer : Device Name Change - Unable to load the Message");
 													}
 
 
@@ -355,25 +349,25 @@ namespace Evlerio.Network
 
 												//-- parse the packet here --//
 
-												if ( EvlerioMessageUtilitiesObjectFactory.LoadMessageStructure ( resetDeviceCommandMessage, receivedData ) )
+												if ( resetDeviceCommandMessage.ReadMessage (receivedData) )
 													{
 
 													requestProcessed = ProcessResetDeviceRequest( resetDeviceCommandMessage );
 
-													cpuResponseCommandMessage.LoadMessage (
+													cpuResponseCommandMessage.PrepareCPUMessage (
 														CPUPayloadCommand.CPU_WRITE_RESET_DEVICE_RESPONSE , 
 														deviceID , 
 														0, 
 														(true == requestProcessed ? (byte)0 : (byte)1)
 														);
 	                                                
-													LoadAndSend ( this, _tnwStream, resetDeviceCommandMessage, cpuResponseCommandMessage );
+													SendTCPCPUResponseMessage (_tnwStream, resetDeviceCommandMessage, cpuResponseCommandMessage );
 
 													}// if ( LoadMessageStructure ( resetDeviceCommandMessage, receivedData ) )
 
 												else
 													{
-													EvlerioLog.WriteLine(EvlerioLog.LogLevelMedAsInt(), "EvlerioConfigMessageTCPServer : Device Reset - Unable to load the Message");
+													EvlerioLogger.Log(EvlerioLogger.LOG_DEBUG, "EvlerioConfigMessageTCPServer : Device Reset - Unable to load the Message");
 													}
 
 
@@ -383,25 +377,25 @@ namespace Evlerio.Network
 
 												//-- parse the packet here --//
 
-												if ( EvlerioMessageUtilitiesObjectFactory.LoadMessageStructure ( deviceFlashingCommandMessage, receivedData ) )
+												if ( deviceFlashingCommandMessage.ReadMessage (receivedData) )
 													{
 
 													requestProcessed = ProcessDeviceFlashingRequest( deviceFlashingCommandMessage );
 
-													cpuResponseCommandMessage.LoadMessage (
+													cpuResponseCommandMessage.PrepareCPUMessage (
 														CPUPayloadCommand.CPU_WRITE_DEVICE_FLASH_RESPONSE , 
 														deviceID , 
 														0, 
 														(true == requestProcessed ? (byte)0 : (byte)1)
 														);
 	                                                
-													LoadAndSend ( this, _tnwStream, resetDeviceCommandMessage, cpuResponseCommandMessage );
+													SendTCPCPUResponseMessage (_tnwStream, deviceFlashingCommandMessage, cpuResponseCommandMessage );
 
 													}// if ( LoadMessageStructure ( deviceFlashingCommandMessage, receivedData ) )
 
 												else
 													{
-													EvlerioLog.WriteLine(EvlerioLog.LogLevelMedAsInt(), "EvlerioConfigMessageTCPServer : Device Flashing - Unable to load the Message");
+													EvlerioLogger.Log(EvlerioLogger.LOG_DEBUG, "EvlerioConfigMessageTCPServer : Device Flashing - Unable to load the Message");
 													}
 
 
@@ -410,7 +404,7 @@ namespace Evlerio.Network
 											case CPUPayloadCommand.CPU_WRITE_ETHERNET_INFO_REQUEST :
 											default :
 
-												EvlerioLog.WriteLine(EvlerioLog.LogLevelMedAsInt(),
+												EvlerioLogger.Log(EvlerioLogger.LOG_DEBUG,
 																	"EvlerioConfigMessageTCPServer : Ethernet info " + payloadCommand
 																	);
 
@@ -423,7 +417,7 @@ namespace Evlerio.Network
 
 										//-- parse the packet here --//
 	                                
-										EvlerioLog.WriteLine(EvlerioLog.LogLevelMedAsInt(),
+										EvlerioLogger.Log(EvlerioLogger.LOG_DEBUG,
 															"EvlerioConfigMessageTCPServer : DSP packet not handled");
 
 										break;
@@ -432,7 +426,7 @@ namespace Evlerio.Network
 
 										//-- parse the packet here --//
 	                                
-										EvlerioLog.WriteLine(EvlerioLog.LogLevelMedAsInt(),
+										EvlerioLogger.Log(EvlerioLogger.LOG_DEBUG,
 															"EvlerioConfigMessageTCPServer : Multi DSP packet not handled");
 
 										break;
@@ -442,63 +436,63 @@ namespace Evlerio.Network
 	                                
 										//-- parse the packet here --//
 
-										payloadCommand = EvlerioProtocolUtilitiesObjectFactory.CreateCPUPayloadCommandObject ( receivedData );
+										payloadCommand = EvlerioCPUMessage.GetMessageCommand ( receivedData );
 
 										switch ( payloadCommand )
 											{
 
 											case CPUPayloadCommand.CPUPC_WRITE_PANEL_LOAD_REQUEST :
 
-												if ( EvlerioMessageUtilitiesObjectFactory.LoadMessageStructure ( panelLoadMessage, receivedData ) )
+												if ( panelLoadMessage.ReadMessage (receivedData) )
 													{
 
 													requestProcessed = ProcessPanelLoadMessage ( panelLoadMessage );
 
-													cpuResponseCommandMessage.LoadMessage (
+													cpuResponseCommandMessage.PrepareCPUMessage (
 														CPUPayloadCommand.CPUPC_WRITE_PANEL_LOAD_RESPONSE , 
 														deviceID , 
 														0, 
 														(true == requestProcessed ? (byte)0 : (byte)1)
 														);
 	                                                
-													LoadAndSend ( this, _tnwStream, panelLoadMessage, cpuResponseCommandMessage );
+													SendTCPCPUResponseMessage (_tnwStream, panelLoadMessage, cpuResponseCommandMessage );
 
-													}// if ( EvlerioMessageUtilitiesObjectFactory.LoadMessageStructure ( panelLoadMessage, receivedData ) )
+													}// if ( panelLoadMessage.ReadMessage (receivedData) )
 
 												else
 													{
-													EvlerioLog.WriteLine(EvlerioLog.LogLevelMedAsInt(), "EvlerioConfigMessageTCPServer : Panel Load - Unable to load the Message");
+													EvlerioLogger.Log(EvlerioLogger.LOG_DEBUG, "EvlerioConfigMessageTCPServer : Panel Load - Unable to load the Message");
 													}
 
 												break;
 	                                
 											case CPUPayloadCommand.CPUPC_WRITE_PANEL_IMAGE_LOAD_REQUEST :
 
-												if ( EvlerioMessageUtilitiesObjectFactory.LoadMessageStructure ( imageLoadMessage, receivedData ) )
+												if ( imageLoadMessage.ReadMessage (receivedData) )
 													{
 
 													requestProcessed = ProcessImageLoadMessage ( imageLoadMessage );
 
-													cpuResponseCommandMessage.LoadMessage (
+													cpuResponseCommandMessage.PrepareCPUMessage (
 														CPUPayloadCommand.CPUPC_WRITE_PANEL_IMAGE_LOAD_RESPONSE , 
 														deviceID , 
 														0, 
 														(true == requestProcessed ? (byte)0 : (byte)1)
 														);
 	                                                
-													LoadAndSend ( this, _tnwStream, imageLoadMessage, cpuResponseCommandMessage );
+													SendTCPCPUResponseMessage (_tnwStream, imageLoadMessage, cpuResponseCommandMessage );
 
-													}// if ( EvlerioMessageUtilitiesObjectFactory.LoadMessageStructure ( imageLoadMessage, receivedData ) )
+													}// if ( imageLoadMessage.ReadMessage (receivedData) )
 
 												else
 													{
-													EvlerioLog.WriteLine(EvlerioLog.LogLevelMedAsInt(), "EvlerioConfigMessageTCPServer : Image Load - Unable to load the Message");
+													EvlerioLogger.Log(EvlerioLogger.LOG_DEBUG, "EvlerioConfigMessageTCPServer : Image Load - Unable to load the Message");
 													}
 
 												break;
 											case CPUPayloadCommand.CPUPC_WRITE_PANEL_LOAD_RESPONSE:
 											default :
-												EvlerioLog.WriteLine(EvlerioLog.LogLevelMedAsInt(),
+												EvlerioLogger.Log(EvlerioLogger.LOG_DEBUG,
 																	"EvlerioConfigMessageTCPServer : CPU PC payload request" + payloadCommand);
 												break;
 
@@ -507,7 +501,7 @@ namespace Evlerio.Network
 	                                          
 								
 									default :
-										EvlerioLog.WriteLine(EvlerioLog.LogLevelMedAsInt(),
+										EvlerioLogger.Log(EvlerioLogger.LOG_DEBUG,
 															"EvlerioConfigMessageTCPServer : Invalid packet received");
 										break;
 									
@@ -523,7 +517,7 @@ namespace Evlerio.Network
 							}// try 
 						catch (Exception e) 
 							{
-							EvlerioLog.WriteLine(EvlerioLog.LogLevelMedAsInt(), "EvlerioConfigMessageTCPServer : TCPServerProc exception :" + EvlerioUtilities.GetExceptionAsString(e));
+							EvlerioLogger.Log(EvlerioLogger.LOG_DEBUG, "EvlerioConfigMessageTCPServer : TCPServerProc exception :" + e.ToString());
 
 							//-- shutdown connection here --//
 							_keepConnection = false;
@@ -555,7 +549,7 @@ namespace Evlerio.Network
 
 	            catch (Exception e)
 	                {
-	                EvlerioLog.WriteLine(EvlerioLog.LogLevelMedAsInt(), "EvlerioConfigMessageTCPServer : TCPServerProc exception :" + EvlerioUtilities.GetExceptionAsString(e));
+	                EvlerioLogger.Log(EvlerioLogger.LOG_DEBUG, "EvlerioConfigMessageTCPServer : TCPServerProc exception :" + e.ToString());
 	                return;
 	                }
 
@@ -579,43 +573,42 @@ namespace Evlerio.Network
 		private bool ProcessPanelLoadMessage ( EvlerioCPUPCPanelLoadMessage pMessage ) 
 			{
 
-			EvlerioDeviceID deviceID										  = EvlerioDeviceIDFactory.CreateDeviceID();
+			EvlerioDeviceID deviceID										  = new EvlerioDeviceID();
 			string schematicId											  = null;
 			byte[] schematicData										  = new byte[4194304];
 			uint schematicDataSize                                        = 0;
 			NetworkConfigInfoEventHandler DeviceConfigFileUplaodedEventCpy = DeviceConfigFileUplaodedEvent;
 
 			//-- Ignore packets sent by this device itself
-			if ( true == EvlerioEthernetDeviceFilterUtilitiesObjectFactory.IsMessageFromDevice ( pMessage, EvlerioSystemSettings._macAddress ) )
+			if ( true == pMessage.CheckSourceMacAddress ( EvlerioSystemSettings._macAddress ) )
 			    {
 
-			    EvlerioLog.WriteLine(EvlerioLog.LogLevelLowAsInt(), "EvlerioConfigMessageTCPServer : Ignoring packet received from self");
+			    EvlerioLogger.Log(EvlerioLogger.LOG_DEBUG, "EvlerioConfigMessageTCPServer : Ignoring packet received from self");
 			    return false;
 
 			    }
 
 			//-- Ignore packets not addressed to this device
-			if ( false == EvlerioEthernetDeviceFilterUtilitiesObjectFactory.IsMessageForDevice ( pMessage, EvlerioSystemSettings._macAddress ) )
+			if ( false == pMessage.CheckDestionationMacAddress ( EvlerioSystemSettings._macAddress ) )
 			    {
 
-			    EvlerioLog.WriteLine(EvlerioLog.LogLevelLowAsInt(), "EvlerioConfigMessageTCPServer : Ignoring packet not addressed to this device");
+			    EvlerioLogger.Log(EvlerioLogger.LOG_DEBUG, "EvlerioConfigMessageTCPServer : Ignoring packet not addressed to this device");
 			    return false;
 
 			    }
 
 			pMessage.ReadFromMessage ( deviceID, null );
 
-			schematicDataSize	  = EvlerioMessageUtilitiesObjectFactory.ReadMessageBufferFromMessage ( pMessage, ref schematicId, ref schematicData );
+			schematicDataSize	  = pMessage.ReadMessageBuffer ( ref schematicId, ref schematicData );
 
 			if (DeviceConfigFileUplaodedEventCpy != null )
 				{
 
-				EvlerioNetworkConfigInfoEventArgs deviceConfigFileUploadedEvent  = EvlerioNetworkEventArgsObjectFactory.CreateNetworkConfigInfoEventArgs () ; 
-                EvlerioEthernetDeviceFilterUtilitiesObjectFactory.LoadConfigInfoEventArgs (
-						deviceConfigFileUploadedEvent, 
-						 EvlerioUserInterfaceObjectFactory.CreateUserInterface(deviceID ) , 
+				EvlerioNetworkConfigInfoEventArgs deviceConfigFileUploadedEvent  = new EvlerioNetworkConfigInfoEventArgs () ; 
+                deviceConfigFileUploadedEvent.SetConfigFileInfo (
+						 deviceID.GetDeviceID() , 
 						deviceID, schematicId, schematicData, schematicDataSize);
-                EvlerioEventUtilitiesObjectFactory.RaiseConfigInfoEvent (DeviceConfigFileUplaodedEventCpy, this, deviceConfigFileUploadedEvent);
+                DeviceConfigFileUplaodedEventCpy (this, deviceConfigFileUploadedEvent);
 				
 				}// if (DeviceConfigFileUplaoded != null)
 
@@ -638,7 +631,7 @@ namespace Evlerio.Network
 		private bool ProcessImageLoadMessage ( EvlerioCPUPCImageLoadMessage pMessage ) 
 			{
 
-			EvlerioDeviceID deviceID								    = EvlerioDeviceIDFactory.CreateDeviceID ();
+			EvlerioDeviceID deviceID								    = new EvlerioDeviceID ();
 			string imageId											= null;
 
 			byte[] imageData										= 
@@ -647,36 +640,35 @@ namespace Evlerio.Network
 			NetworkConfigInfoEventHandler DeviceImageFileUploadedEventCpy = DeviceImageFileUploadedEvent;
 
 			//-- Ignore packets sent by this device itself
-			if ( true == EvlerioEthernetDeviceFilterUtilitiesObjectFactory.IsMessageFromDevice ( pMessage, EvlerioSystemSettings._macAddress ) )
+			if ( true == pMessage.CheckSourceMacAddress ( EvlerioSystemSettings._macAddress ) )
 				{
 
-				EvlerioLog.WriteLine(EvlerioLog.LogLevelLowAsInt(), "EvlerioConfigMessageTCPServer : Ignoring packet received from self");
+				EvlerioLogger.Log(EvlerioLogger.LOG_DEBUG, "EvlerioConfigMessageTCPServer : Ignoring packet received from self");
 				return false;
 
 				}
 
 			//-- Ignore packets not addressed to this device
-			if ( false == EvlerioEthernetDeviceFilterUtilitiesObjectFactory.IsMessageForDevice ( pMessage, EvlerioSystemSettings._macAddress ) )
+			if ( false == pMessage.CheckDestionationMacAddress ( EvlerioSystemSettings._macAddress ) )
 				{
 
-				EvlerioLog.WriteLine(EvlerioLog.LogLevelLowAsInt(), "EvlerioConfigMessageTCPServer : Ignoring packet not addressed to this device");
+				EvlerioLogger.Log(EvlerioLogger.LOG_DEBUG, "EvlerioConfigMessageTCPServer : Ignoring packet not addressed to this device");
 				return false;
 
 				}
 
 			pMessage.ReadFromMessage ( deviceID, null );
 
-			imageDataSize = EvlerioMessageUtilitiesObjectFactory.ReadMessageBufferFromMessage ( pMessage, ref imageId, ref imageData );
+			imageDataSize = pMessage.ReadMessageBuffer ( ref imageId, ref imageData );
 
 			if (DeviceImageFileUploadedEventCpy != null )
 				{
 
-                EvlerioNetworkConfigInfoEventArgs deviceConfigInfoEvent = EvlerioNetworkEventArgsObjectFactory.CreateNetworkConfigInfoEventArgs () ; 
-				EvlerioEthernetDeviceFilterUtilitiesObjectFactory.LoadConfigInfoEventArgs (
-					 deviceConfigInfoEvent, 
-					 EvlerioUserInterfaceObjectFactory.CreateUserInterface(deviceID), 
+                EvlerioNetworkConfigInfoEventArgs deviceConfigInfoEvent = new EvlerioNetworkConfigInfoEventArgs () ; 
+				deviceConfigInfoEvent.SetConfigFileInfo (
+					 deviceID.GetDeviceID(), 
 					deviceID, imageId, imageData, imageDataSize);
-                EvlerioEventUtilitiesObjectFactory.RaiseConfigInfoEvent (DeviceImageFileUploadedEventCpy, this, deviceConfigInfoEvent);
+                DeviceImageFileUploadedEventCpy (this, deviceConfigInfoEvent);
 				
 				}// if (DeviceImageFileUploadedEvent != null)
 
@@ -700,41 +692,41 @@ namespace Evlerio.Network
 		private bool ProcessDeviceNameRequest ( EvlerioCPUDeviceNameMessage pMessage ) 
 			{
 
-			EvlerioDeviceID deviceID								= EvlerioDeviceIDFactory.CreateDeviceID ();
+			EvlerioDeviceID deviceID								= new EvlerioDeviceID ();
 			string deviceName                                   = null;
 			NetworkDeviceInfoEventHandler deviceNameSetEventCpy = DeviceNameSetEvent;
 
 			//-- Ignore packets sent by this device itself
-			if ( true == EvlerioEthernetDeviceFilterUtilitiesObjectFactory.IsMessageFromDevice ( pMessage, EvlerioSystemSettings._macAddress ) )
+			if ( true == pMessage.CheckSourceMacAddress ( EvlerioSystemSettings._macAddress ) )
 			    {
 
-			    EvlerioLog.WriteLine(EvlerioLog.LogLevelLowAsInt(), "EvlerioConfigMessageTCPServer : Ignoring packet received from self");
+			    EvlerioLogger.Log(EvlerioLogger.LOG_DEBUG, "EvlerioConfigMessageTCPServer : Ignoring packet received from self");
 			    return false;
 
 			    }
 
 			//-- Ignore packets not addressed to this device
-			if ( false == EvlerioEthernetDeviceFilterUtilitiesObjectFactory.IsMessageForDevice ( pMessage, EvlerioSystemSettings._macAddress ) )
+			if ( false == pMessage.CheckDestionationMacAddress ( EvlerioSystemSettings._macAddress ) )
 			    {
 
-			    EvlerioLog.WriteLine(EvlerioLog.LogLevelLowAsInt(), "EvlerioConfigMessageTCPServer : Ignoring packet not addressed to this device");
+			    EvlerioLogger.Log(EvlerioLogger.LOG_DEBUG, "EvlerioConfigMessageTCPServer : Ignoring packet not addressed to this device");
 			    return false;
 
 			    }
 
 			pMessage.ReadFromMessage ( deviceID, null );
 
-			EvlerioSchematicUtilitiesObjectFactory.GetDeviceNameFromDeviceNameMessage ( pMessage, ref deviceName );
+			pMessage.ReadMessageBuffer ( ref deviceName );
 
-			EvlerioConfigurationUtilitiesObjectFactory.SetDeviceName ( deviceID, deviceName );
+			deviceID.SetDeviceName ( deviceName );
 
 			if (deviceNameSetEventCpy != null )
 				{
 
-				EvlerioNetworkDeviceInfoEventArgs deviceNameSetEvent = EvlerioNetworkEventArgsObjectFactory.CreateNetworkDeviceInfoEventArgs(
-					 EvlerioUserInterfaceObjectFactory.CreateUserInterface(deviceID) , 
+				EvlerioNetworkDeviceInfoEventArgs deviceNameSetEvent = new EvlerioNetworkDeviceInfoEventArgs(
+					 deviceID.GetDeviceID() , 
 					deviceID, 0);
-                EvlerioEventUtilitiesObjectFactory.RaiseDeviceInfoEvent ( deviceNameSetEventCpy, this, deviceNameSetEvent );
+                deviceNameSetEventCpy (this, deviceNameSetEvent);
                 
 				}// if (DeviceNameSetEvent != null)
 			return true;
@@ -757,23 +749,23 @@ namespace Evlerio.Network
 			{
 
 
-			EvlerioDeviceID deviceID								        = EvlerioDeviceIDFactory.CreateDeviceID ();
+			EvlerioDeviceID deviceID								        = new EvlerioDeviceID ();
 			NetworkDeviceInfoEventHandler deviceResetRequestEventCpy    = DeviceResetRequestEvent;
 
 			//-- Ignore packets sent by this device itself
-			if ( true == EvlerioEthernetDeviceFilterUtilitiesObjectFactory.IsMessageFromDevice ( pMessage, EvlerioSystemSettings._macAddress ) )
+			if ( true == pMessage.CheckSourceMacAddress ( EvlerioSystemSettings._macAddress ) )
 			    {
 
-			    EvlerioLog.WriteLine(EvlerioLog.LogLevelLowAsInt(), "EvlerioConfigMessageTCPServer : Ignoring packet received from self");
+			    EvlerioLogger.Log(EvlerioLogger.LOG_DEBUG, "EvlerioConfigMessageTCPServer : Ignoring packet received from self");
 			    return false;
 
 			    }
 
 			//-- Ignore packets not addressed to this device
-			if ( false == EvlerioEthernetDeviceFilterUtilitiesObjectFactory.IsMessageForDevice ( pMessage, EvlerioSystemSettings._macAddress ) )
+			if ( false == pMessage.CheckDestionationMacAddress ( EvlerioSystemSettings._macAddress ) )
 			    {
 
-			    EvlerioLog.WriteLine(EvlerioLog.LogLevelLowAsInt(), "EvlerioConfigMessageTCPServer : Ignoring packet not addressed to this device");
+			    EvlerioLogger.Log(EvlerioLogger.LOG_DEBUG, "EvlerioConfigMessageTCPServer : Ignoring packet not addressed to this device");
 			    return false;
 
 			    }
@@ -781,15 +773,15 @@ namespace Evlerio.Network
 			if (deviceResetRequestEventCpy != null)
 				{
 
-				 EvlerioNetworkHandlerThreadArguments deviceResetRequestArguments  = EvlerioThreadUtilitiesObjectFactory.CreateNetworkHandlerThreadArguments () ;
-				EvlerioNetworkDeviceInfoEventArgs deviceResetRequestEvent         = EvlerioNetworkEventArgsObjectFactory.CreateNetworkDeviceInfoEventArgs (
-					 EvlerioUserInterfaceObjectFactory.CreateUserInterface(deviceID ) , 
+				 EvlerioNetworkHandlerThreadArguments deviceResetRequestArguments  = new EvlerioNetworkHandlerThreadArguments () ;
+				EvlerioNetworkDeviceInfoEventArgs deviceResetRequestEvent         = new EvlerioNetworkDeviceInfoEventArgs (
+					 deviceID.GetDeviceID() , 
 					deviceID, 0);
 
 				deviceResetRequestArguments._eventType                    = NetworkEventType.DEVICE_INFO_EVENT;
 				deviceResetRequestArguments._networkDeviceInfoHandler     = deviceResetRequestEventCpy;
 				deviceResetRequestArguments._handlerEvent                 = deviceResetRequestEvent;
-				EvlerioThreadUtilitiesObjectFactory.StartNewNetworkEventHandlerThread ( deviceResetRequestArguments );
+				StartNetworkConfigHandler ( deviceResetRequestArguments );
 				
 				}// if (DeviceResetRequestEvent != null)
 
@@ -814,24 +806,24 @@ namespace Evlerio.Network
 			{
 
 
-			EvlerioDeviceID deviceID									= EvlerioDeviceIDFactory.CreateDeviceID ();
+			EvlerioDeviceID deviceID									= new EvlerioDeviceID ();
 			NetworkDeviceInfoEventHandler deviceFlashingChangedEvent = DeviceFlashingChangedEvent;
 			byte  s64FlashingType                                          = 0;
 
 			//-- Ignore packets sent by this device itself
-			if ( true == EvlerioEthernetDeviceFilterUtilitiesObjectFactory.IsMessageFromDevice ( pMessage, EvlerioSystemSettings._macAddress ) )
+			if ( true == pMessage.CheckSourceMacAddress ( EvlerioSystemSettings._macAddress ) )
 			    {
 
-			    EvlerioLog.WriteLine(EvlerioLog.LogLevelLowAsInt(), "EvlerioConfigMessageTCPServer : Ignoring packet received from self");
+			    EvlerioLogger.Log(EvlerioLogger.LOG_DEBUG, "EvlerioConfigMessageTCPServer : Ignoring packet received from self");
 			    return false;
 
 			    }
 
 			//-- Ignore packets not addressed to this device
-			if ( false == EvlerioEthernetDeviceFilterUtilitiesObjectFactory.IsMessageForDevice ( pMessage, EvlerioSystemSettings._macAddress ) )
+			if ( false == pMessage.CheckDestionationMacAddress ( EvlerioSystemSettings._macAddress ) )
 			    {
 
-			    EvlerioLog.WriteLine(EvlerioLog.LogLevelLowAsInt(), "EvlerioConfigMessageTCPServer : Ignoring packet not addressed to this device");
+			    EvlerioLogger.Log(EvlerioLogger.LOG_DEBUG, "EvlerioConfigMessageTCPServer : Ignoring packet not addressed to this device");
 			    return false;
 
 			    }
@@ -839,19 +831,17 @@ namespace Evlerio.Network
 			if (deviceFlashingChangedEvent != null)
 				{
 
-				EvlerioSchemeUtilitiesObjectFactory.GetFlashingTypeFromFlasingMessage (
-					pMessage, 
-					ref s64FlashingType );
+				pMessage.ReadMessageBuffer ( ref s64FlashingType );
 
-				EvlerioNetworkHandlerThreadArguments deviceFlashingChangedArguments = EvlerioThreadUtilitiesObjectFactory.CreateNetworkHandlerThreadArguments ();
-				EvlerioNetworkDeviceInfoEventArgs deviceFlashingChangedInfoEvent         = EvlerioNetworkEventArgsObjectFactory.CreateNetworkDeviceInfoEventArgs (
-					 EvlerioUserInterfaceObjectFactory.CreateUserInterface(deviceID ) , 
+				EvlerioNetworkHandlerThreadArguments deviceFlashingChangedArguments = new EvlerioNetworkHandlerThreadArguments ();
+				EvlerioNetworkDeviceInfoEventArgs deviceFlashingChangedInfoEvent         = new EvlerioNetworkDeviceInfoEventArgs (
+					 deviceID.GetDeviceID() , 
 					deviceID, s64FlashingType);
 
 				deviceFlashingChangedArguments._eventType                    = NetworkEventType.DEVICE_INFO_EVENT;
 				deviceFlashingChangedArguments._networkDeviceInfoHandler     = deviceFlashingChangedEvent;
 				deviceFlashingChangedArguments._handlerEvent                 = deviceFlashingChangedInfoEvent;
-				EvlerioThreadUtilitiesObjectFactory.StartNewNetworkEventHandlerThread ( deviceFlashingChangedArguments );
+				StartNetworkConfigHandler ( deviceFlashingChangedArguments );
 				
 				}// if (DeviceFlashingChangedEvent != null)
 

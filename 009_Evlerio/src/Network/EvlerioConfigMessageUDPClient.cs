@@ -6,6 +6,7 @@ namespace Evlerio.Network
     using Evlerio.ObjectID;
     using Evlerio.Messaging;
     using Evlerio.Utilities;
+    using TalveTo.Runtime;
 
     /// <summary>
     /// Sends configuration and status messages over UDP broadcast, one worker thread per request;
@@ -22,6 +23,12 @@ namespace Evlerio.Network
         /// stops every running heartbeat loop.
         /// </summary>
         private static Boolean _heartBeatActive = false;
+        /// <summary>
+        /// Destination of every datagram this class sends: the device network's broadcast address
+        /// and the configuration port. Tests may point them at a loopback address and another port.
+        /// </summary>
+        public static String _udpDestinationAddress = BROADCAST_IP_ADDRESS;
+        public static Int32 _udpDestinationPort = UDP_SERVER_PORT;
         
 
 
@@ -31,21 +38,18 @@ namespace Evlerio.Network
         {
             Thread thread = null;
 
-            thread = EvlerioUtil.CreateConfigThread(new ParameterizedThreadStart(SendConfigMessage));
+            thread = new Thread(new ParameterizedThreadStart(SendConfigMessage));
             if (thread != null)
             {
-                EvlerioCPUCommandMessage message = EvlerioMessageUtil.CreateCPUCommandMessage();
+                EvlerioCPUCommandMessage message = new EvlerioCPUCommandMessage();
 
-                // The transport checksum is set after loading, so any later change to the message
-                // header would leave it stale.
-                message.LoadMessage(CPUPayloadCommand.CPU_READ_DEVICE_INFO_REQUEST, deviceID, 0, 0);
-                message.SetCPUMessageTransportChecksum();
+                message.PrepareCPUMessage(CPUPayloadCommand.CPU_READ_DEVICE_INFO_REQUEST, deviceID, 0, 0);
 
-                EvlerioUtil.StartConfigThread(thread, message);
+                thread.Start(message);
             }
             else
             {
-                EvlerioLog.Error(LanguageString._192);
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, StringTable.Get(192));
             }
         }
 
@@ -53,19 +57,18 @@ namespace Evlerio.Network
         {
             Thread thread = null;
 
-            thread = EvlerioUtil.CreateConfigThread(new ParameterizedThreadStart(SendConfigMessage));
+            thread = new Thread(new ParameterizedThreadStart(SendConfigMessage));
             if (thread != null)
             {
-                EvlerioCPUDeviceInfoMessage message = EvlerioMessageUtil.CreateCPUDeviceInfoMessage();
+                EvlerioCPUDeviceInfoMessage message = new EvlerioCPUDeviceInfoMessage();
 
-                message.LoadMessage(CPUPayloadCommand.CPU_READ_DEVICE_INFO_RESPONSE, deviceID, 0, 0);
-                message.SetCPUMessageTransportChecksum();
+                message.PrepareCPUMessage(CPUPayloadCommand.CPU_READ_DEVICE_INFO_RESPONSE, deviceID, 0, 0);
 
-                EvlerioUtil.StartConfigThread(thread, message);
+                thread.Start(message);
             }
             else
             {
-                EvlerioLog.Error(LanguageString._202);
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, StringTable.Get(202));
             }
         }
 
@@ -73,21 +76,21 @@ namespace Evlerio.Network
         {
             Thread thread = null;
 
-            thread = EvlerioUtil.CreateConfigThread(new ParameterizedThreadStart(SendConfigMessage));
+            thread = new Thread(new ParameterizedThreadStart(SendConfigMessage));
             if (thread != null)
             {
-                EvlerioCPUShortDeviceInfoMessage message = EvlerioMessageUtil.CreateCPUShortDeviceInfoMessage();
+                EvlerioCPUShortDeviceInfoMessage message = new EvlerioCPUShortDeviceInfoMessage();
 
                 // Loaded with the local system device, then the target ID and broadcast port type
-                // are set on the message separately; no transport checksum is set here.
-                message.LoadMessage(CPUPayloadCommand.CPU_READ_SHORT_DEVICE_INFO_RESPONSE, EvlerioSystemSettings._systemDevice, 0, 0);
-                message.CPUMessageDeviceID(deviceID);
-                message.CPUMessagePortType(PortType.UDP_BROADCAST);
-                EvlerioUtil.StartConfigThread(thread, message);
+                // are set on the message separately.
+                message.PrepareCPUMessage(CPUPayloadCommand.CPU_READ_SHORT_DEVICE_INFO_RESPONSE, (EvlerioDeviceID)EvlerioSystemSettings._systemDevice, 0, 0);
+                message.LoadMessageHeaderDestinationID(deviceID.GetDeviceMac());
+                message.LoadMessageHeaderPortType(PortType.UDP_BROADCAST);
+                thread.Start(message);
             }
             else
             {
-                EvlerioLog.Error(LanguageString._202);
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, StringTable.Get(202));
             }
         }
         
@@ -96,23 +99,22 @@ namespace Evlerio.Network
         {
             Thread thread = null;
 
-            thread = EvlerioUtil.CreateConfigThread(new ParameterizedThreadStart(SendHeartBeat));
+            thread = new Thread(new ParameterizedThreadStart(SendHeartBeat));
             if (thread != null)
             {
-                EvlerioCPUCommandMessage message = EvlerioMessageUtil.CreateCPUCommandMessage();
+                EvlerioCPUCommandMessage message = new EvlerioCPUCommandMessage();
 
                 // Set before the thread starts so the send loop does not exit at once on its first
                 // check.
                 _heartBeatActive = true;
 
-                message.LoadMessage(CPUPayloadCommand.CPU_READ_STATUS_RESPONSE, deviceID, 0, 0);
-                message.SetCPUMessageTransportChecksum();
+                message.PrepareCPUMessage(CPUPayloadCommand.CPU_READ_STATUS_RESPONSE, deviceID, 0, 0);
 
-                EvlerioUtil.StartConfigThread(thread, message);
+                thread.Start(message);
             }
             else
             {
-                EvlerioLog.Error(LanguageString._214);
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, StringTable.Get(214));
             }
         }
 
@@ -120,20 +122,18 @@ namespace Evlerio.Network
         {
             Thread thread = null;
 
-            thread = EvlerioUtil.CreateConfigThread(new ParameterizedThreadStart(SendConfigMessage));
+            thread = new Thread(new ParameterizedThreadStart(SendConfigMessage));
             if (thread != null)
             {
-                EvlerioCPUCommandMessage message = EvlerioMessageUtil.CreateCPUCommandMessage();
+                EvlerioCPUCommandMessage message = new EvlerioCPUCommandMessage();
 
-                // Unlike the info and heartbeat requests, no transport checksum is set on this
-                // message.
-                message.LoadMessage(CPUPayloadCommand.CPU_WRITE_UDP_TEST_REQUEST, deviceID, 0, 0);
+                message.PrepareCPUMessage(CPUPayloadCommand.CPU_WRITE_UDP_TEST_REQUEST, deviceID, 0, 0);
 
-                EvlerioUtil.StartConfigThread(thread, message);
+                thread.Start(message);
             }
             else
             {
-                EvlerioLog.Error(LanguageString._224);
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, StringTable.Get(224));
             }
         }
 
@@ -141,17 +141,17 @@ namespace Evlerio.Network
         {
             Thread thread = null;
 
-            thread = EvlerioUtil.CreateConfigThread(new ParameterizedThreadStart(SendConfigMessage));
+            thread = new Thread(new ParameterizedThreadStart(SendConfigMessage));
             if (thread != null)
             {
-                EvlerioCPUCommandMessage message = EvlerioMessageUtil.CreateCPUCommandMessage();
-                message.LoadMessage(CPUPayloadCommand.CPU_WRITE_UDP_TEST_RESPONSE, deviceID, 0, 0);
+                EvlerioCPUCommandMessage message = new EvlerioCPUCommandMessage();
+                message.PrepareCPUMessage(CPUPayloadCommand.CPU_WRITE_UDP_TEST_RESPONSE, deviceID, 0, 0);
 
-                EvlerioUtil.StartConfigThread(thread, message);
+                thread.Start(message);
             }
             else
             {
-                EvlerioLog.Error(LanguageString._236);
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, StringTable.Get(236));
             }
         }
         
@@ -159,18 +159,18 @@ namespace Evlerio.Network
         {
             Thread thread = null;
 
-            thread = EvlerioUtil.CreateConfigThread(new ParameterizedThreadStart(SendConfigMessage));
+            thread = new Thread(new ParameterizedThreadStart(SendConfigMessage));
             if (thread != null)
             {
-                EvlerioCPUCommandMessage message = EvlerioMessageUtil.CreateCPUCommandMessage();
+                EvlerioCPUCommandMessage message = new EvlerioCPUCommandMessage();
 
-                message.LoadMessage(CPUPayloadCommand.CPU_WRITE_RESET_DEVICE_REQUEST, deviceID, 0, 0);
+                message.PrepareCPUMessage(CPUPayloadCommand.CPU_WRITE_RESET_DEVICE_REQUEST, deviceID, 0, 0);
 
-                EvlerioUtil.StartConfigThread(thread, message);
+                thread.Start(message);
             }
             else
             {
-                EvlerioLog.Error(LanguageString._246);
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, StringTable.Get(246));
             }
         }
 
@@ -184,8 +184,9 @@ namespace Evlerio.Network
         }
 
         /// <summary>
-        /// Thread entry point: serialises the message into a buffer sized from the message plus a
-        /// two-byte payload checksum, then sends it once. A null message is logged and ignored.
+        /// Thread entry point: serialises the message, checksum included, into a buffer sized from
+        /// the message plus its start and stop flags, then sends it once. A null message is logged
+        /// and ignored.
         /// </summary>
         private void SendConfigMessage(Object obj)
         {
@@ -196,24 +197,23 @@ namespace Evlerio.Network
             Boolean flag = false;
             UdpClient udpClient;
             CPUPayloadCommand command;
-            String ip = LanguageString._9;
+            String ip = _udpDestinationAddress;
 
             if (obj == null)
             {
-                EvlerioLog.Error(LanguageString._258);
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, StringTable.Get(258));
                 return;
             }
 
             // The cast throws for anything that is not a EvlerioCPUMessage, before the try block,
             // so such input ends the thread with an unhandled exception.
-            payloadType = EvlerioUtil.GetMessagePayloadType((EvlerioMessage)obj);
-            command = EvlerioUtil.GetCPUCommand((EvlerioCPUMessage)obj);
-            ip = EvlerioLib.ConvertDeviceIDIntoDottedIP(EvlerioUtil.GetMessageDeviceID((EvlerioCPUMessage)obj));
+            payloadType = ((EvlerioMessage)obj).MessageHeaderPayloadType();
+            command = ((EvlerioCPUMessage)obj).ReadCommandFromMessage();
 
-            udpClient = EvlerioUtil.CreateUDPBroadcastClient();
+            udpClient = new UdpClient() { EnableBroadcast = true };
 
-            //	Need two extra bytes to store the payload checksum.
-            messageSize = EvlerioUtil.GetMessageSize((EvlerioMessage)obj) + 2;
+            //	Two extra bytes for the start and stop flags.
+            messageSize = ((EvlerioMessage)obj).MessageLength() + 2;
 
             // If serialisation writes fewer bytes than this size, the remaining bytes stay zero
             // and are still sent.
@@ -221,15 +221,15 @@ namespace Evlerio.Network
 
             try
             {
-                EvlerioLib.UDPClientConnect(udpClient, ip, UDP_SERVER_PORT);
+                udpClient.Connect(ip, _udpDestinationPort);
 
                 // Payload type and CPU command choose the serialiser; unknown combinations leave
                 // the flag false so nothing is sent.
                 switch (payloadType)	//	Verify the Message Payload Type.
                 {
                     case PayloadType.DSP_PAYLOAD:
-                        flag = EvlerioMessageUtil.CreateDSPWriteMessageByteArray((EvlerioDSPWriteMessage)obj, send);
-                        str = LanguageString._272;
+                        flag = ((EvlerioDSPWriteMessage)obj).WriteMessage(send);
+                        str = StringTable.Get(272);
                         break;
                     case PayloadType.CPU_PAYLOAD:
                         switch (command)
@@ -237,53 +237,51 @@ namespace Evlerio.Network
                             case CPUPayloadCommand.CPU_READ_DEVICE_INFO_REQUEST:
                             case CPUPayloadCommand.CPU_WRITE_UDP_TEST_REQUEST:
                             case CPUPayloadCommand.CPU_WRITE_RESET_DEVICE_REQUEST:
-                                flag = EvlerioMessageUtil.CreateCPUCommandMessageByteArray((EvlerioCPUCommandMessage)obj, send);
-                                str = LanguageString._277;
+                                flag = ((EvlerioCPUCommandMessage)obj).WriteMessage(send);
+                                str = StringTable.Get(277);
                                 break;
                             case CPUPayloadCommand.CPU_READ_DEVICE_INFO_RESPONSE:
-                                flag = EvlerioMessageUtil.CreateCPUDeviceInfoMessageByteArray((EvlerioCPUDeviceInfoMessage)obj, send);
-                                str = LanguageString._295;
+                                flag = ((EvlerioCPUDeviceInfoMessage)obj).WriteMessage(send);
+                                str = StringTable.Get(295);
                                 break;
                             case CPUPayloadCommand.CPU_READ_SHORT_DEVICE_INFO_RESPONSE:
-                                flag = EvlerioMessageUtil.CreateCPUShortDeviceInfoMessageByteArray((EvlerioCPUShortDeviceInfoMessage)obj, send);
-                                str = LanguageString._310;
+                                flag = ((EvlerioCPUShortDeviceInfoMessage)obj).WriteMessage(send);
+                                str = StringTable.Get(310);
                                 break;
                             case CPUPayloadCommand.CPU_WRITE_UDP_TEST_RESPONSE:
-                                flag = EvlerioMessageUtil.CreateCPUCommandMessageByteArray((EvlerioCPUCommandMessage)obj, send);
-                                str = LanguageString._323;
+                                flag = ((EvlerioCPUCommandMessage)obj).WriteMessage(send);
+                                str = StringTable.Get(323);
                                 break;
                             default:    //	Unknown
                                 flag = false;
-                                str = LanguageString._334;
+                                str = StringTable.Get(334);
                                 break;
                         }
 
                         break;
                     default:
                         flag = false;
-                        str = LanguageString._334;
+                        str = StringTable.Get(334);
                         break;
                 }
 
                 if (flag == true)
                 {
-                    // The checksum goes in only after the body is written, because it covers the
-                    // serialised payload.
-                    EvlerioUtil.SetMessagePayloadChecksum(send, str);	//	Set the Payload checksum.
+                    EvlerioLogger.DumpMsg(send, str, 0);
                     udpClient.Send(send, send.Length);
                 }
                 else
                 {
-                    EvlerioLog.Error(LanguageString._342);
+                    EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, StringTable.Get(342));
                 }
 
                 //	Close connection.
-                EvlerioUtil.CloseUDPClient(udpClient);
+                udpClient.Close();
             }
             catch (Exception e)
             {
                 // The client is closed only on the success path; an exception skips the close.
-                EvlerioLog.Error(LanguageString._360 + e);
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, StringTable.Get(360) + e);
             }
         }
 
@@ -301,14 +299,14 @@ namespace Evlerio.Network
 
             if (obj == null)
             {
-                EvlerioLog.Error(LanguageString._431);
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, StringTable.Get(431));
                 return;
             }
 
-            udpClient = EvlerioUtil.CreateUDPBroadcastClient();
+            udpClient = new UdpClient() { EnableBroadcast = true };
 
-            //	Need two extra bytes to store the payload checksum.
-            messageSize = EvlerioUtil.GetMessageSize((EvlerioMessage)obj) + 2;
+            //	Two extra bytes for the start and stop flags.
+            messageSize = ((EvlerioMessage)obj).MessageLength() + 2;
 
             send = new Byte[messageSize];
 
@@ -318,13 +316,11 @@ namespace Evlerio.Network
             {
                 try
                 {
-                    EvlerioLib.UDPClientConnect(udpClient, LanguageString._9, UDP_SERVER_PORT);
+                    udpClient.Connect(_udpDestinationAddress, _udpDestinationPort);
 
-                    if (EvlerioMessageUtil.CreateCPUCommandMessageByteArray((EvlerioCPUCommandMessage)obj, send))
+                    if (((EvlerioCPUCommandMessage)obj).WriteMessage(send))
                     {
-                        // Here the checksum is set once, before the loop; later re-serialisation
-                        // for a flash-state change does not recompute it.
-                        EvlerioUtil.SetMessagePayloadChecksum(send, str);	//	Set the Payload checksum.
+                        EvlerioLogger.DumpMsg(send, str, 0);
                         while (_heartBeatActive)
                         {
                             Thread.Sleep(CONFIG_MESSAGE_DELAY_BETWEEN_TX);	//	Sleep 1 second between each consecutive heart beats
@@ -335,9 +331,9 @@ namespace Evlerio.Network
                                 flag = EvlerioSystemSettings._deviceFlashing;
 
                                 // Flash state is 2 while the device is flashing and 0 otherwise.
-                                EvlerioUtil.SetCPUMessageFlashState((EvlerioCPUCommandMessage)obj, (UInt16)(flag ? 2 : 0));
+                                ((EvlerioCPUCommandMessage)obj).LoadMessageSequence((UInt16)(flag ? 2 : 0));
 
-                                EvlerioMessageUtil.CreateCPUCommandMessageByteArray((EvlerioCPUCommandMessage)obj, send);
+                                ((EvlerioCPUCommandMessage)obj).WriteMessage(send);
                             }
 
                             udpClient.Send(send, send.Length);
@@ -345,15 +341,15 @@ namespace Evlerio.Network
                     }
                     else
                     {
-                        EvlerioLog.Error(LanguageString._443);
+                        EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, StringTable.Get(443));
                     }
 
                     //	Close connection.
-                    EvlerioUtil.CloseUDPClient(udpClient);
+                    udpClient.Close();
                 }
                 catch (Exception e)
                 {
-                    EvlerioLog.Error(LanguageString._454 + e);
+                    EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, StringTable.Get(454) + e);
                 }
             }
         }

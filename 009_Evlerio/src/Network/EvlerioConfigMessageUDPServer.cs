@@ -33,6 +33,12 @@ namespace Evlerio.Network
         /// IsLoopbackMessage treats null.
         /// </summary>
         private Byte[] _pendingMACAddress;
+        /// <summary>
+        /// Address and port the server binds to: every local IPv4 interface on UDP_SERVER_PORT.
+        /// Tests may bind it to a loopback address and another port before StartServer.
+        /// </summary>
+        public static IPAddress _serverAddress = IPAddress.Any;
+        public static Int32 _serverPort = UDP_SERVER_PORT;
         
         /// <summary>
         /// The handler fields are static, so every subscriber receives events from any server
@@ -95,8 +101,8 @@ namespace Evlerio.Network
         }
 
         /// <summary>
-        /// Only resumes a thread that already exists. When there is no thread, it just logs the
-        /// open message.
+        /// Resumes a thread that already exists. When there is no thread, it creates and starts the
+        /// receive thread and logs the open message.
         /// </summary>
         public void StartServer()
         {
@@ -106,7 +112,10 @@ namespace Evlerio.Network
                 return;
             }
 
-            Debug.WriteLine(EvlerioSystemSettings._udpServerOpenMesg);
+            _IfThreadKeepRunning = true;
+            _UDPServerThread = new Thread(new ThreadStart(UDPServerMain));
+            _UDPServerThread.Start();
+            Debug.WriteLine(UDPServerText._udpServerOpenMesg);
         }
 
         /// <summary>
@@ -116,7 +125,7 @@ namespace Evlerio.Network
         /// </summary>
         public void StopServer()
         {
-            Debug.WriteLine(EvlerioSystemSettings._udpServerCloseMesg);
+            Debug.WriteLine(UDPServerText._udpServerCloseMesg);
 
             if (_UDPSocket != null)
             {
@@ -126,17 +135,17 @@ namespace Evlerio.Network
                 UdpClient udpSenderClient = new UdpClient();
                 try
                 {
-                    udpSenderClient.Connect(EvlerioSystemSettings._systemDevice._ipAddress,
-                                                                            UDP_SERVER_PORT);
+                    udpSenderClient.Connect(new IPAddress(EvlerioSystemSettings._localIpAddress),
+                                                                            _serverPort);
                     // The stop text is encoded as ASCII. The loop reads no text from it; it only
                     // has to make Receive return.
-                    byte[] requestBuffer = new ASCIIEncoding().GetBytes(EvlerioSystemSettings._udpServerStopMesg);
+                    byte[] requestBuffer = new ASCIIEncoding().GetBytes(UDPServerText._udpServerStopMesg);
                     int recvSize = udpSenderClient.Send(requestBuffer, requestBuffer.Length);
                     udpSenderClient.Close();
                 }
                 catch (Exception err)
                 {
-                    Debug.WriteLine(EvlerioSystemSettings._udpServerSendErrorMesg + err.ToString());
+                    Debug.WriteLine(UDPServerText._udpServerSendErrorMesg + err.ToString());
                 }
             }
         }
@@ -169,19 +178,19 @@ namespace Evlerio.Network
                 _UDPSocket.Client.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReceiveBuffer, UDP_RECEIVE_BUFFER_SIZE);
                 // Binds to all local IPv4 interfaces, so datagrams arriving on any adapter reach
                 // this socket.
-                _UDPSocket.Client.Bind(new IPEndPoint(IPAddress.Any, UDP_SERVER_PORT));
+                _UDPSocket.Client.Bind(new IPEndPoint(_serverAddress, _serverPort));
             }
             catch (Exception err)
             {
                 // A setup failure is only logged. Execution carries on into the receive loop.
-                Debug.WriteLine(EvlerioSystemSettings._udpServerConfigErrorMesg + err.ToString());
+                Debug.WriteLine(UDPServerText._udpServerConfigErrorMesg + err.ToString());
             }
 
             try
             {
                 // Receive overwrites this endpoint with each sender's address. Its starting value
                 // only gives the ref argument an object to fill.
-                IPEndPoint clientEndPoint = new IPEndPoint(IPAddress.Any, UDP_SERVER_PORT);
+                IPEndPoint clientEndPoint = new IPEndPoint(IPAddress.Any, _serverPort);
                 while (_IfThreadKeepRunning)
                 {
                     // Exceptions are caught per datagram, so one malformed or failing packet does
@@ -195,20 +204,20 @@ namespace Evlerio.Network
                         // actually received. For example, a header declaring 64 bytes in a 40-byte
                         // datagram is skipped. msgSize is unsigned, so "<= 0" only ever matches
                         // zero.
-                        UInt32 msgSize = EvlerioCPUCommandMessageGen.ReadSizeOfCPUCommand(msgBuffer);
+                        UInt32 msgSize = EvlerioMessage.ValidateMessage(msgBuffer);
                         if (msgSize <= 0 || msgSize > (UInt32)recvSize)
                             continue;
 
-                        PayloadType payLoadType = EvlerioCPUCommandMessageGen.ReadPayloadType(msgBuffer);
+                        PayloadType payLoadType = EvlerioMessage.ChecktMessageHeaderPayloadType(msgBuffer);
                         // Only the first msgSize bytes are printed, which leaves out any trailing
                         // bytes beyond the declared message.
-                        EvlerioCPUCommandMessageGen.PrintMessage(msgBuffer, EvlerioSystemSettings._hexaPrinter, (int)msgSize);
+                        EvlerioLogger.DumpMsg(msgBuffer, UDPServerText._hexaPrinter, (int)msgSize);
 
                         switch (payLoadType)
                         {
                             case PayloadType.CPU_PAYLOAD:
-                                CPUPayloadCommand cpuPayLoadCommand = EvlerioCPUCommandMessageGen.ReadCPUPayloadCommand(msgBuffer);
-                                Debug.WriteLine(EvlerioSystemSettings._udpCpuPayloadMesg + cpuPayLoadCommand);
+                                CPUPayloadCommand cpuPayLoadCommand = EvlerioCPUMessage.GetMessageCommand(msgBuffer);
+                                Debug.WriteLine(UDPServerText._udpCpuPayloadMesg + cpuPayLoadCommand);
                                 switch (cpuPayLoadCommand)
                                 {
                                     // Both request kinds share one copy target and handler.
@@ -218,83 +227,83 @@ namespace Evlerio.Network
                                     case CPUPayloadCommand.CPU_WRITE_UDP_TEST_REQUEST:
                                         // When CreateCopy returns false, the datagram is only
                                         // logged and nothing is dispatched.
-                                        if (EvlerioCPUCommandMessageGen.CreateCopy(cpuCommandMessage, msgBuffer))
+                                        if (cpuCommandMessage.ReadMessage(msgBuffer))
                                             ProcessDeviceInfoRequest(cpuCommandMessage);
                                         else
-                                            Debug.WriteLine(EvlerioSystemSettings._udpCpuPayloadMesg + EvlerioSystemSettings._udpErrorMesg519);
+                                            Debug.WriteLine(UDPServerText._udpCpuPayloadMesg + UDPServerText._udpErrorMesg519);
                                         break;
                                     case CPUPayloadCommand.CPU_READ_DEVICE_INFO_RESPONSE:
-                                        if (EvlerioCPUCommandMessageGen.CreateCopy(deviceInfoMessage, msgBuffer))
+                                        if (deviceInfoMessage.ReadMessage(msgBuffer))
                                             ProcessDeviceInfoMessage(deviceInfoMessage);
                                         else
-                                            Debug.WriteLine(EvlerioSystemSettings._udpCpuPayloadMesg + EvlerioSystemSettings._udpErrorMesg547);
+                                            Debug.WriteLine(UDPServerText._udpCpuPayloadMesg + UDPServerText._udpErrorMesg547);
                                         break;
                                     case CPUPayloadCommand.CPU_READ_SHORT_DEVICE_INFO_RESPONSE:
-                                        if (EvlerioCPUCommandMessageGen.CreateCopy(shortDeviceInfoMessage, msgBuffer))
+                                        if (shortDeviceInfoMessage.ReadMessage(msgBuffer))
                                             ProcessShortDeviceInfoMessage(shortDeviceInfoMessage);
                                         else
-                                            Debug.WriteLine(EvlerioSystemSettings._udpCpuPayloadMesg + EvlerioSystemSettings._udpErrorMesg547);
+                                            Debug.WriteLine(UDPServerText._udpCpuPayloadMesg + UDPServerText._udpErrorMesg547);
                                         break;
                                     case CPUPayloadCommand.CPU_READ_SHORT_DEVICE_INFO_REQUEST:
-                                        if (EvlerioCPUCommandMessageGen.CreateCopy(shortInfoRequestMessage, msgBuffer))
+                                        if (shortInfoRequestMessage.ReadMessage(msgBuffer))
                                             ProcessShortDeviceInfoRequest(shortInfoRequestMessage);
                                         else
-                                            Debug.WriteLine(EvlerioSystemSettings._udpCpuPayloadMesg + EvlerioSystemSettings._udpErrorMesg585);
+                                            Debug.WriteLine(UDPServerText._udpCpuPayloadMesg + UDPServerText._udpErrorMesg585);
                                         break;
                                     case CPUPayloadCommand.CPU_READ_STATUS_RESPONSE:
-                                        if (EvlerioCPUCommandMessageGen.CreateCopy(heartBeatMessage, msgBuffer))
+                                        if (heartBeatMessage.ReadMessage(msgBuffer))
                                             ProcessHeartBeatMessage(heartBeatMessage);
                                         else
-                                            Debug.WriteLine(EvlerioSystemSettings._udpCpuPayloadMesg + EvlerioSystemSettings._udpErrorMesg605);
+                                            Debug.WriteLine(UDPServerText._udpCpuPayloadMesg + UDPServerText._udpErrorMesg605);
                                         break;
                                     case CPUPayloadCommand.CPU_READ_LAST_PRESET_NUMBER_RESPONSE:
-                                        if (EvlerioCPUCommandMessageGen.CreateCopy(lastRecallMessage, msgBuffer))
+                                        if (lastRecallMessage.ReadMessage(msgBuffer))
                                             ProcessLastPresetRecallInfoMessage(lastRecallMessage);
                                         else
-                                            Debug.WriteLine(EvlerioSystemSettings._udpCpuPayloadMesg + EvlerioSystemSettings._udpErrorMesg633);
+                                            Debug.WriteLine(UDPServerText._udpCpuPayloadMesg + UDPServerText._udpErrorMesg633);
                                         break;
                                     case CPUPayloadCommand.CPU_READ_NETLIST_RENEWED_RESPONSE:
-                                        if (EvlerioCPUCommandMessageGen.CreateCopy(netlistRenewedMessage, msgBuffer))
+                                        if (netlistRenewedMessage.ReadMessage(msgBuffer))
                                             ProcessNetlistRenewedInfoMessage(netlistRenewedMessage);
                                         else
-                                            Debug.WriteLine(EvlerioSystemSettings._udpCpuPayloadMesg + EvlerioSystemSettings._udpErrorMesg663);
+                                            Debug.WriteLine(UDPServerText._udpCpuPayloadMesg + UDPServerText._udpErrorMesg663);
                                         break;
                                     case CPUPayloadCommand.CPU_WRITE_UDP_TEST_RESPONSE:
-                                        if (EvlerioCPUCommandMessageGen.CreateCopy(udpTestMessage, msgBuffer))
+                                        if (udpTestMessage.ReadMessage(msgBuffer))
                                             ProcessUDPTestResponseMessage(udpTestMessage);
                                         else
-                                            Debug.WriteLine(EvlerioSystemSettings._udpCpuPayloadMesg + EvlerioSystemSettings._udpErrorMesg691);
+                                            Debug.WriteLine(UDPServerText._udpCpuPayloadMesg + UDPServerText._udpErrorMesg691);
                                         break;
                                     default:
-                                        Debug.WriteLine(EvlerioSystemSettings._udpCpuPayloadMesg + EvlerioSystemSettings._udpErrorMesg748 + cpuPayLoadCommand);
+                                        Debug.WriteLine(UDPServerText._udpCpuPayloadMesg + UDPServerText._udpErrorMesg748 + cpuPayLoadCommand);
                                         break;
                                 }
                                 break;
                             // DSP and PC payloads are only logged on this port.
                             case PayloadType.DSP_PAYLOAD:
-                                Debug.WriteLine(EvlerioSystemSettings._udpDspPayloadMesg + EvlerioSystemSettings._udpErrorMesg767);
+                                Debug.WriteLine(UDPServerText._udpDspPayloadMesg + UDPServerText._udpErrorMesg767);
                                 break;
                             case PayloadType.PC_PAYLOAD:
-                                Debug.WriteLine(EvlerioSystemSettings._udpPcPayloadMesg + EvlerioSystemSettings._udpErrorMesg777);
+                                Debug.WriteLine(UDPServerText._udpPcPayloadMesg + UDPServerText._udpErrorMesg777);
                                 break;
                             default:
-                                Debug.WriteLine(EvlerioSystemSettings._udpDefaultPayloadMesg + EvlerioSystemSettings._udpErrorMesg786);
+                                Debug.WriteLine(UDPServerText._udpDefaultPayloadMesg + UDPServerText._udpErrorMesg786);
                                 break;
                         }
                     }
                     catch (Exception err)
                     {
-                        Debug.WriteLine(EvlerioSystemSettings._udpMainPacketErrorMesg + err.ToString());
+                        Debug.WriteLine(UDPServerText._udpMainPacketErrorMesg + err.ToString());
                     }
                 }
                 // The socket is closed on this thread, after the loop exits, so Receive is never
                 // closed while another call is still using it.
-                Debug.WriteLine(EvlerioSystemSettings._udpClosingTmpConnectionMesg);
+                Debug.WriteLine(UDPServerText._udpClosingTmpConnectionMesg);
                 _UDPSocket.Close();
             }
             catch (Exception err)
             {
-                Debug.WriteLine(EvlerioSystemSettings._udpMainPacketErrorMesg + err.ToString());
+                Debug.WriteLine(UDPServerText._udpMainPacketErrorMesg + err.ToString());
             }
         }
 
@@ -312,19 +321,19 @@ namespace Evlerio.Network
             // Order of the filters: drop this host's own broadcasts, then messages from the
             // pending MAC, then anything IsActMessage rejects. Only messages that pass all three
             // touch the device list.
-            if (EvlerioCPUCommandMessageGen.IsLoopbackMessage(messageRecv, EvlerioSystemSettings._macAddress))
+            if (messageRecv.CheckSourceMacAddress(EvlerioSystemSettings._macAddress))
                 return;
 
-            if (EvlerioCPUCommandMessageGen.IsLoopbackMessage(messageRecv, _pendingMACAddress))
+            if (messageRecv.CheckSourceMacAddress(_pendingMACAddress))
                 return;
 
-            if (!EvlerioCPUCommandMessageGen.IsActMessage(messageRecv, EvlerioSystemSettings._macAddress))
+            if (!messageRecv.CheckDestionationMacAddress(EvlerioSystemSettings._macAddress))
                 return;
 
             // UpdateDeviceList fills DeviceID from the message. The event below is built from that
             // filled object.
-            int deviceNumber = EvlerioObjectIDManager.UpdateDeviceList(messageRecv
-                                                                        , DeviceID, null);
+            int deviceNumber = messageRecv.ReadFromMessage(DeviceID
+                                                                        , null);
 
             if (localHandler != null)
             {
@@ -332,8 +341,8 @@ namespace Evlerio.Network
                 // The event gets a copy of the ID as well as the instance itself. The
                 // device-number argument is 0 here; only heartbeats pass a real number.
                 EvlerioNetworkDeviceInfoEventArgs devInfoEvent =
-                                                    EvlerioNetworkDeviceInfoEventArgs.CreateNetworkDeviceEvent
-                                                    (DeviceID.Copy(),
+                                                    new EvlerioNetworkDeviceInfoEventArgs
+                                                    (DeviceID.GetDeviceID(),
                                                         DeviceID, 0);
                 handlerThreadArgs._eventType = NetworkEventType.DEVICE_INFO_EVENT;
                 handlerThreadArgs._networkDeviceInfoHandler = localHandler;
@@ -341,7 +350,7 @@ namespace Evlerio.Network
                 // Subscribers run on the thread pool, so a slow handler cannot hold up the receive
                 // loop. The order in which handlers run is therefore not guaranteed to match the
                 // order datagrams arrived.
-                ThreadPool.QueueUserWorkItem(new WaitCallback(this.InvokeHandlerInThreadPool), (object)handlerThreadArgs);
+                ThreadPool.QueueUserWorkItem(new WaitCallback(this.EvlerioNetworkConfigHandler), (object)handlerThreadArgs);
             }
         }
 
@@ -354,29 +363,29 @@ namespace Evlerio.Network
             EvlerioDeviceID DeviceID = new EvlerioDeviceID();
             NetworkDeviceInfoEventHandler localHandler = _DeviceInfoShortUpdateHandler;
 
-            if (EvlerioCPUCommandMessageGen.IsLoopbackMessage(messageRecv, EvlerioSystemSettings._macAddress))
+            if (messageRecv.CheckSourceMacAddress(EvlerioSystemSettings._macAddress))
                 return;
 
-            if (EvlerioCPUCommandMessageGen.IsLoopbackMessage(messageRecv, _pendingMACAddress))
+            if (messageRecv.CheckSourceMacAddress(_pendingMACAddress))
                 return;
 
-            if (!EvlerioCPUCommandMessageGen.IsActMessage(messageRecv, EvlerioSystemSettings._macAddress))
+            if (!messageRecv.CheckDestionationMacAddress(EvlerioSystemSettings._macAddress))
                 return;
 
-            int deviceNumber = EvlerioObjectIDManager.UpdateDeviceList(messageRecv
-                                                                        , DeviceID, null);
+            int deviceNumber = messageRecv.ReadFromMessage(DeviceID
+                                                                        , null);
 
             if (localHandler != null)
             {
                 EvlerioNetworkHandlerThreadArguments handlerThreadArgs = new EvlerioNetworkHandlerThreadArguments();
                 EvlerioNetworkDeviceInfoEventArgs devInfoEvent =
-                                                    EvlerioNetworkDeviceInfoEventArgs.CreateNetworkDeviceEvent
-                                                    (DeviceID.Copy(),
+                                                    new EvlerioNetworkDeviceInfoEventArgs
+                                                    (DeviceID.GetDeviceID(),
                                                         DeviceID, 0);
                 handlerThreadArgs._eventType = NetworkEventType.DEVICE_INFO_EVENT;
                 handlerThreadArgs._networkDeviceInfoHandler = localHandler;
                 handlerThreadArgs._handlerEvent = devInfoEvent;
-                ThreadPool.QueueUserWorkItem(new WaitCallback(this.InvokeHandlerInThreadPool), (object)handlerThreadArgs);
+                ThreadPool.QueueUserWorkItem(new WaitCallback(this.EvlerioNetworkConfigHandler), (object)handlerThreadArgs);
             }
         }
 
@@ -390,16 +399,16 @@ namespace Evlerio.Network
             EvlerioDeviceID DeviceID;
             EvlerioConfigMessageUDPClient udpClient = new EvlerioConfigMessageUDPClient();
 
-            if (EvlerioCPUCommandMessageGen.IsLoopbackMessage(messageRecv, EvlerioSystemSettings._macAddress))
+            if (messageRecv.CheckSourceMacAddress(EvlerioSystemSettings._macAddress))
                 return;
 
-            if (EvlerioCPUCommandMessageGen.IsLoopbackMessage(messageRecv, _pendingMACAddress))
+            if (messageRecv.CheckSourceMacAddress(_pendingMACAddress))
                 return;
 
-            if (!EvlerioCPUCommandMessageGen.IsActMessage(messageRecv, EvlerioSystemSettings._macAddress))
+            if (!messageRecv.CheckDestionationMacAddress(EvlerioSystemSettings._macAddress))
                 return;
 
-            CPUPayloadCommand cpuPayLoadCommand = EvlerioCPUCommandMessageGen.ReadCPUPayloadCommand(messageRecv);
+            CPUPayloadCommand cpuPayLoadCommand = messageRecv.ReadCommandFromMessage();
             if (cpuPayLoadCommand == CPUPayloadCommand.CPU_READ_DEVICE_INFO_REQUEST)
             {
                 // reply with our device info
@@ -408,16 +417,16 @@ namespace Evlerio.Network
                 // If no system device is assigned, the request gets no reply.
                 if (AssignedDevice != null)
                 {
-                    EvlerioSend.SendDeviceInfoMessage(udpClient, AssignedDevice);
+                    udpClient.StartCPUDeviceInfoResponseClient(AssignedDevice);
                 }
             }
             else if (cpuPayLoadCommand == CPUPayloadCommand.CPU_WRITE_UDP_TEST_REQUEST)
             {
                 DeviceID = new EvlerioDeviceID();
-                int deviceNumber = EvlerioObjectIDManager.UpdateDeviceList(messageRecv
-                                                                            , DeviceID, null);
+                int deviceNumber = messageRecv.ReadFromMessage(DeviceID
+                                                                            , null);
 
-                EvlerioSend.SendUDPTestResponse(udpClient, DeviceID);
+                udpClient.StartCPUDeviceUDPTestResponseWrite(DeviceID);
             }
         }
 
@@ -430,31 +439,31 @@ namespace Evlerio.Network
             EvlerioDeviceID DeviceID = new EvlerioDeviceID();
             NetworkDeviceInfoEventHandler localHandler = _DeviceHeartBeatInfoHandler;
 
-            if (EvlerioCPUCommandMessageGen.IsLoopbackMessage(messageRecv, EvlerioSystemSettings._macAddress))
+            if (messageRecv.CheckSourceMacAddress(EvlerioSystemSettings._macAddress))
                 return;
 
-            if (EvlerioCPUCommandMessageGen.IsLoopbackMessage(messageRecv, _pendingMACAddress))
+            if (messageRecv.CheckSourceMacAddress(_pendingMACAddress))
                 return;
 
-            if (!EvlerioCPUCommandMessageGen.IsActMessage(messageRecv, EvlerioSystemSettings._macAddress))
+            if (!messageRecv.CheckDestionationMacAddress(EvlerioSystemSettings._macAddress))
                 return;
 
-            int deviceNumber = EvlerioObjectIDManager.UpdateDeviceList(messageRecv
-                                                                        , DeviceID, null);
+            int deviceNumber = messageRecv.ReadFromMessage(DeviceID
+                                                                        , null);
 
-            ushort devNumber = EvlerioCPUCommandMessageGen.GetDeviceNumber(messageRecv);
+            ushort devNumber = messageRecv.ReadPayloadNumberFromMessage();
 
             if (localHandler != null)
             {
                 EvlerioNetworkHandlerThreadArguments handlerThreadArgs = new EvlerioNetworkHandlerThreadArguments();
                 EvlerioNetworkDeviceInfoEventArgs devInfoEvent =
-                                                    EvlerioNetworkDeviceInfoEventArgs.CreateNetworkDeviceEvent
-                                                    (DeviceID.Copy(),
+                                                    new EvlerioNetworkDeviceInfoEventArgs
+                                                    (DeviceID.GetDeviceID(),
                                                         DeviceID, devNumber);
                 handlerThreadArgs._eventType = NetworkEventType.DEVICE_INFO_EVENT;
                 handlerThreadArgs._networkDeviceInfoHandler = localHandler;
                 handlerThreadArgs._handlerEvent = devInfoEvent;
-                ThreadPool.QueueUserWorkItem(new WaitCallback(this.InvokeHandlerInThreadPool), (object)handlerThreadArgs);
+                ThreadPool.QueueUserWorkItem(new WaitCallback(this.EvlerioNetworkConfigHandler), (object)handlerThreadArgs);
             }
         }
 
@@ -468,33 +477,33 @@ namespace Evlerio.Network
             EvlerioDeviceID DeviceID = new EvlerioDeviceID();
             NetworkDeviceInfoEventHandler localHandler = _DeviceLastPresetRecallInfoHandler;
 
-            if (EvlerioCPUCommandMessageGen.IsLoopbackMessage(messageRecv, EvlerioSystemSettings._macAddress))
+            if (messageRecv.CheckSourceMacAddress(EvlerioSystemSettings._macAddress))
                 return;
 
-            if (EvlerioCPUCommandMessageGen.IsLoopbackMessage(messageRecv, _pendingMACAddress))
+            if (messageRecv.CheckSourceMacAddress(_pendingMACAddress))
                 return;
 
-            if (!EvlerioCPUCommandMessageGen.IsActMessage(messageRecv, EvlerioSystemSettings._macAddress))
+            if (!messageRecv.CheckDestionationMacAddress(EvlerioSystemSettings._macAddress))
                 return;
 
-            int deviceNumber = EvlerioObjectIDManager.UpdateDeviceList(messageRecv
-                                                                        , DeviceID, null);
+            int deviceNumber = messageRecv.ReadFromMessage(DeviceID
+                                                                        , null);
 
-            iPresetNumber = EvlerioCPUCommandMessageGen.GetNumber1(messageRecv);
+            iPresetNumber = messageRecv.ReadPresetNumberFromMessage();
             // The preset state is updated before the event is queued, so handlers that query the
             // manager see the new preset number.
-            EvlerioObjectIDManager.UpdatePresetState(DeviceID, iPresetNumber); 
+            DeviceID.SetDeviceLastRecalledPreset(iPresetNumber); 
             if (localHandler != null)
             {
                 EvlerioNetworkHandlerThreadArguments handlerThreadArgs = new EvlerioNetworkHandlerThreadArguments();
                 EvlerioNetworkDeviceInfoEventArgs devInfoEvent =
-                                                    EvlerioNetworkDeviceInfoEventArgs.CreateNetworkDeviceEvent
-                                                    (DeviceID.Copy(),
+                                                    new EvlerioNetworkDeviceInfoEventArgs
+                                                    (DeviceID.GetDeviceID(),
                                                         DeviceID, 0);
                 handlerThreadArgs._eventType = NetworkEventType.DEVICE_INFO_EVENT;
                 handlerThreadArgs._networkDeviceInfoHandler = localHandler;
                 handlerThreadArgs._handlerEvent = devInfoEvent;
-                ThreadPool.QueueUserWorkItem(new WaitCallback(this.InvokeHandlerInThreadPool), (object)handlerThreadArgs);
+                ThreadPool.QueueUserWorkItem(new WaitCallback(this.EvlerioNetworkConfigHandler), (object)handlerThreadArgs);
             }
         }
 
@@ -507,29 +516,29 @@ namespace Evlerio.Network
             EvlerioDeviceID DeviceID = new EvlerioDeviceID();
             NetworkDeviceInfoEventHandler localHandler = _DeviceNetlistRenewedHandler;
 
-            if (EvlerioCPUCommandMessageGen.IsLoopbackMessage(messageRecv, EvlerioSystemSettings._macAddress))
+            if (messageRecv.CheckSourceMacAddress(EvlerioSystemSettings._macAddress))
                 return;
 
-            if (EvlerioCPUCommandMessageGen.IsLoopbackMessage(messageRecv, _pendingMACAddress))
+            if (messageRecv.CheckSourceMacAddress(_pendingMACAddress))
                 return;
 
-            if (!EvlerioCPUCommandMessageGen.IsActMessage(messageRecv, EvlerioSystemSettings._macAddress))
+            if (!messageRecv.CheckDestionationMacAddress(EvlerioSystemSettings._macAddress))
                 return;
 
-            int deviceNumber = EvlerioObjectIDManager.UpdateDeviceList(messageRecv
-                                                                        , DeviceID, null);
+            int deviceNumber = messageRecv.ReadFromMessage(DeviceID
+                                                                        , null);
 
             if (localHandler != null)
             {
                 EvlerioNetworkHandlerThreadArguments handlerThreadArgs = new EvlerioNetworkHandlerThreadArguments();
                 EvlerioNetworkDeviceInfoEventArgs devInfoEvent =
-                                                    EvlerioNetworkDeviceInfoEventArgs.CreateNetworkDeviceEvent
-                                                    (DeviceID.Copy(),
+                                                    new EvlerioNetworkDeviceInfoEventArgs
+                                                    (DeviceID.GetDeviceID(),
                                                         DeviceID, 0);
                 handlerThreadArgs._eventType = NetworkEventType.DEVICE_INFO_EVENT;
                 handlerThreadArgs._networkDeviceInfoHandler = localHandler;
                 handlerThreadArgs._handlerEvent = devInfoEvent;
-                ThreadPool.QueueUserWorkItem(new WaitCallback(this.InvokeHandlerInThreadPool), (object)handlerThreadArgs);
+                ThreadPool.QueueUserWorkItem(new WaitCallback(this.EvlerioNetworkConfigHandler), (object)handlerThreadArgs);
             }
         }
 
@@ -543,21 +552,21 @@ namespace Evlerio.Network
             EvlerioDeviceID DeviceID = new EvlerioDeviceID();
             NetworkDeviceInfoEventHandler localHandler = _DeviceUDPTestOkayHandler;
 
-            if (EvlerioCPUCommandMessageGen.IsLoopbackMessage(messageRecv, EvlerioSystemSettings._macAddress))
+            if (messageRecv.CheckSourceMacAddress(EvlerioSystemSettings._macAddress))
                 return;
 
-            if (EvlerioCPUCommandMessageGen.IsLoopbackMessage(messageRecv, _pendingMACAddress))
+            if (messageRecv.CheckSourceMacAddress(_pendingMACAddress))
                 return;
 
-            if (!EvlerioCPUCommandMessageGen.IsActMessage(messageRecv, EvlerioSystemSettings._macAddress))
+            if (!messageRecv.CheckDestionationMacAddress(EvlerioSystemSettings._macAddress))
                 return;
 
-            int deviceNumber = EvlerioObjectIDManager.UpdateDeviceList(messageRecv
-                                                                        , DeviceID, null);
+            int deviceNumber = messageRecv.ReadFromMessage(DeviceID
+                                                                        , null);
 
             if (localHandler != null)
             {
-                EvlerioNetworkDeviceInfoEventArgs devInfoEvent = EvlerioNetworkDeviceInfoEventArgs.CreateNetworkDeviceEvent(DeviceID.Copy(), DeviceID, 0);
+                EvlerioNetworkDeviceInfoEventArgs devInfoEvent = new EvlerioNetworkDeviceInfoEventArgs(DeviceID.GetDeviceID(), DeviceID, 0);
                 localHandler(this, devInfoEvent);
             }
         }
@@ -570,27 +579,26 @@ namespace Evlerio.Network
         {
             EvlerioConfigMessageUDPClient udpClient = new EvlerioConfigMessageUDPClient();
 
-            if (EvlerioCPUCommandMessageGen.IsLoopbackMessage(messageRecv, EvlerioSystemSettings._macAddress))
+            if (messageRecv.CheckSourceMacAddress(EvlerioSystemSettings._macAddress))
                 return;
 
-            if (EvlerioCPUCommandMessageGen.IsLoopbackMessage(messageRecv, _pendingMACAddress))
+            if (messageRecv.CheckSourceMacAddress(_pendingMACAddress))
                 return;
 
-            if (!EvlerioCPUCommandMessageGen.IsActMessage(messageRecv, EvlerioSystemSettings._macAddress))
+            if (!messageRecv.CheckDestionationMacAddress(EvlerioSystemSettings._macAddress))
                 return;
 
-            CPUPayloadCommand cpuPayLoadCommand = EvlerioCPUCommandMessageGen.ReadCPUPayloadCommand(messageRecv);
+            CPUPayloadCommand cpuPayLoadCommand = messageRecv.ReadCommandFromMessage();
             // The command is checked again here, so a call with any other command sends nothing.
             if (cpuPayLoadCommand != CPUPayloadCommand.CPU_READ_SHORT_DEVICE_INFO_REQUEST)
                 return;
 
             EvlerioDeviceID DeviceID = new EvlerioDeviceID();
 
-            int deviceNumber = EvlerioObjectIDManager.UpdateDeviceList(messageRecv
-                                                                        , DeviceID, null);
+            int deviceNumber = messageRecv.ReadFromMessage(DeviceID
+                                                                        , null);
 
-            EvlerioSend.SendShortDeviceInfoMessage(udpClient
-                                                        , DeviceID);
+            udpClient.StartCPUShortDeviceInfoResponseClient(DeviceID);
 
         }
     }

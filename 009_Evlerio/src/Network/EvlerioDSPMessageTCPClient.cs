@@ -38,14 +38,14 @@ namespace Evlerio.Network
 
             message = new EvlerioDSPWriteMessage();
 
-            message.SetDestinationAddress(EvlerioSystemSettings._macAddress);
+            message.LoadMessageHeaderSourceID(EvlerioSystemSettings._macAddress);
             message.LoadMessage(deviceID, paramID, value);
 
             // Message size plus the 2-byte suffix; a 10-byte message gives a 12-byte buffer.
             lengthOfData = (Int32)(message.CalculateMessageSize()) + 2; /* 2 bytes for suffix */
 
             buffer = new Byte[lengthOfData];
-            if (message.WriteByteArray(buffer) == true)
+            if (message.WriteMessage(buffer) == true)
             {
                 Char[] arrayData = null;
 
@@ -71,14 +71,14 @@ namespace Evlerio.Network
 
             message = new EvlerioDSPReadMessage();
 
-            message.SetDestinationAddress(EvlerioSystemSettings._macAddress);
+            message.LoadMessageHeaderSourceID(EvlerioSystemSettings._macAddress);
             // A read carries the value 0; only the device and parameter matter.
             message.LoadMessage(deviceID, paramID, 0);
 
             lengthOfData = (Int32)(message.CalculateMessageSize()) + 2; /* 2 bytes for suffix */
 
             buffer = new Byte[lengthOfData];
-            if (message.WriteByteArray(buffer) == true)
+            if (message.WriteMessage(buffer) == true)
             {
                 Char[] arrayData = null;
 
@@ -104,7 +104,7 @@ namespace Evlerio.Network
             {
                 message = new EvlerioDSPWriteMessage();
 
-                message.SetDestinationAddress(EvlerioSystemSettings._macAddress);
+                message.LoadMessageHeaderSourceID(EvlerioSystemSettings._macAddress);
                 message.LoadMessage(deviceID, paramID, value);
 
                 lock (_serverModeLockObject)
@@ -119,7 +119,7 @@ namespace Evlerio.Network
             }
             else
             {
-                EvlerioLog.AddNetworkLogMessage((int)(EvlerioNetworkLogLevel.LOG_LEVEL_ERROR), "Failed to create a thread context to handle this operation");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "Failed to create a thread context to handle this operation");
             }
         }
 
@@ -127,7 +127,7 @@ namespace Evlerio.Network
         {
             EvlerioDSPWriteMessage message = new EvlerioDSPWriteMessage();
 
-            message.SetDestinationAddress(EvlerioSystemSettings._macAddress);
+            message.LoadMessageHeaderSourceID(EvlerioSystemSettings._macAddress);
             message.LoadMessage(deviceID, paramID, value);
             /* now call the client handler */
             AsynchronousDSPWriteClient(message);
@@ -145,7 +145,7 @@ namespace Evlerio.Network
             {
                 message = new EvlerioDSPReadMessage();
 
-                message.SetDestinationAddress(EvlerioSystemSettings._macAddress);
+                message.LoadMessageHeaderSourceID(EvlerioSystemSettings._macAddress);
                 message.LoadMessage(deviceID, paramID, 0);
 
                 lock (_serverModeLockObject)
@@ -157,7 +157,7 @@ namespace Evlerio.Network
             }
             else
             {
-                EvlerioLog.AddNetworkLogMessage((int)(EvlerioNetworkLogLevel.LOG_LEVEL_ERROR), "Failed to create a thread context to handle this operation");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "Failed to create a thread context to handle this operation");
             }
         }
 
@@ -165,7 +165,7 @@ namespace Evlerio.Network
         {
             EvlerioDSPReadMessage message = new EvlerioDSPReadMessage();
 
-            message.SetDestinationAddress(EvlerioSystemSettings._macAddress);
+            message.LoadMessageHeaderSourceID(EvlerioSystemSettings._macAddress);
             message.LoadMessage(deviceID, paramID, 0);
 
             AsynchronousDSPReadClient(message);
@@ -188,13 +188,13 @@ namespace Evlerio.Network
 
             if (state == null)
             {
-                EvlerioLog.AddNetworkLogMessage((int)(EvlerioNetworkLogLevel.LOG_LEVEL_ERROR), "Failed to pass context parameter into a local thread context");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "Failed to pass context parameter into a local thread context");
 
                 return;
             }
 
             message = (EvlerioDSPWriteMessage)state;
-            evlerioDeviceAddress = EvlerioNetworkManager.InterpretXUIDFunction(message.GetDestinationAddress());
+            evlerioDeviceAddress = EvlerioUtility.IpAddressToString(message.GetDestinationIP());
             
             bytesToWrite = message.CalculateMessageSize() + 2;
 
@@ -204,24 +204,24 @@ namespace Evlerio.Network
             {
                 try
                 {
-                    connection = EvlerioSystemSettings.AcquireTCPConnection(evlerioDeviceAddress, TCP_SERVER_PORT);
+                    connection = EvlerioNetworkTCPConnectionPool.GetConnection(evlerioDeviceAddress, _deviceTCPPort);
                     if (connection != null)
                     {
                         /* lets attempt to write the appropriate data to the buffer */
-                        if (!message.WriteByteArray(writeBuffer))
+                        if (!message.WriteMessage(writeBuffer))
                         {
-                            EvlerioLog.AddNetworkLogMessage((int)(EvlerioNetworkLogLevel.LOG_LEVEL_ERROR), "Network Message failed to serialize it contents into an array");
+                            EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "Network Message failed to serialize it contents into an array");
                         }
                         else
                         {
-                            connection.Write(writeBuffer, writeBuffer.Length);
-                            EvlerioConversion.View_Data(writeBuffer, "DSP Write Request", -1);
+                            connection.SendMessage(writeBuffer, writeBuffer.Length);
+                            EvlerioLogger.DumpMsg(writeBuffer, "DSP Write Request", 0);
                         }
 
                         // The reply is read but thrown away; this waits for the device to answer.
-                        connection.ReadAll(buffer, buffer.Length);
+                        connection.ReadMessage(buffer, buffer.Length);
 
-                        EvlerioSystemSettings.RelinquishTCPConnection(evlerioDeviceAddress, TCP_SERVER_PORT, false);
+                        EvlerioNetworkTCPConnectionPool.ReleaseConnection(evlerioDeviceAddress, _deviceTCPPort, false);
                     }
 
                     // Any pass with no exception ends the loop, even if no connection was
@@ -231,7 +231,7 @@ namespace Evlerio.Network
                 }
                 catch (Exception e)
                 {
-                    EvlerioLog.AddNetworkLogMessage((int)(EvlerioNetworkLogLevel.LOG_LEVEL_ERROR), "Exception thrown when trying to setup operation - " + e);
+                    EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "Exception thrown when trying to setup operation - " + e);
                     counter--;
                 }
 
@@ -272,7 +272,7 @@ namespace Evlerio.Network
 
             if (state == null)
             {
-                EvlerioLog.AddNetworkLogMessage((int)(EvlerioNetworkLogLevel.LOG_LEVEL_ERROR), "Failed to pass context parameter into a local thread context");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "Failed to pass context parameter into a local thread context");
 
                 return;
             }
@@ -281,11 +281,11 @@ namespace Evlerio.Network
             System.Threading.Thread.Sleep(HIBERNATION_WAIT_MS);
 
             message = (EvlerioDSPReadMessage)state;
-            evlerioDeviceAddress = EvlerioNetworkManager.InterpretXUIDFunction(message.GetDestinationAddress());
+            evlerioDeviceAddress = EvlerioUtility.IpAddressToString(message.GetDestinationIP());
 
             inputMessage = new EvlerioDSPWriteMessage();
             // Replies are decoded as DSP write messages.
-            dataLength = inputMessage.CalculateByteArraySize();
+            dataLength = inputMessage.CalculateMessageSize();
 
             bytesToWrite = message.CalculateMessageSize() + 2;
             Byte[] writeBuffer = new Byte[bytesToWrite];
@@ -294,35 +294,35 @@ namespace Evlerio.Network
             {
                 try
                 {
-                    connection = EvlerioSystemSettings.AcquireTCPConnection(evlerioDeviceAddress, TCP_SERVER_PORT);
+                    connection = EvlerioNetworkTCPConnectionPool.GetConnection(evlerioDeviceAddress, _deviceTCPPort);
 
                     if (connection != null)
                     {
                         /* lets attempt to write the appropriate data to the buffer */
-                        if (!message.WriteByteArray(writeBuffer))
+                        if (!message.WriteMessage(writeBuffer))
                         {
-                            EvlerioLog.AddNetworkLogMessage((int)(EvlerioNetworkLogLevel.LOG_LEVEL_ERROR), "Network Message failed to serialize it contents into an array");
+                            EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "Network Message failed to serialize it contents into an array");
                         }
                         else
                         {
-                            connection.Write(writeBuffer, writeBuffer.Length);
-                            EvlerioConversion.View_Data(writeBuffer, "DSP Read Request", -1);
+                            connection.SendMessage(writeBuffer, writeBuffer.Length);
+                            EvlerioLogger.DumpMsg(writeBuffer, "DSP Read Request", 0);
                         }
 
-                        bytesRead = connection.ReadAll(buffer, buffer.Length);
+                        bytesRead = connection.ReadMessage(buffer, buffer.Length);
 
-                        EvlerioSystemSettings.RelinquishTCPConnection(evlerioDeviceAddress, TCP_SERVER_PORT, false);
+                        EvlerioNetworkTCPConnectionPool.ReleaseConnection(evlerioDeviceAddress, _deviceTCPPort, false);
                     }
 
                     // bytesRead is not reset between tries, so a retry with no connection sees the
                     // previous count.
                     if (bytesRead > 0)
                     {
-                        EvlerioConversion.View_Data(buffer, "DSP Read Response", bytesRead);
+                        EvlerioLogger.DumpMsg(buffer, "DSP Read Response", bytesRead);
                         /* lets attempt to write the appropriate data to the buffer */
-                        if (!inputMessage.ReadByteArray(buffer))
+                        if (!inputMessage.ReadMessage(buffer))
                         {
-                            EvlerioLog.AddNetworkLogMessage((int)(EvlerioNetworkLogLevel.LOG_LEVEL_ERROR), "Network Message failed to serialize it contents into an array");
+                            EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "Network Message failed to serialize it contents into an array");
                             // Bad replies and empty replies each use up a try, the same as an
                             // exception.
                             counter--;
@@ -336,7 +336,7 @@ namespace Evlerio.Network
                             {
                                 // The event carries the device and parameter from the reply, not
                                 // the ones in the request.
-                                args = new EvlerioNetworkDSPEventArgs(value, deviceOut.Write(), parameterOut.Write());
+                                args = new EvlerioNetworkDSPEventArgs(value, deviceOut.GetDeviceID(), parameterOut.GenerateDSPObjectKey());
                                 publisher(this, args);
                             }
 
@@ -346,13 +346,13 @@ namespace Evlerio.Network
                     }
                     else
                     {
-                        EvlerioLog.AddNetworkLogMessage((int)(EvlerioNetworkLogLevel.LOG_LEVEL_ERROR), "Failed to receive a response from the device");
+                        EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "Failed to receive a response from the device");
                         counter--;
                     }
                 }
                 catch (Exception e)
                 {
-                    EvlerioLog.AddNetworkLogMessage((int)(EvlerioNetworkLogLevel.LOG_LEVEL_ERROR), "Exception thrown when trying to setup operation - " + e);
+                    EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "Exception thrown when trying to setup operation - " + e);
                     counter--;
                 }
 

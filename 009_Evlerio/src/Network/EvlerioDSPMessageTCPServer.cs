@@ -21,7 +21,7 @@ namespace Evlerio.Network
 
 		public EvlerioDSPMessageTCPServer()													// constructor
 		{
-			EvlerioNetworkLibrary.LogDebugInfo ((uint)3, "EvlerioDSPMessageTCPServer() - Integrator Network DSP Receiver constructed !!");
+			EvlerioLogger.Log (3, "EvlerioDSPMessageTCPServer() - Integrator Network DSP Receiver constructed !!");
 			_TalveToListenerThread	= new Thread (NetworkThreadCode);						// let thread invoke the following method
 		}
 
@@ -41,7 +41,7 @@ namespace Evlerio.Network
 			}
 			else
 			{
-				EvlerioNetworkLibrary.LogDebugInfo ((uint)2, "EvlerioDSPMessageTCPServer() - Network X-DSP Receiver Thread was not properly instanced !");
+				EvlerioLogger.Log (2, "EvlerioDSPMessageTCPServer() - Network X-DSP Receiver Thread was not properly instanced !");
 			}
 		}
 		/// <summary>
@@ -78,7 +78,7 @@ namespace Evlerio.Network
 			{
 				while (true)																// forever loop
 				{
-					ipAddr = EvlerioMac._formatStringToIP (EvlerioSystemSettings._localIpAddress);					// save server ip address
+					ipAddr = EvlerioUtility.IpAddressToString (EvlerioSystemSettings._localIpAddress);					// save server ip address
 					IPAddress addr = IPAddress.Parse (ipAddr);								// get IP addr class
 					// A new listener is created and started for every client connection.
 					_tcpListener = new TcpListener (addr, TCP_SERVER_PORT);				// unlimited time to block
@@ -96,17 +96,17 @@ namespace Evlerio.Network
 							packetLength = xNwStream.Read (packetData, 0, packetData.Length);	// replace udp
 							if (packetLength > 0)												// have data
 							{
-								NetworkUtilities._suffitalveToLog (packetData, "EvlerioDSPMessageTCPServer()", packetLength);
-								if (!xDspMessage._loadMessageBuffer (packetData))				// failed to load
+								EvlerioLogger.DumpMsg (packetData, "EvlerioDSPMessageTCPServer()", packetLength);
+								if (!xDspMessage.ReadMessage (packetData))				// failed to load
 								{
-									EvlerioNetworkLibrary.LogDebugInfo ((uint)2, "EvlerioDSPMessageTCPServer() - fail to load");
+									EvlerioLogger.Log (2, "EvlerioDSPMessageTCPServer() - fail to load");
 								}
 								else
 								{
-									int updateValue = xDspMessage._readFromMessage (xDev, xParam);	// read back individual value
+									int updateValue = xDspMessage.ReadFromMessage (xDev, xParam);	// read back individual value
 									if (networkDSPEvent != null)									// if event is created
 									{
-										EvlerioNetworkDSPEventArgs eventInfo = new EvlerioNetworkDSPEventArgs (updateValue, xDev.Clone (), xParam.Clone ());	// create new event argument
+										EvlerioNetworkDSPEventArgs eventInfo = new EvlerioNetworkDSPEventArgs (updateValue, xDev.GetDeviceID (), xParam.GenerateDSPObjectKey ());	// create new event argument
 										networkDSPEvent (this, eventInfo);							// notify callers
 									}
 								}
@@ -120,7 +120,7 @@ namespace Evlerio.Network
 						}
 						catch (Exception ex1)
 						{
-							EvlerioNetworkLibrary.LogDebugInfo ((uint)2, "EvlerioDSPMessageTCPServer() - Network X-DSP Receiver Thread caught: " + ex1);
+							EvlerioLogger.Log (2, "EvlerioDSPMessageTCPServer() - Network X-DSP Receiver Thread caught: " + ex1);
 						}
 					}
 					xNwStream.Close();														// free stream
@@ -129,7 +129,7 @@ namespace Evlerio.Network
 			}
 			catch (Exception ex)
 			{
-				EvlerioNetworkLibrary.LogDebugInfo ((uint)2, "EvlerioDSPMessageTCPServer() - Network X-DSP Receiver Thread caught: " + ex);
+				EvlerioLogger.Log (2, "EvlerioDSPMessageTCPServer() - Network X-DSP Receiver Thread caught: " + ex);
 			}
 		}
 	}

@@ -33,17 +33,14 @@ namespace Evlerio.Network
             {
                 message = new EvlerioDSPWriteMessage();
 
-                message.SetDestinationAddress(EvlerioSystemSettings._macAddress);
+                message.LoadMessageHeaderSourceID(EvlerioSystemSettings._macAddress);
                 message.LoadMessage(deviceID, paramID, value);
-                // The sequence number is set after loading, so it goes out with the finished
-                // message.
-                UpdateSequenceNumber(message);
 
                 thread.Start(message);
             }
             else
             {
-                EvlerioLog.AddNetworkLogMessage((int)(EvlerioNetworkLogLevel.LOG_LEVEL_ERROR), "Failed to create a thread context to handle this operation");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "Failed to create a thread context to handle this operation");
             }
         }
 
@@ -55,9 +52,8 @@ namespace Evlerio.Network
         {
             EvlerioDSPWriteMessage message = new EvlerioDSPWriteMessage();
 
-            message.SetDestinationAddress(EvlerioSystemSettings._macAddress);
+            message.LoadMessageHeaderSourceID(EvlerioSystemSettings._macAddress);
             message.LoadMessage(deviceID, paramID, value);
-            UpdateSequenceNumber(message);
 
             /* now call the client handler */
             AsynchronousDSPWriteClient(message);
@@ -74,13 +70,13 @@ namespace Evlerio.Network
             /* do some context checking */
             if (state == null)
             {
-                EvlerioLog.AddNetworkLogMessage((int)(EvlerioNetworkLogLevel.LOG_LEVEL_ERROR), "Failed to pass context parameter into a local thread context");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "Failed to pass context parameter into a local thread context");
 
                 return;
             }
 
             /* get this machines network settings */
-            UdpClient client = EvlerioSystemSettings.CreateUDPClient();
+            UdpClient client = new UdpClient() { EnableBroadcast = true };
             message = (EvlerioDSPWriteMessage)state;
 
             // Two bytes more than the message size, for the suffix; the TCP client sizes its
@@ -91,25 +87,25 @@ namespace Evlerio.Network
             {
                 // The socket is tied to the broadcast group and data port, so Send needs no
                 // endpoint.
-                client.Connect(IP_BROADCAST_GROUP, UDP_DATA_SERVER_PORT);
+                client.Connect(BROADCAST_IP_ADDRESS, UDP_DATA_SERVER_PORT);
                 /* lets attempt to write the appropriate data to the buffer */
-                if (!message.WriteByteArray(buffer))
+                if (!message.WriteMessage(buffer))
                 {
-                    EvlerioLog.AddNetworkLogMessage((int)(EvlerioNetworkLogLevel.LOG_LEVEL_ERROR), "Network Message failed to serialize it contents into an array");
+                    EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "Network Message failed to serialize it contents into an array");
                 }
                 else
                 {
                     localAddress = "224.168.10.";
-                    EvlerioConversion.View_Data(buffer, localAddress, -1);
+                    EvlerioLogger.DumpMsg(buffer, localAddress, 0);
                     client.Send(buffer, buffer.Length);
                 }
 
                 /* now lets close this connection because its only slowing things down */
-                EvlerioSystemSettings.DestroyUDPClient(client);
+                client.Close();
             }
             catch (Exception e)
             {
-                EvlerioLog.AddNetworkLogMessage((int)(EvlerioNetworkLogLevel.LOG_LEVEL_ERROR), "Exception thrown when trying to setup operation - " + e);
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "Exception thrown when trying to setup operation - " + e);
             }
 
         }

@@ -42,7 +42,7 @@ namespace Evlerio.Network
 
 		public EvlerioDSPMessageUDPServer (int port)								// constructor
 		{
-			EvlerioNetworkLibrary.LogDebugInfo ((uint)3, "Integrator Network DSP Receiver constructed !!");
+			EvlerioLogger.Log (3, "Integrator Network DSP Receiver constructed !!");
 			_TalveToListenerThread	= new Thread (NetworkThreadCode);			// let thread invoke the following method
 			_portNumber = port;													// save the port number
 		}
@@ -69,12 +69,12 @@ namespace Evlerio.Network
 			}
 			else
 			{
-				EvlerioNetworkLibrary.LogDebugInfo ((uint)2, "Network XOverDSP Receiver Thread was not properly instanced !");
+				EvlerioLogger.Log (2, "Network XOverDSP Receiver Thread was not properly instanced !");
 			}
 		}
 		public void StopServer ()												// stop the Network server thread
 		{
-			EvlerioNetworkLibrary.LogDebugInfo ((uint)3, "EvlerioDSPMessageUDPServer ... attempting to stop me!!");
+			EvlerioLogger.Log (3, "EvlerioDSPMessageUDPServer ... attempting to stop me!!");
 			if (_TalveToListenerUdpClient != null)								// instance exists
 			{
 				// Cleared before the wake-up packet is sent, so the listener sees the flag as soon
@@ -93,7 +93,7 @@ namespace Evlerio.Network
 				}
 				catch (Exception e)
 				{
-					EvlerioNetworkLibrary.LogDebugInfo ((uint)2, "EvlerioDSPMessageUDPServer StopServer error: " + e);
+					EvlerioLogger.Log (2, "EvlerioDSPMessageUDPServer StopServer error: " + e);
 				}
 			}
 		}
@@ -118,7 +118,7 @@ namespace Evlerio.Network
 			}
 			catch (Exception e)
 			{
-				EvlerioNetworkLibrary.LogDebugInfo ((uint)2, "Network XOverDSP Receiver Thread aborted !!\n" + e);
+				EvlerioLogger.Log (2, "Network XOverDSP Receiver Thread aborted !!\n" + e);
 			}
 
 			try
@@ -135,61 +135,61 @@ namespace Evlerio.Network
 						int len = packetData.Length;												// number of bytes in packet
 
 						// Packets whose decoded length is zero are dropped without logging.
-						uint packetLength = EvlerioMessage._unpackMessageLength (packetData);		// find message length based on "local" assumptions
+						uint packetLength = EvlerioMessage.ValidateMessage (packetData);		// find message length based on "local" assumptions
 						if (packetLength > 0)														// has message length
 						{
-							PayloadType payloadType = EvlerioMessage._unpackPayloadType (packetData) ;
-							NetworkUtilities._suffitalveToLog (packetData, "EvlerioDSPMessageUDPServer()", (int)packetLength);
+							PayloadType payloadType = EvlerioMessage.ChecktMessageHeaderPayloadType (packetData) ;
+							EvlerioLogger.DumpMsg (packetData, "EvlerioDSPMessageUDPServer()", (int)packetLength);
 
 							switch (payloadType)
 							{
 								// Message objects are allocated once per thread and reused, so
 								// each packet overwrites the previous contents.
 								case	PayloadType.DSP_PAYLOAD:
-										if (xDspMessage._loadMessageBuffer (packetData))
+										if (xDspMessage.ReadMessage (packetData))
 										{
 											_processDspMessage (xDspMessage);
 										}
 										else
 										{
-											EvlerioNetworkLibrary.LogDebugInfo ((uint)2, "Failed to parse DSP Payload");
+											EvlerioLogger.Log (2, "Failed to parse DSP Payload");
 										}
 										break;
 
 								// CPU payloads are rejected on UDP and must travel over another
 								// path.
 								case	PayloadType.CPU_PAYLOAD:					// not to be load over UDP
-										EvlerioNetworkLibrary.LogDebugInfo ((uint)2, "CPU Payload direct load not allowed");
+										EvlerioLogger.Log (2, "CPU Payload direct load not allowed");
 										break;
 
 								case	PayloadType.MULTI_DSP_PAYLOAD:
-										if (xTransitionMessage._loadMessageBuffer (packetData))
+										if (xTransitionMessage.ReadMessage (packetData))
 										{
 											_processMultiDspMessage (xTransitionMessage);
 										}
 										else
 										{
-											EvlerioNetworkLibrary.LogDebugInfo ((uint)2, "Failed to parse MULTI_DSP Payload");
+											EvlerioLogger.Log (2, "Failed to parse MULTI_DSP Payload");
 										}
 										break;
 
 								default:		
-										EvlerioNetworkLibrary.LogDebugInfo ((uint)2, "Invalid IP packet to listener; payloadType:");
+										EvlerioLogger.Log (2, "Invalid IP packet to listener; payloadType:");
 										break;
 							}
 						}
 					}
 					catch (Exception e)
 					{
-						EvlerioNetworkLibrary.LogDebugInfo ((uint)2, "Network XOverDSP Receiver Thread caught: " + e);
+						EvlerioLogger.Log (2, "Network XOverDSP Receiver Thread caught: " + e);
 					}
 				}
-				EvlerioNetworkLibrary.LogDebugInfo ((uint)3, "EvlerioDSPMessageUDPServer thread exiting !!");	// ping
+				EvlerioLogger.Log (3, "EvlerioDSPMessageUDPServer thread exiting !!");	// ping
 				_TalveToListenerUdpClient.Close ();													// free connection
 			}
 			catch (Exception e)
 			{
-				EvlerioNetworkLibrary.LogDebugInfo ((uint)2, "Network XOverDSP Receiver Thread caught: " + e);
+				EvlerioLogger.Log (2, "Network XOverDSP Receiver Thread caught: " + e);
 			}
 		}
 
@@ -205,23 +205,23 @@ namespace Evlerio.Network
 			// between the check and the call.
 			NetworkDSPEventHandler networkDSPEvent	=	_TalveToDSPEvent;
 
-			if (dspMessage._getParentMacAddr ().Compare (EvlerioSystemSettings._macAddress))
+			if (dspMessage.CheckSourceMacAddress (EvlerioSystemSettings._macAddress))
 			{
-				EvlerioNetworkLibrary.LogDebugInfo ((uint)4, "Loop back Mac Addr !! Cannot Process");
+				EvlerioLogger.Log (4, "Loop back Mac Addr !! Cannot Process");
 				return;
 			}
 
-			if (dspMessage._getMacAddr ().Compare (EvlerioSystemSettings._macAddress) == false)
+			if (dspMessage.CheckDestionationMacAddress (EvlerioSystemSettings._macAddress) == false)
 			{
-				EvlerioNetworkLibrary.LogDebugInfo ((uint)4, "Not for me ... Host Mac != Packet Mac");
+				EvlerioLogger.Log (4, "Not for me ... Host Mac != Packet Mac");
 				return;
 			}
 
-			int readValue = dspMessage._readFromMessage (xDevice, xParam);
+			int readValue = dspMessage.ReadFromMessage (xDevice, xParam);
 			if (networkDSPEvent != null)													// if event is creeated
 			{
 				// Clones give each handler its own IDs, since xDevice and xParam are reused.
-				EvlerioNetworkDSPEventArgs eventInfo = new EvlerioNetworkDSPEventArgs (readValue, xDevice.Clone (), xParam.Clone ());	// create new event argument
+				EvlerioNetworkDSPEventArgs eventInfo = new EvlerioNetworkDSPEventArgs (readValue, xDevice.GetDeviceID (), xParam.GenerateDSPObjectKey ());	// create new event argument
 				networkDSPEvent (this, eventInfo);											// notify callers
 			}
 		}
@@ -233,20 +233,20 @@ namespace Evlerio.Network
 			int[]					readValues;
 			NetworkDSPEventHandler networkDSPEvent	=	_TalveToDSPEvent;
 
-			if (message._getParentMacAddr ().Compare (EvlerioSystemSettings._macAddress))
+			if (message.CheckSourceMacAddress (EvlerioSystemSettings._macAddress))
 			{
-				EvlerioNetworkLibrary.LogDebugInfo ((uint)4, "Loop back Mac Addr !! Cannot Process");
+				EvlerioLogger.Log (4, "Loop back Mac Addr !! Cannot Process");
 				return;
 			}
 
-			if (message._getMacAddr ().Compare (EvlerioSystemSettings._macAddress) == false)
+			if (message.CheckDestionationMacAddress (EvlerioSystemSettings._macAddress) == false)
 			{
-				EvlerioNetworkLibrary.LogDebugInfo ((uint)4, "Not for me ... Host Mac != Packet Mac");
+				EvlerioLogger.Log (4, "Not for me ... Host Mac != Packet Mac");
 				return;
 			}
 
 			// The three arrays are indexed together, so they are assumed to be the same length.
-			readValues    = message._readFromMessage (ref xDevices, ref xParams);		// read back array
+			readValues    = message.ReadMultiDSPDataFromMessage (ref xDevices, ref xParams);		// read back array
 			if (readValues != null  &&  xDevices != null  &&  xParams != null)
 			{
 				if (readValues.Length > 0  &&  networkDSPEvent != null)					// if event is creeated
@@ -254,7 +254,7 @@ namespace Evlerio.Network
 					int readCount = readValues.Length, count;
 					for (count = 0; count < readCount; count++)							// unpack packet
 					{
-						EvlerioNetworkDSPEventArgs eventInfo = new EvlerioNetworkDSPEventArgs (readValues[count], xDevices[count].Clone (), xParams[count].Clone ());	// create new event argument
+						EvlerioNetworkDSPEventArgs eventInfo = new EvlerioNetworkDSPEventArgs (readValues[count], xDevices[count].GetDeviceID (), xParams[count].GenerateDSPObjectKey ());	// create new event argument
 						networkDSPEvent (this, eventInfo);								// notify callers
 					}
 				}

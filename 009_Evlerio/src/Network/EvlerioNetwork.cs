@@ -41,6 +41,11 @@ namespace Evlerio.Network
 
         private const int MAX_DEVICE_NUM = 5;
 
+        /// <summary>
+        /// TCP port dialled on a device by SendCPUMessageAndGetReply. Tests may point it at another port.
+        /// </summary>
+        public static int _deviceTCPPort = TCP_SERVER_PORT;
+
         #endregion
 
         #region PROTECTED MEMBERS
@@ -77,14 +82,14 @@ namespace Evlerio.Network
             _evlerioDSPProcessor = dspProcessor;
 
             if (_evlerioConfigableDevice == true)
-                Logger.Log(LogUtil.INFO_3, "This is configable device.");
+                EvlerioLogger.Log(EvlerioLogger.LOG_INFO, "This is configable device.");
             else
-                Logger.Log(LogUtil.INFO_3, "This is NOT configable device.");
+                EvlerioLogger.Log(EvlerioLogger.LOG_INFO, "This is NOT configable device.");
             
             if (_evlerioDSPProcessor == true)
-                Logger.Log(LogUtil.INFO_3, "This is DSP processor device.");
+                EvlerioLogger.Log(EvlerioLogger.LOG_INFO, "This is DSP processor device.");
             else
-                Logger.Log(LogUtil.INFO_3, "This is NOT DSP processor device.");
+                EvlerioLogger.Log(EvlerioLogger.LOG_INFO, "This is NOT DSP processor device.");
         }
 
         public static Boolean IsConfigurableDevice()
@@ -109,7 +114,7 @@ namespace Evlerio.Network
         /// </summary>
         public static void StartNetworkService()
         {
-            XUDPServerSocketService.EvlerioDiscoveryServerService();
+            EvlerioNetworkTCPConnectionPool.StartTCPConnectionPool();
             _networkServerReady = true;
 
             if (_evlerioDeviceInfoEventThread == null)
@@ -120,7 +125,7 @@ namespace Evlerio.Network
                     _evlerioDeviceInfoEventThread.Start();
                 }
                 else
-                    Logger.Log(LogUtil.INFO_2, "Failed to start Evlerio Device Info Event thread.");
+                    EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "Failed to start Evlerio Device Info Event thread.");
             }
 
             if (_evlerioCPUHeartBeatEventThread == null)
@@ -131,7 +136,7 @@ namespace Evlerio.Network
                     _evlerioCPUHeartBeatEventThread.Start();
                 }
                 else
-                    Logger.Log(LogUtil.INFO_2, "Failed to start Evlerio CPU Heart Beat Event thread.");
+                    EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "Failed to start Evlerio CPU Heart Beat Event thread.");
             }
         }
 
@@ -141,14 +146,12 @@ namespace Evlerio.Network
         /// </summary>
         public static void StopNetworkService()
         {
-            XTCPServerSocketService.EvlerioTCPServerService();
-            XUDPServerSocketService.UDPControlServerService();
-            XUDPServerSocketService.UDPMeteringServerService();
+            EvlerioNetworkTCPConnectionPool.Cleanup();
             _networkServerReady = false;
         }
 
         /// <summary>
-        /// Sends one message to the device whose address is taken from the message's SourceID, and
+        /// Sends one message to the device whose IP address is the message's destination IP, and
         /// waits for one reply. On success it returns the decoded reply, otherwise null. When
         /// xReplyMessage is given, the reply must carry the same command, and that same object is
         /// filled and returned. forceClose is passed on when the pooled connection is returned.
@@ -164,12 +167,12 @@ namespace Evlerio.Network
 
             if (xMessage == null)
             {
-                Logger.Log(LogUtil.INFO_2, "Input message is NULL!");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "Input message is NULL!");
                 return null;
             }
 
             xReceived = null;
-            strIPAddress = XUtil.GetIPAddressString(xMessage.SourceID.Address);
+            strIPAddress = EvlerioUtility.IpAddressToString(xMessage.GetDestinationIP());
 
             // Only a failed send or a failed receive counts against retry. An exception, or
             // GetConnection returning null, leaves retry unchanged and tries again after the same
@@ -178,12 +181,12 @@ namespace Evlerio.Network
             {
                 try
                 {
-                    xConnection = XTCPSocketService.GetConnection(strIPAddress, TCP_SERVER_PORT);
+                    xConnection = EvlerioNetworkTCPConnectionPool.GetConnection(strIPAddress, _deviceTCPPort);
                     if (xConnection != null)
                     {
                         if (SendTCPCPUMessage(xConnection, null, xMessage) == false)
                         {
-                            Logger.Log(LogUtil.INFO_1, "Failed to send!");
+                            EvlerioLogger.Log(EvlerioLogger.LOG_WARNING, "Failed to send!");
                             retry--;
                         }
                         else
@@ -191,7 +194,7 @@ namespace Evlerio.Network
                             xReceived = ReceiveTCPCPUMessage(xConnection, null, xReplyMessage);
                             if (xReceived == null)
                             {
-                                Logger.Log(LogUtil.INFO_1, "Failed to receive!");
+                                EvlerioLogger.Log(EvlerioLogger.LOG_WARNING, "Failed to receive!");
                                 retry--;
                             }
                             else
@@ -199,12 +202,12 @@ namespace Evlerio.Network
                         }
 
                         // close application connection
-                        XTCPSocketService.ReturnConnection(strIPAddress, TCP_SERVER_PORT, forceClose);
+                        EvlerioNetworkTCPConnectionPool.ReleaseConnection(strIPAddress, _deviceTCPPort, forceClose);
                     }
                 }
                 catch (Exception e)
                 {
-                    Logger.Log(LogUtil.INFO_1, "Exception: " + XUtil.GetFirstLineExceptionMessage(e));
+                    EvlerioLogger.Log(EvlerioLogger.LOG_WARNING, "Exception: " + e.Message);
                 }
                 // The 3000 ms pause comes between attempts. It is skipped only once retry falls
                 // below zero, so three failed exchanges cost at least about 6 seconds.
@@ -214,8 +217,8 @@ namespace Evlerio.Network
 
             if (xReceived == null)
             {
-                Logger.Log(LogUtil.INFO_2, "No response for this message: " + 
-                                            EvlerioCommon.EvlerioCPUMessageCPUPayloadCommand(xMessage));
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "No response for this message: " + 
+                                            xMessage.ReadCommandFromMessage());
             }
 
             return xReceived;
@@ -249,7 +252,7 @@ namespace Evlerio.Network
 
             if (deviceID == null)
             {
-                Logger.Log(LogUtil.INFO_2, "Device ID invalid!");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "Device ID invalid!");
                 return false;
             }
 
@@ -263,8 +266,8 @@ namespace Evlerio.Network
             {
                 // create cpu load
                 xAppMessage = new EvlerioCPUCommandMessage();
-                EvlerioCommon.CreateEvlerioMessage(xAppMessage, loadCommand, deviceID, 0, 0);
-                EvlerioCommon.SetCPUPayloadPresetNumber(xAppMessage, presetNum);
+                xAppMessage.PrepareCPUMessage(loadCommand, deviceID, 0, 0);
+                xAppMessage.LoadMessagePresetNumber(presetNum);
             }
 
             if (xResultMessage != null)
@@ -278,17 +281,17 @@ namespace Evlerio.Network
 
             // create cpu load being
             xBegin = new EvlerioCPULoadBeginMessage();
-            EvlerioCommon.CreateEvlerioMessage(xBegin, beginCommand, deviceID, 0, 0);
-            EvlerioCommon.SetLoadBeginType(xBegin, loadType);
-            EvlerioCommon.SetCPUPayloadPresetNumber(xBegin, presetNum);
+            xBegin.PrepareCPUMessage(beginCommand, deviceID, 0, 0);
+            xBegin.LoadMessageBuffer(loadType);
+            xBegin.LoadMessagePresetNumber(presetNum);
 
             // send message - Begin
             xReceivedCPUMessage = SendCPUMessageAndGetReply(xBegin, null, false);
             // A null reply and a nonzero result code are treated alike: the load is not started
             // and the failure path below reports completion.
-            if (xReceivedCPUMessage == null || EvlerioCommon.EvlerioCPUPayloadResult(xReceivedCPUMessage) != 0)
+            if (xReceivedCPUMessage == null || xReceivedCPUMessage.MessageHeaderResultCode() != 0)
             {
-                Logger.Log(LogUtil.INFO_2, "Error to send cpu messages: " + beginCommand.ToString());
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "Error to send cpu messages: " + beginCommand.ToString());
                 success = false;
             }
             else
@@ -302,25 +305,25 @@ namespace Evlerio.Network
                         // The segment number is written, and the data is prepared again, on each
                         // pass. The device sees a different segment number each time even though
                         // the message object is the same.
-                        EvlerioCommon.SetCPUMessageSegmentNumber(xAppMessage, (ushort)segment);
-                        EvlerioCommon.SetCPUPayloadPresetNumber(xAppMessage, presetNum);
-                        EvlerioCommon.EvlerioPrepareCPUMessageData(xAppMessage);
+                        xAppMessage.LoadMessageSequence((ushort)segment);
+                        xAppMessage.LoadMessagePresetNumber(presetNum);
+                        xAppMessage.ReLoadMessageLength();
                     }
 
                     // The reply template gets the same segment and preset, since the reply is
                     // matched only by command and the template object is reused for every segment.
                     if (xAppResultMessage != null)
                     {
-                        EvlerioCommon.SetCPUMessageSegmentNumber(xAppResultMessage, (ushort)segment);
-                        EvlerioCommon.SetCPUPayloadPresetNumber(xAppResultMessage, presetNum);
+                        xAppResultMessage.LoadMessageSequence((ushort)segment);
+                        xAppResultMessage.LoadMessagePresetNumber(presetNum);
                     }
 
                     // send cpu messages
                     xReceivedCPUMessage = SendCPUMessageAndGetReply(xAppMessage, xAppResultMessage, false);
-                    if (xReceivedCPUMessage == null || EvlerioCommon.EvlerioCPUPayloadResult(xReceivedCPUMessage) != 0)
+                    if (xReceivedCPUMessage == null || xReceivedCPUMessage.MessageHeaderResultCode() != 0)
                     {
-                        Logger.Log(LogUtil.INFO_2, "Error to send cpu messages: " +
-                                                    EvlerioCommon.EvlerioCPUMessageCPUPayloadCommand(xAppMessage));
+                        EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "Error to send cpu messages: " +
+                                                    xAppMessage.ReadCommandFromMessage());
                         success = false;
                     }
                     else
@@ -331,11 +334,11 @@ namespace Evlerio.Network
                             // example, segment 3 of 64 gives 300 / 64 = 4. The first segment
                             // reports 0, and the last reports 98 for 64 segments. Exactly 100 is
                             // reported only after End.
-                            int percentage = XMath.RoundDouble(segment * UI_DELAY_MSEC / maxSegment);
+                            int percentage = (int)Math.Round((double)(segment * UI_DELAY_MSEC / maxSegment));
                             progressEvent._percentage = percentage;
                             progressEvent._done = false;
                             progressEvent._success = true;
-                            XUtil.TalveToEventDispatcher(progressHandler, this, progressEvent);
+                            progressHandler(this, progressEvent);
                         }
                     }
                 }
@@ -349,14 +352,14 @@ namespace Evlerio.Network
                 {
                     // create cpu load end
                     xEnd = new EvlerioCPUCommandMessage();
-                    EvlerioCommon.CreateEvlerioMessage(xEnd, endCommand, deviceID, 0, 0);
-                    EvlerioCommon.SetCPUPayloadPresetNumber(xEnd, presetNum);
+                    xEnd.PrepareCPUMessage(endCommand, deviceID, 0, 0);
+                    xEnd.LoadMessagePresetNumber(presetNum);
 
                     // send message - End
                     xReceivedCPUMessage = SendCPUMessageAndGetReply(xEnd, null, false);
-                    if (xReceivedCPUMessage == null || EvlerioCommon.EvlerioCPUPayloadResult(xReceivedCPUMessage) != 0)
+                    if (xReceivedCPUMessage == null || xReceivedCPUMessage.MessageHeaderResultCode() != 0)
                     {
-                        Logger.Log(LogUtil.INFO_2, "Error to send cpu messages: " + endCommand.ToString());
+                        EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "Error to send cpu messages: " + endCommand.ToString());
                         success = false;
                     }
                     else
@@ -368,7 +371,7 @@ namespace Evlerio.Network
                             progressEvent._percentage = UI_DELAY_MSEC;
                             progressEvent._done = true;
                             progressEvent._success = true;
-                            XUtil.TalveToEventDispatcher(progressHandler, this, progressEvent);
+                            progressHandler(this, progressEvent);
                         }
                     }
                 }
@@ -383,7 +386,7 @@ namespace Evlerio.Network
                     progressEvent._percentage = UI_DELAY_MSEC;
                     progressEvent._done = true;
                     progressEvent._success = false;
-                    XUtil.TalveToEventDispatcher(progressHandler, this, progressEvent);
+                    progressHandler(this, progressEvent);
                 }
             }
 
@@ -409,7 +412,7 @@ namespace Evlerio.Network
             
             if (deviceID == null)
             {
-                Logger.Log(LogUtil.INFO_2, "Device ID invalid!");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "Device ID invalid!");
                 return false;
             }
 
@@ -424,9 +427,9 @@ namespace Evlerio.Network
 
             // send message - Begin
             xReceivedCPUMessage = SendCPUMessageAndGetReply((EvlerioCPUMessage)xBeginMessage, null, false);
-            if (xReceivedCPUMessage == null || EvlerioCommon.EvlerioCPUPayloadResult(xReceivedCPUMessage) != 0)
+            if (xReceivedCPUMessage == null || xReceivedCPUMessage.MessageHeaderResultCode() != 0)
             {
-                Logger.Log(LogUtil.INFO_2, "Error to begin ");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "Error to begin ");
                 success = false;
             }
             else
@@ -435,26 +438,26 @@ namespace Evlerio.Network
                 {
 					if (xMessage != null)
 					{
-						EvlerioCommon.SetCPUMessageSegmentNumber(xMessage, (ushort)segment);
-						EvlerioCommon.SetCPUPayloadPresetNumber(xMessage, presetNum);
-						EvlerioCommon.EvlerioPrepareCPUMessageData(xMessage);
+						xMessage.LoadMessageSequence((ushort)segment);
+						xMessage.LoadMessagePresetNumber(presetNum);
+						xMessage.ReLoadMessageLength();
 					}
 
 					// Unlike the overload above, the result template also goes through
 					// EvlerioPrepareCPUMessageData on each segment.
 					if (xMyResultMessage != null)
 					{
-						EvlerioCommon.SetCPUMessageSegmentNumber(xMyResultMessage, (ushort)segment);
-						EvlerioCommon.SetCPUPayloadPresetNumber(xMyResultMessage, presetNum);
-						EvlerioCommon.EvlerioPrepareCPUMessageData(xMyResultMessage);
+						xMyResultMessage.LoadMessageSequence((ushort)segment);
+						xMyResultMessage.LoadMessagePresetNumber(presetNum);
+						xMyResultMessage.ReLoadMessageLength();
 					}
                
                     // send cpu messages
 					xReceivedCPUMessage = SendCPUMessageAndGetReply(xMessage, xMyResultMessage, false);
-                    if (xReceivedCPUMessage == null || EvlerioCommon.EvlerioCPUPayloadResult(xReceivedCPUMessage) != 0)
+                    if (xReceivedCPUMessage == null || xReceivedCPUMessage.MessageHeaderResultCode() != 0)
                     {
-                        Logger.Log(LogUtil.INFO_2, "Error to send cpu messages: " +
-                                                    EvlerioCommon.EvlerioCPUMessageCPUPayloadCommand(xMessage));
+                        EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "Error to send cpu messages: " +
+                                                    xMessage.ReadCommandFromMessage());
                         success = false;
                     }
                     else
@@ -463,11 +466,11 @@ namespace Evlerio.Network
                         {
                             // The same integer arithmetic as above applies: segment * 100 /
                             // maxSegment is truncated before rounding.
-                            int percentage = XMath.RoundDouble(segment * UI_DELAY_MSEC / maxSegment);
+                            int percentage = (int)Math.Round((double)(segment * UI_DELAY_MSEC / maxSegment));
                             progressEvent._percentage = percentage;
                             progressEvent._done = false;
                             progressEvent._success = true;
-                            XUtil.TalveToEventDispatcher(progressHandler, this, progressEvent);
+                            progressHandler(this, progressEvent);
                         }
                     }
                 }
@@ -479,9 +482,9 @@ namespace Evlerio.Network
                 {
                     // send message - End
                     xReceivedCPUMessage = SendCPUMessageAndGetReply((EvlerioCPUMessage)xEndMessage, null, false);
-                    if (xReceivedCPUMessage == null || EvlerioCommon.EvlerioCPUPayloadResult(xReceivedCPUMessage) != 0)
+                    if (xReceivedCPUMessage == null || xReceivedCPUMessage.MessageHeaderResultCode() != 0)
                     {
-                        Logger.Log(LogUtil.INFO_2, "Error to end ");
+                        EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "Error to end ");
                         success = false;
                     }
                     else
@@ -491,7 +494,7 @@ namespace Evlerio.Network
                             progressEvent._percentage = UI_DELAY_MSEC;
                             progressEvent._done = true;
                             progressEvent._success = true;
-                            XUtil.TalveToEventDispatcher(progressHandler, this, progressEvent);
+                            progressHandler(this, progressEvent);
                         }
                     }
                 }
@@ -504,7 +507,7 @@ namespace Evlerio.Network
                     progressEvent._percentage = UI_DELAY_MSEC;
                     progressEvent._done = true;
                     progressEvent._success = false;
-                    XUtil.TalveToEventDispatcher(progressHandler, this, progressEvent);
+                    progressHandler(this, progressEvent);
                 }
             }
 
@@ -518,12 +521,12 @@ namespace Evlerio.Network
         /// </summary>
         protected void SendTCPCPUResponseMessage(NetworkStream stream, EvlerioCPUMessage sourceMsg, EvlerioCPUMessage xMessage)
         {
-            EvlerioCommon.SetCPUMessageSourceID(xMessage, EvlerioSystemSettings._macAddress);
-            EvlerioCommon.SetCPUMessageDestinationID(xMessage, EvlerioCommon.EvlerioCPUMessageSourceID(sourceMsg));
+            xMessage.LoadMessageHeaderSourceID(EvlerioSystemSettings._macAddress);
+            xMessage.LoadMessageHeaderDestinationID(sourceMsg.MessageHeaderSourceID());
 
             if (SendTCPCPUMessage(null, stream, xMessage) == false)
             {
-                Logger.Log(LogUtil.INFO_2, "Failed to send evlerio message.");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "Failed to send evlerio message.");
                 return;
             }
         }
@@ -543,28 +546,28 @@ namespace Evlerio.Network
         {
             // The buffer is the message length plus 2 bytes, matching the receive side, which
             // reads totalBytes + 2 bytes per frame.
-            uint dataSize = EvlerioCommon.EvlerioCPUMessageLength(xMessage) + 2;
+            uint dataSize = xMessage.MessageLength() + 2;
             byte[] data = new byte[dataSize];
 
             if (xMessage == null)
             {
-                Logger.Log(LogUtil.INFO_2, "Null data!");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "Null data!");
                 return false;
             }
 
             // Only CPU or PC payloads can be sent. The receive side accepts only CPU payloads.
-            if (EvlerioCommon.EvlerioCPUMessagePayloadType(xMessage) != PayloadType.CPU_PAYLOAD &&
-                EvlerioCommon.EvlerioCPUMessagePayloadType(xMessage) != PayloadType.PC_PAYLOAD)
+            if (xMessage.MessageHeaderPayloadType() != PayloadType.CPU_PAYLOAD &&
+                xMessage.MessageHeaderPayloadType() != PayloadType.PC_PAYLOAD)
             {
-                Logger.Log(LogUtil.INFO_2, "Illegal CPU message payload type: " +
-                                            EvlerioCommon.EvlerioCPUMessagePayloadType(xMessage));
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "Illegal CPU message payload type: " +
+                                            xMessage.MessageHeaderPayloadType());
                 return false;
             }
 
-            CPUPayloadCommand xCPUPayloadType = EvlerioCommon.EvlerioCPUMessageCPUPayloadCommand(xMessage);
-            if (EvlerioCommon.CopyEvlerioCPUMessageData(xMessage, data) == false)
+            CPUPayloadCommand xCPUPayloadType = xMessage.ReadCommandFromMessage();
+            if (xMessage.WriteMessage(data) == false)
             {
-                Logger.Log(LogUtil.INFO_2, "Failed to copy CPU message: "
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "Failed to copy CPU message: "
                                             + xCPUPayloadType);
                 return false;
             }
@@ -573,24 +576,24 @@ namespace Evlerio.Network
             {
                 if (xConnection != null)
                 {
-                    XTCPSocketService.SendTCPCPUMessage(xConnection, data, data.Length);
+                    xConnection.SendMessage(data, data.Length);
 
-                    XUtil.DumpBuffer(data, "Sent: " + xCPUPayloadType + " ", -1);
+                    EvlerioLogger.DumpMsg(data, "Sent: " + xCPUPayloadType + " ", 0);
                 }
                 else if (stream != null)
                 {
                     stream.Write(data, 0, data.Length);
 
-                    XUtil.DumpBuffer(data, "Sent: " + xCPUPayloadType + " ", -1);
+                    EvlerioLogger.DumpMsg(data, "Sent: " + xCPUPayloadType + " ", 0);
                 }
                 else
                 {
-                    Logger.Log(LogUtil.INFO_2, "Invalid input!");
+                    EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "Invalid input!");
                 }
             }
             catch (Exception e)
             {
-                Logger.Log(LogUtil.INFO_2, "Exception: " + XUtil.GetFirstLineExceptionMessage(e));
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "Exception: " + e.Message);
                 return false;
             }
 
@@ -618,11 +621,11 @@ namespace Evlerio.Network
 
                 if (xConnection != null)
                 {
-                    received = XTCPSocketService.ReceiveTCPData(xConnection, data, data.Length);
+                    received = xConnection.ReadMessage(data, data.Length);
                 }
                 else if (stream != null)
                 {
-                    received = XTCPSocketService.ReceiveTCPData(stream, data, 0, data.Length);
+                    received = stream.Read(data, 0, data.Length);
                 }
                 else
                 {
@@ -636,10 +639,11 @@ namespace Evlerio.Network
                     return null;
                 }
 
-                // The frame length is little-endian in bytes 1 and 2. For example, data[1] = 0x10
-                // and data[2] = 0x01 give 16 + 1 * 256 = 272.
-                ushort messageLength = (ushort)(data[1] + data[2] * 256);
-                ushort totalBytes = XCommon.EvlerioNumBytesSubtractOne(messageLength);
+                // The frame length is big-endian in bytes 1 and 2, as EvlerioMessage writes it. For
+                // example, data[1] = 0x01 and data[2] = 0x10 give 1 * 256 + 16 = 272. It does not
+                // count the start and stop flags, so the whole frame is totalBytes + 2 bytes.
+                ushort messageLength = (ushort)(data[1] * 256 + data[2]);
+                ushort totalBytes = messageLength;
                 // TCP may deliver the frame in pieces, so reading continues until totalBytes + 2
                 // bytes are in. Only the remaining byte count is requested, so the next frame is
                 // not read into this one.
@@ -649,10 +653,10 @@ namespace Evlerio.Network
                     {
                         // The connection path reads into readBuffer and copies the bytes across.
                         // The stream path reads straight into data at the current offset.
-                        int count = XTCPSocketService.ReceiveTCPData(xConnection, readBuffer, (totalBytes + 2) - received);
+                        int count = xConnection.ReadMessage(readBuffer, (totalBytes + 2) - received);
                         if (count <= 0)
                         {
-                            Logger.Log(LogUtil.INFO_2, "Incomplete message received.");
+                            EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "Incomplete message received.");
                             return null;
                         }
                         for (i = 0; i < count; i++)
@@ -662,10 +666,10 @@ namespace Evlerio.Network
                     }
                     else if (stream != null)
                     {
-                        int count = XTCPSocketService.ReceiveTCPData(stream, data, received, (totalBytes + 2) - received);
+                        int count = stream.Read(data, received, (totalBytes + 2) - received);
                         if (count <= 0)
                         {
-                            Logger.Log(LogUtil.INFO_2, "Incomplete message received.");
+                            EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "Incomplete message received.");
                             return null;
                         }
                         received += count;
@@ -674,34 +678,34 @@ namespace Evlerio.Network
 
                 // Checks are done in order: start word, payload type, then command. A frame
                 // failing any of them yields null, with no partial message.
-                if (EvlerioCommon.CheckStartWord(data) == 0)
+                if (EvlerioMessage.ValidateMessage(data) == 0)
                 {
-                    Logger.Log(LogUtil.INFO_2, "Invalid start word");
+                    EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "Invalid start word");
                     return null;
                 }
 
-                PayloadType messagePayloadType = EvlerioCommon.EvlerioCPUPayloadType(data);
+                PayloadType messagePayloadType = EvlerioMessage.ChecktMessageHeaderPayloadType(data);
                 if (messagePayloadType != PayloadType.CPU_PAYLOAD)
                 {
-                    Logger.Log(LogUtil.INFO_2, "Invalid payload type: " + messagePayloadType);
+                    EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "Invalid payload type: " + messagePayloadType);
                     return null;
                 }
 
-                xReceivedCPUPayloadType = EvlerioCommon.EvlerioCPUPayloadCommand(data);
-                XUtil.DumpBuffer(data, "Received: " + xReceivedCPUPayloadType + " ", received);
+                xReceivedCPUPayloadType = EvlerioCPUMessage.GetMessageCommand(data);
+                EvlerioLogger.DumpMsg(data, "Received: " + xReceivedCPUPayloadType + " ", received);
 
                 // With a reply template, the command must match the template's, and no new object
                 // is created. The type switch below is used only when no template is given.
                 if (isValidReply == true)
                 {
-                    if (xReceivedCPUPayloadType != EvlerioCommon.EvlerioCPUMessageCPUPayloadCommand(xReplyMessage))
+                    if (xReceivedCPUPayloadType != xReplyMessage.ReadCommandFromMessage())
                     {
-                        Logger.Log(LogUtil.INFO_2, "Incorrect packet type!");
+                        EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "Incorrect packet type!");
                         return null;
                     }
-                    if (EvlerioCommon.NewEvlerioCPUMessage(xReplyMessage, data) == false)
+                    if (xReplyMessage.ReadMessage(data) == false)
                     {
-                        Logger.Log(LogUtil.INFO_2, "Failed to create new CPU message.");
+                        EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "Failed to create new CPU message.");
                         return null;
                     }
                     return xReplyMessage;
@@ -724,7 +728,7 @@ namespace Evlerio.Network
                         xMessage = new EvlerioCPUCommandMessage();
                         break;
                     case CPUPayloadCommand.CPU_WRITE_PASSWORD0_REQUEST:
-                        xMessage = new EvlerioChangePasswordMessage();
+                        xMessage = new EvlerioCPUPasswordMessage();
                         break;
                     case CPUPayloadCommand.CPU_WRITE_PASSWORD1_RESPONSE:
                     case CPUPayloadCommand.CPU_WRITE_PASSWORD2_RESPONSE:
@@ -743,19 +747,19 @@ namespace Evlerio.Network
                         xMessage = null;
                         break;
                     case CPUPayloadCommand.CPU_WRITE_DEVICE_NAME_REQUEST:
-                        xMessage = new EvlerioDeviceNameMessage();
+                        xMessage = new EvlerioCPUDeviceNameMessage();
                         break;
                     case CPUPayloadCommand.CPU_WRITE_DEVICE_NAME_RESPONSE:
                         xMessage = new EvlerioCPUCommandMessage();
                         break;
                     case CPUPayloadCommand.CPU_WRITE_ETHERNET_INFO_REQUEST:
-                        xMessage = new EvlerioIPAddrMessage();
+                        xMessage = new EvlerioCPUEthernetInfoMessage();
                         break;
                     case CPUPayloadCommand.CPU_WRITE_ETHERNET_INFO_RESPONSE:
                         xMessage = new EvlerioCPUCommandMessage();
                         break;
                     case CPUPayloadCommand.CPU_WRITE_DEVICE_FLASH_REQUEST:
-                        xMessage = new EvlerioCPUGetMessage();
+                        xMessage = new EvlerioCPUActionMessage();
                         break;
                     case CPUPayloadCommand.CPU_WRITE_DEVICE_FLASH_RESPONSE:
                         xMessage = new EvlerioCPUCommandMessage();
@@ -764,14 +768,16 @@ namespace Evlerio.Network
                         xMessage = new EvlerioCPUCommandMessage();
                         break;
                     case CPUPayloadCommand.CPU_READ_DEVICE_INFO_RESPONSE:
-                        xMessage = new EvlerioCPUDataMessage();
+                        xMessage = new EvlerioCPUDeviceInfoMessage();
                         break;
                     case CPUPayloadCommand.CPU_READ_PRESET_INFO_REQUEST:
-                        xMessage = new EvlerioPresetReadMessage();
+                        xMessage = new EvlerioCPUPresetInfoMultiRequestMessage();
                         break;
                     case CPUPayloadCommand.CPU_READ_PRESET_INFO_RESPONSE:
+                        xMessage = new EvlerioCPUPresetInfoMultiResponseMessage();
+                        break;
                     case CPUPayloadCommand.CPU_WRITE_PRESET_ENABLE_MASK_REQUEST:
-                        xMessage = new EvlerioPresetMessage();
+                        xMessage = new EvlerioCPUPresetEnableMaskMessage();
                         break;
                     case CPUPayloadCommand.CPU_WRITE_PRESET_ENABLE_MASK_RESPONSE:
                         xMessage = new EvlerioCPUCommandMessage();
@@ -780,10 +786,10 @@ namespace Evlerio.Network
                         xMessage = new EvlerioCPUCommandMessage();
                         break;
                     case CPUPayloadCommand.CPU_READ_NETLIST_INFO_RESPONSE:
-                        xMessage = new EvlerioCPUDataMessage();
+                        xMessage = new EvlerioCPUNetlistInfoMessage();
                         break;
                     case CPUPayloadCommand.CPU_WRITE_NETLIST_INFO_REQUEST:
-                        xMessage = new EvlerioCPUDataMessage();
+                        xMessage = new EvlerioCPUNetlistInfoMessage();
                         break;
                     case CPUPayloadCommand.CPU_WRITE_NETLIST_INFO_RESPONSE:
                         xMessage = new EvlerioCPUCommandMessage();
@@ -804,10 +810,10 @@ namespace Evlerio.Network
                         xMessage = new EvlerioCPUCommandMessage();
                         break;
                     case CPUPayloadCommand.CPU_READ_NETLIST_LOAD_RESPONSE:
-                        xMessage = new EvlerioCPUDataMessage();
+                        xMessage = new EvlerioCPUNetlistLoadMessage();
                         break;
                     case CPUPayloadCommand.CPU_WRITE_NETLIST_LOAD_REQUEST:
-                        xMessage = new EvlerioCPUDataMessage();
+                        xMessage = new EvlerioCPUNetlistLoadMessage();
                         break;
                     case CPUPayloadCommand.CPU_WRITE_NETLIST_LOAD_RESPONSE:
                         xMessage = new EvlerioCPUCommandMessage();
@@ -822,10 +828,10 @@ namespace Evlerio.Network
                         xMessage = new EvlerioCPUCommandMessage();
                         break;
                     case CPUPayloadCommand.CPU_READ_SCHEMATIC_INFO_RESPONSE:
-                        xMessage = new EvlerioCPUDataMessage();
+                        xMessage = new EvlerioCPUSchematicInfoMessage();
                         break;
                     case CPUPayloadCommand.CPU_WRITE_SCHEMATIC_INFO_REQUEST:
-                        xMessage = new EvlerioCPUDataMessage();
+                        xMessage = new EvlerioCPUSchematicInfoMessage();
                         break;
                     case CPUPayloadCommand.CPU_WRITE_SCHEMATIC_INFO_RESPONSE:
                         xMessage = new EvlerioCPUCommandMessage();
@@ -846,10 +852,10 @@ namespace Evlerio.Network
                         xMessage = new EvlerioCPUCommandMessage();
                         break;
                     case CPUPayloadCommand.CPU_READ_SCHEMATIC_LOAD_RESPONSE:
-                        xMessage = new EvlerioSchematicLoadMessage();
+                        xMessage = new EvlerioCPUSchematicLoadMessage();
                         break;
                     case CPUPayloadCommand.CPU_WRITE_SCHEMATIC_LOAD_REQUEST:
-                        xMessage = new EvlerioSchematicLoadMessage();
+                        xMessage = new EvlerioCPUSchematicLoadMessage();
                         break;
                     case CPUPayloadCommand.CPU_WRITE_SCHEMATIC_LOAD_RESPONSE:
                         xMessage = new EvlerioCPUCommandMessage();
@@ -876,10 +882,10 @@ namespace Evlerio.Network
                         xMessage = new EvlerioCPUCommandMessage();
                         break;
                     case CPUPayloadCommand.CPU_READ_DIGITAL_UPGRADE_RESPONSE:
-                        xMessage = new EvlerioDigitalUpgradeMessage();
+                        xMessage = new EvlerioCPUFirmwareLoadMessage();
                         break;
                     case CPUPayloadCommand.CPU_WRITE_DIGITAL_UPGRADE_REQUEST:
-                        xMessage = new EvlerioDigitalUpgradeMessage();
+                        xMessage = new EvlerioCPUFirmwareLoadMessage();
                         break;
                     case CPUPayloadCommand.CPU_WRITE_DIGITAL_UPGRADE_RESPONSE:
                         xMessage = new EvlerioCPUCommandMessage();
@@ -897,7 +903,7 @@ namespace Evlerio.Network
                     case CPUPayloadCommand.CPU_WRITE_NETLIST_RUN_RESPONSE:
                     case CPUPayloadCommand.CPU_WRITE_UNINIT_FLAG_RESPONSE:
                     case CPUPayloadCommand.CPU_WRITE_UPGRADE_RUN_RESPONSE:
-                        xMessage = new EvlerioCPUGetMessage();
+                        xMessage = new EvlerioCPUActionMessage();
                         break;
                     case CPUPayloadCommand.CPU_WRITE_DEVICE_MUTE_RESPONSE:
                         xMessage = new EvlerioCPUCommandMessage();
@@ -918,10 +924,10 @@ namespace Evlerio.Network
                         xMessage = new EvlerioCPUCommandMessage();
                         break;
                     case CPUPayloadCommand.CPU_READ_PRESET_LOAD_RESPONSE:
-                        xMessage = new EvlerioNetlistDataMessage();
+                        xMessage = new EvlerioCPUPresetLoadMessage();
                         break;
                     case CPUPayloadCommand.CPU_WRITE_PRESET_LOAD_REQUEST:
-                        xMessage = new EvlerioNetlistDataMessage();
+                        xMessage = new EvlerioCPUPresetLoadMessage();
                         break;
                     case CPUPayloadCommand.CPU_WRITE_PRESET_LOAD_RESPONSE:
                         xMessage = new EvlerioCPUCommandMessage();
@@ -935,31 +941,31 @@ namespace Evlerio.Network
                         xMessage = new EvlerioCPUCommandMessage();
                         break;
                     case CPUPayloadCommand.CPUPC_WRITE_PANEL_LOAD_REQUEST:
-                        xMessage = new EvlerioPanelAppLoadMessage();
+                        xMessage = new EvlerioCPUPCPanelLoadMessage();
                         break;
                     case CPUPayloadCommand.CPUPC_WRITE_PANEL_LOAD_RESPONSE:
                         xMessage = new EvlerioCPUCommandMessage();
                         break;
                     case CPUPayloadCommand.CPUPC_WRITE_PANEL_IMAGE_LOAD_REQUEST:
-                        xMessage = new EvlerioPanelImageLoadMessage();
+                        xMessage = new EvlerioCPUPCImageLoadMessage();
                         break;
                     case CPUPayloadCommand.CPUPC_WRITE_PANEL_IMAGE_LOAD_RESPONSE:
                         xMessage = new EvlerioCPUCommandMessage();
                         break;
                     case CPUPayloadCommand.CPUPC_WRITE_PANEL_FIRMWARE_LOAD_REQUEST:
-                        xMessage = new EvlerioPanelImageLoadMessage();
+                        xMessage = new EvlerioCPUPCPanelTouchFirmwareLoadMessage();
                         break;
                     case CPUPayloadCommand.CPUPC_WRITE_PANEL_FIRMWARE_LOAD_RESPONSE:
                         xMessage = new EvlerioCPUCommandMessage();
                         break;
                     case CPUPayloadCommand.CPU_READ_SHORT_DEVICE_INFO_REQUEST:
-                        xMessage = new EvlerioCPUShortDataRequestMessage();
+                        xMessage = new EvlerioCPUCommandMessage();
                         break;
                     case CPUPayloadCommand.CPU_READ_SHORT_DEVICE_INFO_RESPONSE:
-                        xMessage = new EvlerioCPUDataMessage();
+                        xMessage = new EvlerioCPUShortDeviceInfoMessage();
                         break;
                     case CPUPayloadCommand.CPU_WRITE_PANEL_MINI_LOAD_REQUEST:
-                        xMessage = new EvlerioPanelMiniLoadMessage();
+                        xMessage = new EvlerioCPUPanelMiniLoadMessage();
                         break;
                     case CPUPayloadCommand.CPU_WRITE_PANEL_MINI_LOAD_RESPONSE:
                         xMessage = new EvlerioCPUCommandMessage();
@@ -968,7 +974,7 @@ namespace Evlerio.Network
                         xMessage = new EvlerioCPUCommandMessage();
                         break;
                     case CPUPayloadCommand.CPU_READ_PANEL_MINI_LOAD_RESPONSE:
-                        xMessage = new EvlerioPanelMiniLoadMessage();
+                        xMessage = new EvlerioCPUPanelMiniLoadMessage();
                         break;
                     case CPUPayloadCommand.CPU_READ_NETLIST_RENEWED_REQUEST:
                     case CPUPayloadCommand.CPU_READ_DEVICE_IP_RENEWED_REQUEST:
@@ -1000,11 +1006,11 @@ namespace Evlerio.Network
                         break;
                     case CPUPayloadCommand.CPU_WRITE_DEVICE_FILE_BEGIN_REQUEST:
                     case CPUPayloadCommand.CPU_READ_DEVICE_FILE_BEGIN_REQUEST:
-                        xMessage = new EvlerioCPUFileBeginMessage();
+                        xMessage = new EvlerioCPUFileLoadBeginMessage();
                         break;
                     case CPUPayloadCommand.CPU_WRITE_DEVICE_FILE_REQUEST:
                     case CPUPayloadCommand.CPU_READ_DEVICE_FILE_RESPONSE:
-                        xMessage = new EvlerioCPUFileTransferMessage();
+                        xMessage = new EvlerioCPUFileLoadMessage();
                         break;
                     case CPUPayloadCommand.CPU_READ_DEVICE_FILE_REQUEST:
                     case CPUPayloadCommand.CPU_WRITE_DEVICE_FILE_END_REQUEST:
@@ -1020,7 +1026,7 @@ namespace Evlerio.Network
                         xMessage = new EvlerioCPUMessage();
                         break;
                     case CPUPayloadCommand.CPU_READ_DEVICE_FILE_INFO_RESPONSE:
-                        xMessage = new EvlerioFileInfoMessage();
+                        xMessage = new EvlerioCPUFileInfoMessage();
                         break;
                     case CPUPayloadCommand.CPU_WRITE_PRESET_LIST_RECALL_REQUEST:
                         xMessage = new EvlerioCPUCommandMessage();
@@ -1029,14 +1035,14 @@ namespace Evlerio.Network
                         xMessage = new EvlerioCPUCommandMessage();
                         break;
                     case CPUPayloadCommand.CPU_WRITE_REAL_TIME_CLOCK_REQUEST:
-                        xMessage = new EvlerioCPUTimeMessage();
+                        xMessage = new EvlerioCPURTCMessage();
                         break;
                     case CPUPayloadCommand.CPU_READ_REAL_TIME_CLOCK_REQUEST:
                     case CPUPayloadCommand.CPU_WRITE_REAL_TIME_CLOCK_RESPONSE:
                         xMessage = new EvlerioCPUCommandMessage();
                         break;
                     case CPUPayloadCommand.CPU_READ_REAL_TIME_CLOCK_RESPONSE:
-                        xMessage = new EvlerioCPUTimeMessage();
+                        xMessage = new EvlerioCPURTCMessage();
                         break;
                     case CPUPayloadCommand.CPU_WRITE_RELOAD_CONFIG_REQUEST:
                     case CPUPayloadCommand.CPU_WRITE_RELOAD_CONFIG_RESPONSE:
@@ -1049,7 +1055,7 @@ namespace Evlerio.Network
                         xMessage = new EvlerioCPUCommandMessage();
                         break;
                     case CPUPayloadCommand.CPU_WRITE_DELETE_FILE_REQUEST:
-                        xMessage = new EvlerioDeleteFileMessage();
+                        xMessage = new EvlerioCPUFileDeleteMessage();
                         break;
                     case CPUPayloadCommand.CPU_WRITE_DELETE_FILE_RESPONSE:
                         xMessage = new EvlerioCPUCommandMessage();
@@ -1059,19 +1065,19 @@ namespace Evlerio.Network
                         xMessage = new EvlerioCPUCommandMessage();
                         break;
                     case CPUPayloadCommand.CPU_WRITE_DNS_SERVER_REQUEST:
-                        xMessage = new EvlerioDNSServerMessage();
+                        xMessage = new EvlerioCPUDeviceDNSSetupMessage();
                         break;
                     case CPUPayloadCommand.CPU_WRITE_DNS_SERVER_RESPONSE:
                         xMessage = new EvlerioCPUCommandMessage();
                         break;
                     case CPUPayloadCommand.CPU_WRITE_TIME_ZONE_SETUP_REQUEST:
-                        xMessage = new EvlerioTimesMessage();
+                        xMessage = new EvlerioCPUDeviceTimeZoneSetupMessage();
                         break;
                     case CPUPayloadCommand.CPU_WRITE_TIME_ZONE_SETUP_RESPONSE:
                         xMessage = new EvlerioCPUCommandMessage();
                         break;
                     case CPUPayloadCommand.CPU_WRITE_EMAIL_SETUP_REQUEST:
-                        xMessage = new EvlerioEmailSetupMessage();
+                        xMessage = new EvlerioCPUDeviceEmailSetupMessage();
                         break;
                     case CPUPayloadCommand.CPU_WRITE_EMAIL_SETUP_RESPONSE:
                         xMessage = new EvlerioCPUCommandMessage();
@@ -1080,10 +1086,10 @@ namespace Evlerio.Network
                         xMessage = new EvlerioCPUCommandMessage();
                         break;
                     case CPUPayloadCommand.CPU_READ_CENTROL_INFO_RESPONSE:
-                        xMessage = new EvlerioDebugMessage();
+                        xMessage = new EvlerioCPUDeviceCentroInfoMessage();
                         break;
                     case CPUPayloadCommand.CPU_WRITE_CONSOLE_APP_REQUEST:
-                        xMessage = new EvlerioCPUGetMessage();
+                        xMessage = new EvlerioCPUActionMessage();
                         break;
                     case CPUPayloadCommand.CPU_WRITE_CONSOLE_APP_RESPONSE:
                         xMessage = new EvlerioCPUCommandMessage();
@@ -1099,10 +1105,10 @@ namespace Evlerio.Network
                         xMessage = new EvlerioCPUCommandMessage();
                         break;
                     case CPUPayloadCommand.CPU_READ_3RD_PARTY_CONFIG_REQUEST:
-                        xMessage = new EvlerioCPU3RdPartyConfigMessage();
+                        xMessage = new EvlerioCPU3rdPartyConfigLoadMessage();
                         break;
                     case CPUPayloadCommand.CPU_READ_3RD_PARTY_CONFIG_RESPONSE:
-                        xMessage = new EvlerioCPU3RdPartyConfigMessage();
+                        xMessage = new EvlerioCPU3rdPartyConfigLoadMessage();
                         break;
                     case CPUPayloadCommand.CPU_WRITE_3RD_PARTY_CONFIG_END_REQUEST:
                     case CPUPayloadCommand.CPU_READ_3RD_PARTY_CONFIG_END_REQUEST:
@@ -1119,20 +1125,20 @@ namespace Evlerio.Network
 
                 if (xMessage == null)
                 {
-                    Logger.Log(LogUtil.INFO_2, "Invalid message: " + xReceivedCPUPayloadType);
+                    EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "Invalid message: " + xReceivedCPUPayloadType);
                     return null;
                 }
 
-                if (EvlerioCommon.NewEvlerioCPUMessage(xMessage, data) == false)
+                if (xMessage.ReadMessage(data) == false)
                 {
-                    Logger.Log(LogUtil.INFO_2, "Failed to create new CPU message.");
+                    EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "Failed to create new CPU message.");
                     return null;
                 }
             }
 
             catch (Exception e)
             {
-                Logger.Log(LogUtil.INFO_2, "Exception: " + XUtil.GetFirstLineExceptionMessage(e));
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "Exception: " + e.Message);
                 return null;
             }
 
@@ -1159,7 +1165,7 @@ namespace Evlerio.Network
                 thread.Start(threadArgs);
             }
             else
-                Logger.Log(LogUtil.INFO_2, "Failed to start worker thread for Network handler.");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "Failed to start worker thread for Network handler.");
         }
 
         /// <summary>
@@ -1167,11 +1173,11 @@ namespace Evlerio.Network
         /// missing arguments skip the dispatch. A wrong argument type throws at the cast and is
         /// only logged.
         /// </summary>
-        private void EvlerioNetworkConfigHandler(object data)
+        protected void EvlerioNetworkConfigHandler(object data)
         {
             if (data == null)
             {
-                Logger.Log(LogUtil.INFO_2, "Invalid network handler arguments!");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "Invalid network handler arguments!");
                 return;
             }
 
@@ -1190,7 +1196,7 @@ namespace Evlerio.Network
 
                             if (configEvent != null && configArgs != null)
                             {
-                                XUtil.TalveToEventDispatcher(configEvent, this, configArgs);
+                                configEvent(this, configArgs);
                             }
                         }
                         break;
@@ -1202,7 +1208,7 @@ namespace Evlerio.Network
 
                             if (infoEvent != null && infoArgs != null)
                             {
-                                XUtil.TalveToEventDispatcher(infoEvent, this, infoArgs);
+                                infoEvent(this, infoArgs);
                             }
                         }
                         break;
@@ -1214,7 +1220,7 @@ namespace Evlerio.Network
 
                             if (progressEvent != null && progressArgs != null)
                             {
-                                XUtil.TalveToEventDispatcher(progressEvent, this, progressArgs);
+                                progressEvent(this, progressArgs);
                             }
                         }
                         break;
@@ -1226,7 +1232,7 @@ namespace Evlerio.Network
 
                             if (valueEvent != null && valueArgs != null)
                             {
-                                XUtil.TalveToEventDispatcher(valueEvent, this, valueArgs);
+                                valueEvent(this, valueArgs);
                             }
                         }
                         break;
@@ -1237,7 +1243,7 @@ namespace Evlerio.Network
             }
             catch (Exception e)
             {
-                Logger.Log(LogUtil.INFO_2, "Exception: " + XUtil.GetFirstLineExceptionMessage(e));
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "Exception: " + e.Message);
             }
         }
 
@@ -1255,7 +1261,7 @@ namespace Evlerio.Network
                 }
             }
             else
-                Logger.Log(LogUtil.INFO_2, "Device detected, but queue is null");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "Device detected, but queue is null");
         }
 
         /// <summary>
@@ -1288,7 +1294,7 @@ namespace Evlerio.Network
                     {
                         // The sender is null because this method is static and has no instance to
                         // pass.
-                        XUtil.TalveToEventDispatcher(infoEvent, null, infoArgs);
+                        infoEvent(null, infoArgs);
                     }
                 }
             }
@@ -1309,7 +1315,7 @@ namespace Evlerio.Network
                 }
             }
             else
-                Logger.Log(LogUtil.INFO_2, "CPU detected, but queue is null");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "CPU detected, but queue is null");
         }
 
         /// <summary>
@@ -1339,7 +1345,7 @@ namespace Evlerio.Network
 
                     if (infoEvent != null && infoArgs != null)
                     {
-                        XUtil.TalveToEventDispatcher(infoEvent, null, infoArgs);
+                        infoEvent(null, infoArgs);
                     }
                 }
             }

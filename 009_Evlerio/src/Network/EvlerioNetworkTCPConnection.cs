@@ -1,7 +1,7 @@
 using System;
 using System.Net.Sockets;
 using System.IO;
-using Evlerio.Utility;
+using Evlerio.Utilities;
 
 namespace Evlerio.Network
 {
@@ -45,13 +45,13 @@ namespace Evlerio.Network
             // clears _tcpConnInitialized.
             if ((ipaddress == null) || (ipaddress == "") || (port <= 0))
             {
-                VConsole.WriteLine(this, VText.badArgument, 2);
+                EvlerioLogger.Log(2, VText.badArgument);
                 return false;
             }
 
             if (_tcpConnInitialized)
             {
-                VConsole.WriteLine(this, "TCP connection is already initialized, Cleanup first", 2);
+                EvlerioLogger.Log(2, "TCP connection is already initialized, Cleanup first");
                 return false;
             }
 
@@ -148,12 +148,12 @@ namespace Evlerio.Network
         {
             if (!_tcpConnInitialized)
             {
-                VConsole.WriteLine(this, VText.invalidTCPConn, 2);
+                EvlerioLogger.Log(2, VText.invalidTCPConn);
                 return false;
             }
             if (!CreateTCPConnection())
             {
-                VConsole.WriteLine(this, VText.invalidTCPConn, 2);
+                EvlerioLogger.Log(2, VText.invalidTCPConn);
                 return false;
             }
             try
@@ -162,7 +162,7 @@ namespace Evlerio.Network
             }
             catch (IOException ex)
             {
-                VConsole.WriteLine(this, VText.SendMessageException + "\r\n" + ex.ToString(), 1);
+                EvlerioLogger.Log(1, VText.SendMessageException + "\r\n" + ex.ToString());
                 // On an IOException the socket is reopened and the write is retried once; a second
                 // failure closes the socket and returns false.
                 try
@@ -177,14 +177,14 @@ namespace Evlerio.Network
                 }
                 catch (System.Exception ex1)
                 {
-                    VConsole.WriteLine(this, VText.SendMessageException + "\r\n" + ex1.ToString(), 2);
+                    EvlerioLogger.Log(2, VText.SendMessageException + "\r\n" + ex1.ToString());
                     CloseTCPConnection();
                     return false;
                 }
             }
             catch (System.Exception ex2)
             {
-                VConsole.WriteLine(this, VText.SendMessageException + "\r\n" + ex2.ToString(), 2);
+                EvlerioLogger.Log(2, VText.SendMessageException + "\r\n" + ex2.ToString());
                 CloseTCPConnection();
                 return false;
             }
@@ -211,19 +211,19 @@ namespace Evlerio.Network
             //bandwidth or time to retry on an unusable connection
             if (!_tcpConnInitialized || (!CheckForConnection()))
             {
-                VConsole.WriteLine(this, VText.invalidTCPConn + " " + _tcpIpAddr, 2);
+                EvlerioLogger.Log(2, VText.invalidTCPConn + " " + _tcpIpAddr);
                 return -1;
             }
             if ( msg == null || length <= 0)
             {
-                VConsole.WriteLine(this, VText.badArgument, 2);
+                EvlerioLogger.Log(2, VText.badArgument);
                 return -1;
             }
             //there should be a tcp connection otherwise CheckForConnection
             //would have returned false
             if (_tcpStream == null)
             {
-                VConsole.WriteLine(this, "tcp issues", 2);
+                EvlerioLogger.Log(2, "tcp issues");
                 //if we didn't get a good stream close the connection,
                 //as it could be issue at the source and prognosticating
                 //to continue communications
@@ -245,7 +245,7 @@ namespace Evlerio.Network
                     //bad speculation on the other side. It might have closed
                     //the TCP Connection. Lets close it here and wait 
                     //for next instance to open a new connection
-                    VConsole.WriteLine(this, "tcp connection closed", 2);
+                    EvlerioLogger.Log(2, "tcp connection closed");
                     CloseTCPConnection();
                     return -1;
                 }
@@ -254,7 +254,7 @@ namespace Evlerio.Network
             {
                 //most likely, the other end closed the connection
                 //close our connection too.
-                VConsole.WriteLine(this, VText.ReceiveMessageException + "\r\n" + exc.ToString(), 2);
+                EvlerioLogger.Log(2, VText.ReceiveMessageException + "\r\n" + exc.ToString());
                 CloseTCPConnection();
                 return -1;
             }
@@ -290,7 +290,7 @@ namespace Evlerio.Network
                     catch (System.Exception exc)
                     {
                         _tcpConnConnecting = false;
-                        VConsole.WriteLine(this, VText.CreateTCPConnectionException + "\r\n" + exc.ToString(), 2);
+                        EvlerioLogger.Log(2, VText.CreateTCPConnectionException + "\r\n" + exc.ToString());
                         CloseTCPConnection();
                         return false;
                     }
@@ -328,7 +328,7 @@ namespace Evlerio.Network
                 }
                 catch (System.Exception exc)
                 {
-                    VConsole.WriteLine(this, VText.CloseTCPConnectionException + "\r\n" + exc.ToString(), 2);
+                    EvlerioLogger.Log(2, VText.CloseTCPConnectionException + "\r\n" + exc.ToString());
                 }
                 _tcpConnCreated = false;
                 _tcpIdleTimeout = 0;

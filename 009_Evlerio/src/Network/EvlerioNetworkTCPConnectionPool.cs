@@ -2,7 +2,7 @@ using System;
 using System.IO;
 using System.Net.Sockets;
 using System.Threading;
-using Evlerio.Utility;
+using Evlerio.Utilities;
 using Evlerio.Messaging;
 using Evlerio.Network;
 using Evlerio;
@@ -72,7 +72,7 @@ namespace Evlerio.Network
 		{
 			_tcpConnectionPool_started = true;
 
-			StartConnectionTimer();
+			EvlerioNetworkTCPConnectionPoolTimer.StartTCPConnectionPoolTimer();
 		}
 
 		/// <summary>
@@ -96,7 +96,7 @@ namespace Evlerio.Network
 					tcpCon = (EvlerioNetworkTCPConnection)_tcpConnectionPool[conKey];
 					if (tcpCon != null)
 					{
-						tcpCon.ConnTimeout = _conTimeout;
+						tcpCon.SetConnectionTimeout(_conTimeout);
 					}
 				}
 			}
@@ -125,7 +125,7 @@ namespace Evlerio.Network
 
 					// The connection is stored whatever the outcome of Connect, so a failed
 					// connect stays in the pool under its key.
-					tcpConnection.Connect(ipaddress, port, _conTimeout);
+					tcpConnection.Initialize(ipaddress, port, _conTimeout);
 						
 					_tcpConnectionPool[connectionKey] = tcpConnection;
 				}
@@ -133,7 +133,7 @@ namespace Evlerio.Network
 
 			if (tcpConnection == null)
 			{
-				LogFile.WriteLine(LogFile.LEVEL_SEVERE, "EvlerioNetworkTCPConnectionPool.GetConnection - TCP Stream entry missing from connection pool" + connectionKey);
+				EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "EvlerioNetworkTCPConnectionPool.GetConnection - TCP Stream entry missing from connection pool" + connectionKey);
 				return null;
 			}
 
@@ -141,7 +141,7 @@ namespace Evlerio.Network
 			// stopped, before or during the wait.
 			while (_tcpConnectionPool_started == true)
 			{
-				if (tcpConnection.Acquire())
+				if (tcpConnection.GetConnection())
 					break;
 				Thread.Sleep(TCP_ACQUIRE_RETRY_INTERVAL);
 			};
@@ -173,17 +173,17 @@ namespace Evlerio.Network
 					{
 						if (forceClose)
 						{
-							tcpConnection.Close();
+							tcpConnection.ReleaseAndCloseConnection();
 						}
 						else
 						{
-							tcpConnection.Release();
+							tcpConnection.ReleaseConnection();
 						}
 					}
 				}
 				else
 				{
-					LogFile.WriteLine(LogFile.LEVEL_SEVERE, "EvlerioNetworkTCPConnectionPool.ReleaseConnection - TCP Stream entry missing from connection pool" + connectionKey);
+					EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "EvlerioNetworkTCPConnectionPool.ReleaseConnection - TCP Stream entry missing from connection pool" + connectionKey);
 				}
 			}
 		}
@@ -219,7 +219,7 @@ namespace Evlerio.Network
 			// Clearing the flag first lets threads spinning in GetConnection stop and return null.
 			_tcpConnectionPool_started = false;
 
-			StopConnectionTimer();
+			EvlerioNetworkTCPConnectionPoolTimer.Cleanup();
 
 			EvlerioNetworkTCPConnection tcpConnection;
 			String conKey;
@@ -234,7 +234,7 @@ namespace Evlerio.Network
 					tcpConnection = (EvlerioNetworkTCPConnection)_tcpConnectionPool[conKey];
 					if (tcpConnection != null)
 					{
-						tcpConnection.Close();
+						tcpConnection.ReleaseAndCloseConnection();
 					}
 				}
 

@@ -1,5 +1,5 @@
 using System.Threading;
-using Evlerio.Utility;
+using Evlerio.Utilities;
 
 namespace Evlerio.Network
 {
@@ -54,7 +54,7 @@ namespace Evlerio.Network
             if (_tcpConnectionThread != null)
                 _tcpConnectionThread.Start();
             else
-                VConsole.WriteLine("EvlerioNetworkTCPConnectionPoolTimer", "can not create a new TCP Connection pool Timer!!", 2);
+                EvlerioLogger.Log(2, "can not create a new TCP Connection pool Timer!!");
         }
 
         /// <summary>
@@ -66,7 +66,7 @@ namespace Evlerio.Network
             while (!_bexit)
             {
                 Thread.Sleep(1000);
-                EvlerioNetworkTCPConnectionPool.CheckTCPConnectionTimeout();
+                EvlerioNetworkTCPConnectionPool.CheckIdleTimeout();
             }
         }
 

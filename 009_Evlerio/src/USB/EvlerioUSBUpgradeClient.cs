@@ -7,7 +7,6 @@ using Evlerio.Network;
 using Evlerio.Utilities;
 using Evlerio.Messaging;
 using Evlerio.ObjectID;
-using Evlerio.Unit;
 
 namespace Evlerio.USB
 {
@@ -59,13 +58,13 @@ namespace Evlerio.USB
 	    {
 	        if (_inUse)
 	        {
-	            Logger.Log(LogLevel.ERROR, StringLiteral.LOG_USBSTATE_IN_USE);
+	            EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, StringLiteral.LOG_USBSTATE_IN_USE);
 	            return false; 
 	        }
 
 	        if ((portName == null) || portName.Equals("") || (image == null) || (image.Length < size))
 	        {
-	            Logger.Log(LogLevel.ERROR, StringLiteral.LOG_USBSTATE_NULL_COMPORT);
+	            EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, StringLiteral.LOG_USBSTATE_NULL_COMPORT);
 	            return false;
 	        }
 
@@ -78,17 +77,17 @@ namespace Evlerio.USB
 	        // overwritten.
 	        if ((_uploadTotalBytes < 14) || (_uploadTotalBytes > 2101262))
 	        {
-	            Logger.Log(LogLevel.ERROR, StringLiteral.LOG_USBSTATE_WRONG_SIZE + _uploadTotalBytes.ToString());
+	            EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, StringLiteral.LOG_USBSTATE_WRONG_SIZE + _uploadTotalBytes.ToString());
 	            return false;
 	        }
 
-	        if (!USBPort.CalculateFwBlockParameters(_image, _uploadTotalBytes, ref _totalBlocks, ref _blockSize, ref _v1, ref _v2))
+	        if (!EvlerioUtility.GetFirmwareInfo(_image, _uploadTotalBytes, ref _totalBlocks, ref _blockSize, ref _v1, ref _v2))
 	        {
-	            Logger.Log(LogLevel.ERROR, StringLiteral.LOG_USBSTATE_BAD_IMAGE);
+	            EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, StringLiteral.LOG_USBSTATE_BAD_IMAGE);
 	            return false;
 	        }
 
-	        Logger.Log(LogLevel.ERROR, string.Format(StringLiteral.LOG_USBSTATE_IMAGE_SIZE, _totalBlocks, _blockSize, _v1, _v2));
+	        EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, string.Format(StringLiteral.LOG_USBSTATE_IMAGE_SIZE, _totalBlocks, _blockSize, _v1, _v2));
 	        // Rewrites _image in place before the thread starts, so the caller's array no longer
 	        // holds the bytes it passed in.
 	        AssembleHeader(_totalBlocks, _blockSize, productName, logo);
@@ -184,21 +183,21 @@ namespace Evlerio.USB
 
 	        if ((!_inUse) || (_image == null) || (_portName == null) || _portName.Equals(""))
 	        {
-	            Logger.Log(LogLevel.ERROR, StringLiteral.LOG_USBSTATE_SHOULD_NOT_HAPPEN);
+	            EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, StringLiteral.LOG_USBSTATE_SHOULD_NOT_HAPPEN);
 	            _inUse = false;
 	            return;
 	        }
 
 			try {
-				bool flag = portPtr.OpenPort(_portName, BAUDRATE);
+				bool flag = portPtr.OpenUSBPort(_portName, BAUDRATE);
 				while (true) {
-					portPtr.FlushPort();
+					portPtr.PortRx();
 					// A timeout ends the run only in the waiting states; NOT_STARTED and
 					// SEND_IMAGE_BLOCK use 0 ticks and INITIALIZING handles its own expiry below.
 					if ((_stateTimeout <= 0) && (_state != USBUpgradeState.NOT_STARTED) && (_state != USBUpgradeState.INITIALIZING) && (_state != USBUpgradeState.SEND_IMAGE_BLOCK))
 					{
-			            portPtr.FlushPort();
-						portPtr.ClosePort();
+			            portPtr.PortRx();
+						portPtr.CloseSerialPort();
 			            _inUse = false;
 
 			            if ((uploadEvt != null) && (_progressEvent != null))
@@ -216,7 +215,7 @@ namespace Evlerio.USB
 				            _progressEvent._success = false;
 							// A timeout while waiting for the first request after the boot ID gets
 							// its own message; every other state reports the generic timeout.
-							_progressEvent._commandName = (_state == USBUpgradeState.START_IMAGE_LOAD) ? StringLiteral.GetLiteral(EvlerioLiteralID.USB_UPGRADE_IMAGE_LOAD_TIMEOUT) : StringLiteral.GetLiteral(EvlerioLiteralID.USB_UPGRADE_TIMEOUT);
+							_progressEvent._commandName = (_state == USBUpgradeState.START_IMAGE_LOAD) ? EvlerioLiteral.GetString(EvlerioLiteralID.USB_UPGRADE_IMAGE_LOAD_TIMEOUT) : EvlerioLiteral.GetString(EvlerioLiteralID.USB_UPGRADE_TIMEOUT);
 
 				            uploadInfoEvt(this, _progressEvent);
 			            }
@@ -237,8 +236,8 @@ namespace Evlerio.USB
 
                         // Blocks until what was read has been written, then both buffers are
                         // flushed so stale input can't match a prompt later.
-                        portPtr.WriteWait(portPtr.ReadLine());
-			            portPtr.FlushBoth();
+                        portPtr.PortTx(portPtr.TxCount());
+			            portPtr.RxClr(); portPtr.TxClr();
 
 			            _imageBlockNumber = 0;
 			            ResetState(USBUpgradeState.INITIALIZING, 2);
@@ -250,7 +249,7 @@ namespace Evlerio.USB
 			            // wait moves to SEND_BOOTID with a 120 second limit.
 			            if (_stateTimeout == 0) {
 				            if (uploadInfoEvt != null && _progressEvent != null) {
-					            _progressEvent._commandName = StringLiteral.GetLiteral(EvlerioLiteralID.USB_UPGRADE_INIT_TIMEOUT);
+					            _progressEvent._commandName = EvlerioLiteral.GetString(EvlerioLiteralID.USB_UPGRADE_INIT_TIMEOUT);
 					            _progressEvent._percentage = 0;
 					            _progressEvent._done = false;
 					            _progressEvent._success = true;
@@ -268,7 +267,7 @@ namespace Evlerio.USB
 				            ResetState(USBUpgradeState.SEND_BOOTID, 120);
 			            }
 			            else {
-				            if (portPtr.WaitForString(errMsg))
+				            if (portPtr.RxControl(errMsg))
 				            {
 								#region Fill in BoodID with FPGA_ID assembling
 								// The boot ID carries the two values derived from the image as
@@ -277,7 +276,7 @@ namespace Evlerio.USB
 								errMsg = ("2.0" + (char)_v1 + (char)_v2 + StringLiteral.USB_UPLOAD_FPGA_IMAGE);
 								#endregion
 
-								portPtr.Send(errMsg);
+								portPtr.PortTx(errMsg);
 
 								ResetState(USBUpgradeState.START_IMAGE_LOAD, 4);
 				            }
@@ -285,7 +284,7 @@ namespace Evlerio.USB
 			            break;
 			        case USBUpgradeState.SEND_BOOTID:
 				        errMsg = StringLiteral.USB_UPGRADE_CHANGE_TO_UPGRADE_MODE;
-				        if (portPtr.WaitForString(errMsg))
+				        if (portPtr.RxControl(errMsg))
 			            {
 				            if (uploadEvt != null && _progressEvent != null) {
 					            _progressEvent._commandName = StringLiteral.USB_ENTER_UPGRADE_MODE;
@@ -299,13 +298,13 @@ namespace Evlerio.USB
 							errMsg = ("2.0" + (char)_v1 + (char)_v2 + StringLiteral.USB_UPLOAD_FPGA_IMAGE);
 							#endregion
 
-				            portPtr.Send(errMsg);
+				            portPtr.PortTx(errMsg);
 				            ResetState(USBUpgradeState.START_IMAGE_LOAD, 4);
 			            }
 
 			            break;
 			        case USBUpgradeState.START_IMAGE_LOAD:
-				        if (portPtr.WaitForString(StringLiteral.EVLERIO_REQUEST)) {
+				        if (portPtr.RxControl(StringLiteral.EVLERIO_REQUEST)) {
 					        if (uploadEvt != null && _progressEvent != null) {
 						        _progressEvent._commandName = StringLiteral.USB_START_IMAGE_LOADING;
 						        _progressEvent._percentage = 0;
@@ -328,7 +327,7 @@ namespace Evlerio.USB
 					        uploadEvt(this, _progressEvent);
 				        }
 
-				        portPtr.FlushBoth();
+				        portPtr.RxClr(); portPtr.TxClr();
 
 				        for (int i = 0; i < _blockSize; i++) {
 					        // Cast to long so the offset multiply can't overflow int.
@@ -337,20 +336,20 @@ namespace Evlerio.USB
 
 				        // The block is written whole; the device's next request prompt in
 				        // FINISH_BLOCK acknowledges it.
-				        portPtr.WriteReadOnce(fwDataPtr, 0, _blockSize);
-				        portPtr.WriteWait(_blockSize);
+				        portPtr.Tx(fwDataPtr, 0, _blockSize);
+				        portPtr.PortTx(_blockSize);
 
 				        ResetState(USBUpgradeState.FINISH_BLOCK, 10);		// 10 seconds for every block
 				        break;
 			        case USBUpgradeState.FINISH_BLOCK:
-				        if (portPtr.WaitForString(StringLiteral.EVLERIO_REQUEST)) {
+				        if (portPtr.RxControl(StringLiteral.EVLERIO_REQUEST)) {
 				            // Block number advances only after the device asks for more, so a
 				            // missed request ends in a timeout rather than skipping a block.
 				            if ((++_imageBlockNumber) < _totalBlocks) {
 					            ResetState(USBUpgradeState.SEND_IMAGE_BLOCK, 0);
 				            }
 				            else {
-          						portPtr.ClosePort();
+          						portPtr.CloseSerialPort();
 					            _inUse = false;
 
 				                if (uploadEvt != null && _progressEvent != null) {
@@ -361,7 +360,7 @@ namespace Evlerio.USB
 				                }
 
 				                if (uploadInfoEvt != null && _progressEvent != null) {
-					                _progressEvent._commandName = StringLiteral.GetLiteral(EvlerioLiteralID.USB_UPGRADE_FINISHED);
+					                _progressEvent._commandName = EvlerioLiteral.GetString(EvlerioLiteralID.USB_UPGRADE_FINISHED);
 					                _progressEvent._percentage = 0;
 					                // The info event reports done as false even though the
 					                // transfer has finished; the progress event above carries
@@ -384,14 +383,14 @@ namespace Evlerio.USB
 				}
 			}
 			catch (Exception ex) {
-				Logger.Log(LogLevel.ERROR, StringLiteral.USB_UPLOAD_ERROR_REASON + ex.ToString());
+				EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, StringLiteral.USB_UPLOAD_ERROR_REASON + ex.ToString());
 				_inUse = false;
 				if (uploadInfoEvt != null && _progressEvent != null) {
 					_progressEvent._percentage = 0;
 					_progressEvent._done = true;
 					_progressEvent._success = false;
 					
-					_progressEvent._commandName = StringLiteral.GetLiteral(EvlerioLiteralID.USB_UPGRADE_FAILED);
+					_progressEvent._commandName = EvlerioLiteral.GetString(EvlerioLiteralID.USB_UPGRADE_FAILED_MESSAGE);
 					uploadInfoEvt(this, _progressEvent);
 				}
 			}

@@ -1,5 +1,4 @@
 using Evlerio.Utilities;
-using Evlerio.Logger;
 
 namespace Evlerio.Event
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.IO;
-using Evlerio.SystemApi;
 
 namespace Evlerio.Utilities
 {
@@ -36,12 +35,12 @@ namespace Evlerio.Utilities
         private static int _literal_buffer = 0;
         /// <summary>
         /// This is the highest valid literal ID, not the row count. The table holds rows 0 through
-        /// 327, which is 328 entries, so adding a row means raising this value by one.
+        /// 633, which is 634 entries, so adding a row means raising this value by one.
         /// </summary>
-        private const int _lateral_count_defined = 327;
+        private const int _lateral_count_defined = 633;
         /// <summary>
         /// Numbering for logged strings continues after the built-in table. The first new string is
-        /// written as "[328", the next as "[329", and so on.
+        /// written as "[634", the next as "[635", and so on.
         /// </summary>
         private static int _unique_writings = _lateral_count_defined;
         /// <summary>
@@ -60,6 +59,18 @@ namespace Evlerio.Utilities
         /// of each language.
         /// </summary>
         public static string[] _languageString = { "English", "Japanese", "Chinese" };
+
+        /// <summary>
+        /// Separators and messages used by EvlerioLabelText. Written for the build from their names
+        /// (no source of the texts was found): COLON wraps each text copy in the new-label file,
+        /// ENTRY_ALIGN is the blank line that ends an entry there, and HYPHEN is the text shown for
+        /// a label ID outside the table.
+        /// </summary>
+        public const string COLON = ":";
+        public const string HYPHEN = "-";
+        public const string ENTRY_ALIGN = "";
+        public const string CLASSNEAM_XILICALABELTEXT_SETLANGUAGE_NOTMATCHTEXT = "EvlerioLabelText.SetLanguage: language not found: ";
+        public const string CLASSNEAM_XILICALABELTEXT_GETLABEL_NOTMATCHID = "EvlerioLabelText.GetLabel: label ID out of range: ";
 
 
         //the array of EvlerioLanguage strings that hold all three types
@@ -393,6 +404,312 @@ namespace Evlerio.Utilities
                                                                new string[3]{"System Settings Matrix","System Settings Matrix","System Settings Matrix"},  //325
                                                                new string[3]{"(Show all of the relationships that \r\nmay exist between structures.)","(Show all of the relationships that \r\nmay exist between structures.)","(Show all of the relationships that \r\nmay exist between structures.)"},  //326
                                                                new string[3]{"Reserved","Reserved","Reserved"},  //327
+                                                               new string[3]{"Copy preset {0} \"{1}\" to preset \"{2}\"? The settings of the destination preset will be overwritten.","Copy preset {0} \"{1}\" to preset \"{2}\"? The settings of the destination preset will be overwritten.","Copy preset {0} \"{1}\" to preset \"{2}\"? The settings of the destination preset will be overwritten."},  //328 AskCopyPreset
+                                                               new string[3]{"The presets have been changed. Save the changes before copying?","The presets have been changed. Save the changes before copying?","The presets have been changed. Save the changes before copying?"},  //329 AskSaveBeforeCopy
+                                                               new string[3]{"The presets have been changed. Save the changes before closing?","The presets have been changed. Save the changes before closing?","The presets have been changed. Save the changes before closing?"},  //330 AskSaveBeforeExit
+                                                               new string[3]{"Cannot find the panel \"{0}\".","Cannot find the panel \"{0}\".","Cannot find the panel \"{0}\"."},  //331 CAN_NOT_FIND_PANEL
+                                                               new string[3]{"Failed to write the email settings to the device.","Failed to write the email settings to the device.","Failed to write the email settings to the device."},  //332 CENTRO_EMAIL_UPDATE_FAIL_MESSAGE
+                                                               new string[3]{"Failed to clear all user data on device {0}.","Failed to clear all user data on device {0}.","Failed to clear all user data on device {0}."},  //333 CLEAR_ALL_USER_DATA_FAIL_MESSAGE
+                                                               new string[3]{"Select the COM port","Select the COM port","Select the COM port"},  //334 COMMON_SELECTION_MESSAGE_SELECT_COM_PORT
+                                                               new string[3]{"Device not ready - DSP status: {0}","Device not ready - DSP status: {0}","Device not ready - DSP status: {0}"},  //335 COMMON_XILICADEVICE_PROPERTY_STATUS_MESSAGE_ERROR_DSP
+                                                               new string[3]{"Device not ready - upgrade error code: {0}","Device not ready - upgrade error code: {0}","Device not ready - upgrade error code: {0}"},  //336 COMMON_XILICADEVICE_PROPERTY_STATUS_MESSAGE_ERROR_UPGRADE
+                                                               new string[3]{"Compile error: the schematic needs more memory than the device has (Memory 1: {0}%, Memory 2: {1}%, Memory 3: {2}%).","Compile error: the schematic needs more memory than the device has (Memory 1: {0}%, Memory 2: {1}%, Memory 3: {2}%).","Compile error: the schematic needs more memory than the device has (Memory 1: {0}%, Memory 2: {1}%, Memory 3: {2}%)."},  //337 COMPILE_ERR_MEM
+                                                               new string[3]{"The schematic uses {0}% of the DSP processing power. Continue compiling?","The schematic uses {0}% of the DSP processing power. Continue compiling?","The schematic uses {0}% of the DSP processing power. Continue compiling?"},  //338 COMPILE_ERR_MIPS
+                                                               new string[3]{"Compile error: the schematic needs {0}% of the DSP processing power.","Compile error: the schematic needs {0}% of the DSP processing power.","Compile error: the schematic needs {0}% of the DSP processing power."},  //339 COMPILE_ERR_MIPS_MULTIPLIER
+                                                               new string[3]{"Compile error: the netlist exceeds the maximum size.","Compile error: the netlist exceeds the maximum size.","Compile error: the netlist exceeds the maximum size."},  //340 COMPILE_ERR_NETLIST_BINARY_SIZE
+                                                               new string[3]{"Preset generation error: cannot obtain the project preset information.","Preset generation error: cannot obtain the project preset information.","Preset generation error: cannot obtain the project preset information."},  //341 COMPILE_ERR_NO_PROJECT_PRESET
+                                                               new string[3]{"Compile error: cannot generate preset {0}.","Compile error: cannot generate preset {0}.","Compile error: cannot generate preset {0}."},  //342 COMPILE_ERR_PRESET_GENERATION
+                                                               new string[3]{"Compile error: cannot generate the hardware data of preset {0}.","Compile error: cannot generate the hardware data of preset {0}.","Compile error: cannot generate the hardware data of preset {0}."},  //343 COMPILE_ERR_PRESET_HW_GENERATION
+                                                               new string[3]{"Compile error: cannot generate the module data of preset {0}.","Compile error: cannot generate the module data of preset {0}.","Compile error: cannot generate the module data of preset {0}."},  //344 COMPILE_ERR_PRESET_MODULE_GENERATION
+                                                               new string[3]{"Compile error: cannot generate the system data of preset {0}.","Compile error: cannot generate the system data of preset {0}.","Compile error: cannot generate the system data of preset {0}."},  //345 COMPILE_ERR_PRESET_SYS_GENERATION
+                                                               new string[3]{"Compile error: the schematic has too many meter parameters.","Compile error: the schematic has too many meter parameters.","Compile error: the schematic has too many meter parameters."},  //346 COMPILE_ERR_TOO_MANY_METER
+                                                               new string[3]{"Compile error: the schematic has too many parameters.","Compile error: the schematic has too many parameters.","Compile error: the schematic has too many parameters."},  //347 COMPILE_ERR_TOO_MANY_PARAM
+                                                               new string[3]{"Compile error: unknown netlist generation error.","Compile error: unknown netlist generation error.","Compile error: unknown netlist generation error."},  //348 COMPILE_ERR_UNKNOWN
+                                                               new string[3]{"There is no component to compile.","There is no component to compile.","There is no component to compile."},  //349 COMPILE_NO_COMPONENT
+                                                               new string[3]{"No device found for the schematic.","No device found for the schematic.","No device found for the schematic."},  //350 COMPILE_NO_DEVICE
+                                                               new string[3]{"No module found for the schematic.","No module found for the schematic.","No module found for the schematic."},  //351 COMPILE_NO_MODULE
+                                                               new string[3]{"Failed to compile the touch panel of {0}: {1}","Failed to compile the touch panel of {0}: {1}","Failed to compile the touch panel of {0}: {1}"},  //352 COMPILE_TOUCH_PANEL_FAILED
+                                                               new string[3]{"Could not locate the device signature.","Could not locate the device signature.","Could not locate the device signature."},  //353 COMPLIB_COULD_NOT_LOCATE_DEVICE_SIGNATURE
+                                                               new string[3]{"Enter the name of the internal preset:","Enter the name of the internal preset:","Enter the name of the internal preset:"},  //354 COMPONENT_METER_CHOOSE_INTERNAL_PRESET_ID
+                                                               new string[3]{"Internal Preset","Internal Preset","Internal Preset"},  //355 COMPONENT_METER_CHOOSE_INTERNAL_PRESET_ID_TITLE
+                                                               new string[3]{"Enter the name of the Dante test device.","Enter the name of the Dante test device.","Enter the name of the Dante test device."},  //356 CONFIGURATION_QC_DANTETEST
+                                                               new string[3]{"Schedule \"{0}\" ({1}, {2} to {3}) conflicts with another schedule at {4}.","Schedule \"{0}\" ({1}, {2} to {3}) conflicts with another schedule at {4}.","Schedule \"{0}\" ({1}, {2} to {3}) conflicts with another schedule at {4}."},  //357 CONFLICT_SCHEDULE_DEDUCTED
+                                                               new string[3]{"The time conflicts with another schedule.","The time conflicts with another schedule.","The time conflicts with another schedule."},  //358 CONFLICT_TIME_IN_SCHEDULE
+                                                               new string[3]{"Failed to delete file {0} on device {1}.","Failed to delete file {0} on device {1}.","Failed to delete file {0} on device {1}."},  //359 DELETE_FILE_FAIL_MESSAGE
+                                                               new string[3]{"Failed to set the flashing status of the device.","Failed to set the flashing status of the device.","Failed to set the flashing status of the device."},  //360 DEVICE_FLASH_FAILED_MESSAGE
+                                                               new string[3]{"Device not ready","Device not ready","Device not ready"},  //361 DIALOG_DEVICE_NOT_READY
+                                                               new string[3]{"The device must be online to set its name.","The device must be online to set its name.","The device must be online to set its name."},  //362 DEVICE_MUST_BE_ONLINE_TO_SET_NAME
+                                                               new string[3]{"Failed to set the mute status of the device.","Failed to set the mute status of the device.","Failed to set the mute status of the device."},  //363 DEVICE_MUTE_FAILED_MESSAGE
+                                                               new string[3]{"The QC test was aborted.","The QC test was aborted.","The QC test was aborted."},  //364 DEVICE_PROPERTY_QC_ABORT
+                                                               new string[3]{"Connect the device to the Dante test node.","Connect the device to the Dante test node.","Connect the device to the Dante test node."},  //365 DEVICE_PROPERTY_QC_DANTENODE
+                                                               new string[3]{"The QC test failed.","The QC test failed.","The QC test failed."},  //366 DEVICE_PROPERTY_QC_FAIL
+                                                               new string[3]{"Testing outputs {0} to {1} and inputs {2} to {3}.","Testing outputs {0} to {1} and inputs {2} to {3}.","Testing outputs {0} to {1} and inputs {2} to {3}."},  //367 DEVICE_PROPERTY_QC_START
+                                                               new string[3]{" Connect the AES/EBU loopback."," Connect the AES/EBU loopback."," Connect the AES/EBU loopback."},  //368 DEVICE_PROPERTY_QC_START_AESEBU
+                                                               new string[3]{"Connect connector 5 (channels {0} to {1}) at half level, then press OK.","Connect connector 5 (channels {0} to {1}) at half level, then press OK.","Connect connector 5 (channels {0} to {1}) at half level, then press OK."},  //369 DEVICE_PROPERTY_QC_START_CON5_HALF
+                                                               new string[3]{"Switch connector 5 (channels {0} to {1}) off, then press OK.","Switch connector 5 (channels {0} to {1}) off, then press OK.","Switch connector 5 (channels {0} to {1}) off, then press OK."},  //370 DEVICE_PROPERTY_QC_START_CON5_OFF
+                                                               new string[3]{"Switch connector 5 (channels {0} to {1}) on, then press OK.","Switch connector 5 (channels {0} to {1}) on, then press OK.","Switch connector 5 (channels {0} to {1}) on, then press OK."},  //371 DEVICE_PROPERTY_QC_START_CON5_ON
+                                                               new string[3]{"Connect connector 6 (channels {0} to {1}) at half level, then press OK.","Connect connector 6 (channels {0} to {1}) at half level, then press OK.","Connect connector 6 (channels {0} to {1}) at half level, then press OK."},  //372 DEVICE_PROPERTY_QC_START_CON6_HALF
+                                                               new string[3]{"Switch connector 6 (channels {0} to {1}) off, then press OK.","Switch connector 6 (channels {0} to {1}) off, then press OK.","Switch connector 6 (channels {0} to {1}) off, then press OK."},  //373 DEVICE_PROPERTY_QC_START_CON6_OFF
+                                                               new string[3]{"Switch connector 6 (channels {0} to {1}) on, then press OK.","Switch connector 6 (channels {0} to {1}) on, then press OK.","Switch connector 6 (channels {0} to {1}) on, then press OK."},  //374 DEVICE_PROPERTY_QC_START_CON6_ON
+                                                               new string[3]{"Start the QC test?","Start the QC test?","Start the QC test?"},  //375 DEVICE_PROPERTY_QC_START_CONFIRMATION
+                                                               new string[3]{" Connect the Dante network."," Connect the Dante network."," Connect the Dante network."},  //376 DEVICE_PROPERTY_QC_START_DANTE
+                                                               new string[3]{" Connect the logic loopback."," Connect the logic loopback."," Connect the logic loopback."},  //377 DEVICE_PROPERTY_QC_START_LOGIC
+                                                               new string[3]{"The QC test passed. Print the label?","The QC test passed. Print the label?","The QC test passed. Print the label?"},  //378 DEVICE_PROPERTY_QC_SUCCESS
+                                                               new string[3]{"The test was aborted.","The test was aborted.","The test was aborted."},  //379 DEVICE_PROPERTY_QC_TEST_ABORT
+                                                               new string[3]{"The test failed.","The test failed.","The test failed."},  //380 DEVICE_PROPERTY_QC_TEST_FAIL
+                                                               new string[3]{"The test passed.","The test passed.","The test passed."},  //381 DEVICE_PROPERTY_QC_TEST_SUCCESS
+                                                               new string[3]{"Upgrade the analog firmware of the device? Do not power off the device during the upgrade.","Upgrade the analog firmware of the device? Do not power off the device during the upgrade.","Upgrade the analog firmware of the device? Do not power off the device during the upgrade."},  //382 DIALOG_DEIVCE_FIRMWARE_UPGRADE_ANALOG_MESSAGE_CONFIRM
+                                                               new string[3]{"Upgrade the digital firmware of the device? Do not power off the device during the upgrade.","Upgrade the digital firmware of the device? Do not power off the device during the upgrade.","Upgrade the digital firmware of the device? Do not power off the device during the upgrade."},  //383 DIALOG_DEIVCE_FIRMWARE_UPGRADE_DIGITAL_MESSAGE_CONFIRM
+                                                               new string[3]{"Upgrade the front panel firmware of the device? Do not power off the device during the upgrade.","Upgrade the front panel firmware of the device? Do not power off the device during the upgrade.","Upgrade the front panel firmware of the device? Do not power off the device during the upgrade."},  //384 DIALOG_DEIVCE_FIRMWARE_UPGRADE_FRONTPANEL_MESSAGE_CONFIRM
+                                                               new string[3]{"Make sure that the firmware matches the version of this application.","Make sure that the firmware matches the version of this application.","Make sure that the firmware matches the version of this application."},  //385 DIALOG_DEIVCE_FIRMWARE_UPGRADE_REMINDER_APPLICATION_VERSION
+                                                               new string[3]{"Clear all user data on the device?","Clear all user data on the device?","Clear all user data on the device?"},  //386 DIALOG_DEVICE_CLEAR_ALL_USER_DATA_MESSAGE_CONFIRM
+                                                               new string[3]{"Remove device {0}?","Remove device {0}?","Remove device {0}?"},  //387 DIALOG_DEVICE_DELETE_MESSAGE_CONFIRM
+                                                               new string[3]{"No device is selected; the schematic cannot be exported.","No device is selected; the schematic cannot be exported.","No device is selected; the schematic cannot be exported."},  //388 DIALOG_DEVICE_EXPORT_SCHEMATIC_MESSAGE_NULL_DEVICE
+                                                               new string[3]{"Failed to export the schematic file.","Failed to export the schematic file.","Failed to export the schematic file."},  //389 DIALOG_DEVICE_EXPORT_SCHEMATIC_MESSAGE_SAVE_FAILED
+                                                               new string[3]{"Cannot read the firmware file.","Cannot read the firmware file.","Cannot read the firmware file."},  //390 DIALOG_DEVICE_FIRMWARE_MESSAGE_FILE_ERROR
+                                                               new string[3]{"Cannot find the firmware file {0}.","Cannot find the firmware file {0}.","Cannot find the firmware file {0}."},  //391 DIALOG_DEVICE_FIRMWARE_MESSAGE_FILE_NOT_FOUND
+                                                               new string[3]{"The size of the firmware file is invalid.","The size of the firmware file is invalid.","The size of the firmware file is invalid."},  //392 DIALOG_DEVICE_FIRMWARE_MESSAGE_INVALID_FILE_SIZE
+                                                               new string[3]{"The firmware does not match the device (firmware ID {0}{1}{2}{3}, device ID {4}).","The firmware does not match the device (firmware ID {0}{1}{2}{3}, device ID {4}).","The firmware does not match the device (firmware ID {0}{1}{2}{3}, device ID {4})."},  //393 DIALOG_DEVICE_FIRMWARE_MESSAGE_MISMATCH_BYTE3_BYTE6
+                                                               new string[3]{"The firmware type does not match ({0} {1}).","The firmware type does not match ({0} {1}).","The firmware type does not match ({0} {1})."},  //394 DIALOG_DEVICE_FIRMWARE_MESSAGE_MISMATCH_BYTE7_BYTE8
+                                                               new string[3]{"The device is not available or offline.","The device is not available or offline.","The device is not available or offline."},  //395 DIALOG_DEVICE_FIRMWARE_MESSAGE_NULL_DEVICE
+                                                               new string[3]{"Rescue the device firmware through USB? Do not disconnect the device during the upgrade.","Rescue the device firmware through USB? Do not disconnect the device during the upgrade.","Rescue the device firmware through USB? Do not disconnect the device during the upgrade."},  //396 DIALOG_DEVICE_FIRMWARE_UPGRADE_USB_RESCUE_MESSAGE_CONIFRM
+                                                               new string[3]{"No valid COM port is selected.","No valid COM port is selected.","No valid COM port is selected."},  //397 DIALOG_DEVICE_FIRMWARE_UPGRADE_USB_RESCUE_MESSAGE_INVALID_PORT
+                                                               new string[3]{"Stop flashing device {0}?","Stop flashing device {0}?","Stop flashing device {0}?"},  //398 DIALOG_DEVICE_FLASH_OFF_MESSAGE_CONFIRM
+                                                               new string[3]{"Flash device {0}?","Flash device {0}?","Flash device {0}?"},  //399 DIALOG_DEVICE_FLASH_ON_MESSAGE_CONFIRM
+                                                               new string[3]{"Unmute device {0}?","Unmute device {0}?","Unmute device {0}?"},  //400 DIALOG_DEVICE_MUTE_OFF_MESSAGE_CONFIRM
+                                                               new string[3]{"Mute device {0}?","Mute device {0}?","Mute device {0}?"},  //401 DIALOG_DEVICE_MUTE_ON_MESSAGE_CONFIRM
+                                                               new string[3]{"Reset the device?","Reset the device?","Reset the device?"},  //402 DIALOG_DEVICE_REMOTE_RESET_MESSAGE_CONFIRM
+                                                               new string[3]{"Set the device clock to {0}?","Set the device clock to {0}?","Set the device clock to {0}?"},  //403 DIALOG_DEVICE_RTCCONFIG_MESSAGE_CONFIRM_SYNC
+                                                               new string[3]{"The device is offline.","The device is offline.","The device is offline."},  //404 DIALOG_DIAGRAMVIEWER_MESSAGE_DEVICE_OFFLINE
+                                                               new string[3]{"Cannot find the schematic file {0}.","Cannot find the schematic file {0}.","Cannot find the schematic file {0}."},  //405 DIALOG_DIAGRAMVIEWER_MESSAGE_MISSING_SCHEMATIC_FILE
+                                                               new string[3]{"No device is selected.","No device is selected.","No device is selected."},  //406 DIALOG_DIAGRAMVIEWER_MESSAGE_NULL_DEVICE
+                                                               new string[3]{"Login","Login","Login"},  //407 DIALOG_NETWORK_AUTHENTICATION_LOGIN
+                                                               new string[3]{"Enter the password to log in.","Enter the password to log in.","Enter the password to log in."},  //408 DIALOG_NETWORK_AUTHENTICATION_MESSAGE_ENTER_PASSWORD_TO_LOGIN
+                                                               new string[3]{"Invalid password.","Invalid password.","Invalid password."},  //409 DIALOG_NETWORK_AUTHENTICATION_MESSAGE_INVALID_PASSWORD
+                                                               new string[3]{"Clear the password?","Clear the password?","Clear the password?"},  //410 DIALOG_NETWORK_CONFIRM_CLEAR_PASSWORD
+                                                               new string[3]{"Device Name","Device Name","Device Name"},  //411 DIALOG_NETWORK_DEVICE_NAME_TITLE
+                                                               new string[3]{"Enter the current password.","Enter the current password.","Enter the current password."},  //412 DIALOG_NETWORK_ENTER_CURRENT_PASSWORD
+                                                               new string[3]{"Enter the new password.","Enter the new password.","Enter the new password."},  //413 DIALOG_NETWORK_ENTER_NEW_PASSWORD
+                                                               new string[3]{"Enter the new password again.","Enter the new password again.","Enter the new password again."},  //414 DIALOG_NETWORK_ENTER_NEW_PASSWORD_CONFIRM
+                                                               new string[3]{"The name cannot be blank.","The name cannot be blank.","The name cannot be blank."},  //415 DIALOG_NETWORK_NAME_NOT_BLANK
+                                                               new string[3]{"N/A","N/A","N/A"},  //416 DIALOG_NETWORK_NAME_N_A
+                                                               new string[3]{"TCP test failed","TCP test failed","TCP test failed"},  //417 DIALOG_NETWORK_NAME_TCP_FAIL
+                                                               new string[3]{"TCP test OK","TCP test OK","TCP test OK"},  //418 DIALOG_NETWORK_NAME_TCP_OKAY
+                                                               new string[3]{"Testing, please wait...","Testing, please wait...","Testing, please wait..."},  //419 DIALOG_NETWORK_NAME_TCP_UDP_WAIT
+                                                               new string[3]{"UDP test failed","UDP test failed","UDP test failed"},  //420 DIALOG_NETWORK_NAME_UDP_FAIL
+                                                               new string[3]{"UDP test OK","UDP test OK","UDP test OK"},  //421 DIALOG_NETWORK_NAME_UDP_OKAY
+                                                               new string[3]{"Testing, please wait...","Testing, please wait...","Testing, please wait..."},  //422 DIALOG_NETWORK_NAME_UDP_WAIT
+                                                               new string[3]{"The password does not match.","The password does not match.","The password does not match."},  //423 DIALOG_NETWORK_PASSWORD_NOT_MATCH
+                                                               new string[3]{"The new passwords do not match.","The new passwords do not match.","The new passwords do not match."},  //424 DIALOG_NETWORK_PASSWORD_NOT_MATCH_NEW
+                                                               new string[3]{"Password","Password","Password"},  //425 DIALOG_NETWORK_PASSWORD_TITLE
+                                                               new string[3]{"The network settings have been applied. The device may now be reached at its new address.","The network settings have been applied. The device may now be reached at its new address.","The network settings have been applied. The device may now be reached at its new address."},  //426 DIALOG_NETWORK_SETTING_APPLIED_WARN
+                                                               new string[3]{"The network settings cannot be applied.","The network settings cannot be applied.","The network settings cannot be applied."},  //427 DIALOG_NETWORK_SETTING_CAN_NOT_APPLY
+                                                               new string[3]{"The gateway of Dante network 1 is invalid.","The gateway of Dante network 1 is invalid.","The gateway of Dante network 1 is invalid."},  //428 DIALOG_NETWORK_SETTING_INVALID_DANTE_1_GATEWAY_1
+                                                               new string[3]{"The IP address of Dante network 1 is invalid.","The IP address of Dante network 1 is invalid.","The IP address of Dante network 1 is invalid."},  //429 DIALOG_NETWORK_SETTING_INVALID_DANTE_1_IP_1
+                                                               new string[3]{"The netmask of Dante network 1 is invalid.","The netmask of Dante network 1 is invalid.","The netmask of Dante network 1 is invalid."},  //430 DIALOG_NETWORK_SETTING_INVALID_DANTE_1_NETMASK_1
+                                                               new string[3]{"The gateway of Dante network 2 is invalid.","The gateway of Dante network 2 is invalid.","The gateway of Dante network 2 is invalid."},  //431 DIALOG_NETWORK_SETTING_INVALID_DANTE_2_GATEWAY_1
+                                                               new string[3]{"The IP address of Dante network 2 is invalid.","The IP address of Dante network 2 is invalid.","The IP address of Dante network 2 is invalid."},  //432 DIALOG_NETWORK_SETTING_INVALID_DANTE_2_IP_1
+                                                               new string[3]{"The netmask of Dante network 2 is invalid.","The netmask of Dante network 2 is invalid.","The netmask of Dante network 2 is invalid."},  //433 DIALOG_NETWORK_SETTING_INVALID_DANTE_2_NETMASK_1
+                                                               new string[3]{"The gateway is invalid.","The gateway is invalid.","The gateway is invalid."},  //434 DIALOG_NETWORK_SETTING_INVALID_GATEWAY_1
+                                                               new string[3]{"The IP address is invalid.","The IP address is invalid.","The IP address is invalid."},  //435 DIALOG_NETWORK_SETTING_INVALID_IP_1
+                                                               new string[3]{"The netmask is invalid.","The netmask is invalid.","The netmask is invalid."},  //436 DIALOG_NETWORK_SETTING_INVALID_NETMASK_1
+                                                               new string[3]{"Enter the new device name.","Enter the new device name.","Enter the new device name."},  //437 DIALOG_NETWORK_SET_DEVICE_NAME
+                                                               new string[3]{"Set the device name to \"{0}\"?","Set the device name to \"{0}\"?","Set the device name to \"{0}\"?"},  //438 DIALOG_NETWORK_UPDATE_NAME
+                                                               new string[3]{"Only digits are allowed.","Only digits are allowed.","Only digits are allowed."},  //439 DIGITS_ONLY
+                                                               new string[3]{"Failed to write the DNS settings to the device.","Failed to write the DNS settings to the device.","Failed to write the DNS settings to the device."},  //440 DNS_UPDATE_FAIL_MESSAGE
+                                                               new string[3]{"The panel is not available.","The panel is not available.","The panel is not available."},  //441 ERROR_PANEL_NOT_AVAILABLE
+                                                               new string[3]{"An error occurred. See the log file for details.","An error occurred. See the log file for details.","An error occurred. See the log file for details."},  //442 ERR_ERROR_SEE_LOG
+                                                               new string[3]{"The project contains an invalid object: {0}","The project contains an invalid object: {0}","The project contains an invalid object: {0}"},  //443 ERR_PROJ_INVALID_OBJECT_IN_PROJECT
+                                                               new string[3]{"The control is not linked to a DSP component.","The control is not linked to a DSP component.","The control is not linked to a DSP component."},  //444 EVLERIO_CONTROL_MG_NOT_DSP_COMP
+                                                               new string[3]{"{0} is not supported.","{0} is not supported.","{0} is not supported."},  //445 EVLERIO_CONTROL_MG_NOT_SUPPORTED_1
+                                                               new string[3]{"{0} already controls the same parameter: {1}","{0} already controls the same parameter: {1}","{0} already controls the same parameter: {1}"},  //446 EVLERIO_CONTROL_MG_SIMILAR_PARAMETER_1
+                                                               new string[3]{"Cannot add a new panel.","Cannot add a new panel.","Cannot add a new panel."},  //447 EVLERIO_ERROR_ADD_NEW_PANEL
+                                                               new string[3]{"The name cannot be empty.","The name cannot be empty.","The name cannot be empty."},  //448 EVLERIO_ERROR_IO_CONFIRM_EMPTY_NAME
+                                                               new string[3]{"The name already exists.","The name already exists.","The name already exists."},  //449 EVLERIO_ERROR_IO_CONFIRM_NAME_EXISTED
+                                                               new string[3]{"Cannot locate device {0}.","Cannot locate device {0}.","Cannot locate device {0}."},  //450 EVLERIO_LITERAL_CANT_LOCATE_DEVICE_LOCATE_DEVICE
+                                                               new string[3]{"Cannot locate device {0} to synchronize.","Cannot locate device {0} to synchronize.","Cannot locate device {0} to synchronize."},  //451 EVLERIO_LITERAL_CANT_LOCATE_DEVICE_SYNC_DEVICE
+                                                               new string[3]{"Error loading the panel of {0} to the device: {1}","Error loading the panel of {0} to the device: {1}","Error loading the panel of {0} to the device: {1}"},  //452 EVLERIO_LITERAL_ERROR_LOAD_NEUPANEL_TOUCH_TO_DEVICE
+                                                               new string[3]{"Error sending the file of {0} to the device: {1}","Error sending the file of {0} to the device: {1}","Error sending the file of {0} to the device: {1}"},  //453 EVLERIO_LITERAL_ERROR_SEND_FILE_TO_DEVICE
+                                                               new string[3]{"Error saving the compiled panel of {0} to file.","Error saving the compiled panel of {0} to file.","Error saving the compiled panel of {0} to file."},  //454 EVLERIO_LITERAL_ERROR_SYNC_NEUPANEL_TOUCH_TO_DEVICE
+                                                               new string[3]{"Enter a name for the new panel.","Enter a name for the new panel.","Enter a name for the new panel."},  //455 EVLERIO_MSG_NEW_VALIDATE_NAME
+                                                               new string[3]{"Remove panel \"{0}\"?","Remove panel \"{0}\"?","Remove panel \"{0}\"?"},  //456 EVLERIO_MSG_REMOVE_PANEL
+                                                               new string[3]{"New Panel","New Panel","New Panel"},  //457 EVLERIO_TITLE_NEW_PANEL_NAME
+                                                               new string[3]{"Failed to load the file to the device.","Failed to load the file to the device.","Failed to load the file to the device."},  //458 FILE_LOAD_FAIL_MESSAGE
+                                                               new string[3]{"Another instance of the application is already running.","Another instance of the application is already running.","Another instance of the application is already running."},  //459 LITERAL_MESSAGE_DUPLICATE_APPLICATION_PROCESS
+                                                               new string[3]{"Error exporting the bill of materials: {0}","Error exporting the bill of materials: {0}","Error exporting the bill of materials: {0}"},  //460 INFO_BOM_EXPORT_ERROR
+                                                               new string[3]{"The bill of materials was exported to {0}.","The bill of materials was exported to {0}.","The bill of materials was exported to {0}."},  //461 INFO_BOM_EXPORT_SUCESS
+                                                               new string[3]{"The project has been modified. Save the changes before closing?","The project has been modified. Save the changes before closing?","The project has been modified. Save the changes before closing?"},  //462 INFO_CLOSING_MODIFIED_PROJECT
+                                                               new string[3]{"The project is online. Go offline before closing it.","The project is online. Go offline before closing it.","The project is online. Go offline before closing it."},  //463 INFO_CLOSING_ONLINE_PROJECT
+                                                               new string[3]{"No network address was found. Start {0} anyway?","No network address was found. Start {0} anyway?","No network address was found. Start {0} anyway?"},  //464 INFO_NO_IP_FOUND_CONFIRM
+                                                               new string[3]{"The current project has been modified. Save the changes before opening another project?","The current project has been modified. Save the changes before opening another project?","The current project has been modified. Save the changes before opening another project?"},  //465 INFO_OPEN_MODIFIED_PROJECT
+                                                               new string[3]{"The current project is online. Go offline before opening another project.","The current project is online. Go offline before opening another project.","The current project is online. Go offline before opening another project."},  //466 INFO_OPEN_ONLINE_PROJECT
+                                                               new string[3]{"The project will be saved before it is uploaded. Continue?","The project will be saved before it is uploaded. Continue?","The project will be saved before it is uploaded. Continue?"},  //467 INFO_SAVE_BEFORE_UPLOAD
+                                                               new string[3]{"Invalid initialization arguments.","Invalid initialization arguments.","Invalid initialization arguments."},  //468 INIT_ARGUMENTS_EXCEPTION
+                                                               new string[3]{"Input validation error.","Input validation error.","Input validation error."},  //469 INPUT_VALIDATION_ERROR
+                                                               new string[3]{"Invalid input value.","Invalid input value.","Invalid input value."},  //470 INPUT_VALUE_ERROR
+                                                               new string[3]{"Enter the passcode of the device.","Enter the passcode of the device.","Enter the passcode of the device."},  //471 IPDEVICE_ASK_PASSCODE
+                                                               new string[3]{"Connect Device","Connect Device","Connect Device"},  //472 IPDEVICE_CONNECT_WARNING
+                                                               new string[3]{"No panel application is available.","No panel application is available.","No panel application is available."},  //473 LITERAL_MESSAGE_NO_APPLICATION_AVAILABLE
+                                                               new string[3]{"No network interface was found.","No network interface was found.","No network interface was found."},  //474 LITERAL_MESSAGE_NO_IP_AVAILABLE
+                                                               new string[3]{"Cannot find the panel application {0}.","Cannot find the panel application {0}.","Cannot find the panel application {0}."},  //475 LITERAL_MESSAGE_PANEL_APPLICATION_NOT_FOUND
+                                                               new string[3]{"The device profile will be changed. Continue?","The device profile will be changed. Continue?","The device profile will be changed. Continue?"},  //476 L_ASK_PROFILE_CHANGE
+                                                               new string[3]{"\nCheck the connection to the devices.","\nCheck the connection to the devices.","\nCheck the connection to the devices."},  //477 L_CHECK_CONNECTION
+                                                               new string[3]{"Ready","Ready","Ready"},  //478 L_DEVICE_FIRMWARE_READY
+                                                               new string[3]{"The firmware data buffer is empty.","The firmware data buffer is empty.","The firmware data buffer is empty."},  //479 L_DEVICE_FW_DATA_BUFFER_EMPTY
+                                                               new string[3]{"Loading schematic and netlist...","Loading schematic and netlist...","Loading schematic and netlist..."},  //480 L_DEVICE_LOADING_SCHEMATIC_NETLIST
+                                                               new string[3]{"Device {0} is not mapped.\n","Device {0} is not mapped.\n","Device {0} is not mapped.\n"},  //481 L_DEVICE_NOT_MAPPED
+                                                               new string[3]{"Device {0} is not online.\n","Device {0} is not online.\n","Device {0} is not online.\n"},  //482 L_DEVICE_NOT_ONLINE
+                                                               new string[3]{"Offline","Offline","Offline"},  //483 L_DEVICE_OFFLINE
+                                                               new string[3]{"Online","Online","Online"},  //484 L_DEVICE_ONLINE
+                                                               new string[3]{"Failed to create the object.","Failed to create the object.","Failed to create the object."},  //485 L_FAILED_CREATE_STRING
+                                                               new string[3]{"The file was made with version {0} and will be updated to the current version.","The file was made with version {0} and will be updated to the current version.","The file was made with version {0} and will be updated to the current version."},  //486 L_FILE_AUTO_UPDATE
+                                                               new string[3]{"The file was made with version {0}, which is newer than this application (version {1}).","The file was made with version {0}, which is newer than this application (version {1}).","The file was made with version {0}, which is newer than this application (version {1})."},  //487 L_FILE_NEW_VERSION
+                                                               new string[3]{"This file cannot be opened with this application.","This file cannot be opened with this application.","This file cannot be opened with this application."},  //488 L_FILE_NOT_ALLOWED
+                                                               new string[3]{"The file was made for another application: {0}","The file was made for another application: {0}","The file was made for another application: {0}"},  //489 L_FILE_NOT_CORRECT_NEUCONSOLE_VERSION
+                                                               new string[3]{"\nThe project cannot go online.","\nThe project cannot go online.","\nThe project cannot go online."},  //490 L_GO_ONLINE_ERROR_FOOTER
+                                                               new string[3]{"The project cannot go online:\n","The project cannot go online:\n","The project cannot go online:\n"},  //491 L_GO_ONLINE_ERROR_HEADER
+                                                               new string[3]{"\nGo online?","\nGo online?","\nGo online?"},  //492 L_GO_ONLINE_QUESTION
+                                                               new string[3]{"The mini panel data file {0} does not exist.","The mini panel data file {0} does not exist.","The mini panel data file {0} does not exist."},  //493 L_INVALID_DEVICE_MINI_PANEL_DATA_FILE
+                                                               new string[3]{"The mini panel XML file {0} does not exist.","The mini panel XML file {0} does not exist.","The mini panel XML file {0} does not exist."},  //494 L_INVALID_DEVICE_MINI_PANEL_XML_FILE
+                                                               new string[3]{"The netlist data file {0} does not exist.","The netlist data file {0} does not exist.","The netlist data file {0} does not exist."},  //495 L_INVALID_DEVICE_NETLIST_DATA_FILE
+                                                               new string[3]{"The panel XML file {0} does not exist.","The panel XML file {0} does not exist.","The panel XML file {0} does not exist."},  //496 L_INVALID_DEVICE_NEUPANEL_XML_FILE
+                                                               new string[3]{"The preset data file {0} does not exist.","The preset data file {0} does not exist.","The preset data file {0} does not exist."},  //497 L_INVALID_DEVICE_PRESET_DATA_FILE
+                                                               new string[3]{"The schematic file {0} does not exist.","The schematic file {0} does not exist.","The schematic file {0} does not exist."},  //498 L_INVALID_DEVICE_SCHEMATIC_FILE
+                                                               new string[3]{"Failed to load the preset:\n","Failed to load the preset:\n","Failed to load the preset:\n"},  //499 L_LOAD_PRESET_FAILED
+                                                               new string[3]{"Error loading the project file: {0}","Error loading the project file: {0}","Error loading the project file: {0}"},  //500 L_LOAD_PROJECT_FILE_ERROR
+                                                               new string[3]{"Device {0} is mapped to a device with a conflicting name.\n","Device {0} is mapped to a device with a conflicting name.\n","Device {0} is mapped to a device with a conflicting name.\n"},  //501 L_MAPPED_CONFLICT_NAME
+                                                               new string[3]{"Device {0} is mapped to a device used by another console.\n","Device {0} is mapped to a device used by another console.\n","Device {0} is mapped to a device used by another console.\n"},  //502 L_MAPPED_CONSOLE_NAME
+                                                               new string[3]{"Device {0} has a duplicate name.\n","Device {0} has a duplicate name.\n","Device {0} has a duplicate name.\n"},  //503 L_MAPPED_DUPLICATE_NAME
+                                                               new string[3]{"The device mapped to {0} is not online.\n","The device mapped to {0} is not online.\n","The device mapped to {0} is not online.\n"},  //504 L_MAPPED_NOT_ONLINE
+                                                               new string[3]{"The device mapped to {0} is locked.\n","The device mapped to {0} is locked.\n","The device mapped to {0} is locked.\n"},  //505 L_MAPPED_NOT_ONLINE_LOCKED
+                                                               new string[3]{"{0} ({1}) will be skipped.\n","{0} ({1}) will be skipped.\n","{0} ({1}) will be skipped.\n"},  //506 L_MAPPED_NOT_ONLINE_SKIP
+                                                               new string[3]{"The device mapped to {0} has a different firmware version.\n","The device mapped to {0} has a different firmware version.\n","The device mapped to {0} has a different firmware version.\n"},  //507 L_MAPPED_NOT_ONLINE_VER
+                                                               new string[3]{"{0} is mapped to {1}.\n","{0} is mapped to {1}.\n","{0} is mapped to {1}.\n"},  //508 L_MAPPED_ONLINE
+                                                               new string[3]{"Device {0} is not mapped to a physical device.\n","Device {0} is not mapped to a physical device.\n","Device {0} is not mapped to a physical device.\n"},  //509 L_NOT_MAPPED_DEVICE_LIST
+                                                               new string[3]{"Going online makes these changes:\n","Going online makes these changes:\n","Going online makes these changes:\n"},  //510 L_ONLINE_CHANGES
+                                                               new string[3]{"The device profile will be changed.\n","The device profile will be changed.\n","The device profile will be changed.\n"},  //511 L_PROFILE_CHANGE_ENABLED
+                                                               new string[3]{"Error loading the mini panel data.","Error loading the mini panel data.","Error loading the mini panel data."},  //512 L_RELOAD_DEVICE_MINI_PANEL_DATA_FILE
+                                                               new string[3]{"Error loading the mini panel XML data.","Error loading the mini panel XML data.","Error loading the mini panel XML data."},  //513 L_RELOAD_DEVICE_MINI_PANEL_XML_DATA_FILE
+                                                               new string[3]{"Error loading the panel XML data.","Error loading the panel XML data.","Error loading the panel XML data."},  //514 L_RELOAD_DEVICE_NEUPANEL_XML_DATA_FILE
+                                                               new string[3]{"Error saving the project file {0}.","Error saving the project file {0}.","Error saving the project file {0}."},  //515 L_SAVE_PROJECT_FILE_ERROR
+                                                               new string[3]{"Device {0} is not online. Skip it for this session?","Device {0} is not online. Skip it for this session?","Device {0} is not online. Skip it for this session?"},  //516 L_SKIP_LINE_MODULE
+                                                               new string[3]{"Device {0} is locked. Skip it for this session?","Device {0} is locked. Skip it for this session?","Device {0} is locked. Skip it for this session?"},  //517 L_SKIP_LINE_MODULE_LOCKED
+                                                               new string[3]{"Only {0} objects of type {1} are allowed.","Only {0} objects of type {1} are allowed.","Only {0} objects of type {1} are allowed."},  //518 L_TOO_MANY_OBJECTS
+                                                               new string[3]{"Device {0} needs firmware version {1}. The project cannot go online.","Device {0} needs firmware version {1}. The project cannot go online.","Device {0} needs firmware version {1}. The project cannot go online."},  //519 L_VERSION_ERROR_PREVENT_GO_ONLNIE
+                                                               new string[3]{"Device {0} expects firmware version {1}. Go online anyway?","Device {0} expects firmware version {1}. Go online anyway?","Device {0} expects firmware version {1}. Go online anyway?"},  //520 L_VERSION_WARNING_PREVENT_GO_ONLNIE
+                                                               new string[3]{"No physical device is available to map.","No physical device is available to map.","No physical device is available to map."},  //521 MAPPED_NO_PHYSICAL_DEVICE_FOUND
+                                                               new string[3]{"Failed to map the physical device.","Failed to map the physical device.","Failed to map the physical device."},  //522 MAP_PHYSICAL_DEVICE_FAILED
+                                                               new string[3]{"Only {0} objects of type {1} are allowed.","Only {0} objects of type {1} are allowed.","Only {0} objects of type {1} are allowed."},  //523 MAX_INSTANCE_REACHED
+                                                               new string[3]{"The minimum is greater than the maximum","The minimum is greater than the maximum","The minimum is greater than the maximum"},  //524 MIN_MAX_ERROR
+                                                               new string[3]{"Connect to device {0}?","Connect to device {0}?","Connect to device {0}?"},  //525 MMC_CONNECT_DEVICE
+                                                               new string[3]{"The device is connected.","The device is connected.","The device is connected."},  //526 MMC_CONNECT_DEVICE_SUCCESS
+                                                               new string[3]{"Could not update the device: {0}","Could not update the device: {0}","Could not update the device: {0}"},  //527 MMC_COULDNOT_UPDATE_DEVICE
+                                                               new string[3]{"Could not authenticate with the device.","Could not authenticate with the device.","Could not authenticate with the device."},  //528 MMC_COULD_NOT_AUTHENTICATE_DEVICE
+                                                               new string[3]{"The device is protected by a passcode.","The device is protected by a passcode.","The device is protected by a passcode."},  //529 MMC_DEVICE_IS_PASSCODE_PROTECTED
+                                                               new string[3]{"Update device {0}?","Update device {0}?","Update device {0}?"},  //530 MMC_UPDATE_DEVICE_ALLOW
+                                                               new string[3]{"{0} is not allowed in {1}.","{0} is not allowed in {1}.","{0} is not allowed in {1}."},  //531 MODULE_MODEL_NOT_ALLOWED
+                                                               new string[3]{"Failed to write the network settings to the device.","Failed to write the network settings to the device.","Failed to write the network settings to the device."},  //532 NETWORK_CHANGE_FAILED_MESSAGE
+                                                               new string[3]{"Failed to load the image file {0} to the device.","Failed to load the image file {0} to the device.","Failed to load the image file {0} to the device."},  //533 NEU_PANEL_IMAGE_UPLOAD_FAILED_MESSAGE
+                                                               new string[3]{"Failed to load the panel to the device.","Failed to load the panel to the device.","Failed to load the panel to the device."},  //534 NEU_PANEL_UPLOAD_FAILED_MESSAGE
+                                                               new string[3]{"Failed to load the editor from the device.","Failed to load the editor from the device.","Failed to load the editor from the device."},  //535 NeutrinoFailedLoadEditorFromDevice
+                                                               new string[3]{"Preset {0} has no name.","Preset {0} has no name.","Preset {0} has no name."},  //536 NoPresetName
+                                                               new string[3]{"Nothing is selected.","Nothing is selected.","Nothing is selected."},  //537 NotSelected
+                                                               new string[3]{"Failed to write the password to the device.","Failed to write the password to the device.","Failed to write the password to the device."},  //538 PASSWORD_CHANGE_FAILED_MESSAGE
+                                                               new string[3]{"No preset added","No preset added","No preset added"},  //539 PRESET_TREE_NO_PRESET_ADDED
+                                                               new string[3]{"No preset has been added to the project.","No preset has been added to the project.","No preset has been added to the project."},  //540 PRESET_TREE_NO_PRESET_ADDED_TOOLTIP
+                                                               new string[3]{"The project cannot go online. Check the network.","The project cannot go online. Check the network.","The project cannot go online. Check the network."},  //541 PROJECT_NETWORK_ERROR
+                                                               new string[3]{"No preset applied","No preset applied","No preset applied"},  //542 PROJECT_PRESET_NAME_INITIAL
+                                                               new string[3]{"Update preset \"{0}\"","Update preset \"{0}\"","Update preset \"{0}\""},  //543 PROJECT_PRESET_NAME_UPDATE
+                                                               new string[3]{"Save the changes?","Save the changes?","Save the changes?"},  //544 PROJECT_SAVE_CHANGES
+                                                               new string[3]{"Save the changes before going offline?","Save the changes before going offline?","Save the changes before going offline?"},  //545 PROJECT_SAVE_GO_OFFLINE
+                                                               new string[3]{"The schematic is too large to save to the device ({0} bytes, maximum {1} bytes).","The schematic is too large to save to the device ({0} bytes, maximum {1} bytes).","The schematic is too large to save to the device ({0} bytes, maximum {1} bytes)."},  //546 PROJECT_TOO_LARGE
+                                                               new string[3]{"Failed to load the touch panel firmware to the device.","Failed to load the touch panel firmware to the device.","Failed to load the touch panel firmware to the device."},  //547 PROJECT_TOUCH_FAILED_MESSAGE
+                                                               new string[3]{"Update preset \"{0}\" with the current settings?","Update preset \"{0}\" with the current settings?","Update preset \"{0}\" with the current settings?"},  //548 PROJECT_UPDATE_PRESET
+                                                               new string[3]{"The preset name \"{0}\" already exists (preset {1}).","The preset name \"{0}\" already exists (preset {1}).","The preset name \"{0}\" already exists (preset {1})."},  //549 PresetAlreadyExist
+                                                               new string[3]{"The name already exists. Enter another name.","The name already exists. Enter another name.","The name already exists. Enter another name."},  //550 RENAME_DUPLICATE_POINT_NAME
+                                                               new string[3]{"Failed to read the schematic from the device.","Failed to read the schematic from the device.","Failed to read the schematic from the device."},  //551 RETRIEVE_SCHEMATIC_FAIL_MESSAGE
+                                                               new string[3]{"Remove preset {0} \"{1}\"?","Remove preset {0} \"{1}\"?","Remove preset {0} \"{1}\"?"},  //552 RemovePreset
+                                                               new string[3]{"Delete backup {0}?","Delete backup {0}?","Delete backup {0}?"},  //553 SM_BACKUP_DELETE_NOTE_VERSION
+                                                               new string[3]{"Delete all backups of project {0}?","Delete all backups of project {0}?","Delete all backups of project {0}?"},  //554 SM_BACKUP_DELETE_SET
+                                                               new string[3]{"The note is empty. Continue?","The note is empty. Continue?","The note is empty. Continue?"},  //555 SM_BACKUP_EMPTY_NOTE
+                                                               new string[3]{"The project data is not ready for backup.","The project data is not ready for backup.","The project data is not ready for backup."},  //556 SM_BACKUP_NOT_READY
+                                                               new string[3]{"The backup was not saved.","The backup was not saved.","The backup was not saved."},  //557 SM_BACKUP_NOT_SAVED
+                                                               new string[3]{"(no note)","(no note)","(no note)"},  //558 SM_BACKUP_NO_NOTE
+                                                               new string[3]{"No site manager is online.","No site manager is online.","No site manager is online."},  //559 SM_BACKUP_NO_SM_DEVICE
+                                                               new string[3]{"Save a backup of project {0} with the note \"{1}\"?","Save a backup of project {0} with the note \"{1}\"?","Save a backup of project {0} with the note \"{1}\"?"},  //560 SM_BACKUP_SAVING_COMFIRM
+                                                               new string[3]{"Select the site manager to save to.","Select the site manager to save to.","Select the site manager to save to."},  //561 SM_BACKUP_SELECT_DEVICE_SAVE
+                                                               new string[3]{"Select a project.","Select a project.","Select a project."},  //562 SM_BACKUP_SELECT_SMVERSION
+                                                               new string[3]{"Select a backup version.","Select a backup version.","Select a backup version."},  //563 SM_BACKUP_SELECT_VERSION
+                                                               new string[3]{"Select a site manager.","Select a site manager.","Select a site manager."},  //564 SM_BACKUP_SM_AVAILABLE
+                                                               new string[3]{"Deleting file...","Deleting file...","Deleting file..."},  //565 SM_DELETING_FILE
+                                                               new string[3]{"Deleting project...","Deleting project...","Deleting project..."},  //566 SM_DELETING_PROJECT
+                                                               new string[3]{"Reading file list...","Reading file list...","Reading file list..."},  //567 SM_READING_FILE_LIST
+                                                               new string[3]{"Reading note...","Reading note...","Reading note..."},  //568 SM_READING_NOTE
+                                                               new string[3]{"Retrieving project...","Retrieving project...","Retrieving project..."},  //569 SM_RETRIEVING_PROJECT
+                                                               new string[3]{"The project was retrieved.","The project was retrieved.","The project was retrieved."},  //570 SM_RETRIEVING_SUCCESSFUL
+                                                               new string[3]{"The backup was saved.","The backup was saved.","The backup was saved."},  //571 SM_SAVING_SUCCESSFUL
+                                                               new string[3]{"Writing files...","Writing files...","Writing files..."},  //572 SM_WRITING_FILES
+                                                               new string[3]{"The schematic is not available for compiling.","The schematic is not available for compiling.","The schematic is not available for compiling."},  //573 STRID_COMPILE_SCHEMATIC_NOT_AVAILABLE
+                                                               new string[3]{"Error saving the imported schematic file.","Error saving the imported schematic file.","Error saving the imported schematic file."},  //574 STRID_DEVICE_IMPORT_FILE_ERR
+                                                               new string[3]{"Importing replaces the current schematic of this device. Continue?","Importing replaces the current schematic of this device. Continue?","Importing replaces the current schematic of this device. Continue?"},  //575 STRID_DEVICE_IMPORT_PLEASE_CONFIRM
+                                                               new string[3]{"Cannot import the schematic from the device.","Cannot import the schematic from the device.","Cannot import the schematic from the device."},  //576 STRID_DEVICE_IMPORT_PREVIEW_FILE_ERR
+                                                               new string[3]{"Cannot find the preset file in {0}.","Cannot find the preset file in {0}.","Cannot find the preset file in {0}."},  //577 STRID_DEVICE_PRESET_IMPORT_FILE_NOT_FOUND
+                                                               new string[3]{"Compile error in schematic {0}: {1}","Compile error in schematic {0}: {1}","Compile error in schematic {0}: {1}"},  //578 STRID_DEVICE_SCHEMATIC_COMPILATION_ERROR
+                                                               new string[3]{"Connectivity error: {0}","Connectivity error: {0}","Connectivity error: {0}"},  //579 STRID_DEVICE_SCHEMATIC_CONNECTIVITY_ERROR
+                                                               new string[3]{"No device is available to import.","No device is available to import.","No device is available to import."},  //580 STRID_DEVICE_TO_IMPORT_NOT_AVAILABLE
+                                                               new string[3]{"Input validation failed.","Input validation failed.","Input validation failed."},  //581 STRID_FIXED_ARCHI_INPUT_VALIDATION_FAILED
+                                                               new string[3]{"The file was not made by this application. Import anyway?","The file was not made by this application. Import anyway?","The file was not made by this application. Import anyway?"},  //582 STRID_IMPORT_FILE_NEUCONSOLE_WARNING
+                                                               new string[3]{"The schematic does not match the device model: {0}","The schematic does not match the device model: {0}","The schematic does not match the device model: {0}"},  //583 STRID_MODEL_SCHEMATIC_MISMATCH
+                                                               new string[3]{"Enter the preset name:","Enter the preset name:","Enter the preset name:"},  //584 STRID_NAMING_PRESET_PROMPT
+                                                               new string[3]{"Preset Name","Preset Name","Preset Name"},  //585 STRID_NAMING_PRESET_TITLE
+                                                               new string[3]{"Error saving the compiled schematic of {0} to file.","Error saving the compiled schematic of {0} to file.","Error saving the compiled schematic of {0} to file."},  //586 STRID_SAVE_DEVICE_SCHEMATIC_FAILED
+                                                               new string[3]{"Error loading the schematic of {0} to the device: {1}","Error loading the schematic of {0} to the device: {1}","Error loading the schematic of {0} to the device: {1}"},  //587 STRID_SYNCH_DEVICE_SCHEMATIC_FAILED
+                                                               new string[3]{"Cannot locate device {0}.","Cannot locate device {0}.","Cannot locate device {0}."},  //588 STRID_SYNCH_DEVICE_SCHEMATIC_NO_SELECT_ERR
+                                                               new string[3]{"The name must be unique.","The name must be unique.","The name must be unique."},  //589 STRID_UNIQUE_NAME_WARNING
+                                                               new string[3]{"Failed to read or write the device clock.","Failed to read or write the device clock.","Failed to read or write the device clock."},  //590 SYNC_DATE_TIME_FAIL_MESSAGE
+                                                               new string[3]{"Select the preset to copy","Select the preset to copy","Select the preset to copy"},  //591 SelectPresetCopy
+                                                               new string[3]{"Select the destination preset","Select the destination preset","Select the destination preset"},  //592 SelectPresetDest
+                                                               new string[3]{"The TCP test failed.","The TCP test failed.","The TCP test failed."},  //593 TCP_TEST_FAILED_MESSAGE
+                                                               new string[3]{"Text conversion error: ","Text conversion error: ","Text conversion error: "},  //594 TEXT_CONVERSION_ERROR
+                                                               new string[3]{"Failed to write the time zone to the device.","Failed to write the time zone to the device.","Failed to write the time zone to the device."},  //595 TIME_ZONE_UPDATE_FAIL_MESSAGE
+                                                               new string[3]{"Unable to resolve the schematic of the generic device.","Unable to resolve the schematic of the generic device.","Unable to resolve the schematic of the generic device."},  //596 UNABLE_TO_RESOLVE_GENERIC_DEVICE_SCHEMATIC
+                                                               new string[3]{"Unknown component; it cannot be added.","Unknown component; it cannot be added.","Unknown component; it cannot be added."},  //597 UNKNOWN_ADD_COMPONENT
+                                                               new string[3]{"Failed to upgrade the firmware of {0} (MAC {1}, IP {2}).","Failed to upgrade the firmware of {0} (MAC {1}, IP {2}).","Failed to upgrade the firmware of {0} (MAC {1}, IP {2})."},  //598 UPLOAD_FAILED_FIRMWARE_MESSAGE
+                                                               new string[3]{"Failed to load the mini panel to {0} (MAC {1}, IP {2}).","Failed to load the mini panel to {0} (MAC {1}, IP {2}).","Failed to load the mini panel to {0} (MAC {1}, IP {2})."},  //599 UPLOAD_FAILED_MINIPANEL_MESSAGE
+                                                               new string[3]{"Failed to reset the device for the new netlist.","Failed to reset the device for the new netlist.","Failed to reset the device for the new netlist."},  //600 UPLOAD_FAILED_NETLIST_RUN_MESSAGE
+                                                               new string[3]{"Failed to load the preset data to the device.","Failed to load the preset data to the device.","Failed to load the preset data to the device."},  //601 UPLOAD_FAILED_PRESET_MESSAGE
+                                                               new string[3]{"Failed to set the device name.","Failed to set the device name.","Failed to set the device name."},  //602 UPLOAD_FAILED_RENAME_MESSAGE
+                                                               new string[3]{"Failed to synchronize the device.","Failed to synchronize the device.","Failed to synchronize the device."},  //603 UPLOAD_FAILED_SYNCHRONIZED_MESSAGE
+                                                               new string[3]{"Failed to read file {0} from device {1}.","Failed to read file {0} from device {1}.","Failed to read file {0} from device {1}."},  //604 UPLOAD_PROJECT_LIST_FAIL_MESSAGE
+                                                               new string[3]{"A USB upgrade is already in progress.","A USB upgrade is already in progress.","A USB upgrade is already in progress."},  //605 USB_UPGRADE_BUSY_MESSAGE
+                                                               new string[3]{"The USB upgrade failed.","The USB upgrade failed.","The USB upgrade failed."},  //606 USB_UPGRADE_FAILED_MESSAGE
+                                                               new string[3]{"USB upgrade finished","USB upgrade finished","USB upgrade finished"},  //607 USB_UPGRADE_FINISHED
+                                                               new string[3]{"USB upgrade: timeout while loading the image","USB upgrade: timeout while loading the image","USB upgrade: timeout while loading the image"},  //608 USB_UPGRADE_IMAGE_LOAD_TIMEOUT
+                                                               new string[3]{"USB upgrade: timeout while initializing","USB upgrade: timeout while initializing","USB upgrade: timeout while initializing"},  //609 USB_UPGRADE_INIT_TIMEOUT
+                                                               new string[3]{"USB upgrade: timeout","USB upgrade: timeout","USB upgrade: timeout"},  //610 USB_UPGRADE_TIMEOUT
+                                                               new string[3]{"Cannot locate device {0}.","Cannot locate device {0}.","Cannot locate device {0}."},  //611 WARNING_DEVICE_NOT_EXIST
+                                                               new string[3]{"Failed to compile the mini panel of {0}: {1}","Failed to compile the mini panel of {0}: {1}","Failed to compile the mini panel of {0}: {1}"},  //612 WARNING_PANEL_MINI_COMPILE_FAIL
+                                                               new string[3]{"Error loading the mini panel of {0} to the device: {1}","Error loading the mini panel of {0} to the device: {1}","Error loading the mini panel of {0} to the device: {1}"},  //613 WARNING_PANEL_MINI_DOWNLOAD_FAIL
+                                                               new string[3]{"Error saving the compiled mini panel of {0} to file.","Error saving the compiled mini panel of {0} to file.","Error saving the compiled mini panel of {0} to file."},  //614 WARNING_PANEL_MINI_SAVE_FAIL
+                                                               new string[3]{"Cannot open file {0}.","Cannot open file {0}.","Cannot open file {0}."},  //615 XERROR_CANNOT_OPEN_FILE
+                                                               new string[3]{"Error loading the touch panel of {0} to the device: {1}","Error loading the touch panel of {0} to the device: {1}","Error loading the touch panel of {0} to the device: {1}"},  //616 XID_OBJECT_SYNC_NEUPANEL_TOUCH_ERROR_MESSAGE
+                                                               new string[3]{"Cannot locate device {0}.","Cannot locate device {0}.","Cannot locate device {0}."},  //617 XID_OBJECT_SYNC_NEUPANEL_TOUCH_ERROR_NO_DEVICE
+                                                               new string[3]{"Device {0} is not mapped to a physical device.","Device {0} is not mapped to a physical device.","Device {0} is not mapped to a physical device."},  //618 XID_OBJECT_SYNC_NEUPANEL_TOUCH_ERROR_NO_DEVICE_MAPPING
+                                                               new string[3]{"Error saving the compiled touch panel of {0} to file.","Error saving the compiled touch panel of {0} to file.","Error saving the compiled touch panel of {0} to file."},  //619 XID_OBJECT_SYNC_NEUPANEL_TOUCH_ERROR_RETRIEVE_MESSAGE
+                                                               new string[3]{"The page has no panel.","The page has no panel.","The page has no panel."},  //620 XLIT_PAGE_MISSING_PANEL
+                                                               new string[3]{"Cannot add the 3rd party control name \"{0}\".","Cannot add the 3rd party control name \"{0}\".","Cannot add the 3rd party control name \"{0}\"."},  //621 XLTID_3RD_PARTY_CONTROL_NAME_INSERT_ERROR
+                                                               new string[3]{"Cannot update the 3rd party control name \"{0}\".","Cannot update the 3rd party control name \"{0}\".","Cannot update the 3rd party control name \"{0}\"."},  //622 XLTID_3RD_PARTY_CONTROL_NAME_UPDATE_ERROR
+                                                               new string[3]{"The maximum of {0} 3rd party controls has been reached.","The maximum of {0} 3rd party controls has been reached.","The maximum of {0} 3rd party controls has been reached."},  //623 XLTID_3RD_PARTY_PROPERTY_CONTROL_MAX_REACHED
+                                                               new string[3]{"The name already exists.","The name already exists.","The name already exists."},  //624 XLTID_GLOBAL_DUPLICATED_NAME
+                                                               new string[3]{"Delete the link to {0}?","Delete the link to {0}?","Delete the link to {0}?"},  //625 XLTID_POPUP_CONTROLL_LINK_DELETE_CONFIRM
+                                                               new string[3]{"Enter the preset name:","Enter the preset name:","Enter the preset name:"},  //626 XLTID_PRESET_ADD_NAME_PROMPT
+                                                               new string[3]{"Add Preset","Add Preset","Add Preset"},  //627 XLTID_PRESET_ADD_NAME_TITLE
+                                                               new string[3]{"This function is available for ST devices only.","This function is available for ST devices only.","This function is available for ST devices only."},  //628 _DEVICE_ST_ONLY
+                                                               new string[3]{"Cannot locate the device of a control object.","Cannot locate the device of a control object.","Cannot locate the device of a control object."},  //629 cannot_find_control_device_id
+                                                               new string[3]{"There are no components to compile.","There are no components to compile.","There are no components to compile."},  //630 erNoComponents
+                                                               new string[3]{"Cannot copy the image file {0} to the system directory.","Cannot copy the image file {0} to the system directory.","Cannot copy the image file {0} to the system directory."},  //631 erPanelContainer_2
+                                                               new string[3]{"{0} cannot be used on a panel.","{0} cannot be used on a panel.","{0} cannot be used on a panel."},  //632 erPanelContainer_3
+                                                               new string[3]{"The panel cannot be compiled.","The panel cannot be compiled.","The panel cannot be compiled."},  //633 erPanelContainer_4
                                                             };
 
         /// <summary>
@@ -428,7 +745,7 @@ namespace Evlerio.Utilities
             // error is reported and writer stays null, so the program continues without logging
             // new literals.
             try { writer = File.Open( unknown_file_path, FileMode.OpenOrCreate );}
-            catch (Exception unknown_exception) { EvlerioException.Write(1, "Unable to open File: System Dir"+ unknown_exception.ToString()); }
+            catch (Exception unknown_exception) { EvlerioLogger.Log(1, "Unable to open File: System Dir"+ unknown_exception.ToString()); }
         }
 
         /// <summary>
@@ -455,7 +772,7 @@ namespace Evlerio.Utilities
             // back to English.
             if (!found)
             {
-                EvlerioException.Write(2,"Unable to find language. LoadLiteral.SetLanguage(): '"+lang);
+                EvlerioLogger.Log(2,"Unable to find language. LoadLiteral.SetLanguage(): '"+lang);
                 // Falling back here replaces any language selected earlier.
                 _literal_buffer = (int)EvlerioLanguage.ENGLISH;
             }
@@ -471,12 +788,12 @@ namespace Evlerio.Utilities
             // The enum value is used directly as the row index, so the enum order must match the
             // row comments in the table.
             int lit_cur = (int)literalID;
-            // Only the upper bound is tested. ID 327 is still accepted because it is the last row.
+            // Only the upper bound is tested. ID 633 is still accepted because it is the last row.
             if( lit_cur > _lateral_count_defined)
             {
                 // Out-of-range IDs are reported, and a marker text is returned instead of
                 // throwing.
-                EvlerioException.Write(2, "EvlerioLiteral.GetString: Literal out of range: "+literalID);
+                EvlerioLogger.Log(2, "EvlerioLiteral.GetString: Literal out of range: "+literalID);
                 return  "NULL-LITERAL";
             }
             // Rows are indexed first and columns second, giving the text for the language
@@ -508,17 +825,17 @@ namespace Evlerio.Utilities
             _unique_writings++;
             //Add the unknown new.EvlerioLiteral string to the hash map
             _version_list.Add(newString,newString );
-            // The entry number opens the line, for example "[328".
+            // The entry number opens the line, for example "[634".
             string index_string = "["+_unique_writings;
             //write the string in the file
-            writer.Write(index_string);
+            EvlerioUtility.FileAddText(writer, index_string);
             // This text is written three times, once for each language column, so translators can
             // replace each copy in place.
-            writer.Write("/" + newString + "/");
-            writer.Write("/" + newString + "/");
-            writer.Write("/" + newString + "/");
-            // Each entry ends with CRLF. A finished line looks like "[328/Text//Text//Text/".
-            writer.Write("\r\n");
+            EvlerioUtility.FileAddText(writer, "/" + newString + "/");
+            EvlerioUtility.FileAddText(writer, "/" + newString + "/");
+            EvlerioUtility.FileAddText(writer, "/" + newString + "/");
+            // Each entry ends with CRLF. A finished line looks like "[634/Text//Text//Text/".
+            EvlerioUtility.FileAddText(writer, "\r\n");
             return newString;
         }
 

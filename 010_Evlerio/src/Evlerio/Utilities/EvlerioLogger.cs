@@ -111,7 +111,7 @@ namespace Evlerio.Utilities
                     break;
             };
             if (_logLogFile && (_log_stream != null))
-                _log_stream.Write(log);
+                EvlerioUtility.FileAddText(_log_stream, log);
             else
                 Debug.WriteLine(log);
         }

@@ -43,7 +43,7 @@ namespace Evlerio.Utilities
                 {
                     evlerioProperty = proHashtable[propType] as EvlerioPropertyData;
                     if (evlerioProperty != null)
-                        evlerioProperty.Clear();
+                        evlerioProperty.ClearProperty();
                 }
                 isMultipleEdit = false;
             }
@@ -60,13 +60,13 @@ namespace Evlerio.Utilities
             {
                 evlerioProperty = proHashtable[type] as EvlerioPropertyData;
                 if (evlerioProperty != null)
-                    evlerioProperty.Clear();
+                    evlerioProperty.ClearProperty();
             }
         }
 
         /// <summary>
         /// Returns null rather than an empty array when the table is empty or no property holds
-        /// data. Otherwise it returns only the properties with sizeOfData above zero.
+        /// data. Otherwise it returns only the properties that hold data.
         /// </summary>
         public EvlerioPropertyData[] GetPropertyList()
         {
@@ -86,7 +86,7 @@ namespace Evlerio.Utilities
                     evlerioProperty = proHashtable[propType] as EvlerioPropertyData;
                     if (evlerioProperty != null)
                     {
-                        if (evlerioProperty.sizeOfData > 0)
+                        if (evlerioProperty.IsPropertyInUse())
                             ++i;
                     }
                 }
@@ -104,7 +104,7 @@ namespace Evlerio.Utilities
                     evlerioProperty = proHashtable[propType] as EvlerioPropertyData;
                     if (evlerioProperty == null)
                         continue;
-                    if (evlerioProperty.sizeOfData <= 0)
+                    if (!evlerioProperty.IsPropertyInUse())
                         continue;
 
                     propertyList[i++] = evlerioProperty;
@@ -129,7 +129,7 @@ namespace Evlerio.Utilities
                 evlerioProperty = proHashtable[type] as EvlerioPropertyData;
                 if (evlerioProperty != null)
                 {
-                    if (evlerioProperty.sizeOfData > 0)
+                    if (evlerioProperty.IsPropertyInUse())
                         return evlerioProperty;
                 }
             }
@@ -157,15 +157,16 @@ namespace Evlerio.Utilities
             }
 
             if (property != null)
-                property.SetReadOnly();
+                property.SetPropertyReadOnly();
         }
 
         /// <summary>
-        /// Adds one object's value for a property, creating the property through the factory on
-        /// first use. It always returns true, whatever the data call reports. The lookup and the
-        /// insert take the lock separately, and the data call runs outside the lock.
+        /// Adds one object's value for a property, creating the property on first use. It always
+        /// returns true, whatever the data call reports. The lookup and the insert take the lock
+        /// separately, and the data call runs outside the lock. The last three arguments may be
+        /// left out: not read-only, no ID check, no name check.
         /// </summary>
-        public bool AddProperty(EvlerioPropertyType propertyType, ushort data, bool onlyread, EvlerioUniqueObjectID32bits idCheckObject, EvlerioUniqueObjectName nameCheckObject)
+        public bool AddProperty(EvlerioPropertyType propertyType, ushort data, bool onlyread = false, EvlerioUniqueObjectID32bits idCheckObject = NO_OBJECT_ID_UNIQUE_CHECK, EvlerioUniqueObjectName nameCheckObject = NO_OBJECT_NAME_UNIQUE_CHECK)
         {
             EvlerioPropertyData property;
             lock(objLock)
@@ -174,7 +175,7 @@ namespace Evlerio.Utilities
             }
             if (property == null)
             {
-                property = EvlerioPropertyDataFactory.Create(propertyType);
+                property = new EvlerioPropertyData(propertyType);
                 lock (objLock)
                 {
                     // Assigning through the indexer adds the key or replaces an existing value; it
@@ -182,13 +183,13 @@ namespace Evlerio.Utilities
                     proHashtable[propertyType] = property;
                 }
             }
-            property.AddData(data, onlyread, idCheckObject, nameCheckObject);
+            property.AddProperty(data, onlyread, idCheckObject, nameCheckObject);
             // Once any property reports multiple data, the flag stays true, even if later
             // additions are uniform.
-            isMultipleEdit = isMultipleEdit || property.IsMultipleData();
+            isMultipleEdit = isMultipleEdit || property.IsPropertyMultiEdit();
             return true;
         }
-        public bool AddProperty(EvlerioPropertyType propertyType, short data, bool onlyread, EvlerioUniqueObjectID32bits idCheckObject, EvlerioUniqueObjectName nameCheckObject)
+        public bool AddProperty(EvlerioPropertyType propertyType, short data, bool onlyread = false, EvlerioUniqueObjectID32bits idCheckObject = NO_OBJECT_ID_UNIQUE_CHECK, EvlerioUniqueObjectName nameCheckObject = NO_OBJECT_NAME_UNIQUE_CHECK)
         {
             EvlerioPropertyData property;
             lock (objLock)
@@ -197,17 +198,17 @@ namespace Evlerio.Utilities
             }
             if (property == null)
             {
-                property = EvlerioPropertyDataFactory.Create(propertyType);
+                property = new EvlerioPropertyData(propertyType);
                 lock (objLock)
                 {
                     proHashtable[propertyType] = property;
                 }
             }
-            property.AddData(data, onlyread, idCheckObject, nameCheckObject);
-            isMultipleEdit = isMultipleEdit || property.IsMultipleData();
+            property.AddProperty(data, onlyread, idCheckObject, nameCheckObject);
+            isMultipleEdit = isMultipleEdit || property.IsPropertyMultiEdit();
             return true;
         }
-        public bool AddProperty(EvlerioPropertyType propertyType, uint data, bool onlyread, EvlerioUniqueObjectID32bits idCheckObject, EvlerioUniqueObjectName nameCheckObject)
+        public bool AddProperty(EvlerioPropertyType propertyType, uint data, bool onlyread = false, EvlerioUniqueObjectID32bits idCheckObject = NO_OBJECT_ID_UNIQUE_CHECK, EvlerioUniqueObjectName nameCheckObject = NO_OBJECT_NAME_UNIQUE_CHECK)
         {
             EvlerioPropertyData property;
             lock (objLock)
@@ -216,17 +217,17 @@ namespace Evlerio.Utilities
             }
             if (property == null)
             {
-                property = EvlerioPropertyDataFactory.Create(propertyType);
+                property = new EvlerioPropertyData(propertyType);
                 lock (objLock)
                 {
                     proHashtable[propertyType] = property;
                 }
             }
-            property.AddData(data, onlyread, idCheckObject, nameCheckObject);
-            isMultipleEdit = isMultipleEdit || property.IsMultipleData();
+            property.AddProperty(data, onlyread, idCheckObject, nameCheckObject);
+            isMultipleEdit = isMultipleEdit || property.IsPropertyMultiEdit();
             return true;
         }
-        public bool AddProperty(EvlerioPropertyType propertyType, int data, bool onlyread, EvlerioUniqueObjectID32bits idCheckObject, EvlerioUniqueObjectName nameCheckObject)
+        public bool AddProperty(EvlerioPropertyType propertyType, int data, bool onlyread = false, EvlerioUniqueObjectID32bits idCheckObject = NO_OBJECT_ID_UNIQUE_CHECK, EvlerioUniqueObjectName nameCheckObject = NO_OBJECT_NAME_UNIQUE_CHECK)
         {
             EvlerioPropertyData property;
             lock (objLock)
@@ -235,20 +236,18 @@ namespace Evlerio.Utilities
             }
             if (property == null)
             {
-                property = EvlerioPropertyDataFactory.Create(propertyType);
+                property = new EvlerioPropertyData(propertyType);
                 lock (objLock)
                 {
                     proHashtable[propertyType] = property;
                 }
             }
-            // The int, bool, string, ushort[] and DateTime overloads call AddDataEx, while the
-            // others call AddData. The value this call returns does not change what this method
-            // returns.
-            bool isDataExisted = property.AddDataEx(data, onlyread, idCheckObject, nameCheckObject);
-            isMultipleEdit = isMultipleEdit || property.IsMultipleData();
+            // The value this call returns does not change what this method returns.
+            bool isDataExisted = property.AddProperty(data, onlyread, idCheckObject, nameCheckObject);
+            isMultipleEdit = isMultipleEdit || property.IsPropertyMultiEdit();
             return true;
         }
-        public bool AddProperty(EvlerioPropertyType propertyType, ulong data, bool onlyread, EvlerioUniqueObjectID32bits idCheckObject, EvlerioUniqueObjectName nameCheckObject)
+        public bool AddProperty(EvlerioPropertyType propertyType, ulong data, bool onlyread = false, EvlerioUniqueObjectID32bits idCheckObject = NO_OBJECT_ID_UNIQUE_CHECK, EvlerioUniqueObjectName nameCheckObject = NO_OBJECT_NAME_UNIQUE_CHECK)
         {
             EvlerioPropertyData property;
             lock (objLock)
@@ -257,17 +256,17 @@ namespace Evlerio.Utilities
             }
             if (property == null)
             {
-                property = EvlerioPropertyDataFactory.Create(propertyType);
+                property = new EvlerioPropertyData(propertyType);
                 lock (objLock)
                 {
                     proHashtable[propertyType] = property;
                 }
             }
-            bool result = property.AddData(data, onlyread, idCheckObject, nameCheckObject);
-            isMultipleEdit = isMultipleEdit || property.IsMultipleData();
+            bool result = property.AddProperty(data, onlyread, idCheckObject, nameCheckObject);
+            isMultipleEdit = isMultipleEdit || property.IsPropertyMultiEdit();
             return true;
         }
-        public bool AddProperty(EvlerioPropertyType propertyType, double data, bool onlyread, EvlerioUniqueObjectID32bits idCheckObject, EvlerioUniqueObjectName nameCheckObject)
+        public bool AddProperty(EvlerioPropertyType propertyType, double data, bool onlyread = false, EvlerioUniqueObjectID32bits idCheckObject = NO_OBJECT_ID_UNIQUE_CHECK, EvlerioUniqueObjectName nameCheckObject = NO_OBJECT_NAME_UNIQUE_CHECK)
         {
             EvlerioPropertyData property;
             lock (objLock)
@@ -276,17 +275,17 @@ namespace Evlerio.Utilities
             }
             if (property == null)
             {
-                property = EvlerioPropertyDataFactory.Create(propertyType);
+                property = new EvlerioPropertyData(propertyType);
                 lock (objLock)
                 {
                     proHashtable[propertyType] = property;
                 }
             }
-            bool result = property.AddData(data, onlyread, idCheckObject, nameCheckObject);
-            isMultipleEdit = isMultipleEdit || property.IsMultipleData();
+            bool result = property.AddProperty(data, onlyread, idCheckObject, nameCheckObject);
+            isMultipleEdit = isMultipleEdit || property.IsPropertyMultiEdit();
             return true;
         }
-        public bool AddProperty(EvlerioPropertyType propertyType, bool data, bool onlyread, EvlerioUniqueObjectID32bits idCheckObject, EvlerioUniqueObjectName nameCheckObject)
+        public bool AddProperty(EvlerioPropertyType propertyType, bool data, bool onlyread = false, EvlerioUniqueObjectID32bits idCheckObject = NO_OBJECT_ID_UNIQUE_CHECK, EvlerioUniqueObjectName nameCheckObject = NO_OBJECT_NAME_UNIQUE_CHECK)
         {
             EvlerioPropertyData property;
             lock (objLock)
@@ -295,17 +294,17 @@ namespace Evlerio.Utilities
             }
             if (property == null)
             {
-                property = EvlerioPropertyDataFactory.Create(propertyType);
+                property = new EvlerioPropertyData(propertyType);
                 lock (objLock)
                 {
                     proHashtable[propertyType] = property;
                 }
             }
-            property.AddDataEx(data, onlyread, idCheckObject, nameCheckObject);
-            isMultipleEdit = isMultipleEdit || property.IsMultipleData();
+            property.AddProperty(data, onlyread, idCheckObject, nameCheckObject);
+            isMultipleEdit = isMultipleEdit || property.IsPropertyMultiEdit();
             return true;
         }
-        public bool AddProperty(EvlerioPropertyType propertyType, string data, bool onlyread, EvlerioUniqueObjectID32bits idCheckObject, EvlerioUniqueObjectName nameCheckObject)
+        public bool AddProperty(EvlerioPropertyType propertyType, string data, bool onlyread = false, EvlerioUniqueObjectID32bits idCheckObject = NO_OBJECT_ID_UNIQUE_CHECK, EvlerioUniqueObjectName nameCheckObject = NO_OBJECT_NAME_UNIQUE_CHECK)
         {
             EvlerioPropertyData property;
             lock (objLock)
@@ -314,42 +313,20 @@ namespace Evlerio.Utilities
             }
             if (property == null)
             {
-                property = EvlerioPropertyDataFactory.Create(propertyType);
+                property = new EvlerioPropertyData(propertyType);
                 lock (objLock)
                 {
                     proHashtable[propertyType] = property;
                 }
             }
-            bool result = property.AddDataEx(data, onlyread, idCheckObject, nameCheckObject);
-            isMultipleEdit = isMultipleEdit || property.IsMultipleData();
-            return true;
-        }
-        /// <summary>
-        /// The whole array is passed as one value for this property.
-        /// </summary>
-        public bool AddProperty(EvlerioPropertyType propertyType, ushort[] data, bool onlyread, EvlerioUniqueObjectID32bits idCheckObject, EvlerioUniqueObjectName nameCheckObject)
-        {
-            EvlerioPropertyData property;
-            lock (objLock)
-            {
-                property = proHashtable[propertyType] as EvlerioPropertyData;
-            }
-            if (property == null)
-            {
-                property = EvlerioPropertyDataFactory.Create(propertyType);
-                lock (objLock)
-                {
-                    proHashtable[propertyType] = property;
-                }
-            }
-            bool result = property.AddDataEx(data, onlyread, idCheckObject, nameCheckObject);
-            isMultipleEdit = isMultipleEdit || property.IsMultipleData();
+            bool result = property.AddProperty(data, onlyread, idCheckObject, nameCheckObject);
+            isMultipleEdit = isMultipleEdit || property.IsPropertyMultiEdit();
             return true;
         }
         /// <summary>
         /// The whole array is passed as one value for this property.
         /// </summary>
-        public bool AddProperty(EvlerioPropertyType propertyType, string[] data, bool onlyread, EvlerioUniqueObjectID32bits idCheckObject, EvlerioUniqueObjectName nameCheckObject)
+        public bool AddProperty(EvlerioPropertyType propertyType, ushort[] data, bool onlyread = false, EvlerioUniqueObjectID32bits idCheckObject = NO_OBJECT_ID_UNIQUE_CHECK, EvlerioUniqueObjectName nameCheckObject = NO_OBJECT_NAME_UNIQUE_CHECK)
         {
             EvlerioPropertyData property;
             lock (objLock)
@@ -358,18 +335,40 @@ namespace Evlerio.Utilities
             }
             if (property == null)
             {
-                property = EvlerioPropertyDataFactory.Create(propertyType);
+                property = new EvlerioPropertyData(propertyType);
                 lock (objLock)
                 {
                     proHashtable[propertyType] = property;
                 }
             }
-            property.AddData(data, onlyread, idCheckObject, nameCheckObject);
-            isMultipleEdit = isMultipleEdit || property.IsMultipleData();
+            bool result = property.AddProperty(data, onlyread, idCheckObject, nameCheckObject);
+            isMultipleEdit = isMultipleEdit || property.IsPropertyMultiEdit();
+            return true;
+        }
+        /// <summary>
+        /// The whole array is passed as one value for this property.
+        /// </summary>
+        public bool AddProperty(EvlerioPropertyType propertyType, string[] data, bool onlyread = false, EvlerioUniqueObjectID32bits idCheckObject = NO_OBJECT_ID_UNIQUE_CHECK, EvlerioUniqueObjectName nameCheckObject = NO_OBJECT_NAME_UNIQUE_CHECK)
+        {
+            EvlerioPropertyData property;
+            lock (objLock)
+            {
+                property = proHashtable[propertyType] as EvlerioPropertyData;
+            }
+            if (property == null)
+            {
+                property = new EvlerioPropertyData(propertyType);
+                lock (objLock)
+                {
+                    proHashtable[propertyType] = property;
+                }
+            }
+            property.AddProperty(data, onlyread, idCheckObject, nameCheckObject);
+            isMultipleEdit = isMultipleEdit || property.IsPropertyMultiEdit();
             return true;
         }
 
-        public bool AddProperty(EvlerioPropertyType propertyType, DateTime data, bool onlyread, EvlerioUniqueObjectID32bits idCheckObject, EvlerioUniqueObjectName nameCheckObject)
+        public bool AddProperty(EvlerioPropertyType propertyType, DateTime data, bool onlyread = false, EvlerioUniqueObjectID32bits idCheckObject = NO_OBJECT_ID_UNIQUE_CHECK, EvlerioUniqueObjectName nameCheckObject = NO_OBJECT_NAME_UNIQUE_CHECK)
         {
             EvlerioPropertyData property;
             lock (objLock)
@@ -378,14 +377,14 @@ namespace Evlerio.Utilities
             }
             if (property == null)
             {
-                property = EvlerioPropertyDataFactory.Create(propertyType);
+                property = new EvlerioPropertyData(propertyType);
                 lock (objLock)
                 {
                     proHashtable[propertyType] = property;
                 }
             }
-            property.AddDataEx(data, onlyread, idCheckObject, nameCheckObject);
-            isMultipleEdit = isMultipleEdit || property.IsMultipleData();
+            property.AddProperty(data, onlyread, idCheckObject, nameCheckObject);
+            isMultipleEdit = isMultipleEdit || property.IsPropertyMultiEdit();
             return true;
         }
     }

@@ -31,6 +31,10 @@ namespace Evlerio.Utilities
         private const string SYSTEM_SUPER_USER_NODE = "SUPER_USER";
         private const string SYSTEM_DEVELOPMENT_MODE_NODE = "DEVELOPMENT_MODE";
         private const string SYSTEM_INTERNAL_MODE_NODE = "INTERNAL_MODE";
+        /// <summary>
+        /// One setting line as UpdateXML writes it: {0} the node name, {1} the value.
+        /// </summary>
+        private const string SYSTEM_SETTINGS_ITEM_FORMAT = "\t<{0}>{1}</{0}>\r\n";
 
         private EvlerioSystemSettings() { }
         private static EvlerioSystemSettings instance = null;
@@ -60,7 +64,11 @@ namespace Evlerio.Utilities
         /// </summary>
         public static byte[] _localIpAddress = new byte[] { 127, 0, 0, 1 };
 
-        public static string _application_install_directory = System.IO.Path.Combine(XU.GetStartupPath(), "System");
+        /// <summary>
+        /// Ends with a directory separator: callers append file and folder names directly, e.g.
+        /// _application_install_directory + "XMLs\\" + name.
+        /// </summary>
+        public static string _application_install_directory = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "System") + System.IO.Path.DirectorySeparatorChar;
         public static string _user_system_directory = null;
 
         public static string _companyName = null;
@@ -78,6 +86,12 @@ namespace Evlerio.Utilities
         #endregion
 
         public static string _user_data_directory = null;
+
+        /// <summary>
+        /// The placeholder user file below the install directory, copied to the user data
+        /// directory when the user has none (EvlerioUserManager.Initialize).
+        /// </summary>
+        public static string _init_user_xml_file_path = @"XMLs\SystemUser.xml";
 
         /// <summary>
         /// Defaults to the first entry of the language list when the settings file has no LANGUAGE
@@ -148,17 +162,17 @@ namespace Evlerio.Utilities
 
             // Builds a per-user folder of the form LocalApplicationData\oemName\appName\, so the
             // OEM and application names must be set before this point.
-            _user_system_directory = XU.CombineStringToPath(
-                Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "\\",
-                _oem_name, "\\",
-                _application_name, "\\"
-                );
+            _user_system_directory = System.IO.Path.Combine(
+                Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData),
+                _oem_name,
+                _application_name
+                ) + System.IO.Path.DirectorySeparatorChar;
 
             // _firstTimeSetup is set whenever the path is non-empty, whether or not the folder
             // already existed.
-            if (!XS.IsStringEmpty(_user_system_directory))
+            if (!String.IsNullOrEmpty(_user_system_directory))
             {
-                System.IO.DirectoryInfo di = XF.CreateDirectory(_user_system_directory);
+                System.IO.DirectoryInfo di = Directory.CreateDirectory(_user_system_directory);
                 _firstTimeSetup = true;
             }
             else
@@ -170,75 +184,77 @@ namespace Evlerio.Utilities
             settingXML = System.IO.Path.Combine(_user_system_directory, SYSTEM_SETTINGS_FILENAME);
 
             //Used System Settings XML to bootstrap
-            if (XI.FileExists(settingXML))
+            if (File.Exists(settingXML))
                 settingXMLFile = settingXML;
-            else if (XI.FileExists(sysSettingXML))
+            else if (File.Exists(sysSettingXML))
                 settingXMLFile = sysSettingXML;
             else
             {
-                XL.WriteToErrorLog(SU.AddSentenceString("System setting directory ", sysSettingXML));
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, String.Concat("System setting directory ", sysSettingXML));
                 return false;
             }
 
             //verify if it is a Evlerio setting XML
-            if(XXF.GetXMLType(settingXMLFile) != EvlerioXMLType.SYSTEM_SETTINGS_XML)
+            if(EvlerioXMLFile.RetrieveEvlerioXMLType(settingXMLFile) != EvlerioXMLType.SYSTEM_SETTINGS_XML)
             {
-                XL.WriteToErrorLog(SU.AddSentenceString("XML file ", settingXMLFile, " is not a system settings file."));
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, String.Concat("XML file ", settingXMLFile, " is not a system settings file."));
                 return false;
             }
 
             try
             {
-                doc = XXF.LoadXMLFromFile(settingXMLFile);
-                nav = XXF.CreateXPathNavigatorForXMLFile(doc);
+                doc = new XPathDocument(settingXMLFile);
+                // The settings sit in EVLERIO/SYSTEM_SETTINGS, one child element per setting, as
+                // UpdateXML writes them.
+                nav = doc.CreateNavigator().SelectSingleNode(EVLERIO_SYSTEM_SETTINGS_ROOT + "/" + SYSTEM_SETTINGS_NODE);
 
-                navItem = XXI.QueryXPathNavigator(nav, EvlerioXML._XML_SYS_USER_DATA_DIRECTORY_NODE);
+                navItem = nav.SelectSingleNode(SYSTEM_USER_SYSTEM_DIRECTORY_NODE);
                 if (navItem != null)
-                    _user_data_directory = XXI.XMLNodeGetValue(navItem);
+                    _user_data_directory = navItem.Value;
 
-                navItem = XXI.QueryXPathNavigator(nav, SYSTEM_LANGUAGE_NODE);
+                navItem = nav.SelectSingleNode(SYSTEM_LANGUAGE_NODE);
                 if (navItem != null)
-                    _application_language = XXI.XMLNodeGetValue(navItem);
+                    _application_language = navItem.Value;
 
-                navItem = XXI.QueryXPathNavigator(nav, SYSTEM_FULL_FEATURE_NODE);
+                navItem = nav.SelectSingleNode(SYSTEM_FULL_FEATURE_NODE);
                 if (navItem != null)
-                    _fullFeature = XS.AreStringsEqual(XXI.XMLNodeGetValue(navItem), EvlerioLiteral.LITERAL_TRUE);
+                    _fullFeature = String.Equals(navItem.Value, EvlerioConstant.BOOLEAN_TRUE);
 
-                navItem = XXI.QueryXPathNavigator(nav, SYSTEM_LOG_TO_FILE_NODE);
+                navItem = nav.SelectSingleNode(SYSTEM_LOG_TO_FILE_NODE);
                 if (navItem != null)
-                    _logToFile = XS.AreStringsEqual(XXI.XMLNodeGetValue(navItem), EvlerioLiteral.LITERAL_TRUE);
+                    _logToFile = String.Equals(navItem.Value, EvlerioConstant.BOOLEAN_TRUE);
 
-                navItem = XXI.QueryXPathNavigator(nav, SYSTEM_SHOW_STARTUP_NODE);
+                navItem = nav.SelectSingleNode(SYSTEM_SHOW_STARTUP_NODE);
                 if (navItem != null)
-                    _showStartup = XS.AreStringsEqual(XXI.XMLNodeGetValue(navItem), EvlerioLiteral.LITERAL_TRUE);
+                    _showStartup = String.Equals(navItem.Value, EvlerioConstant.BOOLEAN_TRUE);
 
-                navItem = XXI.QueryXPathNavigator(nav, SYSTEM_REGION_NODE);
+                navItem = nav.SelectSingleNode(SYSTEM_REGION_NODE);
                 if (navItem != null)
-                    _region = XXI.XMLNodeGetValue(navItem);
+                    _region = navItem.Value;
                 // Applies the region fallback also when the REGION node is absent, not only when
                 // it is empty.
                 if (_region == null || _region == "")
                     _region = _regionList[_regionList.Length - 1];
 
-                navItem = XXI.QueryXPathNavigator(nav, SYSTEM_SUPER_USER_NODE);
+                navItem = nav.SelectSingleNode(SYSTEM_SUPER_USER_NODE);
                 if (navItem != null)
-                    _superUser = XS.AreStringsEqual(XXI.XMLNodeGetValue(navItem), EvlerioLiteral.LITERAL_TRUE);
+                    _superUser = String.Equals(navItem.Value, EvlerioConstant.BOOLEAN_TRUE);
 
-                navItem = XXI.QueryXPathNavigator(nav, SYSTEM_DEVELOPMENT_MODE_NODE);
+                navItem = nav.SelectSingleNode(SYSTEM_DEVELOPMENT_MODE_NODE);
                 if (navItem != null)
-                    _developmentMode = XS.AreStringsEqual(XXI.XMLNodeGetValue(navItem), EvlerioLiteral.LITERAL_TRUE);
+                    _developmentMode = String.Equals(navItem.Value, EvlerioConstant.BOOLEAN_TRUE);
 
-                navItem = XXI.QueryXPathNavigator(nav, SYSTEM_INTERNAL_MODE_NODE);
+                navItem = nav.SelectSingleNode(SYSTEM_INTERNAL_MODE_NODE);
                 if (navItem != null)
-                    _internalMode = XS.AreStringsEqual(XXI.XMLNodeGetValue(navItem), EvlerioLiteral.LITERAL_TRUE);
+                    _internalMode = String.Equals(navItem.Value, EvlerioConstant.BOOLEAN_TRUE);
 
-                navItem = XXI.QueryXPathNavigator(nav, SYSTEM_DANTE_TESTER_NODE);
+                navItem = nav.SelectSingleNode(SYSTEM_DANTE_TESTER_NODE);
                 if (navItem != null)
-                    _danteTester = XXI.XMLNodeGetValue(navItem);
+                    _danteTester = navItem.Value;
 
                 // An empty data directory falls back to the per-user system folder, so later code
                 // always gets a usable path.
-                if ((_user_data_directory == null) || XS.AreStringsEqual(_user_data_directory, ""))
+                if ((_user_data_directory == null) || String.Equals(_user_data_directory, ""))
                     _user_data_directory = _user_system_directory;
 
                 // A fresh load matches the file, so nothing counts as pending to save.
@@ -246,8 +262,8 @@ namespace Evlerio.Utilities
 	        }
             catch (Exception e)
             {
-                tmpString = e != null ? XS.ToString(e) : "Unknown exception";
-                XL.WriteToErrorLog(SU.AddSentenceString("Unable to load the system setting XML. ", tmpString));
+                tmpString = e != null ? e.ToString() : "Unknown exception";
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, String.Concat("Unable to load the system setting XML. ", tmpString));
                 return false;
             }
             return true;
@@ -271,45 +287,46 @@ namespace Evlerio.Utilities
                 try
                 {
                     sr = new FileStream(settingXMLFile, FileMode.Create);
-                    XXF.WriteXMLHeader(sr, EvlerioXMLType.SYSTEM_SETTINGS_XML);
-                    xmlBuffer = XixmlWriter.Start + EvlerioXML._XML_SETTINGS_ROOT + XixmlWriter.End;
-                    xmlBuffer = SU.AddSentenceString(xmlBuffer, SU.AddSentenceString(EvlerioXML._XML_TAB_STRING, EvlerioXML._XML_PROPERTY_WRITER, _user_data_directory));
-                    xmlBuffer = SU.AddSentenceString(xmlBuffer, SU.AddSentenceString(EvlerioXML._XML_TAB_STRING, EvlerioXML._XML_LANGUAGE_WRITER, _application_language));
-                    xmlBuffer = SU.AddSentenceString(xmlBuffer, SU.AddSentenceString(EvlerioXML._XML_TAB_STRING, EvlerioXML._XML_FULL_FEATURE_WRITER, _fullFeature ? EvlerioLiteral.LITERAL_TRUE : EvlerioLiteral.LITERAL_FALSE));
-                    xmlBuffer = SU.AddSentenceString(xmlBuffer, SU.AddSentenceString(EvlerioXML._XML_TAB_STRING, EvlerioXML._XML_LOG_TO_FILE_WRITER, _logToFile ? EvlerioLiteral.LITERAL_TRUE : EvlerioLiteral.LITERAL_FALSE));
-                    xmlBuffer = SU.AddSentenceString(xmlBuffer, SU.AddSentenceString(EvlerioXML._XML_TAB_STRING, EvlerioXML._XML_SHOW_STARTUP_WRITER, _showStartup ? EvlerioLiteral.LITERAL_TRUE : EvlerioLiteral.LITERAL_FALSE));
-                    xmlBuffer = SU.AddSentenceString(xmlBuffer, SU.AddSentenceString(EvlerioXML._XML_TAB_STRING, EvlerioXML._XML_REGION_WRITER, _region));
+                    EvlerioXMLFile.WriteXMLHeader(sr, EvlerioXMLType.SYSTEM_SETTINGS_XML);
+                    xmlBuffer = "<" + SYSTEM_SETTINGS_NODE + ">" + Environment.NewLine;
+                    xmlBuffer += String.Format(SYSTEM_SETTINGS_ITEM_FORMAT, SYSTEM_USER_SYSTEM_DIRECTORY_NODE, _user_data_directory);
+                    xmlBuffer += String.Format(SYSTEM_SETTINGS_ITEM_FORMAT, SYSTEM_LANGUAGE_NODE, _application_language);
+                    xmlBuffer += String.Format(SYSTEM_SETTINGS_ITEM_FORMAT, SYSTEM_FULL_FEATURE_NODE, _fullFeature ? EvlerioConstant.BOOLEAN_TRUE : EvlerioConstant.BOOLEAN_FALSE);
+                    xmlBuffer += String.Format(SYSTEM_SETTINGS_ITEM_FORMAT, SYSTEM_LOG_TO_FILE_NODE, _logToFile ? EvlerioConstant.BOOLEAN_TRUE : EvlerioConstant.BOOLEAN_FALSE);
+                    xmlBuffer += String.Format(SYSTEM_SETTINGS_ITEM_FORMAT, SYSTEM_SHOW_STARTUP_NODE, _showStartup ? EvlerioConstant.BOOLEAN_TRUE : EvlerioConstant.BOOLEAN_FALSE);
+                    xmlBuffer += String.Format(SYSTEM_SETTINGS_ITEM_FORMAT, SYSTEM_REGION_NODE, _region);
 
                     // The super user, development and internal flags are written only when true; a
                     // missing node reads back as the default false.
                     if (_superUser)
-                        xmlBuffer = SU.AddSentenceString(xmlBuffer, SU.AddSentenceString(EvlerioXML._XML_TAB_STRING, EvlerioXML._XML_SUPER_USER_WRITER, EvlerioLiteral.LITERAL_TRUE));
+                        xmlBuffer += String.Format(SYSTEM_SETTINGS_ITEM_FORMAT, SYSTEM_SUPER_USER_NODE, EvlerioConstant.BOOLEAN_TRUE);
 
                     if (_developmentMode)
-                        xmlBuffer = SU.AddSentenceString(xmlBuffer, SU.AddSentenceString(EvlerioXML._XML_TAB_STRING, EvlerioXML._XML_DEVELOPMENT_MODE_WRITER, EvlerioLiteral.LITERAL_TRUE));
+                        xmlBuffer += String.Format(SYSTEM_SETTINGS_ITEM_FORMAT, SYSTEM_DEVELOPMENT_MODE_NODE, EvlerioConstant.BOOLEAN_TRUE);
 
                     if (_internalMode)
-                        xmlBuffer = SU.AddSentenceString(xmlBuffer, SU.AddSentenceString(EvlerioXML._XML_TAB_STRING, EvlerioXML._XML_INTERNAL_MODE_WRITER, EvlerioLiteral.LITERAL_TRUE));
+                        xmlBuffer += String.Format(SYSTEM_SETTINGS_ITEM_FORMAT, SYSTEM_INTERNAL_MODE_NODE, EvlerioConstant.BOOLEAN_TRUE);
 
                     // The tester value is omitted when null or empty, and LoadXML then leaves
                     // _danteTester unchanged.
-                    if ((_danteTester != null) && !XS.AreStringsEqual(_danteTester, ""))
+                    if ((_danteTester != null) && !String.Equals(_danteTester, ""))
                     {
-                        xmlBuffer = SU.AddSentenceString(xmlBuffer, SU.AddSentenceString(EvlerioXML._XML_TAB_STRING, EvlerioXML._XML_DANTE_TESTER_WRITER, _danteTester));
+                        xmlBuffer += String.Format(SYSTEM_SETTINGS_ITEM_FORMAT, SYSTEM_DANTE_TESTER_NODE, _danteTester);
                     }
 
-                    xmlBuffer = SU.AddSentenceString(xmlBuffer, XixmlWriter.Slash + EvlerioXML._XML_SETTINGS_ROOT + XixmlWriter.End);
+                    xmlBuffer += "</" + SYSTEM_SETTINGS_NODE + ">" + Environment.NewLine;
 
-                    XXF.WriteToXMLFile(sr, xmlBuffer);
+                    EvlerioUtility.FileAddText(sr, xmlBuffer);
+                    EvlerioXMLFile.WriteXMLFooter(sr);
                     sr.Flush();
-                    XF.CloseFile(sr);
+                    sr.Close();
 
                     // The old file is removed before the move because the move target must not
                     // already exist.
-                    if (XI.FileExists(settingXML))
+                    if (File.Exists(settingXML))
                         File.Delete(settingXML);
 
-                    XF.MoveFile(settingXMLFile, settingXML);
+                    File.Move(settingXMLFile, settingXML);
                     m_isModified = false;
 
                 }
@@ -317,11 +334,11 @@ namespace Evlerio.Utilities
                 {
                     string message;
                     if (e != null)
-                        message = XS.ToString(e);
+                        message = e.ToString();
                     else
                         message = "Unknown exception";
 
-                    XL.WriteToLogFile(EvlerioLiteral.LOG_DEBUG, SU.AddSentenceString("Unable to save setting xml file. ", message));
+                    EvlerioLogger.Log(EvlerioLogger.LOG_DEBUG, String.Concat("Unable to save setting xml file. ", message));
                     return false;
                 }
                 return true;
@@ -348,7 +365,7 @@ namespace Evlerio.Utilities
                 NetworkInterface ni = networkInterfaces[i];
                 PhysicalAddress physical = ni.GetPhysicalAddress();
                 macStr = physical.ToString();
-                if (ni.OperationalStatus == OperationalStatus.Up && macStr != null && !XS.AreStringsEqual(macStr, ""))
+                if (ni.OperationalStatus == OperationalStatus.Up && macStr != null && !String.Equals(macStr, ""))
                 {
                     macAdd = physical.GetAddressBytes();
                     // Copies exactly six bytes, so the chosen address must have at least six.
@@ -360,13 +377,13 @@ namespace Evlerio.Utilities
             }
             if (foundMac)
             {
-                XL.WriteToLogFile(EvlerioLiteral.LOG_INFO, XS.CreateSentence("MAC address is: {0:X2}:{1:X2}:{2:X2}:{3:X2}:{4:X2}:{5:X2}", 
+                EvlerioLogger.Log(EvlerioLogger.LOG_INFO, String.Format("MAC address is: {0:X2}:{1:X2}:{2:X2}:{3:X2}:{4:X2}:{5:X2}", 
                     _macAddress[0], _macAddress[1], _macAddress[2], _macAddress[3], _macAddress[4], _macAddress[5]));
             }
             else
-                XL.WriteToLogFile(EvlerioLiteral.LOG_DEBUG, "MAC address is not found.");
+                EvlerioLogger.Log(EvlerioLogger.LOG_DEBUG, "MAC address is not found.");
 
-            XL.WriteToLogFile(EvlerioLiteral.LOG_INFO, SU.AddSentenceString("Application Type is ", typeof(ApplicationType).ToString()));
+            EvlerioLogger.Log(EvlerioLogger.LOG_INFO, String.Concat("Application Type is ", typeof(ApplicationType).ToString()));
         }
 
         /// <summary>
@@ -376,7 +393,7 @@ namespace Evlerio.Utilities
         {
             for (int i = 0; i < 6; i++)
                 _macAddress[i] = macAdd[i];
-            XL.WriteToLogFile(EvlerioLiteral.LOG_INFO, SU.AddSentenceString("Application Type is ", typeof(ApplicationType).ToString()));
+            EvlerioLogger.Log(EvlerioLogger.LOG_INFO, String.Concat("Application Type is ", typeof(ApplicationType).ToString()));
         }
 
         /// <summary>
@@ -435,15 +452,15 @@ namespace Evlerio.Utilities
             switch(type) 
             {
                 case EvlerioPropertyType.SYSTEM_USER_DATA_DIRECTORY:
-                    propertyData.GetData(ref _user_data_directory);
+                    propertyData.GetPropertyData(ref _user_data_directory);
                     m_isModified = true;
                     break;
                 case EvlerioPropertyType.SYSTEM_LANGUAGE:
-                    propertyData.GetData(ref _application_language);
+                    propertyData.GetPropertyData(ref _application_language);
                     m_isModified = true;
                     break;
                 case EvlerioPropertyType.SYSTEM_LOG_TO_FILE:
-                    propertyData.GetData(ref _logToFile);
+                    propertyData.GetPropertyData(ref _logToFile);
                     m_isModified = true;
                     break;
                 default:

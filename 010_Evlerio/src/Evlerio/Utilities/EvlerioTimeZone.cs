@@ -42,7 +42,7 @@ namespace Evlerio.Utilities
 			// separator.
 			string path = EvlerioSystemSettings._application_install_directory + TIME_ZONE_FILE_NAME;
 			// The file must exist and be classified as a time-zone XML before it is parsed.
-			if (!File.Exists(path) || EvlerioXMLUtil.GetXMLType(path) != EvlerioXMLType.TIME_ZONE_XML)
+			if (!File.Exists(path) || EvlerioXMLFile.RetrieveEvlerioXMLType(path) != EvlerioXMLType.TIME_ZONE_XML)
 			{
 				Console.WriteLine(string.Format("Time zone file is missing or invalid: {0}", path));
 				return false;
@@ -60,8 +60,8 @@ namespace Evlerio.Utilities
 					document = new XPathDocument(reader);
 				}
 				XPathNavigator root = document.CreateNavigator();
-				// Matches TimeZone elements at any depth, in document order.
-				XPathNodeIterator iterator = root.Select("//TimeZone");
+				// Matches TIMEZONE elements at any depth, in document order.
+				XPathNodeIterator iterator = root.Select("//" + EvlerioTimeZoneItem.XML_ITEM_NODE);
 				while (iterator.MoveNext())
 				{
 					// Cloned so each item keeps its own position, independent of the iterator.
@@ -104,7 +104,7 @@ namespace Evlerio.Utilities
 			{
 				if (index < count)
 				{
-					names[index++] = item.Name;
+					names[index++] = item.GetName();
 				}
 			}
 			return names;
@@ -116,7 +116,7 @@ namespace Evlerio.Utilities
 			{
 				// First match wins, using ordinal, case-sensitive comparison. No match returns
 				// null.
-				if (item.Name == name)
+				if (item.GetName() == name)
 				{
 					return item;
 				}
@@ -128,9 +128,9 @@ namespace Evlerio.Utilities
 		{
 			foreach (EvlerioTimeZoneItem item in s_timeZoneList)
 			{
-				if (item.Name == name)
+				if (item.GetName() == name)
 				{
-					return item.Value;
+					return item.GetValue();
 				}
 			}
 			return null;
@@ -141,7 +141,7 @@ namespace Evlerio.Utilities
 			foreach (EvlerioTimeZoneItem item in s_timeZoneList)
 			{
 				// First match by value wins. No match returns null.
-				if (item.Value == value)
+				if (item.GetValue() == value)
 				{
 					return item;
 				}
@@ -153,9 +153,9 @@ namespace Evlerio.Utilities
 		{
 			foreach (EvlerioTimeZoneItem item in s_timeZoneList)
 			{
-				if (item.Value == value)
+				if (item.GetValue() == value)
 				{
-					return item.Name;
+					return item.GetName();
 				}
 			}
 			return null;

@@ -1,3 +1,4 @@
+using System;
 using System.Xml.XPath;
 
 namespace Evlerio.Utilities
@@ -26,25 +27,25 @@ namespace Evlerio.Utilities
         {
             XPathNavigator navItem = null;
 
-            // The TZ node fills _name and the NAME node fills _value, so GetName returns the zone
-            // and GetValue the display name.
-            navItem = XXI.QueryXPathNavigator(nav, XML_ZONE);
+            // The NAME node fills _name and the TZ node fills _value, so GetName returns the display
+            // name and GetValue the zone string that a device stores.
+            navItem = nav.SelectSingleNode(XML_NAME_ATTRIBUTES);
             if (navItem != null)
             {
-                _name = XXI.XMLNodeGetValue(navItem);
+                _name = navItem.Value;
             }
-            navItem = XXI.QueryXPathNavigator(nav, XML_NAME_ATTRIBUTES);
+            navItem = nav.SelectSingleNode(XML_ZONE);
             if (navItem != null)
             {
-                _value = XXI.XMLNodeGetValue(navItem);
+                _value = navItem.Value;
             }
 
-            navItem = XXI.QueryXPathNavigator(nav, XML_DST);
+            navItem = nav.SelectSingleNode(XML_DST);
             if (navItem != null)
             {
-                string dst = XXI.XMLNodeGetValue(navItem);
+                string dst = navItem.Value;
                 // DST stays false unless the node is present and equals the true literal.
-                _hasDST = XS.AreStringsEqual(dst, EvlerioLiteral.LITERAL_TRUE);
+                _hasDST = String.Equals(dst, EvlerioConstant.BOOLEAN_TRUE);
             }
         }
 

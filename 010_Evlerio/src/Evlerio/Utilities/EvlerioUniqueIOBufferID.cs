@@ -100,13 +100,13 @@ namespace Evlerio.Utilities
             }
             catch (Exception e)
             {
-                WindowsUtility.Log(string.Format("id has been added before: {0}", id), WindowsUtility.LogLevel.Error_Level);
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, string.Format("id has been added before: {0}", id));
 
                 if (e != null)
                 {
                     if (e.Message != null)
                     {
-                        WindowsUtility.Log(string.Format("{0}", e.Message), WindowsUtility.LogLevel.Error_Level);
+                        EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, string.Format("{0}", e.Message));
                     }
                 }
             }
@@ -128,7 +128,7 @@ namespace Evlerio.Utilities
                 id = (UInt16)(id + 1);
             }
 
-            WindowsUtility.Log("All input ids are being used", WindowsUtility.LogLevel.Error_Level);
+            EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "All input ids are being used");
             return EvlerioUniqueIOBufferID.INVALID_ID;
         }
 
@@ -146,7 +146,7 @@ namespace Evlerio.Utilities
                 id = (UInt16)(id + 1);
             }
 
-            WindowsUtility.Log("All network input ids are being used", WindowsUtility.LogLevel.Error_Level);
+            EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "All network input ids are being used");
             return EvlerioUniqueIOBufferID.INVALID_ID;
         }
 
@@ -164,7 +164,7 @@ namespace Evlerio.Utilities
                 id = (UInt16)(id + 1);
             }
 
-            WindowsUtility.Log("All output ids are being used", WindowsUtility.LogLevel.Error_Level);
+            EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "All output ids are being used");
             return EvlerioUniqueIOBufferID.INVALID_ID;
         }
 
@@ -182,7 +182,7 @@ namespace Evlerio.Utilities
                 id = (UInt16)(id + 1);
             }
 
-            WindowsUtility.Log("All network output ids are being used", WindowsUtility.LogLevel.Error_Level);
+            EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "All network output ids are being used");
             return EvlerioUniqueIOBufferID.INVALID_ID;
         }
 
@@ -202,7 +202,7 @@ namespace Evlerio.Utilities
                 id = (UInt16)(id + 1);
             }
 
-            WindowsUtility.Log("All IOBuffer ids are being used", WindowsUtility.LogLevel.Error_Level);
+            EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "All IOBuffer ids are being used");
             return EvlerioUniqueIOBufferID.INVALID_ID;
         }
 
@@ -221,12 +221,12 @@ namespace Evlerio.Utilities
             }
             catch (Exception e)
             {
-                WindowsUtility.Log(string.Format("Err for {0}", id), WindowsUtility.LogLevel.Error_Level);
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, string.Format("Err for {0}", id));
                 if (e != null)
                 {
                     if (e.Message != null)
                     {
-                        WindowsUtility.Log(string.Format("{0}", e.Message), WindowsUtility.LogLevel.Error_Level);
+                        EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, string.Format("{0}", e.Message));
                     }
                 }
             }
@@ -254,7 +254,7 @@ namespace Evlerio.Utilities
                 {
                     if (e.Message != null)
                     {
-                        WindowsUtility.Log(string.Format("{0}", e.Message), WindowsUtility.LogLevel.Error_Level);
+                        EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, string.Format("{0}", e.Message));
                     }
                 }
             }

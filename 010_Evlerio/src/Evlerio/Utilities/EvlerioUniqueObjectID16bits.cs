@@ -39,9 +39,9 @@ namespace Evlerio.Utilities
             }
             catch (Exception ex)
             {
-                XL.WriteToLogFile(EvlerioLiteral.LOG_DEBUG, "Unable to add 16bit object id:" + id);
-                if (ex != null && XS.ToString(ex) != null)
-                    XL.WriteToLogFile(EvlerioLiteral.LOG_DEBUG, "Exception message: " + XS.ToString(ex));
+                EvlerioLogger.Log(EvlerioLogger.LOG_DEBUG, "Unable to add 16bit object id:" + id);
+                if (ex != null && ex.ToString() != null)
+                    EvlerioLogger.Log(EvlerioLogger.LOG_DEBUG, "Exception message: " + ex.ToString());
             }
         }
         /// <summary>
@@ -72,7 +72,7 @@ namespace Evlerio.Utilities
                 }
             }
 
-            XL.WriteToLogFile(EvlerioLiteral.LOG_DEBUG, "No space for adding custom 16bit object ID.");
+            EvlerioLogger.Log(EvlerioLogger.LOG_DEBUG, "No space for adding custom 16bit object ID.");
             return INVALID_OBJECT_ID;
         }
         public void ReleaseObjectID(ushort id)
@@ -83,11 +83,11 @@ namespace Evlerio.Utilities
             }
             catch (Exception ex)
             {
-                XL.WriteToLogFile(EvlerioLiteral.LOG_DEBUG, "Unable to release 16bit object ID:" + id);
+                EvlerioLogger.Log(EvlerioLogger.LOG_DEBUG, "Unable to release 16bit object ID:" + id);
                 if (ex != null)
                 {
-                    if (XS.ToString(ex) != null)
-                        XL.WriteToLogFile(EvlerioLiteral.LOG_DEBUG, "Exception message: " + XS.ToString(ex));
+                    if (ex.ToString() != null)
+                        EvlerioLogger.Log(EvlerioLogger.LOG_DEBUG, "Exception message: " + ex.ToString());
                 }
             }
         }
@@ -99,8 +99,8 @@ namespace Evlerio.Utilities
             }
             catch (Exception ex)
             {
-                if (ex != null && XS.ToString(ex) != null)
-                    XL.WriteToLogFile(EvlerioLiteral.LOG_DEBUG, "Unable to cleanup 16bit object list. Exception message: " + XS.ToString(ex));
+                if (ex != null && ex.ToString() != null)
+                    EvlerioLogger.Log(EvlerioLogger.LOG_DEBUG, "Unable to cleanup 16bit object list. Exception message: " + ex.ToString());
             }
         }
     }

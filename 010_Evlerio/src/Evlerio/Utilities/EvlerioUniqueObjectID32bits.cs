@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Evlerio.Logger;
 
 namespace Evlerio.Utilities
 {
@@ -67,12 +66,12 @@ namespace Evlerio.Utilities
             }
             catch (Exception e)
             {
-                Logger.PrintString2(LogLevel.EVLERIO_LOG_WARNING, "Can't add ID: "+id);
+                EvlerioLogger.Log(EvlerioLogger.LOG_WARNING, "Can't add ID: "+id);
                 if (e != null)
                 {
                     if (e.Message != null)
                     {
-                        Logger.PrintString2(LogLevel.EVLERIO_LOG_WARNING, "exception  message: " + e.Message);
+                        EvlerioLogger.Log(EvlerioLogger.LOG_WARNING, "exception  message: " + e.Message);
                         return;
                     }
                 }
@@ -117,7 +116,7 @@ namespace Evlerio.Utilities
             }
             // IDs below m_object_id are never revisited. When everything from there up is taken, 0
             // is returned.
-            Logger.PrintString2(LogLevel.EVLERIO_LOG_WARNING, "Failed to get valid ID");
+            EvlerioLogger.Log(EvlerioLogger.LOG_WARNING, "Failed to get valid ID");
             return EVLERIO_OBJECT_INVALID_ID;
         }
         /// <summary>
@@ -134,12 +133,12 @@ namespace Evlerio.Utilities
             }
             catch (Exception e)
             {
-                Logger.PrintString2(LogLevel.EVLERIO_LOG_WARNING, "Can't release ID: " + id);
+                EvlerioLogger.Log(EvlerioLogger.LOG_WARNING, "Can't release ID: " + id);
                 if (e != null)
                 {
                     if (e.Message != null)
                     {
-                        Logger.PrintString2(LogLevel.EVLERIO_LOG_WARNING, "exception  message: " + e.Message);
+                        EvlerioLogger.Log(EvlerioLogger.LOG_WARNING, "exception  message: " + e.Message);
                     }
                 }
             }
@@ -161,7 +160,7 @@ namespace Evlerio.Utilities
                 {
                     if (e.Message != null)
                     {
-                        Logger.PrintString2(LogLevel.EVLERIO_LOG_WARNING, "exception  message: " + e.Message);
+                        EvlerioLogger.Log(EvlerioLogger.LOG_WARNING, "exception  message: " + e.Message);
                     }
                 }
             }

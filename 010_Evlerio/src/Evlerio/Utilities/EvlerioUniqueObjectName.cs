@@ -20,7 +20,7 @@ namespace Evlerio.Utilities
 		{
 			if (name == null || name == "")
 			{
-				EvlerioLibException.SendEMail(EvlerioLibExceptionLevel.EXCEPTION, "Invalid name passed.");
+				EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "Invalid name passed.");
 				return;
 			}
 			// ToLower uses the current culture, and lookup and removal use the same folding.
@@ -33,12 +33,12 @@ namespace Evlerio.Utilities
 			}
 			catch (Exception ex)
 			{
-				EvlerioLibException.SendEMail(EvlerioLibExceptionLevel.EXCEPTION, string.Format("Object exist: {0}", name));
+				EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, string.Format("Object exist: {0}", name));
 				if (ex != null)
 				{
 					if (ex.Message != null)
 					{
-						EvlerioLibException.SendEMail(EvlerioLibExceptionLevel.EXCEPTION, string.Format("Exception Message: {0}", (object)ex.Message));
+						EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, string.Format("Exception Message: {0}", (object)ex.Message));
 					}
 				}
 			}
@@ -48,7 +48,7 @@ namespace Evlerio.Utilities
 		{
 			if (name == null || name == "")
 			{
-				EvlerioLibException.SendEMail(EvlerioLibExceptionLevel.EXCEPTION, "Invalid name passed.");
+				EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "Invalid name passed.");
 				// Null or empty counts as used, so callers never treat it as free.
 				return true;
 			}
@@ -95,14 +95,14 @@ namespace Evlerio.Utilities
 			// Copy numbers stop below MAX_COPY_NUMBER. If all are taken, the result is null.
 			while (num2 < EvlerioUniqueObjectName.MAX_COPY_NUMBER)
 			{
-				string text2 = basename + "_Copy_" + num2.ToString();
+				string text2 = basename + num2.ToString();
 				if (!this.IsObjectNameUsed(text2))
 				{
 					return text2;
 				}
 				num2++;
 			}
-			EvlerioLibException.SendEMail(EvlerioLibExceptionLevel.EXCEPTION, "Failed to generate unique name");
+			EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "Failed to generate unique name");
 			return null;
 		}
 
@@ -110,7 +110,7 @@ namespace Evlerio.Utilities
 		{
 			if (name == null || name == "")
 			{
-				EvlerioLibException.SendEMail(EvlerioLibExceptionLevel.EXCEPTION, "Invalid name passed.");
+				EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "Invalid name passed.");
 				return;
 			}
 			string key = name.ToLower();
@@ -122,12 +122,12 @@ namespace Evlerio.Utilities
 			}
 			catch (Exception ex)
 			{
-				EvlerioLibException.SendEMail(EvlerioLibExceptionLevel.EXCEPTION, string.Format("Invalid name passed: {0}", name));
+				EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, string.Format("Invalid name passed: {0}", name));
 				if (ex != null)
 				{
 					if (ex.Message != null)
 					{
-						EvlerioLibException.SendEMail(EvlerioLibExceptionLevel.EXCEPTION, string.Format("Exception Message: {0}", (object)ex.Message));
+						EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, string.Format("Exception Message: {0}", (object)ex.Message));
 					}
 				}
 			}
@@ -145,7 +145,7 @@ namespace Evlerio.Utilities
 				{
 					if (ex.Message != null)
 					{
-						EvlerioLibException.SendEMail(EvlerioLibExceptionLevel.EXCEPTION, string.Format("Exception Message: {0}", (object)ex.Message));
+						EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, string.Format("Exception Message: {0}", (object)ex.Message));
 					}
 				}
 			}
@@ -155,7 +155,7 @@ namespace Evlerio.Utilities
 
 		private const string COPY_SUFFIX = "_Copy_";
 
-		private static char[] s_nameSeparators;
+		private static char[] s_nameSeparators = new char[] { '_', ' ', '-' };
 
 		private Dictionary<string, string> m_objectNames = new Dictionary<string, string>();
 	}

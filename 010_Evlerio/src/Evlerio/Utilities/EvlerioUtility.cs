@@ -16,11 +16,22 @@ namespace Evlerio.Utilities
         private const bool SHOW_TIME = false;
 
         private static EvlerioUtility _instance = null;
-        private static bool _bigEndian = EvlerioLiteralID.G_BIG_ENDIAN;
-        private static string _blankString = EvlerioLiteralID.BLANK_STRING;
-        private static char[] _versionDelimiters = EvlerioLiteralID.VERSION_DELIMITER.ToCharArray();
-        private static char[] _invalidNameChars = EvlerioLiteralID.G_INVALID_NAME_CHAR.ToArray();
-        private static char[] _invalidNameChars3rdParty = EvlerioLiteralID.INVALID_NAME_CHAR_3RD_PARTY.ToArray();
+        /// <summary>
+        /// Written for the build from the names of their uses (no source of the values was found):
+        /// VERSION_DELIMITER splits version strings such as "5.4.1"; the invalid name characters are those
+        /// that break a file name or an unescaped XML attribute, and third-party names also refuse a space;
+        /// DANTE_CHANNEL_PREFIX starts a Dante channel name ("CH1").
+        /// </summary>
+        private const string VERSION_DELIMITER = ".";
+        private const string G_INVALID_NAME_CHAR = "\\/:*?\"<>|&";
+        private const string INVALID_NAME_CHAR_3RD_PARTY = G_INVALID_NAME_CHAR + " ";
+        private const string DANTE_CHANNEL_PREFIX = "CH";
+
+        private static bool _bigEndian = !BitConverter.IsLittleEndian;
+        private static string _blankString = new string(' ', EvlerioConstant.X_MAX_NAME_SIZE);
+        private static char[] _versionDelimiters = VERSION_DELIMITER.ToCharArray();
+        private static char[] _invalidNameChars = G_INVALID_NAME_CHAR.ToArray();
+        private static char[] _invalidNameChars3rdParty = INVALID_NAME_CHAR_3RD_PARTY.ToArray();
         private static string[] _comPortList = SerialPort.GetPortNames();
         private static object _obj = new object();
         private static IFormatProvider _invariantFormat = System.Globalization.DateTimeFormatInfo.InvariantInfo;
@@ -103,7 +114,7 @@ namespace Evlerio.Utilities
         /// </summary>
         public static void CopySampleFiles()
         {
-            DirectoryInfo source_dir = new DirectoryInfo(EvlerioSystemSettings._application_install_directory + EvlerioLiteralID.DIR_SAMPLE);
+            DirectoryInfo source_dir = new DirectoryInfo(EvlerioSystemSettings._application_install_directory + EvlerioConstant.EVLERIO_SAMPLE_FILE_DIR);
             DirectoryInfo dest_dir = new DirectoryInfo(EvlerioSystemSettings._user_system_directory);
 
             foreach (FileInfo file in source_dir.GetFiles())
@@ -124,7 +135,7 @@ namespace Evlerio.Utilities
         /// </summary>
         public static void OverwriteSampleFiles()
         {
-            DirectoryInfo source_dir = new DirectoryInfo(EvlerioSettings.G_APPLICATION_DIRECTORY + EvlerioLiteralID.DIR_SAMPLE);
+            DirectoryInfo source_dir = new DirectoryInfo(EvlerioSystemSettings._application_install_directory + EvlerioConstant.EVLERIO_SAMPLE_FILE_DIR);
             DirectoryInfo dest_dir = new DirectoryInfo(EvlerioSystemSettings._user_system_directory);
 
             foreach (FileInfo file in source_dir.GetFiles())
@@ -274,7 +285,7 @@ namespace Evlerio.Utilities
 
             if (name.Length > maxLength)
             {
-                message = EvlerioLiteralID.GetMessage(EvlerioLiteralID.MESSAGE_ID_170) + maxLength;
+                message = EvlerioLiteral.GetString(EvlerioLiteralID.MESSAGE_ID_170) + maxLength;
                 return false;
             }
 
@@ -282,7 +293,7 @@ namespace Evlerio.Utilities
             {
                 if (name.Contains(_invalidNameChars[i]))
                 {
-                    message = EvlerioLiteralID.GetMessage(EvlerioLiteralID.MESSAGE_ID_171) + _invalidNameChars[i];
+                    message = EvlerioLiteral.GetString(EvlerioLiteralID.MESSAGE_ID_171) + _invalidNameChars[i];
                     return false;
                 }
             }
@@ -312,7 +323,7 @@ namespace Evlerio.Utilities
 
             if (name.Length > maxLength)
             {
-                message = EvlerioLiteralID.GetMessage(EvlerioLiteralID.MESSAGE_ID_170) + maxLength;
+                message = EvlerioLiteral.GetString(EvlerioLiteralID.MESSAGE_ID_170) + maxLength;
                 return false;
             }
 
@@ -320,7 +331,7 @@ namespace Evlerio.Utilities
             {
                 if (name.Contains(_invalidNameChars3rdParty[i]))
                 {
-                    message = EvlerioLiteralID.GetMessage(EvlerioLiteralID.MESSAGE_ID_171) + _invalidNameChars3rdParty[i];
+                    message = EvlerioLiteral.GetString(EvlerioLiteralID.MESSAGE_ID_171) + _invalidNameChars3rdParty[i];
                     return false;
                 }
             }
@@ -339,14 +350,14 @@ namespace Evlerio.Utilities
 
             if (password.Length > 8)
             {
-                message = EvlerioLiteralID.GetMessage(EvlerioLiteralID.MESSAGE_ID_172) + 8;
+                message = EvlerioLiteral.GetString(EvlerioLiteralID.MESSAGE_ID_172) + 8;
                 return false;
             }
 
             for (int i = 0; i < password.Length; i++)
                 if ((password[i] > '9' || password[i] < '0') && (password[i] < 'A' || password[i] > 'Z'))
                 {
-                    message = EvlerioLiteralID.GetMessage(EvlerioLiteralID.MESSAGE_ID_173);
+                    message = EvlerioLiteral.GetString(EvlerioLiteralID.MESSAGE_ID_173);
                     return false;
                 }
 
@@ -424,7 +435,7 @@ namespace Evlerio.Utilities
 		{
 			if(ipstring == null || ip == null)
 			{
-				EvlerioLog.Write(EvlerioLogLevel.Error, "Invalid Function Parameter.");
+				EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "Invalid Function Parameter.");
 				return false;
 			}
 
@@ -445,7 +456,7 @@ namespace Evlerio.Utilities
 			}
 			catch (Exception ex)
 			{
-				EvlerioLog.Write(EvlerioLogLevel.Error, "Invalid IP address: "+ex.ToString());
+				EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "Invalid IP address: "+ex.ToString());
 				return false;
 			}
 			return true;
@@ -488,7 +499,7 @@ namespace Evlerio.Utilities
 
 		public static string ConstructDanteChannelName(UInt64 deviceID, ushort channel)
 		{
-            return string.Format("{0}" + EvlerioLiteralID.VERSION_DELIMITER + "{1}", DanteChannelName(channel), DanteDeviceName(deviceID));
+            return string.Format("{0}" + VERSION_DELIMITER + "{1}", DanteChannelName(channel), DanteDeviceName(deviceID));
 		} // end of ConstructDanteChannelName
 
 		public static string DanteDeviceName(UInt64 deviceID) {
@@ -505,7 +516,7 @@ namespace Evlerio.Utilities
 
 		public static string DanteChannelName(ushort channel)
 		{
-            return EvlerioLiteralID.DANTE_CHANNEL_PREFIX + (channel + 1);
+            return DANTE_CHANNEL_PREFIX + (channel + 1);
 		} // end of DanteChannelName
 
 		public static ushort SwapUInt16(ushort v)
@@ -576,7 +587,7 @@ namespace Evlerio.Utilities
             StringBuilder builder = new StringBuilder();
             if (array == null || array.Length <= 0)
             {
-                EvlerioLog.Write(EvlerioLogLevel.Error, "Invalid Array");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "Invalid Array");
                 return null;
             }
 
@@ -601,7 +612,7 @@ namespace Evlerio.Utilities
             StringBuilder builder = new StringBuilder();
             if (filename == null || filename == "" || !File.Exists(filename))
             {
-                EvlerioLog.Write(EvlerioLogLevel.Error, "Invalid filename: " + filename);
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "Invalid filename: " + filename);
                 return null;
             }
 
@@ -633,7 +644,7 @@ namespace Evlerio.Utilities
         {
             if( password == null || password == "")
             {
-                EvlerioLog.Write(EvlerioLogLevel.Error, "Invalid Password field.");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "Invalid Password field.");
                 return null;
             }
             string result = ""+password.GetHashCode();
@@ -755,7 +766,7 @@ namespace Evlerio.Utilities
             int i;
             if(filename == null || filename == "" || !File.Exists(filename))
             {
-                EvlerioLog.Write(EvlerioLogLevel.Error, "Invalid filename: "+filename);
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "Invalid filename: "+filename);
                 message = "Invalid Filename: "+filename;
                 return false;
             }
@@ -772,9 +783,9 @@ namespace Evlerio.Utilities
             sourceFile.Close();
 
             int signaturePos;
-            int signatureLen = EvlerioLiteralID.HASH_SIGNATURE.Length;
+            int signatureLen = EvlerioConstant.FILE_HASH.Length;
             int hashKeyPos;
-            int hashKeyLen = EvlerioLiteralID.HASh_CODE.Length;
+            int hashKeyLen = EvlerioConstant.EMPTY_HASH.Length;
 
             bool checker = false;
             for(signaturePos = 0; signaturePos < fileSize-hashKeyLen && !checker; signaturePos++)
@@ -782,7 +793,7 @@ namespace Evlerio.Utilities
                 checker = true;
                 for(i=0;i<signatureLen && checker;i++)
                 {
-                    if(EvlerioLiteralID.HASH_SIGNATURE[i] != arr[signaturePos+i])
+                    if(EvlerioConstant.FILE_HASH[i] != arr[signaturePos+i])
                     {
                         checker = false;
                     }
@@ -790,8 +801,8 @@ namespace Evlerio.Utilities
             }
             if(!checker)
             {
-                EvlerioLog.Write(EvlerioLogLevel.Error, "Invalid hash signature: "+filename);
-                message = string.Format("Invalid Signature {0}: {1}", EvlerioLiteralID.HASH_SIGNATURE, filename);
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "Invalid hash signature: "+filename);
+                message = string.Format("Invalid Signature {0}: {1}", EvlerioConstant.FILE_HASH, filename);
                 return false;                
             }
             
@@ -802,7 +813,7 @@ namespace Evlerio.Utilities
                 keyFromFile[i] = arr[hashKeyPos+i];
             }
             // Generate Hashcode from file
-            byte[] generateKey = Encoding.UTF8.GetBytes(EvlerioLiteralID.HASh_CODE);
+            byte[] generateKey = Encoding.UTF8.GetBytes(EvlerioConstant.EMPTY_HASH);
             for(i=0; i<hashKeyLen; i++)
             {
                 if(i<generateKey.Length)
@@ -819,7 +830,7 @@ namespace Evlerio.Utilities
             // Check if file has completed
             if(comparingHash == null || comparingHash.Length != hashKeyLen)
             {
-                EvlerioLog.Write(EvlerioLogLevel.Error, "Invalid hash size.");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "Invalid hash size.");
                 message = "Firmware file is corrupted. Please download new copy";
                 return false;
             }
@@ -890,7 +901,7 @@ namespace Evlerio.Utilities
             int i;
             if(filename == null || filename == "" || !File.Exists(filename))
             {
-                EvlerioLog.Write(EvlerioLogLevel.Error, "Invalid filename: "+filename);
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "Invalid filename: "+filename);
                 return false;
             }
 
@@ -906,9 +917,9 @@ namespace Evlerio.Utilities
             sourceFile.Close();
 
             int signaturePos;
-            int signatureLen = EvlerioLiteralID.HASH_SIGNATURE.Length;
+            int signatureLen = EvlerioConstant.FILE_HASH.Length;
             int hashKeyPos;
-            int hashKeyLen = EvlerioLiteralID.HASh_CODE.Length;
+            int hashKeyLen = EvlerioConstant.EMPTY_HASH.Length;
 
             bool checker = false;
             for(signaturePos = 0; signaturePos < fileSize-hashKeyLen && !checker; signaturePos++)
@@ -916,7 +927,7 @@ namespace Evlerio.Utilities
                 checker = true;
                 for(i=0;i<signatureLen && checker;i++)
                 {
-                    if(EvlerioLiteralID.HASH_SIGNATURE[i] != arr[signaturePos+i])
+                    if(EvlerioConstant.FILE_HASH[i] != arr[signaturePos+i])
                     {
                         checker = false;
                     }
@@ -924,14 +935,14 @@ namespace Evlerio.Utilities
             }
             if(!checker)
             {
-                EvlerioLog.Write(EvlerioLogLevel.Error, "Invalid hash signature: "+filename);
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "Invalid hash signature: "+filename);
                 return false;                
             }
             
             hashKeyPos = signaturePos + signatureLen + 1;
 
             // Generate Hashcode from file
-            byte[] generateKey = Encoding.UTF8.GetBytes(EvlerioLiteralID.HASh_CODE);
+            byte[] generateKey = Encoding.UTF8.GetBytes(EvlerioConstant.EMPTY_HASH);
             for(i=0; i<hashKeyLen; i++)
             {
                 if(i<generateKey.Length)
@@ -948,7 +959,7 @@ namespace Evlerio.Utilities
             // Check if file has completed
             if(comparingHash == null || comparingHash.Length != hashKeyLen)
             {
-                EvlerioLog.Write(EvlerioLogLevel.Error, "Invalid hash size.");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "Invalid hash size.");
                 return false;
             }
 
@@ -1053,14 +1064,14 @@ namespace Evlerio.Utilities
         {
             if(imageData == null || imageData.Length < imageSize)
             {
-                EvlerioLog.Write(EvlerioLogLevel.Error, "Invalid firmware source or array size");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "Invalid firmware source or array size");
                 return false;
             }
             int tempSize;
             tempSize = imageSize;
             if (tempSize > 2101262 || tempSize < 14)
             {
-                EvlerioLog.Write(EvlerioLogLevel.Error, "Invalid file size: " + tempSize);
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "Invalid file size: " + tempSize);
                 return false;
             }
             maxBlock = HexToNum(imageData[tempSize - 14], imageData[tempSize - 13]);
@@ -1123,7 +1134,7 @@ namespace Evlerio.Utilities
 			}
 			catch (Exception ex)
 			{
-				EvlerioLog.Write(EvlerioLogLevel.Error, "Error retrieving date time info: "+ex.ToString());
+				EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "Error retrieving date time info: "+ex.ToString());
 				return false;
 			}
 		} // end of ValidateDateTime

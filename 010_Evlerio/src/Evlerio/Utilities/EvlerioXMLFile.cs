@@ -72,7 +72,7 @@ namespace Evlerio.Utilities
             }
             catch (Exception e)
             {
-                LogWriter.Instance.LogWrite("Error reading the XML file : " + e.ToString(), LogLevel.ERROR);
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "Error reading the XML file : " + e.ToString());
                 return EvlerioXMLType.ERROR;
             }
             return retType;
@@ -113,7 +113,7 @@ namespace Evlerio.Utilities
             }
             catch (Exception e)
             {
-                LogWriter.Instance.LogWrite("Error reading the XML file : " + e.ToString(), LogLevel.ERROR);
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "Error reading the XML file : " + e.ToString());
                 return null;
             }
             return null;
@@ -155,7 +155,7 @@ namespace Evlerio.Utilities
 
             catch (Exception e)
             {
-                LogWriter.Instance.LogWrite("Error reading the XML file : " + e.ToString(), LogLevel.ERROR);
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "Error reading the XML file : " + e.ToString());
                 return null;
             }
             return null;
@@ -195,7 +195,7 @@ namespace Evlerio.Utilities
             }
             catch (Exception e)
             {
-                LogWriter.Instance.LogWrite("Error reading the XML file : " + e.ToString(), LogLevel.ERROR);
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "Error reading the XML file : " + e.ToString());
                 return null;
             }
             return null;
@@ -243,22 +243,24 @@ namespace Evlerio.Utilities
 
             catch (Exception e)
             {
-                LogWriter.Instance.LogWrite("Error reading the XML file : " + e.ToString(), LogLevel.ERROR);
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "Error reading the XML file : " + e.ToString());
                 return false;
             }
             return false;
         }
 
         /// <summary>
-        /// The header element is left open so that the file body can be written inside it.
-        /// WriteXMLFooter must be called last to close it. For example, a type of 3 gives
-        /// &lt;EVLERIO_HEADER XML_TYPE="3" ... &gt;.
+        /// Opens the EVLERIO root element and writes the header as a closed element inside it, so
+        /// that the file body follows as the root's next children (loaders select "EVLERIO/NODE").
+        /// WriteXMLFooter must be called last to close the root. For example, a type of 3 gives
+        /// &lt;EVLERIO&gt; &lt;EVLERIO_HEADER XML_TYPE="3" ... /&gt;.
         /// </summary>
         public static void WriteXMLHeader(FileStream fs, EvlerioXMLType type)
         {
 
             string data = EVLERIO_XML_DEFINITION;
             data += Environment.NewLine;
+            data += "<" + TAG_EVLERIO_COMPANY + ">" + Environment.NewLine;
             data += "<" + TAG_EVLERIO_HEADER;
 
             // The type is written as its integer value. RetrieveEvlerioXMLType parses it with
@@ -273,16 +275,16 @@ namespace Evlerio.Utilities
 
             data += String.Format(" {0}=\"{1}\"", TAG_EVLERIO_OEM, EvlerioSystemSettings._oem_name);
 
-            data += " >";
+            data += " />" + Environment.NewLine;
 
 
-            fs.Write(data);
+            EvlerioUtility.FileAddText(fs, data);
         }
         public static void WriteXMLFooter(FileStream fs)
         {
-            // This closes the element opened by WriteXMLHeader and must be the final write.
-            string data = "</" + TAG_EVLERIO_HEADER + ">" ;
-            fs.Write(data);
+            // This closes the root element opened by WriteXMLHeader and must be the final write.
+            string data = "</" + TAG_EVLERIO_COMPANY + ">" ;
+            EvlerioUtility.FileAddText(fs, data);
         }
         #endregion
     }

@@ -2,7 +2,6 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using Evlerio.Utilities;
-using Evlerio.Logger;
 
 namespace Evlerio.Windows.Utilities
 {
@@ -24,16 +23,16 @@ namespace Evlerio.Windows.Utilities
 
             if ((maingrid == null) || (objname == null) || (objname.Equals("")))
             {
-                Logger.PrintString2(LogLevel.EVLERIO_LOG_WARNING, "null argument exception");
+                EvlerioLogger.Log(EvlerioLogger.LOG_WARNING, "null argument exception");
                 return;
             }
             if (_checkBox == null)
             {
-                _checkBox = FindObjFromStackPanel(maingrid, objname) as CheckBox;
+                _checkBox = maingrid.FindName(objname) as CheckBox;
             }
             if (_checkBox == null)
             {
-                Logger.PrintString2(LogLevel.EVLERIO_LOG_WARNING, "combo box " + objname);
+                EvlerioLogger.Log(EvlerioLogger.LOG_WARNING, "combo box " + objname);
                 return;
             }
             // WPF raises only one of Checked or Unchecked per toggle, so both go to the same
@@ -75,16 +74,16 @@ namespace Evlerio.Windows.Utilities
                 {
                     _value = checkBoxValue;
 
-                    EvlerioPropertyData widgetData = EvlerioPropertyData.GetDataObject(_type);
+                    EvlerioPropertyData widgetData = new EvlerioPropertyData(_type);
 
-                    Boolean ret = widgetData.SetValue(_value);
+                    Boolean ret = widgetData.AddProperty(_value, false, null, null);
 
-                    RaiseValueChangedEvent(widgetData);
+                    InvokeUpdatedCallback(widgetData);
                 }
             }
             catch (Exception error)
             {
-                Logger.PrintString2(LogLevel.EVLERIO_LOG_ERROR, "checkbox changes value error" + error.Message);
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "checkbox changes value error" + error.Message);
                 // Setting IsChecked here re-enters the handler. It equals _value there, so no
                 // second write happens.
                 _checkBox.IsChecked = _value;

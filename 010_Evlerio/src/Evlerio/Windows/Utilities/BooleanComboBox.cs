@@ -2,7 +2,6 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using Evlerio.Utilities;
-using Evlerio.Logger;
 using System.Windows.Input;
 
 namespace Evlerio.Windows.Utilities
@@ -24,16 +23,16 @@ namespace Evlerio.Windows.Utilities
 
             if ((maingrid == null) || (objname == null) || (objname.Equals("")))
             {
-                Logger.PrintString2(LogLevel.EVLERIO_LOG_WARNING, "null argument exception");
+                EvlerioLogger.Log(EvlerioLogger.LOG_WARNING, "null argument exception");
                 return;
             }
             if (_comboBox == null)
             {
-                _comboBox = FindObjFromStackPanel(maingrid, objname) as ComboBox;
+                _comboBox = maingrid.FindName(objname) as ComboBox;
             }
             if (_comboBox == null)
             {
-                Logger.PrintString2(LogLevel.EVLERIO_LOG_WARNING, "combo box " + objname);
+                EvlerioLogger.Log(EvlerioLogger.LOG_WARNING, "combo box " + objname);
                 return;
             }
             _comboBox.SelectionChanged += (SelectionChangedEventHandler)EventHandlerValueChanged;
@@ -94,16 +93,16 @@ namespace Evlerio.Windows.Utilities
                 {
                     _value = boolValue;
 
-                    EvlerioPropertyData widgetData = EvlerioPropertyData.GetDataObject(_type);
+                    EvlerioPropertyData widgetData = new EvlerioPropertyData(_type);
 
-                    Boolean ret = widgetData.SetValue(_value);
+                    Boolean ret = widgetData.AddProperty(_value, false, null, null);
 
-                    RaiseValueChangedEvent(widgetData);
+                    InvokeUpdatedCallback(widgetData);
                 }
             }
             catch (Exception error)
             {
-                Logger.PrintString2(LogLevel.EVLERIO_LOG_ERROR, "combox changes failed due to" + error.Message);
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "combox changes failed due to" + error.Message);
                 // The rollback sets Text with handlers attached. The handler then sees _value and
                 // writes nothing.
                 _comboBox.Text = _value ? "true" : "false"; //roll back

@@ -2,7 +2,7 @@ using System;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
-using Microsoft.Windows.Controls;
+using Evlerio.Utilities;
 
 namespace Evlerio.Windows.Utilities
 {
@@ -12,9 +12,9 @@ namespace Evlerio.Windows.Utilities
     public class DateSelectorBox : PropertyInputUI
     {
         /// <summary>
-        /// The toolkit date picker; its SelectedDate is nullable.
+        /// The framework date picker; its SelectedDate is nullable.
         /// </summary>
-        private Microsoft.Windows.Controls.DatePicker _datepicker;
+        private DatePicker _datepicker;
         /// <summary>
         /// Last date shown by SetValue, used to restore the picker when a user edit cannot be read.
         /// </summary>
@@ -40,11 +40,11 @@ namespace Evlerio.Windows.Utilities
 
             if (maingrid == null || objname == null || objname == "")
             {
-                WindowsUtility.Log("Invalid Initialize Parameters during initialization of DateSelectorBox", WindowsUtility.LogLevel.Error_Level);
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "Invalid Initialize Parameters during initialization of DateSelectorBox");
                 return;
             }
 
-            _datepicker = WindowsUtility.FindUIObject(maingrid, objname) as Microsoft.Windows.Controls.DatePicker;
+            _datepicker = maingrid.FindName(objname) as DatePicker;
 
             if (_datepicker != null)
                 _datepicker.SelectedDateChanged += new EventHandler<SelectionChangedEventArgs>(MainUIThread_DatePicker_SelectionChanged);
@@ -105,9 +105,9 @@ namespace Evlerio.Windows.Utilities
                 // from code.
                 DateTime __datetime = _datepicker.SelectedDate.Value;                
 
-                data = XMLHelper.CreatePropertyData(_type); ;
-                bool __flg = XMLHelper.SetPropertyData(data, __datetime, false);
-                XMLHelper.SendPropertyChanged(this, data);
+                data = new EvlerioPropertyData(_type); ;
+                bool __flg = data.AddProperty(__datetime, false, null, null);
+                InvokeUpdatedCallback(data);
             }
             catch (Exception)
             {

@@ -22,6 +22,11 @@ namespace Evlerio.Windows.Utilities
         public const string MESSAGE_BOX_NO = "No";
         public const string MESSAGE_BOX_CANCEL = "Cancel";
 
+        /// <summary>
+        /// Font family of labels that are built in code, the face the editors use elsewhere.
+        /// </summary>
+        public const string UI_FONT_TYPE = "Arial";
+
         #endregion
 
         #region Private variables
@@ -137,10 +142,10 @@ namespace Evlerio.Windows.Utilities
         {
             //Initialize the PNGBitmapDecoder to Null
             PngBitmapDecoder _PNG_decoder = null;
-            // Plain concatenation of install directory, language pack folder and name. No
+            // Plain concatenation of install directory, image folder and name. No
             // separator is inserted between the parts.
             string strPath = EvlerioSystemSettings._application_install_directory +
-                EvlerioLiteralID.LANGUAGE_PACK_DIR + imagename;
+                EvlerioConstant.EVLERIO_IMAGE_DIR + imagename;
             if (!string.IsNullOrEmpty(strPath))
             {
                 // Create the decoder
@@ -162,8 +167,8 @@ namespace Evlerio.Windows.Utilities
             MessageBoxImage image = MessageBoxImage.Warning;
             // The resource-string prefix comes before the caller's message. The caption also comes
             // from the resource loader.
-            MessageBoxResult messageBoxResult = MessageBox.Show(EvlerioResourceLoader._GetResourceString(EvlerioLiteralID.MESSAGE_ID_5) + message,
-                    EvlerioResourceLoader._GetResourceString(EvlerioLiteralID.MESSAGE_ID_6), button, image);
+            MessageBoxResult messageBoxResult = MessageBox.Show(EvlerioLiteral.GetString(EvlerioLiteralID.MESSAGE_ID_5) + message,
+                    EvlerioLiteral.GetString(EvlerioLiteralID.MESSAGE_ID_6), button, image);
         }
 
         /// <summary>
@@ -174,8 +179,8 @@ namespace Evlerio.Windows.Utilities
         {
             MessageBoxButton button = MessageBoxButton.OK;
             MessageBoxImage image = MessageBoxImage.Error;
-            MessageBox.Show(EvlerioResourceLoader._GetResourceString(EvlerioLiteralID.MESSAGE_ID_7)+ message,
-                    EvlerioResourceLoader._GetResourceString(EvlerioLiteralID.MESSAGE_ID_8), button, image);
+            MessageBox.Show(EvlerioLiteral.GetString(EvlerioLiteralID.MESSAGE_ID_7)+ message,
+                    EvlerioLiteral.GetString(EvlerioLiteralID.MESSAGE_ID_8), button, image);
         }
 
         /// <summary>
@@ -186,8 +191,8 @@ namespace Evlerio.Windows.Utilities
         {
             MessageBoxButton button = MessageBoxButton.OK;
             MessageBoxImage image = MessageBoxImage.Information;
-            MessageBox.Show(EvlerioResourceLoader._GetResourceString(EvlerioLiteralID.MESSAGE_ID_9)+ message,
-                     EvlerioResourceLoader._GetResourceString(EvlerioLiteralID.MESSAGE_ID_10), button, image);
+            MessageBox.Show(EvlerioLiteral.GetString(EvlerioLiteralID.MESSAGE_ID_9)+ message,
+                     EvlerioLiteral.GetString(EvlerioLiteralID.MESSAGE_ID_10), button, image);
         }
 
         /// <summary>
@@ -200,8 +205,8 @@ namespace Evlerio.Windows.Utilities
             MessageBoxButton button = MessageBoxButton.OKCancel;
             MessageBoxImage image = MessageBoxImage.Question;
             // Uses the same prefix and caption strings as ShowInfoMessageBox.
-            MessageBoxResult messageBoxResult = MessageBox.Show(EvlerioResourceLoader._GetResourceString(EvlerioLiteralID.MESSAGE_ID_9) + message,
-                   EvlerioResourceLoader._GetResourceString(EvlerioLiteralID.MESSAGE_ID_10), button, image);
+            MessageBoxResult messageBoxResult = MessageBox.Show(EvlerioLiteral.GetString(EvlerioLiteralID.MESSAGE_ID_9) + message,
+                   EvlerioLiteral.GetString(EvlerioLiteralID.MESSAGE_ID_10), button, image);
             // Any result other than OK, including closing the box, gives false.
             return messageBoxResult == MessageBoxResult.OK;
         }
@@ -215,8 +220,8 @@ namespace Evlerio.Windows.Utilities
         {
             MessageBoxButton button = MessageBoxButton.YesNoCancel;
             MessageBoxImage image = MessageBoxImage.Question;
-            MessageBoxResult messageBoxResult = MessageBox.Show(EvlerioResourceLoader._GetResourceString(EvlerioLiteralID.MESSAGE_ID_9)+ message,
-                   EvlerioResourceLoader._GetResourceString(EvlerioLiteralID.MESSAGE_ID_10), button, image);
+            MessageBoxResult messageBoxResult = MessageBox.Show(EvlerioLiteral.GetString(EvlerioLiteralID.MESSAGE_ID_9)+ message,
+                   EvlerioLiteral.GetString(EvlerioLiteralID.MESSAGE_ID_10), button, image);
 
             // Anything other than Yes or No, such as Escape or closing the box, maps to
             // MESSAGE_BOX_CANCEL.

@@ -31,7 +31,7 @@ namespace Evlerio.Windows.Utilities
             // missing.
             if (maingrid == null ||( objname == null || objname == ""))
             {
-                LogWriter.Instance.LogWrite("Images file selector box name has problem - [UDControlManager]", LogLevel.ERROR);
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "Images file selector box name has problem - [UDControlManager]");
                 return;
             }
             // The browse button is found by convention: its name is the object name followed by
@@ -60,7 +60,7 @@ namespace Evlerio.Windows.Utilities
             // Cancelling the dialog also lands here, because fileName stays null.
             if (fileName == null || fileName == "" || !File.Exists(fileName))
             {
-                EvlerioMessageWindow.ShowMessage("[Warning] The selected file does not exist.. Please select the valid one... Path : " + fileName);
+                EvlerioWindowsUtility.ShowWarningMessageBox("[Warning] The selected file does not exist.. Please select the valid one... Path : " + fileName);
                 return;
             }
 
@@ -75,11 +75,11 @@ namespace Evlerio.Windows.Utilities
                         _textbox.Text = fileName;
                     }
                     // The value is stored only after the image has loaded.
-                    UpdateValue();
+                    AcceptValue();
                 }
                 catch (Exception )
                 {
-                    EvlerioMessageWindow.ShowMessage("[Warning] The selected file failed to read...please select the valid one ... Path : " + fileName);
+                    EvlerioWindowsUtility.ShowWarningMessageBox("[Warning] The selected file failed to read...please select the valid one ... Path : " + fileName);
 
                 }
         

@@ -1,6 +1,5 @@
 using System.Windows.Controls;
 using Evlerio.Utilities;
-using Evlerio.Logger;
 using System.Windows.Input;
 using System.Windows;
 using System;
@@ -34,7 +33,7 @@ namespace Evlerio.Windows.Utilities
 
             if ((maingrid == null) || (objname == null) || (objname.Equals("")))
             {
-                Logger.PrintString2(LogLevel.EVLERIO_LOG_WARNING, "This null or empty should not happen");
+                EvlerioLogger.Log(EvlerioLogger.LOG_WARNING, "This null or empty should not happen");
                 return;
             }
 
@@ -42,7 +41,7 @@ namespace Evlerio.Windows.Utilities
             // commits typed text.
             if (max == min || min > max)
             {
-                Logger.PrintString2(LogLevel.EVLERIO_LOG_WARNING, string.Format("max {0} min {1} argument exception", max, min));
+                EvlerioLogger.Log(EvlerioLogger.LOG_WARNING, string.Format("max {0} min {1} argument exception", max, min));
                 return;
             }
             
@@ -63,7 +62,7 @@ namespace Evlerio.Windows.Utilities
             // Before a successful Initialize both bounds are 0, so only 0 is accepted.
             if (value > txtBoxMaxValue || value < txtBoxMinValue)
             {
-                Logger.PrintString2(LogLevel.EVLERIO_LOG_WARNING, string.Format("UInt32InputTextBox set text value Failed! max value is {0} min value is {1} input value is {2}", txtBoxMaxValue, txtBoxMinValue, value));
+                EvlerioLogger.Log(EvlerioLogger.LOG_WARNING, string.Format("UInt32InputTextBox set text value Failed! max value is {0} min value is {1} input value is {2}", txtBoxMaxValue, txtBoxMinValue, value));
                 return;
             }
 
@@ -72,7 +71,7 @@ namespace Evlerio.Windows.Utilities
                 // txtBoxValue is set together with the text. A later focus-loss commit then finds
                 // no change and raises nothing.
                 txtBoxValue = value;
-                _textbox.Text = AUU.Convert(txtBoxValue);
+                _textbox.Text = txtBoxValue.ToString();
             }
         }
          /// <summary>
@@ -87,7 +86,7 @@ namespace Evlerio.Windows.Utilities
 
             if (txtBoxMaxValue == txtBoxMinValue || txtBoxMinValue > txtBoxMaxValue)
             {
-                Logger.PrintString2(LogLevel.EVLERIO_LOG_WARNING, string.Format("UInt32InputTextBox set max value Failed! max value is {0} min value is {1}", txtBoxMaxValue, txtBoxMinValue));
+                EvlerioLogger.Log(EvlerioLogger.LOG_WARNING, string.Format("UInt32InputTextBox set max value Failed! max value is {0} min value is {1}", txtBoxMaxValue, txtBoxMinValue));
             }
         }
         /// <summary>
@@ -100,7 +99,7 @@ namespace Evlerio.Windows.Utilities
 
             if (txtBoxMaxValue == txtBoxMinValue || txtBoxMinValue > txtBoxMaxValue)
             {
-                Logger.PrintString2(LogLevel.EVLERIO_LOG_WARNING, string.Format("UInt32InputTextBox set min value Failed! max value is {0} min value is {1}", txtBoxMaxValue, txtBoxMinValue));
+                EvlerioLogger.Log(EvlerioLogger.LOG_WARNING, string.Format("UInt32InputTextBox set min value Failed! max value is {0} min value is {1}", txtBoxMaxValue, txtBoxMinValue));
             }            
         }
         /// <summary>
@@ -114,13 +113,13 @@ namespace Evlerio.Windows.Utilities
             {
                 return;
             }
-            // A rollback in progress writes text back into this box. That text must not be
-            // committed again.
-            if (IsRollBacking(this, _textbox.Text))
+            // The multiple-values placeholder (or no text) is not a value and must not be
+            // committed.
+            if (CheckNotSameValue(_textbox.Text))
                 return; //we're rolling back the value of this instance; no event required.
             try
             {
-                textValue = AUU.ToInt32(_textbox.Text);
+                textValue = Int32.Parse(_textbox.Text);
 
                 // When several items with differing values are edited together, any parsed number
                 // is taken. Otherwise it must lie within [min, max].
@@ -132,32 +131,32 @@ namespace Evlerio.Windows.Utilities
                     {
                         txtBoxValue = textValue;
 
-                        EvlerioPropertyData widgetData = EvlerioPropertyData.GetDataObject(_type);
+                        EvlerioPropertyData widgetData = new EvlerioPropertyData(_type);
 
-                        widgetData.SetValue(textValue);
+                        widgetData.AddProperty(textValue, false, null, null);
 
-                        RaiseValueChangedEvent(widgetData);
+                        InvokeUpdatedCallback(widgetData);
                     }
                 }
                 else
                 {
-                    Logger.PrintString2(LogLevel.EVLERIO_LOG_ERROR, "UInt32InputTextBox set text failed due to value can not be set!");
+                    EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "UInt32InputTextBox set text failed due to value can not be set!");
                     // Out-of-range text is replaced with the last committed value.
-                    _textbox.Text = AUU.Convert(txtBoxValue);
+                    _textbox.Text = txtBoxValue.ToString();
                 }
             }
             catch (Exception error)
             {
-                Logger.PrintString2(LogLevel.EVLERIO_LOG_ERROR, "UInt32InputTextBox set value failed!" + error.Message);
-                // In a differing multi-edit, a failed parse or write rolls back every selected
-                // control, not just this box.
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "UInt32InputTextBox set value failed!" + error.Message);
+                // In a differing multi-edit, a failed parse or write puts the multiple-values
+                // placeholder back, since there is no single previous value.
                 if (_isMultiEdit && _isSameData == false)
                 {
-                    RollbackAllMultiSelValues(this);
+                    SetMultipleDataValue();
                 }
                 else
                 {
-                    _textbox.Text = AUU.Convert(txtBoxValue); //roll back
+                    _textbox.Text = txtBoxValue.ToString(); //roll back
                 }
             }
         }
@@ -195,13 +194,13 @@ namespace Evlerio.Windows.Utilities
                 //we allow this case!
             }
             else if (((e.Key == Key.OemMinus) || (e.Key == Key.Subtract))
-                && (AUU.GetTextBoxSelectionStart(_textbox.Text) == 1))
+                && (_textbox.Text.Length == 1))
             {
                 //we allow this case!
             }
             else
             {
-                Logger.PrintString2(LogLevel.EVLERIO_LOG_WARNING, "key base limit.");
+                EvlerioLogger.Log(EvlerioLogger.LOG_WARNING, "key base limit.");
 
                 // Keys other than digits and the allowed minus are marked handled here. The commit
                 // still checks the range on its own.

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Windows.Controls;
 using System.Windows;
 using System.Windows.Media;
+using Evlerio.Utilities;
 
 namespace Evlerio.Windows.Utilities
 {
@@ -41,17 +42,17 @@ namespace Evlerio.Windows.Utilities
 
             if (maingrid == null || objname == null || objname == "")
             {
-                WindowsUtility.Log("Invalid Initialize Parameters during initialization of ListDisplayBox", WindowsUtility.LogLevel.Error_Level);
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "Invalid Initialize Parameters during initialization of ListDisplayBox");
                 return;
             }
 
             //get the 1 UI object
             if (_listcontainer == null)
-                _listcontainer = (WindowsUtility.FindUIObject(maingrid, objname + "StackPanel")) as StackPanel;
+                _listcontainer = (maingrid.FindName(objname + "StackPanel")) as StackPanel;
 
             if (_listcontainer == null)//if still null
             {
-                WindowsUtility.Log(string.Format("Could not find the list container for the UI Object with Name {0} during initialization of ListDisplayBox", objname), WindowsUtility.LogLevel.Error_Level);
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, string.Format("Could not find the list container for the UI Object with Name {0} during initialization of ListDisplayBox", objname));
                 return;
             }
         }
@@ -74,7 +75,7 @@ namespace Evlerio.Windows.Utilities
                 // Replaces the list with a single placeholder label for differing values across a
                 // multi-selection.
                 _listcontainer.Children.Clear();
-                this.AddLabel(WindowsUtility.Language._SAME_DATA_TEXT);
+                this.AddLabel(NOT_SELECTED_VALUE);
             }            
         }
 
@@ -114,7 +115,7 @@ namespace Evlerio.Windows.Utilities
             tLabel.VerticalAlignment = VerticalAlignment.Top;
             tLabel.Content = text;
             tLabel.FontSize = 8;
-            tLabel.FontFamily = new FontFamily(WindowsUtility.UI_FONT_TYPE);
+            tLabel.FontFamily = new FontFamily(EvlerioWindowsUtility.UI_FONT_TYPE);
             Int32 index = _listcontainer.Children.Add(tLabel);//if needed get the index            
         }
     }

@@ -2,6 +2,8 @@ using System;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Media;
+using Evlerio.Utilities;
 
 namespace Evlerio.Windows.Utilities
 {
@@ -39,7 +41,7 @@ namespace Evlerio.Windows.Utilities
 
             if (maingrid == null || objname == null || objname == "")
             {
-                WindowsUtility.Log("Invalid Initialize Parameters during initialization of PercentageDisplayBox", WindowsUtility.LogLevel.Error_Level);
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "Invalid Initialize Parameters during initialization of PercentageDisplayBox");
                 return;
             }
 
@@ -47,13 +49,13 @@ namespace Evlerio.Windows.Utilities
 
             //find the UI Object
             if (_pbar == null)
-                _pbar = (WindowsUtility.FindUIObject(maingrid, objname)) as ProgressBar;
+                _pbar = (maingrid.FindName(objname)) as ProgressBar;
             if (_label == null)
-                _label = (WindowsUtility.FindUIObject(maingrid, __labelname)) as Label;
+                _label = (maingrid.FindName(__labelname)) as Label;
 
             if (_pbar == null || _label == null)
             {
-                WindowsUtility.Log(string.Format("Could not find the progress bar or the display label for the UI Object with Name {0} during initialization of PercentageDisplayBox", objname), WindowsUtility.LogLevel.Error_Level);
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, string.Format("Could not find the progress bar or the display label for the UI Object with Name {0} during initialization of PercentageDisplayBox", objname));
                 return;
             }
 
@@ -85,9 +87,9 @@ namespace Evlerio.Windows.Utilities
                 _pbar.Value = _percent;
 
                 if (_percent > 100 )//just make sure if what just went in is not exceeding our MAX
-                    _pbar.Foreground = SOLID_RED;
+                    _pbar.Foreground = Brushes.Red;
                 else
-                    _pbar.Foreground = SOLID_WHITE;
+                    _pbar.Foreground = Brushes.White;
             }
 
             if (_label != null)

@@ -104,7 +104,7 @@ public class InputTextBox : PropertyInputUI
         base.Initialize(type, maingrid, objname);
         if (maingrid == null || objname == null || objname == "")
         {
-            EvlerioLibException.SendEMail(EvlerioLibExceptionLevel.EXCEPTION, "Method is called with null argument!");
+            EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "Method is called with null argument!");
             return;
         }
         // The control is looked up only once. A later call with another name keeps the first
@@ -115,8 +115,8 @@ public class InputTextBox : PropertyInputUI
         }
         if (_textbox == null)
         {
-            EvlerioLibException.SendEMail(
-                EvlerioLibExceptionLevel.EXCEPTION, string.Format("No input control for astrixed element: {0}", objname));
+            EvlerioLogger.Log(
+                EvlerioLogger.LOG_ERROR, string.Format("No input control for astrixed element: {0}", objname));
         }
     }
 
@@ -155,15 +155,15 @@ public class Int16InputTextBox : InputTextBox
         base.Initialize(type, maingrid, objname);
         if (maingrid == null || objname == null || objname == "")
         {
-            EvlerioLibException.SendEMail(EvlerioLibExceptionLevel.EXCEPTION, "Failed to initialize 16bit integer UI - Null pointer exceptioin");
+            EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "Failed to initialize 16bit integer UI - Null pointer exceptioin");
             return;
         }
         // Requires max strictly greater than min. On rejection the old limits stay and no key or
         // focus handlers are attached.
         if (max == min || min > max)
         {
-            EvlerioLibException.SendEMail(
-                EvlerioLibExceptionLevel.EXCEPTION, string.Format("Failed to initialize 16bit integer UI - Invalid max({0}) and min({1})", max, min));
+            EvlerioLogger.Log(
+                EvlerioLogger.LOG_ERROR, string.Format("Failed to initialize 16bit integer UI - Invalid max({0}) and min({1})", max, min));
             return;
         }
         this.m_max = max;
@@ -179,8 +179,8 @@ public class Int16InputTextBox : InputTextBox
         // An out-of-range value is reported and dropped, leaving both text and m_pv unchanged.
         if (value > this.m_max || value < this.m_min)
         {
-            EvlerioLibException.SendEMail(
-                EvlerioLibExceptionLevel.EXCEPTION, string.Format("Out of range value: value[{2}] is not in range of max[{0}] and min[{1}] ", this.m_max, this.m_min, value));
+            EvlerioLogger.Log(
+                EvlerioLogger.LOG_ERROR, string.Format("Out of range value: value[{2}] is not in range of max[{0}] and min[{1}] ", this.m_max, this.m_min, value));
             return;
         }
         if (_textbox != null)
@@ -198,8 +198,8 @@ public class Int16InputTextBox : InputTextBox
         this.m_max = max;
         if (this.m_max == this.m_min || this.m_min > this.m_max)
         {
-            EvlerioLibException.SendEMail(
-                EvlerioLibExceptionLevel.EXCEPTION, string.Format("Invalid max({0}) and min({1})", this.m_max, this.m_min));
+            EvlerioLogger.Log(
+                EvlerioLogger.LOG_ERROR, string.Format("Invalid max({0}) and min({1})", this.m_max, this.m_min));
         }
     }
 
@@ -208,8 +208,8 @@ public class Int16InputTextBox : InputTextBox
         this.m_min = min;
         if (this.m_max == this.m_min || this.m_min > this.m_max)
         {
-            EvlerioLibException.SendEMail(
-                EvlerioLibExceptionLevel.EXCEPTION, string.Format("Invalid max({0}) and min({1})", this.m_max, this.m_min));
+            EvlerioLogger.Log(
+                EvlerioLogger.LOG_ERROR, string.Format("Invalid max({0}) and min({1})", this.m_max, this.m_min));
         }
     }
 
@@ -236,21 +236,21 @@ public class Int16InputTextBox : InputTextBox
                 {
                     this.m_pv = num;
                     EvlerioPropertyData evlerioPropertyData = new EvlerioPropertyData(_type);
-                    evlerioPropertyData.SetShortData(num, false, null, null);
+                    evlerioPropertyData.AddProperty(num, false, null, null);
                     InvokeUpdatedCallback(evlerioPropertyData);
                 }
             }
             else
             {
-                EvlerioLibException.SendEMail(EvlerioLibExceptionLevel.ERROR, "Min/Max value error happend.");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "Min/Max value error happend.");
                 // Out-of-range input is replaced by the last accepted value.
                 _textbox.Text = this.m_pv.ToString();
             }
         }
         catch (Exception ex)
         {
-            EvlerioLibException.SendEMail(
-                EvlerioLibExceptionLevel.ERROR, string.Format("Failed to parse 16bit int data, Exception={0}", ex.Message));
+            EvlerioLogger.Log(
+                EvlerioLogger.LOG_ERROR, string.Format("Failed to parse 16bit int data, Exception={0}", ex.Message));
             if (_isMultiEdit && !_isSameData)
             {
                 // In mixed multi-edit, unparsable input goes back to the placeholder, since there
@@ -283,7 +283,7 @@ public class Int16InputTextBox : InputTextBox
         }
         else if (!(((e.Key >= Key.D0 && e.Key <= Key.D9) || (e.Key >= Key.NumPad0 && e.Key <= Key.NumPad9)) || ((e.Key == Key.OemMinus || e.Key == Key.Subtract) && _textbox.Text.Length == 1)))
         {
-            EvlerioLibException.SendEMail(EvlerioLibExceptionLevel.EXCEPTION, "Not a number");
+            EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "Not a number");
             e.Handled = true;
         }
     }

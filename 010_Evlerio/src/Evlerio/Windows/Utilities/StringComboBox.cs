@@ -2,14 +2,13 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using Evlerio.Utilities;
-using Evlerio.Logger;
 using System.Windows.Input;
 using System.Windows.Media;
 
 namespace Evlerio.Windows.Utilities
 {
     /// <summary>
-    /// Drop-down of strings. The first item, AUU.DEFAULT_STRING, stands for no value and is written
+    /// Drop-down of strings. The first item, Strings.text_none, stands for no value and is written
     /// to the property as null.
     /// </summary>
     public class StringComboBox : PropertyInputUI
@@ -26,16 +25,16 @@ namespace Evlerio.Windows.Utilities
 
             if ((maingrid == null) || (objname == null) || (objname.Equals("")))
             {
-                Logger.PrintString2(LogLevel.EVLERIO_LOG_WARNING, "null argument exception");
+                EvlerioLogger.Log(EvlerioLogger.LOG_WARNING, "null argument exception");
                 return;
             }
             if (_comboBox == null)
             {
-                _comboBox = FindObjFromStackPanel(maingrid, objname) as ComboBox;
+                _comboBox = maingrid.FindName(objname) as ComboBox;
             }
             if (_comboBox == null)
             {
-                Logger.PrintString2(LogLevel.EVLERIO_LOG_WARNING, "combo box " + objname);
+                EvlerioLogger.Log(EvlerioLogger.LOG_WARNING, "combo box " + objname);
                 return;
             }
 
@@ -66,7 +65,7 @@ namespace Evlerio.Windows.Utilities
                 // by target and method.
                 _comboBox.SelectionChanged -= (SelectionChangedEventHandler)EventHandlerValueChanged;
                 _comboBox.KeyDown -= new KeyEventHandler(EventHandlerKeypressed);
-                _comboBox.Text = COMBO_BOX_EMPTY_SELECTION_TEXT;
+                _comboBox.Text = NOT_SELECTED_VALUE;
                 _comboBox.SelectionChanged += (SelectionChangedEventHandler)EventHandlerValueChanged;
                 _comboBox.KeyDown += new KeyEventHandler(EventHandlerKeypressed);
             }
@@ -93,7 +92,7 @@ namespace Evlerio.Windows.Utilities
                     ci.Background = _comboBox.Background;
                     ci.HorizontalContentAlignment = HorizontalAlignment.Stretch;
                     ci.VerticalContentAlignment = VerticalAlignment.Stretch;
-                    ci.Content = AUU.DEFAULT_STRING;
+                    ci.Content = Strings.text_none;
                     _comboBox.Items.Add(ci);
                     ComboBoxItem comboxItem = ci;
 
@@ -137,7 +136,7 @@ namespace Evlerio.Windows.Utilities
                 if (value != null)
                     _value = value;
                 else
-                    _value = AUU.DEFAULT_STRING;
+                    _value = Strings.text_none;
 
                 _comboBox.Text = _value;
 
@@ -158,7 +157,7 @@ namespace Evlerio.Windows.Utilities
                 // catch.
                 newValue = (String)((ComboBoxItem)_comboBox.SelectedItem).Content;
 
-                if (IsRollBacking(this, newValue))
+                if (CheckNotSameValue(newValue))
                     return;
 
                 // In a differing multi-edit, even an unchanged choice is written, so every
@@ -169,27 +168,27 @@ namespace Evlerio.Windows.Utilities
 
                     String settingValue;
                     // The default entry clears the property by writing null.
-                    if (_value.Equals(AUU.DEFAULT_STRING))
+                    if (_value.Equals(Strings.text_none))
                         settingValue = null;
                     else
                         settingValue = _value;
 
-                    EvlerioPropertyData widgetData = EvlerioPropertyData.GetDataObject(_type);
-                    Boolean ret = widgetData.SetValue(settingValue);
+                    EvlerioPropertyData widgetData = new EvlerioPropertyData(_type);
+                    Boolean ret = widgetData.AddProperty(settingValue, false, null, null);
                     
-                    RaiseValueChangedEvent(widgetData);
+                    InvokeUpdatedCallback(widgetData);
                 }
 
             }
             catch (Exception error)
             {
-                Logger.PrintString2(LogLevel.EVLERIO_LOG_ERROR, "combox changes failed due to" + error.Message);
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "combox changes failed due to" + error.Message);
 
-                // The multi-edit rollback covers all selected controls, so the local rollback is
-                // skipped.
+                // In a differing multi-edit there is no single previous value, so the
+                // multiple-values placeholder is shown again instead of the local rollback.
                 if (_isMultiEdit && _isSameData == false)
                 {
-                    RollbackAllMultiSelValues(this);
+                    SetMultipleDataValue();
                     return;
                 }
 

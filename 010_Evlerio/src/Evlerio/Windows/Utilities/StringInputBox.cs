@@ -65,7 +65,7 @@ namespace Evlerio.Windows.Utilities
                 return;
             }
 
-            if (this.ValidateCurrentText(this._textbox.Text)) return;
+            if (this.CheckNotSameValue(this._textbox.Text)) return;
 
             try
             {
@@ -76,8 +76,8 @@ namespace Evlerio.Windows.Utilities
                 {
                     if (this._namecheckobj != null)
                     {
-                        // store prev name for later rename compensation
-                        this._namecheckobj.SetPreviousName(_text_stored);
+                        // release the previous name, so the value may keep it
+                        this._namecheckobj.RemoveObjectName(_text_stored);
                         if ((data == null) || (data == ""))
                         {
                             // An empty name is replaced by the none text before the uniqueness
@@ -85,21 +85,21 @@ namespace Evlerio.Windows.Utilities
                             data = Evlerio.Utilities.Strings.text_none;
                         }
                         // check name uniqueness
-                        if (this._namecheckobj.IsNameExisted(data))
+                        if (this._namecheckobj.IsObjectNameUsed(data))
                         {
                             // The generated name is written back to the box so the user sees what
                             // is stored.
-                            data = this._namecheckobj.GenerateUniqueNameWithPrefix(data);
+                            data = this._namecheckobj.GenerateName(data);
                             this._textbox.Text = data;
                         }
 
                         // update unique name registry with new name
-                        this._namecheckobj.UpdateName(data);
+                        this._namecheckobj.AddObjectName(data);
                     }
                     _text_stored = data;
-                    param = EvlerioPropertyHelper.CreateProperty(_type);
+                    param = new EvlerioPropertyData(_type);
                     param.AddProperty(data, false, null, null);
-                    this.NotifyValueChanged(param);
+                    this.InvokeUpdatedCallback(param);
                 }
             }
             catch (Exception e)

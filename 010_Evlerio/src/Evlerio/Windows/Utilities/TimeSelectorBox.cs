@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
+using Evlerio.Utilities;
 
 namespace Evlerio.Windows.Utilities
 {
@@ -35,11 +36,11 @@ namespace Evlerio.Windows.Utilities
             base.Initialize(type, maingrid, objname); //not really needed but will be used for error checking 
             if (maingrid == null || objname == null || objname == "")
             {
-                WindowsUtility.Log("Invalid Initialize Parameters during initialization of TimeSelectorBox", WindowsUtility.LogLevel.Error_Level);
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "Invalid Initialize Parameters during initialization of TimeSelectorBox");
                 return;
             }
-            _hourbox = WindowsUtility.FindUIObject(maingrid, objname + HOUR_LIST) as ComboBox;
-            _minbox = WindowsUtility.FindUIObject(maingrid, objname + MIN_LIST) as ComboBox;
+            _hourbox = maingrid.FindName(objname + HOUR_LIST) as ComboBox;
+            _minbox = maingrid.FindName(objname + MIN_LIST) as ComboBox;
 
             if (_hourbox != null && _minbox != null)
             {
@@ -129,9 +130,9 @@ namespace Evlerio.Windows.Utilities
             // 0001-01-01 14:30 local time.
             temp = new DateTime(1, 1, 1, _hours, _mins, 0, DateTimeKind.Local);
             
-            EvlerioPropertyData data = XMLHelper.CreatePropertyData(_type);            
-            bool __flg = XMLHelper.SetPropertyData(data, temp, false);
-            XMLHelper.SendPropertyChanged(this, data);
+            EvlerioPropertyData data = new EvlerioPropertyData(_type);            
+            bool __flg = data.AddProperty(temp, false, null, null);
+            InvokeUpdatedCallback(data);
         }
     }
 }

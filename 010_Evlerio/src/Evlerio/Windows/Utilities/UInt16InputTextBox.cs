@@ -2,6 +2,7 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
+using Evlerio.Utilities;
 
 
 namespace Evlerio.Windows.Utilities
@@ -39,7 +40,7 @@ namespace Evlerio.Windows.Utilities
 
             if (maingrid == null || objname == null || objname == "")
             {
-                WindowsUtility.Log("Invalid Initialize Parameters during initialization of UInt16InputTextBox", WindowsUtility.LogLevel.Error_Level);
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "Invalid Initialize Parameters during initialization of UInt16InputTextBox");
                 return;
             }
 
@@ -47,7 +48,7 @@ namespace Evlerio.Windows.Utilities
             // stay.
             if (max == min || min > max)
             {
-                WindowsUtility.Log(string.Format("Invalid Max or Min Parameters because Min cannot be >= Max during initialization of UInt6InputTextBox, Pramater Set Max - {0} , Min - {1}", max, min), WindowsUtility.LogLevel.Error_Level);
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, string.Format("Invalid Max or Min Parameters because Min cannot be >= Max during initialization of UInt6InputTextBox, Pramater Set Max - {0} , Min - {1}", max, min));
                 return;
             }
 
@@ -71,7 +72,7 @@ namespace Evlerio.Windows.Utilities
             // previous text.
             if (value > _max || value < _min)
             {
-                WindowsUtility.Log(string.Format("Error in SetValue() call to UInt16InputTextBox, value passed overflow or underflows values of Max - {0} , Min - {1} , Value - {2}", _max, _min, value), WindowsUtility.LogLevel.Error_Level);
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, string.Format("Error in SetValue() call to UInt16InputTextBox, value passed overflow or underflows values of Max - {0} , Min - {1} , Value - {2}", _max, _min, value));
                 return;
             }
 
@@ -92,14 +93,14 @@ namespace Evlerio.Windows.Utilities
             // an order that keeps min below max.
             this._max = max;
             if (_max == _min || _min > _max)//check for validity for max and min values
-                WindowsUtility.Log(string.Format("Invalid Max or Min Parameters because Min cannot be >= Max during initialization of SetMax() method in UInt6InputTextBox, Pramater Set Max - {0} , Min - {1}", _max, _min), WindowsUtility.LogLevel.Error_Level);
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, string.Format("Invalid Max or Min Parameters because Min cannot be >= Max during initialization of SetMax() method in UInt6InputTextBox, Pramater Set Max - {0} , Min - {1}", _max, _min));
         }
 
         public void SetMin(UInt16 min)
         {
             this._min = min;
             if (_max == _min || _min > _max)
-                WindowsUtility.Log(string.Format("Invalid Max or Min Parameters because Min cannot be >= Max during initialization of SetMin() method in UInt6InputTextBox, Pramater Set Max - {0} , Min - {1}", _max, _min), WindowsUtility.LogLevel.Error_Level);
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, string.Format("Invalid Max or Min Parameters because Min cannot be >= Max during initialization of SetMin() method in UInt6InputTextBox, Pramater Set Max - {0} , Min - {1}", _max, _min));
         }
 
         /// <summary>
@@ -110,7 +111,7 @@ namespace Evlerio.Windows.Utilities
             if (_textbox == null) return; //noop
 
             // Returns when the helper reports the string as bad, leaving the text as typed.
-            if (WindowsUtility.ValidateInputString(this, _textbox.Text)) return; //return when the string is bad, this check is here in case this method becomes a handler                
+            if (CheckNotSameValue(_textbox.Text)) return; //return when the string is bad, this check is here in case this method becomes a handler                
 
             try
             {
@@ -129,23 +130,23 @@ namespace Evlerio.Windows.Utilities
                         _current = temp;
 
                         //create a data packet and send it up to the dispatcher
-                        EvlerioPropertyData data = XMLHelper.CreatePropertyData(_type); ;
-                        bool __flg = XMLHelper.SetPropertyData(data, temp, false);
-                        XMLHelper.SendPropertyChanged(this, data);
+                        EvlerioPropertyData data = new EvlerioPropertyData(_type); ;
+                        bool __flg = data.AddProperty(temp, false, null, null);
+                        InvokeUpdatedCallback(data);
                     }
                 }
                 else
                 {
-                    WindowsUtility.Log("Bad String in nput save", WindowsUtility.LogLevel.Info_Level);
+                    EvlerioLogger.Log(EvlerioLogger.LOG_INFO, "Bad String in nput save");
                     _textbox.Text = _current.ToString();
                 }
             }
             catch (Exception e)
             {
-                WindowsUtility.Log(string.Format("Error Saving UInt16 Value {0}", e.Message), WindowsUtility.LogLevel.Info_Level);
+                EvlerioLogger.Log(EvlerioLogger.LOG_INFO, string.Format("Error Saving UInt16 Value {0}", e.Message));
                 // With differing values in a multi-edit there is no single value to restore, so
-                // the bad input handler clears the box instead.
-                if (_isMultiEdit && !_isSameData) BadInputHandler();//clear this out for the bad input
+                // the multiple-values placeholder is shown instead.
+                if (_isMultiEdit && !_isSameData) SetMultipleDataValue();//show the multiple-values placeholder for the bad input
                 else
                     _textbox.Text = _current.ToString();
             }
@@ -174,7 +175,7 @@ namespace Evlerio.Windows.Utilities
             // Non digit keys are only logged, not blocked; bad text is caught when the value is
             // validated.
             if (!((e.Key >= Key.D0 && e.Key <= Key.D9) || (e.Key >= Key.NumPad0 && e.Key <= Key.NumPad9))) //Conditions to check if keys other than digits are entered
-                WindowsUtility.Log("Bad Keys entered for StringInput, ignored , doing nothing", WindowsUtility.LogLevel.Error_Level);
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "Bad Keys entered for StringInput, ignored , doing nothing");
         }
     }
 }

@@ -28,14 +28,14 @@ namespace Evlerio.Windows.Utilities
 
             if (maingrid == null || objname == null || objname == string.Empty)
             {
-                EvlerioDebug.Debug(EvlerioDebug.ERROR, EvlerioLiteralID.INIT_ARGUMENTS_EXCEPTION);
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, EvlerioLiteral.GetString(EvlerioLiteralID.INIT_ARGUMENTS_EXCEPTION));
                 return;
             }
             // When the arguments are rejected, both limits stay 0 and no key or focus handlers are
             // attached. In that state SetTextValue accepts only 0.
             if (max <= min || min > max)
             {
-                EvlerioDebug.Debug(EvlerioDebug.ERROR, string.Format(EvlerioLiteralID.MAX_MIN_ERROR + "; max = {0} min = {1}", max, min));
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, string.Format(EvlerioLiteral.GetString(EvlerioLiteralID.MIN_MAX_ERROR) + "; max = {0} min = {1}", max, min));
                 return;
             }
 
@@ -53,7 +53,7 @@ namespace Evlerio.Windows.Utilities
             // unchanged.
             if (value > _max || value < _min)
             {
-                EvlerioDebug.Debug(EvlerioDebug.ERROR, string.Format(EvlerioLiteralID.MIN_MAX_ERROR + "; max = {0} min = {1} Value = {2}", _max, _min, value));
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, string.Format(EvlerioLiteral.GetString(EvlerioLiteralID.MIN_MAX_ERROR) + "; max = {0} min = {1} Value = {2}", _max, _min, value));
                 return;
             }
             if (_textbox != null)
@@ -71,7 +71,7 @@ namespace Evlerio.Windows.Utilities
             // logs.
             if (_max <= _min)
             {
-                EvlerioDebug.Debug(EvlerioDebug.ERROR, string.Format(EvlerioLiteralID.MIN_MAX_ERROR + "; max = {0} min = {1}", _max, _min));
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, string.Format(EvlerioLiteral.GetString(EvlerioLiteralID.MIN_MAX_ERROR) + "; max = {0} min = {1}", _max, _min));
             }
         }
 
@@ -82,7 +82,7 @@ namespace Evlerio.Windows.Utilities
             _min = min;
             if (_max <= _min)
             {
-                EvlerioDebug.Debug(EvlerioDebug.ERROR, string.Format(EvlerioLiteralID.MIN_MAX_ERROR + "; max = {0} min = {1}", _max, _min));
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, string.Format(EvlerioLiteral.GetString(EvlerioLiteralID.MIN_MAX_ERROR) + "; max = {0} min = {1}", _max, _min));
             }
         }
 
@@ -95,7 +95,7 @@ namespace Evlerio.Windows.Utilities
                 return;
             }
 
-            if ( this.ErrorUIDisplayed (_textbox.Text) ) 
+            if ( this.CheckNotSameValue (_textbox.Text) ) 
             {   
                 return;
             }
@@ -113,14 +113,14 @@ namespace Evlerio.Windows.Utilities
                     if (_value != value)
                     {
                         _value = value;
-                        data = m_initValue(_type);
-                        data.SetUInt32(value, false,null, null);
-                        sendChangedData(data);
+                        data = new EvlerioPropertyData(_type);
+                        data.AddProperty(value, false,null, null);
+                        InvokeUpdatedCallback(data);
                     }
                 }
                 else
                 {
-                    EvlerioDebug.Debug(EvlerioDebug.WARNING, EvlerioLiteralID.INPUT_VALUE_ERROR);
+                    EvlerioLogger.Log(EvlerioLogger.LOG_WARNING, EvlerioLiteral.GetString(EvlerioLiteralID.INPUT_VALUE_ERROR));
                     _textbox.Text = _value.ToString();
                 }
             }
@@ -129,10 +129,10 @@ namespace Evlerio.Windows.Utilities
                 // UInt32.Parse throws on empty text, non-digits, or values above 4294967295. The
                 // text then reverts to the last stored value, or the UI is refreshed in mixed
                 // multi-edit.
-                EvlerioDebug.Debug(EvlerioDebug.WARNING, EvlerioLiteralID.TEXT_CONVERSION_ERROR + ex.ToString());
+                EvlerioLogger.Log(EvlerioLogger.LOG_WARNING, EvlerioLiteral.GetString(EvlerioLiteralID.TEXT_CONVERSION_ERROR) + ex.ToString());
                 if (_isMultiEdit == true && _isSameData == false)
                 {
-                    this.m_RefreshUI();
+                    this.SetMultipleDataValue();
                 }
                 else
                 {
@@ -161,7 +161,7 @@ namespace Evlerio.Windows.Utilities
             else
             {
                 //Input digits only
-                EvlerioDebug.Debug(EvlerioDebug.ERROR, EvlerioLiteralID.DIGITS_ONLY);
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, EvlerioLiteral.GetString(EvlerioLiteralID.DIGITS_ONLY));
                 // Every other key, including Backspace, Delete, Tab and the arrow keys, is marked
                 // handled.
                 e.Handled = true;

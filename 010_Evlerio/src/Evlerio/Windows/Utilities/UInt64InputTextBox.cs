@@ -91,7 +91,7 @@ namespace Evlerio.Windows.Utilities
             if (_textbox == null)
                 return;
             // if input text is same as stored text, just return
-            if (this.ValidateCurrentText(this._textbox.Text)) return;
+            if (this.CheckNotSameValue(this._textbox.Text)) return;
 
             try
             {
@@ -104,9 +104,9 @@ namespace Evlerio.Windows.Utilities
                     if (_value_stored != data)
                     {
                         _value_stored = data;
-                        param = EvlerioPropertyHelper.CreateProperty(_type);
+                        param = new EvlerioPropertyData(_type);
                         param.AddProperty(data, false, null, null);
-                        this.NotifyValueChanged(param);
+                        this.InvokeUpdatedCallback(param);
                     }
                 }
                 else

@@ -28,16 +28,16 @@ namespace Evlerio.Windows.Utilities
 
             if (maingrid == null || objname == null || objname == "")
             {
-                XL.WriteToLogFile(EvlerioLiteral.LOG_DEBUG, "Main stackpanel and control name must not be empty. Unable to bind the data.");
+                EvlerioLogger.Log(EvlerioLogger.LOG_DEBUG, "Main stackpanel and control name must not be empty. Unable to bind the data.");
                 return;
             }
 
             if (m_comboBox == null)
-                m_comboBox = XAP.FindStackPanelChild(maingrid, objname) as ComboBox;
+                m_comboBox = maingrid.FindName(objname) as ComboBox;
 
             if (m_comboBox == null)
             {
-                XL.WriteToLogFile(EvlerioLiteral.LOG_DEBUG, XS.AddSentenceString("Editable control not found in stack panel.", objname));
+                EvlerioLogger.Log(EvlerioLogger.LOG_DEBUG, "Editable control not found in stack panel." + objname);
                 return;
             }
 
@@ -69,7 +69,7 @@ namespace Evlerio.Windows.Utilities
             {
                 m_comboBox.SelectionChanged -= this.OnComboBoxChanged;
                 m_comboBox.KeyDown -= this.OnComboBox_KeyDown;
-                m_comboBox.SelectedValue = MULTIDATA_STRING;
+                m_comboBox.SelectedValue = NOT_SELECTED_VALUE;
                 m_comboBox.SelectionChanged += new SelectionChangedEventHandler(this.OnComboBoxChanged);
                 m_comboBox.KeyDown += new KeyEventHandler(this.OnComboBox_KeyDown);
             }
@@ -86,7 +86,7 @@ namespace Evlerio.Windows.Utilities
                 if (value != null)
                     m_previousData = value;
                 else
-                    m_previousData = MULTIDATA_STRING;
+                    m_previousData = NOT_SELECTED_VALUE;
 
                 m_comboBox.SelectedValue = m_previousData;
 
@@ -103,7 +103,7 @@ namespace Evlerio.Windows.Utilities
             try
             {
                 string newData = (string)((ComboBoxItem)this.m_comboBox.SelectedItem).Content;
-                if (IsNotUserEdit(newData))
+                if (CheckNotSameValue(newData))
                     return;
 
                 // During multi-edit of differing values, picking the same colour still sends an
@@ -111,21 +111,21 @@ namespace Evlerio.Windows.Utilities
                 if ((_isMultiEdit && !_isSameData) || newData != m_previousData)
                 {
                     m_previousData = newData;
-                    EvlerioPropertyData propertyData = XPU.CreateDataByTypeID(_type);
-                    propertyData.SetData(m_previousData);
-                    this.UpdateBindingAndNotify(propertyData);
+                    EvlerioPropertyData propertyData = new EvlerioPropertyData(_type);
+                    propertyData.AddProperty(m_previousData, false, null, null);
+                    this.InvokeUpdatedCallback(propertyData);
                 }
             }
             catch (Exception ex)
             {
-                XL.WriteToLogFile(EvlerioLiteral.LOG_ERROR, XS.AddSentenceString("Editable control fails to update data. ", XS.ToString(ex)));
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "Editable control fails to update data. " + ex.ToString());
                 // Puts back the last good value in the box after a failed update.
-                this.m_comboBox.SelectedValue = XCS.ConvertString2LCD(m_previousData);
+                this.m_comboBox.SelectedValue = m_previousData;
             }
         }
         private void OnComboBox_KeyDown(object sender, KeyEventArgs e)
         {
-            XWU.HandleEditableControlKeyDown(e, true);
+            e.Handled = true;
         }
     }
 }
