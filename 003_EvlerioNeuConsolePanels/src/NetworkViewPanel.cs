@@ -16,8 +16,6 @@ using Evlerio.EvlerioProxys;
 using Evlerio.Utilities;
 using Evlerio.Windows.Utilities;
 using Evlerio.ObjectID;
-using Evlerio.Hardware;
-using Evlerio.Hardware.Network;
 
 namespace Evlerio.NeuConsolePanels
 {
@@ -76,7 +74,7 @@ namespace Evlerio.NeuConsolePanels
         {
             if (grid == null)
             {
-                EvlerioLogger.Log(EvlerioLogger.LogType.ERROR, "NetworkViewPanel->Initialize: Null Grid");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "NetworkViewPanel->Initialize: Null Grid");
                 return;
             }
 
@@ -85,7 +83,7 @@ namespace Evlerio.NeuConsolePanels
             _canvas = _networkGrid.FindName(XPART_CANVAS) as Canvas;
             if (_canvas == null || _scrollviewer == null)
             {
-                EvlerioLogger.Log(EvlerioLogger.LogType.ERROR, "NetworkViewPanel->Initialize: Null Scroll or Null Canvas");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "NetworkViewPanel->Initialize: Null Scroll or Null Canvas");
                 return;
             }
 
@@ -139,7 +137,7 @@ namespace Evlerio.NeuConsolePanels
         {
             if (deviceID == null)
             {
-                EvlerioLogger.Log(EvlerioLogger.LogType.ERROR, "NeutrinoViewPanel->addDeviceToPanel: Null device object");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "NeutrinoViewPanel->addDeviceToPanel: Null device object");
                 return;
             }
 
@@ -282,7 +280,7 @@ namespace Evlerio.NeuConsolePanels
         {
             if (e == null || e._deviceIDObject == null)
             {
-                EvlerioLogger.Log(EvlerioLogger.LogType.ERROR, "NetworkViewPanel->EvlerioDeviceManager_NewDeviceUpdate: Null device detected");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "NetworkViewPanel->EvlerioDeviceManager_NewDeviceUpdate: Null device detected");
                 return;
             }
             // Invoke blocks the raising thread until the tile is added on the UI thread.

@@ -15,8 +15,6 @@ using Evlerio.GalteRel.Dialogs;
 using Evlerio.EvlerioProxys;
 using Evlerio.Utilities;
 using Evlerio.Windows.Utilities;
-using Evlerio.Hardware;
-using Evlerio.Hardware.Network;
 using Evlerio.ObjectID;
 
 namespace Evlerio.NeuConsolePanels
@@ -58,7 +56,7 @@ namespace Evlerio.NeuConsolePanels
             // events, so the menu stays empty and later discoveries are not shown.
             if (connectMenu == null || deviceList == null || deviceList.Count() <= 0)
             {
-                EvlerioLogger.Log(EvlerioLogger.LogType.ERROR, "PanelDeviceConnectMenu->Initialize: Null Menu Item or null device list");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "PanelDeviceConnectMenu->Initialize: Null Menu Item or null device list");
                 return;
             }
 
@@ -104,7 +102,7 @@ namespace Evlerio.NeuConsolePanels
         {
             if (device == null)
             {
-                EvlerioLogger.Log(EvlerioLogger.LogType.ERROR, "PanelDeviceConnectMenu->addDeviceToMenu: Null device object");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "PanelDeviceConnectMenu->addDeviceToMenu: Null device object");
                 return;
             }
 
@@ -179,7 +177,7 @@ namespace Evlerio.NeuConsolePanels
 
                     if (device == null || deviceSignature == null)
                     {
-                        EvlerioLogger.Log(EvlerioLogger.LogType.ERROR, "PanelDeviceConnectMenu->deviceConnect_Handler : Cannot locate device signature.");
+                        EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "PanelDeviceConnectMenu->deviceConnect_Handler : Cannot locate device signature.");
                         EvlerioWindowsUtility.ShowErrorMessageBox(EvlerioLiteral.GetString(EvlerioLiteralID.COMPLIB_COULD_NOT_LOCATE_DEVICE_SIGNATURE));
                         deviceMenuitem.IsChecked = false;
                         return;
@@ -276,7 +274,7 @@ namespace Evlerio.NeuConsolePanels
         {
             if (sender == null || e == null || e._deviceIDObject == null)
             {
-                EvlerioLogger.Log(EvlerioLogger.LogType.ERROR, "PanelDeviceConnectMenu->networkThread_DeviceReadyHandler: invalid sender or event.");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "PanelDeviceConnectMenu->networkThread_DeviceReadyHandler: invalid sender or event.");
                 return;
             }
             // The event is raised off the UI thread; Invoke blocks it until the menu is updated on
@@ -288,7 +286,7 @@ namespace Evlerio.NeuConsolePanels
         {
             if (sender == null || e == null || e._deviceIDObject == null || e._deviceIDObject is EvlerioDevice == false)
             {
-                EvlerioLogger.Log(EvlerioLogger.LogType.ERROR, "PanelDeviceConnectMenu->uiThread_NewDeviceHandler: invalid sender or event.");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "PanelDeviceConnectMenu->uiThread_NewDeviceHandler: invalid sender or event.");
                 return;
             }
 

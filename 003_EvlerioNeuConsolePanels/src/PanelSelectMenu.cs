@@ -10,7 +10,6 @@ using System.Windows.Threading;
 using Evlerio.Windows.Utilities;
 using Evlerio.GalteRel;
 using Evlerio.GalteRel.Containers;
-using Evlerio.ExceptionManager;
 using Evlerio.Utilities;
 
 namespace Evlerio.NeuConsolePanels
@@ -53,7 +52,7 @@ namespace Evlerio.NeuConsolePanels
             // previous value.
             if ((panelMenu == null) || (touchDevice == null))
             {
-                EvlerioLogger.Log(EvlerioLoggerLevel.ERROR, "PanelSelectMenu->Initialize: Null Menu Item or null device");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "PanelSelectMenu->Initialize: Null Menu Item or null device");
                 return;
             }
 
@@ -226,14 +225,14 @@ namespace Evlerio.NeuConsolePanels
 
             if (_touchDevice == null)
             {
-                EvlerioLogger.Log(EvlerioLoggerLevel.ERROR, "PanelSelectMenu->panelNameButtonClickHandler : touch device is null");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "PanelSelectMenu->panelNameButtonClickHandler : touch device is null");
                 return;
             }
 
             PanelContainer panel = _touchDevice.GetPanel(newPanelName);
             if (panel == null)
             {
-                EvlerioLogger.Log(EvlerioLoggerLevel.ERROR, "PanelSelectMenu->panelNameButtonClickHandler : Cannot locate new panel");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "PanelSelectMenu->panelNameButtonClickHandler : Cannot locate new panel");
                 return;
             }
 
@@ -242,7 +241,7 @@ namespace Evlerio.NeuConsolePanels
             {
                 // Passes null as the third argument. If the user cancels, whatever is returned
                 // goes straight to Authenticate, and a failure leaves the current panel attached.
-                String userInput = EvlerioWindowsUtility.GetUserInput(EvlerioLiteral.GetString(EvlerioLiteralID.LOGIN_WINDOW_TITLE), EvlerioLiteral.GetString(EvlerioLiteralID.ENTER_PASSWORD), null);
+                String userInput = EvlerioWindowsUtility.GetUserInput(EvlerioLiteral.GetString(EvlerioLiteralID.DIALOG_NETWORK_AUTHENTICATION_LOGIN), EvlerioLiteral.GetString(EvlerioLiteralID.DIALOG_NETWORK_AUTHENTICATION_MESSAGE_ENTER_PASSWORD_TO_LOGIN), null);
                 if (!panel.Authenticate(userInput))
                 {
                     EvlerioWindowsUtility.ShowErrorMessageBox(EvlerioLiteral.GetString(EvlerioLiteralID.INPUT_VALIDATION_ERROR));
@@ -276,21 +275,21 @@ namespace Evlerio.NeuConsolePanels
 
             if (_touchDevice == null)
             {
-                EvlerioLogger.Log(EvlerioLoggerLevel.ERROR, "PanelSelectMenu->panelMenuClickHandler : touch device is null");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "PanelSelectMenu->panelMenuClickHandler : touch device is null");
                 return;
             }
 
             PanelContainer panel = _touchDevice.GetPanel(newPanelName);
             if (panel == null)
             {
-                EvlerioLogger.Log(EvlerioLoggerLevel.ERROR, "PanelSelectMenu->panelMenuClickHandler : Cannot locate new panel");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "PanelSelectMenu->panelMenuClickHandler : Cannot locate new panel");
                 return;
             }
 
             // If panel isn't already authenticated, we need the user to login
             if (!panel.IsAuthenticated())
             {
-                String userInput = EvlerioWindowsUtility.GetUserInput(EvlerioLiteral.GetString(EvlerioLiteralID.LOGIN_WINDOW_TITLE), EvlerioLiteral.GetString(EvlerioLiteralID.ENTER_PASSWORD), null);
+                String userInput = EvlerioWindowsUtility.GetUserInput(EvlerioLiteral.GetString(EvlerioLiteralID.DIALOG_NETWORK_AUTHENTICATION_LOGIN), EvlerioLiteral.GetString(EvlerioLiteralID.DIALOG_NETWORK_AUTHENTICATION_MESSAGE_ENTER_PASSWORD_TO_LOGIN), null);
                 if (!panel.Authenticate(userInput))
                 {
                     EvlerioWindowsUtility.ShowErrorMessageBox(EvlerioLiteral.GetString(EvlerioLiteralID.INPUT_VALIDATION_ERROR));
@@ -320,14 +319,14 @@ namespace Evlerio.NeuConsolePanels
 
             if (_touchDevice == null)
             {
-                EvlerioLogger.Log(EvlerioLoggerLevel.ERROR, "PanelSelectMenu->panelLogoutClickHandler : touch device is null");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "PanelSelectMenu->panelLogoutClickHandler : touch device is null");
                 return;
             }
            
             PanelContainer panel = _touchDevice.GetPanel(panelName);
             if (panel == null)
             {
-                EvlerioLogger.Log(EvlerioLoggerLevel.ERROR, "PanelSelectMenu->panelLogoutClickHandler : Cannot locate panel");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "PanelSelectMenu->panelLogoutClickHandler : Cannot locate panel");
                 return;
             }
 
@@ -350,7 +349,7 @@ namespace Evlerio.NeuConsolePanels
             // below need the UI thread.
             if (e == null)
             {
-                EvlerioLogger.Log(EvlerioLoggerLevel.ERROR, "PanelSelectMenu->touchDevicePageRequestHandler : event is null");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "PanelSelectMenu->touchDevicePageRequestHandler : event is null");
                 return;
             }
 
@@ -360,14 +359,14 @@ namespace Evlerio.NeuConsolePanels
 
             if (_touchDevice == null)
             {
-                EvlerioLogger.Log(EvlerioLoggerLevel.ERROR, "PanelSelectMenu->touchDevicePageRequestHandler : touch device is null");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "PanelSelectMenu->touchDevicePageRequestHandler : touch device is null");
                 return;
             }
 
             PanelContainer panel = _touchDevice.GetPanel(newPanelName);
             if (panel == null)
             {
-                EvlerioLogger.Log(EvlerioLoggerLevel.ERROR, "PanelSelectMenu->touchDevicePageRequestHandler : Cannot locate new panel");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "PanelSelectMenu->touchDevicePageRequestHandler : Cannot locate new panel");
                 EvlerioWindowsUtility.ShowErrorMessageBox(String.Format(EvlerioLiteral.GetString(EvlerioLiteralID.CAN_NOT_FIND_PANEL), newPanelName));
                 return;
             }
@@ -375,7 +374,7 @@ namespace Evlerio.NeuConsolePanels
             // If panel isn't already authenticated, we need the user to login
             if (!panel.IsAuthenticated())
             {
-                String userInput = EvlerioWindowsUtility.GetUserInput(EvlerioLiteral.GetString(EvlerioLiteralID.LOGIN_WINDOW_TITLE), EvlerioLiteral.GetString(EvlerioLiteralID.ENTER_PASSWORD), null);
+                String userInput = EvlerioWindowsUtility.GetUserInput(EvlerioLiteral.GetString(EvlerioLiteralID.DIALOG_NETWORK_AUTHENTICATION_LOGIN), EvlerioLiteral.GetString(EvlerioLiteralID.DIALOG_NETWORK_AUTHENTICATION_MESSAGE_ENTER_PASSWORD_TO_LOGIN), null);
                 if (!panel.Authenticate(userInput))
                 {
                     EvlerioWindowsUtility.ShowErrorMessageBox(EvlerioLiteral.GetString(EvlerioLiteralID.INPUT_VALIDATION_ERROR));

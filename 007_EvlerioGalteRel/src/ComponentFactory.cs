@@ -4,13 +4,10 @@ using System.Drawing;
 
 using Evlerio.Utilities;
 using Evlerio.ObjectID;
-using Evlerio.EvlerioDevice;
-using Evlerio.EvlerioNetwork;
 using Evlerio.GalteRel.Editors;
 using Evlerio.GalteRel.Containers;
 using Evlerio.GalteRel.Systems;
 using Evlerio.GalteRel.Controls;
-using Evlerio.GalteRel.Plots;
 using Evlerio.GalteRel.DSPs;
 using Evlerio.GalteRel.SiteComponents;
 
@@ -73,400 +70,400 @@ namespace Evlerio.GalteRel
             switch(type)
             {
                 // DSP modules and devices
-                case EvlerioObjectType.DSPModule1:
-                case EvlerioObjectType.DSPModule2:
-                case EvlerioObjectType.DSPModule5:
-                case EvlerioObjectType.DSPModule6:
-                case EvlerioObjectType.DSPModule7:
-                case EvlerioObjectType.DSPModule8:
-                case EvlerioObjectType.DSPModule9:
-                case EvlerioObjectType.DSPModule10:
-                case EvlerioObjectType.DSPModule11:
-                case EvlerioObjectType.DSPModule12:
-                case EvlerioObjectType.DSPModule13:
-                case EvlerioObjectType.DSPModule14:
-                case EvlerioObjectType.DSPModule15:
-                case EvlerioObjectType.DSPModule16:
-                case EvlerioObjectType.DSPModule17:
-                case EvlerioObjectType.DSPModule18:
-                case EvlerioObjectType.DSPModule19:
-                case EvlerioObjectType.DSPModule20:
-                case EvlerioObjectType.DSPModule21:
-                case EvlerioObjectType.DSPModule22:
-                case EvlerioObjectType.DSPModule23:
-                case EvlerioObjectType.DSPModule24:
-                case EvlerioObjectType.DSPModule25:
-                case EvlerioObjectType.DSPModule26:
-                case EvlerioObjectType.DSPModule27:
-                case EvlerioObjectType.DSPModule28:
-                case EvlerioObjectType.DSPModule29:
-                case EvlerioObjectType.DSPModule30:
-                case EvlerioObjectType.DSPModule31:
-                case EvlerioObjectType.DSPModule32:
-                case EvlerioObjectType.DSPModule33:
-                case EvlerioObjectType.DSPModule34:
-                case EvlerioObjectType.DSPModule36:
-                case EvlerioObjectType.DSPModule39:
-                case EvlerioObjectType.DSPModule41:
-                case EvlerioObjectType.DSPModule42:
-                case EvlerioObjectType.DSPModule51:
-                case EvlerioObjectType.DSPModule53:
-                case EvlerioObjectType.DSPModule54:
-                case EvlerioObjectType.DSPModule55:
-                case EvlerioObjectType.DSPModule56:
-                case EvlerioObjectType.DSPModule57:
-                case EvlerioObjectType.DSPModule58:
-                case EvlerioObjectType.DSPModule59:
-                case EvlerioObjectType.DSPModule60:
-                case EvlerioObjectType.DSPModule62:
-                case EvlerioObjectType.DSPModule68:
-                case EvlerioObjectType.DSPModule70:
-                case EvlerioObjectType.DSPModule71:
-                case EvlerioObjectType.DSPModule75:
-                case EvlerioObjectType.DSPModule76:
-                case EvlerioObjectType.DSPModule77:
-                case EvlerioObjectType.DSPModule79:
-                case EvlerioObjectType.DSPModule86:
-                case EvlerioObjectType.DSPModule87:
-                case EvlerioObjectType.DSPModule93:
-                case EvlerioObjectType.DSPModule94:
-                case EvlerioObjectType.DSPModule95:
-                case EvlerioObjectType.DSPModule96:
-                case EvlerioObjectType.DSPModule99:
-                case EvlerioObjectType.DSPModule100:
-                case EvlerioObjectType.DSPModule103:
-                case EvlerioObjectType.DSPModule104:
-                case EvlerioObjectType.DSPModule105:
-                case EvlerioObjectType.DSPModule107:
-                case EvlerioObjectType.DSPModule108:
-                case EvlerioObjectType.DSPModule109:
-                case EvlerioObjectType.DSPModule110:
-                case EvlerioObjectType.DSPModule111:
-                case EvlerioObjectType.DSPModule112:
-                case EvlerioObjectType.DSPModule113:
-                case EvlerioObjectType.DSPModule114:
-                case EvlerioObjectType.DSPModule120:
-                case EvlerioObjectType.DSPModule512:
-                case EvlerioObjectType.DSPModule513:
-                case EvlerioObjectType.DSPModule514:
-                case EvlerioObjectType.DSPModule515:
-                case EvlerioObjectType.DSPModule516:
-                case EvlerioObjectType.DSPModule517:
-                case EvlerioObjectType.DSPModule518:
-                case EvlerioObjectType.DSPModule519:
-                case EvlerioObjectType.DSPModule520:
-                case EvlerioObjectType.DSPModule521:
-                case EvlerioObjectType.DSPModule522:
-                case EvlerioObjectType.DSPModule523:
-                case EvlerioObjectType.DSPModule525:
-                case EvlerioObjectType.DSPModule526:
-                case EvlerioObjectType.DSPModule527:
-                case EvlerioObjectType.DSPModule528:
-                case EvlerioObjectType.DSPModule529:
-                case EvlerioObjectType.DSPModule530:
-                case EvlerioObjectType.DSPModule531:
-                case EvlerioObjectType.DSPModule532:
-                case EvlerioObjectType.DSPModule533:
-                case EvlerioObjectType.DSPModule534:
-                case EvlerioObjectType.DSPModule535:
-                case EvlerioObjectType.Compact:
-                case EvlerioObjectType.Galaxy2:
-                case EvlerioObjectType.Galaxy4:
-                case EvlerioObjectType.Galaxy8:
-                case EvlerioObjectType.Galaxy12:
-                case EvlerioObjectType.ThirdPartyDSP:
-                case EvlerioObjectType.LogicDevice:
-                case EvlerioObjectType.ExpansionGalaxy8:
-                case EvlerioObjectType.AirPlay4:
-                case EvlerioObjectType.ExpansionGalaxy4:
+                case EvlerioObjectType.OBJECT_DSP_RMS_METER:
+                case EvlerioObjectType.OBJECT_DSP_PEAK_METER:
+                case EvlerioObjectType.OBJECT_DSP_LEVEL:
+                case EvlerioObjectType.OBJECT_DSP_MUTE:
+                case EvlerioObjectType.OBJECT_DSP_POLARITY:
+                case EvlerioObjectType.OBJECT_DSP_DELAY:
+                case EvlerioObjectType.OBJECT_DSP_COMPRESSOR:
+                case EvlerioObjectType.OBJECT_DSP_EXPAND:
+                case EvlerioObjectType.OBJECT_DSP_MIXER:
+                case EvlerioObjectType.OBJECT_DSP_GRAPHICAL_EQUALIZER:
+                case EvlerioObjectType.OBJECT_DSP_PARAMETRIC_EQUALIZER:
+                case EvlerioObjectType.OBJECT_DSP_HIGH_SHELF_FILTER:
+                case EvlerioObjectType.OBJECT_DSP_LOW_SHELF_FILTER:
+                case EvlerioObjectType.OBJECT_DSP_ALL_PASS_FILTER_1:
+                case EvlerioObjectType.OBJECT_DSP_ALL_PASS_FILTER_2:
+                case EvlerioObjectType.OBJECT_DSP_HIGH_PASS_FILTER_24:
+                case EvlerioObjectType.OBJECT_DSP_LOW_PASS_FILTER_24:
+                case EvlerioObjectType.OBJECT_DSP_HIGH_PASS_FILTER_48:
+                case EvlerioObjectType.OBJECT_DSP_LOW_PASS_FILTER_48:
+                case EvlerioObjectType.OBJECT_DSP_CROSSOVER_24:
+                case EvlerioObjectType.OBJECT_DSP_CROSSOVER_48:
+                case EvlerioObjectType.OBJECT_DSP_FIR:
+                case EvlerioObjectType.OBJECT_DSP_MONO_TO_STEREO:
+                case EvlerioObjectType.OBJECT_DSP_STEREO_TO_MONO:
+                case EvlerioObjectType.OBJECT_DSP_GENERATOR_SINE:
+                case EvlerioObjectType.OBJECT_DSP_GENERATOR_SWEEP:
+                case EvlerioObjectType.OBJECT_DSP_GENERATOR_WHITE:
+                case EvlerioObjectType.OBJECT_DSP_GENERATOR_PINK:
+                case EvlerioObjectType.OBJECT_DSP_DUCKER:
+                case EvlerioObjectType.OBJECT_DSP_AFS:
+                case EvlerioObjectType.OBJECT_DSP_FADER_MIXER:
+                case EvlerioObjectType.OBJECT_DSP_LIMITER:
+                case EvlerioObjectType.OBJECT_DSP_ADCNG:
+                case EvlerioObjectType.OBJECT_DSP_ROUTER:
+                case EvlerioObjectType.OBJECT_DSP_GATE_AUTOMIXER:
+                case EvlerioObjectType.OBJECT_DSP_GAINSHARE_AUTOMIXER:
+                case EvlerioObjectType.OBJECT_DSP_AUTO_GAIN_CONTROL:
+                case EvlerioObjectType.OBJECT_DSP_AEC_8K:
+                case EvlerioObjectType.OBJECT_DSP_AEC_16K:
+                case EvlerioObjectType.OBJECT_DSP_AEC_48K:
+                case EvlerioObjectType.OBJECT_DSP_LR_PAN:
+                case EvlerioObjectType.OBJECT_DSP_LCR_PAN:
+                case EvlerioObjectType.OBJECT_DSP_LR_MIXER:
+                case EvlerioObjectType.OBJECT_DSP_LCR_MIXER:
+                case EvlerioObjectType.OBJECT_DSP_PRI_SELECT:
+                case EvlerioObjectType.OBJECT_DSP_SUMMER:
+                case EvlerioObjectType.OBJECT_DSP_DOLBY_INPUT:
+                case EvlerioObjectType.OBJECT_DSP_SPLGS:
+                case EvlerioObjectType.OBJECT_DSP_SPLCS:
+                case EvlerioObjectType.OBJECT_DSP_AUTO_GEQ:
+                case EvlerioObjectType.OBJECT_DSP_AGEQ_CALIBRATOR:
+                case EvlerioObjectType.OBJECT_DSP_NG:
+                case EvlerioObjectType.OBJECT_DSP_OUTPUT_SELECT:
+                case EvlerioObjectType.OBJECT_DSP_CONTROL_VCA:
+                case EvlerioObjectType.OBJECT_DSP_CONTROL_FADER:
+                case EvlerioObjectType.OBJECT_DSP_CONTROL_RAMP:
+                case EvlerioObjectType.OBJECT_DSP_CONTROL_INVERT:
+                case EvlerioObjectType.OBJECT_DSP_CONTROL_THRESHOLD_DETECT:
+                case EvlerioObjectType.OBJECT_DSP_CONTROL_RANGE_DETECT:
+                case EvlerioObjectType.OBJECT_DSP_CONTROL_METER:
+                case EvlerioObjectType.OBJECT_DSP_CONTROL_AUDIO_TO_CONTROL:
+                case EvlerioObjectType.OBJECT_DSP_CONTROL_LOGIC_MUTE:
+                case EvlerioObjectType.OBJECT_DSP_CONTROL_CONTROL_TO_LOGIC:
+                case EvlerioObjectType.OBJECT_DSP_CONTROL_LOGIC_TO_CONTROL:
+                case EvlerioObjectType.OBJECT_DSP_NOISE_METER:
+                case EvlerioObjectType.OBJECT_DSP_HARMONIC_DESTORTION_FREQUECNY:
+                case EvlerioObjectType.OBJECT_DSP_HARMONIC_DESTORTION_AMPLITUDE:
+                case EvlerioObjectType.OBJECT_DSP_NOISE_SPECTRUM:
+                case EvlerioObjectType.OBJECT_DSP_LSMGT:
+                case EvlerioObjectType.OBJECT_DSP_MMIX_IOP:
+                case EvlerioObjectType.OBJECT_DSP_SCCOMP:
+                case EvlerioObjectType.OBJECT_DSP_SCEXP:
+                case EvlerioObjectType.OBJECT_DSP_TRIM:
+                case EvlerioObjectType.OBJECT_DSP_LOGIC_AND:
+                case EvlerioObjectType.OBJECT_DSP_LOGIC_OR:
+                case EvlerioObjectType.OBJECT_DSP_LOGIC_NOT:
+                case EvlerioObjectType.OBJECT_DSP_LOGIC_NAND:
+                case EvlerioObjectType.OBJECT_DSP_LOGIC_NOR:
+                case EvlerioObjectType.OBJECT_DSP_LOGIC_XOR:
+                case EvlerioObjectType.OBJECT_DSP_LOGIC_XNOR:
+                case EvlerioObjectType.OBJECT_DSP_LOGIC_SRFF:
+                case EvlerioObjectType.OBJECT_DSP_LOGIC_TFF:
+                case EvlerioObjectType.OBJECT_DSP_LOGIC_STATE:
+                case EvlerioObjectType.OBJECT_DSP_LOGIC_DELAY:
+                case EvlerioObjectType.OBJECT_DSP_LOGIC_METER:
+                case EvlerioObjectType.OBJECT_DSP_LOGIC_MUX:
+                case EvlerioObjectType.OBJECT_DSP_LOGIC_DEMUX:
+                case EvlerioObjectType.OBJECT_DSP_LOGIC_DECODER:
+                case EvlerioObjectType.OBJECT_DSP_LOGIC_ENCODER:
+                case EvlerioObjectType.OBJECT_DSP_LOGIC_COUNTER:
+                case EvlerioObjectType.OBJECT_DSP_LOGIC_DELAYHOLD:
+                case EvlerioObjectType.OBJECT_DSP_LOGIC_LATCH:
+                case EvlerioObjectType.OBJECT_DSP_LOGIC_MOMENTARY:
+                case EvlerioObjectType.OBJECT_DSP_LOGIC_RADIO:
+                case EvlerioObjectType.OBJECT_DSP_LOGIC_MOMENTARY_HOLD:
+                case EvlerioObjectType.OBJECT_DSP_LOGIC_SRFFP:
+                case EvlerioObjectType.OBJECT_DSP_DELAY_10MS:
+                case EvlerioObjectType.OBJECT_DSP_DELAY_50MS:
+                case EvlerioObjectType.OBJECT_DSP_DELAY_100MS:
+                case EvlerioObjectType.OBJECT_DSP_DELAY_500MS:
+                case EvlerioObjectType.OBJECT_DSP_DELAY_1S:
+                case EvlerioObjectType.OBJECT_DSP_DELAY_2S:
+                case EvlerioObjectType.OBJECT_DSP_SOUNKKING_CPU_COMPONENT:
+                case EvlerioObjectType.OBJECT_DSP_NETURINO_CPU:
+                case EvlerioObjectType.OBJECT_DSP_NEUTRINO_DSP_SYSTEM:
+                case EvlerioObjectType.OBJECT_DSP_NEUTRINO_ANALOG:
                     // All of these module and device codes share DSPComponent and the ControlPanel
                     // editor type. The exact code is kept only through the type passed to
                     // InitializeBaseObject.
                     component = new DSPComponent();
-                    editorComponentType = EvlerioObjectType.ControlPanel;
+                    editorComponentType = EvlerioObjectType.OBJECT_EDITOR_CONTROL_PANEL;
                     break;
 
-                case EvlerioObjectType.AnalogIODevice:
-                case EvlerioObjectType.DigitalIODevice:
+                case EvlerioObjectType.OBJECT_DSP_ANALOG_INPUT:
+                case EvlerioObjectType.OBJECT_DSP_ANALOG_OUTPUT:
                     // Audio I/O devices use the ControlPanel editor type like the DSP modules, but
                     // are built with their own class.
                     component = new DSPAudioIOComponent();
-                    editorComponentType = EvlerioObjectType.ControlPanel;
+                    editorComponentType = EvlerioObjectType.OBJECT_EDITOR_CONTROL_PANEL;
                     break;
 
-                case EvlerioObjectType.NetworkIODevice:
-                case EvlerioObjectType.Video:
+                case EvlerioObjectType.OBJECT_DSP_NETWORK_INPUT:
+                case EvlerioObjectType.OBJECT_DSP_NETWORK_OUTPUT:
                     // Network I/O and Video share one class and the ControlPanel editor type.
                     component = new DSPNetworkIOComponent();
-                    editorComponentType = EvlerioObjectType.ControlPanel;
+                    editorComponentType = EvlerioObjectType.OBJECT_EDITOR_CONTROL_PANEL;
                     break;
 
-                case EvlerioObjectType.VirtualWire:
-                case EvlerioObjectType.GPIODevice:
+                case EvlerioObjectType.OBJECT_DSP_LOGIC_INPUT:
+                case EvlerioObjectType.OBJECT_DSP_LOGIC_OUTPUT:
                     // VirtualWire and GPIODevice share the logic I/O class and the ControlPanel
                     // editor type.
                     component = new DSPLogicIOComponent();
-                    editorComponentType = EvlerioObjectType.ControlPanel;
+                    editorComponentType = EvlerioObjectType.OBJECT_EDITOR_CONTROL_PANEL;
                     break;
 
-                case EvlerioObjectType.EvlerioAddNetworkedDevice:
-                case EvlerioObjectType.EvlerioAddPCLocalDevice:
-                case EvlerioObjectType.EvlerioAddNeuPanelDevice:
-                case EvlerioObjectType.ControlContainer:
-                case EvlerioObjectType.PanelContainer:
+                case EvlerioObjectType.OBJECT_USER_DSP_COMPONENT:
+                case EvlerioObjectType.OBJECT_USER_DSP_COMPONENT_INPUT:
+                case EvlerioObjectType.OBJECT_USER_DSP_COMPONENT_OUTPUT:
+                case EvlerioObjectType.OBJECT_CONTROL_GENERIC:
+                case EvlerioObjectType.OBJECT_CONTAINER_USER_SCHEMATIC:
                     // These codes are known but rejected. They log an error whose wording differs
                     // from the default branch and return null before any initialisation. Callers
                     // must therefore handle a null result for these codes as well as for unlisted
                     // ones.
-                    Utilities.EvlerioLogger.Log(Utilities.LogLevel.Error, string.Format(@"ComponentFactory->CreateComponent: Unexpected component type {0}", type));
+                    Utilities.EvlerioLogger.Log(Utilities.EvlerioLogger.LOG_ERROR, string.Format(@"ComponentFactory->CreateComponent: Unexpected component type {0}", type));
                     return null;
 
                 // Same class as the DSP module codes, but with editor type 0 instead of
                 // ControlPanel.
-                case EvlerioObjectType.EvlerioDSP:
+                case EvlerioObjectType.OBJECT_DSP_GENERIC:
                     component = new DSPComponent();
                     editorComponentType = 0;
                     break;
 
                 // System components
-                case EvlerioObjectType.AtlasComponent0:
-                case EvlerioObjectType.AtlasComponent1:
-                case EvlerioObjectType.AtlasComponent2:
-                case EvlerioObjectType.AtlasComponent3:
-                case EvlerioObjectType.AtlasComponent4:
-                case EvlerioObjectType.AtlasComponent5:
-                case EvlerioObjectType.AtlasComponent6:
-                case EvlerioObjectType.AtlasComponent7:
-                case EvlerioObjectType.AtlasComponent8:
-                case EvlerioObjectType.AtlasComponent9:
-                case EvlerioObjectType.AtlasComponent10:
-                case EvlerioObjectType.AtlasComponent11:
-                case EvlerioObjectType.AtlasComponent12:
-                case EvlerioObjectType.AtlasComponent13:
-                case EvlerioObjectType.AtlasComponent14:
-                case EvlerioObjectType.AtlasComponent1000:
-                case EvlerioObjectType.AtlasComponent1001:
-                case EvlerioObjectType.AtlasComponent1002:
-                case EvlerioObjectType.AtlasComponent1003:
-                case EvlerioObjectType.AtlasComponent1004:
-                case EvlerioObjectType.AtlasComponent1005:
-                case EvlerioObjectType.AtlasComponent1006:
-                case EvlerioObjectType.AtlasComponent1007:
-                case EvlerioObjectType.AtlasComponent1008:
-                case EvlerioObjectType.AtlasComponent1009:
-                case EvlerioObjectType.AtlasComponent1010:
-                case EvlerioObjectType.AtlasComponent1011:
-                case EvlerioObjectType.AtlasComponent1012:
-                case EvlerioObjectType.AtlasComponent1013:
-                case EvlerioObjectType.AtlasComponent1014:
-                case EvlerioObjectType.AtlasComponent1015:
-                case EvlerioObjectType.AtlasComponent1016:
-                case EvlerioObjectType.AtlasComponent1017:
-                case EvlerioObjectType.AtlasComponent1018:
-                case EvlerioObjectType.AtlasComponent1019:
-                case EvlerioObjectType.AtlasComponent1020:
-                case EvlerioObjectType.AtlasComponent1021:
-                case EvlerioObjectType.AtlasComponent1022:
-                case EvlerioObjectType.AtlasComponent1023:
-                case EvlerioObjectType.AtlasComponent1024:
-                case EvlerioObjectType.AtlasComponent1025:
-                case EvlerioObjectType.AtlasComponent1026:
-                case EvlerioObjectType.AtlasComponent1027:
-                case EvlerioObjectType.AtlasComponent1028:
-                case EvlerioObjectType.AtlasComponent1029:
-                case EvlerioObjectType.AtlasComponent2000:
-                case EvlerioObjectType.AtlasComponent2001:
-                case EvlerioObjectType.AtlasComponent2002:
-                case EvlerioObjectType.AtlasComponent2003:
-                case EvlerioObjectType.AtlasComponent2004:
+                case EvlerioObjectType.OBJECT_SYSTEM_ATLAS_F6_MF:
+                case EvlerioObjectType.OBJECT_SYSTEM_ATLAS_FM250_4:
+                case EvlerioObjectType.OBJECT_SYSTEM_ATLAS_FM_250_70:
+                case EvlerioObjectType.OBJECT_SYSTEM_ATLAS_CP400:
+                case EvlerioObjectType.OBJECT_SYSTEM_ATLAS_CP700:
+                case EvlerioObjectType.OBJECT_SYSTEM_ATLAS_PA601:
+                case EvlerioObjectType.OBJECT_SYSTEM_ATLAS_PA40G:
+                case EvlerioObjectType.OBJECT_SYSTEM_ATLAS_PA60G:
+                case EvlerioObjectType.OBJECT_SYSTEM_ATLAS_PA1001G:
+                case EvlerioObjectType.OBJECT_SYSTEM_ATLAS_PA702:
+                case EvlerioObjectType.OBJECT_SYSTEM_ATLAS_DPA102PM:
+                case EvlerioObjectType.OBJECT_SYSTEM_ATLAS_TSD_10VG:
+                case EvlerioObjectType.OBJECT_SYSTEM_ATLAS_TSD_20VG:
+                case EvlerioObjectType.OBJECT_SYSTEM_ATLAS_TSD_PA122G:
+                case EvlerioObjectType.OBJECT_SYSTEM_ATLAS_TSD_PA252G:
+                case EvlerioObjectType.OBJECT_SYSTEM_ATLAS_FAP40T:
+                case EvlerioObjectType.OBJECT_SYSTEM_ATLAS_FAP42T:
+                case EvlerioObjectType.OBJECT_SYSTEM_ATLAS_FAP62T:
+                case EvlerioObjectType.OBJECT_SYSTEM_ATLAS_FAP82T:
+                case EvlerioObjectType.OBJECT_SYSTEM_ATLAS_FAPSUB:
+                case EvlerioObjectType.OBJECT_SYSTEM_ATLAS_PM4FA:
+                case EvlerioObjectType.OBJECT_SYSTEM_ATLAS_PM8GD:
+                case EvlerioObjectType.OBJECT_SYSTEM_ATLAS_PM8FA:
+                case EvlerioObjectType.OBJECT_SYSTEM_ATLAS_PM8CX:
+                case EvlerioObjectType.OBJECT_SYSTEM_ATLAS_SD72W:
+                case EvlerioObjectType.OBJECT_SYSTEM_ATLAS_GD87W:
+                case EvlerioObjectType.OBJECT_SYSTEM_ATLAS_DLS4:
+                case EvlerioObjectType.OBJECT_SYSTEM_ATLAS_SM42T:
+                case EvlerioObjectType.OBJECT_SYSTEM_ATLAS_SM52T:
+                case EvlerioObjectType.OBJECT_SYSTEM_ATLAS_SM82T:
+                case EvlerioObjectType.OBJECT_SYSTEM_ATLAS_SM8CXT:
+                case EvlerioObjectType.OBJECT_SYSTEM_ATLAS_SM12CXT:
+                case EvlerioObjectType.OBJECT_SYSTEM_ATLAS_AP_15T:
+                case EvlerioObjectType.OBJECT_SYSTEM_ATLAS_APX_40TN:
+                case EvlerioObjectType.OBJECT_SYSTEM_ATLAS_M1000:
+                case EvlerioObjectType.OBJECT_SYSTEM_ATLAS_M1000R_W:
+                case EvlerioObjectType.OBJECT_SYSTEM_ATLAS_AH504S:
+                case EvlerioObjectType.OBJECT_SYSTEM_ATLAS_AH6565S:
+                case EvlerioObjectType.OBJECT_SYSTEM_ATLAS_AH9040S:
+                case EvlerioObjectType.OBJECT_SYSTEM_ATLAS_AH99_12ST:
+                case EvlerioObjectType.OBJECT_SYSTEM_ATLAS_AH66_12ST:
+                case EvlerioObjectType.OBJECT_SYSTEM_ATLAS_AH94_12ST:
+                case EvlerioObjectType.OBJECT_SYSTEM_ATLAS_AH99_8ST:
+                case EvlerioObjectType.OBJECT_SYSTEM_ATLAS_AH66_8ST:
+                case EvlerioObjectType.OBJECT_SYSTEM_ATLAS_AH94_8ST:
+                case EvlerioObjectType.OBJECT_SYSTEM_ATLAS_TSD_DA13:
+                case EvlerioObjectType.OBJECT_SYSTEM_ATLAS_TSD_DA28:
+                case EvlerioObjectType.OBJECT_SYSTEM_ATLAS_TSD_MIX41:
+                case EvlerioObjectType.OBJECT_SYSTEM_ATLAS_TSD_MIX21RL:
+                case EvlerioObjectType.OBJECT_SYSTEM_ATLAS_TSD_TSD_MIX31RL:
                     component = new SystemAtlasComponent();
                     editorComponentType = 0;
                     break;
 
-                case EvlerioObjectType.SystemComponent:
-                case EvlerioObjectType.SystemDevice1:
-                case EvlerioObjectType.SystemDevice2:
-                case EvlerioObjectType.SystemDevice3:
-                case EvlerioObjectType.SystemDevice4:
-                case EvlerioObjectType.SystemDevice5:
-                case EvlerioObjectType.SystemDevice6:
-                case EvlerioObjectType.SystemDevice7:
-                case EvlerioObjectType.SystemDevice8:
-                case EvlerioObjectType.SystemDevice9:
-                case EvlerioObjectType.SystemDevice13:
-                case EvlerioObjectType.SystemDevice14:
-                case EvlerioObjectType.SystemDevice15:
-                case EvlerioObjectType.SystemDevice16:
+                case EvlerioObjectType.OBJECT_SYSTEM_GENERIC:
+                case EvlerioObjectType.OBJECT_SYSTEM_SPEAKER:
+                case EvlerioObjectType.OBJECT_SYSTEM_AMPLIFIER:
+                case EvlerioObjectType.OBJECT_SYSTEM_CD:
+                case EvlerioObjectType.OBJECT_SYSTEM_MIC:
+                case EvlerioObjectType.OBJECT_SYSTEM_AUDIO_SOURCE:
+                case EvlerioObjectType.OBJECT_SYSTEM_LOGIC_SOURCE:
+                case EvlerioObjectType.OBJECT_SYSTEM_LOGIC_DES:
+                case EvlerioObjectType.OBJECT_SYSTEM_AUDIO_GENERIC:
+                case EvlerioObjectType.OBJECT_SYSTEM_AUDIO_DES:
+                case EvlerioObjectType.OBJECT_SYSTEM_DANTE_TRANSMITTER:
+                case EvlerioObjectType.OBJECT_SYSTEM_DANTE_RECEIVER:
+                case EvlerioObjectType.OBJECT_SYSTEM_DANTE_IO_TRANSMITTER:
+                case EvlerioObjectType.OBJECT_SYSTEM_DANTE_IO_RECEIVER:
                     component = new SystemComponent();
                     editorComponentType = 0;
                     break;
 
-                case EvlerioObjectType.SystemLabel:
+                case EvlerioObjectType.OBJECT_SYSTEM_LABEL:
                     component = new SystemLabel();
                     editorComponentType = 0;
                     break;
 
-                case EvlerioObjectType.SystemRectangle:
+                case EvlerioObjectType.OBJECT_SYSTEM_RECTANGLE:
                     component = new SystemRectangle();
                     editorComponentType = 0;
                     break;
 
-                case EvlerioObjectType.SystemProjectData:
+                case EvlerioObjectType.OBJECT_SYSTEM_PROJECT_DATA:
                     component = new SystemProjectData();
                     editorComponentType = 0;
                     break;
 
                 // IOs and links
-                case EvlerioObjectType.EvlerioIO:
+                case EvlerioObjectType.OBJECT_IO_GENERIC:
                     component = new EvlerioIO();
                     editorComponentType = 0;
                     break;
 
-                case EvlerioObjectType.DSPIO:
+                case EvlerioObjectType.OBJECT_IO_DSP:
                     component = new DSPIO();
                     editorComponentType = 0;
                     break;
 
-                case EvlerioObjectType.SystemIO:
+                case EvlerioObjectType.OBJECT_IO_SYSTEM:
                     component = new SystemIO();
                     editorComponentType = 0;
                     break;
 
-                case EvlerioObjectType.EvlerioLink:
+                case EvlerioObjectType.OBJECT_LINK_GENERIC:
                     component = new EvlerioLink();
                     editorComponentType = 0;
                     break;
 
-                case EvlerioObjectType.DSPLink:
+                case EvlerioObjectType.OBJECT_LINK_DSP:
                     component = new DSPLink();
                     editorComponentType = 0;
                     break;
 
-                case EvlerioObjectType.SystemLink:
+                case EvlerioObjectType.OBJECT_LINK_SYSTEM:
                     component = new SystemLink();
                     editorComponentType = 0;
                     break;
 
                 // Controls
-                case EvlerioObjectType.GenericDial1:
-                case EvlerioObjectType.GenericDial2:
-                case EvlerioObjectType.GenericDial3:
-                case EvlerioObjectType.GenericDial4:
-                case EvlerioObjectType.GenericDial5:
-                case EvlerioObjectType.GenericDial6:
+                case EvlerioObjectType.OBJECT_CONTROL_DIAL:
+                case EvlerioObjectType.OBJECT_CONTROL_VERTICAL_SLIDER:
+                case EvlerioObjectType.OBJECT_CONTROL_HORIZONTAL_SLIDER:
+                case EvlerioObjectType.OBJECT_CONTROL_TEXT_DIAL:
+                case EvlerioObjectType.OBJECT_CONTROL_UPDOWN_DIAL:
+                case EvlerioObjectType.OBJECT_CONTROL_UPDOWN_SCALE_DIAL:
                     // The numbered dial, meter and button codes each collapse onto one control
                     // class. The variant is kept only through the type code.
                     component = new EvlerioGenericDial();
                     editorComponentType = 0;
                     break;
 
-                case EvlerioObjectType.GenericMeter1:
-                case EvlerioObjectType.GenericMeter2:
-                case EvlerioObjectType.GenericMeter3:
-                case EvlerioObjectType.GenericMeter4:
+                case EvlerioObjectType.OBJECT_CONTROL_VERTICAL_METER:
+                case EvlerioObjectType.OBJECT_CONTROL_HORIZONTAL_METER:
+                case EvlerioObjectType.OBJECT_CONTROL_VERTICAL_PEAK_METER:
+                case EvlerioObjectType.OBJECT_CONTROL_HORIZONTAL_PEAK_METER:
                     component = new EvlerioGenericMeter();
                     editorComponentType = 0;
                     break;
 
-                case EvlerioObjectType.GenericToggleButton1:
-                case EvlerioObjectType.GenericToggleButton2:
-                case EvlerioObjectType.GenericToggleButton3:
+                case EvlerioObjectType.OBJECT_CONTROL_TOGGLE_BUTTON:
+                case EvlerioObjectType.OBJECT_CONTROL_TOGGLE_ROUND_BUTTON:
+                case EvlerioObjectType.OBJECT_CONTROL_TOGGLE_COLOR_BUTTON:
                     component = new EvlerioGenericToggleButton();
                     editorComponentType = 0;
                     break;
 
-                case EvlerioObjectType.GenericActionButton1:
-                case EvlerioObjectType.GenericActionButton2:
+                case EvlerioObjectType.OBJECT_CONTROL_ACTION_BUTTON:
+                case EvlerioObjectType.OBJECT_CONTROL_ACTION_ROUND_BUTTON:
                     component = new EvlerioGenericActionButton();
                     editorComponentType = 0;
                     break;
 
-                case EvlerioObjectType.Led:
+                case EvlerioObjectType.OBJECT_CONTROL_LED:
                     component = new EvlerioLed();
                     editorComponentType = 0;
                     break;
 
-                case EvlerioObjectType.Graph:
+                case EvlerioObjectType.OBJECT_CONTROL_GRAPH:
                     component = new EvlerioGraph();
                     editorComponentType = 0;
                     break;
 
-                case EvlerioObjectType.OptionDial:
+                case EvlerioObjectType.OBJECT_CONTROL_OPTION_DIAL:
                     component = new EvlerioOptionDial();
                     editorComponentType = 0;
                     break;
 
-                case EvlerioObjectType.PresetButton:
+                case EvlerioObjectType.OBJECT_CONTROL_PRESET_BUTTON:
                     component = new EvlerioPresetButton();
                     editorComponentType = 0;
                     break;
 
-                case EvlerioObjectType.PresetUpdateButton:
+                case EvlerioObjectType.OBJECT_CONTROL_PRESET_UPDATE_BUTTON:
                     component = new EvlerioPresetUpdateButton();
                     editorComponentType = 0;
                     break;
 
-                case EvlerioObjectType.PageButton:
+                case EvlerioObjectType.OBJECT_CONTROL_PAGE_BUTTON:
                     component = new EvlerioPageButton();
                     editorComponentType = 0;
                     break;
 
-                case EvlerioObjectType.Label:
+                case EvlerioObjectType.OBJECT_CONTROL_LABEL:
                     component = new EvlerioLabel();
                     editorComponentType = 0;
                     break;
 
-                case EvlerioObjectType.Image:
+                case EvlerioObjectType.OBJECT_CONTROL_IMAGE:
                     component = new EvlerioImage();
                     editorComponentType = 0;
                     break;
 
-                case EvlerioObjectType.Rectangle:
+                case EvlerioObjectType.OBJECT_CONTROL_RECTANGLE:
                     component = new EvlerioRectangle();
                     editorComponentType = 0;
                     break;
 
-                case EvlerioObjectType.MiniButton:
+                case EvlerioObjectType.OBJECT_CONTROL_MINI_REGION_BUTTON:
                     component = new EvlerioMiniButton();
                     // Mini buttons and mini dials are plain controls, yet they carry the mini
                     // panel editor type, the same one MiniPanelContainer uses. Every other control
                     // case sets 0.
-                    editorComponentType = EvlerioObjectType.EvlerioMiniPanelEditor;
+                    editorComponentType = EvlerioObjectType.OBJECT_EDITOR_MINIPANEL;
                     break;
 
-                case EvlerioObjectType.MiniDial:
+                case EvlerioObjectType.OBJECT_CONTROL_MINI_REGION_DIAL:
                     component = new EvlerioMiniDial();
                     // Same editor type as MiniButton above.
-                    editorComponentType = EvlerioObjectType.EvlerioMiniPanelEditor;
+                    editorComponentType = EvlerioObjectType.OBJECT_EDITOR_MINIPANEL;
                     break;
 
-                case EvlerioObjectType.VerticalTargetMeter:
+                case EvlerioObjectType.OBJECT_CONTROL_VERTICAL_TARGET_METER:
                     component = new EvlerioVerticalTargetMeter();
                     editorComponentType = 0;
                     break;
 
-                case EvlerioObjectType.ThirdPartyControl:
+                case EvlerioObjectType.OBJECT_CONTROL_THIRD_PARTY_CONTROL:
                     component = new ThirdPartyControl();
                     editorComponentType = 0;
                     break;
 
-                case EvlerioObjectType.ScheduleDetail:
+                case EvlerioObjectType.OBJECT_CONTROL_SYSTEM_SCHEDULE:
                     component = new ScheduleDetail();
                     editorComponentType = 0;
                     break;
 
                 // ContainerController class
-                case EvlerioObjectType.MiniPanelContainer:
-                case EvlerioObjectType.MiniPanelType1:
-                case EvlerioObjectType.MiniPanelType2:
-                case EvlerioObjectType.MiniPanelType3:
-                case EvlerioObjectType.MiniPanelType4:
-                case EvlerioObjectType.MiniPanelType5:
-                case EvlerioObjectType.MiniPanelType6:
+                case EvlerioObjectType.OBJECT_CONTAINER_PANEL_MINI:
+                case EvlerioObjectType.OBJECT_PANEL_MINI_GENERIC:
+                case EvlerioObjectType.OBJECT_PANEL_MINI_K1:
+                case EvlerioObjectType.OBJECT_PANEL_MINI_S4:
+                case EvlerioObjectType.OBJECT_PANEL_MINI_S4K1:
+                case EvlerioObjectType.OBJECT_PANEL_MINI_S8:
+                case EvlerioObjectType.OBJECT_PANEL_MINI_K4:
                     // All mini panel variant codes build the same MiniPanelContainer with the mini
                     // panel editor type.
                     component = new MiniPanelContainer();
-                    editorComponentType = EvlerioObjectType.EvlerioMiniPanelEditor;
+                    editorComponentType = EvlerioObjectType.OBJECT_EDITOR_MINIPANEL;
 
                     // Only the 16-bit ID checker is created here, and the name and 32-bit checkers
                     // stay null. PCPanelContainer, ControlPanelContainer, TouchPanelContainer,
@@ -479,7 +476,7 @@ namespace Evlerio.GalteRel
                     bigObjectIDChecker = null;
                     break;
 
-                case EvlerioObjectType.EvlerioBaseContainer:
+                case EvlerioObjectType.OBJECT_CONTAINER_GENERIC:
                     component = new EvlerioBaseContainer();
                     editorComponentType = 0;
 
@@ -491,9 +488,9 @@ namespace Evlerio.GalteRel
                     bigObjectIDChecker = new EvlerioUniqueObjectID32bits();
                     break;
 
-                case EvlerioObjectType.EvlerioProject:
+                case EvlerioObjectType.OBJECT_CONTAINER_PROJECT:
                     component = new ProjectContainer();
-                    editorComponentType = EvlerioObjectType.EvlerioProjectEditor;
+                    editorComponentType = EvlerioObjectType.OBJECT_EDITIR_PROJECT;
 
                     needUniqueIDChecker = true;
                     objectIDChecker = new EvlerioUniqueObjectID16bits();
@@ -505,9 +502,9 @@ namespace Evlerio.GalteRel
                 // The device model codes further down build the same class with
                 // EvlerioNeutrinoDeviceEditor instead. The editor type follows the type code, not
                 // the class.
-                case EvlerioObjectType.NeutrinoDeviceContainer:
+                case EvlerioObjectType.OBJECT_CONTAINER_NEUTRINO_DEVICE:
                     component = new NeutrinoDeviceContainer();
-                    editorComponentType = EvlerioObjectType.EvlerioSchematicEditor;
+                    editorComponentType = EvlerioObjectType.OBJECT_EDITOR_SCHEMATIC;
 
                     needUniqueIDChecker = true;
                     objectIDChecker = new EvlerioUniqueObjectID16bits();
@@ -515,10 +512,10 @@ namespace Evlerio.GalteRel
                     bigObjectIDChecker = null;
                     break;
 
-                case EvlerioObjectType.NeuPanelPCDeviceContainer:
+                case EvlerioObjectType.OBJECT_CONTAINER_NEUPANEL_PC_DEVICE:
                     // NeuPanel PC devices keep IDs and names unique but get no 32-bit checker.
                     component = new NeuPanelPCDeviceContainer();
-                    editorComponentType = EvlerioObjectType.EvlerioNeuPanelPCDeviceEditor;
+                    editorComponentType = EvlerioObjectType.OBJECT_EDITOR_NEUPANEL_PC_DEVICE;
 
                     needUniqueIDChecker = true;
                     objectIDChecker = new EvlerioUniqueObjectID16bits();
@@ -526,9 +523,9 @@ namespace Evlerio.GalteRel
                     bigObjectIDChecker = null;
                     break;
 
-                case EvlerioObjectType.NeuPanelMiniDeviceContainer:
+                case EvlerioObjectType.OBJECT_CONTAINER_NEUPANEL_MINI_DEVICE:
                     component = new NeuPanelMiniDeviceContainer();
-                    editorComponentType = EvlerioObjectType.EvlerioNeuPanelMiniDeviceEditor;
+                    editorComponentType = EvlerioObjectType.OBJECT_EDITOR_NEUPANEL_MINI_DEVICE;
 
                     needUniqueIDChecker = true;
                     objectIDChecker = new EvlerioUniqueObjectID16bits();
@@ -536,11 +533,11 @@ namespace Evlerio.GalteRel
                     bigObjectIDChecker = null;
                     break;
 
-                case EvlerioObjectType.SchematicContainer:
+                case EvlerioObjectType.OBJECT_CONTAINER_SCHEMAITC:
                     // Schematic containers get all three checkers. The schematic editor type is
                     // shared with the stand-alone NeutrinoDeviceContainer code.
                     component = new SchematicContainer();
-                    editorComponentType = EvlerioObjectType.EvlerioSchematicEditor;
+                    editorComponentType = EvlerioObjectType.OBJECT_EDITOR_SCHEMATIC;
 
                     needUniqueIDChecker = true;
                     objectIDChecker = new EvlerioUniqueObjectID16bits();
@@ -548,9 +545,9 @@ namespace Evlerio.GalteRel
                     bigObjectIDChecker = new EvlerioUniqueObjectID32bits();
                     break;
 
-                case EvlerioObjectType.PCPanelContainer:
+                case EvlerioObjectType.OBJECT_CONTAINER_PANEL_PC:
                     component = new PCPanelContainer();
-                    editorComponentType = EvlerioObjectType.EvlerioPCPanelEditor;
+                    editorComponentType = EvlerioObjectType.OBJECT_EDITOR_PCPANEL;
 
                     needUniqueIDChecker = true;
                     objectIDChecker = new EvlerioUniqueObjectID16bits();
@@ -558,7 +555,7 @@ namespace Evlerio.GalteRel
                     bigObjectIDChecker = null;
                     break;
 
-                case EvlerioObjectType.ControlPanelContainer:
+                case EvlerioObjectType.OBJECT_CONTAINER_CONTROL_PANEL:
                     component = new ControlPanelContainer();
                     // This container gets editor type 0, unlike most containers here, and only the
                     // 16-bit checker.
@@ -570,9 +567,9 @@ namespace Evlerio.GalteRel
                     bigObjectIDChecker = null;
                     break;
 
-                case EvlerioObjectType.NeuConsoleCustomePageContainer:
+                case EvlerioObjectType.OBJECT_CONTAINER_NEUCONSOLE_CUSTOM_PAGE:
                     component = new NeuConsoleCustomePageContainer();
-                    editorComponentType = EvlerioObjectType.EvlerioNeuConsoleCustomPageEditor;
+                    editorComponentType = EvlerioObjectType.OBJECT_EDITOR_NEUCONSOLE_CUSTOM_PAGE;
 
                     needUniqueIDChecker = true;
                     objectIDChecker = new EvlerioUniqueObjectID16bits();
@@ -580,7 +577,7 @@ namespace Evlerio.GalteRel
                     bigObjectIDChecker = null;
                     break;
 
-                case EvlerioObjectType.PanelApplicationContainer:
+                case EvlerioObjectType.OBJECT_CONTAINER_PANEL_APPLICATION:
                     component = new PanelApplicationContainer();
                     // The panel application container keeps IDs and names unique and gets editor
                     // type 0.
@@ -592,9 +589,9 @@ namespace Evlerio.GalteRel
                     bigObjectIDChecker = null;
                     break;
 
-                case EvlerioObjectType.NeuPanelTouchDeviceContainer:
+                case EvlerioObjectType.OBJECT_CONTAINER_NEUPANEL_TOUCH_DEVICE:
                     component = new NeuPanelTouchDeviceContainer();
-                    editorComponentType = EvlerioObjectType.EvlerioNeuPanelTouchDeviceEditor;
+                    editorComponentType = EvlerioObjectType.OBJECT_EDITOR_NEUPANEL_TOUCH_DEVICE;
 
                     needUniqueIDChecker = true;
                     objectIDChecker = new EvlerioUniqueObjectID16bits();
@@ -602,9 +599,9 @@ namespace Evlerio.GalteRel
                     bigObjectIDChecker = null;
                     break;
 
-                case EvlerioObjectType.TouchPanelContainer:
+                case EvlerioObjectType.OBJECT_CONTAINER_PANEL_TOUCH:
                     component = new TouchPanelContainer();
-                    editorComponentType = EvlerioObjectType.EvlerioTouchPanelEditor;
+                    editorComponentType = EvlerioObjectType.OBJECT_EDITOR_TOUCHPANEL;
 
                     needUniqueIDChecker = true;
                     objectIDChecker = new EvlerioUniqueObjectID16bits();
@@ -612,9 +609,9 @@ namespace Evlerio.GalteRel
                     bigObjectIDChecker = null;
                     break;
 
-                case EvlerioObjectType.WebServerContainer:
+                case EvlerioObjectType.OBJECT_CONTAINER_WEB_SERVER:
                     component = new WebServerContainer();
-                    editorComponentType = EvlerioObjectType.EvlerioWebServerEditor;
+                    editorComponentType = EvlerioObjectType.OBJECT_EDITOR_NEUTRINO_WEB_SERVER;
 
                     needUniqueIDChecker = true;
                     objectIDChecker = new EvlerioUniqueObjectID16bits();
@@ -622,9 +619,9 @@ namespace Evlerio.GalteRel
                     bigObjectIDChecker = null;
                     break;
 
-                case EvlerioObjectType.WebPanelContainer:
+                case EvlerioObjectType.OBJECT_CONTAINER_PANEL_WEB:
                     component = new WebPanelContainer();
-                    editorComponentType = EvlerioObjectType.EvlerioWebPanelEditor;
+                    editorComponentType = EvlerioObjectType.OBJECT_EDITOR_WEBPANEL;
 
                     needUniqueIDChecker = true;
                     objectIDChecker = new EvlerioUniqueObjectID16bits();
@@ -632,9 +629,9 @@ namespace Evlerio.GalteRel
                     bigObjectIDChecker = null;
                     break;
 
-                case EvlerioObjectType.ThirdPartyControlContainer:
+                case EvlerioObjectType.OBJECT_CONTAINER_THIRD_PARTY_CONTROL:
                     component = new ThirdPartyControlContainer();
-                    editorComponentType = EvlerioObjectType.EvlerioThirdPartyControlEditor;
+                    editorComponentType = EvlerioObjectType.OBJECT_EDITOR_THIRD_PARTY_CONTROL;
 
                     needUniqueIDChecker = true;
                     objectIDChecker = new EvlerioUniqueObjectID16bits();
@@ -642,9 +639,9 @@ namespace Evlerio.GalteRel
                     bigObjectIDChecker = null;
                     break;
 
-                case EvlerioObjectType.SchedulerContainer:
+                case EvlerioObjectType.OBJECT_CONTAINER_SCHEDULER:
                     component = new SchedulerContainer();
-                    editorComponentType = EvlerioObjectType.EvlerioSchedulerEditor;
+                    editorComponentType = EvlerioObjectType.OBJECT_EDITOR_SCHEDULER;
 
                     needUniqueIDChecker = true;
                     objectIDChecker = new EvlerioUniqueObjectID16bits();
@@ -652,11 +649,11 @@ namespace Evlerio.GalteRel
                     bigObjectIDChecker = null;
                     break;
 
-                case EvlerioObjectType.NeutrinoSiteMasterDeviceContainer:
+                case EvlerioObjectType.OBJECT_CONTAINER_SITE_MASTER_DEVICE:
                     component = new NeutrinoSiteMasterDeviceContainer();
                     // Site master containers use the web server editor type. The same holds for
                     // device models 101 and 109 further down.
-                    editorComponentType = EvlerioObjectType.EvlerioWebServerEditor;
+                    editorComponentType = EvlerioObjectType.OBJECT_EDITOR_NEUTRINO_WEB_SERVER;
 
                     needUniqueIDChecker = true;
                     objectIDChecker = new EvlerioUniqueObjectID16bits();
@@ -664,11 +661,11 @@ namespace Evlerio.GalteRel
                     bigObjectIDChecker = null;
                     break;
 
-                case EvlerioObjectType.SolaroControlDeviceContainer:
+                case EvlerioObjectType.OBJECT_CONTAINER_SOLARO_CONTROL_DEVICE:
                     // The Solaro control device uses the touch device editor type. Device models
                     // 171 and 177 build the same class with the same settings.
                     component = new SolaroControlDeviceContainer();
-                    editorComponentType = EvlerioObjectType.EvlerioNeuPanelTouchDeviceEditor;
+                    editorComponentType = EvlerioObjectType.OBJECT_EDITOR_NEUPANEL_TOUCH_DEVICE;
 
                     needUniqueIDChecker = true;
                     objectIDChecker = new EvlerioUniqueObjectID16bits();
@@ -676,11 +673,11 @@ namespace Evlerio.GalteRel
                     bigObjectIDChecker = null;
                     break;
 
-                case EvlerioObjectType.SolaroPanelContainer:
+                case EvlerioObjectType.OBJECT_CONTAINER_SOLARO_CONTROL_PANEL:
                     // The Solaro panel shares the touch panel editor type and, like
                     // TouchPanelContainer, gets only the 16-bit checker.
                     component = new SolaroPanelContainer();
-                    editorComponentType = EvlerioObjectType.EvlerioTouchPanelEditor;
+                    editorComponentType = EvlerioObjectType.OBJECT_EDITOR_TOUCHPANEL;
 
                     needUniqueIDChecker = true;
                     objectIDChecker = new EvlerioUniqueObjectID16bits();
@@ -689,15 +686,15 @@ namespace Evlerio.GalteRel
                     break;
 
                 // Device models
-                case EvlerioObjectType.DeviceModel0:
-                case EvlerioObjectType.DeviceModel1:
-                case EvlerioObjectType.DeviceModel36:
-                case EvlerioObjectType.DeviceModel59:
-                case EvlerioObjectType.DeviceModel81:
-                case EvlerioObjectType.DeviceModel123:
-                case EvlerioObjectType.DeviceModel128:
-                case EvlerioObjectType.DeviceModel144:
-                case EvlerioObjectType.DeviceModel146:
+                case EvlerioObjectType.OBJECT_DEVICE_GENERIC:
+                case EvlerioObjectType.OBJECT_DEVICE_NEUCONSOLE:
+                case EvlerioObjectType.OBJECT_DEVICE_FOCUX_CONSOLE:
+                case EvlerioObjectType.OBJECT_DEVICE_ATLAS_CONSOLE:
+                case EvlerioObjectType.OBJECT_DEVICE_NEUTRINO_TOOL:
+                case EvlerioObjectType.OBJECT_DEVICE_SABINECONSOLE:
+                case EvlerioObjectType.OBJECT_DEVICE_ENEWAVECONSOLE:
+                case EvlerioObjectType.OBJECT_DEVICE_LAAUDIO_CONSOLE:
+                case EvlerioObjectType.OBJECT_DEVICE_LAX_CONSOLE:
                     // These device model codes build a DeviceContainer, but no statement in this
                     // case sets editorComponentType. It keeps the 0 it was given at its
                     // declaration.
@@ -709,147 +706,147 @@ namespace Evlerio.GalteRel
                     bigObjectIDChecker = null;
                     break;
 
-                case EvlerioObjectType.DeviceModel3:
-                case EvlerioObjectType.DeviceModel4:
-                case EvlerioObjectType.DeviceModel5:
-                case EvlerioObjectType.DeviceModel6:
-                case EvlerioObjectType.DeviceModel7:
-                case EvlerioObjectType.DeviceModel8:
-                case EvlerioObjectType.DeviceModel9:
-                case EvlerioObjectType.DeviceModel10:
-                case EvlerioObjectType.DeviceModel11:
-                case EvlerioObjectType.DeviceModel12:
-                case EvlerioObjectType.DeviceModel13:
-                case EvlerioObjectType.DeviceModel14:
-                case EvlerioObjectType.DeviceModel15:
-                case EvlerioObjectType.DeviceModel16:
-                case EvlerioObjectType.DeviceModel21:
-                case EvlerioObjectType.DeviceModel22:
-                case EvlerioObjectType.DeviceModel23:
-                case EvlerioObjectType.DeviceModel24:
-                case EvlerioObjectType.DeviceModel25:
-                case EvlerioObjectType.DeviceModel27:
-                case EvlerioObjectType.DeviceModel28:
-                case EvlerioObjectType.DeviceModel29:
-                case EvlerioObjectType.DeviceModel30:
-                case EvlerioObjectType.DeviceModel31:
-                case EvlerioObjectType.DeviceModel32:
-                case EvlerioObjectType.DeviceModel33:
-                case EvlerioObjectType.DeviceModel34:
-                case EvlerioObjectType.DeviceModel35:
-                case EvlerioObjectType.DeviceModel37:
-                case EvlerioObjectType.DeviceModel38:
-                case EvlerioObjectType.DeviceModel39:
-                case EvlerioObjectType.DeviceModel40:
-                case EvlerioObjectType.DeviceModel41:
-                case EvlerioObjectType.DeviceModel42:
-                case EvlerioObjectType.DeviceModel43:
-                case EvlerioObjectType.DeviceModel44:
-                case EvlerioObjectType.DeviceModel45:
-                case EvlerioObjectType.DeviceModel46:
-                case EvlerioObjectType.DeviceModel47:
-                case EvlerioObjectType.DeviceModel48:
-                case EvlerioObjectType.DeviceModel49:
-                case EvlerioObjectType.DeviceModel50:
-                case EvlerioObjectType.DeviceModel51:
-                case EvlerioObjectType.DeviceModel52:
-                case EvlerioObjectType.DeviceModel53:
-                case EvlerioObjectType.DeviceModel54:
-                case EvlerioObjectType.DeviceModel55:
-                case EvlerioObjectType.DeviceModel56:
-                case EvlerioObjectType.DeviceModel57:
-                case EvlerioObjectType.DeviceModel58:
-                case EvlerioObjectType.DeviceModel60:
-                case EvlerioObjectType.DeviceModel61:
-                case EvlerioObjectType.DeviceModel62:
-                case EvlerioObjectType.DeviceModel63:
-                case EvlerioObjectType.DeviceModel64:
-                case EvlerioObjectType.DeviceModel65:
-                case EvlerioObjectType.DeviceModel66:
-                case EvlerioObjectType.DeviceModel67:
-                case EvlerioObjectType.DeviceModel68:
-                case EvlerioObjectType.DeviceModel69:
-                case EvlerioObjectType.DeviceModel70:
-                case EvlerioObjectType.DeviceModel71:
-                case EvlerioObjectType.DeviceModel72:
-                case EvlerioObjectType.DeviceModel73:
-                case EvlerioObjectType.DeviceModel85:
-                case EvlerioObjectType.DeviceModel86:
-                case EvlerioObjectType.DeviceModel87:
-                case EvlerioObjectType.DeviceModel88:
-                case EvlerioObjectType.DeviceModel89:
-                case EvlerioObjectType.DeviceModel90:
-                case EvlerioObjectType.DeviceModel91:
-                case EvlerioObjectType.DeviceModel92:
-                case EvlerioObjectType.DeviceModel93:
-                case EvlerioObjectType.DeviceModel94:
-                case EvlerioObjectType.DeviceModel95:
-                case EvlerioObjectType.DeviceModel96:
-                case EvlerioObjectType.DeviceModel97:
-                case EvlerioObjectType.DeviceModel98:
-                case EvlerioObjectType.DeviceModel99:
-                case EvlerioObjectType.DeviceModel100:
-                case EvlerioObjectType.DeviceModel106:
-                case EvlerioObjectType.DeviceModel110:
-                case EvlerioObjectType.DeviceModel111:
-                case EvlerioObjectType.DeviceModel112:
-                case EvlerioObjectType.DeviceModel113:
-                case EvlerioObjectType.DeviceModel114:
-                case EvlerioObjectType.DeviceModel115:
-                case EvlerioObjectType.DeviceModel116:
-                case EvlerioObjectType.DeviceModel117:
-                case EvlerioObjectType.DeviceModel118:
-                case EvlerioObjectType.DeviceModel119:
-                case EvlerioObjectType.DeviceModel131:
-                case EvlerioObjectType.DeviceModel132:
-                case EvlerioObjectType.DeviceModel133:
-                case EvlerioObjectType.DeviceModel134:
-                case EvlerioObjectType.DeviceModel135:
-                case EvlerioObjectType.DeviceModel136:
-                case EvlerioObjectType.DeviceModel137:
-                case EvlerioObjectType.DeviceModel138:
-                case EvlerioObjectType.DeviceModel139:
-                case EvlerioObjectType.DeviceModel140:
-                case EvlerioObjectType.DeviceModel141:
-                case EvlerioObjectType.DeviceModel147:
-                case EvlerioObjectType.DeviceModel151:
-                case EvlerioObjectType.DeviceModel152:
-                case EvlerioObjectType.DeviceModel153:
-                case EvlerioObjectType.DeviceModel154:
-                case EvlerioObjectType.DeviceModel155:
-                case EvlerioObjectType.DeviceModel156:
-                case EvlerioObjectType.DeviceModel157:
-                case EvlerioObjectType.DeviceModel158:
-                case EvlerioObjectType.DeviceModel159:
-                case EvlerioObjectType.DeviceModel160:
-                case EvlerioObjectType.DeviceModel161:
-                case EvlerioObjectType.DeviceModel162:
-                case EvlerioObjectType.DeviceModel174:
-                case EvlerioObjectType.DeviceModel175:
-                case EvlerioObjectType.DeviceModel176:
-                case EvlerioObjectType.DeviceModel178:
-                case EvlerioObjectType.DeviceModel179:
-                case EvlerioObjectType.DeviceModel180:
-                case EvlerioObjectType.DeviceModel181:
-                case EvlerioObjectType.DeviceModel182:
-                case EvlerioObjectType.DeviceModel183:
-                case EvlerioObjectType.DeviceModel184:
-                case EvlerioObjectType.DeviceModel185:
-                case EvlerioObjectType.DeviceModel186:
-                case EvlerioObjectType.DeviceModel187:
-                case EvlerioObjectType.DeviceModel188:
-                case EvlerioObjectType.DeviceModel189:
-                case EvlerioObjectType.DeviceModel190:
-                case EvlerioObjectType.DeviceModel191:
-                case EvlerioObjectType.DeviceModel192:
-                case EvlerioObjectType.DeviceModel193:
-                case EvlerioObjectType.DeviceModel194:
-                case EvlerioObjectType.DeviceModel195:
-                case EvlerioObjectType.DeviceModel196:
+                case EvlerioObjectType.OBJECT_DEVICE_NEUTRINO_A1608:
+                case EvlerioObjectType.OBJECT_DEVICE_NEUTRINO_A0816:
+                case EvlerioObjectType.OBJECT_DEVICE_NEUTRINO_A1212:
+                case EvlerioObjectType.OBJECT_DEVICE_NEUTRINO_A0808_AEC48K:
+                case EvlerioObjectType.OBJECT_DEVICE_NEUTRINO_A0808_AEC16K:
+                case EvlerioObjectType.OBJECT_DEVICE_NEUTRINO_A0808_AEC8K:
+                case EvlerioObjectType.OBJECT_DEVICE_NEUTRINO_A1212_DOLBY:
+                case EvlerioObjectType.OBJECT_DEVICE_NEUTRINO_A1608_N:
+                case EvlerioObjectType.OBJECT_DEVICE_NEUTRINO_A0816_N:
+                case EvlerioObjectType.OBJECT_DEVICE_ATLAS_F6:
+                case EvlerioObjectType.OBJECT_DEVICE_ATLAS_XM2:
+                case EvlerioObjectType.OBJECT_DEVICE_ATLAS_TSD22:
+                case EvlerioObjectType.OBJECT_DEVICE_ATLAS_TSD44:
+                case EvlerioObjectType.OBJECT_DEVICE_SOUNDKING_AP888:
+                case EvlerioObjectType.OBJECT_DEVICE_NEUTRINO_A1616_N:
+                case EvlerioObjectType.OBJECT_DEVICE_NEUTRINO_A1616:
+                case EvlerioObjectType.OBJECT_DEVICE_NEUTRINO_A0808:
+                case EvlerioObjectType.OBJECT_DEVICE_NEUTRINO_A0808_N:
+                case EvlerioObjectType.OBJECT_DEVICE_NEUTRINO_A1212_N:
+                case EvlerioObjectType.OBJECT_DEVICE_UNO_A0808:
+                case EvlerioObjectType.OBJECT_DEVICE_UNO_A1608:
+                case EvlerioObjectType.OBJECT_DEVICE_UNO_A0816:
+                case EvlerioObjectType.OBJECT_DEVICE_UNO_A1616:
+                case EvlerioObjectType.OBJECT_DEVICE_UNO_A0808_N:
+                case EvlerioObjectType.OBJECT_DEVICE_UNO_A1608_N:
+                case EvlerioObjectType.OBJECT_DEVICE_UNO_A0816_N:
+                case EvlerioObjectType.OBJECT_DEVICE_UNO_A1616_N:
+                case EvlerioObjectType.OBJECT_DEVICE_FOCUX_CINEMATRIX_24_D:
+                case EvlerioObjectType.OBJECT_DEVICE_NEUTRINO_A0808_D:
+                case EvlerioObjectType.OBJECT_DEVICE_NEUTRINO_A0808_ND:
+                case EvlerioObjectType.OBJECT_DEVICE_NEUTRINO_A1608_D:
+                case EvlerioObjectType.OBJECT_DEVICE_NEUTRINO_A1608_ND:
+                case EvlerioObjectType.OBJECT_DEVICE_NEUTRINO_A0816_D:
+                case EvlerioObjectType.OBJECT_DEVICE_NEUTRINO_A0816_ND:
+                case EvlerioObjectType.OBJECT_DEVICE_NEUTRINO_A1212_D:
+                case EvlerioObjectType.OBJECT_DEVICE_NEUTRINO_A1212_ND:
+                case EvlerioObjectType.OBJECT_DEVICE_NEUTRINO_A1616_D:
+                case EvlerioObjectType.OBJECT_DEVICE_NEUTRINO_A1616_ND:
+                case EvlerioObjectType.OBJECT_DEVICE_UNO_A0808_D:
+                case EvlerioObjectType.OBJECT_DEVICE_UNO_A1608_D:
+                case EvlerioObjectType.OBJECT_DEVICE_UNO_A0816_D:
+                case EvlerioObjectType.OBJECT_DEVICE_UNO_A1616_D:
+                case EvlerioObjectType.OBJECT_DEVICE_UNO_A0808_ND:
+                case EvlerioObjectType.OBJECT_DEVICE_UNO_A1608_ND:
+                case EvlerioObjectType.OBJECT_DEVICE_UNO_A0816_ND:
+                case EvlerioObjectType.OBJECT_DEVICE_UNO_A1616_ND:
+                case EvlerioObjectType.OBJECT_DEVICE_UNO_A1212:
+                case EvlerioObjectType.OBJECT_DEVICE_UNO_A1212_N:
+                case EvlerioObjectType.OBJECT_DEVICE_UNO_A1212_D:
+                case EvlerioObjectType.OBJECT_DEVICE_UNO_A1212_ND:
+                case EvlerioObjectType.OBJECT_DEVICE_CM_C0808:
+                case EvlerioObjectType.OBJECT_DEVICE_CM_C1608:
+                case EvlerioObjectType.OBJECT_DEVICE_CM_C0808_N:
+                case EvlerioObjectType.OBJECT_DEVICE_CM_C1608_N:
+                case EvlerioObjectType.OBJECT_DEVICE_BB_44:
+                case EvlerioObjectType.OBJECT_DEVICE_BB_44_D:
+                case EvlerioObjectType.OBJECT_DEVICE_BB_88:
+                case EvlerioObjectType.OBJECT_DEVICE_BB_88_D:
+                case EvlerioObjectType.OBJECT_DEVICE_BB_168:
+                case EvlerioObjectType.OBJECT_DEVICE_BB_168_D:
+                case EvlerioObjectType.OBJECT_DEVICE_BB_816:
+                case EvlerioObjectType.OBJECT_DEVICE_BB_816_D:
+                case EvlerioObjectType.OBJECT_DEVICE_BB_1616:
+                case EvlerioObjectType.OBJECT_DEVICE_BB_1616_D:
+                case EvlerioObjectType.OBJECT_DEVICE_NEUTRINO_A0808AEC:
+                case EvlerioObjectType.OBJECT_DEVICE_NEUTRINO_A1608AEC:
+                case EvlerioObjectType.OBJECT_DEVICE_NEUTRINO_A0816AEC:
+                case EvlerioObjectType.OBJECT_DEVICE_NEUTRINO_A1616AEC:
+                case EvlerioObjectType.OBJECT_DEVICE_NEUTRINO_A0808AEC_N:
+                case EvlerioObjectType.OBJECT_DEVICE_NEUTRINO_A1608AEC_N:
+                case EvlerioObjectType.OBJECT_DEVICE_NEUTRINO_A0816AEC_N:
+                case EvlerioObjectType.OBJECT_DEVICE_NEUTRINO_A1616AEC_N:
+                case EvlerioObjectType.OBJECT_DEVICE_UNO_A0808AEC:
+                case EvlerioObjectType.OBJECT_DEVICE_UNO_A1608AEC:
+                case EvlerioObjectType.OBJECT_DEVICE_UNO_A0816AEC:
+                case EvlerioObjectType.OBJECT_DEVICE_UNO_A1616AEC:
+                case EvlerioObjectType.OBJECT_DEVICE_UNO_A0808AEC_N:
+                case EvlerioObjectType.OBJECT_DEVICE_UNO_A1608AEC_N:
+                case EvlerioObjectType.OBJECT_DEVICE_UNO_A0816AEC_N:
+                case EvlerioObjectType.OBJECT_DEVICE_UNO_A1616AEC_N:
+                case EvlerioObjectType.OBJECT_DEVICE_BB_168AEC_D:
+                case EvlerioObjectType.OBJECT_DEVICE_CM_C1616_N:
+                case EvlerioObjectType.OBJECT_DEVICE_BB_168AEC:
+                case EvlerioObjectType.OBJECT_DEVICE_SC_0808:
+                case EvlerioObjectType.OBJECT_DEVICE_SC_0816:
+                case EvlerioObjectType.OBJECT_DEVICE_SC_1608:
+                case EvlerioObjectType.OBJECT_DEVICE_SC_1616:
+                case EvlerioObjectType.OBJECT_DEVICE_SC_0808_N:
+                case EvlerioObjectType.OBJECT_DEVICE_SC_0816_N:
+                case EvlerioObjectType.OBJECT_DEVICE_SC_1608_N:
+                case EvlerioObjectType.OBJECT_DEVICE_SC_1616_N:
+                case EvlerioObjectType.OBJECT_DEVICE_MARS_1608AEC:
+                case EvlerioObjectType.OBJECT_DEVICE_VENUS_808:
+                case EvlerioObjectType.OBJECT_DEVICE_VENUS_808_N:
+                case EvlerioObjectType.OBJECT_DEVICE_VENUS_1608:
+                case EvlerioObjectType.OBJECT_DEVICE_VENUS_1608_N:
+                case EvlerioObjectType.OBJECT_DEVICE_DIVA_8:
+                case EvlerioObjectType.OBJECT_DEVICE_DIVA_16:
+                case EvlerioObjectType.OBJECT_DEVICE_DIVA_8_N:
+                case EvlerioObjectType.OBJECT_DEVICE_DIVA_16_N:
+                case EvlerioObjectType.OBJECT_DEVICE_DIVA_8AEC:
+                case EvlerioObjectType.OBJECT_DEVICE_DIVA_16AEC:
+                case EvlerioObjectType.OBJECT_DEVICE_MP_0808:
+                case EvlerioObjectType.OBJECT_DEVICE_MC_0808:
+                case EvlerioObjectType.OBJECT_DEVICE_MC_1608:
+                case EvlerioObjectType.OBJECT_DEVICE_MC_0808_N:
+                case EvlerioObjectType.OBJECT_DEVICE_MC_1608_N:
+                case EvlerioObjectType.OBJECT_DEVICE_MP_1608:
+                case EvlerioObjectType.OBJECT_DEVICE_MP_1616:
+                case EvlerioObjectType.OBJECT_DEVICE_MP_0808_N:
+                case EvlerioObjectType.OBJECT_DEVICE_MP_1608_N:
+                case EvlerioObjectType.OBJECT_DEVICE_MP_1616_N:
+                case EvlerioObjectType.OBJECT_DEVICE_MARS_1608AEC_N:
+                case EvlerioObjectType.OBJECT_DEVICE_VENUS_1608AEC:
+                case EvlerioObjectType.OBJECT_DEVICE_VENUS_1608AEC_N:
+                case EvlerioObjectType.OBJECT_DEVICE_VENUS_8016:
+                case EvlerioObjectType.OBJECT_DEVICE_MARS_1608:
+                case EvlerioObjectType.OBJECT_DEVICE_MARS_8016:
+                case EvlerioObjectType.OBJECT_DEVICE_VENUS_8016_N:
+                case EvlerioObjectType.OBJECT_DEVICE_MARS_1608_N:
+                case EvlerioObjectType.OBJECT_DEVICE_MARS_8016_N:
+                case EvlerioObjectType.OBJECT_DEVICE_MARS_808:
+                case EvlerioObjectType.OBJECT_DEVICE_MARS_808_N:
+                case EvlerioObjectType.OBJECT_DEVICE_MARS_808AEC:
+                case EvlerioObjectType.OBJECT_DEVICE_MARS_808AEC_N:
+                case EvlerioObjectType.OBJECT_DEVICE_MARS_8016AEC:
+                case EvlerioObjectType.OBJECT_DEVICE_MARS_8016AEC_N:
+                case EvlerioObjectType.OBJECT_DEVICE_VENUS_808AEC:
+                case EvlerioObjectType.OBJECT_DEVICE_VENUS_808AEC_N:
+                case EvlerioObjectType.OBJECT_DEVICE_VENUS_8016AEC:
+                case EvlerioObjectType.OBJECT_DEVICE_VENUS_8016AEC_N:
+                case EvlerioObjectType.OBJECT_DEVICE_CB_202:
+                case EvlerioObjectType.OBJECT_DEVICE_CB_404:
+                case EvlerioObjectType.OBJECT_DEVICE_GL_88:
+                case EvlerioObjectType.OBJECT_DEVICE_FBX_880:
+                case EvlerioObjectType.OBJECT_DEVICE_MARS_1616AEC:
+                case EvlerioObjectType.OBJECT_DEVICE_MARS_1616AEC_N:
                     // Same class as the NeutrinoDeviceContainer case above, but with the Neutrino
                     // device editor type and without a 32-bit checker.
                     component = new NeutrinoDeviceContainer();
-                    editorComponentType = EvlerioObjectType.EvlerioNeutrinoDeviceEditor;
+                    editorComponentType = EvlerioObjectType.OBJECT_EDITOR_NEUTRINO_DEVICE;
 
                     needUniqueIDChecker = true;
                     objectIDChecker = new EvlerioUniqueObjectID16bits();
@@ -857,24 +854,24 @@ namespace Evlerio.GalteRel
                     bigObjectIDChecker = null;
                     break;
 
-                case EvlerioObjectType.DeviceModel102:
-                case EvlerioObjectType.DeviceModel103:
-                case EvlerioObjectType.DeviceModel104:
-                case EvlerioObjectType.DeviceModel105:
-                case EvlerioObjectType.DeviceModel108:
-                case EvlerioObjectType.DeviceModel125:
-                case EvlerioObjectType.DeviceModel126:
-                case EvlerioObjectType.DeviceModel127:
-                case EvlerioObjectType.DeviceModel148:
-                case EvlerioObjectType.DeviceModel149:
-                case EvlerioObjectType.DeviceModel150:
-                case EvlerioObjectType.DeviceModel169:
-                case EvlerioObjectType.DeviceModel170:
-                case EvlerioObjectType.DeviceModel172:
+                case EvlerioObjectType.OBJECT_DEVICE_RIO_R0808_N:
+                case EvlerioObjectType.OBJECT_DEVICE_RIO_R1608_N:
+                case EvlerioObjectType.OBJECT_DEVICE_RIO_R0816_N:
+                case EvlerioObjectType.OBJECT_DEVICE_RIO_R1616_N:
+                case EvlerioObjectType.OBJECT_DEVICE_BB_EB1616_N:
+                case EvlerioObjectType.OBJECT_DEVICE_LAX_MP12P_7_1:
+                case EvlerioObjectType.OBJECT_DEVICE_LAX_MP12P_11_1:
+                case EvlerioObjectType.OBJECT_DEVICE_RIO_R1616X_N:
+                case EvlerioObjectType.OBJECT_DEVICE_RIO_R0808X_N:
+                case EvlerioObjectType.OBJECT_DEVICE_RIO_N8_N:
+                case EvlerioObjectType.OBJECT_DEVICE_RIO_N16_N:
+                case EvlerioObjectType.OBJECT_DEVICE_RIO_R8_N:
+                case EvlerioObjectType.OBJECT_DEVICE_RIO_R16_N:
+                case EvlerioObjectType.OBJECT_DEVICE_MERCURY_1616_N:
                     // Rio devices use the Neutrino device editor type and get the same checker set
                     // as the Neutrino device models.
                     component = new RioDeviceContainer();
-                    editorComponentType = EvlerioObjectType.EvlerioNeutrinoDeviceEditor;
+                    editorComponentType = EvlerioObjectType.OBJECT_EDITOR_NEUTRINO_DEVICE;
 
                     needUniqueIDChecker = true;
                     objectIDChecker = new EvlerioUniqueObjectID16bits();
@@ -882,10 +879,10 @@ namespace Evlerio.GalteRel
                     bigObjectIDChecker = null;
                     break;
 
-                case EvlerioObjectType.DeviceModel171:
-                case EvlerioObjectType.DeviceModel177:
+                case EvlerioObjectType.OBJECT_DEVICE_SOLARO_CONTROL:
+                case EvlerioObjectType.OBJECT_DEVICE_BLUEBRIDGE_CONTROL:
                     component = new SolaroControlDeviceContainer();
-                    editorComponentType = EvlerioObjectType.EvlerioNeuPanelTouchDeviceEditor;
+                    editorComponentType = EvlerioObjectType.OBJECT_EDITOR_NEUPANEL_TOUCH_DEVICE;
 
                     needUniqueIDChecker = true;
                     objectIDChecker = new EvlerioUniqueObjectID16bits();
@@ -893,28 +890,28 @@ namespace Evlerio.GalteRel
                     bigObjectIDChecker = null;
                     break;
 
-                case EvlerioObjectType.DeviceModel17:
-                case EvlerioObjectType.DeviceModel18:
-                case EvlerioObjectType.DeviceModel19:
-                case EvlerioObjectType.DeviceModel26:
-                case EvlerioObjectType.DeviceModel74:
-                case EvlerioObjectType.DeviceModel75:
-                case EvlerioObjectType.DeviceModel76:
-                case EvlerioObjectType.DeviceModel77:
-                case EvlerioObjectType.DeviceModel82:
-                case EvlerioObjectType.DeviceModel83:
-                case EvlerioObjectType.DeviceModel120:
-                case EvlerioObjectType.DeviceModel142:
-                case EvlerioObjectType.DeviceModel164:
-                case EvlerioObjectType.DeviceModel165:
-                case EvlerioObjectType.DeviceModel166:
-                case EvlerioObjectType.DeviceModel167:
-                case EvlerioObjectType.DeviceModel168:
-                case EvlerioObjectType.DeviceModel173:
+                case EvlerioObjectType.OBJECT_DEVICE_NEUPANEL_MINI_S4:
+                case EvlerioObjectType.OBJECT_DEVICE_NEUPANEL_MINI_K1:
+                case EvlerioObjectType.OBJECT_DEVICE_NEUPANEL_MINI_S4K1:
+                case EvlerioObjectType.OBJECT_DEVICE_NEUPANEL_MINI_S8:
+                case EvlerioObjectType.OBJECT_DEVICE_BB_WP4SL:
+                case EvlerioObjectType.OBJECT_DEVICE_BB_WPL:
+                case EvlerioObjectType.OBJECT_DEVICE_BB_WP4S:
+                case EvlerioObjectType.OBJECT_DEVICE_BB_WP8S:
+                case EvlerioObjectType.OBJECT_DEVICE_NEUPANEL_MINI_K4:
+                case EvlerioObjectType.OBJECT_DEVICE_BB_WP4L:
+                case EvlerioObjectType.OBJECT_DEVICE_SCMINI_VS4:
+                case EvlerioObjectType.OBJECT_DEVICE_LAMINI_PC41W:
+                case EvlerioObjectType.OBJECT_DEVICE_MP_WALL_4S:
+                case EvlerioObjectType.OBJECT_DEVICE_MP_WALL_8S:
+                case EvlerioObjectType.OBJECT_DEVICE_MP_WALL_1K:
+                case EvlerioObjectType.OBJECT_DEVICE_MP_WALL_4K:
+                case EvlerioObjectType.OBJECT_DEVICE_MP_WALL_4S1K:
+                case EvlerioObjectType.OBJECT_DEVICE_CP_4S1V:
                     // Same class, editor type and checkers as the NeuPanelMiniDeviceContainer case
                     // above.
                     component = new NeuPanelMiniDeviceContainer();
-                    editorComponentType = EvlerioObjectType.EvlerioNeuPanelMiniDeviceEditor;
+                    editorComponentType = EvlerioObjectType.OBJECT_EDITOR_NEUPANEL_MINI_DEVICE;
 
                     needUniqueIDChecker = true;
                     objectIDChecker = new EvlerioUniqueObjectID16bits();
@@ -922,18 +919,18 @@ namespace Evlerio.GalteRel
                     bigObjectIDChecker = null;
                     break;
 
-                case EvlerioObjectType.DeviceModel2:
-                case EvlerioObjectType.DeviceModel78:
-                case EvlerioObjectType.DeviceModel79:
-                case EvlerioObjectType.DeviceModel80:
-                case EvlerioObjectType.DeviceModel122:
-                case EvlerioObjectType.DeviceModel124:
-                case EvlerioObjectType.DeviceModel129:
-                case EvlerioObjectType.DeviceModel145:
+                case EvlerioObjectType.OBJECT_DEVICE_NEUPANEL_PC:
+                case EvlerioObjectType.OBJECT_DEVICE_FOCUX_PANEL_PC:
+                case EvlerioObjectType.OBJECT_DEVICE_BLUE_PANEL_PC:
+                case EvlerioObjectType.OBJECT_DEVICE_X10_1_PANEL_PC:
+                case EvlerioObjectType.OBJECT_DEVICE_SCPANEL_PC:
+                case EvlerioObjectType.OBJECT_DEVICE_LAXPANEL_PC:
+                case EvlerioObjectType.OBJECT_DEVICE_ENEWAVEPANEL_PC:
+                case EvlerioObjectType.OBJECT_DEVICE_LASUDIO_PCPANEL:
                     // Same class, editor type and checkers as the NeuPanelPCDeviceContainer case
                     // above.
                     component = new NeuPanelPCDeviceContainer();
-                    editorComponentType = EvlerioObjectType.EvlerioNeuPanelPCDeviceEditor;
+                    editorComponentType = EvlerioObjectType.OBJECT_EDITOR_NEUPANEL_PC_DEVICE;
 
                     needUniqueIDChecker = true;
                     objectIDChecker = new EvlerioUniqueObjectID16bits();
@@ -941,17 +938,17 @@ namespace Evlerio.GalteRel
                     bigObjectIDChecker = null;
                     break;
 
-                case EvlerioObjectType.DeviceModel20:
-                case EvlerioObjectType.DeviceModel84:
-                case EvlerioObjectType.DeviceModel107:
-                case EvlerioObjectType.DeviceModel121:
-                case EvlerioObjectType.DeviceModel130:
-                case EvlerioObjectType.DeviceModel143:
-                case EvlerioObjectType.DeviceModel163:
+                case EvlerioObjectType.OBJECT_DEVICE_NEUPANEL_TOUCH:
+                case EvlerioObjectType.OBJECT_DEVICE_CM_CONTROL:
+                case EvlerioObjectType.OBJECT_DEVICE_BB_TOUCH:
+                case EvlerioObjectType.OBJECT_DEVICE_SCTOUCH_T7W:
+                case EvlerioObjectType.OBJECT_DEVICE_G_PANEL_70T:
+                case EvlerioObjectType.OBJECT_DEVICE_LAAUDIO_TC7W:
+                case EvlerioObjectType.OBJECT_DEVICE_MP_TOUCH_7:
                     // Same class, editor type and checkers as the NeuPanelTouchDeviceContainer
                     // case above.
                     component = new NeuPanelTouchDeviceContainer();
-                    editorComponentType = EvlerioObjectType.EvlerioNeuPanelTouchDeviceEditor;
+                    editorComponentType = EvlerioObjectType.OBJECT_EDITOR_NEUPANEL_TOUCH_DEVICE;
 
                     needUniqueIDChecker = true;
                     objectIDChecker = new EvlerioUniqueObjectID16bits();
@@ -959,12 +956,12 @@ namespace Evlerio.GalteRel
                     bigObjectIDChecker = null;
                     break;
 
-                case EvlerioObjectType.DeviceModel101:
-                case EvlerioObjectType.DeviceModel109:
+                case EvlerioObjectType.OBJECT_DEVICE_SITE_MASTER:
+                case EvlerioObjectType.OBJECT_DEVICE_BB_SM1:
                     // Matches the NeutrinoSiteMasterDeviceContainer case: web server editor type
                     // and only the 16-bit ID checker.
                     component = new NeutrinoSiteMasterDeviceContainer();
-                    editorComponentType = EvlerioObjectType.EvlerioWebServerEditor;
+                    editorComponentType = EvlerioObjectType.OBJECT_EDITOR_NEUTRINO_WEB_SERVER;
 
                     needUniqueIDChecker = true;
                     objectIDChecker = new EvlerioUniqueObjectID16bits();
@@ -973,105 +970,105 @@ namespace Evlerio.GalteRel
                     break;
 
                 // Editors
-                case EvlerioObjectType.EvlerioProjectEditor:
+                case EvlerioObjectType.OBJECT_EDITIR_PROJECT:
                     // Editor objects are components built by this same method. They get editor
                     // type 0 and no ID checkers.
                     component = new EvlerioProjectEditor();
                     editorComponentType = 0;
                     break;
 
-                case EvlerioObjectType.EvlerioSchematicEditor:
+                case EvlerioObjectType.OBJECT_EDITOR_SCHEMATIC:
                     component = new EvlerioSchematicEditor();
                     editorComponentType = 0;
                     break;
 
-                case EvlerioObjectType.EvlerioNeutrinoDeviceEditor:
+                case EvlerioObjectType.OBJECT_EDITOR_NEUTRINO_DEVICE:
                     component = new EvlerioNeutrinoDeviceEditor();
                     editorComponentType = 0;
                     break;
 
-                case EvlerioObjectType.EvlerioPCPanelEditor:
+                case EvlerioObjectType.OBJECT_EDITOR_PCPANEL:
                     component = new EvlerioPCPanelEditor();
                     editorComponentType = 0;
                     break;
 
-                case EvlerioObjectType.EvlerioMiniPanelEditor:
+                case EvlerioObjectType.OBJECT_EDITOR_MINIPANEL:
                     component = new EvlerioMiniPanelEditor();
                     editorComponentType = 0;
                     break;
 
-                case EvlerioObjectType.EvlerioNeuPanelPCDeviceEditor:
+                case EvlerioObjectType.OBJECT_EDITOR_NEUPANEL_PC_DEVICE:
                     component = new EvlerioNeuPanelPCDeviceEditor();
                     editorComponentType = 0;
                     break;
 
-                case EvlerioObjectType.EvlerioNeuPanelMiniDeviceEditor:
+                case EvlerioObjectType.OBJECT_EDITOR_NEUPANEL_MINI_DEVICE:
                     component = new EvlerioNeuPanelMiniDeviceEditor();
                     editorComponentType = 0;
                     break;
 
-                case EvlerioObjectType.ControlPanel:
+                case EvlerioObjectType.OBJECT_EDITOR_CONTROL_PANEL:
                     component = new ControlPanel();
                     editorComponentType = 0;
                     break;
 
-                case EvlerioObjectType.EvlerioNeuConsoleCustomPageEditor:
+                case EvlerioObjectType.OBJECT_EDITOR_NEUCONSOLE_CUSTOM_PAGE:
                     component = new EvlerioNeuConsoleCustomPageEditor();
                     editorComponentType = 0;
                     break;
 
-                case EvlerioObjectType.EvlerioNeuPanelTouchDeviceEditor:
+                case EvlerioObjectType.OBJECT_EDITOR_NEUPANEL_TOUCH_DEVICE:
                     component = new EvlerioNeuPanelTouchDeviceEditor();
                     editorComponentType = 0;
                     break;
 
-                case EvlerioObjectType.EvlerioTouchPanelEditor:
+                case EvlerioObjectType.OBJECT_EDITOR_TOUCHPANEL:
                     component = new EvlerioTouchPanelEditor();
                     editorComponentType = 0;
                     break;
 
-                case EvlerioObjectType.EvlerioWebServerEditor:
+                case EvlerioObjectType.OBJECT_EDITOR_NEUTRINO_WEB_SERVER:
                     component = new EvlerioWebServerEditor();
                     editorComponentType = 0;
                     break;
 
-                case EvlerioObjectType.EvlerioWebPanelEditor:
+                case EvlerioObjectType.OBJECT_EDITOR_WEBPANEL:
                     component = new EvlerioWebPanelEditor();
                     editorComponentType = 0;
                     break;
 
-                case EvlerioObjectType.EvlerioThirdPartyControlEditor:
+                case EvlerioObjectType.OBJECT_EDITOR_THIRD_PARTY_CONTROL:
                     component = new EvlerioThirdPartyControlEditor();
                     editorComponentType = 0;
                     break;
 
-                case EvlerioObjectType.EvlerioSchedulerEditor:
+                case EvlerioObjectType.OBJECT_EDITOR_SCHEDULER:
                     component = new EvlerioSchedulerEditor();
                     editorComponentType = 0;
                     break;
 
-                case EvlerioObjectType.EvlerioSiteMasterDeviceEditor:
+                case EvlerioObjectType.OBJECT_EDITOR_SITE_MASTER_DEVICE:
                     component = new EvlerioSiteMasterDeviceEditor();
                     editorComponentType = 0;
                     break;
 
                 // Presets and signatures
-                case EvlerioObjectType.DSPPreset:
+                case EvlerioObjectType.OBJECT_DSP_PRESET:
                     component = new DSPPreset();
                     editorComponentType = 0;
                     break;
 
-                case EvlerioObjectType.EvlerioDeviceSignature:
+                case EvlerioObjectType.OBJECT_DEVICE_SIGNATURE:
                     component = new EvlerioDeviceSignature();
                     editorComponentType = 0;
                     break;
 
-                case EvlerioObjectType.EvlerioImageSignature:
+                case EvlerioObjectType.OBJECT_IMAGE_SIGNATURE:
                     component = new EvlerioImageSignature();
                     editorComponentType = 0;
                     break;
 
-                case EvlerioObjectType.DSP3rdPartyList:
+                case EvlerioObjectType.OBJECT_DSP_3RD_PARTY_LIST:
                     component = new DSP3rdPartyList();
                     editorComponentType = 0;
                     break;
@@ -1079,7 +1076,7 @@ namespace Evlerio.GalteRel
                 // Any EvlerioObjectType value without a case ends here. A new type needs its own
                 // case above, or CreateComponent returns null for it.
                 default:
-                    EvlerioLogger.Log(LogLevel.Error,
+                    EvlerioLogger.Log(EvlerioLogger.LOG_ERROR,
                         string.Format(@"ComponentFactory->CreateComponent: Unrecognized component type {0}", type));
                     return null;
             }

@@ -379,17 +379,17 @@ namespace Evlerio.GalteRel
                     if (_inputPoints[i] != null && _inputPoints[i] is SystemIO)
                     {
                         // Count only wires to component inputs
-                        if (_inputPoints[i]._pointType == IOPointType.COMP_INPUT ||
-                            _inputPoints[i]._pointType == IOPointType.IN_GROUP_OUTPUT ||
-                            _inputPoints[i]._pointType == IOPointType.OUT_GROUP_INPUT)
+                        if (_inputPoints[i]._pointType == IOPointType.SYSTEM_AUDIO ||
+                            _inputPoints[i]._pointType == IOPointType.SYSTEM_LOGIC ||
+                            _inputPoints[i]._pointType == IOPointType.SYSTEM_CONTROL)
                         {
                             compCount++;
 
-                            if (_inputPoints[i]._pointType == IOPointType.COMP_INPUT)
+                            if (_inputPoints[i]._pointType == IOPointType.SYSTEM_AUDIO)
                                 tempPinStr = string.Format("{0} - ({1})", compCount, EvlerioLabelText.GetLabel(EvlerioLabelTextID.GRP_MOD_COMP_IN));
-                            else if (_inputPoints[i]._pointType == IOPointType.IN_GROUP_OUTPUT)
+                            else if (_inputPoints[i]._pointType == IOPointType.SYSTEM_LOGIC)
                                 tempPinStr = string.Format("{0} - ({1})", compCount, EvlerioLabelText.GetLabel(EvlerioLabelTextID.GRP_MOD_GRP_IN));
-                            else if (_inputPoints[i]._pointType == IOPointType.OUT_GROUP_INPUT)
+                            else if (_inputPoints[i]._pointType == IOPointType.SYSTEM_CONTROL)
                                 tempPinStr = string.Format("{0} - ({1})", compCount, EvlerioLabelText.GetLabel(EvlerioLabelTextID.GRP_MOD_COMP_OUT));
                             else
                                 tempPinStr = "";
@@ -457,7 +457,7 @@ namespace Evlerio.GalteRel
         {
             int i;
 
-            if (inout == IOINOUT.INPUT)
+            if (inout == IOINOUT.IN)
             {
                 if (_inputPoints != null)
                 {
@@ -487,7 +487,7 @@ namespace Evlerio.GalteRel
 
         public int GetMaxIOPoints(IOINOUT inout)
         {
-            if (inout == IOINOUT.INPUT)
+            if (inout == IOINOUT.IN)
             {
                 if (_inputPoints == null)
                     return 0;
@@ -514,7 +514,7 @@ namespace Evlerio.GalteRel
             int count;
             uint i;
 
-            if (inout == IOINOUT.INPUT)
+            if (inout == IOINOUT.IN)
             {
                 if (_inputPoints != null)
                 {
@@ -583,7 +583,7 @@ namespace Evlerio.GalteRel
         /// </summary>
         public EvlerioIO LocateIOPoint(IOINOUT inout, uint pointIndex)
         {
-            if (inout == IOINOUT.INPUT)
+            if (inout == IOINOUT.IN)
             {
                 if (_inputPoints == null || pointIndex >= _inputPoints.Count())
                 {
@@ -940,7 +940,7 @@ namespace Evlerio.GalteRel
         /// </summary>
         private void addIOPoints(EvlerioIO ioPoint)
         {
-            if (ioPoint._inout == IOINOUT.OUTPUT)
+            if (ioPoint._inout == IOINOUT.OUT)
             {
                 ioPoint.ObjectSelected += IO_ObjectSelectedHandler;
                 ioPoint.ObjectSpecialSelected += IO_ObjectSpecialSelectedHandler;
@@ -1006,7 +1006,7 @@ namespace Evlerio.GalteRel
 
         protected override EvlerioBaseObject createChildObject()
         {
-            return ComponentFactory.CreateComponent(_projectContainer, EvlerioObjectType.COMPONENTIO);
+            return ComponentFactory.CreateComponent(_projectContainer, EvlerioObjectType.OBJECT_IO_GENERIC);
         }
 
         protected virtual void reconstructIOPointsArray(uint numInGroup, uint numOutGroup)
@@ -1026,15 +1026,15 @@ namespace Evlerio.GalteRel
             // calls below would then throw.
             for (i = 0; i < 9; i++)
             {
-                totalNumCompIn += (_compDef as ConnectivityComponentDefinition).GetComponentDimension(IOGroupType.COMP, (IOPointType)i, IOINOUT.INPUT);
-                totalNumCompOut += (_compDef as ConnectivityComponentDefinition).GetComponentDimension(IOGroupType.COMP, (IOPointType)i, IOINOUT.OUTPUT);
+                totalNumCompIn += (_compDef as ConnectivityComponentDefinition).GetComponentDimension(IOGroupType.COMPONENT_GROUP, (IOPointType)i, IOINOUT.IN);
+                totalNumCompOut += (_compDef as ConnectivityComponentDefinition).GetComponentDimension(IOGroupType.COMPONENT_GROUP, (IOPointType)i, IOINOUT.OUT);
             }
             totalNumInGroupIn = 0;
             totalNumInGroupOut = 0;
             for (i = 0; i < 9; i++)
             {
-                totalNumInGroupIn += (_compDef as ConnectivityComponentDefinition).GetComponentDimension(IOGroupType.IN_GROUP, (IOPointType)i, IOINOUT.INPUT);
-                totalNumInGroupOut += (_compDef as ConnectivityComponentDefinition).GetComponentDimension(IOGroupType.IN_GROUP, (IOPointType)i, IOINOUT.OUTPUT);
+                totalNumInGroupIn += (_compDef as ConnectivityComponentDefinition).GetComponentDimension(IOGroupType.IN_GROUP, (IOPointType)i, IOINOUT.IN);
+                totalNumInGroupOut += (_compDef as ConnectivityComponentDefinition).GetComponentDimension(IOGroupType.IN_GROUP, (IOPointType)i, IOINOUT.OUT);
             }
             // Unsigned multiply. For example, 4 pins per in-group times 3 groups gives 12 in-group
             // inputs.
@@ -1044,8 +1044,8 @@ namespace Evlerio.GalteRel
             totalNumOutGroupOut = 0;
             for (i = 0; i < 9; i++)
             {
-                totalNumOutGroupIn += (_compDef as ConnectivityComponentDefinition).GetComponentDimension(IOGroupType.OUT_GROUP, (IOPointType)i, IOINOUT.INPUT);
-                totalNumOutGroupOut += (_compDef as ConnectivityComponentDefinition).GetComponentDimension(IOGroupType.OUT_GROUP, (IOPointType)i, IOINOUT.OUTPUT);
+                totalNumOutGroupIn += (_compDef as ConnectivityComponentDefinition).GetComponentDimension(IOGroupType.OUT_GROUP, (IOPointType)i, IOINOUT.IN);
+                totalNumOutGroupOut += (_compDef as ConnectivityComponentDefinition).GetComponentDimension(IOGroupType.OUT_GROUP, (IOPointType)i, IOINOUT.OUT);
             }
             totalNumOutGroupIn *= numOutGroup;
             totalNumOutGroupOut *= numOutGroup;
@@ -1247,7 +1247,7 @@ namespace Evlerio.GalteRel
 
             for (i = 0; i < 9; i++)
             {
-                numOfPin = (_compDef as ConnectivityComponentDefinition).GetComponentDimension(IOGroupType.COMP, (IOPointType)i, IOINOUT.INPUT);
+                numOfPin = (_compDef as ConnectivityComponentDefinition).GetComponentDimension(IOGroupType.COMPONENT_GROUP, (IOPointType)i, IOINOUT.IN);
                 for (j = 0; j < numOfPin; j++)
                 {
                     // If the array is shorter than the definition implies, logging and returning
@@ -1262,8 +1262,8 @@ namespace Evlerio.GalteRel
                     if (_inputPoints[groupCounter] == null)
                     {
                         _inputPoints[groupCounter] = (EvlerioIO)createChildObject();
-                        pinLabelText = (_compDef as ConnectivityComponentDefinition).GetComponentPinLabel(IOGroupType.COMP, (IOPointType)i, IOINOUT.INPUT, j);
-                        _inputPoints[groupCounter].Initialize(this, IOGroupType.COMP, (IOPointType)i, IOINOUT.INPUT, j, 0, groupCounter, ioCount, pinLabelText);
+                        pinLabelText = (_compDef as ConnectivityComponentDefinition).GetComponentPinLabel(IOGroupType.COMPONENT_GROUP, (IOPointType)i, IOINOUT.IN, j);
+                        _inputPoints[groupCounter].Initialize(this, IOGroupType.COMPONENT_GROUP, (IOPointType)i, IOINOUT.IN, j, 0, groupCounter, ioCount, pinLabelText);
                         addIOPoints(_inputPoints[groupCounter]);
                     }
 
@@ -1287,7 +1287,7 @@ namespace Evlerio.GalteRel
                 counter--;
                 for (j = 0; j < 9; j++)
                 {
-                    numOfPin = (_compDef as ConnectivityComponentDefinition).GetComponentDimension(IOGroupType.IN_GROUP, (IOPointType)j, IOINOUT.INPUT);
+                    numOfPin = (_compDef as ConnectivityComponentDefinition).GetComponentDimension(IOGroupType.IN_GROUP, (IOPointType)j, IOINOUT.IN);
                     for (k = 0; k < numOfPin; k++)
                     {
                         if (_inputPoints == null || groupCounter >= _inputPoints.Length)
@@ -1302,8 +1302,8 @@ namespace Evlerio.GalteRel
                             if (inOutOffset != 0 && counter < 0)
                                 pinLabelText = null;
                             else
-                                pinLabelText = (_compDef as ConnectivityComponentDefinition).GetComponentPinLabel(IOGroupType.IN_GROUP, (IOPointType)j, IOINOUT.INPUT, k);
-                            _inputPoints[groupCounter].Initialize(this, IOGroupType.IN_GROUP, (IOPointType)j, IOINOUT.INPUT, k, i, groupCounter, ioCount, pinLabelText);
+                                pinLabelText = (_compDef as ConnectivityComponentDefinition).GetComponentPinLabel(IOGroupType.IN_GROUP, (IOPointType)j, IOINOUT.IN, k);
+                            _inputPoints[groupCounter].Initialize(this, IOGroupType.IN_GROUP, (IOPointType)j, IOINOUT.IN, k, i, groupCounter, ioCount, pinLabelText);
                             addIOPoints(_inputPoints[groupCounter]);
                         }
 
@@ -1326,7 +1326,7 @@ namespace Evlerio.GalteRel
                 counter--;
                 for (j = 0; j < 9; j++)
                 {
-                    numOfPin = (_compDef as ConnectivityComponentDefinition).GetComponentDimension(IOGroupType.OUT_GROUP, (IOPointType)j, IOINOUT.INPUT);
+                    numOfPin = (_compDef as ConnectivityComponentDefinition).GetComponentDimension(IOGroupType.OUT_GROUP, (IOPointType)j, IOINOUT.IN);
                     for (k = 0; k < numOfPin; k++)
                     {
                         if (_inputPoints == null || groupCounter >= _inputPoints.Length)
@@ -1341,8 +1341,8 @@ namespace Evlerio.GalteRel
                             if (inOutOffset != 0 && counter < 0)
                                 pinLabelText = null;
                             else
-                                pinLabelText = (_compDef as ConnectivityComponentDefinition).GetComponentPinLabel(IOGroupType.OUT_GROUP, (IOPointType)j, IOINOUT.INPUT, k);
-                            _inputPoints[groupCounter].Initialize(this, IOGroupType.OUT_GROUP, (IOPointType)j, IOINOUT.INPUT, k, i, groupCounter, ioCount, pinLabelText);
+                                pinLabelText = (_compDef as ConnectivityComponentDefinition).GetComponentPinLabel(IOGroupType.OUT_GROUP, (IOPointType)j, IOINOUT.IN, k);
+                            _inputPoints[groupCounter].Initialize(this, IOGroupType.OUT_GROUP, (IOPointType)j, IOINOUT.IN, k, i, groupCounter, ioCount, pinLabelText);
                             addIOPoints(_inputPoints[groupCounter]);
                         }
 
@@ -1360,7 +1360,7 @@ namespace Evlerio.GalteRel
             groupCounter = 0;
             for (i = 0; i < 9; i++)
             {
-                numOfPin = (_compDef as ConnectivityComponentDefinition).GetComponentDimension(IOGroupType.COMP, (IOPointType)i, IOINOUT.OUTPUT);
+                numOfPin = (_compDef as ConnectivityComponentDefinition).GetComponentDimension(IOGroupType.COMPONENT_GROUP, (IOPointType)i, IOINOUT.OUT);
                 for (j = 0; j < numOfPin; j++)
                 {
                     if (_outputPoints == null || groupCounter >= _outputPoints.Length)
@@ -1372,8 +1372,8 @@ namespace Evlerio.GalteRel
                     if (_outputPoints[groupCounter] == null)
                     {
                         _outputPoints[groupCounter] = (EvlerioIO)createChildObject();
-                        pinLabelText = (_compDef as ConnectivityComponentDefinition).GetComponentPinLabel(IOGroupType.COMP, (IOPointType)i, IOINOUT.OUTPUT, j);
-                        _outputPoints[groupCounter].Initialize(this, IOGroupType.COMP, (IOPointType)i, IOINOUT.OUTPUT, j, 0, groupCounter, ioCount, pinLabelText);
+                        pinLabelText = (_compDef as ConnectivityComponentDefinition).GetComponentPinLabel(IOGroupType.COMPONENT_GROUP, (IOPointType)i, IOINOUT.OUT, j);
+                        _outputPoints[groupCounter].Initialize(this, IOGroupType.COMPONENT_GROUP, (IOPointType)i, IOINOUT.OUT, j, 0, groupCounter, ioCount, pinLabelText);
                         addIOPoints(_outputPoints[groupCounter]);
                     }
 
@@ -1389,7 +1389,7 @@ namespace Evlerio.GalteRel
                 counter--;
                 for (j = 0; j < 9; j++)
                 {
-                    numOfPin = (_compDef as ConnectivityComponentDefinition).GetComponentDimension(IOGroupType.IN_GROUP, (IOPointType)j, IOINOUT.OUTPUT);
+                    numOfPin = (_compDef as ConnectivityComponentDefinition).GetComponentDimension(IOGroupType.IN_GROUP, (IOPointType)j, IOINOUT.OUT);
                     for (k = 0; k < numOfPin; k++)
                     {
                         if (_outputPoints == null || groupCounter >= _outputPoints.Length)
@@ -1404,8 +1404,8 @@ namespace Evlerio.GalteRel
                             if (inOutOffset != 0 && counter < 0)
                                 pinLabelText = null;
                             else
-                                pinLabelText = (_compDef as ConnectivityComponentDefinition).GetComponentPinLabel(IOGroupType.IN_GROUP, (IOPointType)j, IOINOUT.OUTPUT, k);
-                            _outputPoints[groupCounter].Initialize(this, IOGroupType.IN_GROUP, (IOPointType)j, IOINOUT.OUTPUT, k, i, groupCounter, ioCount, pinLabelText);
+                                pinLabelText = (_compDef as ConnectivityComponentDefinition).GetComponentPinLabel(IOGroupType.IN_GROUP, (IOPointType)j, IOINOUT.OUT, k);
+                            _outputPoints[groupCounter].Initialize(this, IOGroupType.IN_GROUP, (IOPointType)j, IOINOUT.OUT, k, i, groupCounter, ioCount, pinLabelText);
                             addIOPoints(_outputPoints[groupCounter]);
                         }
 
@@ -1425,7 +1425,7 @@ namespace Evlerio.GalteRel
                 counter--;
                 for (j = 0; j < 9; j++)
                 {
-                    numOfPin = (_compDef as ConnectivityComponentDefinition).GetComponentDimension(IOGroupType.OUT_GROUP, (IOPointType)j, IOINOUT.OUTPUT);
+                    numOfPin = (_compDef as ConnectivityComponentDefinition).GetComponentDimension(IOGroupType.OUT_GROUP, (IOPointType)j, IOINOUT.OUT);
                     for (k = 0; k < numOfPin; k++)
                     {
                         if (_outputPoints == null || groupCounter >= _outputPoints.Length)
@@ -1440,8 +1440,8 @@ namespace Evlerio.GalteRel
                             if (inOutOffset != 0 && counter < 0)
                                 pinLabelText = null;
                             else
-                                pinLabelText = (_compDef as ConnectivityComponentDefinition).GetComponentPinLabel(IOGroupType.OUT_GROUP, (IOPointType)j, IOINOUT.OUTPUT, k);
-                            _outputPoints[groupCounter].Initialize(this, IOGroupType.OUT_GROUP, (IOPointType)j, IOINOUT.OUTPUT, k, i, groupCounter, ioCount, pinLabelText);
+                                pinLabelText = (_compDef as ConnectivityComponentDefinition).GetComponentPinLabel(IOGroupType.OUT_GROUP, (IOPointType)j, IOINOUT.OUT, k);
+                            _outputPoints[groupCounter].Initialize(this, IOGroupType.OUT_GROUP, (IOPointType)j, IOINOUT.OUT, k, i, groupCounter, ioCount, pinLabelText);
                             addIOPoints(_outputPoints[groupCounter]);
                         }
 
@@ -1495,7 +1495,7 @@ namespace Evlerio.GalteRel
             if (ioPoint == null)
                 return;
 
-            if (targetInOut == IOINOUT.INPUT)
+            if (targetInOut == IOINOUT.IN)
                 ioArray = _inputPoints;
             else
                 ioArray = _outputPoints;
@@ -1520,7 +1520,7 @@ namespace Evlerio.GalteRel
 
         private void removeIOPoints(EvlerioIO ioPoint)
         {
-            if (ioPoint._inout == IOINOUT.OUTPUT)
+            if (ioPoint._inout == IOINOUT.OUT)
             {
                 ioPoint.ObjectSelected -= IO_ObjectSelectedHandler;
                 ioPoint.ObjectSpecialSelected -= IO_ObjectSpecialSelectedHandler;
@@ -1577,7 +1577,7 @@ namespace Evlerio.GalteRel
         protected int getNumberOfIOPoints(IOINOUT inout, IOPointType type)
         {
             int i, result;
-            if (inout == IOINOUT.INPUT)
+            if (inout == IOINOUT.IN)
             {
                 if (_inputPoints == null || _inputPoints.Count() <= 0)
                     return 0;
@@ -1606,7 +1606,7 @@ namespace Evlerio.GalteRel
         }
 
         /// <summary>
-        /// Fills the caller's arrays in order with the remote end of each NET_INPUT point. It stops
+        /// Fills the caller's arrays in order with the remote end of each NETWORK_AUDIO point. It stops
         /// filling once the arrays are full, and entries past the number of network inputs are left
         /// unchanged. Both arrays must be non-null and of equal nonzero length.
         /// </summary>
@@ -1624,7 +1624,7 @@ namespace Evlerio.GalteRel
             j = 0;
             for (i = 0; i < _inputPoints.Count(); i++)
             {
-                if (_inputPoints[i]._pointType == IOPointType.NET_INPUT && j < remoteDeviceName.Count())
+                if (_inputPoints[i]._pointType == IOPointType.NETWORK_AUDIO && j < remoteDeviceName.Count())
                 {
                     _inputPoints[i].LocateRemoteConnectionData(ref remoteDeviceName[j], ref remotePointName[j]);
                     j += 1;
@@ -1898,7 +1898,7 @@ namespace Evlerio.GalteRel
             EvlerioIOPoint io = e._ioObject;
             EvlerioIOPoint[] ioarray;
 
-            if (io._inout == IOINOUT.INPUT)
+            if (io._inout == IOINOUT.IN)
                 ioarray = _inputPoints;
             else
                 ioarray = _outputPoints;
@@ -1933,14 +1933,14 @@ namespace Evlerio.GalteRel
             if (this is DSPComponent && (_compDef as DSPModulesDefinition).GetIsPhysicalIO())
                 pinEditable = false;
 
-            propertyList.AddProperty(EvlerioPropertyType.COMPONENT_IN_GROUP, (_compDef as ConnectivityComponentDefinition).GetInputGroupList(), (_readOnly || !pinEditable || (_compDef as ConnectivityComponentDefinition).GetInputGroupList() == null));
+            propertyList.AddProperty(EvlerioPropertyType.DSP_ALLOW_INPUT, (_compDef as ConnectivityComponentDefinition).GetInputGroupList(), (_readOnly || !pinEditable || (_compDef as ConnectivityComponentDefinition).GetInputGroupList() == null));
             // When outputs are tied to inputs, the output controls are always read-only, because
             // the output count follows the input count.
-            propertyList.AddProperty(EvlerioPropertyType.COMPONENT_OUT_GROUP, (_compDef as ConnectivityComponentDefinition).GetOutputGroupList(), 
+            propertyList.AddProperty(EvlerioPropertyType.DSP_ALLOW_OUTPUT, (_compDef as ConnectivityComponentDefinition).GetOutputGroupList(), 
                 (_readOnly || !pinEditable || (_compDef as ConnectivityComponentDefinition).GetOutputGroupList() == null || (_compDef as ConnectivityComponentDefinition).GetIsSameInputOutput()));
-            propertyList.AddProperty(EvlerioPropertyType.COMPONENT_IN_PINS, (int)_numInputGroup, 
+            propertyList.AddProperty(EvlerioPropertyType.DSP_NUM_INPUT, (int)_numInputGroup, 
                 (_readOnly || !pinEditable || (_compDef as ConnectivityComponentDefinition).GetInputGroupList() == null));
-            propertyList.AddProperty(EvlerioPropertyType.COMPONENT_OUT_PINS, (int)_numOutputGroup, 
+            propertyList.AddProperty(EvlerioPropertyType.DSP_NUM_OUTPUT, (int)_numOutputGroup, 
                 (_readOnly || !pinEditable || (_compDef as ConnectivityComponentDefinition).GetOutputGroupList() == null || (_compDef as ConnectivityComponentDefinition).GetIsSameInputOutput()));
 
             return true;
@@ -1960,7 +1960,7 @@ namespace Evlerio.GalteRel
             EvlerioPropertyType pType = propertyData.GetPropertyType();
             switch (pType)
             {
-                case EvlerioPropertyType.COMPONENT_IN_PINS:
+                case EvlerioPropertyType.DSP_NUM_INPUT:
                     propertyData.GetPropertyData(ref retV);
                     // Tied outputs follow input count plus offset. A negative value entered or
                     // computed wraps when cast to uint.
@@ -1976,7 +1976,7 @@ namespace Evlerio.GalteRel
                     changed = true;
                     break;
 
-                case EvlerioPropertyType.COMPONENT_OUT_PINS:
+                case EvlerioPropertyType.DSP_NUM_OUTPUT:
                     propertyData.GetPropertyData(ref retV2);
                     reconstructIOPointsArray(_numInputGroup, (uint)retV2);
                     changed = true;

@@ -7,7 +7,6 @@ using System.Xml.XPath;
 using Evlerio.Utilities;
 
 // Internal files
-using EvlerioDefinitions;
 
 namespace Evlerio.GalteRel
 {
@@ -155,15 +154,15 @@ namespace Evlerio.GalteRel
 
             // Reallocating gives a zeroed buffer, so when presetData is null or has the wrong
             // count the whole image stays all zero instead of 0xFF.
-            if (this._presetData == null || this._presetData.Length != EvlerioSystemDefinitions.DEVICE_SYSTEM_PRESET_SIZE) this._presetData = new Byte[EvlerioSystemDefinitions.DEVICE_SYSTEM_PRESET_SIZE];
+            if (this._presetData == null || this._presetData.Length != EvlerioConstant.X_MAX_DEVICE_PRESET * EvlerioConstant.X_MAX_PRESET_SIZE) this._presetData = new Byte[EvlerioConstant.X_MAX_DEVICE_PRESET * EvlerioConstant.X_MAX_PRESET_SIZE];
 
-            if (presetData != null && presetData.Count() == EvlerioSystemDefinitions.DEVICE_SYSTEM_MAX_NUMBER_OF_PRESETS)
+            if (presetData != null && presetData.Count() == EvlerioConstant.X_MAX_DEVICE_PRESET)
             {
-                for (int n = 0; n < EvlerioSystemDefinitions.DEVICE_SYSTEM_MAX_NUMBER_OF_PRESETS; n++)
+                for (int n = 0; n < EvlerioConstant.X_MAX_DEVICE_PRESET; n++)
                 {
                     // Each slot starts at its index times one preset size, e.g. slot 2 with a
                     // 256-byte preset begins at offset 512.
-                    int start = n * EvlerioSystemDefinitions.DEVICE_SYSTEM_ONE_PRESET_SIZE;
+                    int start = n * EvlerioConstant.X_MAX_PRESET_SIZE;
                     if (presetData[n] != null)
                     {
                         // A slot longer than one preset overwrites the next slot, and one running
@@ -173,7 +172,7 @@ namespace Evlerio.GalteRel
                     else
                     {
                         // Set the preset to empty
-                        for (int i = 0; i < EvlerioSystemDefinitions.DEVICE_SYSTEM_ONE_PRESET_SIZE; i++)
+                        for (int i = 0; i < EvlerioConstant.X_MAX_PRESET_SIZE; i++)
                         {
                             // 0xFF marks an unused preset slot on the device.
                             this._presetData[start + i] = 0xFF;
@@ -184,7 +183,7 @@ namespace Evlerio.GalteRel
         }
 
         /// <summary>
-        /// Writes netlist, schematic and preset into per-device files in the user system directory,
+        /// Writes netlist, schematic, preset and 3rd party config into per-device files in the user system directory,
         /// each first to a temp file and then moved into place. Returns false when a write fails,
         /// leaving earlier files already replaced.
         /// </summary>
@@ -245,7 +244,7 @@ namespace Evlerio.GalteRel
                 else
                 {
                     // Fill the preset completely as 0xFF
-                    int p_size = EvlerioSystemDefinitions.DEVICE_SYSTEM_PRESET_SIZE;
+                    int p_size = EvlerioConstant.X_MAX_DEVICE_PRESET * EvlerioConstant.X_MAX_PRESET_SIZE;
                     for (int n = 0; n < p_size; n++)
                     {
                         stream.WriteByte(0xFF);
@@ -261,6 +260,27 @@ namespace Evlerio.GalteRel
             string filePreset = EvlerioSystemSettings._user_system_directory + deviceID + "Preset.dat";
             if (File.Exists(filePreset)) File.Delete(filePreset);
             File.Move(filetemp, filePreset);
+
+            // Save the 3rd party config: the signature holds none, so it is the empty table
+            // (control count 0, the rest 0xFF) that the device load requires
+            try
+            {
+                stream = File.Open(filetemp, FileMode.Create);
+                stream.WriteByte(0x00);
+                for (int n = 1; n < EvlerioConstant.NETLIST_PARAM_ARRAY_SIZE; n++)
+                {
+                    stream.WriteByte(0xFF);
+                }
+                stream.Close();
+            }
+            catch (Exception)
+            {
+                EvlerioLogger.Log(2, "EvlerioDeviceSignature->SaveCompiledDataToDevice: Cannot write 3rd party data to file");
+                return false;
+            }
+            string file3rdParty = EvlerioSystemSettings._user_system_directory + deviceID + "rdParty.dat";
+            if (File.Exists(file3rdParty)) File.Delete(file3rdParty);
+            File.Move(filetemp, file3rdParty);
 
             return true;
         }

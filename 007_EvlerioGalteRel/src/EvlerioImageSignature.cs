@@ -151,7 +151,7 @@ namespace Evlerio.GalteRel
             }
             catch (Exception ex)															// File does not exist or corrupted
             {
-                EvlerioLogger.Log(EvlerioLogger.LOG_LEVEL_ERROR, string.Format("{0}->{1}: Error Getting image file: {2}", "EvlerioImageSignature", "LoadCompiledData", ex.Message));
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, string.Format("{0}->{1}: Error Getting image file: {2}", "EvlerioImageSignature", "LoadCompiledData", ex.Message));
                 _imageSize = 0;
                 _imageData = null;
             }
@@ -185,7 +185,7 @@ namespace Evlerio.GalteRel
             }
             catch (Exception)
             {
-                EvlerioLogger.Log(EvlerioLogger.LOG_LEVEL_ERROR, "EvlerioImageSignature->"
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "EvlerioImageSignature->"
                                 + "SaveCompiledDataToDevice: Cannot write image data to file");
                 return false;
             }
@@ -212,7 +212,7 @@ namespace Evlerio.GalteRel
             // Nothing is written unless both the data and the recorded size are non-zero.
             if (_imageData == null || _imageData.Length <= 0 || _imageSize <= 0)
             {
-                EvlerioLogger.Log(EvlerioLogger.LOG_LEVEL_ERROR, string.Format("{0}->{1}: No image data to save.", "EvlerioImage", "SaveImageFile"));
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, string.Format("{0}->{1}: No image data to save.", "EvlerioImage", "SaveImageFile"));
                 return;
             }
 
@@ -239,7 +239,7 @@ namespace Evlerio.GalteRel
             }
             catch (Exception)
             {
-                EvlerioLogger.Log(EvlerioLogger.LOG_LEVEL_ERROR, string.Format("{0}->{1}: Error in saving file to system directory \"{2}\"", "EvlerioImage", "SaveImageFile", _imageName));
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, string.Format("{0}->{1}: Error in saving file to system directory \"{2}\"", "EvlerioImage", "SaveImageFile", _imageName));
             }
         }
         #endregion

@@ -7,12 +7,10 @@ using SWMShapes = System.Windows.Shapes;
 using WindowsPoint = System.Windows.Point;
 
 using Evlerio.Utilities;
-using Evlerio.Display;
 using Evlerio.Event;
 
 using Evlerio.GalteRel.DSPs;
 
-using EvlerioConnection;
 
 namespace Evlerio.GalteRel
 {

@@ -219,29 +219,29 @@ namespace Evlerio.GalteRel
                 // for the device-name tooltip.
                 switch (_source_IO._pointType)
                 {
-                    case IOPointType.XIO_POINT_ANALOG:
+                    case IOPointType.NETWORK_LOGIC:
                         _linkBrush = Brushes.Green;
                         break;
-                    case IOPointType.XIO_POINT_AUDIO:
+                    case IOPointType.LOCAL_AUDIO:
                         _linkBrush = Brushes.Black;
                         break;
-                    case IOPointType.XIO_POINT_DANTE:
+                    case IOPointType.NETWORK_AUDIO:
                         _linkBrush = Brushes.Green;
                         _danteLink = true;
                         break;
-                    case IOPointType.XIO_POINT_DEVICE_ANALOG:
+                    case IOPointType.SYSTEM_CONTROL:
                         _linkBrush = Brushes.Brown;
                         break;
-                    case IOPointType.XIO_POINT_DEVICE_AUDIO:
+                    case IOPointType.SYSTEM_AUDIO:
                         _linkBrush = Brushes.Brown;
                         break;
-                    case IOPointType.XIO_POINT_DEVICE_GPI:
+                    case IOPointType.SYSTEM_LOGIC:
                         _linkBrush = Brushes.Brown;
                         break;
-                    case IOPointType.XIO_POINT_DIGITAL:
+                    case IOPointType.LOCAL_LOGIC:
                         _linkBrush = Brushes.Red;
                         break;
-                    case IOPointType.XIO_POINT_GPIO:
+                    case IOPointType.LOCAL_CONTROL:
                         _linkBrush = Brushes.Black;
                         break;
                     default:
@@ -295,7 +295,7 @@ namespace Evlerio.GalteRel
                 _popupMenuDelete = new MenuItem();
                 _popupMenuDelete.Style = EvlerioWindowsUtility.GetMenuItemStyle();
                 _popupMenuDelete.Header =
-                EvlerioLabelText.GetLabel(EvlerioLabelTextID.LINK_POPUP_DELETE);
+                EvlerioLabelText.GetLabel(EvlerioLabelTextID.COMMON_DELETE);
                 _popupMenuDelete.Click += new RoutedEventHandler(menuDeleteClickHandler);
                 _popupMenuDelete.MouseRightButtonUp += new MouseButtonEventHandler(menuDeleteMouseRightButtonUpHandler);
                 _popupStack.Children.Add(_popupMenuDelete);
@@ -746,7 +746,7 @@ namespace Evlerio.GalteRel
                     if (item.GetObjectComponentID() == _sourceCompID)
                     {
                         _source_IO = ((EvlerioConnectivityComponent)item).LocateIOPoint(
-                            IOINOUT.XIO_POINT_OUT, _source_index
+                            IOINOUT.OUT, _source_index
                             );
                         if (_source_IO != null)
                         {
@@ -758,7 +758,7 @@ namespace Evlerio.GalteRel
                     if (item.GetObjectComponentID() == _destCompID)
                     {
                         _destination_IO = ((EvlerioConnectivityComponent)item).LocateIOPoint(
-                            IOINOUT.XIO_POINT_IN, _destination_index
+                            IOINOUT.IN, _destination_index
                             );
                         if (_destination_IO != null)
                         {
@@ -1928,15 +1928,15 @@ namespace Evlerio.GalteRel
             }
             if (_source_IO != null)
             {
-                propertyList.AddProperty(EvlerioPropertyType.XIO_PROPERTY_SOURCE_NAME,
+                propertyList.AddProperty(EvlerioPropertyType.LINK_SOURCE_LABEL,
                     _source_IO.GetLabelText(), false, null, null);
             }
             if (_destination_IO != null)
             {
-                propertyList.AddProperty(EvlerioPropertyType.XIO_PROPERTY_DESTINATION_NAME,
+                propertyList.AddProperty(EvlerioPropertyType.LINK_DEST_LABEL,
                     _destination_IO.GetLabelText(), false, null, null);
             }
-            propertyList.AddProperty(EvlerioPropertyType.XIO_PROPERTY_LABEL_CHANGE, "", false, null, null);
+            propertyList.AddProperty(EvlerioPropertyType.LINK_PROPERGATE_LABEL, "", false, null, null);
             return true;
         }
 
@@ -1955,7 +1955,7 @@ namespace Evlerio.GalteRel
 
             switch (propertyType)
             {
-                case EvlerioPropertyType.XIO_PROPERTY_SOURCE_NAME:
+                case EvlerioPropertyType.LINK_SOURCE_LABEL:
                     propertyData.GetPropertyData(ref sValue);
                     // Labels may be up to 32 characters, and an empty label is allowed by the 0
                     // lower bound. A rejected name shows the warning and leaves the pin unchanged.
@@ -1973,7 +1973,7 @@ namespace Evlerio.GalteRel
                         result = false;
                     }
                     break;
-                case EvlerioPropertyType.XIO_PROPERTY_DESTINATION_NAME:
+                case EvlerioPropertyType.LINK_DEST_LABEL:
                     propertyData.GetPropertyData(ref sValue);
                     if (EvlerioUtility.CheckValidName(sValue, 0, 32, ref message))
                     {
@@ -1990,7 +1990,7 @@ namespace Evlerio.GalteRel
                     }
                     break;
                 // A label change renames the source pin and then pushes the name on from that pin.
-                case EvlerioPropertyType.XIO_PROPERTY_LABEL_CHANGE:
+                case EvlerioPropertyType.LINK_PROPERGATE_LABEL:
                     propertyData.GetPropertyData(ref sValue);
                     if (EvlerioUtility.CheckValidName(sValue, 0, 32, ref message))
                     {

@@ -1,5 +1,4 @@
 using System.Xml.XPath;
-using Evlerio.Plugin.Interface;
 using Evlerio.ObjectID;  
 using Evlerio.Event; 
 

@@ -4,15 +4,9 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Input;
-using Evlerio.Core;
-using Evlerio.Devices;
 using Evlerio.ObjectID;
-using Evlerio.Core.Globalization;
 using Evlerio.Utilities;
-using Evlerio.EvlerioData;
-using Evlerio.EvlerioDeviceDefinition;
 using Evlerio.GalteRel.Containers;
-using Evlerio.GalteRel.Utilities;
 
 namespace Evlerio.GalteRel
 {
@@ -111,7 +105,7 @@ namespace Evlerio.GalteRel
             // A null source is logged and ignored, and the base clone is not called.
             if (obj == null)
             {
-                EvlerioLogger.Log(EvlerioLogger.LogLevel.Error, "EvlerioPopupMenuComponent->EvlerioObjectClone: Null object passed in");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "EvlerioPopupMenuComponent->EvlerioObjectClone: Null object passed in");
                 return;
             }
 
@@ -180,14 +174,14 @@ namespace Evlerio.GalteRel
             {
                 _popupMenuDelete.Click += new RoutedEventHandler(popupMenuDeleteHandler);
                 _popupMenuDelete.MouseRightButtonUp += new MouseButtonEventHandler(popupMenuDelete_MouseRightButtonUpHandler);
-                _popupMenuDelete.Header = EvlerioLabelText.GetLabel(EvlerioLabelTextID.Delete);
+                _popupMenuDelete.Header = EvlerioLabelText.GetLabel(EvlerioLabelTextID.COMMON_DELETE);
             }
             if (_popupMenuSavePreset != null)
-                _popupMenuSavePreset.Header = EvlerioLabelText.GetLabel(EvlerioLabelTextID.SavePreset);
+                _popupMenuSavePreset.Header = EvlerioLabelText.GetLabel(EvlerioLabelTextID.XLTID_POPUP_CONTRL_SAVE_PRESET_TEXT);
             if (_popupMenuClearPreset != null)
-                _popupMenuClearPreset.Header = EvlerioLabelText.GetLabel(EvlerioLabelTextID.ClearPreset);
+                _popupMenuClearPreset.Header = EvlerioLabelText.GetLabel(EvlerioLabelTextID.XLTID_POPUP_CONTRL_CLEAR_PRESET_TEXT);
             if (_popupMenuClear3rdPartyConfig != null)
-                _popupMenuClear3rdPartyConfig.Header = EvlerioLabelText.GetLabel(EvlerioLabelTextID.Clear3rdPartyConfig);
+                _popupMenuClear3rdPartyConfig.Header = EvlerioLabelText.GetLabel(EvlerioLabelTextID.XLTID_POPUP_CONTRL_CLEAR_3RD_PARTY_CONTROL_TEXT);
             if (_popupMenuCopyParameter != null)
                 _popupMenuCopyParameter.Header = EvlerioLabelText.GetLabel(EvlerioLabelTextID.CopyParameter);
             if (_popupMenuPasteParameter != null)

@@ -6,9 +6,7 @@ using System.Windows.Controls;
 using System.Windows.Media;
 
 using Evlerio.ObjectID;
-using Evlerio.Panel;
 using Evlerio.Utilities;
-using Evlerio.GalteRel.Abstracts;
 using Evlerio.GalteRel.Controls;
 
 namespace Evlerio.GalteRel.Containers
@@ -298,7 +296,7 @@ namespace Evlerio.GalteRel.Containers
 
                             if (newComponent == null) // error instantiating component, skip
                             {
-                                Evlerio.Utilities.EvlerioLogger.Log(Evlerio.Utilities.EvlerioLoggerRulesEnum.FAIL, "ControlPanelContainer->InstantiatePanel: Error creating object, skipping this object");
+                                Evlerio.Utilities.EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "ControlPanelContainer->InstantiatePanel: Error creating object, skipping this object");
                                 // A failed creation skips just this one copy. The rest of the grid
                                 // is still built, and the panel size ignores the missing copy.
                                 continue;
@@ -430,7 +428,7 @@ namespace Evlerio.GalteRel.Containers
 
 		protected override EvlerioBaseObject createChildObject()
 		{
-			return ComponentFactory.CreateComponent(_projectContainer, EvlerioObjectType.UI_ControlPanelContainer);
+			return ComponentFactory.CreateComponent(_projectContainer, EvlerioObjectType.OBJECT_CONTAINER_CONTROL_PANEL);
 		}
 
         #endregion

@@ -17,7 +17,6 @@ using System.Xml.XPath;
 using Evlerio.Windows.Utilities;
 using Evlerio.Utilities;
 using Evlerio.EvlerioComponentDefinition;
-using Evlerio.EvlerioNetwork;
 using Evlerio.EvlerioDevices;
 using Evlerio.EvlerioProxys;
 using Evlerio.ObjectID;
@@ -251,15 +250,15 @@ namespace Evlerio.GalteRel.Containers
                                 // for an online unit with no error. Red for an offline unit. The
                                 // DSP check comes first, so a unit with both errors shows only the
                                 // DSP one in its tooltip.
-                                if (_mappedDevice.GetDeviceDSPStatus() != EvlerioDeviceDSPStatus.DEVICE_DSP_NORMAL)
+                                if (_mappedDevice.GetDeviceDSPStatus() != EvlerioDeviceID.DSP_OK)
                                 {
-                                    this.ToolTip = string.Format(EvlerioLiteral.GetString(EvlerioLiteralID.DEVICE_DSP_STATUS_ERROR), _mappedDevice.GetDeviceDSPStatus());
+                                    this.ToolTip = string.Format(EvlerioLiteral.GetString(EvlerioLiteralID.COMMON_XILICADEVICE_PROPERTY_STATUS_MESSAGE_ERROR_DSP), _mappedDevice.GetDeviceDSPStatus());
                                     _onlineIndicator.Fill = Brushes.Yellow;
                                     isErr = true;
                                 }
                                 else if (_mappedDevice.GetDeviceUpgradeErrorCode() != 0xFF)
                                 {
-                                    this.ToolTip = string.Format(EvlerioLiteral.GetString(EvlerioLiteralID.DEVICE_UPGRADE_STATUS_ERROR), _mappedDevice.GetDeviceUpgradeErrorCode());
+                                    this.ToolTip = string.Format(EvlerioLiteral.GetString(EvlerioLiteralID.COMMON_XILICADEVICE_PROPERTY_STATUS_MESSAGE_ERROR_UPGRADE), _mappedDevice.GetDeviceUpgradeErrorCode());
                                     _onlineIndicator.Fill = Brushes.Yellow;
                                     isErr = true;
                                 }
@@ -330,7 +329,7 @@ namespace Evlerio.GalteRel.Containers
 		protected override EvlerioBaseObject createChildObject()
 		{
             // Children are always created as DEVICE_CUSTOM components by the factory.
-            return ComponentFactory.CreateComponent(_projectContainer, EvlerioObjectType.DEVICE_CUSTOM);
+            return ComponentFactory.CreateComponent(_projectContainer, EvlerioObjectType.OBJECT_IO_SYSTEM);
 		}
 
 		#endregion
@@ -443,7 +442,7 @@ namespace Evlerio.GalteRel.Containers
             byte[] tempMac = new byte[6];
             if (sender == null)
             {
-                EvlerioLogger.Log(EvlerioLogLevel.LOG_ERROR, "DeviceContainer->physicalDeviceMapHandler: Null handler obtained. Skipping operation");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "DeviceContainer->physicalDeviceMapHandler: Null handler obtained. Skipping operation");
                 return;
             }
             try
@@ -466,7 +465,7 @@ namespace Evlerio.GalteRel.Containers
                     deviceIDs = EvlerioDeviceManager.GetDeviceIDList();
                     if (deviceIDs == null)
                     {
-                        EvlerioLogger.Log(EvlerioLogLevel.LOG_WARNING, "DeviceContainer->physicalDeviceMapHandler: No device available to map");
+                        EvlerioLogger.Log(EvlerioLogger.LOG_WARNING, "DeviceContainer->physicalDeviceMapHandler: No device available to map");
                         Evlerio.Windows.Utilities.EvlerioWindowsUtility.ShowWarningMessageBox(EvlerioLiteral.GetString(EvlerioLiteralID.MAPPED_NO_PHYSICAL_DEVICE_FOUND));
                         hideComponentPopupMenu();
                         return;
@@ -515,7 +514,7 @@ namespace Evlerio.GalteRel.Containers
             }
             catch (Exception exc)
             {
-                EvlerioLogger.Log(EvlerioLogLevel.LOG_ERROR, string.Format("DeviceContainer->physicalDeviceMapHandler: Error in mapping physical device - {0}", exc.Message));
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, string.Format("DeviceContainer->physicalDeviceMapHandler: Error in mapping physical device - {0}", exc.Message));
                 Evlerio.Windows.Utilities.EvlerioWindowsUtility.ShowErrorMessageBox(EvlerioLiteral.GetString(EvlerioLiteralID.MAP_PHYSICAL_DEVICE_FAILED));
                 hideComponentPopupMenu();
                 return;
@@ -536,7 +535,7 @@ namespace Evlerio.GalteRel.Containers
         {
             if (e == null)
             {
-                EvlerioLogger.Log(EvlerioLogLevel.LOG_ERROR, "DeviceContainer->NetThread_DeviceStatusUpdateHandler: Event argument is null. not processed");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "DeviceContainer->NetThread_DeviceStatusUpdateHandler: Event argument is null. not processed");
                 return;
             }
             base.Dispatcher.Invoke(new UpdateUIObject(uIThread_SetDeviceOnlineStatusHandler));

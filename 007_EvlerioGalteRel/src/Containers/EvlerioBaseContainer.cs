@@ -82,7 +82,7 @@ namespace Evlerio.GalteRel.Containers
             {
                 if (!evlerioObj.Initialize(this, this._containerIDChecker, this._containerNameChecker, this._containerLinkChecker))
                 {
-                    EvlerioLogger.Log(EvlerioLogType.LOG_ERROR, " EvlerioBaseContainer->InitializeChildComponent: error in initializing child component");
+                    EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, " EvlerioBaseContainer->InitializeChildComponent: error in initializing child component");
                 }
             }
             // IO is reconnected only after every child has been initialised, so each link can find
@@ -96,7 +96,7 @@ namespace Evlerio.GalteRel.Containers
         {
             if (editorCanvas == null)
             {
-                EvlerioLogger.Log(EvlerioLogType.LOG_ERROR, "EvlerioBaseContainer->InstantiateChildComponentUI: Editor Canvas is null, cannot instantiate child");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "EvlerioBaseContainer->InstantiateChildComponentUI: Editor Canvas is null, cannot instantiate child");
                 return false;
             }
 
@@ -219,7 +219,7 @@ namespace Evlerio.GalteRel.Containers
             
             if ((filename == null) || (filename == string.Empty) || (!File.Exists(filename)))
             {
-                EvlerioLogger.Log(EvlerioLogType.LOG_ERROR, string.Format("EvlerioBaseContainer->LoadContainerXML: Schematic file \"{0}\" not found!", filename));
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, string.Format("EvlerioBaseContainer->LoadContainerXML: Schematic file \"{0}\" not found!", filename));
                 return;
             }
 
@@ -241,7 +241,7 @@ namespace Evlerio.GalteRel.Containers
             }
             catch (Exception e)
             {
-                EvlerioLogger.Log(EvlerioLogType.LOG_ERROR, string.Format("EvlerioBaseContainer->LoadContainerXML: Load Error {0}", (e != null) ? e.Message : "Null Exception e"));
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, string.Format("EvlerioBaseContainer->LoadContainerXML: Load Error {0}", (e != null) ? e.Message : "Null Exception e"));
             }
         }
 
@@ -255,7 +255,7 @@ namespace Evlerio.GalteRel.Containers
 
             if ((this._filename == null) || (this._filename == string.Empty))
             {
-                EvlerioLogger.Log(EvlerioLogType.LOG_ERROR, string.Format("EvlerioBaseContainer->SaveContainerXML: Container file \"{0}\" is empty. Container NOT saved!", this._filename));
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, string.Format("EvlerioBaseContainer->SaveContainerXML: Container file \"{0}\" is empty. Container NOT saved!", this._filename));
                 return;
             }
 
@@ -267,7 +267,7 @@ namespace Evlerio.GalteRel.Containers
             {
                 FileStream fs = File.Open(tempFile, FileMode.Create);
 
-                EvlerioXMLFile.WriteXMLHeader(fs, EvlerioXMLType.TYPE_SCHEMATIC_XML);
+                EvlerioXMLFile.WriteXMLHeader(fs, EvlerioXMLType.SCHEMATIC_XML);
                 this.UpdateXML(fs, true, false);
                 EvlerioXMLFile.WriteXMLFooter(fs);
 
@@ -285,7 +285,7 @@ namespace Evlerio.GalteRel.Containers
             }
             catch (Exception e)
             {
-                EvlerioLogger.Log(EvlerioLogType.LOG_ERROR, string.Format("EvlerioBaseContainer->LoadContainerXML: Save Error {0}", (e != null) ? e.Message : "Null Exception e"));
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, string.Format("EvlerioBaseContainer->LoadContainerXML: Save Error {0}", (e != null) ? e.Message : "Null Exception e"));
             }
         }
 
@@ -588,7 +588,7 @@ namespace Evlerio.GalteRel.Containers
 
             if (this._containerCanvas == null)
             {
-                EvlerioLogger.Log(EvlerioLogType.LOG_ERROR, "EvlerioBaseContainer->PrintContainer: No Canvas to print");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "EvlerioBaseContainer->PrintContainer: No Canvas to print");
                 return false;
             }
 
@@ -981,7 +981,7 @@ namespace Evlerio.GalteRel.Containers
 
                 if (sourceObj == null)
                 {
-                    EvlerioLogger.Log(EvlerioLogType.LOG_ERROR, "EvlerioBaseContainer->createDropComponent: Null object to be create");
+                    EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "EvlerioBaseContainer->createDropComponent: Null object to be create");
                     return;
                 }
                 
@@ -1421,7 +1421,7 @@ namespace Evlerio.GalteRel.Containers
 
                     if (!newcomp.Initialize(this, this._containerIDChecker, this._containerNameChecker, this._containerLinkChecker))
                     {
-                        EvlerioLogger.Log(EvlerioLogType.LOG_ERROR, " EvlerioBaseContainer->pasteComponents: error in initializing child component");
+                        EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, " EvlerioBaseContainer->pasteComponents: error in initializing child component");
                         continue;
                     }
 
@@ -1530,7 +1530,7 @@ namespace Evlerio.GalteRel.Containers
 
             // The static property list is shared by all containers and is cleared before each
             // fill.
-            this._propertyList.ClearAllProperty();
+            _propertyList.ClearAllProperty();
 
             // Component Selected?
             if ((this._selectedObjects != null) && (this._selectedObjects.Count > 0))
@@ -1541,7 +1541,7 @@ namespace Evlerio.GalteRel.Containers
                     if ((obj != null) && (obj is EvlerioComponent))
                     {
                         objectExisted = true;
-                        obj.LoadPropertyAttributes(this._propertyList);
+                        obj.LoadPropertyAttributes(_propertyList);
                         selectedObjectAndLinks.Add(obj);
                     }
                 }
@@ -1554,7 +1554,7 @@ namespace Evlerio.GalteRel.Containers
                         if ((obj != null) && (obj is EvlerioLink))
                         {
                             objectExisted = true;
-                            obj.LoadPropertyAttributes(this._propertyList);
+                            obj.LoadPropertyAttributes(_propertyList);
                             selectedObjectAndLinks.Add(obj);
                         }
                     }
@@ -1565,7 +1565,7 @@ namespace Evlerio.GalteRel.Containers
                 if (objectExisted)
                 {
                     NewPropertyEditor.SetPropertyEditingObject(selectedObjectAndLinks);
-                    NewPropertyEditor.LoadPropertyAttributes(this._propertyList);
+                    NewPropertyEditor.LoadPropertyAttributes(_propertyList);
                     return;
                 }
             }
@@ -1573,10 +1573,10 @@ namespace Evlerio.GalteRel.Containers
             // With nothing selected, the container itself is edited.
             selectedObjectAndLinks.Add(this);
 
-            this.LoadPropertyAttributes(this._propertyList);
+            this.LoadPropertyAttributes(_propertyList);
 
             NewPropertyEditor.SetPropertyEditingObject(selectedObjectAndLinks);
-            NewPropertyEditor.LoadPropertyAttributes(this._propertyList);
+            NewPropertyEditor.LoadPropertyAttributes(_propertyList);
 
             this.SpecialReconstructContainerAfterResizeAndMove();
         }
@@ -1744,7 +1744,7 @@ namespace Evlerio.GalteRel.Containers
                                     }
                                     else
                                     {
-                                        EvlerioLogger.Log(EvlerioLogType.LOG_ERROR, string.Format("EvlerioBaseContainer->UndoAction: Cannot obtain object to undo. Object ID {0}", ((EvlerioComponent)undoEvlerioObject).GetObjectComponentID()));
+                                        EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, string.Format("EvlerioBaseContainer->UndoAction: Cannot obtain object to undo. Object ID {0}", ((EvlerioComponent)undoEvlerioObject).GetObjectComponentID()));
                                     }
                                 }
                                 else if (undoEvlerioObject is EvlerioLink)
@@ -1765,7 +1765,7 @@ namespace Evlerio.GalteRel.Containers
                                         // entries of their own. _undoing stays raised for the
                                         // whole replay loop and is cleared only after the buffer
                                         // is exhausted.
-                                        EvlerioLogger.Log(EvlerioLogType.LOG_ERROR, string.Format("EvlerioBaseContainer->UndoAction: Cannot obtain object to undo. Link ID {0}", ((EvlerioLink)undoEvlerioObject).GetLinkID()));
+                                        EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, string.Format("EvlerioBaseContainer->UndoAction: Cannot obtain object to undo. Link ID {0}", ((EvlerioLink)undoEvlerioObject).GetLinkID()));
                                     }
                                 }
 
@@ -1800,7 +1800,7 @@ namespace Evlerio.GalteRel.Containers
 
                         default:
                             {
-                                EvlerioLogger.Log(EvlerioLogType.LOG_ERROR, string.Format("EvlerioBaseContainer->UndoAction: Invalid action {0}. Cannot undo", undoAction));
+                                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, string.Format("EvlerioBaseContainer->UndoAction: Invalid action {0}. Cannot undo", undoAction));
                                 break;
                             }
                     }
@@ -2020,7 +2020,7 @@ namespace Evlerio.GalteRel.Containers
 
                     presetID = (UInt32)iData.GetData("EvlerioObjectID");
 
-                    newcomp = (EvlerioComponent)ComponentFactory.CreateComponent(this._projectContainer, EvlerioObjectType.XCOMP_PRESET_BUTTON);
+                    newcomp = (EvlerioComponent)ComponentFactory.CreateComponent(this._projectContainer, EvlerioObjectType.OBJECT_CONTROL_PRESET_BUTTON);
 
                     ((EvlerioPresetButton)newcomp).SetPresetID((ushort)presetID);
 
@@ -2452,19 +2452,19 @@ namespace Evlerio.GalteRel.Containers
             {
                 this.StopUndoBufferMultiObject();
             }
-            else if (e._action == UndoAction.CONTAINER)
+            else if (e._action == Evlerio.ObjectID.UndoAction.START)
             {
                 this.PushUndoBufferStart();
             }
-            else if (e._action == UndoAction.MODIFY)
+            else if (e._action == Evlerio.ObjectID.UndoAction.MODIFY)
             {
                 this.PushUndoBuffer(e._object, UndoActionDefinition.MODIFY);
             }
-            else if (e._action == UndoAction.CREATE)
+            else if (e._action == Evlerio.ObjectID.UndoAction.ADD)
             {
                 this.PushUndoBuffer(e._object, UndoActionDefinition.ADD);
             }
-            else if (e._action == UndoAction.DELETE)
+            else if (e._action == Evlerio.ObjectID.UndoAction.DELETE)
             {
                 this.PushUndoBuffer(e._object, UndoActionDefinition.DELETE);
             }
@@ -2849,13 +2849,13 @@ namespace Evlerio.GalteRel.Containers
             // Width and height can be typed only when the size matches no preset. Picking a preset
             // locks them.
             isCustomSize = (containerPresetSize == CONTAINER_CUSTOM_SIZE);
-            propertyList.AddProperty(EvlerioPropertyType.PROPERTY_CONTAINER_PRESET, this._allowedWidthHeightString, readonlyState, null, this._uniqueComponentNameChecker);
-            propertyList.AddProperty(EvlerioPropertyType.PROPERTY_CONTAINER_WIDTH_HEIGHT, containerPresetSize, readonlyState, null, this._uniqueComponentNameChecker);
-            propertyList.AddProperty(EvlerioPropertyType.PROPERTY_CONTAINER_WIDTH, (int)this._container_width, readonlyState || !isCustomSize, null, this._uniqueComponentNameChecker);
-            propertyList.AddProperty(EvlerioPropertyType.PROPERTY_CONTAINER_HEIGHT, (int)this._container_height, readonlyState || !isCustomSize, null, this._uniqueComponentNameChecker);
+            propertyList.AddProperty(EvlerioPropertyType.CONTAINER_ALLOW_SIZE, this._allowedWidthHeightString, readonlyState, null, this._uniqueComponentNameChecker);
+            propertyList.AddProperty(EvlerioPropertyType.CONTAINER_SIZE, containerPresetSize, readonlyState, null, this._uniqueComponentNameChecker);
+            propertyList.AddProperty(EvlerioPropertyType.CONTAINER_WIDTH, (int)this._container_width, readonlyState || !isCustomSize, null, this._uniqueComponentNameChecker);
+            propertyList.AddProperty(EvlerioPropertyType.CONTAINER_HEIGHT, (int)this._container_height, readonlyState || !isCustomSize, null, this._uniqueComponentNameChecker);
 
             // Read-only is shown but can never be edited from the property grid.
-            propertyList.AddProperty(EvlerioPropertyType.PROPERTY_CONTAINER_READ_ONLY, this._readOnly, true, null, this._uniqueComponentNameChecker);
+            propertyList.AddProperty(EvlerioPropertyType.CONTAINER_READONLY, this._readOnly, true, null, this._uniqueComponentNameChecker);
 
             return true;
         }
@@ -2872,7 +2872,7 @@ namespace Evlerio.GalteRel.Containers
 
             // A MODIFY undo entry is requested before knowing whether this container handles the
             // property, or whether anything changes at all.
-            this.invokeObjectUndoRequestCallback(UndoAction.MODIFY);
+            this.invokeObjectUndoRequestCallback(Evlerio.ObjectID.UndoAction.MODIFY);
 
             if (base.UpdatePropertyAtributes(propertyData))
             {
@@ -2883,14 +2883,14 @@ namespace Evlerio.GalteRel.Containers
             // as handled.
             if (this._readOnly)
             {
-                EvlerioLogger.Log(EvlerioLogType.LOG_WARNING, "EvlerioComponent->UpdatePropertyAtributes: Cannot update ReadOnly object. Update Aborted");
+                EvlerioLogger.Log(EvlerioLogger.LOG_WARNING, "EvlerioComponent->UpdatePropertyAtributes: Cannot update ReadOnly object. Update Aborted");
                 return true;
             }
 
             type = propertyData.GetPropertyType();
             switch (type)
             {
-                case EvlerioPropertyType.PROPERTY_CONTAINER_WIDTH_HEIGHT:
+                case EvlerioPropertyType.CONTAINER_SIZE:
                     {
                         propertyData.GetPropertyData(ref containerPresetSize);
                         // A preset name is mapped back to its width and height. An unknown name
@@ -2908,7 +2908,7 @@ namespace Evlerio.GalteRel.Containers
                         returnValue = true;
                         break;
                     }
-                case EvlerioPropertyType.PROPERTY_CONTAINER_WIDTH:
+                case EvlerioPropertyType.CONTAINER_WIDTH:
                     {
                         propertyData.GetPropertyData(ref value);
 
@@ -2920,7 +2920,7 @@ namespace Evlerio.GalteRel.Containers
                         returnValue = true;
                         break;
                     }
-                case EvlerioPropertyType.PROPERTY_CONTAINER_HEIGHT:
+                case EvlerioPropertyType.CONTAINER_HEIGHT:
                     {
                         propertyData.GetPropertyData(ref value);
 

@@ -7,15 +7,12 @@ using SWMShapes = System.Windows.Shapes;
 using WindowsPoint = System.Windows.Point;
 
 using Evlerio.Utilities;
-using Evlerio.Display;
 using Evlerio.Event;
 
 using Evlerio.GalteRel.DSPs;
-using EvlerioConnection;
 
 namespace Evlerio.GalteRel.Containers
 {
-    public delegate void UpdateUIObject();
     public delegate void ContainerPanRequestEventHandler(object sender, EvlerioComponentEditingEventArgs e);
     public delegate void ContainerStatusChangedEventHandler(object sender, EvlerioContainerStatusChangedEventArgs e);
 

@@ -32,7 +32,7 @@ namespace Evlerio.GalteRel.Containers {
             EvlerioBaseObject currentObject = null;
 
             if (_undoStack == null || xobject == null) {
-                EvlerioLogger.Log(LogLevel.MINOR, "EvlerioUndoEditor->PushUndoBuffer: skipping undo buffer setting. Stack Null " + (_undoStack == null) + ", Object Null " + (xobject == null));
+                EvlerioLogger.Log(EvlerioLogger.LOG_WARNING, "EvlerioUndoEditor->PushUndoBuffer: skipping undo buffer setting. Stack Null " + (_undoStack == null) + ", Object Null " + (xobject == null));
                 return;
             }
 

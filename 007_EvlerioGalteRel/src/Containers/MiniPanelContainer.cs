@@ -150,7 +150,7 @@ namespace Evlerio.GalteRel.Containers
                 // file open.
                 FileStream fs = File.Open(filetemp, FileMode.Create);
 
-                EvlerioXMLFile.WriteXMLHeader(fs, EvlerioXMLType.MINIPANEL);
+                EvlerioXMLFile.WriteXMLHeader(fs, EvlerioXMLType.PANEL_MINI_XML);
                 UpdateXML(fs, true, true);
                 EvlerioXMLFile.WriteXMLFooter(fs);
                 fs.Close();
@@ -221,7 +221,7 @@ namespace Evlerio.GalteRel.Containers
             if (_componentList == null || _componentList.Count <= 0)
             {
                 EvlerioLogger.Log(2, "MiniPanelContainer->CompileMiniPanel: Cannot perform mini panel compile as panel not available");
-                message = EvlerioLiteral.GetString(EvlerioLiteralID.cannot_locate_control_panel);
+                message = EvlerioLiteral.GetString(EvlerioLiteralID.ERROR_PANEL_NOT_AVAILABLE);
                 return false;
             }
 
@@ -478,7 +478,7 @@ namespace Evlerio.GalteRel.Containers
         protected override EvlerioBaseObject createChildObject()
         {
             // Every child loaded into a mini panel is created as a mini panel control.
-            return ComponentFactory.CreateComponent(_projectContainer, EvlerioObjectType.MINIPANEL_CONTROL);
+            return ComponentFactory.CreateComponent(_projectContainer, EvlerioObjectType.OBJECT_CONTAINER_PANEL_MINI);
         }
 
         ///////////////////////////////////////////////////////////

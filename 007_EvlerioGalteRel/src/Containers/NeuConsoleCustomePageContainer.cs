@@ -8,9 +8,6 @@ using System.Linq;
 
 using Evlerio.Utilities;
 using Evlerio.ObjectID;
-using Evlerio.DBase;
-using GalteRel;
-using Evlerio.EvlerioException;
 
 using Evlerio.GalteRel;
 using Evlerio.GalteRel.Editors;
@@ -206,7 +203,7 @@ namespace Evlerio.GalteRel.Containers
             TouchPanelContainer panel = null;
 
             // create the panel
-            panel = (TouchPanelContainer)ComponentFactory.CreateComponent(_projectContainer,EvlerioObjectType.TOUCH_PANEL_14W);
+            panel = (TouchPanelContainer)ComponentFactory.CreateComponent(_projectContainer,EvlerioObjectType.OBJECT_CONTAINER_PANEL_TOUCH);
                 
             // the container tells the component the name and parent container
             panel.Initialize(this, _containerIDChecker, _containerNameChecker, _containerLinkChecker);
@@ -226,7 +223,7 @@ namespace Evlerio.GalteRel.Containers
             // nothing.
             if ((_componentList == null) || (_componentList.Contains(panel) == false))
             {
-                EvlerioLogger.Log(EvlerioLogger.ERROR, "NeuPanelTouchDeviceContainer->RemovePanel: Cannot locate panel to remove");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "NeuPanelTouchDeviceContainer->RemovePanel: Cannot locate panel to remove");
                 return;
             }
 
@@ -267,7 +264,7 @@ namespace Evlerio.GalteRel.Containers
         {
             if (_componentList == null)
             {
-                EvlerioLogger.Log(EvlerioLogger.ERROR, "NeuConsoleCustomPageContainer->GetPanel: Null panel or incorrect name");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "NeuConsoleCustomPageContainer->GetPanel: Null panel or incorrect name");
                 return null;
             }
 
@@ -294,7 +291,7 @@ namespace Evlerio.GalteRel.Containers
             // Null or empty names return null without creating anything.
             if ((_componentList == null) || (name == null) || (name == ""))
             {
-                EvlerioLogger.Log(EvlerioLogger.ERROR, "NeuConsoleCustomPageContainer->GetPanel: Null panel or incorrect name");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "NeuConsoleCustomPageContainer->GetPanel: Null panel or incorrect name");
                 return null;
             }
 

@@ -74,8 +74,8 @@ namespace Evlerio.GalteRel.Containers
         {
 			if(_componentList == null) 
 			{
-                EvlerioLogger.Log(EvlerioLogLevel.LOG_ERROR, "NeuPanelDeviceContainer->CompileDevicePanel: Cannot perform touch panel compile as panel not available");
-				message = EvlerioLiteral.GetString(EvlerioLiteralID.MISSING_TOUCH_PANEL_COMPILE); 
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "NeuPanelDeviceContainer->CompileDevicePanel: Cannot perform touch panel compile as panel not available");
+				message = EvlerioLiteral.GetString(EvlerioLiteralID.ERROR_PANEL_NOT_AVAILABLE); 
 				return false;
 			}
 
@@ -103,7 +103,7 @@ namespace Evlerio.GalteRel.Containers
                     // panel application.
                     if (destPanel.CompilePanel(ref myDevSignature, ref myImageSignature, ref _compiledPanelImages, ref message) == false)
                     { 
-						EvlerioLogger.Log(EvlerioLogLevel.LOG_ERROR, "NeuPanelDeviceContainer->CompileDevicePanel: Compile Failed");
+						EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "NeuPanelDeviceContainer->CompileDevicePanel: Compile Failed");
 						return false;
                     }
                 }
@@ -121,7 +121,7 @@ namespace Evlerio.GalteRel.Containers
         {
             if (_componentList == null || _componentList.Contains(panel) == false)
             {
-                EvlerioLogger.Log(EvlerioLogLevel.LOG_ERROR, "NeuPanelDeviceContainer->RemovePanel: Cannot locate panel to remove");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "NeuPanelDeviceContainer->RemovePanel: Cannot locate panel to remove");
                 return;
             }
             panel.DetachEditor();
@@ -171,7 +171,7 @@ namespace Evlerio.GalteRel.Containers
         {
             if (_componentList == null)
             {
-				EvlerioLogger.Log(EvlerioLogLevel.LOG_ERROR, "NeuPanelDeviceContainer->GetPanel: Null panel or incorrect name");
+				EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "NeuPanelDeviceContainer->GetPanel: Null panel or incorrect name");
                 return null;
             }
             for (int itr = 0; itr < _componentList.Count; itr++)
@@ -193,7 +193,7 @@ namespace Evlerio.GalteRel.Containers
         {
             if(_componentList == null || name == null || name == "") 
 			{
-				EvlerioLogger.Log(EvlerioLogLevel.LOG_ERROR, "NeuPanelDeviceContainer->GetPanel: Null panel or incorrect name");
+				EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "NeuPanelDeviceContainer->GetPanel: Null panel or incorrect name");
 				return null;
 			}
             for (int itr = 0; itr < _componentList.Count; itr++)

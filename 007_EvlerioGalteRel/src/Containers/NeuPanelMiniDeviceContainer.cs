@@ -7,7 +7,6 @@ using System.Xml.XPath;
 using Evlerio;
 using Evlerio.ObjectID;
 using Evlerio.Utilities;
-using Evlerio.GalteRel.Connectors;
 using Evlerio.EvlerioComponentDefinition;
 using Evlerio.EvlerioDevices;
 using Evlerio.Windows.Utilities;
@@ -112,7 +111,7 @@ namespace Evlerio.GalteRel.Containers
 
             // The panel is still written out when more than one is held; the count is only logged.
             if (_componentList.Count > 1)
-                EvlerioLogger.Log(EvlerioLogType.LOG_WARNING, "NeuPanelMiniDeviceContainer->UpdateXML: Duplicate Mini Panel detected.");
+                EvlerioLogger.Log(EvlerioLogger.LOG_WARNING, "NeuPanelMiniDeviceContainer->UpdateXML: Duplicate Mini Panel detected.");
 		}
 		
 		public override void UpdateXMLAttributes(FileStream fs)
@@ -131,7 +130,7 @@ namespace Evlerio.GalteRel.Containers
             // different type all fail with the panel-not-available message.
             if (_componentList == null || _componentList.Count != 1 || _componentList[0] == null || !(_componentList[0] is MiniPanelContainer))
             {
-                EvlerioLogger.Log(EvlerioLogType.LOG_WARNING, "NeuPanelMiniDeviceContainer->CompileMiniDevicePanel: Cannot perform mini panel compile as panel not available");
+                EvlerioLogger.Log(EvlerioLogger.LOG_WARNING, "NeuPanelMiniDeviceContainer->CompileMiniDevicePanel: Cannot perform mini panel compile as panel not available");
 				message = EvlerioLiteral.GetString(EvlerioLiteralID.ERROR_PANEL_NOT_AVAILABLE);
                 return false;
             } 
@@ -140,7 +139,7 @@ namespace Evlerio.GalteRel.Containers
 			// On failure the panel's own message is passed back unchanged to the caller.
 			if (!container.CompileMiniPanel(ref message))
 			{
-                EvlerioLogger.Log(EvlerioLogType.LOG_WARNING, "NeuPanelMiniDeviceContainer->CompileMiniDevicePanel: Compile Failed");
+                EvlerioLogger.Log(EvlerioLogger.LOG_WARNING, "NeuPanelMiniDeviceContainer->CompileMiniDevicePanel: Compile Failed");
 				return false;
 			}
 
@@ -155,7 +154,7 @@ namespace Evlerio.GalteRel.Containers
 			// one.
 			if (_componentList == null || _componentList.Count > 1) 
 			{
-                EvlerioLogger.Log(EvlerioLogType.LOG_WARNING, "NeuPanelMiniDeviceContainer->GetPanel: Null panel or incorrect index");
+                EvlerioLogger.Log(EvlerioLogger.LOG_WARNING, "NeuPanelMiniDeviceContainer->GetPanel: Null panel or incorrect index");
 				return null;
 			} 
 
@@ -167,7 +166,7 @@ namespace Evlerio.GalteRel.Containers
 				string miniPanelFile	= EvlerioSystemSettings._application_install_directory + "XMLs\\" + ((DeviceDefinition)_compDef).GetChildContainerTemplate();
 				if (System.IO.File.Exists(miniPanelFile))
 				{
-					miniPanel				= (MiniPanelContainer)ComponentFactory.CreateComponent(_projectContainer, EvlerioObjectType.MINI_PANEL_CONTAINER);
+					miniPanel				= (MiniPanelContainer)ComponentFactory.CreateComponent(_projectContainer, EvlerioObjectType.OBJECT_CONTAINER_PANEL_MINI);
 					// The template is loaded before Initialize so the panel is registered with the
 					// ID, name and link checkers using its loaded content.
 					miniPanel.LoadMiniPanelXML(miniPanelFile);
@@ -178,7 +177,7 @@ namespace Evlerio.GalteRel.Containers
 				} 
 				else 
 				{
-                    EvlerioLogger.Log(EvlerioLogType.LOG_WARNING, string.Format("NeuPanelMiniDeviceContainer->GetPanel: Cannot locate mini template file \"{0}\"", miniPanelFile));
+                    EvlerioLogger.Log(EvlerioLogger.LOG_WARNING, string.Format("NeuPanelMiniDeviceContainer->GetPanel: Cannot locate mini template file \"{0}\"", miniPanelFile));
 					return null;
 				}
 			} 
@@ -220,7 +219,7 @@ namespace Evlerio.GalteRel.Containers
 				// save succeeds.
 				if (!miniPanel.SaveCompiledDataToDevice(_mappedDeviceID))
 				{
-					EvlerioLogger.Log(EvlerioLogType.LOG_WARNING, "NeuPanelMiniDeviceContainer->CompileMiniDevicePanel: Error Saving Compiled Mini Panel to file");
+					EvlerioLogger.Log(EvlerioLogger.LOG_WARNING, "NeuPanelMiniDeviceContainer->CompileMiniDevicePanel: Error Saving Compiled Mini Panel to file");
 					EvlerioWindowsUtility.ShowWarningMessageBox(string.Format(EvlerioLiteral.GetString(EvlerioLiteralID.WARNING_PANEL_MINI_SAVE_FAIL), _name));
 					return false;
 				}
@@ -232,14 +231,14 @@ namespace Evlerio.GalteRel.Containers
 				{
 					if (!((EvlerioDevice)_mappedDevice).StartDeviceMiniPanelLoad(_name, ref deviceErrorMessage))
 					{
-						EvlerioLogger.Log(EvlerioLogType.LOG_WARNING, "NeuPanelMiniDeviceContainer->CompileMiniDevicePanel: Error loading Mini Panel to device");
+						EvlerioLogger.Log(EvlerioLogger.LOG_WARNING, "NeuPanelMiniDeviceContainer->CompileMiniDevicePanel: Error loading Mini Panel to device");
 						EvlerioWindowsUtility.ShowWarningMessageBox(string.Format(EvlerioLiteral.GetString(EvlerioLiteralID.WARNING_PANEL_MINI_DOWNLOAD_FAIL), _name, deviceErrorMessage));
 						return false;
 					}
 				}
 				else
 				{
-					EvlerioLogger.Log(EvlerioLogType.LOG_WARNING, "NeuPanelMiniDeviceContainer->CompileMiniDevicePanel: Cannot locate device.");
+					EvlerioLogger.Log(EvlerioLogger.LOG_WARNING, "NeuPanelMiniDeviceContainer->CompileMiniDevicePanel: Cannot locate device.");
 					EvlerioWindowsUtility.ShowWarningMessageBox(string.Format(EvlerioLiteral.GetString(EvlerioLiteralID.WARNING_DEVICE_NOT_EXIST), _name));
 					return false;
 				}

@@ -67,7 +67,7 @@ namespace Evlerio.GalteRel.Containers
 
 			if (filename == null || filename == "" || !File.Exists(filename))
 			{
-				EvlerioLogger.Log(Evlerio.ObjectID.EvlerioObjectTypeSummary.EvlerioError, 
+				EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, 
 									string.Format("NeuPanelPCDeviceContainer->LoadNeuPanelPCXML: NeuPanel PC Device file \"{0}\" not found!", 
 									filename));
 				return;
@@ -86,7 +86,7 @@ namespace Evlerio.GalteRel.Containers
 			}
 			catch (Exception e)
 			{
-				EvlerioLogger.Log(Evlerio.ObjectID.EvlerioObjectTypeSummary.EvlerioError, string.Format("NeuPanelPCDeviceContainer->LoadNeuPanelPCXML: Load Error {0}", (e == null ? "Null Exception e" : e.Message)));
+				EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, string.Format("NeuPanelPCDeviceContainer->LoadNeuPanelPCXML: Load Error {0}", (e == null ? "Null Exception e" : e.Message)));
 			}
         }
 
@@ -96,7 +96,7 @@ namespace Evlerio.GalteRel.Containers
 				_filename						= filename;
 			if(_filename == null || _filename == "")
 			{
-				EvlerioLogger.Log(Evlerio.ObjectID.EvlerioObjectTypeSummary.EvlerioError, string.Format("NeuPanelPCDeviceContainer->SaveNeuPanelPCXML: NeuPanel PC file \"{0}\" is empty. Schematic NOT saved!", _filename));
+				EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, string.Format("NeuPanelPCDeviceContainer->SaveNeuPanelPCXML: NeuPanel PC file \"{0}\" is empty. Schematic NOT saved!", _filename));
 				return false;
 			}
 
@@ -109,7 +109,7 @@ namespace Evlerio.GalteRel.Containers
 			try
 			{
 				fs									= File.Open(temp_filename, FileMode.Create);	
-				EvlerioXMLFile.WriteXMLHeader(fs, EvlerioXMLType.xxtNeuPanelPCPanel);
+				EvlerioXMLFile.WriteXMLHeader(fs, EvlerioXMLType.PANEL_PC_XML);
 				UpdateXML(fs, true, true);
 				EvlerioXMLFile.WriteXMLFooter(fs);
 				fs.Close();
@@ -121,7 +121,7 @@ namespace Evlerio.GalteRel.Containers
 			}
 			catch (Exception e)
 			{
-				EvlerioLogger.Log(Evlerio.ObjectID.EvlerioObjectTypeSummary.EvlerioError, string.Format("NeuPanelPCDeviceContainer->SaveNeuPanelPCXML: Save Error {0}", e==null ? "Null Exception e" : e.Message));
+				EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, string.Format("NeuPanelPCDeviceContainer->SaveNeuPanelPCXML: Save Error {0}", e==null ? "Null Exception e" : e.Message));
 				return false;
 			}
 
@@ -212,8 +212,8 @@ namespace Evlerio.GalteRel.Containers
 				string		final_filename			= EvlerioSystemSettings._user_system_directory + _mappedDeviceID + "PCPanel.xml";
 				if(!this.SaveNeuPanelPCXML(final_filename))
 				{
-					EvlerioLogger.Log(Evlerio.ObjectID.EvlerioObjectTypeSummary.EvlerioError, "NeuPanelPCDeviceContainer->SynchronizeProjectToDevice: Error Saving Compiled PC Panel to file");
-					EvlerioWindowsUtility.ShowWarningMessageBox(string.Format(EvlerioLiteral.GetString(EvlerioLiteralID.erNeuPanelDevice_9), _name));
+					EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "NeuPanelPCDeviceContainer->SynchronizeProjectToDevice: Error Saving Compiled PC Panel to file");
+					EvlerioWindowsUtility.ShowWarningMessageBox(string.Format(EvlerioLiteral.GetString(EvlerioLiteralID.EVLERIO_LITERAL_ERROR_SYNC_NEUPANEL_TOUCH_TO_DEVICE), _name));
 					return false;
 				}
 
@@ -222,22 +222,22 @@ namespace Evlerio.GalteRel.Containers
 					string				failedDevice	= null;
 					if(!((EvlerioDevice) _mappedDevice).StartDeviceNeuPanelLoad(_name, "PCPanel.xml", _compiledPanelImages, ref failedDevice))
 					{
-						EvlerioLogger.Log(Evlerio.ObjectID.EvlerioObjectTypeSummary.EvlerioError, "NeuPanelPCDeviceContainer->SynchronizeProjectToDevice: Error loading PC Panel to device");
-						EvlerioWindowsUtility.ShowWarningMessageBox(string.Format(EvlerioLiteral.GetString(EvlerioLiteralID.erNeuPanelDevice_10), _name, failedDevice));
+						EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "NeuPanelPCDeviceContainer->SynchronizeProjectToDevice: Error loading PC Panel to device");
+						EvlerioWindowsUtility.ShowWarningMessageBox(string.Format(EvlerioLiteral.GetString(EvlerioLiteralID.EVLERIO_LITERAL_ERROR_LOAD_NEUPANEL_TOUCH_TO_DEVICE), _name, failedDevice));
 						return false;
 					}
 				}
 				else
 				{
-					EvlerioLogger.Log(Evlerio.ObjectID.EvlerioObjectTypeSummary.EvlerioError, "NeuPanelPCDeviceContainer->SynchronizeProjectToDevice: Cannot locate device.");
-					EvlerioWindowsUtility.ShowWarningMessageBox(string.Format(EvlerioLiteral.GetString(EvlerioLiteralID.erNeuPanelDevice_11), _name));
+					EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "NeuPanelPCDeviceContainer->SynchronizeProjectToDevice: Cannot locate device.");
+					EvlerioWindowsUtility.ShowWarningMessageBox(string.Format(EvlerioLiteral.GetString(EvlerioLiteralID.EVLERIO_LITERAL_CANT_LOCATE_DEVICE_LOCATE_DEVICE), _name));
 					return false;
 				}
 			}
 			else
 			{
-				EvlerioLogger.Log(Evlerio.ObjectID.EvlerioObjectTypeSummary.EvlerioError, "NeuPanelPCDeviceContainer->SynchronizeProjectToDevice: Cannot locate device.");
-				EvlerioWindowsUtility.ShowWarningMessageBox(string.Format(EvlerioLiteral.GetString(EvlerioLiteralID.erNeuPanelDevice_12), _name));
+				EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "NeuPanelPCDeviceContainer->SynchronizeProjectToDevice: Cannot locate device.");
+				EvlerioWindowsUtility.ShowWarningMessageBox(string.Format(EvlerioLiteral.GetString(EvlerioLiteralID.EVLERIO_LITERAL_CANT_LOCATE_DEVICE_SYNC_DEVICE), _name));
 				return false;
 			}
 			return true;
@@ -245,7 +245,7 @@ namespace Evlerio.GalteRel.Containers
 
 		protected override EvlerioBaseObject createChildObject()
 		{
-			return ComponentFactory.CreateComponent(_projectContainer, EvlerioObjectType.xotPCPanel);
+			return ComponentFactory.CreateComponent(_projectContainer, EvlerioObjectType.OBJECT_CONTAINER_PANEL_PC);
 		}
 
 		private void popupMenuExportApplication_ClickHandler(object sender, RoutedEventArgs e)
@@ -263,7 +263,7 @@ namespace Evlerio.GalteRel.Containers
 				}
 			}
 			PanelApplicationContainer			panelApp	= (PanelApplicationContainer) ComponentFactory.CreateComponent(
-																null, EvlerioObjectType.xotPanelApplication);
+																null, EvlerioObjectType.OBJECT_CONTAINER_PANEL_APPLICATION);
 			panelApp.SetPCDevice(this);
 			string								failureReason= null;
 

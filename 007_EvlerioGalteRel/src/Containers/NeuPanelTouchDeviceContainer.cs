@@ -10,7 +10,6 @@ using System.Windows.Input;
 using System.Windows.Markup;
 using Evlerio.Utilities;
 using Evlerio.ObjectID;
-using Evlerio.StatusID;
 using Evlerio.Windows.Utilities;
 
 namespace Evlerio.GalteRel.Containers
@@ -104,7 +103,7 @@ namespace Evlerio.GalteRel.Containers
             // A missing file is logged and ignored. _filename then keeps its previous value.
             if (filename == null || filename == "" || !System.IO.File.Exists(filename))
             {
-                EvlerioLogger.Log(EvlerioLogLevel.EVLERIO_LOG_ERROR, string.Format("NeuPanelTouchDeviceContainer->LoadNeuPanelTouchXML: Touch Device file \"{0}\" not found!", filename));
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, string.Format("NeuPanelTouchDeviceContainer->LoadNeuPanelTouchXML: Touch Device file \"{0}\" not found!", filename));
                 return;
             }
 
@@ -136,7 +135,7 @@ namespace Evlerio.GalteRel.Containers
                     message = "Null Exception e";
                 }
 
-                EvlerioLogger.Log(EvlerioLogLevel.EVLERIO_LOG_ERROR, string.Format("NeuPanelTouchDeviceContainer->LoadNeuPanelTouchXML: Load Error {0}", message));
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, string.Format("NeuPanelTouchDeviceContainer->LoadNeuPanelTouchXML: Load Error {0}", message));
             }
         }
 
@@ -150,7 +149,7 @@ namespace Evlerio.GalteRel.Containers
 
             if(_filename == null || _filename == "")
             {
-                EvlerioLogger.Log(EvlerioLogLevel.EVLERIO_LOG_ERROR, string.Format("NeuPanelTouchDeviceContainer->SaveNeuPanelTouchXML: NeuPanel Touch file \"{0}\" is empty. Schematic NOT saved!", _filename));
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, string.Format("NeuPanelTouchDeviceContainer->SaveNeuPanelTouchXML: NeuPanel Touch file \"{0}\" is empty. Schematic NOT saved!", _filename));
                 return false;
             }
 
@@ -167,7 +166,7 @@ namespace Evlerio.GalteRel.Containers
             try
             {
                 FileStream file = System.IO.File.Open(filename_temp, FileMode.Create);
-                EvlerioXMLFile.WriteXMLHeader(file, EvlerioXMLType.EVLERIO_XML_TOUCH);
+                EvlerioXMLFile.WriteXMLHeader(file, EvlerioXMLType.PANEL_TOUCH_XML);
                 UpdateXML(file, true, true);
                 EvlerioXMLFile.WriteXMLFooter(file);
                 file.Close();
@@ -196,7 +195,7 @@ namespace Evlerio.GalteRel.Containers
                 {
                     message = "Null Exception e";
                 }
-                EvlerioLogger.Log(EvlerioLogLevel.EVLERIO_LOG_ERROR, string.Format("NeuPanelTouchDeviceContainer->SaveNeuPanelTouchXML: Save Error {0}", message));
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, string.Format("NeuPanelTouchDeviceContainer->SaveNeuPanelTouchXML: Save Error {0}", message));
                 return false;
             }
             return true;
@@ -294,7 +293,7 @@ namespace Evlerio.GalteRel.Containers
                 //Generate file
                 if (!SaveNeuPanelTouchXML(file_name_default))
                 {
-                    EvlerioLogger.Log(EvlerioLogLevel.EVLERIO_LOG_ERROR, "NeuPanelTouchDeviceContainer->SynchronizeProjectToDevice: Error Saving Compiled Touch Panel to file");
+                    EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "NeuPanelTouchDeviceContainer->SynchronizeProjectToDevice: Error Saving Compiled Touch Panel to file");
                     EvlerioWindowsUtility.ShowWarningMessageBox(string.Format(EvlerioLiteral.GetString(EvlerioLiteralID.EVLERIO_LITERAL_ERROR_SYNC_NEUPANEL_TOUCH_TO_DEVICE), _name));
                     return false;
                 }
@@ -305,21 +304,21 @@ namespace Evlerio.GalteRel.Containers
                 {
                     if(false == _mappedDevice.StartDeviceNeuPanelLoad(_name, "TouchPanel.xml", _compiledPanelImages, ref errMsg))
                     {
-                        EvlerioLogger.Log(EvlerioLogLevel.EVLERIO_LOG_ERROR, "NeuPanelTouchDeviceContainer->SynchronizeProjectToDevice: Error loading Touch Panel to device");
+                        EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "NeuPanelTouchDeviceContainer->SynchronizeProjectToDevice: Error loading Touch Panel to device");
                         EvlerioWindowsUtility.ShowWarningMessageBox(string.Format(EvlerioLiteral.GetString(EvlerioLiteralID.EVLERIO_LITERAL_ERROR_LOAD_NEUPANEL_TOUCH_TO_DEVICE), _name, errMsg));
                         return false;
                     }
                 }
                 else
                 {
-                    EvlerioLogger.Log(EvlerioLogLevel.EVLERIO_LOG_ERROR, "NeuPanelTouchDeviceContainer->SynchronizeProjectToDevice: Cannot locate device.");
+                    EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "NeuPanelTouchDeviceContainer->SynchronizeProjectToDevice: Cannot locate device.");
                     EvlerioWindowsUtility.ShowWarningMessageBox(string.Format(EvlerioLiteral.GetString(EvlerioLiteralID.EVLERIO_LITERAL_CANT_LOCATE_DEVICE_LOCATE_DEVICE), _name));
                     return false;
                 }
             }
             else
             {
-                EvlerioLogger.Log(EvlerioLogLevel.EVLERIO_LOG_ERROR, "NeuPanelTouchDeviceContainer->SynchronizeProjectToDevice: Cannot locate device.");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "NeuPanelTouchDeviceContainer->SynchronizeProjectToDevice: Cannot locate device.");
                 EvlerioWindowsUtility.ShowWarningMessageBox(string.Format(EvlerioLiteral.GetString(EvlerioLiteralID.EVLERIO_LITERAL_CANT_LOCATE_DEVICE_SYNC_DEVICE), _name));
                 return false;
             }
@@ -333,7 +332,7 @@ namespace Evlerio.GalteRel.Containers
         /// </summary>
         protected override EvlerioBaseObject createChildObject()
         {
-            return ComponentFactory.CreateComponent(_projectContainer, EvlerioObjectType.EVLERIO_OBJECT_PANEL_TOUCH);
+            return ComponentFactory.CreateComponent(_projectContainer, EvlerioObjectType.OBJECT_CONTAINER_PANEL_TOUCH);
         }
     }
     #endregion

@@ -15,7 +15,6 @@ using Evlerio.Windows.Utilities;
 using Evlerio.EvlerioComponentDefinition;
 using Evlerio.EvlerioDevices;
 using Evlerio.GalteRel;
-using Evlerio.GalteRel.Connections;
 using Evlerio.GalteRel.Systems;
 using Evlerio.ObjectID;
 using Evlerio.GalteRel.DSPs;
@@ -130,7 +129,7 @@ namespace Evlerio.GalteRel.Containers
 
                 schematicContainerNav = schematicContainerNavi.Current.Clone();
                 objType = (EvlerioObjectType)GetXMLObjectType(schematicContainerNav);
-                container = ComponentFactory.CreateComponent(_projectContainer, objType);
+                container = (EvlerioComponent)ComponentFactory.CreateComponent(_projectContainer, objType);
                 ((EvlerioComponent)container).LoadXML(schematicContainerNav);
                 if (container is SchematicContainer)
                 {
@@ -147,12 +146,12 @@ namespace Evlerio.GalteRel.Containers
                     }
                     else
                     {
-                        EvlerioLogger.Log((uint)EvlerioLogger.XMSG_TYPE.XWARNING, String.Format("NeutrinoDeviceContainer->LoadXML: Invalid schematic type detected for device \"{0}\"", _name));
+                        EvlerioLogger.Log(EvlerioLogger.LOG_WARNING, String.Format("NeutrinoDeviceContainer->LoadXML: Invalid schematic type detected for device \"{0}\"", _name));
                     }
                 }
                 else
                 {
-                    EvlerioLogger.Log((uint)EvlerioLogger.XMSG_TYPE.XWARNING, String.Format("NeutrinoDeviceContainer->LoadXML: Invalid schematic object type for device \"{0}\"", _name));
+                    EvlerioLogger.Log(EvlerioLogger.LOG_WARNING, String.Format("NeutrinoDeviceContainer->LoadXML: Invalid schematic object type for device \"{0}\"", _name));
                 }
             }
             // Rebuilds the 3rd-party name set and count from the loaded schematic, since these are
@@ -180,7 +179,7 @@ namespace Evlerio.GalteRel.Containers
             EvlerioUtility.FileAddText(fs, fileText);
             if (_componentList.Count > 1)
             {
-                EvlerioLogger.Log((uint)EvlerioLogger.XMSG_TYPE.XWARNING, "NeutrinoDeviceContainer->UpdateXML: Duplicate schematic detected.");
+                EvlerioLogger.Log(EvlerioLogger.LOG_WARNING, "NeutrinoDeviceContainer->UpdateXML: Duplicate schematic detected.");
             }
         }
 
@@ -194,7 +193,7 @@ namespace Evlerio.GalteRel.Containers
             // APPLY PRESET
             if (_componentList == null || _componentList.Count != 1 || _componentList[0] == null || !(_componentList[0] is SchematicContainer))
             {
-                EvlerioLogger.Log((uint)EvlerioLogger.XMSG_TYPE.XWARNING, "NeutrinoDeviceContainer->ApplyOfflinePreset: Cannot apply preset to device as schematic not available");
+                EvlerioLogger.Log(EvlerioLogger.LOG_WARNING, "NeutrinoDeviceContainer->ApplyOfflinePreset: Cannot apply preset to device as schematic not available");
                 return;
             }
             SchematicContainer schematicContainer = (SchematicContainer)_componentList[0];
@@ -206,7 +205,7 @@ namespace Evlerio.GalteRel.Containers
             // COPY PRESET
             if (_componentList == null || _componentList.Count != 1 || _componentList[0] == null || !(_componentList[0] is SchematicContainer))
             {
-                EvlerioLogger.Log((uint)EvlerioLogger.XMSG_TYPE.XWARNING, "NeutrinoDeviceContainer->CopyPresetFromOther: Cannot copy preset to other as schematic not available");
+                EvlerioLogger.Log(EvlerioLogger.LOG_WARNING, "NeutrinoDeviceContainer->CopyPresetFromOther: Cannot copy preset to other as schematic not available");
                 return;
             }
             SchematicContainer schematicContainer = (SchematicContainer)_componentList[0];
@@ -232,7 +231,7 @@ namespace Evlerio.GalteRel.Containers
                 // Save files to <DeviceID> sub-directory
                 if (!schematicContainer.SaveCompiledDataToDevice(_mappedDeviceID))
                 {
-                    EvlerioLogger.Log((uint)EvlerioLogger.XMSG_TYPE.XWARNING, "NeutrinoDeviceContainer->CheckDeviceSchematicLayoutSynchronized: Error Saving Compiled Schematic to file");
+                    EvlerioLogger.Log(EvlerioLogger.LOG_WARNING, "NeutrinoDeviceContainer->CheckDeviceSchematicLayoutSynchronized: Error Saving Compiled Schematic to file");
                     EvlerioWindowsUtility.ShowWarningMessageBox(String.Format(EvlerioLiteral.GetString(EvlerioLiteralID.STRID_SAVE_DEVICE_SCHEMATIC_FAILED), _name));
                     return false;
                 }
@@ -243,14 +242,14 @@ namespace Evlerio.GalteRel.Containers
                 {
                     if (!_mappedDevice.CheckDeviceSchematicLayout(ref synchronized, ref errorMsg))
                     {
-                        EvlerioLogger.Log((uint)EvlerioLogger.XMSG_TYPE.XWARNING, "NeutrinoDeviceContainer->CheckDeviceSchematicLayoutSynchronized: Error loading Schematic to device");
+                        EvlerioLogger.Log(EvlerioLogger.LOG_WARNING, "NeutrinoDeviceContainer->CheckDeviceSchematicLayoutSynchronized: Error loading Schematic to device");
                         EvlerioWindowsUtility.ShowWarningMessageBox(String.Format(EvlerioLiteral.GetString(EvlerioLiteralID.STRID_SYNCH_DEVICE_SCHEMATIC_FAILED), _name, errorMsg));
                         return false;
                     }
                 }
                 else
                 {
-                    EvlerioLogger.Log((uint)EvlerioLogger.XMSG_TYPE.XWARNING, "NeutrinoDeviceContainer->CheckDeviceSchematicLayoutSynchronized: Cannot locate device.");
+                    EvlerioLogger.Log(EvlerioLogger.LOG_WARNING, "NeutrinoDeviceContainer->CheckDeviceSchematicLayoutSynchronized: Cannot locate device.");
                     EvlerioWindowsUtility.ShowWarningMessageBox(String.Format(EvlerioLiteral.GetString(EvlerioLiteralID.STRID_SYNCH_DEVICE_SCHEMATIC_NO_SELECT_ERR), _name));
                     return false;
                 }
@@ -270,7 +269,7 @@ namespace Evlerio.GalteRel.Containers
         {
             if (_componentList == null || _componentList.Count != 1 || _componentList[0] == null || !(_componentList[0] is SchematicContainer))
             {
-                EvlerioLogger.Log((uint)EvlerioLogger.XMSG_TYPE.XWARNING, "NeutrinoDeviceContainer->CompileDeviceSchematic: Cannot perform schematic compile as schematic not available");
+                EvlerioLogger.Log(EvlerioLogger.LOG_WARNING, "NeutrinoDeviceContainer->CompileDeviceSchematic: Cannot perform schematic compile as schematic not available");
                 message = EvlerioLiteral.GetString(EvlerioLiteralID.STRID_COMPILE_SCHEMATIC_NOT_AVAILABLE);
                 return false;
             }
@@ -279,7 +278,7 @@ namespace Evlerio.GalteRel.Containers
             // Reconstruct3rdPartyControlName after loads).
             if (!schematicContainer.CompileSchematic(sourceRemoteDeviceName, sourceRemoteIOName, _numOf3rdPartyControls, ref message))
             {
-                EvlerioLogger.Log((uint)EvlerioLogger.XMSG_TYPE.XWARNING, "NeutrinoDeviceContainer->CompileDeviceSchematic: Compile Failed");
+                EvlerioLogger.Log(EvlerioLogger.LOG_WARNING, "NeutrinoDeviceContainer->CompileDeviceSchematic: Compile Failed");
                 return false;
             }
             return true;
@@ -326,7 +325,7 @@ namespace Evlerio.GalteRel.Containers
         private bool generateNetworkConnectivity(ref string[] sourceRemoteDeviceName, ref string[] sourceRemoteIOName, ref string message)
         {
             // DETERMINE THE NUMBER OF INPUT PHY NODES
-            int numNodes = getNumberOfIOPoints(IOINOUT.INPUT, IOPointType.PHY_NODE);
+            int numNodes = getNumberOfIOPoints(IOINOUT.IN, IOPointType.NETWORK_AUDIO);
 
             // With no physical input nodes both arrays come back null and the call succeeds.
             if (numNodes <= 0)
@@ -366,7 +365,7 @@ namespace Evlerio.GalteRel.Containers
             // than picking one.
             if (_componentList == null || _componentList.Count > 1)
             {
-                EvlerioLogger.Log((uint)EvlerioLogger.XMSG_TYPE.XWARNING, "NeutrinoDeviceContainer->GetSchematic: Null schematic or more than 1 schematic found");
+                EvlerioLogger.Log(EvlerioLogger.LOG_WARNING, "NeutrinoDeviceContainer->GetSchematic: Null schematic or more than 1 schematic found");
                 return null;
             }
             SchematicContainer schematicContainer;
@@ -376,7 +375,7 @@ namespace Evlerio.GalteRel.Containers
                 string fileName = EvlerioSystemSettings._application_install_directory + "XMLs\\" + ((DeviceDefinition)_compDef).GetChildContainerTemplate();
                 if (File.Exists(fileName))
                 {
-                    schematicContainer = (SchematicContainer)ComponentFactory.CreateComponent(_projectContainer, EvlerioObjectType.SCHEMATIC);
+                    schematicContainer = (SchematicContainer)ComponentFactory.CreateComponent(_projectContainer, EvlerioObjectType.OBJECT_CONTAINER_SCHEMAITC);
                     schematicContainer.LoadSchematicXML(fileName);
                     // Initialize must precede naming and attaching so the schematic is registered
                     // with this container's ID, name and link checkers.
@@ -391,7 +390,7 @@ namespace Evlerio.GalteRel.Containers
                 }
                 else
                 {
-                    EvlerioLogger.Log((uint)EvlerioLogger.XMSG_TYPE.XWARNING, String.Format("NeutrinoDeviceContainer->GetSchematic: Cannot locate mini template file \"{0}\"", fileName));
+                    EvlerioLogger.Log(EvlerioLogger.LOG_WARNING, String.Format("NeutrinoDeviceContainer->GetSchematic: Cannot locate mini template file \"{0}\"", fileName));
                     return null;
                 }
             }
@@ -433,7 +432,7 @@ namespace Evlerio.GalteRel.Containers
 
             if (_componentList == null || _componentList.Count != 1 || _componentList[0] == null || !(_componentList[0] is SchematicContainer))
             {
-                EvlerioLogger.Log((uint)EvlerioLogger.XMSG_TYPE.XWARNING, "NeutrinoDeviceContainer->HasPresetData: Cannot apply preset to device as schematic not available");
+                EvlerioLogger.Log(EvlerioLogger.LOG_WARNING, "NeutrinoDeviceContainer->HasPresetData: Cannot apply preset to device as schematic not available");
                 _hasPresetData = false;
                 updateMenuItemState();
                 return _hasPresetData;
@@ -453,7 +452,7 @@ namespace Evlerio.GalteRel.Containers
 
             if (_componentList == null || _componentList.Count != 1 || _componentList[0] == null || !(_componentList[0] is SchematicContainer))
             {
-                EvlerioLogger.Log((uint)EvlerioLogger.XMSG_TYPE.XWARNING, "NeutrinoDeviceContainer->HasPresetData: Cannot apply preset to device as schematic not available");
+                EvlerioLogger.Log(EvlerioLogger.LOG_WARNING, "NeutrinoDeviceContainer->HasPresetData: Cannot apply preset to device as schematic not available");
                 return false;
             }
             SchematicContainer schematicContainer = (SchematicContainer)_componentList[0];
@@ -464,7 +463,7 @@ namespace Evlerio.GalteRel.Containers
         {
             if (_componentList == null || _componentList.Count != 1 || _componentList[0] == null || !(_componentList[0] is SchematicContainer))
             {
-                EvlerioLogger.Log((uint)EvlerioLogger.XMSG_TYPE.XWARNING, "NeutrinoDeviceContainer->Has3rdPartyConfigData: Cannot find 3rd party config for device as schematic not available");
+                EvlerioLogger.Log(EvlerioLogger.LOG_WARNING, "NeutrinoDeviceContainer->Has3rdPartyConfigData: Cannot find 3rd party config for device as schematic not available");
                 _has3rdPartyData = false;
                 updateMenuItemState();
                 return _has3rdPartyData;
@@ -479,7 +478,7 @@ namespace Evlerio.GalteRel.Containers
         {
             if (_componentList == null || _componentList.Count != 1 || _componentList[0] == null || !(_componentList[0] is SchematicContainer))
             {
-                EvlerioLogger.Log((uint)EvlerioLogger.XMSG_TYPE.XWARNING, "NeutrinoDeviceContainer->Has3rdPartyConfigData: Cannot find 3rd party config for device as schematic not available");
+                EvlerioLogger.Log(EvlerioLogger.LOG_WARNING, "NeutrinoDeviceContainer->Has3rdPartyConfigData: Cannot find 3rd party config for device as schematic not available");
                 return false;
             }
             SchematicContainer schematicContainer = (SchematicContainer)_componentList[0];
@@ -605,7 +604,7 @@ namespace Evlerio.GalteRel.Containers
 
             if (_componentList == null || _componentList.Count != 1 || _componentList[0] == null || !(_componentList[0] is SchematicContainer))
             {
-                EvlerioLogger.Log((uint)EvlerioLogger.XMSG_TYPE.XWARNING, "NeutrinoDeviceContainer->RemovePreset: Cannot remove preset to device as schematic not available");
+                EvlerioLogger.Log(EvlerioLogger.LOG_WARNING, "NeutrinoDeviceContainer->RemovePreset: Cannot remove preset to device as schematic not available");
                 return;
             }
             ((SchematicContainer)_componentList[0]).RemovePreset(presetID);
@@ -627,7 +626,7 @@ namespace Evlerio.GalteRel.Containers
                 // Save files to <DeviceID> sub-directory
                 if (!schematicContainer.SaveCompiledDataToDevice(_mappedDeviceID))
                 {
-                    EvlerioLogger.Log((uint)EvlerioLogger.XMSG_TYPE.XWARNING, "NeutrinoDeviceContainer->SynchronizeProjectToDevice: Error Saving Compiled Schematic to file");
+                    EvlerioLogger.Log(EvlerioLogger.LOG_WARNING, "NeutrinoDeviceContainer->SynchronizeProjectToDevice: Error Saving Compiled Schematic to file");
                     EvlerioWindowsUtility.ShowWarningMessageBox(String.Format(EvlerioLiteral.GetString(EvlerioLiteralID.STRID_SAVE_DEVICE_SCHEMATIC_FAILED), _name));
                     return false;
                 }
@@ -638,14 +637,14 @@ namespace Evlerio.GalteRel.Containers
                     // an unchanged layout.
                     if (!_mappedDevice.StartDeviceNetlistSchematicLoad(_name, forceReload, ref msg))
                     {
-                        EvlerioLogger.Log((uint)EvlerioLogger.XMSG_TYPE.XWARNING, "NeutrinoDeviceContainer->SynchronizeProjectToDevice: Error loading Schematic to device");
+                        EvlerioLogger.Log(EvlerioLogger.LOG_WARNING, "NeutrinoDeviceContainer->SynchronizeProjectToDevice: Error loading Schematic to device");
                         EvlerioWindowsUtility.ShowWarningMessageBox(String.Format(EvlerioLiteral.GetString(EvlerioLiteralID.STRID_SYNCH_DEVICE_SCHEMATIC_FAILED), _name, msg));
                         return false;
                     }
                 }
                 else
                 {
-                    EvlerioLogger.Log((uint)EvlerioLogger.XMSG_TYPE.XWARNING, "NeutrinoDeviceContainer->SynchronizeProjectToDevice: Cannot locate device.");
+                    EvlerioLogger.Log(EvlerioLogger.LOG_WARNING, "NeutrinoDeviceContainer->SynchronizeProjectToDevice: Cannot locate device.");
                     EvlerioWindowsUtility.ShowWarningMessageBox(String.Format(EvlerioLiteral.GetString(EvlerioLiteralID.STRID_SYNCH_DEVICE_SCHEMATIC_NO_SELECT_ERR), _name));
                     return false;
                 }
@@ -665,7 +664,7 @@ namespace Evlerio.GalteRel.Containers
             // Save files to <DeviceID> sub-directory
             if (!schematicContainer.SaveCompiledDataToDefaultDevice(dir, _name))
             {
-                EvlerioLogger.Log((uint)EvlerioLogger.XMSG_TYPE.XWARNING, "NeutrinoDeviceContainer->GenerateDefaultDeviceFiles: Error Saving Compiled Schematic to file");
+                EvlerioLogger.Log(EvlerioLogger.LOG_WARNING, "NeutrinoDeviceContainer->GenerateDefaultDeviceFiles: Error Saving Compiled Schematic to file");
                 EvlerioWindowsUtility.ShowWarningMessageBox(String.Format(EvlerioLiteral.GetString(EvlerioLiteralID.STRID_SAVE_DEVICE_SCHEMATIC_FAILED), _name));
                 return false;
             }
@@ -695,7 +694,7 @@ namespace Evlerio.GalteRel.Containers
             // UPDATE PRESET DATA IN THE SCHEMATIC
             if (_componentList == null || _componentList.Count != 1 || _componentList[0] == null || !(_componentList[0] is SchematicContainer))
             {
-                EvlerioLogger.Log((uint)EvlerioLogger.XMSG_TYPE.XWARNING, "NeutrinoDeviceContainer->UpdateOfflinePresetData: Cannot apply preset to device as schematic not available");
+                EvlerioLogger.Log(EvlerioLogger.LOG_WARNING, "NeutrinoDeviceContainer->UpdateOfflinePresetData: Cannot apply preset to device as schematic not available");
                 return;
             }
             SchematicContainer schematicContainer = (SchematicContainer)_componentList[0];
@@ -954,13 +953,13 @@ namespace Evlerio.GalteRel.Containers
             // Obtain preset files
             if (_componentList == null || _componentList.Count != 1 || _componentList[0] == null || !(_componentList[0] is SchematicContainer))
             {
-                EvlerioLogger.Log((uint)(EvlerioLogger.XMSG_TYPE.XWARNING), "NeutrinoDeviceContainer->GetCompiledData: Device schematic not available");
+                EvlerioLogger.Log(EvlerioLogger.LOG_WARNING, "NeutrinoDeviceContainer->GetCompiledData: Device schematic not available");
                 return;
             }
 
             if (!CompileDeviceData())
             {
-                EvlerioLogger.Log((uint)EvlerioLogger.XMSG_TYPE.XWARNING, "NeutrinoDeviceContainer->GetCompiledData: Error compiling device data");
+                EvlerioLogger.Log(EvlerioLogger.LOG_WARNING, "NeutrinoDeviceContainer->GetCompiledData: Error compiling device data");
                 return;
             }
 
@@ -1026,7 +1025,7 @@ namespace Evlerio.GalteRel.Containers
                 return;
             }
 
-            container = (SchematicContainer)ComponentFactory.CreateComponent(_projectContainer, EvlerioObjectType.SCHEMATIC);
+            container = (SchematicContainer)ComponentFactory.CreateComponent(_projectContainer, EvlerioObjectType.OBJECT_CONTAINER_SCHEMAITC);
             container.LoadSchematicXML(dirName);
             // The model check runs before the existing schematic is removed, so a mismatched file
             // leaves the project unchanged.
@@ -1090,7 +1089,7 @@ namespace Evlerio.GalteRel.Containers
 
             if (sender == null)
             {
-                EvlerioLogger.Log((uint)EvlerioLogger.XMSG_TYPE.XWARNING, "NeutrinoDeviceContainer->importDeviceHandler: Null handler obtained. Skipping operation");
+                EvlerioLogger.Log(EvlerioLogger.LOG_WARNING, "NeutrinoDeviceContainer->importDeviceHandler: Null handler obtained. Skipping operation");
                 return;
             }
             try
@@ -1104,7 +1103,7 @@ namespace Evlerio.GalteRel.Containers
                     deviceIDList = EvlerioDeviceManager.GetDeviceIDList();
                     if (deviceIDList == null)
                     {
-                        EvlerioLogger.Log((uint)EvlerioLogger.XMSG_TYPE.XNORMAL, "NeutrinoDeviceContainer->importDeviceHandler: No device available to import");
+                        EvlerioLogger.Log(EvlerioLogger.LOG_INFO, "NeutrinoDeviceContainer->importDeviceHandler: No device available to import");
                         EvlerioWindowsUtility.ShowWarningMessageBox(EvlerioLiteral.GetString(EvlerioLiteralID.STRID_DEVICE_TO_IMPORT_NOT_AVAILABLE));
                         return;
                     }
@@ -1124,7 +1123,7 @@ namespace Evlerio.GalteRel.Containers
                     }
 
                     // CHECK IF THE DEVICE TO BE IMPORTED IS NEUCONSOLE
-                    if (device != null && device.GetConsoleApp() == EvlerioDSPControlDefinitionBase.APPLICATION_TYPE.NEUCONSOLE)
+                    if (device != null && device.GetConsoleApp() == EvlerioDeviceID.NEUCONSOLE_APP)
                     {
                         EvlerioWindowsUtility.ShowWarningMessageBox(EvlerioLiteral.GetString(EvlerioLiteralID.STRID_IMPORT_FILE_NEUCONSOLE_WARNING));
                         return;
@@ -1156,7 +1155,7 @@ namespace Evlerio.GalteRel.Containers
                             }
 
                             // GENERATE TEMPORARY DEVICE SCHEMATIC FILE
-                            container = (SchematicContainer)ComponentFactory.CreateComponent(null, EvlerioObjectType.SCHEMATIC);
+                            container = (SchematicContainer)ComponentFactory.CreateComponent(null, EvlerioObjectType.OBJECT_CONTAINER_SCHEMAITC);
                             container.LoadSchematicXML(phySchFileName);
                             container.Initialize(null, new EvlerioUniqueObjectID16bits(), null, null);
                             container.SetDeviceDefinition(device.GetDeviceDefinition());
@@ -1165,12 +1164,12 @@ namespace Evlerio.GalteRel.Containers
 
                             if (!container.SaveSchematicXML(tmpSchFileName, true))
                             {
-                                EvlerioLogger.Log((uint)EvlerioLogger.XMSG_TYPE.XWARNING, "NeutrinoDeviceContainer->importDeviceHandler: Error in saving schematic file");
+                                EvlerioLogger.Log(EvlerioLogger.LOG_WARNING, "NeutrinoDeviceContainer->importDeviceHandler: Error in saving schematic file");
                                 EvlerioWindowsUtility.ShowErrorMessageBox(EvlerioLiteral.GetString(EvlerioLiteralID.STRID_DEVICE_IMPORT_FILE_ERR));
                             }
 
                             // LOAD TEMPORARY DEVICE SCHEMATIC FILE INTO PROJECT
-                            container = (SchematicContainer)ComponentFactory.CreateComponent(_projectContainer, EvlerioObjectType.SCHEMATIC);
+                            container = (SchematicContainer)ComponentFactory.CreateComponent(_projectContainer, EvlerioObjectType.OBJECT_CONTAINER_SCHEMAITC);
                             container.LoadSchematicXML(tmpSchFileName);
                             container.Initialize(this, _containerIDChecker, _containerNameChecker, _containerLinkChecker);
                             container.SetName(_name);
@@ -1182,7 +1181,7 @@ namespace Evlerio.GalteRel.Containers
                         }
                         else
                         {
-                            EvlerioLogger.Log((uint)EvlerioLogger.XMSG_TYPE.XWARNING, "NeutrinoDeviceContainer->importDeviceHandler: Cannot import schematic from device");
+                            EvlerioLogger.Log(EvlerioLogger.LOG_WARNING, "NeutrinoDeviceContainer->importDeviceHandler: Cannot import schematic from device");
                             EvlerioWindowsUtility.ShowErrorMessageBox(EvlerioLiteral.GetString(EvlerioLiteralID.STRID_DEVICE_IMPORT_PREVIEW_FILE_ERR));
                             return;
                         }
@@ -1191,7 +1190,7 @@ namespace Evlerio.GalteRel.Containers
                 }
                 else
                 {
-                    EvlerioLogger.Log((uint)EvlerioLogger.XMSG_TYPE.XNORMAL, "NeutrinoDeviceContainer->importDeviceHandler: No device available to import");
+                    EvlerioLogger.Log(EvlerioLogger.LOG_INFO, "NeutrinoDeviceContainer->importDeviceHandler: No device available to import");
                     EvlerioWindowsUtility.ShowWarningMessageBox(EvlerioLiteral.GetString(EvlerioLiteralID.STRID_DEVICE_TO_IMPORT_NOT_AVAILABLE));
                     return;
                 }
@@ -1202,7 +1201,7 @@ namespace Evlerio.GalteRel.Containers
             }
             catch (Exception ex)
             {
-                EvlerioLogger.Log((uint)EvlerioLogger.XMSG_TYPE.XWARNING, String.Format("NeutrinoDeviceContainer->importDeviceHandler: Error in mapping physical device - {0}", ex.Message));
+                EvlerioLogger.Log(EvlerioLogger.LOG_WARNING, String.Format("NeutrinoDeviceContainer->importDeviceHandler: Error in mapping physical device - {0}", ex.Message));
                 EvlerioWindowsUtility.ShowErrorMessageBox(EvlerioLiteral.GetString(EvlerioLiteralID.STRID_DEVICE_IMPORT_PREVIEW_FILE_ERR));
             }
         }
@@ -1218,7 +1217,7 @@ namespace Evlerio.GalteRel.Containers
             // Export needs an existing schematic; nothing is shown to the user if it is missing.
             if (_componentList == null || _componentList.Count <= 0 || _componentList[0] == null || !(_componentList[0] is SchematicContainer))
             {
-                EvlerioLogger.Log((uint)EvlerioLogger.XMSG_TYPE.XWARNING, "NeutrinoDeviceContainer->exportSchematicHandler: No schematic defined for Device, cannot export");
+                EvlerioLogger.Log(EvlerioLogger.LOG_WARNING, "NeutrinoDeviceContainer->exportSchematicHandler: No schematic defined for Device, cannot export");
                 return;
             }
 
@@ -1244,7 +1243,7 @@ namespace Evlerio.GalteRel.Containers
             container = (SchematicContainer)_componentList[0];
             if (!container.SaveSchematicXML(dirName, true))
             {
-                EvlerioLogger.Log((uint)EvlerioLogger.XMSG_TYPE.XWARNING, "NeutrinoDeviceContainer->exportSchematicHandler: Error Exporting Schematic to file");
+                EvlerioLogger.Log(EvlerioLogger.LOG_WARNING, "NeutrinoDeviceContainer->exportSchematicHandler: Error Exporting Schematic to file");
             }
         }
 
@@ -1267,7 +1266,7 @@ namespace Evlerio.GalteRel.Containers
 
             if (projectPreset == null)
             {
-                EvlerioLogger.Log((uint)EvlerioLogger.XMSG_TYPE.XNORMAL, "NeutrinoDeviceContainer->savePresetMouseEnterHandler: Cannot locate project preset. Operation aborted");
+                EvlerioLogger.Log(EvlerioLogger.LOG_INFO, "NeutrinoDeviceContainer->savePresetMouseEnterHandler: Cannot locate project preset. Operation aborted");
                 return;
             }
 
@@ -1311,7 +1310,7 @@ namespace Evlerio.GalteRel.Containers
 
             if (projectPreset == null)
             {
-                EvlerioLogger.Log((uint)EvlerioLogger.XMSG_TYPE.XWARNING, "NeutrinoDeviceContainer->presetItemClickHandler: Cannot obtain project preset object. cannot save preset");
+                EvlerioLogger.Log(EvlerioLogger.LOG_WARNING, "NeutrinoDeviceContainer->presetItemClickHandler: Cannot obtain project preset object. cannot save preset");
                 return;
             }
             if (presetItem != null)
@@ -1346,7 +1345,7 @@ namespace Evlerio.GalteRel.Containers
 
             if (projectPreset == null)
             {
-                EvlerioLogger.Log((uint)EvlerioLogger.XMSG_TYPE.XWARNING, "NeutrinoDeviceContainer->presetItemClearHandler: Cannot obtain project preset object. cannot save preset");
+                EvlerioLogger.Log(EvlerioLogger.LOG_WARNING, "NeutrinoDeviceContainer->presetItemClearHandler: Cannot obtain project preset object. cannot save preset");
                 return;
             }
 
@@ -1392,7 +1391,7 @@ namespace Evlerio.GalteRel.Containers
 
             if (projectPreset == null)
             {
-                EvlerioLogger.Log((uint)EvlerioLogger.XMSG_TYPE.XWARNING, "NeutrinoDeviceContainer->newPresetItemClickHandler: Cannot obtain project preset object. cannot save preset");
+                EvlerioLogger.Log(EvlerioLogger.LOG_WARNING, "NeutrinoDeviceContainer->newPresetItemClickHandler: Cannot obtain project preset object. cannot save preset");
                 return;
             }
 
@@ -1440,13 +1439,13 @@ namespace Evlerio.GalteRel.Containers
                 IOINOUT oppPointINOUT;
                 // A label edited on a schematic input is mirrored to the opposite-direction point
                 // on this device, and vice versa.
-                if (ioObj._inout == IOINOUT.INPUT)
+                if (ioObj._inout == IOINOUT.IN)
                 {
-                    oppPointINOUT = IOINOUT.OUTPUT;
+                    oppPointINOUT = IOINOUT.OUT;
                 }
                 else
                 {
-                    oppPointINOUT = IOINOUT.INPUT;
+                    oppPointINOUT = IOINOUT.IN;
                 }
                 updateIOLabel(ioObj, oppPointINOUT, e._targetPointType, e._targetPointIndex);
             }
@@ -1464,14 +1463,14 @@ namespace Evlerio.GalteRel.Containers
             // skipped, and true is returned.
             if (_readOnly)
             {
-                EvlerioLogger.Log((uint)EvlerioLogger.XMSG_TYPE.XNORMAL, "NeutrinodeviceContainer->UpdatePropertyAtributes: Cannot update ReadOnly object. Update Aborted");
+                EvlerioLogger.Log(EvlerioLogger.LOG_INFO, "NeutrinodeviceContainer->UpdatePropertyAtributes: Cannot update ReadOnly object. Update Aborted");
                 return true;
             }
 
             propertyType = propertyData.GetPropertyType();
             switch (propertyType)
             {
-                case EvlerioPropertyType.NAME:
+                case EvlerioPropertyType.OBJECT_NAME:
                     if (_componentList != null && _componentList.Count > 0 && _componentList[0] != null)
                     {
                         propertyData.GetPropertyData(ref propertyValue);

@@ -10,7 +10,6 @@ using System.Windows.Controls;
 using System.Windows.Markup;
 using Evlerio.Utilities;
 using Evlerio.ObjectID;
-using Evlerio.StatusID;
 using Evlerio.Windows.Utilities;
 
 namespace Evlerio.GalteRel.Containers
@@ -218,7 +217,7 @@ namespace Evlerio.GalteRel.Containers
         {
             if (_componentList == null)
             {
-                EvlerioLogger.Log(EvlerioLogLevel.EVLERIO_LOG_ERROR, "NeutrinoSiteMasterDeviceContainer->GetWebServer: Null web server");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "NeutrinoSiteMasterDeviceContainer->GetWebServer: Null web server");
                 return null;
             }
 
@@ -230,7 +229,7 @@ namespace Evlerio.GalteRel.Containers
                 }
             }
 
-            WebServerContainer webServerContainer = (WebServerContainer)ComponentFactory.CreateComponent(_projectContainer, EvlerioObjectType.EVLERIO_OBJECT_WEB_SERVER);
+            WebServerContainer webServerContainer = (WebServerContainer)ComponentFactory.CreateComponent(_projectContainer, EvlerioObjectType.OBJECT_CONTAINER_WEB_SERVER);
             // The child has to be initialised with this container's checkers before SetName, so
             // the name is registered with the same name checker.
             webServerContainer.Initialize(this, _containerIDChecker, _containerNameChecker, _containerLinkChecker);
@@ -250,7 +249,7 @@ namespace Evlerio.GalteRel.Containers
         {
             if (_componentList == null)
             {
-                EvlerioLogger.Log(EvlerioLogLevel.EVLERIO_LOG_ERROR, "NeutrinoSiteMasterDeviceContainer->GetThirdPartyControlContainer: Null third party controller");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "NeutrinoSiteMasterDeviceContainer->GetThirdPartyControlContainer: Null third party controller");
                 return null;
             }
 
@@ -262,7 +261,7 @@ namespace Evlerio.GalteRel.Containers
                 }
             }
 
-            ThirdPartyControlContainer thirdPartyControlElement = (ThirdPartyControlContainer)ComponentFactory.CreateComponent(_projectContainer, EvlerioObjectType.EVLERIO_OBJECT_THIRD_PARTY_CONTROL);
+            ThirdPartyControlContainer thirdPartyControlElement = (ThirdPartyControlContainer)ComponentFactory.CreateComponent(_projectContainer, EvlerioObjectType.OBJECT_CONTAINER_THIRD_PARTY_CONTROL);
             thirdPartyControlElement.Initialize(this, _containerIDChecker, _containerNameChecker, _containerLinkChecker);
             thirdPartyControlElement.SetName(THIRD_PARTY_NAME);
             addComponent(thirdPartyControlElement);
@@ -278,7 +277,7 @@ namespace Evlerio.GalteRel.Containers
         {
             if (_componentList == null)
             {
-                EvlerioLogger.Log(EvlerioLogLevel.EVLERIO_LOG_ERROR, "NeutrinoSiteMasterDeviceContainer->GetScheduler: Null scheduler");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "NeutrinoSiteMasterDeviceContainer->GetScheduler: Null scheduler");
                 return null;
             }
 
@@ -290,7 +289,7 @@ namespace Evlerio.GalteRel.Containers
                 }
             }
 
-            SchedulerContainer schedulerElement = (SchedulerContainer)ComponentFactory.CreateComponent(_projectContainer, EvlerioObjectType.EVLERIO_OBJECT_SCHEDULER);
+            SchedulerContainer schedulerElement = (SchedulerContainer)ComponentFactory.CreateComponent(_projectContainer, EvlerioObjectType.OBJECT_CONTAINER_SCHEDULER);
             schedulerElement.Initialize(this, _containerIDChecker, _containerNameChecker, _containerLinkChecker);
             schedulerElement.SetName(SCHEDULER_NAME);
             addComponent(schedulerElement);
@@ -387,14 +386,14 @@ namespace Evlerio.GalteRel.Containers
                     }
                     else
                     {
-                        EvlerioLogger.Log(EvlerioLogLevel.EVLERIO_LOG_ERROR, "NeutrinoSiteMasterDeviceContainer->SynchronizeProjectToDevice: Invalid child component type");
+                        EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "NeutrinoSiteMasterDeviceContainer->SynchronizeProjectToDevice: Invalid child component type");
                         return false;
                     }
                 }
             }
             else
             {
-                EvlerioLogger.Log(EvlerioLogLevel.EVLERIO_LOG_ERROR, "NeutrinoSiteMasterDeviceContainer->SynchronizeProjectToDevice: Cannot locate device.");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "NeutrinoSiteMasterDeviceContainer->SynchronizeProjectToDevice: Cannot locate device.");
                 EvlerioWindowsUtility.ShowWarningMessageBox(string.Format(EvlerioLiteral.GetString(EvlerioLiteralID.EVLERIO_LITERAL_CANT_LOCATE_DEVICE_SYNC_DEVICE), _name));
                 return false;
             }
@@ -408,14 +407,14 @@ namespace Evlerio.GalteRel.Containers
                 // generated its files without error.
                 if (!_mappedDevice.StartDeviceWebServerFileListLoad(_name, _localFileList, _remoteFileList))
                 {
-                    EvlerioLogger.Log(EvlerioLogLevel.EVLERIO_LOG_ERROR, "NeutrinoSiteMasterDeviceContainer->SynchronizeProjectToDevice: Error loading File to device");
+                    EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "NeutrinoSiteMasterDeviceContainer->SynchronizeProjectToDevice: Error loading File to device");
                     EvlerioWindowsUtility.ShowWarningMessageBox(string.Format(EvlerioLiteral.GetString(EvlerioLiteralID.EVLERIO_LITERAL_ERROR_SEND_FILE_TO_DEVICE), _name, errMsg));
                     return false;
                 }
             }
             else
             {
-                EvlerioLogger.Log(EvlerioLogLevel.EVLERIO_LOG_ERROR, "NeutrinoSiteMasterDeviceContainer->SynchronizeProjectToDevice: Cannot locate device.");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "NeutrinoSiteMasterDeviceContainer->SynchronizeProjectToDevice: Cannot locate device.");
                 EvlerioWindowsUtility.ShowWarningMessageBox(string.Format(EvlerioLiteral.GetString(EvlerioLiteralID.EVLERIO_LITERAL_CANT_LOCATE_DEVICE_LOCATE_DEVICE), _name));
                 return false;
             }
@@ -452,21 +451,21 @@ namespace Evlerio.GalteRel.Containers
         {
             hideComponentPopupMenu();
             // Callback to open webserver screen
-            invokeObjectSpecialActionRequestCallback(ObjectSpecialAction.OPEN_WEBSERVER);
+            invokeObjectSpecialActionRequestCallback(ObjectSpecialAction.WEB_INTERFACE_EDIT);
         }
 
         private void popupMenuThirdPartyHandler(object sender, RoutedEventArgs e)
         {
             hideComponentPopupMenu();
             // Callback to open 3rd Party window
-            invokeObjectSpecialActionRequestCallback(ObjectSpecialAction.OPEN_THIRDPARTY);
+            invokeObjectSpecialActionRequestCallback(ObjectSpecialAction.THIRD_PARTY_CONTROL_EDIT);
         }
 
         private void popupMenuSchedulerHandler(object sender, RoutedEventArgs e)
         {
             hideComponentPopupMenu();
             // Callback to open scheduler window
-            invokeObjectSpecialActionRequestCallback(ObjectSpecialAction.OPEN_SCHEDULER);
+            invokeObjectSpecialActionRequestCallback(ObjectSpecialAction.SYSTEM_SCHEDULER_EDIT);
         }
 
         /// <summary>

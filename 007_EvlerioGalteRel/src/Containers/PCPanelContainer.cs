@@ -5,7 +5,6 @@ using System.Security.Cryptography;
 using System.IO;
 using System.Xml.Serialization;
 using System.Xml.XPath;
-using Evlerio.Networks;
 using Evlerio.ObjectID;
 using Evlerio.Utilities;
 using Evlerio.GalteRel.Containers;
@@ -102,7 +101,7 @@ namespace Evlerio.GalteRel.Containers
             // still targets the previous file.
             if (filename == null || filename == "" || !File.Exists(filename))
             {
-                EvlerioLogger.Log(EvlerioLogType.XLOG_ERROR, String.Format("PCPanelContainer->LoadPCPanelXML: PCPanel file \"{0}\" not found!", filename));
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, String.Format("PCPanelContainer->LoadPCPanelXML: PCPanel file \"{0}\" not found!", filename));
                 return;
             }
 
@@ -129,7 +128,7 @@ namespace Evlerio.GalteRel.Containers
                 // Any parse or load failure is only logged; the caller cannot tell it from
                 // success.
                 errorMsg = (e != null) ? e.Message : "Null Exception e";
-                EvlerioLogger.Log(EvlerioLogType.XLOG_ERROR, String.Format("PCPanelContainer->LoadPCPanelXML: Load Error {0}", errorMsg));
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, String.Format("PCPanelContainer->LoadPCPanelXML: Load Error {0}", errorMsg));
             }
         }
 
@@ -146,7 +145,7 @@ namespace Evlerio.GalteRel.Containers
 
             if (_filename == null || _filename == "")
             {
-                EvlerioLogger.Log(EvlerioLogType.XLOG_ERROR, String.Format("PCPanelContainer->SavePCPanelXML: PC Panel file \"{0}\" is empty. PC Panel NOT saved!", _filename));
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, String.Format("PCPanelContainer->SavePCPanelXML: PC Panel file \"{0}\" is empty. PC Panel NOT saved!", _filename));
                 return false;
             }
 
@@ -160,7 +159,7 @@ namespace Evlerio.GalteRel.Containers
             {
                 fs = File.Open(fileTemp, FileMode.Create);
 
-                EvlerioXMLFile.WriteXMLHeader(fs, EvlerioXMLType.Evlerio_PC_PANEL_File);
+                EvlerioXMLFile.WriteXMLHeader(fs, EvlerioXMLType.PANEL_PC_XML);
                 // Writes the opening tag, the object content, then the closing tag; the header and
                 // footer must wrap it in this order.
                 UpdateXML(fs, true, true);
@@ -181,7 +180,7 @@ namespace Evlerio.GalteRel.Containers
             catch (Exception e)
             {
                 errorMsg = (e != null) ? e.Message : "Null Exception e";
-                EvlerioLogger.Log(EvlerioLogType.XLOG_ERROR, String.Format("PCPanelContainer->SavePCPanelXML: Save Error {0}", errorMsg));
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, String.Format("PCPanelContainer->SavePCPanelXML: Save Error {0}", errorMsg));
                 return false;
             }
             return true;
@@ -212,7 +211,7 @@ namespace Evlerio.GalteRel.Containers
         /// </summary>
         protected override Evlerio.ObjectID.EvlerioBaseObject createChildObject()
         {
-            return (ComponentFactory.CreateComponent(_projectContainer, EvlerioObjectType.XORDER_PC_PANEL_CONTROL_GROUP));
+            return (ComponentFactory.CreateComponent(_projectContainer, EvlerioObjectType.OBJECT_CONTAINER_PANEL_PC));
         }
 
         #endregion

@@ -139,7 +139,7 @@ namespace Evlerio.GalteRel.Containers
             try
             {
                 fs = File.Open(tempFileName, FileMode.Create);
-                EvlerioXMLFile.WriteXMLHeader(fs, EvlerioXMLType.EVLERIO_XML_NEUPANEL_APPLICATION);
+                EvlerioXMLFile.WriteXMLHeader(fs, EvlerioXMLType.PANEL_APPLICATION_XML);
                 // fullPreset true, fullControl false.
                 UpdateXML(fs, true, false);
                 EvlerioXMLFile.WriteXMLFooter(fs);

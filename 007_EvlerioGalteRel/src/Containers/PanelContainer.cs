@@ -44,7 +44,7 @@ namespace Evlerio.GalteRel.Containers
 		{
 			if(_componentList == null || _componentList.Count < 0)
 			{
-				EvlerioLogger.Log(Evlerio.ObjectID.EvlerioObjectTypeSummary.EvlerioError, "PanelContainer->CompilePanel: Cannot perform panel compile as panel not available");
+				EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "PanelContainer->CompilePanel: Cannot perform panel compile as panel not available");
 				message				= EvlerioLiteral.GetString(EvlerioLiteralID.erNoComponents);
 				return false;
 			}
@@ -66,21 +66,21 @@ namespace Evlerio.GalteRel.Containers
 					control.ClearControlDeviceID();
 					if (!((Evlerio.GalteRel.Controls.EvlerioImage)control).SaveSystemImageLocation())
 					{
-						EvlerioLogger.Log(Evlerio.ObjectID.EvlerioObjectTypeSummary.EvlerioError, string.Format("PanelContainer->CompilePanel: Cannot copy image file \"{0}\" to system directory", ((Evlerio.GalteRel.Controls.EvlerioImage)control).GetImageFileName()));
+						EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, string.Format("PanelContainer->CompilePanel: Cannot copy image file \"{0}\" to system directory", ((Evlerio.GalteRel.Controls.EvlerioImage)control).GetImageFileName()));
 						message				= string.Format(EvlerioLiteral.GetString(EvlerioLiteralID.erPanelContainer_2), ((Evlerio.GalteRel.Controls.EvlerioImage)control).GetImageFileName());
 						return false;
 					}
 					if (panelImages != null)
 						panelImages.Add(((Evlerio.GalteRel.Controls.EvlerioImage)control).GetImageFileName());
 					else
-						EvlerioLogger.Log(Evlerio.ObjectID.EvlerioObjectTypeSummary.EvlerioError, "PanelContainer->CompilePanel: null Panel Image List. Skipping image loading");
+						EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "PanelContainer->CompilePanel: null Panel Image List. Skipping image loading");
 					if (imageSignatureList != null)
 					{
 						try
 						{
 							string				strImageFilename	= ((Evlerio.GalteRel.Controls.EvlerioImage)control).GetImageFileName();
 							EvlerioImageSignature xilSignature			= (EvlerioImageSignature) ComponentFactory.CreateComponent(
-																			null, EvlerioObjectType.xotImageSignature);
+																			null, EvlerioObjectType.OBJECT_IMAGE_SIGNATURE);
 							xilSignature.LoadCompiledData(strImageFilename);
 							imageSignatureList.Add(strImageFilename, xilSignature);
 						}
@@ -128,7 +128,7 @@ namespace Evlerio.GalteRel.Containers
 									byte[][]			rp2400Signature		= null;
 
 									devCont.GetCompiledData(ref sigVersion, ref model, ref fullSignature, ref signatureVersion, ref partialSigModel, ref partialSignature, ref rp2400Signature);
-									EvlerioDeviceSignature		xilSignature			= (EvlerioDeviceSignature) ComponentFactory.CreateComponent(null, EvlerioObjectType.xotDeviceSignature);
+									EvlerioDeviceSignature		xilSignature			= (EvlerioDeviceSignature) ComponentFactory.CreateComponent(null, EvlerioObjectType.OBJECT_DEVICE_SIGNATURE);
 									xilSignature.SetProjectPermID(deviceProjectIDList[i]);
 									xilSignature.SetModelName(devCont.GetDeviceModelName());
 									xilSignature.SetModelDescription(devCont.GetDeviceModelDescription());
@@ -211,7 +211,7 @@ namespace Evlerio.GalteRel.Containers
 		{
 			if(_componentList == null || _componentList.Count <= 0)
 			{
-				EvlerioLogger.Log(Evlerio.ObjectID.EvlerioObjectTypeSummary.EvlerioInfo, "PanelContainer->SetParentDeviceDragType: Cannot perform drag type setting as panel not available");
+				EvlerioLogger.Log(EvlerioLogger.LOG_INFO, "PanelContainer->SetParentDeviceDragType: Cannot perform drag type setting as panel not available");
 				return;
 			}
 			foreach (EvlerioComponent component in _componentList)
@@ -227,7 +227,7 @@ namespace Evlerio.GalteRel.Containers
 				return false;
 
 			bool bReadOnly						=(!_editing || _controlling || _readOnly);
-			propertyList.AddProperty(EvlerioPropertyType.xptPanelPassword, _password, bReadOnly, null, null);
+			propertyList.AddProperty(EvlerioPropertyType.PANEL_PASSWORD, _password, bReadOnly, null, null);
 
 			propertyList.ClearProperty(EvlerioPropertyType.xptScheduler);
 			propertyList.ClearProperty(EvlerioPropertyType.xptAction);
@@ -237,8 +237,8 @@ namespace Evlerio.GalteRel.Containers
 			propertyList.ClearProperty(EvlerioPropertyType.xptPeakHold);
 			propertyList.ClearProperty(EvlerioPropertyType.xptAutoSend);
 			propertyList.ClearProperty(EvlerioPropertyType.xptIP);
-			propertyList.ClearProperty(EvlerioPropertyType.xptWidth);
-			propertyList.ClearProperty(EvlerioPropertyType.xptHeight);
+			propertyList.ClearProperty(EvlerioPropertyType.OBJECT_WIDTH);
+			propertyList.ClearProperty(EvlerioPropertyType.OBJECT_HEIGHT);
 
 			return true;
 		}
@@ -249,7 +249,7 @@ namespace Evlerio.GalteRel.Containers
 				return true;
 			if(_readOnly)
 			{
-				EvlerioLogger.Log(Evlerio.ObjectID.EvlerioObjectTypeSummary.EvlerioInfo, "PanelContainer->UpdatePropertyAtributes: Cannot update ReadOnly object. Update Aborted");
+				EvlerioLogger.Log(EvlerioLogger.LOG_INFO, "PanelContainer->UpdatePropertyAtributes: Cannot update ReadOnly object. Update Aborted");
 				return true;
 			}
 
@@ -257,7 +257,7 @@ namespace Evlerio.GalteRel.Containers
 			bool bReturnValue;
 			switch (propertyType)
 			{
-				case EvlerioPropertyType.xptPanelPassword:
+				case EvlerioPropertyType.PANEL_PASSWORD:
 					propertyData.GetPropertyData(ref _password);
 					bReturnValue = true;
 					break;

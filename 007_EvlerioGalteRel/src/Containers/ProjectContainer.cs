@@ -232,7 +232,7 @@ namespace Evlerio.GalteRel.Containers {
             try {
                 xmlFile = System.IO.File.Open(filename_temp, System.IO.FileMode.Create);
 
-                EvlerioXMLFile.WriteXMLHeader(xmlFile, EvlerioXMLType.EVLERIO_XML_PROJECT_TYPE);
+                EvlerioXMLFile.WriteXMLHeader(xmlFile, EvlerioXMLType.PROJECT_XML);
                 UpdateXML(xmlFile, true, false);
                 EvlerioXMLFile.WriteXMLFooter(xmlFile);
 
@@ -1373,15 +1373,15 @@ namespace Evlerio.GalteRel.Containers {
             bool readOnly = (!_editing || _controlling || _readOnly);
 
             // The project cannot be renamed here, because its name comes from the file name.
-            propertyList.SetPropertyReadOnly(EvlerioPropertyType.EVLERIO_PROPERTY_OBJECT_RENAME_PARAM);
+            propertyList.SetPropertyReadOnly(EvlerioPropertyType.OBJECT_NAME);
 
-            propertyList.AddProperty(EvlerioPropertyType.EVLERIO_PROPERTY_SYSTEM_PARAM_PROJECT_DESC, _description, readOnly, null, null);
-            propertyList.AddProperty(EvlerioPropertyType.EVLERIO_PROPERTY_SYSTEM_PARAM_PROJECT_NOTE, _note, readOnly, null, null);
+            propertyList.AddProperty(EvlerioPropertyType.PROJECT_DESC, _description, readOnly, null, null);
+            propertyList.AddProperty(EvlerioPropertyType.PROJECT_NOTE, _note, readOnly, null, null);
 
             // These drawing and size properties come from the base container and do not apply to a
             // project, so they are removed from the list.
             propertyList.ClearProperty(EvlerioPropertyType.EVLERIO_PROPERTY_RESPONSE_PARAM);
-            propertyList.ClearProperty(EvlerioPropertyType.EVLERIO_PROPERTY_COLOR_PARAM);
+            propertyList.ClearProperty(EvlerioPropertyType.OBJECT_COLOR);
             propertyList.ClearProperty(EvlerioPropertyType.EVLERIO_PROPERTY_FREEDRAW_PARAM);
             propertyList.ClearProperty(EvlerioPropertyType.EVLERIO_PROPERTY_TEXTBOX_PARAM);
             propertyList.ClearProperty(EvlerioPropertyType.EVLERIO_PROPERTY_COLOR_FILL_OPTION_PARAM);
@@ -1410,13 +1410,13 @@ namespace Evlerio.GalteRel.Containers {
 
             //system properties response
             switch (property_type) {
-                case EvlerioPropertyType.EVLERIO_PROPERTY_SYSTEM_PARAM_PROJECT_DESC:
+                case EvlerioPropertyType.PROJECT_DESC:
                     // GetPropertyData writes straight into the field, so the change takes effect
                     // before the UI is marked modified.
                     propertyData.GetPropertyData(ref _description);
                     success = true;
                     break;
-                case EvlerioPropertyType.EVLERIO_PROPERTY_SYSTEM_PARAM_PROJECT_NOTE:
+                case EvlerioPropertyType.PROJECT_NOTE:
                     propertyData.GetPropertyData(ref _note);
                     success = true;
                     break;

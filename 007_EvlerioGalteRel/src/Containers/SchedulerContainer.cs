@@ -13,7 +13,6 @@ using Evlerio.ObjectID;
 using Evlerio.Utilities;
 using Evlerio.GalteRel.Controls;
 using Evlerio.GalteRel.SiteComponents;
-using Evlerio.Windows.Input;
 using Evlerio.Windows.Utilities;
 
 namespace Evlerio.GalteRel.Containers
@@ -207,14 +206,14 @@ namespace Evlerio.GalteRel.Containers
 
 			if (sourceObj == null)
 			{
-				EvlerioLogger.Log((int)EvlerioLogger.XCS_ErrorLevel.XCS_ERROR, "ScheduleContainer->createDropComponent: Null object to be create");
+				EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "ScheduleContainer->createDropComponent: Null object to be create");
 				return;
 			}
 
 			if (sourceObj is EvlerioPresetButton)
 			{
 				// Schedule Detail
-				component = ComponentFactory.CreateComponent(_projectContainer, EvlerioObjectType.OT_CLASS_SCHEDULE_DETAIL) as ScheduleDetail;
+				component = ComponentFactory.CreateComponent(_projectContainer, EvlerioObjectType.OBJECT_CONTROL_SYSTEM_SCHEDULE) as ScheduleDetail;
 				component.Initialize(this, _containerIDChecker, _containerNameChecker, _containerLinkChecker);
 
 				hopefull_X = startX + component.Get_X();
@@ -336,20 +335,20 @@ namespace Evlerio.GalteRel.Containers
 				return false;
 
 			// Container properties
-			propertyList.ClearProperty(EvlerioPropertyType.PT_CONTROL_CONTAINER_COLOR);
-			propertyList.ClearProperty(EvlerioPropertyType.PT_CONTROL_CONTAINER_FONT_COLOR);
-			propertyList.ClearProperty(EvlerioPropertyType.PT_CONTROL_CONTAINER_FONT);
-			propertyList.ClearProperty(EvlerioPropertyType.PT_CONTROL_CONTAINER_X);
-			propertyList.ClearProperty(EvlerioPropertyType.PT_CONTROL_CONTAINER_Y);
-			propertyList.ClearProperty(EvlerioPropertyType.PT_CONTROL_CONTAINER_WIDTH);
-			propertyList.ClearProperty(EvlerioPropertyType.PT_CONTROL_CONTAINER_HEIGHT);
+			propertyList.ClearProperty(EvlerioPropertyType.OBJECT_COLOR);
+			propertyList.ClearProperty(EvlerioPropertyType.OBJECT_TEXT_COLOR);
+			propertyList.ClearProperty(EvlerioPropertyType.OBJECT_FONT_SIZE);
+			propertyList.ClearProperty(EvlerioPropertyType.OBJECT_X);
+			propertyList.ClearProperty(EvlerioPropertyType.OBJECT_Y);
+			propertyList.ClearProperty(EvlerioPropertyType.OBJECT_WIDTH);
+			propertyList.ClearProperty(EvlerioPropertyType.OBJECT_HEIGHT);
 
 			// Component properties
-			propertyList.ClearProperty(EvlerioPropertyType.PT_CONTROL_COMPONENT_OBJECT_ID);
-			propertyList.ClearProperty(EvlerioPropertyType.PT_CONTROL_COMPONENT_X);
-			propertyList.ClearProperty(EvlerioPropertyType.PT_CONTROL_COMPONENT_Y);
-			propertyList.ClearProperty(EvlerioPropertyType.PT_CONTROL_COMPONENT_WIDTH);
-			propertyList.ClearProperty(EvlerioPropertyType.PT_CONTROL_COMPONENT_HEIGHT);
+			propertyList.ClearProperty(EvlerioPropertyType.OBJECT_ID);
+			propertyList.ClearProperty(EvlerioPropertyType.OBJECT_X);
+			propertyList.ClearProperty(EvlerioPropertyType.OBJECT_Y);
+			propertyList.ClearProperty(EvlerioPropertyType.OBJECT_WIDTH);
+			propertyList.ClearProperty(EvlerioPropertyType.OBJECT_HEIGHT);
 			propertyList.ClearProperty(EvlerioPropertyType.PT_CONTROL_COMPONENT_OFF_COLOR);
 
 			propertyList.ClearProperty(EvlerioPropertyType.PT_CONTROL_COMPONENT_OBJECT_ID16);

@@ -12,7 +12,6 @@ using Evlerio.EvlerioComponentDefinition;
 using Evlerio.GalteRel.DSPs;
 using Evlerio.GalteRel.Systems;
 using Evlerio.GalteRel.Controls;
-using Evlerio.GalteRel.Devices;
 using Evlerio.ObjectID;
 using Evlerio.Event;
 using Evlerio.Windows.Utilities;
@@ -305,7 +304,7 @@ namespace Evlerio.GalteRel.Containers
             {
                 sfs = File.Open(tempname, FileMode.Create);
 
-                EvlerioXMLFile.WriteXMLHeader(sfs, EvlerioXMLType.PROJECT);
+                EvlerioXMLFile.WriteXMLHeader(sfs, EvlerioXMLType.PROJECT_XML);
 
                 UpdateXML(sfs, withPreset, false);
 
@@ -1199,17 +1198,17 @@ namespace Evlerio.GalteRel.Containers
             }
 
             IOINOUT inverse;
-            if (ioPoint._inout == IOINOUT.IO_INPUT)
+            if (ioPoint._inout == IOINOUT.IN)
             {
-                inverse = IOINOUT.IO_OUTPUT;
+                inverse = IOINOUT.OUT;
             }
             else
             {
-                inverse = IOINOUT.IO_INPUT;
+                inverse = IOINOUT.IN;
             }
 
             //handle anlaog port changes
-            if (ioPoint._pointType == IOPointType.AUDIO)
+            if (ioPoint._pointType == IOPointType.SYSTEM_AUDIO)
             {
                 foreach (EvlerioComponent c in _componentList)
                 {
@@ -1220,7 +1219,7 @@ namespace Evlerio.GalteRel.Containers
                 }
             }
             //handle logic port changes
-            else if (ioPoint._pointType == IOPointType.LOGIC)
+            else if (ioPoint._pointType == IOPointType.SYSTEM_LOGIC)
             {
                 foreach (EvlerioComponent c in _componentList)
                 {
@@ -1231,7 +1230,7 @@ namespace Evlerio.GalteRel.Containers
                 }
             }
             //handle network port changes
-            else if (ioPoint._pointType == IOPointType.NETWORK)
+            else if (ioPoint._pointType == IOPointType.NETWORK_AUDIO)
             {
                 foreach (EvlerioComponent c in _componentList)
                 {
@@ -1299,7 +1298,7 @@ namespace Evlerio.GalteRel.Containers
 
             EvlerioObjectType componentType = comp.GetEvlerioObjectType();
 
-            DSPModulesDefinition def = (DSPModulesDefinition)ComponentLibraryManager.GetComponentDefinition(LibraryType.DSPMODULE, (uint)componentType);
+            DSPModulesDefinition def = (DSPModulesDefinition)ComponentLibraryManager.GetComponentDefinition(LibraryType.DSP_COMPONENT, (uint)componentType);
 
             if (def == null)
             {
@@ -1345,7 +1344,7 @@ namespace Evlerio.GalteRel.Containers
         }
         protected override EvlerioBaseObject createChildObject()
         {
-            return ComponentFactory.CreateComponent(_projectContainer, EvlerioObjectType.EVLERIO_DSP_MODULE);
+            return ComponentFactory.CreateComponent(_projectContainer, EvlerioObjectType.OBJECT_DSP_GENERIC);
         }
 
         /************************ INTERNAL FUNCTIONS **************************/
@@ -1671,22 +1670,22 @@ namespace Evlerio.GalteRel.Containers
                     // Each module counts its source-side IO twice, taking the other side when one
                     // side is 0, plus one. Example: 2 inputs and 4 outputs give 2 + 4 + 1 = 7. 0
                     // inputs and 4 outputs give 4 + 4 + 1 = 9.
-                    if (tempCom.GetMaxIOPoints(IOINOUT.IO_INPUT) != 0)
+                    if (tempCom.GetMaxIOPoints(IOINOUT.IN) != 0)
                     {	// Either IN or OUT count is considered as source and the other is the dest, dest IO is not counted at runtime
-                        maxIOCount += (ushort)tempCom.GetMaxIOPoints(IOINOUT.IO_INPUT);
+                        maxIOCount += (ushort)tempCom.GetMaxIOPoints(IOINOUT.IN);
                     }
                     else
                     {
-                        maxIOCount += (ushort)tempCom.GetMaxIOPoints(IOINOUT.IO_OUTPUT);
+                        maxIOCount += (ushort)tempCom.GetMaxIOPoints(IOINOUT.OUT);
                     }
 
-                    if (tempCom.GetMaxIOPoints(IOINOUT.IO_OUTPUT) != 0)
+                    if (tempCom.GetMaxIOPoints(IOINOUT.OUT) != 0)
                     {	// Either IN or OUT count is considered as source and the other is the dest, dest IO is not counted at runtime
-                        maxIOCount += (ushort)tempCom.GetMaxIOPoints(IOINOUT.IO_OUTPUT);
+                        maxIOCount += (ushort)tempCom.GetMaxIOPoints(IOINOUT.OUT);
                     }
                     else
                     {
-                        maxIOCount += (ushort)tempCom.GetMaxIOPoints(IOINOUT.IO_INPUT);
+                        maxIOCount += (ushort)tempCom.GetMaxIOPoints(IOINOUT.IN);
                     }
                     maxIOCount++; // The above is to consider connections between ios, the +1 is to consider connecting to first fader
 
@@ -2769,10 +2768,10 @@ namespace Evlerio.GalteRel.Containers
 
             if ((_deviceDefinition != null) && (!_deviceDefinition.IsHideMips()))
             {
-                propertyList.AddProperty(EvlerioPropertyType.COMMON_SCHEMATIC_MIPS, _mips, true, null, null);
-                propertyList.AddProperty(EvlerioPropertyType.COMMON_SCHEMATIC_MEM1, _memory1, true, null, null);
-                propertyList.AddProperty(EvlerioPropertyType.COMMON_SCHEMATIC_MEM2, _memory2, true, null, null);
-                propertyList.AddProperty(EvlerioPropertyType.COMMON_SCHEMATIC_MEM3, _memory3, true, null, null);
+                propertyList.AddProperty(EvlerioPropertyType.SCHEMATIC_MIPS, _mips, true, null, null);
+                propertyList.AddProperty(EvlerioPropertyType.SCHEMATIC_MEMORY1, _memory1, true, null, null);
+                propertyList.AddProperty(EvlerioPropertyType.SCHEMATIC_MEMORY2, _memory2, true, null, null);
+                propertyList.AddProperty(EvlerioPropertyType.SCHEMATIC_MEMORY3, _memory3, true, null, null);
             }
 
             propertyList.SetPropertyReadOnly(EvlerioPropertyType.NO_IO_DIRECTION);

@@ -8,7 +8,6 @@ using System.Windows.Threading;
 using Evlerio.ObjectID;
 using Evlerio.GalteRel;
 using Evlerio.Utilities;
-using Evlerio.HelperFunctions;
 using Evlerio.Windows;
 using Evlerio.Windows.Utilities;
 using Microsoft.Win32;
@@ -92,7 +91,7 @@ namespace Evlerio.GalteRel.Containers
             // A missing or empty file is logged and the current content is left untouched.
             if ((filename == null) || (filename == "") || !File.Exists(filename))
             {
-                EvlerioLogger.Log(EvlerioUtility.LogType.LOG_ERROR, String.Format("SolaroControlDeviceContainer->LoadNeuPanelTouchXML: Touch Device file \"{0}\" not found!", filename));
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, String.Format("SolaroControlDeviceContainer->LoadNeuPanelTouchXML: Touch Device file \"{0}\" not found!", filename));
                 return;
             }
             // Set before parsing, so a later save targets this file even if loading fails.
@@ -121,7 +120,7 @@ namespace Evlerio.GalteRel.Containers
                 {
                     errorMsg = "Null Exception e";
                 }
-                EvlerioLogger.Log(EvlerioUtility.LogType.LOG_ERROR, String.Format("SolaroControlDeviceContainer->LoadNeuPanelTouchXML: Load Error {0}", errorMsg));
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, String.Format("SolaroControlDeviceContainer->LoadNeuPanelTouchXML: Load Error {0}", errorMsg));
             }
         }
 
@@ -139,7 +138,7 @@ namespace Evlerio.GalteRel.Containers
             }
             if ((_filename == null) || (_filename == ""))
             {
-                EvlerioLogger.Log(EvlerioUtility.LogType.LOG_ERROR, String.Format("SolaroControlDeviceContainer->SaveNeuPanelTouchXML: NeuPanel Touch file \"{0}\" is empty. Schematic NOT saved!", _filename));
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, String.Format("SolaroControlDeviceContainer->SaveNeuPanelTouchXML: NeuPanel Touch file \"{0}\" is empty. Schematic NOT saved!", _filename));
                 return false;
             }
             // The file is written to a side file first, so a failed write leaves the existing file
@@ -156,7 +155,7 @@ namespace Evlerio.GalteRel.Containers
             {
                 neupanelTouchFS = File.Open(tempFileName, FileMode.Create);
 
-                EvlerioXMLFile.WriteXMLHeader(neupanelTouchFS, EvlerioXMLType.EvlerioFile_NeuPanelTouch);
+                EvlerioXMLFile.WriteXMLHeader(neupanelTouchFS, EvlerioXMLType.PANEL_TOUCH_XML);
                 this.UpdateXML(neupanelTouchFS, true, true);
                 EvlerioXMLFile.WriteXMLFooter(neupanelTouchFS);
 
@@ -184,7 +183,7 @@ namespace Evlerio.GalteRel.Containers
                 {
                     errMsg = "Null Exception e";
                 }
-                EvlerioLogger.Log(EvlerioUtility.LogType.LOG_ERROR, String.Format("SolaroControlDeviceContainer->SaveNeuPanelTouchXML: Save Error {0}", errMsg));
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, String.Format("SolaroControlDeviceContainer->SaveNeuPanelTouchXML: Save Error {0}", errMsg));
                 return false;
             }
             return true;
@@ -277,7 +276,7 @@ namespace Evlerio.GalteRel.Containers
                 panelFileName = EvlerioSystemSettings._user_system_directory + _mappedDeviceID + "TouchPanel.xml";
                 if (!SaveNeuPanelTouchXML(panelFileName))
                 {
-                    EvlerioLogger.Log(EvlerioUtility.LogType.LOG_ERROR, "SolaroControlDeviceContainer->SynchronizeProjectToDevice: Error Saving Compiled Touch Panel to file");
+                    EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "SolaroControlDeviceContainer->SynchronizeProjectToDevice: Error Saving Compiled Touch Panel to file");
                     EvlerioWindowsUtility.ShowWarningMessageBox(String.Format(EvlerioLiteral.GetString(EvlerioLiteralID.XID_OBJECT_SYNC_NEUPANEL_TOUCH_ERROR_RETRIEVE_MESSAGE), _name));
                     return false;
                 }
@@ -286,23 +285,23 @@ namespace Evlerio.GalteRel.Containers
                 {
                     // Only the bare file name is passed; the device loader resolves it by name
                     // along with the compiled images.
-                    if (!((Evlerio.EvlerioDevices.EvlerioDevice)_mappedDevice).StartDeviceNeuPanelLoad(_name, "TouchPanel.xml", _compiledPanelImages, out error))
+                    if (!((Evlerio.EvlerioDevices.EvlerioDevice)_mappedDevice).StartDeviceNeuPanelLoad(_name, "TouchPanel.xml", _compiledPanelImages, ref error))
                     {
-                        EvlerioLogger.Log(EvlerioUtility.LogType.LOG_ERROR, "SolaroControlDeviceContainer->SynchronizeProjectToDevice: Error loading Touch Panel to device");
+                        EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "SolaroControlDeviceContainer->SynchronizeProjectToDevice: Error loading Touch Panel to device");
                         EvlerioWindowsUtility.ShowWarningMessageBox(String.Format(EvlerioLiteral.GetString(EvlerioLiteralID.XID_OBJECT_SYNC_NEUPANEL_TOUCH_ERROR_MESSAGE), _name, error));
                         return false;
                     }
                 }
                 else
                 {
-                    EvlerioLogger.Log(EvlerioUtility.LogType.LOG_ERROR, "SolaroControlDeviceContainer->SynchronizeProjectToDevice: Cannot locate device.");
+                    EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "SolaroControlDeviceContainer->SynchronizeProjectToDevice: Cannot locate device.");
                     EvlerioWindowsUtility.ShowWarningMessageBox(String.Format(EvlerioLiteral.GetString(EvlerioLiteralID.XID_OBJECT_SYNC_NEUPANEL_TOUCH_ERROR_NO_DEVICE), _name));
                     return false;
                 }
             }
             else
             {
-                EvlerioLogger.Log(EvlerioUtility.LogType.LOG_ERROR, "SolaroControlDeviceContainer->SynchronizeProjectToDevice: Cannot locate device.");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "SolaroControlDeviceContainer->SynchronizeProjectToDevice: Cannot locate device.");
                 EvlerioWindowsUtility.ShowWarningMessageBox(String.Format(EvlerioLiteral.GetString(EvlerioLiteralID.XID_OBJECT_SYNC_NEUPANEL_TOUCH_ERROR_NO_DEVICE_MAPPING), _name));
                 return false;
             }
@@ -311,7 +310,7 @@ namespace Evlerio.GalteRel.Containers
 
         protected override EvlerioBaseObject createChildObject()
         {
-            return ComponentFactory.CreateComponent(_projectContainer, EvlerioObjectType.XOBJ_CTL_COMPONENT_SOLARO_PANEL);
+            return ComponentFactory.CreateComponent(_projectContainer, EvlerioObjectType.OBJECT_CONTAINER_SOLARO_CONTROL_PANEL);
         }
     }
 }

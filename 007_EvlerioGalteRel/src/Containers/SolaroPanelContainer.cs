@@ -6,10 +6,8 @@ using System.Xml.XPath;
 
 using Evlerio.Utilities;
 using Evlerio.Windows.Utilities;
-using Evlerio.DSPObjects;
 using Evlerio.GalteRel.Controls;
 using Evlerio.ObjectID;
-using Evlerio.DSPObjects.ObjectNetwork;
 
 namespace Evlerio.GalteRel.Containers
 {
@@ -106,7 +104,7 @@ namespace Evlerio.GalteRel.Containers
 
             if (filename == null || filename == "" || !File.Exists(filename))
             {
-                EvlerioLogger.Log(EvlerioLogMessageType.DEBUG, String.Format("SolaroPanelContainer->LoadTouchPanelXML: TouchPanel file \"{0}\" not found!", filename));
+                EvlerioLogger.Log(EvlerioLogger.LOG_DEBUG, String.Format("SolaroPanelContainer->LoadTouchPanelXML: TouchPanel file \"{0}\" not found!", filename));
                 return;
             }
 
@@ -150,7 +148,7 @@ namespace Evlerio.GalteRel.Containers
                 {
                     str = "Null Exception e";
                 }
-                EvlerioLogger.Log(EvlerioLogMessageType.DEBUG, string.Format("SolaroPanelContainer->LoadTouchPanelXML: Load Error {0}", str));
+                EvlerioLogger.Log(EvlerioLogger.LOG_DEBUG, string.Format("SolaroPanelContainer->LoadTouchPanelXML: Load Error {0}", str));
             }
         }
 
@@ -165,7 +163,7 @@ namespace Evlerio.GalteRel.Containers
 
             if (_filename == null || _filename == "")
             {
-                EvlerioLogger.Log(EvlerioLogMessageType.DEBUG, string.Format("SolaroPanelContainer->SaveTouchPanelXML: Touch Panel file \"{0}\" is empty. Touch Panel NOT saved!", _filename ));
+                EvlerioLogger.Log(EvlerioLogger.LOG_DEBUG, string.Format("SolaroPanelContainer->SaveTouchPanelXML: Touch Panel file \"{0}\" is empty. Touch Panel NOT saved!", _filename ));
                 return false;
             }
 
@@ -177,7 +175,7 @@ namespace Evlerio.GalteRel.Containers
                 // The whole layout goes to a temp file first, so an error while writing leaves the
                 // existing file untouched.
                 FileStream fs = File.Open(tempFilename, FileMode.Create);
-                EvlerioXMLFile.WriteXMLHeader(fs, EvlerioXMLType.SOLARO_PANEL);
+                EvlerioXMLFile.WriteXMLHeader(fs, EvlerioXMLType.PANEL_TOUCH_XML);
                 UpdateXML(fs, true, true);
                 EvlerioXMLFile.WriteXMLFooter(fs);
                 fs.Close();
@@ -193,7 +191,7 @@ namespace Evlerio.GalteRel.Containers
                 if (e != null) str = e.Message;
                 else str = "Null Exception e";
 
-                EvlerioLogger.Log(EvlerioLogMessageType.DEBUG, string.Format("SolaroPanelContainer->SaveTouchPanelXML: Save Error {0}", str));
+                EvlerioLogger.Log(EvlerioLogger.LOG_DEBUG, string.Format("SolaroPanelContainer->SaveTouchPanelXML: Save Error {0}", str));
                 return false;
             }
             return true;
@@ -236,7 +234,7 @@ namespace Evlerio.GalteRel.Containers
         {
             // Children are created unassigned; their type is presumably set while their XML is
             // read.
-            return ComponentFactory.CreateComponent(_projectContainer, EvlerioObjectType.UNASSIGNED);
+            return ComponentFactory.CreateComponent(_projectContainer, EvlerioObjectType.UNKNOWN);
         }
     }
 }

@@ -254,12 +254,12 @@ namespace Evlerio.GalteRel.Containers
 				// Check not exist the same control parameter
 				ComponentDefinition objComp = ((BaseControl)comp).GetDSPParameterDefinition();
 				DSPParameterDefinition dspParDef = (DSPParameterDefinition)objComp;
-				// Only level controls, with or without delay, can be mapped; a missing definition
+				// Only level controls (dial mini-control type) can be mapped; a missing definition
 				// is refused as well, using the generic message because there is no name to
 				// report.
 				if (dspParDef == null
-					|| (dspParDef.GetMiniControlType() != DSPParameterMiniControlType.LEVEL_WITHOUT_DELAY
-					&& dspParDef.GetMiniControlType() != DSPParameterMiniControlType.LEVEL_WITH_DELAY))
+					|| (dspParDef.GetMiniControlType() != DSPParameterMiniControlType.MINI_CONTROL_DIAL
+					&& dspParDef.GetMiniControlType() != DSPParameterMiniControlType.MINI_CONTROL_DIAL))
 				{
 					if (objComp != null)
 					{
@@ -308,7 +308,7 @@ namespace Evlerio.GalteRel.Containers
 		{
 			if (sourceObj == null)
 			{
-				EvlerioLogger.Log(EvlerioLogger.LOG_LEVEL_ERROR, "ThirdPartyControlContainer->createDropComponent: Null object to be create");
+				EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "ThirdPartyControlContainer->createDropComponent: Null object to be create");
 				return;
 			}
 
@@ -316,7 +316,7 @@ namespace Evlerio.GalteRel.Containers
 			{
 				// A new third party control wraps the dropped point; the drop position is added to
 				// the component's default offset.
-				component = (EvlerioComponent)ComponentFactory.CreateComponent(_projectContainer, EvlerioObjectType.SYSTEM_THIRD_PARTY_CONTROL);
+				component = (EvlerioComponent)ComponentFactory.CreateComponent(_projectContainer, EvlerioObjectType.OBJECT_CONTROL_THIRD_PARTY_CONTROL);
 				component.Initialize(this, _containerIDChecker, _containerNameChecker, _containerLinkChecker);
 				int locX = startX + component.Get_X();
 				int locY = startY + component.Get_Y();

@@ -67,7 +67,7 @@ namespace Evlerio.GalteRel.Containers
 
 			if (filename == null || filename == "" || !File.Exists(filename))
 			{
-				EvlerioLogger.Log(Evlerio.ObjectID.EvlerioObjectTypeSummary.EvlerioError, 
+				EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, 
 									string.Format("TouchPanelContainer->LoadTouchPanelXML: TouchPanel file \"{0}\" not found!", 
 									filename));
 				return;
@@ -86,7 +86,7 @@ namespace Evlerio.GalteRel.Containers
 			}
 			catch (Exception e)
 			{
-				EvlerioLogger.Log(Evlerio.ObjectID.EvlerioObjectTypeSummary.EvlerioError, string.Format("TouchPanelContainer->LoadTouchPanelXML: Load Error {0}", (e == null ? "Null Exception e" : e.Message)));
+				EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, string.Format("TouchPanelContainer->LoadTouchPanelXML: Load Error {0}", (e == null ? "Null Exception e" : e.Message)));
 			}
         }
 
@@ -96,7 +96,7 @@ namespace Evlerio.GalteRel.Containers
 				_filename						= filename;
 			if(_filename == null || _filename == "")
 			{
-				EvlerioLogger.Log(Evlerio.ObjectID.EvlerioObjectTypeSummary.EvlerioError, 
+				EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, 
 									string.Format("TouchPanelContainer->SaveTouchPanelXML: Touch Panel file \"{0}\" is empty. Touch Panel NOT saved!", 
 									_filename));
 				return false;
@@ -107,7 +107,7 @@ namespace Evlerio.GalteRel.Containers
  			try
 			{
 				fs								= File.Open(temp_filename, FileMode.Create);	
-				EvlerioXMLFile.WriteXMLHeader(fs, EvlerioXMLType.xxtTouchPanel);
+				EvlerioXMLFile.WriteXMLHeader(fs, EvlerioXMLType.PANEL_TOUCH_XML);
 				UpdateXML(fs, true, true);
 				EvlerioXMLFile.WriteXMLFooter(fs);
 				fs.Close();
@@ -119,7 +119,7 @@ namespace Evlerio.GalteRel.Containers
 			}
 			catch (Exception e)
 			{
-				EvlerioLogger.Log(Evlerio.ObjectID.EvlerioObjectTypeSummary.EvlerioError, string.Format("TouchPanelContainer->SaveTouchPanelXML: Save Error {0}", e==null ? "Null Exception e" : e.Message));
+				EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, string.Format("TouchPanelContainer->SaveTouchPanelXML: Save Error {0}", e==null ? "Null Exception e" : e.Message));
 				return false;
 			}
 
@@ -171,7 +171,7 @@ namespace Evlerio.GalteRel.Containers
 
 		protected override EvlerioBaseObject createChildObject()
 		{
-			return ComponentFactory.CreateComponent(_projectContainer, EvlerioObjectType.xotTouchPanel);
+			return ComponentFactory.CreateComponent(_projectContainer, EvlerioObjectType.OBJECT_CONTAINER_PANEL_TOUCH);
 		}
 
 		public override bool LoadPropertyAttributes(EvlerioSystemProperties propertyList)
@@ -182,8 +182,8 @@ namespace Evlerio.GalteRel.Containers
 			bool bReadOnly						= (!_editing || _controlling || _readOnly);
 			if(_password != null && _password != "")
 			{
-				propertyList.AddProperty(EvlerioPropertyType.xptSecurityAutoLogoutWhenProjectOpen, _autoLogout, bReadOnly, null, null);
-				propertyList.AddProperty(EvlerioPropertyType.xptSecurityLogoutAfterTimeout, _timeoutLogout, bReadOnly, null, null);
+				propertyList.AddProperty(EvlerioPropertyType.PANEL_AUTO_LOGOUT, _autoLogout, bReadOnly, null, null);
+				propertyList.AddProperty(EvlerioPropertyType.PANEL_TIMEOUT_LOGOUT, _timeoutLogout, bReadOnly, null, null);
 			}
 
 			return true;
@@ -196,7 +196,7 @@ namespace Evlerio.GalteRel.Containers
 
 			if(_readOnly)
 			{
-				EvlerioLogger.Log(Evlerio.ObjectID.EvlerioObjectTypeSummary.EvlerioInfo, "TouchPanelContainer->UpdatePropertyAtributes: Cannot update ReadOnly object. Update Aborted");
+				EvlerioLogger.Log(EvlerioLogger.LOG_INFO, "TouchPanelContainer->UpdatePropertyAtributes: Cannot update ReadOnly object. Update Aborted");
 				return true;
 			}
 
@@ -204,13 +204,13 @@ namespace Evlerio.GalteRel.Containers
 			bool								ret;
 			switch (propertyType)
 			{
-				case EvlerioPropertyType.xptSecurityAutoLogoutWhenProjectOpen:
+				case EvlerioPropertyType.PANEL_AUTO_LOGOUT:
 				{
 					propertyData.GetPropertyData(ref _autoLogout);
 					ret												= true;
 					break;
 				}
-				case EvlerioPropertyType.xptSecurityLogoutAfterTimeout:
+				case EvlerioPropertyType.PANEL_TIMEOUT_LOGOUT:
 				{
 					propertyData.GetPropertyData(ref _timeoutLogout);
 					ret												= true;

@@ -6,7 +6,6 @@ using System.IO;
 using System.Net.Sockets;
 using System.Windows;
 using Evlerio.ObjectID;
-using Evlerio.Device;
 using Evlerio.GalteRel;
 using Evlerio.Utilities;
 
@@ -86,7 +85,7 @@ namespace Evlerio.GalteRel.Containers
             // An empty name would give a file named only ".html", so the page is refused instead.
             if(tmpFile == null || tmpFile == "")
             {
-                EvlerioLogger.Log(EvlerioLogger.LogLevels.Error, "WebPanelContainer->GenerateNeutrinoWebFiles: Web page name is null or empty string. Web Panel NOT saved!");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "WebPanelContainer->GenerateNeutrinoWebFiles: Web page name is null or empty string. Web Panel NOT saved!");
                 return false;
             }
 
@@ -232,7 +231,7 @@ namespace Evlerio.GalteRel.Containers
                     msg = "Null Exception e";
                 }
 
-                EvlerioLogger.Log(EvlerioLogger.LogLevels.Error, String.Format("WebPanelContainer->GenerateNeutrinoWebFiles: Save Error {0}", msg));
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, String.Format("WebPanelContainer->GenerateNeutrinoWebFiles: Save Error {0}", msg));
 
                 if (webFS != null)
                 {
@@ -272,7 +271,7 @@ namespace Evlerio.GalteRel.Containers
         protected override EvlerioBaseObject createChildObject()
         {
             // Children created while loading this panel are all made as EIGHT_ITEM components.
-            return ComponentFactory.CreateComponent(this._projectContainer, EvlerioObjectType.EIGHT_ITEM);
+            return ComponentFactory.CreateComponent(this._projectContainer, EvlerioObjectType.OBJECT_CONTAINER_PANEL_WEB);
         }
     }
 }

@@ -12,8 +12,6 @@ using System.Collections;
 using System.Linq;
 using Evlerio.ObjectID;
 using Evlerio.Utilities;
-using Evlerio.Windows.Input;
-using Evlerio.GalteRel.WebComponents;
 using Evlerio.Windows.Utilities;
 
 namespace Evlerio.GalteRel.Containers
@@ -315,7 +313,7 @@ namespace Evlerio.GalteRel.Containers
 					exMessage = om.Message;
 				else
 					exMessage = "Null Exception e";
-				EvlerioLogger.Log((int)EvlerioLogger.XCS_ErrorLevel.XCS_ERROR, string.Format("WebServerContainer->GenerateNeutrinoWebFiles: Save Error {0}", exMessage));
+				EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, string.Format("WebServerContainer->GenerateNeutrinoWebFiles: Save Error {0}", exMessage));
 			
 				// Streams opened before the failure are closed here so the files are not left
 				// locked.
@@ -331,7 +329,7 @@ namespace Evlerio.GalteRel.Containers
 
 		protected override EvlerioBaseObject createChildObject()
 		{
-			return	ComponentFactory.CreateComponent(_projectContainer, EvlerioObjectType.OT_CLASS_WEB_PANEL);
+			return	ComponentFactory.CreateComponent(_projectContainer, EvlerioObjectType.OBJECT_CONTAINER_PANEL_WEB);
 		}
 
 		/// <summary>

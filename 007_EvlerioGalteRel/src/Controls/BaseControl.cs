@@ -13,10 +13,8 @@ using Evlerio.GalteRel.Containers;
 using Evlerio.EvlerioComponentDefinition;
 using Evlerio.GalteRel.Dialogs;
 using Evlerio.GalteRel.DSPs;
-using Evlerio.GalteRel.Parameters;
 using Evlerio.EvlerioDevices;
 using Evlerio.EvlerioProxys;
-using Evlerio.EvlerioGUIObject.Utilities;
 using Evlerio.Windows.Utilities;
 
 namespace Evlerio.GalteRel.Controls
@@ -333,7 +331,7 @@ namespace Evlerio.GalteRel.Controls
         {
             if (obj == null)
             {
-                EvlerioLogger.Log(EvlerioLogType.XLOGTYPE_ERROR, "BaseControl->EvlerioObjectClone: Null object passed in");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "BaseControl->EvlerioObjectClone: Null object passed in");
                 return;
             }
 
@@ -1245,7 +1243,7 @@ namespace Evlerio.GalteRel.Controls
             // parameter definition cannot be found. With no links, the existing cache is kept.
             if (_controlIDList != null && _controlIDList.Count > 0 && _controlIDList[0] != null)
             {
-                module = (DSPModulesDefinition)ComponentLibraryManager.GetComponentDefinition(LibraryType.XLT_DSPMODULE_LIBRARY, ((EvlerioDSPControlID)_controlIDList[0]).GetModuleDefinitionName());
+                module = (DSPModulesDefinition)ComponentLibraryManager.GetComponentDefinition(LibraryType.DSP_COMPONENT, ((EvlerioDSPControlID)_controlIDList[0]).GetModuleDefinitionName());
                 if (module != null)
                 {
                     parameter = module.GetParameterDefinition(((EvlerioDSPControlID)_controlIDList[0]).GetParameterID());
@@ -1449,7 +1447,7 @@ namespace Evlerio.GalteRel.Controls
             if (paramIDList == null || dspProxyList == null || paramIDList.Length != dspProxyList.Length ||
                 _controlIDList == null || _controlIDList.Count <= 0)
             {
-                EvlerioLogger.Log(EvlerioLogType.XLOGTYPE_ERROR, "BaseControl->prepareDSPProxyList: Invalid initial parameters. Abort operation");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "BaseControl->prepareDSPProxyList: Invalid initial parameters. Abort operation");
                 return;
             }
 
@@ -1457,10 +1455,10 @@ namespace Evlerio.GalteRel.Controls
             //// It is assumed that all control in the list have the same module name
 
             devID = ((EvlerioDSPControlID)_controlIDList[0]).GetControlDeviceID();
-            modDef = (DSPModulesDefinition)ComponentLibraryManager.GetComponentDefinition(LibraryType.XLT_DSPMODULE_LIBRARY, ((EvlerioDSPControlID)_controlIDList[0]).GetModuleDefinitionName());
+            modDef = (DSPModulesDefinition)ComponentLibraryManager.GetComponentDefinition(LibraryType.DSP_COMPONENT, ((EvlerioDSPControlID)_controlIDList[0]).GetModuleDefinitionName());
             if (modDef == null || devID == null)
             {
-                EvlerioLogger.Log(EvlerioLogType.XLOGTYPE_ERROR, string.Format("BaseControl->prepareDSPProxyList: Cannot obtain device or module information \"{0}\"", ((EvlerioDSPControlID)_controlIDList[0]).GetModuleDefinitionName()));
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, string.Format("BaseControl->prepareDSPProxyList: Cannot obtain device or module information \"{0}\"", ((EvlerioDSPControlID)_controlIDList[0]).GetModuleDefinitionName()));
                 return;
             }
 
@@ -1515,7 +1513,7 @@ namespace Evlerio.GalteRel.Controls
                 }
                 else
                 {
-                    EvlerioLogger.Log(EvlerioLogType.XLOGTYPE_ERROR, string.Format("BaseControl->prepareDSPProxyList: Cannot get proxy for object \"{0}\"", objName));
+                    EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, string.Format("BaseControl->prepareDSPProxyList: Cannot get proxy for object \"{0}\"", objName));
                 }
             }
             #endregion
@@ -1669,7 +1667,7 @@ namespace Evlerio.GalteRel.Controls
 
             if (_panelConstructThumb != null)
             {
-                ctlDef = (ControlDefinition)ComponentLibraryManager.GetComponentDefinition(LibraryType.XLT_CONTROL_LIBRARY, (uint)_evlerioObjectType);
+                ctlDef = (ControlDefinition)ComponentLibraryManager.GetComponentDefinition(LibraryType.CONTROL_COMPONENT, (uint)_evlerioObjectType);
                 if (ctlDef != null)
                 {
                     _cursorName = ctlDef.GetDragCursorFile();
@@ -1696,7 +1694,7 @@ namespace Evlerio.GalteRel.Controls
                 // callers cannot rely on an add succeeding.
                 if (_controlIDList.Count >= 32)
                 {
-                    EvlerioLogger.Log(EvlerioLogType.XLOGTYPE_ERROR, string.Format("BaseControl->addControlID: Already reached max control link object \"{0}\"", 32));
+                    EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, string.Format("BaseControl->addControlID: Already reached max control link object \"{0}\"", 32));
                     return;
                 }
 
@@ -1707,7 +1705,7 @@ namespace Evlerio.GalteRel.Controls
                 {
                     if (cID.IsTheSame(controlID) == true)
                     {
-                        EvlerioLogger.Log(EvlerioLogType.XLOGTYPE_WARNING, string.Format("BaseControl->addControlID: already contain ID \"{0}\"", controlID.GenerateDSPObjectKey()));
+                        EvlerioLogger.Log(EvlerioLogger.LOG_WARNING, string.Format("BaseControl->addControlID: already contain ID \"{0}\"", controlID.GenerateDSPObjectKey()));
                         return;
                     }
                 }
@@ -2639,7 +2637,7 @@ namespace Evlerio.GalteRel.Controls
             // null test only covers a null sender.
             if (dragSource == null || e == null || _parentCanvas == null)
             {
-                EvlerioLogger.Log(EvlerioLogType.XLOGTYPE_ERROR, "BaseControl->controlDrag_PreviewMouseMove: Sender or Event is null, drop operation failed");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "BaseControl->controlDrag_PreviewMouseMove: Sender or Event is null, drop operation failed");
                 return;
             }
 
@@ -2775,7 +2773,7 @@ namespace Evlerio.GalteRel.Controls
 
             if (presetMgr == null)
             {
-                EvlerioLogger.Log(EvlerioLogType.XLOGTYPE_WARNING, "BaseControl->menuSavePresetMouseEnterHandler: Cannot locate project preset. Operation aborted");
+                EvlerioLogger.Log(EvlerioLogger.LOG_WARNING, "BaseControl->menuSavePresetMouseEnterHandler: Cannot locate project preset. Operation aborted");
                 return;
             }
 
@@ -2819,7 +2817,7 @@ namespace Evlerio.GalteRel.Controls
 
             if (presetMgr == null)
             {
-                EvlerioLogger.Log(EvlerioLogType.XLOGTYPE_ERROR, "BaseControl->presetItemClickHandler: Cannot obtain project preset object. cannot save preset");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "BaseControl->presetItemClickHandler: Cannot obtain project preset object. cannot save preset");
                 return;
             }
             uint presetId;
@@ -2843,7 +2841,7 @@ namespace Evlerio.GalteRel.Controls
 
             if (presetMgr == null)
             {
-                EvlerioLogger.Log(EvlerioLogType.XLOGTYPE_ERROR, "BaseControl->presetItemClearHandler: Cannot obtain project preset object. cannot save preset");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "BaseControl->presetItemClearHandler: Cannot obtain project preset object. cannot save preset");
                 return;
             }
 
@@ -2895,7 +2893,7 @@ namespace Evlerio.GalteRel.Controls
 
             if (presetMgr == null)
             {
-                EvlerioLogger.Log(EvlerioLogType.XLOGTYPE_ERROR, "BaseControl->newPresetItemClickHandler: Cannot obtain project preset object. cannot save preset");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "BaseControl->newPresetItemClickHandler: Cannot obtain project preset object. cannot save preset");
                 return;
             }
 
@@ -2917,7 +2915,7 @@ namespace Evlerio.GalteRel.Controls
 
                 presetName = EvlerioWindowsUtility.GetUserInput(EvlerioLiteral.GetString(EvlerioLiteralID.XLTID_PRESET_ADD_NAME_TITLE), EvlerioLiteral.GetString(EvlerioLiteralID.XLTID_PRESET_ADD_NAME_PROMPT), string.Format("Preset {0}", presetId + 1));
                 // Check name lenght
-                if (!EvlerioUtility.CheckValidName(presetName, 0, 32, out errorText))
+                if (!EvlerioUtility.CheckValidName(presetName, 0, 32, ref errorText))
                 {
                     EvlerioWindowsUtility.ShowErrorMessageBox(errorText);
                     presetName = null;
@@ -2947,7 +2945,7 @@ namespace Evlerio.GalteRel.Controls
             if (objectID > 0)
             {
                 string template;
-                ControlDefinition def = (ControlDefinition)ComponentLibraryManager.GetComponentDefinition(LibraryType.XLT_CONTROL_LIBRARY, objectID);
+                ControlDefinition def = (ControlDefinition)ComponentLibraryManager.GetComponentDefinition(LibraryType.CONTROL_COMPONENT, objectID);
                 if (def != null)
                 {
                     template = def.GetTemplate();
@@ -2998,7 +2996,7 @@ namespace Evlerio.GalteRel.Controls
         {
             if (e == null)
             {
-                EvlerioLogger.Log(EvlerioLogType.XLOGTYPE_ERROR, "EvlerioControl->NetThread_DSPProxyValueUpdatedHandler: Null event object");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "EvlerioControl->NetThread_DSPProxyValueUpdatedHandler: Null event object");
                 return;
             }
 
@@ -3066,7 +3064,7 @@ namespace Evlerio.GalteRel.Controls
         {
             if (e == null)
             {
-                EvlerioLogger.Log(EvlerioLogType.XLOGTYPE_ERROR, "EvlerioControl->NetThread_DSPOnlineStatusChangedHandler: Null event object");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "EvlerioControl->NetThread_DSPOnlineStatusChangedHandler: Null event object");
                 return;
             }
 
@@ -3138,18 +3136,18 @@ namespace Evlerio.GalteRel.Controls
             {
                 if ((this is EvlerioGenericActionButton) == false)
                 {
-                    propertyList.AddProperty(EvlerioPropertyType.XPT_OBJECT_MAXIMUM,
+                    propertyList.AddProperty(EvlerioPropertyType.OBJECT_VALUE_MAX,
                                              string.Format("{0}{1}", GetUIMaxString(), GetUnitString()),
                                              _editing == false || _controlling == true,
                                              null,
                                              null);
-                    propertyList.AddProperty(EvlerioPropertyType.XPT_OBJECT_MINIMUM,
+                    propertyList.AddProperty(EvlerioPropertyType.OBJECT_VALUE_MIN,
                                              string.Format("{0}{1}", GetUIMinString(), GetUnitString()),
                                              _editing == false || _controlling == true,
                                              null,
                                              null);
 
-                    propertyList.AddProperty(EvlerioPropertyType.XPT_OBJECT_STEP_SIZE,
+                    propertyList.AddProperty(EvlerioPropertyType.OBJECT_VALUE_STEP,
                                              string.Format("{0}{1}", GetUIStepString(), GetUnitString()),
                                              _editing == false || _controlling == true,
                                              null,
@@ -3157,7 +3155,7 @@ namespace Evlerio.GalteRel.Controls
 
                     if ((this is EvlerioMiniButton) == false)
                     {
-                        propertyList.AddProperty(EvlerioPropertyType.XPT_OBJECT_DEFAULT_VALUE,
+                        propertyList.AddProperty(EvlerioPropertyType.OBJECT_VALUE_VALUE,
                                                  "N/A",
                                                  true,
                                                  null,
@@ -3169,26 +3167,26 @@ namespace Evlerio.GalteRel.Controls
                 EvlerioDSPControlID firstID = GetFirstControlID();
                 if (firstID != null)
                 {
-                    propertyList.AddProperty(EvlerioPropertyType.XPT_OBJECT_NUMBER,
+                    propertyList.AddProperty(EvlerioPropertyType.DSP_CONTROL_MOD_NAME,
                                              moduleName,
                                              true,
                                              null,
                                              null);
 
-                    propertyList.AddProperty(EvlerioPropertyType.XPT_OBJECT_MODULE_NAME,
+                    propertyList.AddProperty(EvlerioPropertyType.DSP_CONTROL_MOD_TYPE_NAME,
                                              firstID.GetModuleDefinitionName(),
                                              true,
                                              null,
                                              null);
 
-                    propertyList.AddProperty(EvlerioPropertyType.XPT_OBJECT_MODULE_TYPE,
+                    propertyList.AddProperty(EvlerioPropertyType.DSP_CONTROL_MOD_TYPE,
                                              string.Format("{0}", firstID.GetModuleType()),
                                              true,
                                              null,
                                              null);
 
 
-                    propertyList.AddProperty(EvlerioPropertyType.XPT_CONTROL_PARAMETERID,
+                    propertyList.AddProperty(EvlerioPropertyType.DSP_CONTROL_PARAM_ID,
                                              string.Format("{0}", firstID.GetParameterID()),
                                              true,
                                              null,
@@ -3199,25 +3197,25 @@ namespace Evlerio.GalteRel.Controls
                     if (number == 1)
                     {
                         // Single device's value
-                        propertyList.AddProperty(EvlerioPropertyType.XPT_OBJECT_DEVICE_NAME,
+                        propertyList.AddProperty(EvlerioPropertyType.DSP_CONTROL_DEVICE_NAME,
                                                  deviceName,
                                                  true,
                                                  null,
                                                  null);
 
-                        propertyList.AddProperty(EvlerioPropertyType.XPT_OBJECT_MODULEID,
+                        propertyList.AddProperty(EvlerioPropertyType.DSP_CONTROL_MOD_NUM,
                                                  string.Format("{0}", firstID.GetModulePermID()),
                                                  true,
                                                  null,
                                                  null);
 
-                        propertyList.AddProperty(EvlerioPropertyType.XPT_CONTROL_CHANNELID,
+                        propertyList.AddProperty(EvlerioPropertyType.DSP_CONTROL_CHANNEL_ID,
                                                  string.Format("{0}", firstID.GetChannelID()),
                                                  true,
                                                  null,
                                                  null);
 
-                        propertyList.AddProperty(EvlerioPropertyType.XPT_CONTROL_AUXCHANNELID,
+                        propertyList.AddProperty(EvlerioPropertyType.DSP_CONTROL_AUX_ID,
                                                  string.Format("{0}", firstID.GetAuxID()),
                                                  true,
                                                  null,
@@ -3226,31 +3224,31 @@ namespace Evlerio.GalteRel.Controls
                     else
                     {
                         // Multiple device's value
-                        propertyList.AddProperty(EvlerioPropertyType.XPT_OBJECT_DEVICE_NAME,
+                        propertyList.AddProperty(EvlerioPropertyType.DSP_CONTROL_DEVICE_NAME,
                                                  "Multiple Devices",
                                                  true,
                                                  null,
                                                  null);
 
-                        propertyList.AddProperty(EvlerioPropertyType.XPT_OBJECT_MODULEID,
+                        propertyList.AddProperty(EvlerioPropertyType.DSP_CONTROL_MOD_NUM,
                                                  "Multiple Modules",
                                                  true,
                                                  null,
                                                  null);
 
-                        propertyList.AddProperty(EvlerioPropertyType.XPT_CONTROL_CHANNELID,
+                        propertyList.AddProperty(EvlerioPropertyType.DSP_CONTROL_CHANNEL_ID,
                                                  "Multiple Channels",
                                                  true,
                                                  null,
                                                  null);
 
-                        propertyList.AddProperty(EvlerioPropertyType.XPT_CONTROL_AUXCHANNELID,
+                        propertyList.AddProperty(EvlerioPropertyType.DSP_CONTROL_AUX_ID,
                                                  "Multiple IDs",
                                                  true,
                                                  null,
                                                  null);
 
-                        propertyList.AddProperty(EvlerioPropertyType.XPT_CONTROL_LINGKED_CONTROL_LIST,
+                        propertyList.AddProperty(EvlerioPropertyType.DSP_CONTROL_DESCRIPTION_LIST,
                                                  getControlLinkDescription(),
                                                  true,
                                                  null,
@@ -3270,7 +3268,7 @@ namespace Evlerio.GalteRel.Controls
                             // This control is enabled and have data
                             // Worst thing will happen is that the user set the type to actions without checking if it's already a control
                             // does this function gracefully catches the error and fail back to Controller = null and Action = true
-                            propertyList.AddProperty(EvlerioPropertyType.XPT_DSP_3RD_PARTY_CONTROL_NAME,
+                            propertyList.AddProperty(EvlerioPropertyType.CONTROL_3RD_PARTY_NAME,
                                       control._3rdPartyName,
                                       false,
                                       null,
@@ -3278,7 +3276,7 @@ namespace Evlerio.GalteRel.Controls
 
                             if (_dspParameterDefinitionCache != null)
                             {
-                                propertyList.AddProperty(EvlerioPropertyType.XPT_DSP_PROPTERY_3RD_PARTY_CONTROL_DATA_TYPE,
+                                propertyList.AddProperty(EvlerioPropertyType.CONTROL_3RD_PARTY_DATA_TYPE,
                                                          control.GetDataTypeName(_dspParameterDefinitionCache.Get3rdPartyDataType()),
                                                          true,
                                                          null,
@@ -3287,43 +3285,43 @@ namespace Evlerio.GalteRel.Controls
 
                             // A module type of 1 is shown as read-only access; any other type is
                             // shown as read/write.
-                            propertyList.AddProperty(EvlerioPropertyType.XPT_DSP_PROPTERY_3RD_PARTY_READWRITE_TYPE,
+                            propertyList.AddProperty(EvlerioPropertyType.CONTROL_3RD_PARTY_READ_ONLY,
                                                      _dspParameterDefinitionCache.GetModType() == 1 ? "GET Only" : "GET/SET",
                                                      true,
                                                      null,
                                                      null);
 
-                            propertyList.AddProperty(EvlerioPropertyType.XPT_DSP_PROPTERY_3RD_PARTY_CONTROL_DATA_MAXIMUM,
+                            propertyList.AddProperty(EvlerioPropertyType.CONTROL_3RD_PARTY_MAX,
                                                      GetUIMaxString(),
                                                      true,
                                                      null,
                                                      null);
 
-                            propertyList.AddProperty(EvlerioPropertyType.XPT_DSP_PROPTERY_3RD_PARTY_CONTROL_DATA_MINIMUM,
+                            propertyList.AddProperty(EvlerioPropertyType.CONTROL_3RD_PARTY_MIN,
                                                      GetUIMinString(),
                                                      true,
                                                      null,
                                                      null);
 
-                            propertyList.AddProperty(EvlerioPropertyType.XPT_DSP_PROPTERY_3RD_PARTY_CONTROL_DATA_TICKS,
+                            propertyList.AddProperty(EvlerioPropertyType.CONTROL_3RD_PARTY_RAW_MAX,
                                                      _dspParameterDefinitionCache.GetMaxValue(),
                                                      true,
                                                      null,
                                                      null);
 
-                            propertyList.AddProperty(EvlerioPropertyType.XPT_DSP_PROPTERY_3RD_PARTY_CONTROL_DATA_SNAPSTEPS,
+                            propertyList.AddProperty(EvlerioPropertyType.CONTROL_3RD_PARTY_RAW_MIN,
                                                      _dspParameterDefinitionCache.GetMinValue(),
                                                      true,
                                                      null,
                                                      null);
 
-                            propertyList.AddProperty(EvlerioPropertyType.XPT_DSP_PROPTERY_3RD_PARTY_CONTROL_DATA_TOGGLE,
+                            propertyList.AddProperty(EvlerioPropertyType.CONTROL_3RD_PARTY_TOGGLE,
                                                      _dspParameterDefinitionCache.GetIsSupport3rdPartyToggle() ? "True" : "False",
                                                      true,
                                                      null,
                                                      null);
 
-                            propertyList.AddProperty(EvlerioPropertyType.XPT_DSP_PROPTERY_3RD_PARTY_CONTROL_DATA_INCREMENT,
+                            propertyList.AddProperty(EvlerioPropertyType.CONTROL_3RD_PARTY_INCREMENT,
                                                      _dspParameterDefinitionCache.GetIsSupport3rdPartyIncrement() ? "True" : "False",
                                                      true,
                                                      null,
@@ -3331,55 +3329,55 @@ namespace Evlerio.GalteRel.Controls
                         }
                         else
                         {
-                            propertyList.AddProperty(EvlerioPropertyType.XPT_DSP_3RD_PARTY_CONTROL_NAME,
+                            propertyList.AddProperty(EvlerioPropertyType.CONTROL_3RD_PARTY_NAME,
                                                     "",
                                                     false,
                                                     null,
                                                     null);
 
-                            propertyList.AddProperty(EvlerioPropertyType.XPT_DSP_PROPTERY_3RD_PARTY_CONTROL_DATA_TYPE,
+                            propertyList.AddProperty(EvlerioPropertyType.CONTROL_3RD_PARTY_DATA_TYPE,
                                                      "",
                                                      true,
                                                      null,
                                                      null);
 
-                            propertyList.AddProperty(EvlerioPropertyType.XPT_DSP_PROPTERY_3RD_PARTY_READWRITE_TYPE,
+                            propertyList.AddProperty(EvlerioPropertyType.CONTROL_3RD_PARTY_READ_ONLY,
                                                      "",
                                                      true,
                                                      null,
                                                      null);
 
-                            propertyList.AddProperty(EvlerioPropertyType.XPT_DSP_PROPTERY_3RD_PARTY_CONTROL_DATA_MAXIMUM,
+                            propertyList.AddProperty(EvlerioPropertyType.CONTROL_3RD_PARTY_MAX,
                                                      "",
                                                      true,
                                                      null,
                                                      null);
 
-                            propertyList.AddProperty(EvlerioPropertyType.XPT_DSP_PROPTERY_3RD_PARTY_CONTROL_DATA_MINIMUM,
+                            propertyList.AddProperty(EvlerioPropertyType.CONTROL_3RD_PARTY_MIN,
                                                      "",
                                                      true,
                                                      null,
                                                      null);
 
-                            propertyList.AddProperty(EvlerioPropertyType.XPT_DSP_PROPTERY_3RD_PARTY_CONTROL_DATA_TICKS,
+                            propertyList.AddProperty(EvlerioPropertyType.CONTROL_3RD_PARTY_RAW_MAX,
                                                      0,
                                                      true,
                                                      null,
                                                      null);
 
-                            propertyList.AddProperty(EvlerioPropertyType.XPT_DSP_PROPTERY_3RD_PARTY_CONTROL_DATA_SNAPSTEPS,
+                            propertyList.AddProperty(EvlerioPropertyType.CONTROL_3RD_PARTY_RAW_MIN,
                                                      0,
                                                      true,
                                                      null,
                                                      null);
 
-                            propertyList.AddProperty(EvlerioPropertyType.XPT_DSP_PROPTERY_3RD_PARTY_CONTROL_DATA_TOGGLE,
+                            propertyList.AddProperty(EvlerioPropertyType.CONTROL_3RD_PARTY_TOGGLE,
                                                      "",
                                                      true,
                                                      null,
                                                      null);
 
-                            propertyList.AddProperty(EvlerioPropertyType.XPT_DSP_PROPTERY_3RD_PARTY_CONTROL_DATA_INCREMENT,
+                            propertyList.AddProperty(EvlerioPropertyType.CONTROL_3RD_PARTY_INCREMENT,
                                                      "",
                                                      true,
                                                      null,
@@ -3410,14 +3408,14 @@ namespace Evlerio.GalteRel.Controls
             // handlers, but nothing changes.
             if (this._readOnly)
             {
-                EvlerioLogger.Log(EvlerioLogType.XLOGTYPE_INFO, "BaseControl->UpdatePropertyAtributes: Cannot update ReadOnly object. Update Aborted");
+                EvlerioLogger.Log(EvlerioLogger.LOG_INFO, "BaseControl->UpdatePropertyAtributes: Cannot update ReadOnly object. Update Aborted");
                 return true;
             }
 
             propertyType = propertyData.GetPropertyType();
             switch (propertyType)
             {
-                case EvlerioPropertyType.XPT_OBJECT_MAXIMUM:
+                case EvlerioPropertyType.OBJECT_VALUE_MAX:
                     propertyData.GetPropertyData(ref strData);
                     oldvalue = _objMax;
                     // The maximum is reset to the sentinel before validation, so GetUIMaxValue
@@ -3439,7 +3437,7 @@ namespace Evlerio.GalteRel.Controls
                         _objMax = oldvalue;
                     }
                     break;
-                case EvlerioPropertyType.XPT_OBJECT_MINIMUM:
+                case EvlerioPropertyType.OBJECT_VALUE_MIN:
                     propertyData.GetPropertyData(ref strData);
                     oldvalue = _objMin;
                     // Same pattern for the minimum. The new value must be at or above the
@@ -3457,7 +3455,7 @@ namespace Evlerio.GalteRel.Controls
                         _objMin = oldvalue;
                     }
                     break;
-                case EvlerioPropertyType.XPT_OBJECT_STEP_SIZE:
+                case EvlerioPropertyType.OBJECT_VALUE_STEP:
                     propertyData.GetPropertyData(ref strData);
                     oldvalue = _objStep;
                     // The step is checked against the base step with the custom step removed.
@@ -3474,17 +3472,17 @@ namespace Evlerio.GalteRel.Controls
                         _objStep = oldvalue;
                     }
                     break;
-                case EvlerioPropertyType.XPT_DSP_3RD_PARTY_CONTROL_NAME:
+                case EvlerioPropertyType.CONTROL_3RD_PARTY_NAME:
                     {
                         DSP3rdPartyControl config;
                         EvlerioDSPControlID controlId;
                         string name;
-                        string strError;
+                        string strError = null;
                         propertyData.GetPropertyData(ref strData);
 
                         controlId = GetFirstControlID();
                         name = strData;
-                        if (EvlerioUtility.CheckValid3rdPartyName(name, 0, EvlerioSystemSettings.XSS_MAX_3RD_PARTY_CONTROL_NAME_LENGTH, out strError) == false)
+                        if (EvlerioUtility.CheckValid3rdPartyName(name, 0, EvlerioConstant.X_MAX_3RD_PARTY_NAME_LENGTH, ref strError) == false)
                         {
                             EvlerioWindowsUtility.ShowWarningMessageBox(strError);
                         }
@@ -3498,7 +3496,7 @@ namespace Evlerio.GalteRel.Controls
                                 // Remove the entry as user requested
                                 if (_projectContainer.Remove3rdPartyControlConfig(controlId.GetControlDeviceProjectPermID(), controlId, config) == false)
                                 {
-                                    EvlerioWindowsUtility.ShowErrorMessageBox(string.Format(EvlerioLiteral.GetString(EvlerioLiteralID.XLTID_3RD_PARTY_PROPERTY_CONTROL_MAX_REACHED), EvlerioSystemSettings.XSS_3RD_PARTY_CONTROL_PARAMS_MAX_COUNT));
+                                    EvlerioWindowsUtility.ShowErrorMessageBox(string.Format(EvlerioLiteral.GetString(EvlerioLiteralID.XLTID_3RD_PARTY_PROPERTY_CONTROL_MAX_REACHED), EvlerioConstant.EVLERIO_3RD_PARTY_CONFIG_MAX));
                                     return false;
                                 }
                                 status = true;
@@ -3507,9 +3505,9 @@ namespace Evlerio.GalteRel.Controls
                             else if (config == null)
                             {
                                 // We need to add a new entry into the list
-                                if (_projectContainer.GetNumberOf3rdPartyControl(controlId.GetControlDeviceProjectPermID()) >= EvlerioSystemSettings.XSS_3RD_PARTY_CONTROL_PARAMS_MAX_COUNT)
+                                if (_projectContainer.GetNumberOf3rdPartyControl(controlId.GetControlDeviceProjectPermID()) >= EvlerioConstant.EVLERIO_3RD_PARTY_CONFIG_MAX)
                                 {
-                                    EvlerioWindowsUtility.ShowErrorMessageBox(string.Format(EvlerioLiteral.GetString(EvlerioLiteralID.XLTID_3RD_PARTY_PROPERTY_CONTROL_MAX_REACHED), EvlerioSystemSettings.XSS_3RD_PARTY_CONTROL_PARAMS_MAX_COUNT));
+                                    EvlerioWindowsUtility.ShowErrorMessageBox(string.Format(EvlerioLiteral.GetString(EvlerioLiteralID.XLTID_3RD_PARTY_PROPERTY_CONTROL_MAX_REACHED), EvlerioConstant.EVLERIO_3RD_PARTY_CONFIG_MAX));
                                     return false;
                                 }
 

@@ -460,7 +460,7 @@ namespace Evlerio.GalteRel.Controls
 
 
             // Regenerate the name for later use
-            dspModule = (DSPModulesDefinition)ComponentLibraryManager.GetComponentDefinition(LibraryType.COMPONENT_LIBRARY_DSP, GetModuleDefinitionName());
+            dspModule = (DSPModulesDefinition)ComponentLibraryManager.GetComponentDefinition(LibraryType.DSP_COMPONENT, GetModuleDefinitionName());
             if (dspModule != null)
             {
                 dspParameter = dspModule.GetParameterDefinition(GetParameterID());

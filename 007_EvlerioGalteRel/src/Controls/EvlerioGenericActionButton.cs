@@ -4,7 +4,6 @@ using System.Timers;
 using System.Windows;
 using System.Windows.Controls;
 
-using Evlerio.HelperFunctions;
 using Evlerio.ObjectID;
 using Evlerio.Utilities;
 using Evlerio.Windows;
@@ -67,7 +66,7 @@ namespace Evlerio.GalteRel.Controls
 
             // The first entry also serves as the fallback definition type when no component
             // definition is attached.
-            _supportedControlType = new uint[] { (uint)EvlerioObjectType.XOBJ_CTL_COMPONENT_BUTTON_ACTION, (uint)EvlerioObjectType.XOBJ_CTL_COMPONENT_BUTTON_ACTION_SQUARE };
+            _supportedControlType = new uint[] { (uint)EvlerioObjectType.OBJECT_CONTROL_ACTION_ROUND_BUTTON, (uint)EvlerioObjectType.OBJECT_CONTROL_ACTION_BUTTON };
 
             // An explicitly set template wins; the lookup only runs when none is set. If no
             // definition is found, the template stays null and no template is applied.
@@ -279,11 +278,11 @@ namespace Evlerio.GalteRel.Controls
                 return false;
             }
 
-            propertyList.AddProperty(EvlerioPropertyType.XPROP_Control_Aperture_Max, GetUIMaxString() + GetUnitString(), true);
-            propertyList.AddProperty(EvlerioPropertyType.XPROP_Control_Aperture_Min, GetUIMinString() + GetUnitString(), true);
-            propertyList.AddProperty(EvlerioPropertyType.XPROP_Control_Aperture_Step, GetUIStepString() + GetUnitString(), true);
+            propertyList.AddProperty(EvlerioPropertyType.OBJECT_VALUE_MAX, GetUIMaxString() + GetUnitString(), true);
+            propertyList.AddProperty(EvlerioPropertyType.OBJECT_VALUE_MIN, GetUIMinString() + GetUnitString(), true);
+            propertyList.AddProperty(EvlerioPropertyType.OBJECT_VALUE_STEP, GetUIStepString() + GetUnitString(), true);
 
-            propertyList.AddProperty(EvlerioPropertyType.XPROP_Control_Value, convertObjectValueDisplayString(_objValue) + GetUnitString(), false);
+            propertyList.AddProperty(EvlerioPropertyType.OBJECT_VALUE_VALUE, convertObjectValueDisplayString(_objValue) + GetUnitString(), false);
 
             return true;
         }
@@ -305,16 +304,16 @@ namespace Evlerio.GalteRel.Controls
             // Returns true so callers treat the property as handled even though it was refused.
             if (_readOnly)
             {
-                EvlerioLogger.Log(LogType.LOG_WARN, "EvlerioGenericActionButton->UpdatePropertyAtributes: Cannot update ReadOnly object. Update Aborted");
+                EvlerioLogger.Log(EvlerioLogger.LOG_WARNING, "EvlerioGenericActionButton->UpdatePropertyAtributes: Cannot update ReadOnly object. Update Aborted");
                 return true;
             }
 
             propertyType = propertyData.GetPropertyType();
             switch (propertyType)
             {
-                case EvlerioPropertyType.XPROP_Control_Value:
-                    propertyData.GetPropertyData(out strVal);
-                    if (convertStringToDisplayValue(strVal, out index))
+                case EvlerioPropertyType.OBJECT_VALUE_VALUE:
+                    propertyData.GetPropertyData(ref strVal);
+                    if (convertStringToDisplayValue(strVal, ref index))
                     {
                         // The value must lie within the UI range, inclusive at both ends; values
                         // out of range are ignored and reported as not handled.

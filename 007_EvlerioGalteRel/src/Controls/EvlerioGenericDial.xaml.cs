@@ -108,12 +108,12 @@ namespace Evlerio.GalteRel.Controls
 
             // The first entry (dial) also picks the default template in Initialize, so its
             // position matters.
-            this._supportedControlType = new uint[] {	(uint)EvlerioObjectType.EVLERIO_OBJTYPE_CONTROL_DIAL,
-                                                        (uint)EvlerioObjectType.EVLERIO_OBJTYPE_CONTROL_UPDOWNEX,
-                                                        (uint)EvlerioObjectType.EVLERIO_OBJTYPE_CONTROL_UPDOWN, 
-                                                        (uint)EvlerioObjectType.EVLERIO_OBJTYPE_CONTROL_UPDOWNSCALE,
-                                                        (uint)EvlerioObjectType.EVLERIO_OBJTYPE_CONTROL_VERTICALFADER, 
-                                                        (uint)EvlerioObjectType.EVLERIO_OBJTYPE_CONTROL_HORIZONTALFADER};
+            this._supportedControlType = new uint[] {	(uint)EvlerioObjectType.OBJECT_CONTROL_DIAL,
+                                                        (uint)EvlerioObjectType.OBJECT_CONTROL_TEXT_DIAL,
+                                                        (uint)EvlerioObjectType.OBJECT_CONTROL_UPDOWN_DIAL, 
+                                                        (uint)EvlerioObjectType.OBJECT_CONTROL_UPDOWN_SCALE_DIAL,
+                                                        (uint)EvlerioObjectType.OBJECT_CONTROL_VERTICAL_SLIDER, 
+                                                        (uint)EvlerioObjectType.OBJECT_CONTROL_HORIZONTAL_SLIDER};
 
             // An existing template name wins. Otherwise it comes from the component definition,
             // then from the default dial definition.
@@ -168,7 +168,7 @@ namespace Evlerio.GalteRel.Controls
             // script looks for. Types not listed write no HTML.
             switch (_evlerioObjectType)
             {
-                case EvlerioObjectType.EVLERIO_OBJTYPE_CONTROL_HORIZONTALFADER:
+                case EvlerioObjectType.OBJECT_CONTROL_HORIZONTAL_SLIDER:
                     EvlerioUtility.FileAddText(webFS, "   <!-- Horizontal Slider -->\n");
                     writeString = String.Format("   <div class=\"XHorizontalSliderObject\" id=\"X_{0}_Obj\" >\n", _componentID);
                     EvlerioUtility.FileAddText(webFS, writeString);
@@ -185,7 +185,7 @@ namespace Evlerio.GalteRel.Controls
                     writeString = String.Format("   <div class=\"XControlOff\" id=\"X_{0}_Off\"></div>\n   </div>\n", _componentID);
                     EvlerioUtility.FileAddText(webFS, writeString);
                     break;
-                case EvlerioObjectType.EVLERIO_OBJTYPE_CONTROL_VERTICALFADER:
+                case EvlerioObjectType.OBJECT_CONTROL_VERTICAL_SLIDER:
                     EvlerioUtility.FileAddText(webFS, "   <!-- Vertical Slider -->\n");
                     writeString = String.Format("   <div class=\"XVerticalSliderObject\" id=\"X_{0}_Obj\" >\n", _componentID);
                     EvlerioUtility.FileAddText(webFS, writeString);
@@ -200,7 +200,7 @@ namespace Evlerio.GalteRel.Controls
                     writeString = String.Format("   <div class=\"XControlOff\" id=\"X_{0}_Off\"></div>\n   </div>\n", _componentID);
                     EvlerioUtility.FileAddText(webFS, writeString);
                     break;
-                case EvlerioObjectType.EVLERIO_OBJTYPE_CONTROL_DIAL:
+                case EvlerioObjectType.OBJECT_CONTROL_DIAL:
                     EvlerioUtility.FileAddText(webFS, "   <!-- Dial -->\n");
                     writeString = String.Format("   <div class=\"XDialObject\" id=\"X_{0}_Obj\" >\n", _componentID);
                     EvlerioUtility.FileAddText(webFS, writeString);
@@ -217,7 +217,7 @@ namespace Evlerio.GalteRel.Controls
                     writeString = String.Format("   <div class=\"XControlOff\" id=\"X_{0}_Off\"></div>\n   </div>\n", _componentID);
                     EvlerioUtility.FileAddText(webFS, writeString);
                     break;
-                case EvlerioObjectType.EVLERIO_OBJTYPE_CONTROL_UPDOWNEX:
+                case EvlerioObjectType.OBJECT_CONTROL_TEXT_DIAL:
                     EvlerioUtility.FileAddText(webFS, "   <!-- Text Dial -->\n");
                     writeString = String.Format("   <div class=\"XDialObject\" id=\"X_{0}_Obj\" >\n", _componentID);
                     EvlerioUtility.FileAddText(webFS, writeString);
@@ -232,7 +232,7 @@ namespace Evlerio.GalteRel.Controls
                     writeString = String.Format("   <div class=\"XControlOff\" id=\"X_{0}_Off\"></div>\n   </div>\n", _componentID);
                     EvlerioUtility.FileAddText(webFS, writeString);
                     break;
-                case EvlerioObjectType.EVLERIO_OBJTYPE_CONTROL_UPDOWN:
+                case EvlerioObjectType.OBJECT_CONTROL_UPDOWN_DIAL:
                     EvlerioUtility.FileAddText(webFS, "   <!-- Up Down Dial -->\n");
                     writeString = String.Format("   <div class=\"XDialObject\" id=\"X_{0}_Obj\" >\n", _componentID);
                     EvlerioUtility.FileAddText(webFS, writeString);
@@ -247,7 +247,7 @@ namespace Evlerio.GalteRel.Controls
                     writeString = String.Format("   <div class=\"XControlOff\" id=\"X_{0}_Off\"></div>\n   </div>\n", _componentID);
                     EvlerioUtility.FileAddText(webFS, writeString);
                     break;
-                case EvlerioObjectType.EVLERIO_OBJTYPE_CONTROL_UPDOWNSCALE:
+                case EvlerioObjectType.OBJECT_CONTROL_UPDOWN_SCALE_DIAL:
                     EvlerioUtility.FileAddText(webFS, "   <!-- Up Down Scale Dial -->\n");
                     writeString = String.Format("   <div class=\"XDialObject\" id=\"X_{0}_Obj\" >\n", _componentID);
                     EvlerioUtility.FileAddText(webFS, writeString);
@@ -561,7 +561,7 @@ namespace Evlerio.GalteRel.Controls
             // and slider code never see max <= min from here.
             if (max <= min)
             {
-                EvlerioLogger.Log((int)EvlerioLogger.Verbose.Error, String.Format("EvlerioGenericDial->updateMaxMinValue: Invalid Max/Min value {0}/{1}", max, min));
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, String.Format("EvlerioGenericDial->updateMaxMinValue: Invalid Max/Min value {0}/{1}", max, min));
                 return;
             }
 
@@ -633,7 +633,7 @@ namespace Evlerio.GalteRel.Controls
         {
             if (_slider == null)
             {
-                EvlerioLogger.Log((int)EvlerioLogger.Verbose.Error, "EvlerioGenericDial->_slider_ValueChanged: Slider object is null.");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "EvlerioGenericDial->_slider_ValueChanged: Slider object is null.");
                 return;
             }
 
@@ -708,7 +708,7 @@ namespace Evlerio.GalteRel.Controls
             }
             catch (Exception ex)
             {
-                EvlerioLogger.Log((int)EvlerioLogger.Verbose.Error, String.Format("EvlerioGenericDial->TextChangedHandler: Error getting new text value. Exception: {0}", ex.Message));
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, String.Format("EvlerioGenericDial->TextChangedHandler: Error getting new text value. Exception: {0}", ex.Message));
                 UpdateDialTextValue();
                 return;
             }
@@ -761,7 +761,7 @@ namespace Evlerio.GalteRel.Controls
             }
             catch (Exception ex)
             {
-                EvlerioLogger.Log((int)EvlerioLogger.Verbose.Error, String.Format("EvlerioGenericDial->TextChangedHandler: Error getting new text value. Exception: {0}", ex.Message));
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, String.Format("EvlerioGenericDial->TextChangedHandler: Error getting new text value. Exception: {0}", ex.Message));
                 UpdateDialTextValue();
                 return;
             }
@@ -817,7 +817,7 @@ namespace Evlerio.GalteRel.Controls
 
             if (e == null)
             {
-                EvlerioLogger.Log((int)EvlerioLogger.Verbose.Error, String.Format("EvlerioGenericDial->_dialThumb_DragDelta: Event Data is Null - Cannot control"));
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, String.Format("EvlerioGenericDial->_dialThumb_DragDelta: Event Data is Null - Cannot control"));
                 return;
             }
 

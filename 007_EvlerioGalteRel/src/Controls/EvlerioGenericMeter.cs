@@ -49,7 +49,6 @@ namespace Evlerio.GalteRel.Controls
     /// </summary>
     /// 
 
-    public delegate void UpdateUIObject();
     /// <summary>
     /// A bar meter of MAX_METER_LEVEL LEDs driven from _objectUIValue, with a red peak LED held for
     /// PEAK_HOLD_INTERVAL ms when the template supplies a peak line part. It serves both vertical
@@ -154,7 +153,7 @@ namespace Evlerio.GalteRel.Controls
             }
 
             // Initialize all the object
-            _supportedControlType = new uint[4] { (uint)EvlerioObjectType.EVLERIO_OBJECT_METER_VERTICAL, (uint)EvlerioObjectType.EVLERIO_OBJECT_METER_HORIZONTAL, (uint)EvlerioObjectType.EVLERIO_OBJECT_METERFB_VERTICAL, (uint)EvlerioObjectType.EVLERIO_OBJECT_METERFB_HORIZONTAL };
+            _supportedControlType = new uint[4] { (uint)EvlerioObjectType.OBJECT_CONTROL_VERTICAL_METER, (uint)EvlerioObjectType.OBJECT_CONTROL_HORIZONTAL_METER, (uint)EvlerioObjectType.OBJECT_CONTROL_VERTICAL_PEAK_METER, (uint)EvlerioObjectType.OBJECT_CONTROL_HORIZONTAL_PEAK_METER };
 
             // Proper styling setup to make sure the control colour matches
             if (_controlTemplate == null || _controlTemplate == "")
@@ -215,8 +214,8 @@ namespace Evlerio.GalteRel.Controls
             // Any other object type writes no HTML but still returns true.
             switch(_evlerioObjectType)
             {
-                case EvlerioObjectType.EVLERIO_OBJECT_METER_HORIZONTAL:
-                case EvlerioObjectType.EVLERIO_OBJECT_METERFB_HORIZONTAL:
+                case EvlerioObjectType.OBJECT_CONTROL_HORIZONTAL_METER:
+                case EvlerioObjectType.OBJECT_CONTROL_HORIZONTAL_PEAK_METER:
                     {
                         EvlerioUtility.FileAddText(webFS, "   <!-- Horizontal Meter -->\n");
                         itemStr = string.Format("   <div class=\"XHorizontalMeterObject\" id=\"X_{0}_Obj\" >\n", _componentID);
@@ -248,8 +247,8 @@ namespace Evlerio.GalteRel.Controls
                     }
                     break;
 
-                case EvlerioObjectType.EVLERIO_OBJECT_METER_VERTICAL:
-                case EvlerioObjectType.EVLERIO_OBJECT_METERFB_VERTICAL:
+                case EvlerioObjectType.OBJECT_CONTROL_VERTICAL_METER:
+                case EvlerioObjectType.OBJECT_CONTROL_VERTICAL_PEAK_METER:
                     {
                         EvlerioUtility.FileAddText(webFS, "   <!-- Vertical Meter -->\n");
                         itemStr = string.Format("   <div class=\"XVerticalMeterObject\" id=\"X_{0}_Obj\" >\n", _componentID);
@@ -629,7 +628,7 @@ namespace Evlerio.GalteRel.Controls
             }
 
             // Do not allow the color changes on this
-            propertyList.SetPropertyReadOnly(EvlerioPropertyType.EVLERIO_PROPERTY_COLOR);
+            propertyList.SetPropertyReadOnly(EvlerioPropertyType.OBJECT_COLOR);
 
             return true;
         }

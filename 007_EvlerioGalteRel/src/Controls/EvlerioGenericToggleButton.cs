@@ -14,18 +14,11 @@ using System.Windows.Media.Effects;
 using System.Windows.Media.Media3D;
 using System.Windows.Shapes;
 using System.Windows.Resources;
-using Evlerio.Device;
-using Evlerio.Adapter;
 using Evlerio.ObjectID;
-using Evlerio.FileIO;
 using Evlerio.Network;
-using Evlerio.Network.Messages;
 using Evlerio.Utilities;
-using Evlerio.BasePropertyWindows;
 using Evlerio.EvlerioComponentDefinition;
-using Evlerio.GalteRel.JobQueues;
 using Evlerio.GalteRel.Containers;
-using Evlerio.GalteRel.Networks;
 
 namespace Evlerio.GalteRel.Controls
 {
@@ -125,7 +118,7 @@ namespace Evlerio.GalteRel.Controls
         {
             if (obj == null)
             {
-                EvlerioLogger.Log((int)MessageLevel.LOG_WARN, "EvlerioGenericToggleButton->EvlerioObjectClone: Null object passed in");
+                EvlerioLogger.Log(EvlerioLogger.LOG_WARNING, "EvlerioGenericToggleButton->EvlerioObjectClone: Null object passed in");
                 return;
             }
             base.EvlerioObjectClone(obj);
@@ -366,7 +359,7 @@ namespace Evlerio.GalteRel.Controls
                 readOnly = false;
             }
 
-            propertyList.AddProperty(EvlerioPropertyType.ATTRIBUTE_BUTTON_REVERSE, _reverse, readOnly, null, null);
+            propertyList.AddProperty(EvlerioPropertyType.OBJECT_REVERSE_STATUS, _reverse, readOnly, null, null);
             // These base properties do not apply to this button, which sends no control by itself.
             propertyList.ClearProperty(EvlerioPropertyType.ID_TYPE_LINKOBJECTID32);
             propertyList.ClearProperty(EvlerioPropertyType.ID_TYPE_VALUELOCK);
@@ -389,7 +382,7 @@ namespace Evlerio.GalteRel.Controls
 
             switch (type)
             {
-                case EvlerioPropertyType.ATTRIBUTE_BUTTON_REVERSE:
+                case EvlerioPropertyType.OBJECT_REVERSE_STATUS:
                     propertyData.GetPropertyData(ref _reverse);
                     break;
                 default:

@@ -50,7 +50,7 @@ namespace Evlerio.GalteRel.Controls
         public override void InitializeNetwork(UInt64 deviceID, UInt32 modType, String moduleName, UInt16 moduleID, UInt16 paramID)
         {
             // Virtual ID is assigned here. Uses Virtual Digital Control ID
-            _evlerioObjectType = EvlerioObjectType.CONTROL_IMAGE;
+            _evlerioObjectType = EvlerioObjectType.OBJECT_CONTROL_IMAGE;
 
             base.InitializeNetwork(deviceID, modType, moduleName, moduleID, paramID);
         }
@@ -58,7 +58,7 @@ namespace Evlerio.GalteRel.Controls
         public override void InitializeNetwork(EvlerioDSPParameterID controlData)
         {
             // Virtual ID is assigned here. Uses Virtual Digital Control ID
-            _evlerioObjectType = EvlerioObjectType.CONTROL_IMAGE;
+            _evlerioObjectType = EvlerioObjectType.OBJECT_CONTROL_IMAGE;
             
             base.InitializeNetwork(controlData);
 
@@ -73,7 +73,7 @@ namespace Evlerio.GalteRel.Controls
         {
             if (obj == null)
             {
-                EvlerioLogger.Log(EvlerioLogMessageType.DEBUG, "EvlerioImage->EvlerioObjectClone: Null object passed in");
+                EvlerioLogger.Log(EvlerioLogger.LOG_DEBUG, "EvlerioImage->EvlerioObjectClone: Null object passed in");
                 return;
             }
 
@@ -236,7 +236,7 @@ namespace Evlerio.GalteRel.Controls
                 _objFileSystemLocation = true;
             }
             catch(Exception) {
-                EvlerioLogger.Log(EvlerioLogMessageType.DEBUG, string.Format("EvlerioImage->SaveSystemImageLocation: Error in saving file to system directory \"{0}\"", _objImageFilename));
+                EvlerioLogger.Log(EvlerioLogger.LOG_DEBUG, string.Format("EvlerioImage->SaveSystemImageLocation: Error in saving file to system directory \"{0}\"", _objImageFilename));
                 return false;
             }
             return true;
@@ -260,7 +260,7 @@ namespace Evlerio.GalteRel.Controls
                 }
                 catch (Exception e)
                 {
-                    EvlerioLogger.Log(EvlerioLogMessageType.DEBUG, string.Format("EvlerioImage->UpdateImage: Invalid file format \"{0}\"", e.Message));
+                    EvlerioLogger.Log(EvlerioLogger.LOG_DEBUG, string.Format("EvlerioImage->UpdateImage: Invalid file format \"{0}\"", e.Message));
                 }
             }
         }
@@ -278,7 +278,7 @@ namespace Evlerio.GalteRel.Controls
             if (!base.LoadPropertyAttributes(propertyList))
                 return false;
 
-            propertyList.AddProperty(EvlerioPropertyType.CONTROL_IMAGE, _objImageFilename, true, null, null);
+            propertyList.AddProperty(EvlerioPropertyType.OBJECT_IMAGE, _objImageFilename, true, null, null);
 
             return true;
         }
@@ -298,7 +298,7 @@ namespace Evlerio.GalteRel.Controls
 
             switch (type)
             {
-                case EvlerioPropertyType.CONTROL_IMAGE :
+                case EvlerioPropertyType.OBJECT_IMAGE :
                     propertyData.GetPropertyData(ref _objImageFilename);
                     // A newly chosen file is a full path again, so it must be copied by
                     // SaveSystemImageLocation before the layout is independent of it.

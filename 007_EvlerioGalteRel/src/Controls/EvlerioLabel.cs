@@ -5,20 +5,14 @@ using System.Xml.XPath;
 using System.Windows;
 using System.Windows.Controls;
 
-using XProcessors;
 
-using Evlerio.Colors;
 using Evlerio.Event;
 using Evlerio.ObjectID;
 using Evlerio.Utilities;
-using Evlerio.GalteRel.DisplayElements;
 using Evlerio.Windows.Utilities;
-using Evlerio.Windows.Devices;
 using Evlerio.EvlerioComponentDefinition;
 using Evlerio.GalteRel.Editors;
-using Evlerio.GalteRel.Presets;
 
-using XUtility.Communication;
 
 namespace Evlerio.GalteRel.Controls {
     public class EvlerioLabel : BaseControl {
@@ -65,13 +59,13 @@ namespace Evlerio.GalteRel.Controls {
         //--------------------------
         public override void InitializeNetwork(UInt64 deviceID, UInt32 modType,string moduleName, UInt16 moduleID, UInt16 paramID) {
             // The type is set before the base call, so the base sees a graphic EQ label.
-            _evlerioObjectType = EvlerioObjectType.CONTROL_GRAPHIC_EQ_LABEL;
+            _evlerioObjectType = EvlerioObjectType.OBJECT_CONTROL_LABEL;
             base.InitializeNetwork(deviceID, modType, moduleName, moduleID, paramID);
         }
 
         //-----------------------------------
         public override void InitializeNetwork(EvlerioDSPParameterID controlData) {
-            _evlerioObjectType = EvlerioObjectType.CONTROL_GRAPHIC_EQ_LABEL;
+            _evlerioObjectType = EvlerioObjectType.OBJECT_CONTROL_LABEL;
             base.InitializeNetwork(controlData);
         }
 
@@ -81,7 +75,7 @@ namespace Evlerio.GalteRel.Controls {
         //---------------------------------------------------
         public override void EvlerioObjectClone(EvlerioBaseObject obj) {
             if (obj == null) {
-                EvlerioLogger.Log(EvlerioLogger.ERROR, "EvlerioLabel->EvlerioObjectClone: Null object passed in");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "EvlerioLabel->EvlerioObjectClone: Null object passed in");
                 return;
             }
             base.EvlerioObjectClone(obj);
@@ -269,7 +263,7 @@ namespace Evlerio.GalteRel.Controls {
         public override bool LoadPropertyAttributes(EvlerioSystemProperties propertyList){
             if(!base.LoadPropertyAttributes(propertyList)) return false;
 
-            propertyList.AddProperty(EvlerioPropertyType.LABEL, _labelText, false ,null, null);
+            propertyList.AddProperty(EvlerioPropertyType.OBJECT_LABEL, _labelText, false ,null, null);
             return true;
         }
 
@@ -287,11 +281,11 @@ namespace Evlerio.GalteRel.Controls {
             } else {
                 propertyType = propertyData.GetPropertyType();
                 switch (propertyType) {
-                    case EvlerioPropertyType.LABEL:
+                    case EvlerioPropertyType.OBJECT_LABEL:
                         propertyData.GetPropertyData(ref tempText);
                         // A label that fails the name check gives a warning and is not stored;
                         // false is returned.
-                        if (EvlerioUtility.CheckValidName(tempText, EvlerioUtility.MIN_NAME_LENGTH, EvlerioUtility.MAX_COMP_LABEL, ref errorMsg)) {
+                        if (EvlerioUtility.CheckValidName(tempText, EvlerioConstant.X_MIN_NAME_SIZE, EvlerioConstant.X_MAX_LABEL_SIZE, ref errorMsg)) {
                             _labelText = tempText;
                             modified = true;
                         }

@@ -44,13 +44,13 @@ namespace Evlerio.GalteRel.Controls {
        public override void InitializeNetwork(UInt64 deviceID, UInt32 modType, string moduleName,
             UInt16 moduleID, UInt16 paramID)
        {
-            _evlerioObjectType = EvlerioObjectType.LED_CONTROL;
+            _evlerioObjectType = EvlerioObjectType.OBJECT_CONTROL_LED;
             base.InitializeNetwork(deviceID, modType, moduleName, moduleID, paramID);
        }
 
        public override void InitializeNetwork(EvlerioDSPParameterID controlData)
        {
-            _evlerioObjectType = EvlerioObjectType.LED_CONTROL;
+            _evlerioObjectType = EvlerioObjectType.OBJECT_CONTROL_LED;
             base.InitializeNetwork(controlData);
        }
 
@@ -58,7 +58,7 @@ namespace Evlerio.GalteRel.Controls {
         {
             if (obj == null)
             {
-                EvlerioLogger.Log(LogLevel.ERROR, "EvlerioLed->EvlerioObjectClone: Null object passed in");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "EvlerioLed->EvlerioObjectClone: Null object passed in");
                 return; 
             }
 
@@ -207,7 +207,7 @@ namespace Evlerio.GalteRel.Controls {
             base.OnApplyTemplate();
 
             if (_led == null) {
-                EvlerioLogger.Log(LogLevel.ERROR, "EvlerioLed->OnApplyTemplate: LED object not found");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "EvlerioLed->OnApplyTemplate: LED object not found");
             } else {
                 _led.Opacity = LED_OFF_VALUE; 
             }            
@@ -296,16 +296,16 @@ namespace Evlerio.GalteRel.Controls {
                 return false;
             }
 
-            propertyList.AddProperty(EvlerioPropertyType.PROPERTY_THRESHOLD_LEVEL, convertObjectValueDisplayString(_objThreshold) + GetUnitString());
-            propertyList.AddProperty(EvlerioPropertyType.PROPERTY_LED_COLOR, _objLedColor);
-            propertyList.AddProperty(EvlerioPropertyType.PROPERTY_LED_REVERSE, _reverse);
+            propertyList.AddProperty(EvlerioPropertyType.OBJECT_VALUE_THRESHOLD, convertObjectValueDisplayString(_objThreshold) + GetUnitString());
+            propertyList.AddProperty(EvlerioPropertyType.OBJECT_LED_COLOR, _objLedColor);
+            propertyList.AddProperty(EvlerioPropertyType.OBJECT_REVERSE_STATUS, _reverse);
 
             // An LED has no range, initial value or step of its own, so these properties are
             // removed from the editor list.
-            propertyList.ClearProperty(EvlerioPropertyType.PROPERTY_MINIMUM);
-            propertyList.ClearProperty(EvlerioPropertyType.PROPERTY_MAXIMUM);
-            propertyList.ClearProperty(EvlerioPropertyType.PROPERTY_INIT);
-            propertyList.ClearProperty(EvlerioPropertyType.PROPERTY_STEPSIZE);
+            propertyList.ClearProperty(EvlerioPropertyType.OBJECT_VALUE_MIN);
+            propertyList.ClearProperty(EvlerioPropertyType.OBJECT_VALUE_MAX);
+            propertyList.ClearProperty(EvlerioPropertyType.OBJECT_VALUE_VALUE);
+            propertyList.ClearProperty(EvlerioPropertyType.OBJECT_VALUE_STEP);
 
             return true; 
         }
@@ -329,7 +329,7 @@ namespace Evlerio.GalteRel.Controls {
 
             switch(propertyType)
             {
-            case EvlerioPropertyType.PROPERTY_THRESHOLD_LEVEL:
+            case EvlerioPropertyType.OBJECT_VALUE_THRESHOLD:
                 propertyData.GetPropertyData(ref strData);
 
                 if (convertStringToDisplayValue(strData, ref nValue))
@@ -346,7 +346,7 @@ namespace Evlerio.GalteRel.Controls {
 
                 break;
 
-            case EvlerioPropertyType.PROPERTY_LED_COLOR:
+            case EvlerioPropertyType.OBJECT_LED_COLOR:
                 {
                     propertyData.GetPropertyData(ref _objLedColor);
                     UpdateLedColor();
@@ -354,7 +354,7 @@ namespace Evlerio.GalteRel.Controls {
                 }
                 break;
 
-            case EvlerioPropertyType.PROPERTY_LED_REVERSE:
+            case EvlerioPropertyType.OBJECT_REVERSE_STATUS:
                 {
                     // Changing reverse does not refresh the lamp here; it changes on the next
                     // UpdateLED call.

@@ -14,17 +14,11 @@ using System.Windows.Shapes;
 using System.Windows.Resources;
 using System.Windows.Automation.Peers;
 using System.Windows.Automation.Provider;
-using Evlerio.Device;
-using Evlerio.Adapter;
 using Evlerio.ObjectID;
-using Evlerio.FileIO;
 using Evlerio.Network;
-using Evlerio.Network.Messages;
 using Evlerio.Utilities;
-using Evlerio.BasePropertyWindows;
 using Evlerio.EvlerioComponentDefinition;
 using Evlerio.GalteRel.Containers;
-using Evlerio.GalteRel.Networks;
 
 namespace Evlerio.GalteRel.Controls
 {
@@ -148,7 +142,7 @@ namespace Evlerio.GalteRel.Controls
 
                 if (_leds[i] == null)
                 {
-                    EvlerioLogger.Log((int)MessageLevel.LOG_WARN, "EvlerioMeter->OnApplyTemplate: LED object not found");
+                    EvlerioLogger.Log(EvlerioLogger.LOG_WARNING, "EvlerioMeter->OnApplyTemplate: LED object not found");
                 }
                 else
                 {
@@ -160,7 +154,7 @@ namespace Evlerio.GalteRel.Controls
             // range and text refresh is skipped.
             if (_meterValueTB == null)
             {
-                EvlerioLogger.Log((int)MessageLevel.LOG_WARN, "EvlerioMeter->OnApplyTemplate: Meter Basic Components are missing. Object not usable");
+                EvlerioLogger.Log(EvlerioLogger.LOG_WARNING, "EvlerioMeter->OnApplyTemplate: Meter Basic Components are missing. Object not usable");
                 return;
             }
 
@@ -223,7 +217,7 @@ namespace Evlerio.GalteRel.Controls
         {
             if (_ledState == null || _leds == null)
             {
-                EvlerioLogger.Log((int)MessageLevel.LOG_ERROR, "EvlerioMeter->UpdateLED: LED state and LED object is null. Not ready for update");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "EvlerioMeter->UpdateLED: LED state and LED object is null. Not ready for update");
                 return;
             }
             // Fraction of the range the current value covers. For example, min 0, max 100 and
@@ -272,7 +266,7 @@ namespace Evlerio.GalteRel.Controls
             // UpdateLED from dividing by zero or a negative span.
             if (max <= min)
             {
-                EvlerioLogger.Log((int)MessageLevel.LOG_WARN, string.Format("EvlerioMeter->updateMaxMinValue: Invalid Max/Min value {0}/{1}", max, min));
+                EvlerioLogger.Log(EvlerioLogger.LOG_WARNING, string.Format("EvlerioMeter->updateMaxMinValue: Invalid Max/Min value {0}/{1}", max, min));
                 return;
             }
 

@@ -5,7 +5,6 @@ using System.Xml.XPath;
 using Evlerio.ObjectID;
 using Evlerio.Utilities;
 using Evlerio.EvlerioComponentDefinition;
-using Evlerio.EvlerioComponentInterface;
 using DrawingPoint = System.Drawing.Point;
 using WPFPoint = System.Windows.Point;
 using System.Windows;
@@ -62,7 +61,7 @@ namespace Evlerio.GalteRel.Controls
 			{
 				EvlerioDSPControlID controlID = ((BaseControl)component).GetFirstControlID();
 				DSPParameterDefinition paramDef = ((BaseControl)component).GetDSPParameterDefinition();
-				if ((paramDef != null) && (paramDef.GetMiniControlType() == DSPParameterMiniControlType.MULTI_STATE_BUTTON))
+				if ((paramDef != null) && (paramDef.GetMiniControlType() == DSPParameterMiniControlType.MINI_CONTROL_BUTTON))
 				{
 					// An empty binding list accepts any multi-state parameter; once bound, only
 					// IDs similar to the first bound one are accepted.
@@ -109,15 +108,15 @@ namespace Evlerio.GalteRel.Controls
 				return false;
 			}
 
-			propertyList.AddProperty(EvlerioPropertyType.CONTROL_DISPLAY_VALUE, convertObjectValueDisplayString(_objValue) + GetUnitString());
-			propertyList.AddProperty(EvlerioPropertyType.CONTROL_INVERT_STATUS_INDICATOR, _reverse);
+			propertyList.AddProperty(EvlerioPropertyType.OBJECT_VALUE_VALUE, convertObjectValueDisplayString(_objValue) + GetUnitString());
+			propertyList.AddProperty(EvlerioPropertyType.OBJECT_REVERSE_STATUS, _reverse);
 			return true;
 		}
 
 		public override Boolean UpdatePropertyAtributes(EvlerioPropertyData propertyData)
 		{
-			string str;
-			int value;
+			string str = null;
+			int value = 0;
 			Boolean controlUpdated = false;
 			if (base.UpdatePropertyAtributes(propertyData))
 			{
@@ -128,18 +127,18 @@ namespace Evlerio.GalteRel.Controls
 			// the property as handled.
 			if (_readOnly)
 			{
-				EvlerioLogger.Log(EvlerioLogSeverity.WARNING, "EvlerioMiniButton->UpdatePropertyAtributes: Cannot update ReadOnly object. Update Aborted");
+				EvlerioLogger.Log(EvlerioLogger.LOG_WARNING, "EvlerioMiniButton->UpdatePropertyAtributes: Cannot update ReadOnly object. Update Aborted");
 				return true;
 			}
 
 			EvlerioPropertyType type = propertyData.GetPropertyType();
 			switch (type)
 			{
-				case EvlerioPropertyType.CONTROL_DISPLAY_VALUE:
-					propertyData.GetPropertyData(out str);
+				case EvlerioPropertyType.OBJECT_VALUE_VALUE:
+					propertyData.GetPropertyData(ref str);
 					// Display text that fails to parse or falls outside the UI min and max leaves
 					// the value unchanged and reports no update.
-					if (convertStringToDisplayValue(str, out value) &&
+					if (convertStringToDisplayValue(str, ref value) &&
 						(value <= GetUIMaxValue()) &&
 						(value >= GetUIMinValue()))
 					{
@@ -148,8 +147,8 @@ namespace Evlerio.GalteRel.Controls
 					}
 					break;
 
-				case EvlerioPropertyType.CONTROL_INVERT_STATUS_INDICATOR:
-					propertyData.GetPropertyData(out _reverse);
+				case EvlerioPropertyType.OBJECT_REVERSE_STATUS:
+					propertyData.GetPropertyData(ref _reverse);
 					controlUpdated = true;
 					break;
 

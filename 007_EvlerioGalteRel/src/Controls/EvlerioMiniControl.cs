@@ -10,11 +10,8 @@ using System.Windows.Controls.Primitives;
 using Evlerio.Utilities;
 using Evlerio.ObjectID;
 
-using Evlerio.PropertyEditorControls;
 using Evlerio.EvlerioComponentDefinition;
 
-using Evlerio.Windows.Controls;
-using Evlerio.Windows.Properties;
 using Evlerio.Windows.Utilities;
 
 namespace Evlerio.GalteRel.Controls
@@ -167,7 +164,7 @@ namespace Evlerio.GalteRel.Controls
         {
             if (sender == null || e == null || e.Data == null)
             {
-                EvlerioLogger.Log(EvlerioLogger.ERROR, "EvlerioMiniControl->objectDropDragEnterHandler: Sender is null, drag & drop operation failed");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "EvlerioMiniControl->objectDropDragEnterHandler: Sender is null, drag & drop operation failed");
                 return;
             }
             if (_dropThumb == null)
@@ -211,7 +208,7 @@ namespace Evlerio.GalteRel.Controls
         {
             if (sender == null)
             {
-                EvlerioLogger.Log(EvlerioLogger.ERROR, "EvlerioMiniControl->objectDropDragLeaveHandler: Sender is null, drag & drop operation failed");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "EvlerioMiniControl->objectDropDragLeaveHandler: Sender is null, drag & drop operation failed");
                 return;
             }
 

@@ -6,11 +6,8 @@ using System.Windows.Controls.Primitives;
 using Evlerio.Utilities;
 using Evlerio.ObjectID;
 
-using Evlerio.PropertyEditorControls;
 using Evlerio.EvlerioComponentDefinition;
 
-using Evlerio.Windows.Controls;
-using Evlerio.Windows.Properties;
 using Evlerio.Windows.Utilities;
 
 namespace Evlerio.GalteRel.Controls
@@ -35,7 +32,7 @@ namespace Evlerio.GalteRel.Controls
                 DSPParameterDefinition paramDef;
                 EvlerioDSPControlID controlData = ((BaseControl)component).GetFirstControlID();
                 paramDef = ((BaseControl)component).GetDSPParameterDefinition();
-                if (paramDef != null && paramDef.GetMiniControlType() == DSPParameterMiniControlType.DIAL)
+                if (paramDef != null && paramDef.GetMiniControlType() == DSPParameterMiniControlType.MINI_CONTROL_DIAL)
                 {
                     // An empty control list takes any dial parameter; after that only parameters
                     // similar to the first bound one are accepted.

@@ -8,7 +8,6 @@ using System.Collections;
 
 using Evlerio;
 using Evlerio.ObjectID;
-using Evlerio.XInterface;
 using Evlerio.Utilities;
 using Evlerio.Windows.Utilities;
 
@@ -63,7 +62,7 @@ namespace Evlerio.GalteRel.Controls
         //
         public override void InitializeNetwork(ulong deviceID, uint modType, string moduleName, ushort moduleID, ushort paramID)
         {
-            _evlerioObjectType = EvlerioObjectType.EVLERIO_CONTROL_OPTION_DIAL;
+            _evlerioObjectType = EvlerioObjectType.OBJECT_CONTROL_OPTION_DIAL;
 
             base.InitializeNetwork(deviceID, modType, moduleName, moduleID, paramID);
 
@@ -72,7 +71,7 @@ namespace Evlerio.GalteRel.Controls
 
         public override void InitializeNetwork(EvlerioDSPParameterID controlData)
         {
-            _evlerioObjectType = EvlerioObjectType.EVLERIO_CONTROL_OPTION_DIAL;
+            _evlerioObjectType = EvlerioObjectType.OBJECT_CONTROL_OPTION_DIAL;
 
             base.InitializeNetwork(controlData);
 
@@ -201,7 +200,7 @@ namespace Evlerio.GalteRel.Controls
             // built from them.
             if (devMax <= devMin)
             {
-                EvlerioLogger.Log(EvlerioLogger.EVLERIO_LOG_ERROR, String.Format("EvlerioOptionDial->updateMaxMinValue: Invalid Max/Min value {0}/{1}", devMax, devMin));
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, String.Format("EvlerioOptionDial->updateMaxMinValue: Invalid Max/Min value {0}/{1}", devMax, devMin));
                 return;
             }
 
@@ -244,7 +243,7 @@ namespace Evlerio.GalteRel.Controls
             {
                 // value is not valid
                 // Force a reload from DSP
-                EvlerioLogger.Log(EvlerioLogger.EVLERIO_LOG_INFO, String.Format("EvlerioOptionDial->DialSelectionChangedHandler:  {0}. Revert data", exc.Message));
+                EvlerioLogger.Log(EvlerioLogger.LOG_INFO, String.Format("EvlerioOptionDial->DialSelectionChangedHandler:  {0}. Revert data", exc.Message));
                 // When something fails, the list is rebuilt from the current value so the shown
                 // selection matches the device again.
                 UpdateDialValue();

@@ -7,7 +7,6 @@ using System.Collections;
 
 using Evlerio;
 using Evlerio.ObjectID;
-using Evlerio.XInterface;
 using Evlerio.Utilities;
 
 namespace Evlerio.GalteRel.Controls
@@ -53,7 +52,7 @@ namespace Evlerio.GalteRel.Controls
 
         public override void InitializeNetwork(ulong deviceID, uint modType, string moduleName, ushort moduleID, ushort paramID)
         {
-            _evlerioObjectType = EvlerioObjectType.EVLERIO_CONTROL_PAGE_BUTTON;
+            _evlerioObjectType = EvlerioObjectType.OBJECT_CONTROL_PAGE_BUTTON;
 
             base.InitializeNetwork(deviceID, modType, moduleName, moduleID, paramID);
 
@@ -62,7 +61,7 @@ namespace Evlerio.GalteRel.Controls
 
         public override void InitializeNetwork(EvlerioDSPParameterID controlData)
         {
-            _evlerioObjectType = EvlerioObjectType.EVLERIO_CONTROL_PAGE_BUTTON;
+            _evlerioObjectType = EvlerioObjectType.OBJECT_CONTROL_PAGE_BUTTON;
 
             base.InitializeNetwork(controlData);
 
@@ -76,7 +75,7 @@ namespace Evlerio.GalteRel.Controls
         {
             if (obj == null)
             {
-                EvlerioLogger.Log(EvlerioLogger.EVLERIO_LOG_ERROR, "EvlerioPageButton->EvlerioObjectClone: Null object passed in");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "EvlerioPageButton->EvlerioObjectClone: Null object passed in");
                 return;
             }
 
@@ -228,7 +227,7 @@ namespace Evlerio.GalteRel.Controls
                 return false;
 
             // Page Name
-            propertyList.AddProperty(EvlerioPropertyType.EVLERIO_OBJECT_PAGE_NAME, _pageName, !_editing || _controlling, null, null);
+            propertyList.AddProperty(EvlerioPropertyType.OBJECT_PAGE_NAME, _pageName, !_editing || _controlling, null, null);
 
             return true;
         }
@@ -250,7 +249,7 @@ namespace Evlerio.GalteRel.Controls
             // Check for read only
             if (_readOnly)
             {
-                EvlerioLogger.Log(EvlerioLogger.EVLERIO_LOG_INFO, "EvlerioPageButton->UpdatePropertyAtributes: Cannot update ReadOnly object. Update Aborted");
+                EvlerioLogger.Log(EvlerioLogger.LOG_INFO, "EvlerioPageButton->UpdatePropertyAtributes: Cannot update ReadOnly object. Update Aborted");
                 // A read-only object reports the update as handled so that no one else acts on it.
                 return true;
             }
@@ -258,7 +257,7 @@ namespace Evlerio.GalteRel.Controls
             EvlerioPropertyType propertyType = propertyData.GetPropertyType();  // Get Property type
             switch (propertyType)
             {
-                case EvlerioPropertyType.EVLERIO_OBJECT_PAGE_NAME:
+                case EvlerioPropertyType.OBJECT_PAGE_NAME:
                     // The changed name only takes effect the next time it is used on a click, in a
                     // save, or in web output; nothing on screen is redrawn here.
                     propertyData.GetPropertyData(ref _pageName);

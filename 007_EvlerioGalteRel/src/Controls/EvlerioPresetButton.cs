@@ -92,13 +92,13 @@ namespace Evlerio.GalteRel.Controls
             UInt16 moduleID,
             UInt16 paramID)
         {
-            _evlerioObjectType = Evlerio.ObjectID.EvlerioObjectType.EVLERIO_OBJECT_PRESET_BUTTON;
+            _evlerioObjectType = Evlerio.ObjectID.EvlerioObjectType.OBJECT_CONTROL_PRESET_BUTTON;
             base.InitializeNetwork(deviceID, modType, moduleName, moduleID, paramID);
         }
 
         public override void InitializeNetwork(EvlerioDSPParameterID controlData)
         {
-            _evlerioObjectType = Evlerio.ObjectID.EvlerioObjectType.EVLERIO_OBJECT_PRESET_BUTTON;
+            _evlerioObjectType = Evlerio.ObjectID.EvlerioObjectType.OBJECT_CONTROL_PRESET_BUTTON;
             base.InitializeNetwork(controlData);
         }
 

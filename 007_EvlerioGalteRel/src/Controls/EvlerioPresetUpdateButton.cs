@@ -6,7 +6,6 @@ using System.Windows.Controls.Primitives;
 using Evlerio.ObjectID;
 using Evlerio.Utilities;
 using Evlerio.Windows.Utilities;
-using Evlerio.GalteRel.Utilities;
 using Evlerio.GalteRel.Containers;
 using Evlerio.GalteRel.Systems;
 
@@ -50,12 +49,12 @@ namespace Evlerio.GalteRel.Controls {
         /// update type.
         /// </summary>
         public override void InitializeNetwork(UInt64 deviceID, UInt32 modType, string moduleName, UInt16 moduleID, UInt16 paramID) {
-            _evlerioObjectType = EvlerioObjectType.NETWORK_PLUGIN_PRESET_UPDATE;
+            _evlerioObjectType = EvlerioObjectType.OBJECT_CONTROL_PRESET_UPDATE_BUTTON;
             base.InitializeNetwork(deviceID, modType, moduleName, moduleID, paramID);
 
         }
         public override void InitializeNetwork(EvlerioDSPParameterID controlData) {
-            _evlerioObjectType = EvlerioObjectType.NETWORK_PLUGIN_PRESET_UPDATE;
+            _evlerioObjectType = EvlerioObjectType.OBJECT_CONTROL_PRESET_UPDATE_BUTTON;
             base.InitializeNetwork(controlData);
         }
 

@@ -9,7 +9,6 @@ using System.Collections;
 
 using Evlerio;
 using Evlerio.ObjectID;
-using Evlerio.XInterface;
 using Evlerio.Utilities;
 
 namespace Evlerio.GalteRel.Controls
@@ -80,7 +79,7 @@ namespace Evlerio.GalteRel.Controls
         {
             if (obj == null)
             {
-                EvlerioLogger.Log(EvlerioLogger.EVLERIO_LOG_ERROR, "EvlerioRectangle->EvlerioObjectClone: Null object passed in");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "EvlerioRectangle->EvlerioObjectClone: Null object passed in");
                 return;
             }
 
@@ -142,7 +141,7 @@ namespace Evlerio.GalteRel.Controls
         {
             // The object type has to be set before the base call, since the base initialization
             // runs with whatever type is set at that point.
-            _evlerioObjectType = EvlerioObjectType.EVLERIO_CONTROL_RECTANGLE;
+            _evlerioObjectType = EvlerioObjectType.OBJECT_CONTROL_RECTANGLE;
 
             base.InitializeNetwork(deviceID, modType, moduleName, moduleID, paramID);
 
@@ -150,7 +149,7 @@ namespace Evlerio.GalteRel.Controls
         }
         public override void InitializeNetwork(EvlerioDSPParameterID controlData)
         {
-            _evlerioObjectType = EvlerioObjectType.EVLERIO_CONTROL_RECTANGLE;
+            _evlerioObjectType = EvlerioObjectType.OBJECT_CONTROL_RECTANGLE;
 
             base.InitializeNetwork(controlData);
 
@@ -267,7 +266,7 @@ namespace Evlerio.GalteRel.Controls
             // Line thickness can be edited only in edit mode, outside control mode, and on a
             // writable object.
             bool disable_property = !_editing || _controlling || _readOnly;
-            propertyList.AddProperty(EvlerioPropertyType.EVLERIO_OBJECT_LINE_THICKNESS, _lineThickness, disable_property, null, null);
+            propertyList.AddProperty(EvlerioPropertyType.OBJECT_LINE_THICKNESS, _lineThickness, disable_property, null, null);
 
             return true;
         }
@@ -289,7 +288,7 @@ namespace Evlerio.GalteRel.Controls
             // Check for read only
             if (_readOnly)
             {
-                EvlerioLogger.Log(EvlerioLogger.EVLERIO_LOG_INFO, "EvlerioRectangle->UpdatePropertyAtributes: Cannot update ReadOnly object. Update Aborted");
+                EvlerioLogger.Log(EvlerioLogger.LOG_INFO, "EvlerioRectangle->UpdatePropertyAtributes: Cannot update ReadOnly object. Update Aborted");
                 // A read-only object reports the update as handled so that no other handler tries
                 // it.
                 return true;
@@ -298,7 +297,7 @@ namespace Evlerio.GalteRel.Controls
             EvlerioPropertyType propertyType = propertyData.GetPropertyType();  // Get Property type
             switch (propertyType)
             {
-                case EvlerioPropertyType.EVLERIO_OBJECT_LINE_THICKNESS:
+                case EvlerioPropertyType.OBJECT_LINE_THICKNESS:
                     // The new value is written straight into the field by ref and then applied to
                     // the drawn rectangle right away.
                     propertyData.GetPropertyData(ref _lineThickness);

@@ -34,7 +34,7 @@ namespace Evlerio.GalteRel.Controls
         {
             if (obj == null)
             {
-                EvlerioLogger.Log(EvlerioLogger.ERROR, "EvlerioTargetMeter->EvlerioObjectClone: Null object passed in");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "EvlerioTargetMeter->EvlerioObjectClone: Null object passed in");
                 return;
             }
 
@@ -125,7 +125,7 @@ namespace Evlerio.GalteRel.Controls
             if (!base.LoadPropertyAttributes(propertyList))
                 return false;
 
-            propertyList.AddProperty(EvlerioPropertyType.OBJECT_29_TARGET_VALUE,
+            propertyList.AddProperty(EvlerioPropertyType.OBJECT_TARGET_VALUE,
                          (convertObjectValueDisplayString(_targetValue) + GetUnitString()),
                          false, null, null);
 
@@ -151,7 +151,7 @@ namespace Evlerio.GalteRel.Controls
             propType = propertyData.GetPropertyType();
             switch (propType)
             {
-                case EvlerioPropertyType.OBJECT_29_TARGET_VALUE:
+                case EvlerioPropertyType.OBJECT_TARGET_VALUE:
                     propertyData.GetPropertyData(ref tempString);
                     // The new target is accepted only if it parses and lies within the UI minimum
                     // and maximum; otherwise the old value stays.

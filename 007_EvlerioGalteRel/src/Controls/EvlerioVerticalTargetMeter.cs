@@ -29,12 +29,12 @@ namespace Evlerio.GalteRel.Controls
         {
             // The object type is set before the base call so the base initialisation sees the
             // vertical target meter type.
-            _evlerioObjectType = EvlerioObjectType.CONTROL_VERTICAL_METER_TARGET;
+            _evlerioObjectType = EvlerioObjectType.OBJECT_CONTROL_VERTICAL_TARGET_METER;
             base.InitializeNetwork(deviceID, modType, moduleName, moduleID, paramID);
         }
         public override void InitializeNetwork(EvlerioDSPParameterID controlData)
         {
-            _evlerioObjectType = EvlerioObjectType.CONTROL_VERTICAL_METER_TARGET;
+            _evlerioObjectType = EvlerioObjectType.OBJECT_CONTROL_VERTICAL_TARGET_METER;
             base.InitializeNetwork(controlData);
         }
 

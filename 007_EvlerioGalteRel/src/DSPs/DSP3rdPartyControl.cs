@@ -50,7 +50,7 @@ namespace Evlerio.GalteRel.DSPs
         {
             if (obj == null)
             {
-                EvlerioLogger.Log(EvlerioLogger.LogLevel.Error, "DSP3rdPartyControl->Clone: Null object passed in");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "DSP3rdPartyControl->Clone: Null object passed in");
                 return;
             }
 

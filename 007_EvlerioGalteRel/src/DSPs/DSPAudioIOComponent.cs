@@ -19,9 +19,9 @@ namespace Evlerio.GalteRel.DSPs
         public override void UpdateIOModuleLabel(EvlerioIOPoint ioPoint,
                                 IOINOUT ioType, int index)
         {
-            // Labels are updated with point type NONE here. The audio type is applied only in the
+            // Labels are updated with point type LOCAL_AUDIO here. The audio type is applied only in the
             // label-changed callback below.
-            updateIOLabel(ioPoint, ioType, IOPointType.NONE, index);
+            updateIOLabel((EvlerioIO)ioPoint, ioType, IOPointType.LOCAL_AUDIO, index);
         }
 
         protected override void invokeComponentIOLabelChangedCallback(
@@ -32,7 +32,7 @@ namespace Evlerio.GalteRel.DSPs
             {
                 // The event is marked as audio before the base raises it. A null event is passed
                 // on unchanged.
-                e.SetTargetPointType(IOPointType.AUDIO);
+                e.SetTargetPointType(IOPointType.SYSTEM_AUDIO);
             }
             base.invokeComponentIOLabelChangedCallback(e);
         }

@@ -172,7 +172,7 @@ namespace Evlerio.GalteRel.DSPs
 
             if (_currentParamValue == null)
             {
-                _currentParamValue = ComponentFactory.CreateComponent(_projectContainer, EvlerioObjectType.COMPONENT_DSP_PRESET) as DSPPreset;
+                _currentParamValue = ComponentFactory.CreateComponent(_projectContainer, EvlerioObjectType.OBJECT_DSP_PRESET) as DSPPreset;
                 if (_currentParamValue != null)
                 {
                     // Creates the working-value preset in slot 70 when none was loaded.
@@ -192,7 +192,7 @@ namespace Evlerio.GalteRel.DSPs
 
             if (obj == null)
             {
-                EvlerioLogger.Log(EvlerioLoggerLevel.LOGGER_ERROR, "DSPComponent->EvlerioObjectClone: Null object passed in");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "DSPComponent->EvlerioObjectClone: Null object passed in");
                 return;
             }
 
@@ -214,7 +214,7 @@ namespace Evlerio.GalteRel.DSPs
                     DSPPreset originalDSPPreset = (DSPPreset)_presetList[presetID];
                     if (originalDSPPreset != null)
                     {
-                        DSPPreset newDSPPreset = (DSPPreset)ComponentFactory.CreateComponent(_projectContainer, EvlerioObjectType.COMPONENT_DSP_PRESET);
+                        DSPPreset newDSPPreset = (DSPPreset)ComponentFactory.CreateComponent(_projectContainer, EvlerioObjectType.OBJECT_DSP_PRESET);
                         originalDSPPreset.EvlerioObjectClone(newDSPPreset);
                         copyObject.addPresetObject(newDSPPreset);
                     }
@@ -223,7 +223,7 @@ namespace Evlerio.GalteRel.DSPs
 
             if (_3rdPartyControlElements != null)
             {
-                DSP3rdPartyList cloneControlObj = (DSP3rdPartyList)ComponentFactory.CreateComponent(_projectContainer, EvlerioObjectType.COMPONENT_DSP_3RDPARTY_LIST);
+                DSP3rdPartyList cloneControlObj = (DSP3rdPartyList)ComponentFactory.CreateComponent(_projectContainer, EvlerioObjectType.OBJECT_DSP_3RD_PARTY_LIST);
                 _3rdPartyControlElements.EvlerioObjectClone(cloneControlObj);
                 copyObject.add3rdPartyControlListObject(cloneControlObj);
             }
@@ -240,7 +240,7 @@ namespace Evlerio.GalteRel.DSPs
             presetIterator = nav.Select("./PRESET");
             while (presetIterator.MoveNext())
             {
-                DSPPreset newPreset = (DSPPreset)ComponentFactory.CreateComponent(_projectContainer, EvlerioObjectType.COMPONENT_DSP_PRESET);
+                DSPPreset newPreset = (DSPPreset)ComponentFactory.CreateComponent(_projectContainer, EvlerioObjectType.OBJECT_DSP_PRESET);
                 attribNav = presetIterator.Current.Clone();
                 newPreset.LoadXML(attribNav);
 
@@ -250,7 +250,7 @@ namespace Evlerio.GalteRel.DSPs
             // If no preset has been created for the current config, create it
             if(_currentParamValue == null)
             {
-                DSPPreset newPreset = (DSPPreset)ComponentFactory.CreateComponent(_projectContainer, EvlerioObjectType.COMPONENT_DSP_PRESET);
+                DSPPreset newPreset = (DSPPreset)ComponentFactory.CreateComponent(_projectContainer, EvlerioObjectType.OBJECT_DSP_PRESET);
                 newPreset.SetPresetID(70);
                 addPresetObject(newPreset);
             }
@@ -258,7 +258,7 @@ namespace Evlerio.GalteRel.DSPs
             listIterator = nav.Select("./DSP_3RDPARTY_LIST");
             if (listIterator.MoveNext())
             {
-                DSP3rdPartyList newDSP3rdPartyList = (DSP3rdPartyList)ComponentFactory.CreateComponent(_projectContainer, EvlerioObjectType.COMPONENT_DSP_3RDPARTY_LIST);
+                DSP3rdPartyList newDSP3rdPartyList = (DSP3rdPartyList)ComponentFactory.CreateComponent(_projectContainer, EvlerioObjectType.OBJECT_DSP_3RD_PARTY_LIST);
 
                 listNav = listIterator.Current.Clone();
                 newDSP3rdPartyList.LoadXML(listNav);
@@ -458,7 +458,7 @@ namespace Evlerio.GalteRel.DSPs
 
             if (presetID < 0 || presetID >= 70)
             {
-                EvlerioLogger.Log(EvlerioLoggerLevel.LOGGER_ERROR, string.Format("DSPComponent->ClearPreset: Invalid Preset Number {0}", presetID));
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, string.Format("DSPComponent->ClearPreset: Invalid Preset Number {0}", presetID));
                 return;
             }
 
@@ -479,7 +479,7 @@ namespace Evlerio.GalteRel.DSPs
 
             if (presetID < 0 || presetID >= 70)
             {
-                EvlerioLogger.Log(EvlerioLoggerLevel.LOGGER_ERROR, string.Format("DSPComponent->ClearPreset: Invalid Preset Number {0}", presetID));
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, string.Format("DSPComponent->ClearPreset: Invalid Preset Number {0}", presetID));
                 return;
             }
 
@@ -503,13 +503,13 @@ namespace Evlerio.GalteRel.DSPs
 
             if (presetID < 0 || presetID >= 70)
             {
-                EvlerioLogger.Log(EvlerioLoggerLevel.LOGGER_ERROR, string.Format("DSPComponent->CopyCurrentToPreset: Invalid Preset Number {0}", presetID));
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, string.Format("DSPComponent->CopyCurrentToPreset: Invalid Preset Number {0}", presetID));
                 return;
             }
 
             if (_presetList.Contains(presetID) == false)
             {   // Doesn't have this presetID yet, create one
-                presetToSave = (DSPPreset)ComponentFactory.CreateComponent(_projectContainer, EvlerioObjectType.COMPONENT_DSP_PRESET);
+                presetToSave = (DSPPreset)ComponentFactory.CreateComponent(_projectContainer, EvlerioObjectType.OBJECT_DSP_PRESET);
                 presetToSave.SetPresetID(presetID);
                 _presetList.Add(presetID, presetToSave);
             }
@@ -530,13 +530,13 @@ namespace Evlerio.GalteRel.DSPs
 
             if (presetID < 0 || presetID >= 70)
             {
-                EvlerioLogger.Log(EvlerioLoggerLevel.LOGGER_ERROR, string.Format("DSPComponent->CopyCurrentToPreset: Invalid Preset Number {0}", presetID));
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, string.Format("DSPComponent->CopyCurrentToPreset: Invalid Preset Number {0}", presetID));
                 return;
             }
 
             if (_presetList.Contains(presetID) == false)
             {   // Doesn't have this presetID yet, create one
-                presetObject = (DSPPreset)ComponentFactory.CreateComponent(_projectContainer, EvlerioObjectType.COMPONENT_DSP_PRESET);
+                presetObject = (DSPPreset)ComponentFactory.CreateComponent(_projectContainer, EvlerioObjectType.OBJECT_DSP_PRESET);
                 presetObject.SetPresetID(presetID);
                 _presetList.Add(presetID, presetObject);
             }
@@ -558,7 +558,7 @@ namespace Evlerio.GalteRel.DSPs
                 invokeObjectModifiedCallback();
             }
             else
-                EvlerioLogger.Log(EvlerioLoggerLevel.LOGGER_ERROR, "DSPComponent->CopyCurrentToPreset: null Preset Object");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "DSPComponent->CopyCurrentToPreset: null Preset Object");
         }
 
         /*
@@ -572,13 +572,13 @@ namespace Evlerio.GalteRel.DSPs
 
             if (presetID < 0 || presetID >= 70)
             {
-                EvlerioLogger.Log(EvlerioLoggerLevel.LOGGER_ERROR, string.Format("DSPComponent->CopyPresetToCurrent: Invalid Preset Number {0}", presetID));
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, string.Format("DSPComponent->CopyPresetToCurrent: Invalid Preset Number {0}", presetID));
                 return;
             }
 
             if (_presetList.Contains(presetID) == false)
             {
-                EvlerioLogger.Log(EvlerioLoggerLevel.LOGGER_ERROR, string.Format("DSPComponent->CopyPresetToCurrent: Cannot Locate Preset Number {0}", presetID));
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, string.Format("DSPComponent->CopyPresetToCurrent: Cannot Locate Preset Number {0}", presetID));
                 return;
             }
 
@@ -603,7 +603,7 @@ namespace Evlerio.GalteRel.DSPs
                 invokeObjectModifiedCallback();
             }
             else
-                EvlerioLogger.Log(EvlerioLoggerLevel.LOGGER_ERROR, "DSPComponent->CopyPresetToCurrent: null Preset Object");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "DSPComponent->CopyPresetToCurrent: null Preset Object");
         }
 
         /*
@@ -617,14 +617,14 @@ namespace Evlerio.GalteRel.DSPs
             if (fromPresetID < 0 || fromPresetID >= 70
                 || toPresetID < 0 || toPresetID >= 70)
             {
-                EvlerioLogger.Log(EvlerioLoggerLevel.LOGGER_ERROR, string.Format("DSPComponent->CopyPresetToOther: Invalid Preset Number {0} -> {1}", fromPresetID, toPresetID));
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, string.Format("DSPComponent->CopyPresetToOther: Invalid Preset Number {0} -> {1}", fromPresetID, toPresetID));
                 return;
             }
 
             //If the preset doesn't exist yet, create one
             if (_presetList.Contains(toPresetID) == false)
             {
-                toPreset = (DSPPreset)ComponentFactory.CreateComponent(_projectContainer, EvlerioObjectType.COMPONENT_DSP_PRESET);
+                toPreset = (DSPPreset)ComponentFactory.CreateComponent(_projectContainer, EvlerioObjectType.OBJECT_DSP_PRESET);
                 toPreset.SetPresetID(toPresetID);
                 _presetList.Add(toPresetID, toPreset);
             }
@@ -968,7 +968,7 @@ namespace Evlerio.GalteRel.DSPs
 
             if (presetID < 0 || presetID >= 70)
             {
-                EvlerioLogger.Log(EvlerioLoggerLevel.LOGGER_ERROR, string.Format("DSPComponent->RemovePreset: Invalid Preset Number {0}", presetID));
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, string.Format("DSPComponent->RemovePreset: Invalid Preset Number {0}", presetID));
                 return;
             }
 
@@ -991,7 +991,7 @@ namespace Evlerio.GalteRel.DSPs
 
             if (presetID < 0 || presetID >= 70)
             {
-                EvlerioLogger.Log(EvlerioLoggerLevel.LOGGER_ERROR, string.Format("DSPComponent->UpdateCurrentToPreset: Invalid Preset Number {0}", presetID));
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, string.Format("DSPComponent->UpdateCurrentToPreset: Invalid Preset Number {0}", presetID));
                 return;
             }
 
@@ -1024,7 +1024,7 @@ namespace Evlerio.GalteRel.DSPs
             for (index = 0; index < (int)(_numCompIn + _numInGroupIn + _numOutGroupIn); index++)
             {
                 if (_inputPoints != null && _inputPoints[index] != null 
-                        && _inputPoints[index]._pointType == IOPointType.POINT_AUDIO)
+                        && _inputPoints[index]._pointType == IOPointType.LOCAL_AUDIO)
                 {
                     buffer = ((DSPIO)_inputPoints[index]).GetIOBuffer();
                     // 65535 is treated as an unassigned buffer and skipped.
@@ -1036,7 +1036,7 @@ namespace Evlerio.GalteRel.DSPs
             for (index = 0; index < (int)(_numCompOut + _numInGroupOut + _numOutGroupOut); index++)
             {
                 if (_outputPoints != null && _outputPoints[index] != null 
-                        && _outputPoints[index]._pointType == IOPointType.POINT_AUDIO)
+                        && _outputPoints[index]._pointType == IOPointType.LOCAL_AUDIO)
                 {
                     buffer = ((DSPIO)_outputPoints[index]).GetIOBuffer();
                     if (buffer > result && buffer != 65535)
@@ -1057,8 +1057,8 @@ namespace Evlerio.GalteRel.DSPs
             {
                 if (_inputPoints != null && _inputPoints[index] != null)
                 {
-                    if (_inputPoints[index]._pointType == IOPointType.POINT_LOGIC
-                        || _inputPoints[index]._pointType == IOPointType.POINT_RELAY)
+                    if (_inputPoints[index]._pointType == IOPointType.LOCAL_LOGIC
+                        || _inputPoints[index]._pointType == IOPointType.LOCAL_CONTROL)
                     {
                         buffer = ((DSPIO)_inputPoints[index]).GetIOBuffer();
                         if (buffer > result && buffer != 65535)
@@ -1071,8 +1071,8 @@ namespace Evlerio.GalteRel.DSPs
             {
                 if (_outputPoints != null && _outputPoints[index] != null)
                 {
-                    if (_outputPoints[index]._pointType == IOPointType.POINT_LOGIC
-                        || _outputPoints[index]._pointType == IOPointType.POINT_RELAY)
+                    if (_outputPoints[index]._pointType == IOPointType.LOCAL_LOGIC
+                        || _outputPoints[index]._pointType == IOPointType.LOCAL_CONTROL)
                     {
                         buffer = ((DSPIO)_outputPoints[index]).GetIOBuffer();
                         if (buffer > result && buffer != 65535)
@@ -1107,7 +1107,7 @@ namespace Evlerio.GalteRel.DSPs
             }
             catch (Exception e)
             {
-                EvlerioLogger.Log(EvlerioLoggerLevel.LOGGER_ERROR, string.Format("DSPComponent->WriteNetlistData: Module Definition cannot be converted to UInt16: {0}", e.Message));
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, string.Format("DSPComponent->WriteNetlistData: Module Definition cannot be converted to UInt16: {0}", e.Message));
             }
 
             // Every word first advances pos and checks it against the limit before writing. A
@@ -1150,7 +1150,7 @@ namespace Evlerio.GalteRel.DSPs
             //write all the AUDIO input ports
             for (index = 0; index < _numCompIn; index++)
             {
-                if (_inputPoints[index]._pointType == IOPointType.POINT_AUDIO)
+                if (_inputPoints[index]._pointType == IOPointType.LOCAL_AUDIO)
                 {
                     bufferNetlist = ((DSPIO)_inputPoints[index]).GetIOBuffer();
 
@@ -1165,7 +1165,7 @@ namespace Evlerio.GalteRel.DSPs
             //write all the AUDIO output ports
             for (index = 0; index < _numCompOut; index++)
             {
-                if (_outputPoints[index]._pointType == IOPointType.POINT_AUDIO)
+                if (_outputPoints[index]._pointType == IOPointType.LOCAL_AUDIO)
                 {
                     bufferNetlist = ((DSPIO)_outputPoints[index]).GetIOBuffer();
                     pos = (ushort)(pos + 2);
@@ -1179,8 +1179,8 @@ namespace Evlerio.GalteRel.DSPs
             //write all the LOGIC input ports
             for (index = 0; index < _numCompIn; index++)
             {
-                if (_inputPoints[index]._pointType == IOPointType.POINT_LOGIC
-                    || _inputPoints[index]._pointType == IOPointType.POINT_RELAY)
+                if (_inputPoints[index]._pointType == IOPointType.LOCAL_LOGIC
+                    || _inputPoints[index]._pointType == IOPointType.LOCAL_CONTROL)
                 {
                     bufferNetlist = ((DSPIO)_inputPoints[index]).GetIOBuffer();
                     // The top bit marks logic and relay buffers, which separates them from audio
@@ -1198,8 +1198,8 @@ namespace Evlerio.GalteRel.DSPs
             //write all the LOGIC output ports
             for (index = 0; index < _numCompOut; index++)
             {
-                if (_outputPoints[index]._pointType == IOPointType.POINT_LOGIC
-                    || _outputPoints[index]._pointType == IOPointType.POINT_RELAY)
+                if (_outputPoints[index]._pointType == IOPointType.LOCAL_LOGIC
+                    || _outputPoints[index]._pointType == IOPointType.LOCAL_CONTROL)
                 {
                     bufferNetlist = ((DSPIO)_outputPoints[index]).GetIOBuffer();
                     bufferNetlist |= 0x8000;
@@ -1224,7 +1224,7 @@ namespace Evlerio.GalteRel.DSPs
             {
                 for (innerIndex = 0; innerIndex < numFirstMultiGroup; innerIndex++)
                 {
-                    if (_inputPoints[_numCompIn + index * numFirstMultiGroup + innerIndex]._pointType == IOPointType.POINT_AUDIO)
+                    if (_inputPoints[_numCompIn + index * numFirstMultiGroup + innerIndex]._pointType == IOPointType.LOCAL_AUDIO)
                     {
                         bufferNetlist = ((DSPIO)_inputPoints[_numCompIn + index * numFirstMultiGroup + innerIndex]).GetIOBuffer();
                         pos = (ushort)(pos + 2);
@@ -1255,7 +1255,7 @@ namespace Evlerio.GalteRel.DSPs
 
                 for (innerIndex = 0; innerIndex < numSecondMultiGroup; innerIndex++)
                 {
-                    if (_outputPoints[_numCompOut + index * numSecondMultiGroup + innerIndex]._pointType == IOPointType.POINT_AUDIO)
+                    if (_outputPoints[_numCompOut + index * numSecondMultiGroup + innerIndex]._pointType == IOPointType.LOCAL_AUDIO)
                     {
                         // For group outputs the freshly drawn physical buffer is written before
                         // the pin's own buffer, which is the reverse of the order used for inputs.
@@ -1284,8 +1284,8 @@ namespace Evlerio.GalteRel.DSPs
 
                 for (innerIndex = 0; innerIndex < numFirstMultiGroup; innerIndex++)
                 {
-                    if (_inputPoints[_numCompIn + index * numFirstMultiGroup + innerIndex]._pointType == IOPointType.POINT_LOGIC
-                        || _inputPoints[_numCompIn + index * numFirstMultiGroup + innerIndex]._pointType == IOPointType.POINT_RELAY)
+                    if (_inputPoints[_numCompIn + index * numFirstMultiGroup + innerIndex]._pointType == IOPointType.LOCAL_LOGIC
+                        || _inputPoints[_numCompIn + index * numFirstMultiGroup + innerIndex]._pointType == IOPointType.LOCAL_CONTROL)
                     {
                         bufferNetlist = ((DSPIO)_inputPoints[_numCompIn + index * numFirstMultiGroup + innerIndex]).GetIOBuffer();
                         bufferNetlist |= 0x8000;
@@ -1316,8 +1316,8 @@ namespace Evlerio.GalteRel.DSPs
                 //output logic: write physical I/O "_DSPPhysicalIO" first
                 for (innerIndex = 0; innerIndex < numSecondMultiGroup; innerIndex++)
                 {
-                    if (_outputPoints[_numCompOut + index * numSecondMultiGroup + innerIndex]._pointType == IOPointType.POINT_LOGIC
-                        || _outputPoints[_numCompOut + index * numSecondMultiGroup + innerIndex]._pointType == IOPointType.POINT_RELAY)
+                    if (_outputPoints[_numCompOut + index * numSecondMultiGroup + innerIndex]._pointType == IOPointType.LOCAL_LOGIC
+                        || _outputPoints[_numCompOut + index * numSecondMultiGroup + innerIndex]._pointType == IOPointType.LOCAL_CONTROL)
                     {
                         if (_DSPPhysicalIO == true)
                         {
@@ -1354,7 +1354,7 @@ namespace Evlerio.GalteRel.DSPs
             {
                 for (innerIndex = 0; innerIndex < numFirstMultiGroup; innerIndex++)
                 {
-                    if (_inputPoints[_numCompIn + _numInGroupIn + index * numFirstMultiGroup + innerIndex]._pointType == IOPointType.POINT_AUDIO)
+                    if (_inputPoints[_numCompIn + _numInGroupIn + index * numFirstMultiGroup + innerIndex]._pointType == IOPointType.LOCAL_AUDIO)
                     {
                         bufferNetlist = ((DSPIO)_inputPoints[_numCompIn + _numInGroupIn + index * numFirstMultiGroup + innerIndex]).GetIOBuffer();
                         pos = (ushort)(pos + 2);
@@ -1367,7 +1367,7 @@ namespace Evlerio.GalteRel.DSPs
 
                 for (innerIndex = 0; innerIndex < numSecondMultiGroup; innerIndex++)
                 {
-                    if (_outputPoints[_numCompOut + _numInGroupOut + index * numSecondMultiGroup + innerIndex]._pointType == IOPointType.POINT_AUDIO)
+                    if (_outputPoints[_numCompOut + _numInGroupOut + index * numSecondMultiGroup + innerIndex]._pointType == IOPointType.LOCAL_AUDIO)
                     {
                         bufferNetlist = ((DSPIO)_outputPoints[_numCompOut + _numInGroupOut + index * numSecondMultiGroup + innerIndex]).GetIOBuffer();
                         pos = (ushort)(pos + 2);
@@ -1380,8 +1380,8 @@ namespace Evlerio.GalteRel.DSPs
 
                 for (innerIndex = 0; innerIndex < numFirstMultiGroup; innerIndex++)
                 {
-                    if (_inputPoints[_numCompIn + _numInGroupIn + index * numFirstMultiGroup + innerIndex]._pointType == IOPointType.POINT_LOGIC
-                        || _inputPoints[_numCompIn + _numInGroupIn + index * numFirstMultiGroup + innerIndex]._pointType == IOPointType.POINT_RELAY)
+                    if (_inputPoints[_numCompIn + _numInGroupIn + index * numFirstMultiGroup + innerIndex]._pointType == IOPointType.LOCAL_LOGIC
+                        || _inputPoints[_numCompIn + _numInGroupIn + index * numFirstMultiGroup + innerIndex]._pointType == IOPointType.LOCAL_CONTROL)
                     {
                         bufferNetlist = ((DSPIO)_inputPoints[_numCompIn + _numInGroupIn + index * numFirstMultiGroup + innerIndex]).GetIOBuffer();
                         bufferNetlist |= 0x8000;
@@ -1396,8 +1396,8 @@ namespace Evlerio.GalteRel.DSPs
 
                 for (innerIndex = 0; innerIndex < numSecondMultiGroup; innerIndex++)
                 {
-                    if (_outputPoints[_numCompOut + _numInGroupOut + index * numSecondMultiGroup + innerIndex]._pointType == IOPointType.POINT_LOGIC
-                        || _outputPoints[_numCompOut + _numInGroupOut + index * numSecondMultiGroup + innerIndex]._pointType == IOPointType.POINT_RELAY)
+                    if (_outputPoints[_numCompOut + _numInGroupOut + index * numSecondMultiGroup + innerIndex]._pointType == IOPointType.LOCAL_LOGIC
+                        || _outputPoints[_numCompOut + _numInGroupOut + index * numSecondMultiGroup + innerIndex]._pointType == IOPointType.LOCAL_CONTROL)
                     {
                         bufferNetlist = ((DSPIO)_outputPoints[_numCompOut + _numInGroupOut + index * numSecondMultiGroup + innerIndex]).GetIOBuffer();
                         bufferNetlist |= 0x8000;
@@ -1488,7 +1488,7 @@ namespace Evlerio.GalteRel.DSPs
                         if (paramObjectList[innerIndex] != null)
                             duplicateList[innerIndex] = paramObjectList[innerIndex].GetDuplicatePolicy();
                         else
-                            duplicateList[innerIndex] = DSPParameterDuplicatePolicy.DUPLICATE_ALL_MULITGROUP;
+                            duplicateList[innerIndex] = DSPParameterDuplicatePolicy.PER_CHANNEL_AUX;
                     }
                 }
                 else
@@ -1499,7 +1499,7 @@ namespace Evlerio.GalteRel.DSPs
                     duplicateList = new DSPParameterDuplicatePolicy[1];
 
                     paramObjectList[0] = null;
-                    duplicateList[0] = DSPParameterDuplicatePolicy.DUPLICATE_ALL_MULITGROUP;
+                    duplicateList[0] = DSPParameterDuplicatePolicy.PER_CHANNEL_AUX;
                 }
 
                 presetKey = definitionObject.GetName();
@@ -1507,9 +1507,9 @@ namespace Evlerio.GalteRel.DSPs
 
                 // The loop runs to multiGroup inclusive: passes 0..multiGroup-1 emit the
                 // per-channel parameters, and the extra pass at outerIndex == multiGroup emits the
-                // single-copy parameters (DUPLICATE_NO, REPLICATE_CHANNEL, ALL). With 2 input
-                // groups and 3 frequencies an ALL_MULITGROUP parameter is written 2×3 = 6 times
-                // and a DUPLICATE_NO parameter once.
+                // single-copy parameters (PER_MODULE, PER_AUX, PER_AUX_CHNL0). With 2 input
+                // groups and 3 frequencies a PER_CHANNEL_AUX parameter is written 2×3 = 6 times
+                // and a PER_MODULE parameter once.
                 for (outerIndex = 0; outerIndex <= (int)(multiGroup); outerIndex++)
                 {
                     for (index = 0; index < (int)(numFirstMultiGroup); index++)
@@ -1521,15 +1521,15 @@ namespace Evlerio.GalteRel.DSPs
                             // reGenerateCurrentValueList and StartQCTest exactly. The preset table
                             // is indexed by the same running count, so any change here has to be
                             // made in all four places.
-                            if ((duplicateList[innerIndex] == DSPParameterDuplicatePolicy.DUPLICATE_NO &&
+                            if ((duplicateList[innerIndex] == DSPParameterDuplicatePolicy.PER_MODULE &&
                                    index == 0 && outerIndex == multiGroup) ||   //finish all frequency
-                                (duplicateList[innerIndex] == DSPParameterDuplicatePolicy.DUPLICATE_REPLICATE_FREQUENCY &&
+                                (duplicateList[innerIndex] == DSPParameterDuplicatePolicy.PER_CHANNEL &&
                                    outerIndex < multiGroup && index == 0) ||    //finish all channel
-                                (duplicateList[innerIndex] == DSPParameterDuplicatePolicy.DUPLICATE_REPLICATE_CHANNEL &&
+                                (duplicateList[innerIndex] == DSPParameterDuplicatePolicy.PER_AUX &&
                                    outerIndex == multiGroup) ||                 //just write 1
-                                (duplicateList[innerIndex] == DSPParameterDuplicatePolicy.DUPLICATE_ALL &&
+                                (duplicateList[innerIndex] == DSPParameterDuplicatePolicy.PER_AUX_CHNL0 &&
                                    outerIndex == multiGroup) ||                 //just write 1
-                                (duplicateList[innerIndex] == DSPParameterDuplicatePolicy.DUPLICATE_ALL_MULITGROUP &&
+                                (duplicateList[innerIndex] == DSPParameterDuplicatePolicy.PER_CHANNEL_AUX &&
                                    outerIndex < multiGroup))
                             {
                                 paramCount++;
@@ -1544,11 +1544,11 @@ namespace Evlerio.GalteRel.DSPs
                                 paramType = (paramObjectList[innerIndex] == null) ? (byte)0 : paramObjectList[innerIndex].GetModType();
                                 paramCreateMod = paramType;
 
-                                if (duplicateList[innerIndex] == DSPParameterDuplicatePolicy.DUPLICATE_NO || duplicateList[innerIndex] == DSPParameterDuplicatePolicy.DUPLICATE_REPLICATE_CHANNEL)
+                                if (duplicateList[innerIndex] == DSPParameterDuplicatePolicy.PER_MODULE || duplicateList[innerIndex] == DSPParameterDuplicatePolicy.PER_AUX)
                                     channel = (ushort)0xff;
-                                else if (duplicateList[innerIndex] == DSPParameterDuplicatePolicy.DUPLICATE_ALL)
+                                else if (duplicateList[innerIndex] == DSPParameterDuplicatePolicy.PER_AUX_CHNL0)
                                     channel = 0;
-                                else // DUPLICATE_REPLICATE_FREQUENCY or DUPLICATE_ALL_MULITGROUP
+                                else // PER_CHANNEL or PER_CHANNEL_AUX
                                     channel = (ushort)outerIndex;
 
                                 aux = (ushort)index;
@@ -1596,7 +1596,7 @@ namespace Evlerio.GalteRel.DSPs
             }
             else
             {
-                EvlerioLogger.Log(EvlerioLoggerLevel.LOGGER_ERROR, "DSPComponentSchematic->WriteNetlistParam: Cannot obtain Module Information. Netlist may not work");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "DSPComponentSchematic->WriteNetlistParam: Cannot obtain Module Information. Netlist may not work");
                 return false;
             }
 
@@ -1644,23 +1644,23 @@ namespace Evlerio.GalteRel.DSPs
                     //write all parameter IDs
                     for (paramIndex = 0; paramIndex < (int)(paramCounter); paramIndex++)
                     {
-                        if ((_duplicatePolicysCache[paramIndex] == DSPParameterDuplicatePolicy.DUPLICATE_NO &&
+                        if ((_duplicatePolicysCache[paramIndex] == DSPParameterDuplicatePolicy.PER_MODULE &&
                                innerIndex == 0 && outerIndex == multiGroup) ||   //finish all frequency
-                            (_duplicatePolicysCache[paramIndex] == DSPParameterDuplicatePolicy.DUPLICATE_REPLICATE_FREQUENCY &&
+                            (_duplicatePolicysCache[paramIndex] == DSPParameterDuplicatePolicy.PER_CHANNEL &&
                                outerIndex < multiGroup && innerIndex == 0) ||    //finish all channel
-                            (_duplicatePolicysCache[paramIndex] == DSPParameterDuplicatePolicy.DUPLICATE_REPLICATE_CHANNEL &&
+                            (_duplicatePolicysCache[paramIndex] == DSPParameterDuplicatePolicy.PER_AUX &&
                                outerIndex == multiGroup) ||                 //just write 1
-                            (_duplicatePolicysCache[paramIndex] == DSPParameterDuplicatePolicy.DUPLICATE_ALL &&
+                            (_duplicatePolicysCache[paramIndex] == DSPParameterDuplicatePolicy.PER_AUX_CHNL0 &&
                                outerIndex == multiGroup) ||                 //just write 1
-                            (_duplicatePolicysCache[paramIndex] == DSPParameterDuplicatePolicy.DUPLICATE_ALL_MULITGROUP &&
+                            (_duplicatePolicysCache[paramIndex] == DSPParameterDuplicatePolicy.PER_CHANNEL_AUX &&
                                outerIndex < multiGroup))
                         {
                             defID = Convert.ToUInt16(GetObjectComponentID());
                             searchParamType = _paramDefsCache[paramIndex] == null ? (ushort)0 : (ushort)(_paramDefsCache[paramIndex].GetModType());
-                            if (_duplicatePolicysCache[paramIndex] == DSPParameterDuplicatePolicy.DUPLICATE_NO ||
-                                _duplicatePolicysCache[paramIndex] == DSPParameterDuplicatePolicy.DUPLICATE_REPLICATE_CHANNEL)
+                            if (_duplicatePolicysCache[paramIndex] == DSPParameterDuplicatePolicy.PER_MODULE ||
+                                _duplicatePolicysCache[paramIndex] == DSPParameterDuplicatePolicy.PER_AUX)
                                 channel = 0xff;
-                            else if (_duplicatePolicysCache[paramIndex] == DSPParameterDuplicatePolicy.DUPLICATE_ALL)
+                            else if (_duplicatePolicysCache[paramIndex] == DSPParameterDuplicatePolicy.PER_AUX_CHNL0)
                                 channel = 0;
                             else
                                 channel = (ushort)(outerIndex);
@@ -1827,7 +1827,7 @@ namespace Evlerio.GalteRel.DSPs
         {
             if (_3rdPartyControlElements == null)
             {
-                DSP3rdPartyList list = (DSP3rdPartyList)ComponentFactory.CreateComponent(_projectContainer, EvlerioObjectType.COMPONENT_DSP_3RDPARTY_LIST);
+                DSP3rdPartyList list = (DSP3rdPartyList)ComponentFactory.CreateComponent(_projectContainer, EvlerioObjectType.OBJECT_DSP_3RD_PARTY_LIST);
                 add3rdPartyControlListObject(list);
             }
             DSP3rdPartyControl controlObject = _3rdPartyControlElements.LocateDataItem(moduleDefName, modulePermID, modType, channelID, auxID, paramID);
@@ -1845,7 +1845,7 @@ namespace Evlerio.GalteRel.DSPs
         {
             if (_3rdPartyControlElements == null)
             {
-                DSP3rdPartyList list = (DSP3rdPartyList)ComponentFactory.CreateComponent(_projectContainer, EvlerioObjectType.COMPONENT_DSP_3RDPARTY_LIST);
+                DSP3rdPartyList list = (DSP3rdPartyList)ComponentFactory.CreateComponent(_projectContainer, EvlerioObjectType.OBJECT_DSP_3RD_PARTY_LIST);
                 add3rdPartyControlListObject(list);
             }
             DSP3rdPartyControl controlObject = _3rdPartyControlElements.LocateDataItem(controlID);
@@ -1907,7 +1907,7 @@ namespace Evlerio.GalteRel.DSPs
         {
             if (_3rdPartyControlElements == null)
             {
-                DSP3rdPartyList list = (DSP3rdPartyList)ComponentFactory.CreateComponent(_projectContainer, EvlerioObjectType.COMPONENT_DSP_3RDPARTY_LIST);
+                DSP3rdPartyList list = (DSP3rdPartyList)ComponentFactory.CreateComponent(_projectContainer, EvlerioObjectType.OBJECT_DSP_3RD_PARTY_LIST);
                 add3rdPartyControlListObject(list);
             }
             DSP3rdPartyControl controlObject = _3rdPartyControlElements.SearchDataItem(moduleDefName, modulePermID, modType, channelID, auxID, paramID);
@@ -1925,7 +1925,7 @@ namespace Evlerio.GalteRel.DSPs
         {
             if (_3rdPartyControlElements == null)
             {
-                DSP3rdPartyList list = (DSP3rdPartyList)ComponentFactory.CreateComponent(_projectContainer, EvlerioObjectType.COMPONENT_DSP_3RDPARTY_LIST);
+                DSP3rdPartyList list = (DSP3rdPartyList)ComponentFactory.CreateComponent(_projectContainer, EvlerioObjectType.OBJECT_DSP_3RD_PARTY_LIST);
                 add3rdPartyControlListObject(list);
             }
             DSP3rdPartyControl controlObject = _3rdPartyControlElements.SearchDataItem(controlID);
@@ -1953,7 +1953,7 @@ namespace Evlerio.GalteRel.DSPs
          */
         protected override EvlerioBaseObject createChildObject()
         {
-            return ComponentFactory.CreateComponent(_projectContainer, EvlerioObjectType.COMPONENT_DSP_IO);
+            return ComponentFactory.CreateComponent(_projectContainer, EvlerioObjectType.OBJECT_IO_DSP);
         }
 
         #endregion
@@ -1965,24 +1965,24 @@ namespace Evlerio.GalteRel.DSPs
             // if it's a virtual network or physical network
             if (point == null)
             {
-                EvlerioLogger.Log(EvlerioLoggerLevel.LOGGER_ERROR, "DSPComponent->getNextInputIOBuffer: point is null. Cannot determine IO type");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "DSPComponent->getNextInputIOBuffer: point is null. Cannot determine IO type");
                 return 0;
             }
             switch (point._pointType)
             {
-                case IOPointType.POINT_AUDIO:
+                case IOPointType.LOCAL_AUDIO:
                     return _audioIOBufferSequence.NextInputID();
-                case IOPointType.POINT_NETWORK_AUDIO:
+                case IOPointType.NETWORK_AUDIO:
                     return _audioIOBufferSequence.NextNetworkInputID();
-                case IOPointType.POINT_LOGIC:
-                case IOPointType.POINT_RELAY:
+                case IOPointType.LOCAL_LOGIC:
+                case IOPointType.LOCAL_CONTROL:
                     return _logicIOBufferSequence.NextInputID();
-                case IOPointType.POINT_NETWORK_LOGIC:
-                case IOPointType.POINT_NETWORK_RELAY:
+                case IOPointType.NETWORK_LOGIC:
+                case IOPointType.NETWORK_CONTROL:
                     return _logicIOBufferSequence.NextNetworkInputID();
             }
 
-            EvlerioLogger.Log(EvlerioLoggerLevel.LOGGER_ERROR, "DSPComponent->GetNextInputIOBuffer: Invalid IO type. Cannot determine IO type");
+            EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "DSPComponent->GetNextInputIOBuffer: Invalid IO type. Cannot determine IO type");
             return 0;
         }
 
@@ -1993,20 +1993,20 @@ namespace Evlerio.GalteRel.DSPs
             //output. If this is called for input Buffer, it's a mistake
             if (point == null)
             {
-                EvlerioLogger.Log(EvlerioLoggerLevel.LOGGER_ERROR, "DSPComponent->getNextNetworkInputIOBuffer: point is null. Cannot determine IO type");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "DSPComponent->getNextNetworkInputIOBuffer: point is null. Cannot determine IO type");
                 return 0;
             }
 
             switch (point._pointType)
             {
-                case IOPointType.POINT_AUDIO:
+                case IOPointType.LOCAL_AUDIO:
                     return _audioIOBufferSequence.NextNetworkInputID();
-                case IOPointType.POINT_LOGIC:
-                case IOPointType.POINT_RELAY:
+                case IOPointType.LOCAL_LOGIC:
+                case IOPointType.LOCAL_CONTROL:
                     return _logicIOBufferSequence.NextNetworkInputID();
             }
 
-            EvlerioLogger.Log(EvlerioLoggerLevel.LOGGER_ERROR, "DSPComponent->getNextNetworkInputIOBuffer: Invalid IO type. Cannot determine IO type");
+            EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "DSPComponent->getNextNetworkInputIOBuffer: Invalid IO type. Cannot determine IO type");
             return 0;
         }
 
@@ -2016,24 +2016,24 @@ namespace Evlerio.GalteRel.DSPs
             // if it's a virtual network or physical network
             if (point == null)
             {
-                EvlerioLogger.Log(EvlerioLoggerLevel.LOGGER_ERROR, "DSPComponent->getNextOutputIOBuffer: point is null. Cannot determine IO type");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "DSPComponent->getNextOutputIOBuffer: point is null. Cannot determine IO type");
                 return 0;
             }
             switch (point._pointType)
             {
-                case IOPointType.POINT_AUDIO:
+                case IOPointType.LOCAL_AUDIO:
                     return _audioIOBufferSequence.NextOutputID();
-                case IOPointType.POINT_NETWORK_AUDIO:
+                case IOPointType.NETWORK_AUDIO:
                     return _audioIOBufferSequence.NextNetworkOutputID();
-                case IOPointType.POINT_LOGIC:
-                case IOPointType.POINT_RELAY:
+                case IOPointType.LOCAL_LOGIC:
+                case IOPointType.LOCAL_CONTROL:
                     return _logicIOBufferSequence.NextOutputID();
-                case IOPointType.POINT_NETWORK_LOGIC:
-                case IOPointType.POINT_NETWORK_RELAY:
+                case IOPointType.NETWORK_LOGIC:
+                case IOPointType.NETWORK_CONTROL:
                     return _logicIOBufferSequence.NextNetworkOutputID();
             }
 
-            EvlerioLogger.Log(EvlerioLoggerLevel.LOGGER_ERROR, "DSPComponent->GetNextOutputIOBuffer: Invalid IO type. Cannot determine IO type");
+            EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "DSPComponent->GetNextOutputIOBuffer: Invalid IO type. Cannot determine IO type");
             return 0;
         }
 
@@ -2043,20 +2043,20 @@ namespace Evlerio.GalteRel.DSPs
             //output. If this is called for input Buffer, it's a mistake
             if (point == null)
             {
-                EvlerioLogger.Log(EvlerioLoggerLevel.LOGGER_ERROR, "DSPComponent->getNextNetworkOutputIOBuffer: point is null. Cannot determine IO type");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "DSPComponent->getNextNetworkOutputIOBuffer: point is null. Cannot determine IO type");
                 return 0;
             }
 
             switch (point._pointType)
             {
-                case IOPointType.POINT_AUDIO:
+                case IOPointType.LOCAL_AUDIO:
                     return _audioIOBufferSequence.NextNetworkOutputID();
-                case IOPointType.POINT_LOGIC:
-                case IOPointType.POINT_RELAY:
+                case IOPointType.LOCAL_LOGIC:
+                case IOPointType.LOCAL_CONTROL:
                     return _logicIOBufferSequence.NextNetworkOutputID();
             }
 
-            EvlerioLogger.Log(EvlerioLoggerLevel.LOGGER_ERROR, "DSPComponent->getNextNetworkOutputIOBuffer: Invalid IO type. Cannot determine IO type");
+            EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "DSPComponent->getNextNetworkOutputIOBuffer: Invalid IO type. Cannot determine IO type");
             return 0;
         }
 
@@ -2066,20 +2066,20 @@ namespace Evlerio.GalteRel.DSPs
             //output. If this is called for input Buffer, it's a mistake
             if (point == null)
             {
-                EvlerioLogger.Log(EvlerioLoggerLevel.LOGGER_ERROR, "DSPComponent->getNettIOBuffer: point is null. Cannot determine IO type");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "DSPComponent->getNettIOBuffer: point is null. Cannot determine IO type");
                 return 0;
             }
 
             switch (point._pointType)
             {
-                case IOPointType.POINT_AUDIO:
+                case IOPointType.LOCAL_AUDIO:
                     return _audioIOBufferSequence.NextIOBufferID();
-                case IOPointType.POINT_LOGIC:
-                case IOPointType.POINT_RELAY:
+                case IOPointType.LOCAL_LOGIC:
+                case IOPointType.LOCAL_CONTROL:
                     return _logicIOBufferSequence.NextIOBufferID();
             }
 
-            EvlerioLogger.Log(EvlerioLoggerLevel.LOGGER_ERROR, "DSPComponent->getNettIOBuffer: Invalid IO type. Cannot determine IO type");
+            EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "DSPComponent->getNettIOBuffer: Invalid IO type. Cannot determine IO type");
             return 0;
         }
 
@@ -2088,20 +2088,20 @@ namespace Evlerio.GalteRel.DSPs
             //Empty input buffers are always ID 0
             if (point == null)
             {
-                EvlerioLogger.Log(EvlerioLoggerLevel.LOGGER_ERROR, "DSPComponent->getEmptyInputIOBuffer: point is null. Cannot determine IO type");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "DSPComponent->getEmptyInputIOBuffer: point is null. Cannot determine IO type");
                 return 0;
             }
 
             switch (point._pointType)
             {
-                case IOPointType.POINT_AUDIO:
+                case IOPointType.LOCAL_AUDIO:
                     return _audioIOBufferSequence.GetEmptyInputPinID();
-                case IOPointType.POINT_LOGIC:
-                case IOPointType.POINT_RELAY:
+                case IOPointType.LOCAL_LOGIC:
+                case IOPointType.LOCAL_CONTROL:
                     return _logicIOBufferSequence.GetEmptyInputPinID();
             }
 
-            EvlerioLogger.Log(EvlerioLoggerLevel.LOGGER_ERROR, "DSPComponent->getEmptyInputIOBuffer: Invalid IO type. Cannot determine IO type");
+            EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "DSPComponent->getEmptyInputIOBuffer: Invalid IO type. Cannot determine IO type");
             return 0;
         }
 
@@ -2110,20 +2110,20 @@ namespace Evlerio.GalteRel.DSPs
             //Empty input buffers are always ID 0
             if (point == null)
             {
-                EvlerioLogger.Log(EvlerioLoggerLevel.LOGGER_ERROR, "DSPComponent->getEmptyOutputIOBuffer: point is null. Cannot determine IO type");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "DSPComponent->getEmptyOutputIOBuffer: point is null. Cannot determine IO type");
                 return 0;
             }
 
             switch (point._pointType)
             {
-                case IOPointType.POINT_AUDIO:
+                case IOPointType.LOCAL_AUDIO:
                     return _audioIOBufferSequence.GetEmptyOutputPinID();
-                case IOPointType.POINT_LOGIC:
-                case IOPointType.POINT_RELAY:
+                case IOPointType.LOCAL_LOGIC:
+                case IOPointType.LOCAL_CONTROL:
                     return _logicIOBufferSequence.GetEmptyOutputPinID();
             }
 
-            EvlerioLogger.Log(EvlerioLoggerLevel.LOGGER_ERROR, "DSPComponent->getEmptyOutputIOBuffer: Invalid IO type. Cannot determine IO type");
+            EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "DSPComponent->getEmptyOutputIOBuffer: Invalid IO type. Cannot determine IO type");
             return 0;
         }
 
@@ -2152,7 +2152,7 @@ namespace Evlerio.GalteRel.DSPs
                     if (_paramDefsCache[index] != null)
                         _duplicatePolicysCache[index] = _paramDefsCache[index].GetDuplicatePolicy();
                     else
-                        _duplicatePolicysCache[index] = DSPParameterDuplicatePolicy.DUPLICATE_ALL_MULITGROUP;
+                        _duplicatePolicysCache[index] = DSPParameterDuplicatePolicy.PER_CHANNEL_AUX;
                 }
             }
             else
@@ -2160,7 +2160,7 @@ namespace Evlerio.GalteRel.DSPs
                 _paramDefsCache = new DSPParameterDefinition[1];
                 _duplicatePolicysCache = new DSPParameterDuplicatePolicy[1];
                 _paramDefsCache[0] = null;
-                _duplicatePolicysCache[0] = DSPParameterDuplicatePolicy.DUPLICATE_ALL_MULITGROUP;
+                _duplicatePolicysCache[0] = DSPParameterDuplicatePolicy.PER_CHANNEL_AUX;
             }
         }
 
@@ -2188,7 +2188,7 @@ namespace Evlerio.GalteRel.DSPs
             ushort modType;
 
             string presetKey = null;
-            DSPPreset newPreset = (DSPPreset)ComponentFactory.CreateComponent(_projectContainer, EvlerioObjectType.COMPONENT_DSP_PRESET);
+            DSPPreset newPreset = (DSPPreset)ComponentFactory.CreateComponent(_projectContainer, EvlerioObjectType.OBJECT_DSP_PRESET);
             EvlerioDSPDataValue newValue;
 
             if (newPreset != null)
@@ -2222,24 +2222,24 @@ namespace Evlerio.GalteRel.DSPs
                     //write all parameter IDs
                     for (innerIndex = 0; innerIndex < (int)(totalParameterNumber); innerIndex++)
                     {
-                        if ((_duplicatePolicysCache[innerIndex] == DSPParameterDuplicatePolicy.DUPLICATE_NO &&
+                        if ((_duplicatePolicysCache[innerIndex] == DSPParameterDuplicatePolicy.PER_MODULE &&
                                index == 0 && outerIndex == multiGroup) ||   //finish all frequency
-                            (_duplicatePolicysCache[innerIndex] == DSPParameterDuplicatePolicy.DUPLICATE_REPLICATE_FREQUENCY &&
+                            (_duplicatePolicysCache[innerIndex] == DSPParameterDuplicatePolicy.PER_CHANNEL &&
                                outerIndex < multiGroup && index == 0) ||    //finish all channel
-                            (_duplicatePolicysCache[innerIndex] == DSPParameterDuplicatePolicy.DUPLICATE_REPLICATE_CHANNEL &&
+                            (_duplicatePolicysCache[innerIndex] == DSPParameterDuplicatePolicy.PER_AUX &&
                                outerIndex == multiGroup) ||                 //just write 1
-                            (_duplicatePolicysCache[innerIndex] == DSPParameterDuplicatePolicy.DUPLICATE_ALL &&
+                            (_duplicatePolicysCache[innerIndex] == DSPParameterDuplicatePolicy.PER_AUX_CHNL0 &&
                                outerIndex == multiGroup) ||                 //just write 1
-                            (_duplicatePolicysCache[innerIndex] == DSPParameterDuplicatePolicy.DUPLICATE_ALL_MULITGROUP &&
+                            (_duplicatePolicysCache[innerIndex] == DSPParameterDuplicatePolicy.PER_CHANNEL_AUX &&
                                outerIndex < multiGroup))
                         {
                             defID = Convert.ToUInt16(GetObjectComponentID());
                             modType = _paramDefsCache[innerIndex] == null ? (ushort)0 : (ushort)(_paramDefsCache[innerIndex].GetModType());
                             
-                            if (_duplicatePolicysCache[innerIndex] == DSPParameterDuplicatePolicy.DUPLICATE_NO ||
-                                _duplicatePolicysCache[innerIndex] == DSPParameterDuplicatePolicy.DUPLICATE_REPLICATE_CHANNEL)
+                            if (_duplicatePolicysCache[innerIndex] == DSPParameterDuplicatePolicy.PER_MODULE ||
+                                _duplicatePolicysCache[innerIndex] == DSPParameterDuplicatePolicy.PER_AUX)
                                 channel = 0xff;
-                            else if (_duplicatePolicysCache[innerIndex] == DSPParameterDuplicatePolicy.DUPLICATE_ALL)
+                            else if (_duplicatePolicysCache[innerIndex] == DSPParameterDuplicatePolicy.PER_AUX_CHNL0)
                                 channel = 0;
                             else
                                 channel = (ushort)(outerIndex);
@@ -2333,21 +2333,21 @@ namespace Evlerio.GalteRel.DSPs
             // resource will be re-assigned first
             if (point == null)
             {
-                EvlerioLogger.Log(EvlerioLoggerLevel.LOGGER_ERROR, "DSPComponent->releaseIOBuffer: point is null. Cannot determine IO type");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "DSPComponent->releaseIOBuffer: point is null. Cannot determine IO type");
                 return;
             }
 
             switch (point._pointType)
             {
-                case IOPointType.POINT_AUDIO:
+                case IOPointType.LOCAL_AUDIO:
                     _audioIOBufferSequence.ReleaseIOBufferID(id);
                     break;
-                case IOPointType.POINT_LOGIC:
-                case IOPointType.POINT_RELAY:
+                case IOPointType.LOCAL_LOGIC:
+                case IOPointType.LOCAL_CONTROL:
                     _logicIOBufferSequence.ReleaseIOBufferID(id);
                     break;
                 default:
-                    EvlerioLogger.Log(EvlerioLoggerLevel.LOGGER_ERROR, "DSPComponent->releaseIOBuffer: Invalid IO type. Cannot determine IO type");
+                    EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "DSPComponent->releaseIOBuffer: Invalid IO type. Cannot determine IO type");
                     break;
             }
         }
@@ -2362,7 +2362,7 @@ namespace Evlerio.GalteRel.DSPs
 
             if (_DSPModuleReady == false)
             {
-                EvlerioLogger.Log(EvlerioLoggerLevel.LOGGER_ERROR, "DSPComponent->AssignIOBuffers: DSP Module not ready for IO Buffer assignment");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "DSPComponent->AssignIOBuffers: DSP Module not ready for IO Buffer assignment");
                 return;
             }
 
@@ -2449,7 +2449,7 @@ namespace Evlerio.GalteRel.DSPs
         {
             if (num >= _numCompIn + _numInGroupIn + _numOutGroupIn)
             {
-                EvlerioLogger.Log(EvlerioLoggerLevel.LOGGER_ERROR, "DSPComponent->SetInputLinkHop: Input IO number beyond boundary");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "DSPComponent->SetInputLinkHop: Input IO number beyond boundary");
                 return;
             }
 
@@ -2497,7 +2497,7 @@ namespace Evlerio.GalteRel.DSPs
 
             if (projectPreset == null)
             {
-                EvlerioLogger.Log(EvlerioLoggerLevel.LOGGER_WARNING, "NeutrinoDeviceContainer->popupMenuSavePresetMouseEnterHandler: Cannot locate project preset. Operation aborted");
+                EvlerioLogger.Log(EvlerioLogger.LOG_WARNING, "NeutrinoDeviceContainer->popupMenuSavePresetMouseEnterHandler: Cannot locate project preset. Operation aborted");
                 return;
             }
 
@@ -2539,7 +2539,7 @@ namespace Evlerio.GalteRel.DSPs
 
             if (projectPreset == null)
             {
-                EvlerioLogger.Log(EvlerioLoggerLevel.LOGGER_ERROR, "DSPComponent->presetItemClickHandler: Cannot obtain project preset object. cannot save preset");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "DSPComponent->presetItemClickHandler: Cannot obtain project preset object. cannot save preset");
                 return;
             }
 
@@ -2565,7 +2565,7 @@ namespace Evlerio.GalteRel.DSPs
 
             if (projectPreset == null)
             {
-                EvlerioLogger.Log(EvlerioLoggerLevel.LOGGER_ERROR, "DSPComponent->presetItemClearHandler: Cannot obtain project preset object. cannot save preset");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "DSPComponent->presetItemClearHandler: Cannot obtain project preset object. cannot save preset");
                 return;
             }
 
@@ -2644,7 +2644,7 @@ namespace Evlerio.GalteRel.DSPs
 
             if (projectPreset == null)
             {
-                EvlerioLogger.Log(EvlerioLoggerLevel.LOGGER_ERROR, "DSPComponent->newPresetItemClickHandler: Cannot obtain project preset object. cannot save preset");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "DSPComponent->newPresetItemClickHandler: Cannot obtain project preset object. cannot save preset");
                 return;
             }
 
@@ -2686,16 +2686,16 @@ namespace Evlerio.GalteRel.DSPs
 
             if (_numFrequency != 0)
             {
-                propertyList.AddProperty(EvlerioPropertyType.EVLERIO_PROPERTY_ARRAY_INTEGER,
+                propertyList.AddProperty(EvlerioPropertyType.DSP_ALLOW_FREQUENCY,
                                          (_compDef as DSPModulesDefinition).GetFrequencyList(), (_readOnly || (_compDef as DSPModulesDefinition).GetFrequencyList() == null));
-                propertyList.AddProperty(EvlerioPropertyType.EVLERIO_PROPERTY_INTEGER,
+                propertyList.AddProperty(EvlerioPropertyType.DSP_NUM_FREQUENCY,
                                          _numFrequency, (_readOnly || (_compDef as DSPModulesDefinition).GetFrequencyList() == null));
             }
 
-            propertyList.AddProperty(EvlerioPropertyType.EVLERIO_PROPERTY_DSP_MIPS, string.Format("{0:F8}%", _percentMIPS), true);
-            propertyList.AddProperty(EvlerioPropertyType.EVLERIO_PROPERTY_DSP_MEMORY1, string.Format("{0:F8}%", _percentDM), true);
-            propertyList.AddProperty(EvlerioPropertyType.EVLERIO_PROPERTY_DSP_MEMORY2, string.Format("{0:F8}%", _percentPM), true);
-            propertyList.AddProperty(EvlerioPropertyType.EVLERIO_PROPERTY_DSP_MEMORY3, string.Format("{0:F8}%", _percentEM), true);
+            propertyList.AddProperty(EvlerioPropertyType.SCHEMATIC_COMPONENT_MIPS, string.Format("{0:F8}%", _percentMIPS), true);
+            propertyList.AddProperty(EvlerioPropertyType.SCHEMATIC_COMPONENT_MEMORY1, string.Format("{0:F8}%", _percentDM), true);
+            propertyList.AddProperty(EvlerioPropertyType.SCHEMATIC_COMPONENT_MEMORY2, string.Format("{0:F8}%", _percentPM), true);
+            propertyList.AddProperty(EvlerioPropertyType.SCHEMATIC_COMPONENT_MEMORY3, string.Format("{0:F8}%", _percentEM), true);
 
             return true;
         }
@@ -2713,7 +2713,7 @@ namespace Evlerio.GalteRel.DSPs
             EvlerioPropertyType dataType = propertyData.GetPropertyType();
             switch (dataType)
             {
-                case EvlerioPropertyType.EVLERIO_PROPERTY_INTEGER:
+                case EvlerioPropertyType.DSP_NUM_FREQUENCY:
                     propertyData.GetPropertyData(ref _numFrequency);
                     reGenerateCurrentValueList(false);
                     updated = true;
@@ -2793,7 +2793,7 @@ namespace Evlerio.GalteRel.DSPs
                         if (paramObjectList[index] != null)
                             duplicateList[index] = paramObjectList[index].GetDuplicatePolicy();
                         else
-                            duplicateList[index] = DSPParameterDuplicatePolicy.DUPLICATE_ALL_MULITGROUP;
+                            duplicateList[index] = DSPParameterDuplicatePolicy.PER_CHANNEL_AUX;
                     }
                 }
                 else
@@ -2804,7 +2804,7 @@ namespace Evlerio.GalteRel.DSPs
                     duplicateList = new DSPParameterDuplicatePolicy[1];
 
                     paramObjectList[0] = null;
-                    duplicateList[0] = DSPParameterDuplicatePolicy.DUPLICATE_ALL_MULITGROUP;
+                    duplicateList[0] = DSPParameterDuplicatePolicy.PER_CHANNEL_AUX;
                 }
 
                 presetKey = definitionObject.GetName();
@@ -2817,15 +2817,15 @@ namespace Evlerio.GalteRel.DSPs
                         //write all parameter IDs
                         for (innerIndex = 0; innerIndex < (int)(totalParameterNumber); innerIndex++)
                         {
-                            if ((duplicateList[innerIndex] == DSPParameterDuplicatePolicy.DUPLICATE_NO &&
+                            if ((duplicateList[innerIndex] == DSPParameterDuplicatePolicy.PER_MODULE &&
                                    index == 0 && outerIndex == multiGroup) ||   //finish all frequency
-                                (duplicateList[innerIndex] == DSPParameterDuplicatePolicy.DUPLICATE_REPLICATE_FREQUENCY &&
+                                (duplicateList[innerIndex] == DSPParameterDuplicatePolicy.PER_CHANNEL &&
                                    outerIndex < multiGroup && index == 0) ||    //finish all channel
-                                (duplicateList[innerIndex] == DSPParameterDuplicatePolicy.DUPLICATE_REPLICATE_CHANNEL &&
+                                (duplicateList[innerIndex] == DSPParameterDuplicatePolicy.PER_AUX &&
                                    outerIndex == multiGroup) ||                 //just write 1
-                                (duplicateList[innerIndex] == DSPParameterDuplicatePolicy.DUPLICATE_ALL &&
+                                (duplicateList[innerIndex] == DSPParameterDuplicatePolicy.PER_AUX_CHNL0 &&
                                    outerIndex == multiGroup) ||                 //just write 1
-                                (duplicateList[innerIndex] == DSPParameterDuplicatePolicy.DUPLICATE_ALL_MULITGROUP &&
+                                (duplicateList[innerIndex] == DSPParameterDuplicatePolicy.PER_CHANNEL_AUX &&
                                    outerIndex < multiGroup))
                             {
                                 param = (paramIDList == null) ? (ushort)0 : (ushort)(paramIDList[innerIndex]);
@@ -2838,12 +2838,12 @@ namespace Evlerio.GalteRel.DSPs
                                 if(paramType == 7)
                                     continue;
 
-                                if (duplicateList[innerIndex] == DSPParameterDuplicatePolicy.DUPLICATE_NO || 
-                                    duplicateList[innerIndex] == DSPParameterDuplicatePolicy.DUPLICATE_REPLICATE_CHANNEL)
+                                if (duplicateList[innerIndex] == DSPParameterDuplicatePolicy.PER_MODULE || 
+                                    duplicateList[innerIndex] == DSPParameterDuplicatePolicy.PER_AUX)
                                     channel = (ushort)0xff;
-                                else if (duplicateList[innerIndex] == DSPParameterDuplicatePolicy.DUPLICATE_ALL)
+                                else if (duplicateList[innerIndex] == DSPParameterDuplicatePolicy.PER_AUX_CHNL0)
                                     channel = 0;
-                                else // DUPLICATE_REPLICATE_FREQUENCY or DUPLICATE_ALL_MULITGROUP
+                                else // PER_CHANNEL or PER_CHANNEL_AUX
                                     channel = (ushort)outerIndex;
 
                                 aux = (ushort)index;
@@ -2902,7 +2902,7 @@ namespace Evlerio.GalteRel.DSPs
             else
             {
                 message = string.Format("Cannot obtain module information for \"{0}\", skipped this module", _name);
-                EvlerioLogger.Log(EvlerioLoggerLevel.LOGGER_ERROR, "DSPComponentSchematic->StartQCTest: " + message);
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "DSPComponentSchematic->StartQCTest: " + message);
                 return false;
             }
             return true;
@@ -2941,7 +2941,7 @@ namespace Evlerio.GalteRel.DSPs
             else
             {
                 message = string.Format("Cannot obtain module information for \"{0}\", skipped this module", _name);
-                EvlerioLogger.Log(EvlerioLoggerLevel.LOGGER_ERROR, "DSPComponentSchematic->StartQCControlSine: " + message);
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "DSPComponentSchematic->StartQCControlSine: " + message);
                 return false;
             }
             return true;
@@ -2975,7 +2975,7 @@ namespace Evlerio.GalteRel.DSPs
             }
 
             message = string.Format("Cannot obtain module information for \"{0}\", skipped this module", _name);
-            EvlerioLogger.Log(EvlerioLoggerLevel.LOGGER_ERROR, "DSPComponent->GetQCParameterDataObject: " + message);
+            EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "DSPComponent->GetQCParameterDataObject: " + message);
             return null;
         }
 
@@ -3024,7 +3024,7 @@ namespace Evlerio.GalteRel.DSPs
             }
 
             message = string.Format("Cannot obtain module information for \"{0}\", skipped this module", _name);
-            EvlerioLogger.Log(EvlerioLoggerLevel.LOGGER_ERROR, "DSPComponent->SendQCControlCommand: " + message);
+            EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "DSPComponent->SendQCControlCommand: " + message);
             return false;
         }
         #endregion

@@ -2,11 +2,9 @@
 
 using Evlerio.ObjectID;
 using System.Windows.Controls;
-using Evlerio.UI;
 using Evlerio.Utilities;
 using System.Windows;
 using System;
-using Evlerio.Windows.Controls;
 using Evlerio.Windows.Utilities;
 
 
@@ -41,7 +39,7 @@ namespace Evlerio.GalteRel.DSPs
         /// </summary>
         public DSPIO() : base()
         {
-            base._evlerioObjectType = EvlerioObjectType.DSPIOOBJECT;
+            base._evlerioObjectType = EvlerioObjectType.OBJECT_IO_DSP;
         }
 
         #region Public Functions
@@ -73,7 +71,7 @@ namespace Evlerio.GalteRel.DSPs
             }
             if (groupGrid == null)
             {
-                EvlerioLogger.Log(EvlerioLoggingLevel.Error, "DSPIO->InstantiateUI: Null Container. Cannot create IO points");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "DSPIO->InstantiateUI: Null Container. Cannot create IO points");
                 return false;
             }
             if (!base.InstantiateUI(container, groupGrid))
@@ -91,7 +89,7 @@ namespace Evlerio.GalteRel.DSPs
         {
             if (obj == null)
             {
-                EvlerioLogger.Log(EvlerioLoggingLevel.Error, "DSPIO->EvlerioObjectClone: Null object passed in");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "DSPIO->EvlerioObjectClone: Null object passed in");
                 return;
             }
             base.EvlerioObjectClone(obj);
@@ -111,7 +109,7 @@ namespace Evlerio.GalteRel.DSPs
             _ioBufferReleased = false;
             // An input point only records the buffer. Propagation always runs from the output
             // side.
-            if (_inout == IOINOUT.OUTPUT)
+            if (_inout == IOINOUT.OUT)
             {
                 foreach (DSPLink l in _linkObjects)
                 {
@@ -131,7 +129,7 @@ namespace Evlerio.GalteRel.DSPs
             // its links, so the reset spreads downstream through the graph.
             _inputHopCount = -1;
             _ioBuffer = ushort.MaxValue;
-            if (_inout == IOINOUT.OUTPUT)
+            if (_inout == IOINOUT.OUT)
             {
                 foreach (DSPLink l in _linkObjects)
                 {
@@ -154,13 +152,13 @@ namespace Evlerio.GalteRel.DSPs
             var ret = true;
             // When the signal reaches an input, the compile moves on to the owning block. An
             // output instead hands the compile to each of its links.
-            if (_inout == IOINOUT.INPUT)
+            if (_inout == IOINOUT.IN)
             {
                 if (_parentComponent != null)
                 {
                     return ((DSPComponent)_parentComponent).CompileDSPObject();
                 }
-                EvlerioLogger.Log(EvlerioLoggingLevel.Error, "DSPIO->CompileDestinationDSPObject: Null parent object. Cannot compile");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "DSPIO->CompileDestinationDSPObject: Null parent object. Cannot compile");
                 // A missing parent is logged, but the call still reports success, so the rest of
                 // the compile carries on.
                 return true;
@@ -189,9 +187,9 @@ namespace Evlerio.GalteRel.DSPs
         public int GetInputHopCount()
         {
             // Only input points carry a hop count that can be read. Outputs always return -1 here.
-            if (_inout == IOINOUT.OUTPUT)
+            if (_inout == IOINOUT.OUT)
             {
-                EvlerioLogger.Log(EvlerioLoggingLevel.Warning, "DSPIO->GetInputHopCount: Invalid operation of getting Hop count for output point");
+                EvlerioLogger.Log(EvlerioLogger.LOG_WARNING, "DSPIO->GetInputHopCount: Invalid operation of getting Hop count for output point");
                 return -1;
             }
             return _inputHopCount;
@@ -239,7 +237,7 @@ namespace Evlerio.GalteRel.DSPs
         {
             // An input releases its buffer back through its links. An output asks its parent block
             // to release the buffers it used earlier.
-            if (_inout == IOINOUT.INPUT)
+            if (_inout == IOINOUT.IN)
             {
                 foreach (DSPLink l in _linkObjects)
                 {
@@ -265,7 +263,7 @@ namespace Evlerio.GalteRel.DSPs
             // The value is stored on both directions. Only an output forwards it to its links,
             // which pass it on to the connected inputs.
             _inputHopCount = hop;
-            if (_inout == IOINOUT.OUTPUT)
+            if (_inout == IOINOUT.OUT)
             {
                 foreach (DSPLink l in _linkObjects)
                 {
@@ -285,7 +283,7 @@ namespace Evlerio.GalteRel.DSPs
         protected override EvlerioBaseObject createChildObject()
         {
             // Children of an IO point are always created as DSP links with no parent passed in.
-            return ComponentFactory.CreateComponent(null, EvlerioObjectType.DSPIOLINK);
+            return ComponentFactory.CreateComponent(null, EvlerioObjectType.OBJECT_LINK_DSP);
         }
 
         /// <summary>

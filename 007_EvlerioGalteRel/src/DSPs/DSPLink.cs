@@ -2,7 +2,6 @@ using System;
 
 
 using Evlerio.Utilities;
-using Evlerio.DataComponents.Connections;
 using Evlerio.ObjectID;
 
 namespace Evlerio.GalteRel.DSPs
@@ -35,7 +34,7 @@ namespace Evlerio.GalteRel.DSPs
         {
             if (obj == null)
             {
-                EvlerioLogger.Log(EvlerioLogger.LoggingLevel.Error, "DSPLink->EvlerioObjectClone: Null object passed in");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "DSPLink->EvlerioObjectClone: Null object passed in");
                 return;
             }
             base.EvlerioObjectClone(obj);
@@ -54,7 +53,7 @@ namespace Evlerio.GalteRel.DSPs
         {
             if (_destination_IO != null)
                 return ((DSPIO)_destination_IO).CompileDestinationDSPObject();
-            else EvlerioLogger.Log(EvlerioLogger.LoggingLevel.Error, "DSPLink->CompileDestinationDSPObject: No Destination object to compile");
+            else EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "DSPLink->CompileDestinationDSPObject: No Destination object to compile");
             return true;
         }
         public void SetInputHopCount(int hop)
@@ -63,7 +62,7 @@ namespace Evlerio.GalteRel.DSPs
             {
                 ((DSPIO)_destination_IO).SetInputHopCount(hop);
             }
-            else EvlerioLogger.Log(EvlerioLogger.LoggingLevel.Error, "DSPLink->SetInputHopCount: Null destionation object. Cannot set hop count");
+            else EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "DSPLink->SetInputHopCount: Null destionation object. Cannot set hop count");
         }
         /// <summary>
         /// The link is marked as holding a buffer only after the destination accepted it; with no
@@ -77,7 +76,7 @@ namespace Evlerio.GalteRel.DSPs
             }
             else
             {
-                EvlerioLogger.Log(EvlerioLogger.LoggingLevel.Error, "DSPLink->SetLinkIOBuffer: Null destination object to set IO Buffer");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "DSPLink->SetLinkIOBuffer: Null destination object to set IO Buffer");
                 return;
             }
             // Set last so the early return above leaves the released state as it was.

@@ -19,7 +19,7 @@ namespace Evlerio.GalteRel.DSPs {
 	{ 
 		// The cast assumes every point passed to a logic component is a EvlerioIO; any other
 		// EvlerioIOPoint throws InvalidCastException.
-		updateIOLabel((EvlerioIO)ioPoint, ioType, IOPointType.CONTROL_IO, index);
+		updateIOLabel((EvlerioIO)ioPoint, ioType, IOPointType.LOCAL_LOGIC, index);
 	}		
 
 	protected override void invokeComponentIOLabelChangedCallback(EvlerioIOEditingEventArgs e)
@@ -27,7 +27,7 @@ namespace Evlerio.GalteRel.DSPs {
 		// Retargets the event to the control IO layer before it is raised; a null argument is
 		// passed on unchanged to the base callback.
 		if (e != null) {
-			e.SetTargetPointType(IOPointType.CONTROL_IO_LAYER);
+			e.SetTargetPointType(IOPointType.SYSTEM_LOGIC);
 		}
 		
 		base.invokeComponentIOLabelChangedCallback(e);

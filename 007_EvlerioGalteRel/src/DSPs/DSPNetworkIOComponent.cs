@@ -3,9 +3,7 @@ using System.Linq;
 using Evlerio.ObjectID;
 using Evlerio.Utilities;
 using Evlerio.EvlerioComponentDefinition;
-using Evlerio.EvlerioComponentDefinition.ModuleDefinition;
 using Evlerio.GalteRel.Editors;
-using Evlerio.GalteRel.Schematics;
 
 namespace Evlerio.GalteRel.DSPs
 {
@@ -22,8 +20,8 @@ namespace Evlerio.GalteRel.DSPs
 
         public override void UpdateIOModuleLabel(EvlerioIOPoint ioPoint, IOINOUT ioType, int index)
         {
-            // Network IO labels are always updated on IO_PORT_1, whatever the point's own type.
-            updateIOLabel((EvlerioIO)ioPoint, ioType, IOPointType.IO_PORT_1, index);
+            // Network IO labels are always updated on NETWORK_AUDIO, whatever the point's own type.
+            updateIOLabel((EvlerioIO)ioPoint, ioType, IOPointType.NETWORK_AUDIO, index);
         }
 
         #endregion
@@ -38,8 +36,8 @@ namespace Evlerio.GalteRel.DSPs
             if (e != null)
             {
                 // The target type is stamped before the base call so that subscribers see
-                // IO_PORT_3. A null argument is still passed on to the base.
-                e.SetTargetPointType(IOPointType.IO_PORT_3);
+                // NETWORK_AUDIO. A null argument is still passed on to the base.
+                e.SetTargetPointType(IOPointType.NETWORK_AUDIO);
             }
 
             base.invokeComponentIOLabelChangedCallback(e);

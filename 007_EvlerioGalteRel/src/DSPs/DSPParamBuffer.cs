@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Xml.Serialization;
 using System.Xml.XPath;
-using Evlerio.Networks;
 using Evlerio.Windows.Utilities;
 using Evlerio.GalteRel.Containers;
 using Evlerio.EvlerioComponentDefinition;
@@ -11,8 +10,6 @@ using Evlerio.ObjectID;
 using Evlerio.Utilities;
 using Evlerio.GalteRel.Trees;
 using Evlerio.GalteRel.Editors;
-using Evlerio.Communications;
-using Evlerio.DeviceProxy;
 
 namespace Evlerio.GalteRel.DSPs
 {

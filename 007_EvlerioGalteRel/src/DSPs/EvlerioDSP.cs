@@ -3,7 +3,6 @@ using System.Windows.Controls;
 using SWMShapes = System.Windows.Shapes;
 
 using Evlerio.Utilities;
-using Evlerio.Display;
 using Evlerio.Event;
 using Evlerio.GalteRel.DSPs;
 

@@ -10,10 +10,8 @@ using System.Xml.XPath;
 using Evlerio.Utilities;
 using Evlerio.ObjectID;
 using Evlerio.EvlerioComponentDefinition;
-using Evlerio.EvlerioNetwork;
 using Evlerio.Event;
 using Evlerio.GalteRel.Systems;
-using Evlerio.GalteRel.Devices;
 using Evlerio.GalteRel.Controls;
 
 using Evlerio.EvlerioProxys;
@@ -59,7 +57,7 @@ namespace Evlerio.GalteRel.DSPs
         {
             if (obj == null)
             {
-                EvlerioLogger.Log(LogType.LOG_ERROR, "EvlerioDSPDataValue->Clone: Null object passed in");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "EvlerioDSPDataValue->Clone: Null object passed in");
                 return;
             }
 
@@ -302,7 +300,7 @@ namespace Evlerio.GalteRel.DSPs
         {
             if (obj == null)
             {
-                EvlerioLogger.Log(LogType.LOG_ERROR, "DSP3rdPartyList->EvlerioObjectClone: Null object passed in");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "DSP3rdPartyList->EvlerioObjectClone: Null object passed in");
                 return;
             }
 
@@ -670,7 +668,7 @@ namespace Evlerio.GalteRel.DSPs
                         }
                         else
                         {
-                            EvlerioLogger.Log(LogType.LOG_ERROR, String.Format("DSP3rdPartyList->Reconstruct3rdPartyControlName: Duplicate name detected {0}", dataItem._3rdPartyName));
+                            EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, String.Format("DSP3rdPartyList->Reconstruct3rdPartyControlName: Duplicate name detected {0}", dataItem._3rdPartyName));
                         }
                     }
                 }

@@ -7,14 +7,11 @@ using SWMShapes = System.Windows.Shapes;
 using System.Xml.XPath;
 
 using Evlerio.Utilities;
-using Evlerio.Display;
 using Evlerio.Event;
 
 using Evlerio.GalteRel.DeviceUIs;
 
-using EvlerioConnection;
 using Evlerio.EvlerioProxys;
-using EvlerioDefinitions;
 
 namespace Evlerio.GalteRel.DeviceUIs
 {
@@ -23,11 +20,6 @@ namespace Evlerio.GalteRel.DeviceUIs
     /// Raised when a device proxy reports a new device so a matching UI can be created.
     /// </summary>
     public delegate void NewDeviceUI(object sender, EvlerioDeviceProxyNewDeviceEventArgs e);
-    public delegate void UpdateUIObject();
-    /// <summary>
-    /// Takes no arguments; handlers must read the device state themselves.
-    /// </summary>
-    public delegate void UpdateUIDeviceModified();
 
     #endregion
 }

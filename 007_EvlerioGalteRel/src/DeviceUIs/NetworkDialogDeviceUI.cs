@@ -140,7 +140,7 @@ namespace Evlerio.GalteRel.DeviceUIs
         {
             if (deviceID == null)
             {
-                EvlerioLogger.Log(EvlerioLogSeverityType.MAJOR_ERROR, "NetworkDialogDeviceUI->InitializeDevice: Null Device ID");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "NetworkDialogDeviceUI->InitializeDevice: Null Device ID");
                 return;
             }
 
@@ -617,7 +617,7 @@ namespace Evlerio.GalteRel.DeviceUIs
 
             if (_device == null)
             {
-                EvlerioLogger.Log(EvlerioLogSeverityType.MAJOR_ERROR, "NetworkDialogDeviceUI->startControlHandler: Device is Null cannot proceed");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "NetworkDialogDeviceUI->startControlHandler: Device is Null cannot proceed");
                 EvlerioWindowsUtility.ShowErrorMessageBox(EvlerioLiteral.GetString(EvlerioLiteralID.DIALOG_DIAGRAMVIEWER_MESSAGE_NULL_DEVICE));
                 return;
             }
@@ -642,12 +642,12 @@ namespace Evlerio.GalteRel.DeviceUIs
                     y += (int)_parentScroll.VerticalOffset;
                 }
 
-                SchematicContainer schematicContainer = (SchematicContainer)ComponentFactory.CreateComponent(null, EvlerioObjectType.EvlerioContainerSchematic);
+                SchematicContainer schematicContainer = (SchematicContainer)ComponentFactory.CreateComponent(null, EvlerioObjectType.OBJECT_CONTAINER_SCHEMAITC);
 
                 schematicContainer.LoadSchematicXML(schematicPath);
                 schematicContainer.Initialize(null, new EvlerioUniqueObjectID16bits(), null, null);
 
-                EvlerioSchematicEditor schematicPanel = (EvlerioSchematicEditor)ComponentFactory.CreateComponent(null, EvlerioObjectType.EvlerioEditorSchematic);
+                EvlerioSchematicEditor schematicPanel = (EvlerioSchematicEditor)ComponentFactory.CreateComponent(null, EvlerioObjectType.OBJECT_EDITOR_SCHEMATIC);
                 schematicPanel.Initialize(schematicContainer, _workAreaCanvas, _parentScroll, false);
                 schematicPanel.SetEditingPhysicalDeviceName(_device.GetDeviceName());
                 schematicPanel.SetPosition(x, y);
@@ -660,12 +660,12 @@ namespace Evlerio.GalteRel.DeviceUIs
                 // EDITOR_ZORDER keeps the editor above the device tiles on the shared canvas.
                 Canvas.SetZIndex(schematicPanel, EDITOR_ZORDER);
 
-                EvlerioObjectEditingEventArgs args = new EvlerioObjectEditingEventArgs(EvlerioObjectType.EvlerioContainerSchematic, schematicPanel, true);
+                EvlerioObjectEditingEventArgs args = new EvlerioObjectEditingEventArgs(EvlerioObjectType.OBJECT_CONTAINER_SCHEMAITC, schematicPanel, true);
                 invokeObjectSelectedCallback(args);
             }
             else
             {
-                EvlerioLogger.Log(EvlerioLogSeverityType.MAJOR_ERROR, string.Format("NetworkDialogDeviceUI->startControlHandler: Cannot locate schematic file \"{0}\"", schematicPath));
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, string.Format("NetworkDialogDeviceUI->startControlHandler: Cannot locate schematic file \"{0}\"", schematicPath));
                 EvlerioWindowsUtility.ShowErrorMessageBox(string.Format(EvlerioLiteral.GetString(EvlerioLiteralID.DIALOG_DIAGRAMVIEWER_MESSAGE_MISSING_SCHEMATIC_FILE), schematicPath));
             }
         }
@@ -1058,7 +1058,7 @@ namespace Evlerio.GalteRel.DeviceUIs
             {
                 string errorstring = string.Format("NetworkDialogDeviceUI->PerformSchematicRandomHandler: Error testing schematic\n                error : {0} ", error);
 
-                EvlerioLogger.Log(EvlerioLogSeverityType.MAJOR_ERROR, errorstring);
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, errorstring);
                 EvlerioWindowsUtility.ShowErrorMessageBox(errorstring);
                 // Clearing _qcSchematic makes IsQCInProgress return false after a failed start.
                 _qcSchematic = null;
@@ -1312,7 +1312,7 @@ namespace Evlerio.GalteRel.DeviceUIs
             catch(Exception e)
             {
                 EvlerioWindowsUtility.ShowErrorMessageBox(EvlerioLiteral.GetString(EvlerioLiteralID.DIALOG_DEVICE_FIRMWARE_MESSAGE_FILE_ERROR));
-                EvlerioLogger.Log(EvlerioLogSeverityType.MAJOR_ERROR, String.Format("NetworkDialogDeviceUI->loadValidateFirmwareFile: Exception {0}", e.Message));
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, String.Format("NetworkDialogDeviceUI->loadValidateFirmwareFile: Exception {0}", e.Message));
                 return false;
             }
 
@@ -1366,7 +1366,7 @@ namespace Evlerio.GalteRel.DeviceUIs
             catch (Exception e)
             {
                 EvlerioWindowsUtility.ShowErrorMessageBox(EvlerioLiteral.GetString(EvlerioLiteralID.DIALOG_DEVICE_FIRMWARE_MESSAGE_FILE_ERROR));
-                EvlerioLogger.Log(EvlerioLogSeverityType.MAJOR_ERROR, String.Format("NetworkNeutrinoDeviceUI->loadAndroidFirmwareFile: Exception {0}", e.Message));
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, String.Format("NetworkNeutrinoDeviceUI->loadAndroidFirmwareFile: Exception {0}", e.Message));
                 return false;
             }
 
@@ -1413,7 +1413,7 @@ namespace Evlerio.GalteRel.DeviceUIs
 
             if (_device == null)
             {
-                EvlerioLogger.Log(EvlerioLogSeverityType.MAJOR_ERROR,"NetworkDialogDeviceUI->deviceExportSchematicHandler: Device is Null cannot proceed");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR,"NetworkDialogDeviceUI->deviceExportSchematicHandler: Device is Null cannot proceed");
                 EvlerioWindowsUtility.ShowErrorMessageBox(EvlerioLiteral.GetString(EvlerioLiteralID.DIALOG_DEVICE_EXPORT_SCHEMATIC_MESSAGE_NULL_DEVICE));
                 return;
             }
@@ -1450,7 +1450,7 @@ namespace Evlerio.GalteRel.DeviceUIs
             // Save file
             if (File.Exists(xmlFile))
             {
-                newschematicContainer = (SchematicContainer)ComponentFactory.CreateComponent(null, EvlerioObjectType.EvlerioContainerSchematic);
+                newschematicContainer = (SchematicContainer)ComponentFactory.CreateComponent(null, EvlerioObjectType.OBJECT_CONTAINER_SCHEMAITC);
                 newschematicContainer.LoadSchematicXML(xmlFile);
                 newschematicContainer.Initialize(null, new EvlerioUniqueObjectID16bits(), null, null);
                 // Attaching the device and pulling its current proxy values means the exported
@@ -1461,14 +1461,14 @@ namespace Evlerio.GalteRel.DeviceUIs
 
                 if (!newschematicContainer.SaveSchematicXML(exportFile, true))
                 {
-                    EvlerioLogger.Log(EvlerioLogSeverityType.MAJOR_ERROR, "NetworkNeutrinoDeviceUI->deviceExportSchematicHandler: Error in saving schematic file");
+                    EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "NetworkNeutrinoDeviceUI->deviceExportSchematicHandler: Error in saving schematic file");
                     EvlerioWindowsUtility.ShowErrorMessageBox(EvlerioLiteral.GetString(EvlerioLiteralID.DIALOG_DEVICE_EXPORT_SCHEMATIC_MESSAGE_SAVE_FAILED));
                     return;
                 }
             }
             else
             {
-                EvlerioLogger.Log(EvlerioLogSeverityType.MAJOR_ERROR, "NetworkDialogDeviceUI->deviceExportSchematicHandler: Cannot export schematic file");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "NetworkDialogDeviceUI->deviceExportSchematicHandler: Cannot export schematic file");
                 EvlerioWindowsUtility.ShowErrorMessageBox(EvlerioLiteral.GetString(EvlerioLiteralID.DIALOG_DEVICE_EXPORT_SCHEMATIC_MESSAGE_SAVE_FAILED));
             }
         }
@@ -1602,7 +1602,7 @@ namespace Evlerio.GalteRel.DeviceUIs
                     return;
                 }
 
-                _qcSchematic = (SchematicContainer)ComponentFactory.CreateComponent(null, EvlerioObjectType.EvlerioContainerSchematic);
+                _qcSchematic = (SchematicContainer)ComponentFactory.CreateComponent(null, EvlerioObjectType.OBJECT_CONTAINER_SCHEMAITC);
 
                 _qcSchematic.LoadSchematicXML(schematicPath);
                 _qcSchematic.Initialize(null, new EvlerioUniqueObjectID16bits(), null, null);
@@ -1612,7 +1612,7 @@ namespace Evlerio.GalteRel.DeviceUIs
                 {
                     errorstring = string.Format("NetworkNeutrinoDeviceUI->testSchematicHandler: Error testing schematic\n                error : {0} ", error);
 
-                    EvlerioLogger.Log(EvlerioLogSeverityType.MAJOR_ERROR, errorstring);
+                    EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, errorstring);
                     EvlerioWindowsUtility.ShowErrorMessageBox(errorstring);
                 }
             }
@@ -1666,7 +1666,7 @@ namespace Evlerio.GalteRel.DeviceUIs
                     return;
                 }
 
-                _qcSchematic = (SchematicContainer)ComponentFactory.CreateComponent(null, EvlerioObjectType.EvlerioContainerSchematic);
+                _qcSchematic = (SchematicContainer)ComponentFactory.CreateComponent(null, EvlerioObjectType.OBJECT_CONTAINER_SCHEMAITC);
 
                 _qcSchematic.LoadSchematicXML(schematicPath);
                 _qcSchematic.Initialize(null, new EvlerioUniqueObjectID16bits(), null, null);
@@ -1676,7 +1676,7 @@ namespace Evlerio.GalteRel.DeviceUIs
                 {
                     errorstring = string.Format("NetworkNeutrinoDeviceUI->testSchematicRandomHandler: Error testing schematic\n                error : {0} ", error);
 
-                    EvlerioLogger.Log(EvlerioLogSeverityType.MAJOR_ERROR, errorstring);
+                    EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, errorstring);
                     EvlerioWindowsUtility.ShowErrorMessageBox(errorstring);
                 }
             }
@@ -1740,7 +1740,7 @@ namespace Evlerio.GalteRel.DeviceUIs
                 string message = String.Format(EvlerioLiteral.GetString(EvlerioLiteralID.DIALOG_DEVICE_DELETE_MESSAGE_CONFIRM), _device.GetDeviceName());
                 if(EvlerioWindowsUtility.ShowOKCancelMessageBox(message))
                 {
-                    _device.SetXMLStatus(DeviceXMLStatus.XMLSTATUS_REMOVED);
+                    _device.SetXMLStatus(DeviceXMLStatus.PENDING_DELETE);
                     EvlerioDeviceManager.UpdateXML();
                     _removed = true;
                     invokeObjectDeletedCallback();
@@ -1849,7 +1849,7 @@ namespace Evlerio.GalteRel.DeviceUIs
             }
             else
             {
-                EvlerioLogger.Log(EvlerioLogSeverityType.MAJOR_ERROR, string.Format("NetworkDialogDeviceUI->fwDigitalUpgradeHandler: Invalid firmware type \"{0}\"", _device.GetSupportFWType()));
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, string.Format("NetworkDialogDeviceUI->fwDigitalUpgradeHandler: Invalid firmware type \"{0}\"", _device.GetSupportFWType()));
             }
         }
 
@@ -1938,7 +1938,7 @@ namespace Evlerio.GalteRel.DeviceUIs
         {
             if (e == null)
             {
-                EvlerioLogger.Log(EvlerioLogSeverityType.MAJOR_ERROR, "NetworkNeutrinoDeviceUI->NetThread_DeviceStatusUpdateHandler: Event argument is null. not processed");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "NetworkNeutrinoDeviceUI->NetThread_DeviceStatusUpdateHandler: Event argument is null. not processed");
                 return;
             }
 
@@ -1973,7 +1973,7 @@ namespace Evlerio.GalteRel.DeviceUIs
         {
             if (e == null)
             {
-                EvlerioLogger.Log(EvlerioLogSeverityType.MAJOR_ERROR, "NetworkNeutrinoDeviceUI->netThread_DeviceReady: Event argument is null. not processed");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "NetworkNeutrinoDeviceUI->netThread_DeviceReady: Event argument is null. not processed");
                 return;
             }
 
@@ -2013,7 +2013,7 @@ namespace Evlerio.GalteRel.DeviceUIs
             }
             catch (Exception e)
             {
-                EvlerioLogger.Log(EvlerioLogSeverityType.MAJOR_ERROR, String.Format("NetworkDialogDeviceUI->UIThread_DeviceUploadProgressHandler: Unexpected exception: {0}", e.Message));
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, String.Format("NetworkDialogDeviceUI->UIThread_DeviceUploadProgressHandler: Unexpected exception: {0}", e.Message));
             }
         }
 
@@ -2026,7 +2026,7 @@ namespace Evlerio.GalteRel.DeviceUIs
             }
             catch (Exception e)
             {
-                EvlerioLogger.Log(EvlerioLogSeverityType.MAJOR_ERROR, String.Format("NetworkDialogDeviceUI->UIThread_SetDeviceOnlineStatusHandler: Unexpected exception: {0}", e.Message));
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, String.Format("NetworkDialogDeviceUI->UIThread_SetDeviceOnlineStatusHandler: Unexpected exception: {0}", e.Message));
             }
         }
 
@@ -2039,7 +2039,7 @@ namespace Evlerio.GalteRel.DeviceUIs
             }
             catch (Exception e)
             {
-                EvlerioLogger.Log(EvlerioLogSeverityType.MAJOR_ERROR, String.Format("NetworkDialogDeviceUI->UIThread_DeviceNetworkModifiedHandler: Unexpected exception: {0}", e.Message));
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, String.Format("NetworkDialogDeviceUI->UIThread_DeviceNetworkModifiedHandler: Unexpected exception: {0}", e.Message));
             }
         }
 
@@ -2053,7 +2053,7 @@ namespace Evlerio.GalteRel.DeviceUIs
             }
             catch (Exception e)
             {
-                EvlerioLogger.Log(EvlerioLogSeverityType.MAJOR_ERROR, String.Format("NetworkDialogDeviceUI->uiThread_DisableDeviceHandler: Unexpected exception: {0}", e.Message));
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, String.Format("NetworkDialogDeviceUI->uiThread_DisableDeviceHandler: Unexpected exception: {0}", e.Message));
             }
         }
 
@@ -2067,7 +2067,7 @@ namespace Evlerio.GalteRel.DeviceUIs
             }
             catch (Exception e)
             {
-                EvlerioLogger.Log(EvlerioLogSeverityType.MAJOR_ERROR, String.Format("NetworkDialogDeviceUI->uiThread_EnableDeviceHandler: Unexpected exception: {0}", e.Message));
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, String.Format("NetworkDialogDeviceUI->uiThread_EnableDeviceHandler: Unexpected exception: {0}", e.Message));
             }
         }
         /// <summary>
@@ -2086,7 +2086,7 @@ namespace Evlerio.GalteRel.DeviceUIs
             }
             catch (Exception xcp)
             {
-                 EvlerioLogger.Log(EvlerioLogSeverityType.MAJOR_ERROR, String.Format("NetworkDialogDeviceUI->xThread_QCProgressHandler: Unexpected exception: {0}", xcp.Message));
+                 EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, String.Format("NetworkDialogDeviceUI->xThread_QCProgressHandler: Unexpected exception: {0}", xcp.Message));
             }
         }
 
@@ -2130,7 +2130,7 @@ namespace Evlerio.GalteRel.DeviceUIs
             }
             catch (Exception xcp)
             {
-                EvlerioLogger.Log(EvlerioLogSeverityType.MAJOR_ERROR, String.Format("NetworkDialogDeviceUI->uiThread_QCProgressHandler: Unexpected exception: {0}", xcp.Message));
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, String.Format("NetworkDialogDeviceUI->uiThread_QCProgressHandler: Unexpected exception: {0}", xcp.Message));
             }
         }
 
@@ -2158,7 +2158,7 @@ namespace Evlerio.GalteRel.DeviceUIs
             }
             catch (Exception xcp)
             {
-                EvlerioLogger.Log(EvlerioLogSeverityType.MAJOR_ERROR, String.Format("NetworkDialogDeviceUI->netTrhead_QCDeviceStatusChangeHandler: Unexpected exception: {0}", xcp.Message));
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, String.Format("NetworkDialogDeviceUI->netTrhead_QCDeviceStatusChangeHandler: Unexpected exception: {0}", xcp.Message));
             }
         }
 

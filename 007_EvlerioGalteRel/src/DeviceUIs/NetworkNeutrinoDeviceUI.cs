@@ -187,7 +187,7 @@ namespace Evlerio.GalteRel.DeviceUIs
         {
             if (deviceID == null)
             {
-                EvlerioLogger.Log(EvlerioLogger.LogType.ERROR, "NetworkNeutrinoDeviceUI->InitializeDevice: Null Device ID");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "NetworkNeutrinoDeviceUI->InitializeDevice: Null Device ID");
                 return;
             }
 
@@ -421,93 +421,93 @@ namespace Evlerio.GalteRel.DeviceUIs
 
             if (_menuDigitalFWUpgrade != null)
             {
-                _menuDigitalFWUpgrade.Header = EvlerioLabelText.GetLabel(EvlerioLabelTextID._UPGRADE_DIGINTALFW);
+                _menuDigitalFWUpgrade.Header = EvlerioLabelText.GetLabel(EvlerioLabelTextID.DIALOG_DEVICE_FIRMWARE_UPGRADE_DIGITAL);
                 _menuDigitalFWUpgrade.Click += new RoutedEventHandler(fwDigitalUpgradeHandler);
             }
             if (_menuAnalogFWUpgrade != null)
             {
-                _menuAnalogFWUpgrade.Header = EvlerioLabelText.GetLabel(EvlerioLabelTextID._UPGRADE_ANALOGFW);
+                _menuAnalogFWUpgrade.Header = EvlerioLabelText.GetLabel(EvlerioLabelTextID.DIALOG_DEVICE_FIRMWARE_UPGRADE_ANALOG);
                 _menuAnalogFWUpgrade.Click += new RoutedEventHandler(fwAnalogUpgradeHandler);
             }
             if (_menuFrontPanelFWUpgrade != null)
             {
-                _menuFrontPanelFWUpgrade.Header = EvlerioLabelText.GetLabel(EvlerioLabelTextID._UPGRADE_FRONTPANELFW);
+                _menuFrontPanelFWUpgrade.Header = EvlerioLabelText.GetLabel(EvlerioLabelTextID.DIALOG_DEVICE_FIRMWARE_UPGRADE_FRONTPANEL);
                 _menuFrontPanelFWUpgrade.Click += new RoutedEventHandler(fwFrontPanelUpgradeHandler);
             }
             if (_menuFWRescue != null)
             {
-                _menuFWRescue.Header = EvlerioLabelText.GetLabel(EvlerioLabelTextID._USB_UPDATE_DIGITANFW);
+                _menuFWRescue.Header = EvlerioLabelText.GetLabel(EvlerioLabelTextID.DIALOG_NETWORK_FIRMWARE_UPGRADE_USB_RESCUE);
                 _menuFWRescue.Click += new RoutedEventHandler(fwRescueHandler);
             }
 
             if (_menuClearAllUserData != null)
             {
-                _menuClearAllUserData.Header = EvlerioLabelText.GetLabel(EvlerioLabelTextID._DEVICE_CLEAR_ALL_USER_DATA);
+                _menuClearAllUserData.Header = EvlerioLabelText.GetLabel(EvlerioLabelTextID.DIALOG_DIAGRAMVIEWER_MENU_DEVICE_CLEAR_ALL_USER_DATA);
                 _menuClearAllUserData.Click += new RoutedEventHandler(deviceClearAllUserDataHandler);
             }
             if (_menuRemoteReset != null)
             {
-                _menuRemoteReset.Header = EvlerioLabelText.GetLabel(EvlerioLabelTextID._REMOTE_RESET);
+                _menuRemoteReset.Header = EvlerioLabelText.GetLabel(EvlerioLabelTextID.DIALOG_DEVICE_REMOTE_RESET);
                 _menuRemoteReset.Click += new RoutedEventHandler(deviceResetHandler);
             }
             if (_menuRemoveDevice != null)
             {
-                _menuRemoveDevice.Header = EvlerioLabelText.GetLabel(EvlerioLabelTextID._REMOVE_DEVICE);
+                _menuRemoveDevice.Header = EvlerioLabelText.GetLabel(EvlerioLabelTextID.DIALOG_DEVICE_DELETE);
                 _menuRemoveDevice.Click += new RoutedEventHandler(deviceRemoveHandler);
             }
             if (_menuFlashOn != null)
             {
-                _menuFlashOn.Header = EvlerioLabelText.GetLabel(EvlerioLabelTextID._FLASH_ON);
+                _menuFlashOn.Header = EvlerioLabelText.GetLabel(EvlerioLabelTextID.DIALOG_DEVICE_FLASH_ON);
                 _menuFlashOn.Click += new RoutedEventHandler(deviceFlashOnHandler);
             }
             if (_menuFlashOff != null)
             {
-                _menuFlashOff.Header = EvlerioLabelText.GetLabel(EvlerioLabelTextID._FLASH_OFF);
+                _menuFlashOff.Header = EvlerioLabelText.GetLabel(EvlerioLabelTextID.DIALOG_DEVICE_FLASH_OFF);
                 _menuFlashOff.Click += new RoutedEventHandler(deviceFlashOffHandler);
             }
             if (_menuMuteOn != null)
             {
-                _menuMuteOn.Header = EvlerioLabelText.GetLabel(EvlerioLabelTextID._MUTE_ON);
+                _menuMuteOn.Header = EvlerioLabelText.GetLabel(EvlerioLabelTextID.DIALOG_DEVICE_MUTE_ON);
                 _menuMuteOn.Click += new RoutedEventHandler(deviceMuteOnHandler);
             }
             if (_menuMuteOff != null)
             {
-                _menuMuteOff.Header = EvlerioLabelText.GetLabel(EvlerioLabelTextID._MUTE_OFF);
+                _menuMuteOff.Header = EvlerioLabelText.GetLabel(EvlerioLabelTextID.DIALOG_DEVICE_MUTE_OFF);
                 _menuMuteOff.Click += new RoutedEventHandler(deviceMuteOffHandler);
             }
             if (_menuExportSchematic != null)
             {
-                _menuExportSchematic.Header = EvlerioLabelText.GetLabel(EvlerioLabelTextID._DEVICE_EXPORT_SCHEMATIC);
+                _menuExportSchematic.Header = EvlerioLabelText.GetLabel(EvlerioLabelTextID.DIALOG_DEVICE_EXPORT_SCHEMATIC);
                 _menuExportSchematic.Click += new RoutedEventHandler(deviceExportSchematicHandler);
             }
             if (_menuDeviceProperty != null)
             {
-                _menuDeviceProperty.Header = EvlerioLabelText.GetLabel(EvlerioLabelTextID._DEVICE_PROPERTY);
+                _menuDeviceProperty.Header = EvlerioLabelText.GetLabel(EvlerioLabelTextID.DIALOG_NETWORK_DEVICE_PROPERTY);
                 _menuDeviceProperty.Click += new RoutedEventHandler(devicePropertyHandler);
             }
             if (_menuDeviceLogin != null)
             {
-                _menuDeviceLogin.Header = EvlerioLabelText.GetLabel(EvlerioLabelTextID._USERLOGIN);
+                _menuDeviceLogin.Header = EvlerioLabelText.GetLabel(EvlerioLabelTextID.DIALOG_NETWORK_AUTHENTICATION_LOGIN);
                 _menuDeviceLogin.Click += new RoutedEventHandler(deviceLoginHandler);
             }
             if (_menuDeviceLogout != null)
             {
-                _menuDeviceLogout.Header = EvlerioLabelText.GetLabel(EvlerioLabelTextID._USERLOGOUT);
+                _menuDeviceLogout.Header = EvlerioLabelText.GetLabel(EvlerioLabelTextID.DIALOG_NETWORK_AUTHENTICATION_LOGOUT);
                 _menuDeviceLogout.Click += new RoutedEventHandler(deviceLogoutHandler);
             }
             if (_menuDeviceTestSchematic != null)
             {
-                _menuDeviceTestSchematic.Header = EvlerioLabelText.GetLabel(EvlerioLabelTextID._DEVICE_QC_SCHEMATIC);
+                _menuDeviceTestSchematic.Header = EvlerioLabelText.GetLabel(EvlerioLabelTextID.DIALOG_DIAGRAMVIEWER_MENU_DEVICE_TEST_SCHEMATIC);
                 _menuDeviceTestSchematic.Click += new RoutedEventHandler(testSchematicHandler);
             }
             if (_menuDeviceTestSchematicRandom != null)
             {
-                _menuDeviceTestSchematicRandom.Header = EvlerioLabelText.GetLabel(EvlerioLabelTextID._DEVICE_RQC_SCHEMATIC);
+                _menuDeviceTestSchematicRandom.Header = EvlerioLabelText.GetLabel(EvlerioLabelTextID.DIALOG_DIAGRAMVIEWER_MENU_DEVICE_TEST_SCHEMATIC_RANDOM);
                 _menuDeviceTestSchematicRandom.Click += new RoutedEventHandler(testSchematicRandomHandler);
             }
             if (_menuDeviceSyncClock != null)
             {
-                _menuDeviceSyncClock.Header = EvlerioLabelText.GetLabel(EvlerioLabelTextID._MENU_SYNC_CLOCK);
+                _menuDeviceSyncClock.Header = EvlerioLabelText.GetLabel(EvlerioLabelTextID.DIALOG_DEVICE_SYNCCLOCK);
                 _menuDeviceSyncClock.Click += new RoutedEventHandler(syncClockHandler);
             }
 
@@ -522,7 +522,7 @@ namespace Evlerio.GalteRel.DeviceUIs
             }
             if (_deviceStartControl != null)
             {
-                _deviceStartControl.Content = EvlerioLabelText.GetLabel(EvlerioLabelTextID._START_DEVICE_CONTROL);
+                _deviceStartControl.Content = EvlerioLabelText.GetLabel(EvlerioLabelTextID.DIALOG_DIAGRAMVIEWER_START_EDIT);
             }
 
             if (_qcInfo != null)
@@ -605,13 +605,13 @@ namespace Evlerio.GalteRel.DeviceUIs
 
             if (_device == null)
             {
-                EvlerioLogger.Log(EvlerioLogger.LogType.ERROR, "NetworkNeutrinoDeviceUI->startControlHandler: Device is Null cannot proceed");
-                EvlerioWindowsUtility.ShowErrorMessageBox(EvlerioLiteral.GetString(EvlerioLiteralID._ERROR_DEVICE_NULL));
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "NetworkNeutrinoDeviceUI->startControlHandler: Device is Null cannot proceed");
+                EvlerioWindowsUtility.ShowErrorMessageBox(EvlerioLiteral.GetString(EvlerioLiteralID.DIALOG_DIAGRAMVIEWER_MESSAGE_NULL_DEVICE));
                 return;
             }
 
             // Control is only offered for devices running the standalone console app.
-            if (_device.GetConsoleApp() != EvlerioPhysicalDeviceApp.STANDALONE)
+            if (_device.GetConsoleApp() != EvlerioDeviceID.NEUCONSOLE_APP)
             {
                 EvlerioWindowsUtility.ShowWarningMessageBox(EvlerioLiteral.GetString(EvlerioLiteralID._DEVICE_ST_ONLY));
                 return;
@@ -619,7 +619,7 @@ namespace Evlerio.GalteRel.DeviceUIs
 
             if (_device.IsOnline() == false)
             {
-                EvlerioWindowsUtility.ShowWarningMessageBox(EvlerioLiteral.GetString(EvlerioLiteralID._DEVICE_OFFLINE));
+                EvlerioWindowsUtility.ShowWarningMessageBox(EvlerioLiteral.GetString(EvlerioLiteralID.DIALOG_DIAGRAMVIEWER_MESSAGE_DEVICE_OFFLINE));
                 return;
             }
 
@@ -638,14 +638,14 @@ namespace Evlerio.GalteRel.DeviceUIs
                     y += (int)_parentScroll.VerticalOffset;
                 }
 
-                Containers.SchematicContainer newSchematic = (Containers.SchematicContainer)ComponentFactory.CreateComponent(null, EvlerioObjectType.SCHEMATICID);
+                Containers.SchematicContainer newSchematic = (Containers.SchematicContainer)ComponentFactory.CreateComponent(null, EvlerioObjectType.OBJECT_CONTAINER_SCHEMAITC);
                 newSchematic.LoadSchematicXML(schematicFile);
                 newSchematic.Initialize(null, new EvlerioUniqueObjectID16bits(), null, null);
                 // The device definition must be set on the container before the editor is
                 // initialized with it.
                 newSchematic.SetDeviceDefinition(_device.GetDeviceDefinition());
 
-                Editors.EvlerioSchematicEditor schematic = (Editors.EvlerioSchematicEditor)ComponentFactory.CreateComponent(null, EvlerioObjectType.SCHEMATICEDITORID);
+                Editors.EvlerioSchematicEditor schematic = (Editors.EvlerioSchematicEditor)ComponentFactory.CreateComponent(null, EvlerioObjectType.OBJECT_EDITOR_SCHEMATIC);
                 schematic.Initialize(newSchematic, _workAreaCanvas, _parentScroll, false);
                 schematic.SetEditingPhysicalDeviceName(_device.GetDeviceName());
 
@@ -661,7 +661,7 @@ namespace Evlerio.GalteRel.DeviceUIs
                 // A Z index of 101 keeps the editor above the device cards on the same canvas.
                 Canvas.SetZIndex(schematic, EDITOR_ZORDER);
 
-                EvlerioObjectEditingEventArgs args = new EvlerioObjectEditingEventArgs(EvlerioObjectType.SCHEMATICID, schematic, true);
+                EvlerioObjectEditingEventArgs args = new EvlerioObjectEditingEventArgs(EvlerioObjectType.OBJECT_CONTAINER_SCHEMAITC, schematic, true);
                 invokeObjectSelectedCallback(args);
 
                 // _startedControl hides the Start Control button until schematicEditorExitHandler
@@ -671,8 +671,8 @@ namespace Evlerio.GalteRel.DeviceUIs
             }
             else
             {
-                EvlerioLogger.Log(EvlerioLogger.LogType.ERROR, String.Format("NetworkNeutrinoDeviceUI->startControlHandler: Cannot locate schematic file \"{0}\"", schematicFile));
-                EvlerioWindowsUtility.ShowErrorMessageBox(String.Format(EvlerioLiteral.GetString(EvlerioLiteralID._ERR_SCHEMATIC_FILE_LOAD_FAIL), schematicFile));
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, String.Format("NetworkNeutrinoDeviceUI->startControlHandler: Cannot locate schematic file \"{0}\"", schematicFile));
+                EvlerioWindowsUtility.ShowErrorMessageBox(String.Format(EvlerioLiteral.GetString(EvlerioLiteralID.DIALOG_DIAGRAMVIEWER_MESSAGE_MISSING_SCHEMATIC_FILE), schematicFile));
             }
         }
 
@@ -705,14 +705,14 @@ namespace Evlerio.GalteRel.DeviceUIs
                         // causes. The error code appears in the card tooltip.
                         if (_device.GetDeviceDSPStatus() != 1)
                         {
-                            ToolTip = String.Format(EvlerioLiteral.GetString(EvlerioLiteralID._STATUS_DEVICE_ERR_ERRSTR), _device.GetDeviceDSPStatus());
+                            ToolTip = String.Format(EvlerioLiteral.GetString(EvlerioLiteralID.COMMON_XILICADEVICE_PROPERTY_STATUS_MESSAGE_ERROR_DSP), _device.GetDeviceDSPStatus());
                             _onlineIndicator.Fill = Brushes.Yellow;
                             _onlineText.ToolTip = "Not Ready";
                             _onlineText.Content = "";
                         }
                         else if (_device.GetDeviceUpgradeErrorCode() != 255)
                         {
-                            ToolTip = String.Format(EvlerioLiteral.GetString(EvlerioLiteralID._STATUS_DEVICE_UPGRADE_ERR_ERRSTR), _device.GetDeviceUpgradeErrorCode());
+                            ToolTip = String.Format(EvlerioLiteral.GetString(EvlerioLiteralID.COMMON_XILICADEVICE_PROPERTY_STATUS_MESSAGE_ERROR_UPGRADE), _device.GetDeviceUpgradeErrorCode());
                             _onlineIndicator.Fill = Brushes.Yellow;
                             _onlineText.ToolTip = "Not Ready";
                             _onlineText.Content = "";
@@ -959,7 +959,7 @@ namespace Evlerio.GalteRel.DeviceUIs
         {
             if (device == null || (checkOnline && device.IsOnline() == false))
             {
-                EvlerioWindowsUtility.ShowErrorMessageBox(EvlerioLiteral.GetString(EvlerioLiteralID._ERROR_DEVICE_OFFLINE));
+                EvlerioWindowsUtility.ShowErrorMessageBox(EvlerioLiteral.GetString(EvlerioLiteralID.DIALOG_DEVICE_FIRMWARE_MESSAGE_NULL_DEVICE));
                 return false;
             }
 
@@ -992,7 +992,7 @@ namespace Evlerio.GalteRel.DeviceUIs
 
             if (File.Exists(fwFile) == false)
             {
-                EvlerioWindowsUtility.ShowErrorMessageBox(String.Format(EvlerioLiteral.GetString(EvlerioLiteralID._ERR_FILE_FIND_FAIL), fwFile));
+                EvlerioWindowsUtility.ShowErrorMessageBox(String.Format(EvlerioLiteral.GetString(EvlerioLiteralID.DIALOG_DEVICE_FIRMWARE_MESSAGE_FILE_NOT_FOUND), fwFile));
                 return false;
             }
 
@@ -1039,7 +1039,7 @@ namespace Evlerio.GalteRel.DeviceUIs
                 // the real size near int.MaxValue.
                 if (_firmwareSize <= 0 || _firmwareBufferSize <= 0 || _firmwareBufferSize < _firmwareSize)
                 {
-                    EvlerioWindowsUtility.ShowErrorMessageBox(EvlerioLiteral.GetString(EvlerioLiteralID._ERR_FILE_SIZE_INVALID));
+                    EvlerioWindowsUtility.ShowErrorMessageBox(EvlerioLiteral.GetString(EvlerioLiteralID.DIALOG_DEVICE_FIRMWARE_MESSAGE_INVALID_FILE_SIZE));
                     return false;
                 }
 
@@ -1075,7 +1075,7 @@ namespace Evlerio.GalteRel.DeviceUIs
                         fwTypeStr[0] != _firmwareData[_firmwareSize - 2] ||
                         fwTypeStr[1] != _firmwareData[_firmwareSize - 1])
                     {
-                        EvlerioWindowsUtility.ShowErrorMessageBox(String.Format(EvlerioLiteral.GetString(EvlerioLiteralID._ERR_FIRMWARE_TYPE_MISMATCH),
+                        EvlerioWindowsUtility.ShowErrorMessageBox(String.Format(EvlerioLiteral.GetString(EvlerioLiteralID.DIALOG_DEVICE_FIRMWARE_MESSAGE_MISMATCH_BYTE7_BYTE8),
                             _firmwareData[_firmwareSize - 2], _firmwareData[_firmwareSize - 1]));
                         return false;
                     }
@@ -1083,7 +1083,7 @@ namespace Evlerio.GalteRel.DeviceUIs
                     _firmwareType = fwType;
                     switch (fwType)
                     {
-                        case (byte)EvlerioGlobalType.FirmwareType.DIGITAL:
+                        case (byte)EvlerioConstant.EVLERIO_DIGITAL_FIRMWARE:
                             // Verify bootId
                             try
                             {
@@ -1101,7 +1101,7 @@ namespace Evlerio.GalteRel.DeviceUIs
                                 bootIdStr = new String(stringPart);
                                 if (device.GetDeviceBootID() != Convert.ToUInt16(bootIdStr, 16))
                                 {
-                                    String errMsg = String.Format(EvlerioLiteral.GetString(EvlerioLiteralID._ERR_FIRMWARE_DEVICE_MISMATCH),
+                                    String errMsg = String.Format(EvlerioLiteral.GetString(EvlerioLiteralID.DIALOG_DEVICE_FIRMWARE_MESSAGE_MISMATCH_BYTE3_BYTE6),
                                         _firmwareData[_firmwareSize - 6], _firmwareData[_firmwareSize - 5],
                                         _firmwareData[_firmwareSize - 4], _firmwareData[_firmwareSize - 3], bootId);
                                     EvlerioWindowsUtility.ShowErrorMessageBox(errMsg);
@@ -1110,14 +1110,14 @@ namespace Evlerio.GalteRel.DeviceUIs
                             }
                             catch (Exception)
                             {
-                                String errMsg = String.Format(EvlerioLiteral.GetString(EvlerioLiteralID._ERR_FIRMWARE_DEVICE_MISMATCH),
+                                String errMsg = String.Format(EvlerioLiteral.GetString(EvlerioLiteralID.DIALOG_DEVICE_FIRMWARE_MESSAGE_MISMATCH_BYTE3_BYTE6),
                                         _firmwareData[_firmwareSize - 6], _firmwareData[_firmwareSize - 5],
                                         _firmwareData[_firmwareSize - 4], _firmwareData[_firmwareSize - 3], bootId);
                                 EvlerioWindowsUtility.ShowErrorMessageBox(errMsg);
                                 return false;
                             }
                             break;
-                        case (byte)EvlerioGlobalType.FirmwareType.ANALOG:
+                        case (byte)EvlerioConstant.EVLERIO_ANALOG_FIRMWARE:
                             // Verify analog
                             try
                             {
@@ -1132,7 +1132,7 @@ namespace Evlerio.GalteRel.DeviceUIs
                                 // mismatch by the catch below.
                                 if (_device.GetDeviceAnalogInfo()[0] != Convert.ToByte(analogStr, 16))
                                 {
-                                    String errMsg = String.Format(EvlerioLiteral.GetString(EvlerioLiteralID._ERR_FIRMWARE_DEVICE_MISMATCH),
+                                    String errMsg = String.Format(EvlerioLiteral.GetString(EvlerioLiteralID.DIALOG_DEVICE_FIRMWARE_MESSAGE_MISMATCH_BYTE3_BYTE6),
                                         ' ', ' ', _firmwareData[_firmwareSize - 4], _firmwareData[_firmwareSize - 3], analog);
                                     EvlerioWindowsUtility.ShowErrorMessageBox(errMsg);
                                     return false;
@@ -1140,13 +1140,13 @@ namespace Evlerio.GalteRel.DeviceUIs
                             }
                             catch (Exception)
                             {
-                                String errMsg = String.Format(EvlerioLiteral.GetString(EvlerioLiteralID._ERR_FIRMWARE_DEVICE_MISMATCH),
+                                String errMsg = String.Format(EvlerioLiteral.GetString(EvlerioLiteralID.DIALOG_DEVICE_FIRMWARE_MESSAGE_MISMATCH_BYTE3_BYTE6),
                                         ' ', ' ', _firmwareData[_firmwareSize - 4], _firmwareData[_firmwareSize - 3], analog);
                                 EvlerioWindowsUtility.ShowErrorMessageBox(errMsg);
                                 return false;
                             }
                             break;
-                        case (byte)EvlerioGlobalType.FirmwareType.FRONTPANEL:
+                        case (byte)EvlerioConstant.EVLERIO_FRONTPANEL_FIRMWARE:
                             // Verify frontpanel
                             try
                             {
@@ -1156,7 +1156,7 @@ namespace Evlerio.GalteRel.DeviceUIs
                                 frontPanelStr = new String(stringPart3);
                                 if (_device.GetDeviceFrontPanelInfo()[0] != Convert.ToByte(frontPanelStr, 16))
                                 {
-                                    String errMsg = String.Format(EvlerioLiteral.GetString(EvlerioLiteralID._ERR_FIRMWARE_DEVICE_MISMATCH),
+                                    String errMsg = String.Format(EvlerioLiteral.GetString(EvlerioLiteralID.DIALOG_DEVICE_FIRMWARE_MESSAGE_MISMATCH_BYTE3_BYTE6),
                                         ' ', ' ', _firmwareData[_firmwareSize - 4], _firmwareData[_firmwareSize - 3], frontPanel);
                                     EvlerioWindowsUtility.ShowErrorMessageBox(errMsg);
                                     return false;
@@ -1164,7 +1164,7 @@ namespace Evlerio.GalteRel.DeviceUIs
                             }
                             catch (Exception)
                             {
-                                String errMsg = String.Format(EvlerioLiteral.GetString(EvlerioLiteralID._ERR_FIRMWARE_DEVICE_MISMATCH),
+                                String errMsg = String.Format(EvlerioLiteral.GetString(EvlerioLiteralID.DIALOG_DEVICE_FIRMWARE_MESSAGE_MISMATCH_BYTE3_BYTE6),
                                         ' ', ' ', _firmwareData[_firmwareSize - 4], _firmwareData[_firmwareSize - 3], frontPanel);
                                 EvlerioWindowsUtility.ShowErrorMessageBox(errMsg);
                                 return false;
@@ -1175,8 +1175,8 @@ namespace Evlerio.GalteRel.DeviceUIs
             }
             catch (Exception ex)
             {
-                EvlerioWindowsUtility.ShowErrorMessageBox(EvlerioLiteral.GetString(EvlerioLiteralID._ERR_FILE_OPEN_FAIL));
-                EvlerioLogger.Log(EvlerioLogger.LogType.ERROR, String.Format("NetworkNeutrinoDeviceUI->loadValidateFirmwareFile: Exception {0}", ex.Message));
+                EvlerioWindowsUtility.ShowErrorMessageBox(EvlerioLiteral.GetString(EvlerioLiteralID.DIALOG_DEVICE_FIRMWARE_MESSAGE_FILE_ERROR));
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, String.Format("NetworkNeutrinoDeviceUI->loadValidateFirmwareFile: Exception {0}", ex.Message));
                 return false;
             }
 
@@ -1191,7 +1191,7 @@ namespace Evlerio.GalteRel.DeviceUIs
         {
             if (device == null || device.IsOnline() == false)
             {
-                EvlerioWindowsUtility.ShowErrorMessageBox(EvlerioLiteral.GetString(EvlerioLiteralID._ERROR_DEVICE_OFFLINE));
+                EvlerioWindowsUtility.ShowErrorMessageBox(EvlerioLiteral.GetString(EvlerioLiteralID.DIALOG_DEVICE_FIRMWARE_MESSAGE_NULL_DEVICE));
                 return false;
             }
 
@@ -1212,7 +1212,7 @@ namespace Evlerio.GalteRel.DeviceUIs
 
             if (File.Exists(fwFile) == false)
             {
-                EvlerioWindowsUtility.ShowErrorMessageBox(String.Format(EvlerioLiteral.GetString(EvlerioLiteralID._ERR_FILE_FIND_FAIL), fwFile));
+                EvlerioWindowsUtility.ShowErrorMessageBox(String.Format(EvlerioLiteral.GetString(EvlerioLiteralID.DIALOG_DEVICE_FIRMWARE_MESSAGE_FILE_NOT_FOUND), fwFile));
                 return false;
             }
 
@@ -1231,8 +1231,8 @@ namespace Evlerio.GalteRel.DeviceUIs
             }
             catch (Exception ex)
             {
-                EvlerioWindowsUtility.ShowErrorMessageBox(EvlerioLiteral.GetString(EvlerioLiteralID._ERR_FILE_OPEN_FAIL));
-                EvlerioLogger.Log(EvlerioLogger.LogType.ERROR, String.Format("NetworkNeutrinoDeviceUI->loadAndroidFirmwareFile: Exception {0}", ex.Message));
+                EvlerioWindowsUtility.ShowErrorMessageBox(EvlerioLiteral.GetString(EvlerioLiteralID.DIALOG_DEVICE_FIRMWARE_MESSAGE_FILE_ERROR));
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, String.Format("NetworkNeutrinoDeviceUI->loadAndroidFirmwareFile: Exception {0}", ex.Message));
                 return false;
             }
 
@@ -1270,12 +1270,12 @@ namespace Evlerio.GalteRel.DeviceUIs
 
             if (_device == null)
             {
-                EvlerioLogger.Log(EvlerioLogger.LogType.ERROR, "NetworkNeutrinoDeviceUI->deviceExportSchematicHandler: Device is Null cannot proceed");
-                EvlerioWindowsUtility.ShowErrorMessageBox(EvlerioLiteral.GetString(EvlerioLiteralID._ERROR_EXPORT_SCHEMATIC_NO_DEVICE));
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "NetworkNeutrinoDeviceUI->deviceExportSchematicHandler: Device is Null cannot proceed");
+                EvlerioWindowsUtility.ShowErrorMessageBox(EvlerioLiteral.GetString(EvlerioLiteralID.DIALOG_DEVICE_EXPORT_SCHEMATIC_MESSAGE_NULL_DEVICE));
                 return;
             }
 
-            if (_device.GetConsoleApp() != EvlerioPhysicalDeviceApp.STANDALONE)
+            if (_device.GetConsoleApp() != EvlerioDeviceID.NEUCONSOLE_APP)
             {
                 EvlerioWindowsUtility.ShowWarningMessageBox(EvlerioLiteral.GetString(EvlerioLiteralID._DEVICE_ST_ONLY));
                 return;
@@ -1283,7 +1283,7 @@ namespace Evlerio.GalteRel.DeviceUIs
 
             if (_device.IsOnline() == false)
             {
-                EvlerioWindowsUtility.ShowWarningMessageBox(EvlerioLiteral.GetString(EvlerioLiteralID._DEVICE_OFFLINE));
+                EvlerioWindowsUtility.ShowWarningMessageBox(EvlerioLiteral.GetString(EvlerioLiteralID.DIALOG_DIAGRAMVIEWER_MESSAGE_DEVICE_OFFLINE));
                 return;
             }
 
@@ -1314,7 +1314,7 @@ namespace Evlerio.GalteRel.DeviceUIs
 
             if (File.Exists(schematicFile))
             {
-                schematic = (Containers.SchematicContainer)ComponentFactory.CreateComponent(null, EvlerioObjectType.SCHEMATICID);
+                schematic = (Containers.SchematicContainer)ComponentFactory.CreateComponent(null, EvlerioObjectType.OBJECT_CONTAINER_SCHEMAITC);
                 schematic.LoadSchematicXML(schematicFile);
                 schematic.Initialize(null, new EvlerioUniqueObjectID16bits(), null, null);
                 schematic.SetDeviceDefinition(_device.GetDeviceDefinition());
@@ -1326,15 +1326,15 @@ namespace Evlerio.GalteRel.DeviceUIs
 
                 if (schematic.SaveSchematicXML(selectedFile, true) == false)
                 {
-                    EvlerioLogger.Log(EvlerioLogger.LogType.ERROR, "NetworkNeutrinoDeviceUI->deviceExportSchematicHandler: Error in saving schematic file");
-                    EvlerioWindowsUtility.ShowErrorMessageBox(EvlerioLiteral.GetString(EvlerioLiteralID._ERROR_EXPORT_SCHEMATIC));
+                    EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "NetworkNeutrinoDeviceUI->deviceExportSchematicHandler: Error in saving schematic file");
+                    EvlerioWindowsUtility.ShowErrorMessageBox(EvlerioLiteral.GetString(EvlerioLiteralID.DIALOG_DEVICE_EXPORT_SCHEMATIC_MESSAGE_SAVE_FAILED));
                     return;
                 }
             }
             else
             {
-                EvlerioLogger.Log(EvlerioLogger.LogType.ERROR, "NetworkNeutrinoDeviceUI->deviceExportSchematicHandler: Cannot export schematic file");
-                EvlerioWindowsUtility.ShowErrorMessageBox(EvlerioLiteral.GetString(EvlerioLiteralID._ERROR_EXPORT_SCHEMATIC));
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "NetworkNeutrinoDeviceUI->deviceExportSchematicHandler: Cannot export schematic file");
+                EvlerioWindowsUtility.ShowErrorMessageBox(EvlerioLiteral.GetString(EvlerioLiteralID.DIALOG_DEVICE_EXPORT_SCHEMATIC_MESSAGE_SAVE_FAILED));
             }
         }
 
@@ -1361,7 +1361,7 @@ namespace Evlerio.GalteRel.DeviceUIs
 
             // A null or empty answer, for example from a cancelled input, falls to the
             // wrong-password warning.
-            String passString = EvlerioWindowsUtility.GetUserInput(EvlerioLiteral.GetString(EvlerioLiteralID._PASSWORD), EvlerioLiteral.GetString(EvlerioLiteralID._PASSWORD_MESSAGE), null);
+            String passString = EvlerioWindowsUtility.GetUserInput(EvlerioLiteral.GetString(EvlerioLiteralID.DIALOG_NETWORK_AUTHENTICATION_LOGIN), EvlerioLiteral.GetString(EvlerioLiteralID.DIALOG_NETWORK_AUTHENTICATION_MESSAGE_ENTER_PASSWORD_TO_LOGIN), null);
             if (passString != null && passString != "")
             {
                 // Input is upper-cased before the compare, so the check ignores the case the user
@@ -1379,7 +1379,7 @@ namespace Evlerio.GalteRel.DeviceUIs
             }
             else
             {
-                EvlerioWindowsUtility.ShowWarningMessageBox(EvlerioLiteral.GetString(EvlerioLiteralID._WARN_PASSWORD_WRONG_0));
+                EvlerioWindowsUtility.ShowWarningMessageBox(EvlerioLiteral.GetString(EvlerioLiteralID.DIALOG_NETWORK_AUTHENTICATION_MESSAGE_INVALID_PASSWORD));
             }
             hideComponentPopupMenu();
         }
@@ -1461,7 +1461,7 @@ namespace Evlerio.GalteRel.DeviceUIs
                     return;
                 }
 
-                schematic = (Containers.SchematicContainer)ComponentFactory.CreateComponent(null, EvlerioObjectType.SCHEMATICID);
+                schematic = (Containers.SchematicContainer)ComponentFactory.CreateComponent(null, EvlerioObjectType.OBJECT_CONTAINER_SCHEMAITC);
                 schematic.LoadSchematicXML(schematicFile);
                 schematic.Initialize(null, new EvlerioUniqueObjectID16bits(), null, null);
                 // Progress events may come from another thread, so they are routed through the
@@ -1474,7 +1474,7 @@ namespace Evlerio.GalteRel.DeviceUIs
                 {
                     tempStr2 = String.Format("NetworkNeutrinoDeviceUI->testSchematicHandler: Error testing schematic\n                error : {0} "
                         , tempStr);
-                    EvlerioLogger.Log(EvlerioLogger.LogType.ERROR, tempStr2);
+                    EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, tempStr2);
                     EvlerioWindowsUtility.ShowErrorMessageBox(tempStr2);
                 }
             }
@@ -1524,7 +1524,7 @@ namespace Evlerio.GalteRel.DeviceUIs
                     return;
                 }
 
-                schematic = (Containers.SchematicContainer)ComponentFactory.CreateComponent(null, EvlerioObjectType.SCHEMATICID);
+                schematic = (Containers.SchematicContainer)ComponentFactory.CreateComponent(null, EvlerioObjectType.OBJECT_CONTAINER_SCHEMAITC);
                 schematic.LoadSchematicXML(schematicFile);
                 schematic.Initialize(null, new EvlerioUniqueObjectID16bits(), null, null);
                 schematic.QCProgress += new EvlerioQCEventHandler(xThread_QCProgressHandler);
@@ -1533,7 +1533,7 @@ namespace Evlerio.GalteRel.DeviceUIs
                 {
                     tempStr2 = String.Format("NetworkNeutrinoDeviceUI->testSchematicRandomHandler: Error testing schematic\n                error : {0} "
                         , tempStr);
-                    EvlerioLogger.Log(EvlerioLogger.LogType.ERROR, tempStr2);
+                    EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, tempStr2);
                     EvlerioWindowsUtility.ShowErrorMessageBox(tempStr2);
                 }
             }
@@ -1552,7 +1552,7 @@ namespace Evlerio.GalteRel.DeviceUIs
             }
             hideComponentPopupMenu();
 
-            if (EvlerioWindowsUtility.ShowOKCancelMessageBox(String.Format(EvlerioLiteral.GetString(EvlerioLiteralID._DEVICE_SYNC_CLOCK), EvlerioUtility.GetCurrentDateTime())) == false)
+            if (EvlerioWindowsUtility.ShowOKCancelMessageBox(String.Format(EvlerioLiteral.GetString(EvlerioLiteralID.DIALOG_DEVICE_RTCCONFIG_MESSAGE_CONFIRM_SYNC), EvlerioUtility.GetCurrentDateTime())) == false)
             {
                 return;
             }
@@ -1566,7 +1566,7 @@ namespace Evlerio.GalteRel.DeviceUIs
         /// </summary>
         private void deviceClearAllUserDataHandler(Object sender, RoutedEventArgs e)
         {
-            if (EvlerioWindowsUtility.ShowOKCancelMessageBox(EvlerioLiteral.GetString(EvlerioLiteralID._REMOVE_DEVICE_CLEAR_ALL_USER_DATA)) == false)
+            if (EvlerioWindowsUtility.ShowOKCancelMessageBox(EvlerioLiteral.GetString(EvlerioLiteralID.DIALOG_DEVICE_CLEAR_ALL_USER_DATA_MESSAGE_CONFIRM)) == false)
             {
                 return;
             }
@@ -1579,7 +1579,7 @@ namespace Evlerio.GalteRel.DeviceUIs
         /// </summary>
         private void deviceResetHandler(Object sender, RoutedEventArgs e)
         {
-            if (EvlerioWindowsUtility.ShowOKCancelMessageBox(EvlerioLiteral.GetString(EvlerioLiteralID._REMOTE_RESET_MSG)) == false)
+            if (EvlerioWindowsUtility.ShowOKCancelMessageBox(EvlerioLiteral.GetString(EvlerioLiteralID.DIALOG_DEVICE_REMOTE_RESET_MESSAGE_CONFIRM)) == false)
             {
                 return;
             }
@@ -1600,10 +1600,10 @@ namespace Evlerio.GalteRel.DeviceUIs
             // Delete Device
             if (_device != null)
             {
-                tempWarnString = String.Format(EvlerioLiteral.GetString(EvlerioLiteralID._ERR_DEVICE_REMOVE_CONFIRM), _device.GetDeviceName());
+                tempWarnString = String.Format(EvlerioLiteral.GetString(EvlerioLiteralID.DIALOG_DEVICE_DELETE_MESSAGE_CONFIRM), _device.GetDeviceName());
                 if (EvlerioWindowsUtility.ShowOKCancelMessageBox(tempWarnString))
                 {
-                    _device.SetXMLStatus(DeviceXMLStatus.DELETE);
+                    _device.SetXMLStatus(DeviceXMLStatus.PENDING_DELETE);
                     EvlerioDeviceManager.UpdateXML();
 
                     _removed = true;
@@ -1617,7 +1617,7 @@ namespace Evlerio.GalteRel.DeviceUIs
             if (_device != null)
             {
                 String tempWarnString;
-                tempWarnString = String.Format(EvlerioLiteral.GetString(EvlerioLiteralID._ERR_DEVICE_MUTE_CONFIRM_ON), _device.GetDeviceName());
+                tempWarnString = String.Format(EvlerioLiteral.GetString(EvlerioLiteralID.DIALOG_DEVICE_MUTE_ON_MESSAGE_CONFIRM), _device.GetDeviceName());
                 if (EvlerioWindowsUtility.ShowOKCancelMessageBox(tempWarnString))
                 {
                     // The result and message of the mute call are not checked. The displayed state
@@ -1633,7 +1633,7 @@ namespace Evlerio.GalteRel.DeviceUIs
             if (_device != null)
             {
                 String tempWarnString;
-                tempWarnString = String.Format(EvlerioLiteral.GetString(EvlerioLiteralID._ERR_DEVICE_MUTE_CONFIRM_OFF), _device.GetDeviceName());
+                tempWarnString = String.Format(EvlerioLiteral.GetString(EvlerioLiteralID.DIALOG_DEVICE_MUTE_OFF_MESSAGE_CONFIRM), _device.GetDeviceName());
                 if (EvlerioWindowsUtility.ShowOKCancelMessageBox(tempWarnString))
                 {
                     _device.StartDeviceSetMuteStatus(0, ref tempWarnString);
@@ -1647,7 +1647,7 @@ namespace Evlerio.GalteRel.DeviceUIs
             if (_device != null)
             {
                 String tempWarnString;
-                tempWarnString = String.Format(EvlerioLiteral.GetString(EvlerioLiteralID._ERR_DEVICE_FLASH_CONFIRM_ON), _device.GetDeviceName());
+                tempWarnString = String.Format(EvlerioLiteral.GetString(EvlerioLiteralID.DIALOG_DEVICE_FLASH_ON_MESSAGE_CONFIRM), _device.GetDeviceName());
                 if (EvlerioWindowsUtility.ShowOKCancelMessageBox(tempWarnString))
                 {
                     _device.StartDeviceSetFlashStatus(1, ref tempWarnString);
@@ -1661,7 +1661,7 @@ namespace Evlerio.GalteRel.DeviceUIs
             if (_device != null)
             {
                 String tempWarnString;
-                tempWarnString = String.Format(EvlerioLiteral.GetString(EvlerioLiteralID._ERR_DEVICE_FLASH_CONFIRM_OFF), _device.GetDeviceName());
+                tempWarnString = String.Format(EvlerioLiteral.GetString(EvlerioLiteralID.DIALOG_DEVICE_FLASH_OFF_MESSAGE_CONFIRM), _device.GetDeviceName());
                 if (EvlerioWindowsUtility.ShowOKCancelMessageBox(tempWarnString))
                 {
                     _device.StartDeviceSetFlashStatus(0, ref tempWarnString);
@@ -1678,7 +1678,7 @@ namespace Evlerio.GalteRel.DeviceUIs
         private void fwDigitalUpgradeHandler(Object sender, RoutedEventArgs e)
         {
             String str;
-            str = EvlerioLiteral.GetString(EvlerioLiteralID._FIRMWARE_UPGRADE_WARNING);
+            str = EvlerioLiteral.GetString(EvlerioLiteralID.DIALOG_DEIVCE_FIRMWARE_UPGRADE_DIGITAL_MESSAGE_CONFIRM);
             if (EvlerioWindowsUtility.ShowOKCancelMessageBox(str) == false)
             {
                 return;
@@ -1687,7 +1687,7 @@ namespace Evlerio.GalteRel.DeviceUIs
             // The Android path shows an extra notice before the file picker opens.
             if (_device.GetSupportFWType() == "Android_zip")
             {
-                str = EvlerioLiteral.GetString(EvlerioLiteralID._PREFIRMWARE_UPGRADE_WARNING);
+                str = EvlerioLiteral.GetString(EvlerioLiteralID.DIALOG_DEIVCE_FIRMWARE_UPGRADE_REMINDER_APPLICATION_VERSION);
                 EvlerioWindowsUtility.ShowInfoMessageBox(str);
             }
 
@@ -1704,27 +1704,27 @@ namespace Evlerio.GalteRel.DeviceUIs
             }
             else if (_device.GetSupportFWType() == "Neutrino_zip")
             {
-                if (loadValidateFirmwareFile(_device, (byte)EvlerioGlobalType.FirmwareType.DIGITAL, true, false, false) == false)
+                if (loadValidateFirmwareFile(_device, (byte)EvlerioConstant.EVLERIO_DIGITAL_FIRMWARE, true, false, false) == false)
                 {
                     return;
                 }
                 str = null;
-                _device.StartDeviceZipFirmwareUpload(_firmwareData, (byte)EvlerioGlobalType.FirmwareType.DIGITAL, ref str);
+                _device.StartDeviceZipFirmwareUpload(_firmwareData, (byte)EvlerioConstant.EVLERIO_DIGITAL_FIRMWARE, ref str);
             }
             else if (_device.GetSupportFWType() == "Neutrino_img")
             {
-                if (loadValidateFirmwareFile(_device, (byte)EvlerioGlobalType.FirmwareType.DIGITAL, true, true, true) == false)
+                if (loadValidateFirmwareFile(_device, (byte)EvlerioConstant.EVLERIO_DIGITAL_FIRMWARE, true, true, true) == false)
                 {
                     return;
                 }
                 str = null;
                 // The padded buffer is passed whole, so the device receives a multiple of 512
                 // bytes.
-                _device.StartDeviceFirmwareUpload(_firmwareData, (byte)EvlerioGlobalType.FirmwareType.DIGITAL, ref str);
+                _device.StartDeviceFirmwareUpload(_firmwareData, (byte)EvlerioConstant.EVLERIO_DIGITAL_FIRMWARE, ref str);
             }
             else
             {
-                EvlerioLogger.Log(EvlerioLogger.LogType.ERROR, String.Format("NetworkDialogDeviceUI->fwDigitalUpgradeHandler: Invalid firmware type \"{0}\"", _device.GetSupportFWType()));
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, String.Format("NetworkDialogDeviceUI->fwDigitalUpgradeHandler: Invalid firmware type \"{0}\"", _device.GetSupportFWType()));
             }
         }
 
@@ -1736,19 +1736,19 @@ namespace Evlerio.GalteRel.DeviceUIs
         {
             String str;
 
-            str = EvlerioLiteral.GetString(EvlerioLiteralID._RESCUE_FIRMWARE_UPGRADE_WARNING);
+            str = EvlerioLiteral.GetString(EvlerioLiteralID.DIALOG_DEVICE_FIRMWARE_UPGRADE_USB_RESCUE_MESSAGE_CONIFRM);
             if (EvlerioWindowsUtility.ShowOKCancelMessageBox(str) == false)
             {
                 return;
             }
 
-            if (loadValidateFirmwareFile(_device, (byte)EvlerioGlobalType.FirmwareType.DIGITAL, false, true, true) == false)
+            if (loadValidateFirmwareFile(_device, (byte)EvlerioConstant.EVLERIO_DIGITAL_FIRMWARE, false, true, true) == false)
             {
                 return;
             }
 
             String[] comlist = EvlerioUtility.GetComPortList();
-            GalteRel.Dialogs.UserSelection dlg = new GalteRel.Dialogs.UserSelection(comlist, EvlerioLiteral.GetString(EvlerioLiteralID._USER_SELECT_COM));
+            GalteRel.Dialogs.UserSelection dlg = new GalteRel.Dialogs.UserSelection(comlist, EvlerioLiteral.GetString(EvlerioLiteralID.COMMON_SELECTION_MESSAGE_SELECT_COM_PORT));
             dlg.ShowDialog();
             String selectedcom = dlg.GetSelection();
             dlg.Close();
@@ -1757,7 +1757,7 @@ namespace Evlerio.GalteRel.DeviceUIs
             // data stays in _firmwareData.
             if (selectedcom == null || selectedcom == "")
             {
-                EvlerioWindowsUtility.ShowErrorMessageBox(EvlerioLiteral.GetString(EvlerioLiteralID._ERROR_USER_SELECT_COM));
+                EvlerioWindowsUtility.ShowErrorMessageBox(EvlerioLiteral.GetString(EvlerioLiteralID.DIALOG_DEVICE_FIRMWARE_UPGRADE_USB_RESCUE_MESSAGE_INVALID_PORT));
                 return;
             }
 
@@ -1769,33 +1769,33 @@ namespace Evlerio.GalteRel.DeviceUIs
         private void fwAnalogUpgradeHandler(Object sender, RoutedEventArgs e)
         {
             String str;
-            str = EvlerioLiteral.GetString(EvlerioLiteralID._ANALOG_FIRMWARE_UPGRADE_WARNING);
+            str = EvlerioLiteral.GetString(EvlerioLiteralID.DIALOG_DEIVCE_FIRMWARE_UPGRADE_ANALOG_MESSAGE_CONFIRM);
             if (EvlerioWindowsUtility.ShowOKCancelMessageBox(str) == false)
             {
                 return;
             }
-            if (loadValidateFirmwareFile(_device, (byte)EvlerioGlobalType.FirmwareType.ANALOG, true, true, true) == false)
+            if (loadValidateFirmwareFile(_device, (byte)EvlerioConstant.EVLERIO_ANALOG_FIRMWARE, true, true, true) == false)
             {
                 return;
             }
             str = null;
-            _device.StartDeviceFirmwareUpload(_firmwareData, (byte)EvlerioGlobalType.FirmwareType.ANALOG, ref str);
+            _device.StartDeviceFirmwareUpload(_firmwareData, (byte)EvlerioConstant.EVLERIO_ANALOG_FIRMWARE, ref str);
         }
 
         private void fwFrontPanelUpgradeHandler(Object sender, RoutedEventArgs e)
         {
             String str;
-            str = EvlerioLiteral.GetString(EvlerioLiteralID._FRONTPANEL_FIRMWARE_UPGRADE_WARNING);
+            str = EvlerioLiteral.GetString(EvlerioLiteralID.DIALOG_DEIVCE_FIRMWARE_UPGRADE_FRONTPANEL_MESSAGE_CONFIRM);
             if (EvlerioWindowsUtility.ShowOKCancelMessageBox(str) == false)
             {
                 return;
             }
-            if (loadValidateFirmwareFile(_device, (byte)EvlerioGlobalType.FirmwareType.FRONTPANEL, true, true, true) == false)
+            if (loadValidateFirmwareFile(_device, (byte)EvlerioConstant.EVLERIO_FRONTPANEL_FIRMWARE, true, true, true) == false)
             {
                 return;
             }
             str = null;
-            _device.StartDeviceFirmwareUpload(_firmwareData, (byte)EvlerioGlobalType.FirmwareType.FRONTPANEL, ref str);
+            _device.StartDeviceFirmwareUpload(_firmwareData, (byte)EvlerioConstant.EVLERIO_FRONTPANEL_FIRMWARE, ref str);
         }
 
         void DevicePropertyChangedHandler(Object sender, EvlerioDevicePropertyChangedEventArgs e)
@@ -1818,7 +1818,7 @@ namespace Evlerio.GalteRel.DeviceUIs
         {
             if (e == null)
             {
-                EvlerioLogger.Log(EvlerioLogger.LogType.ERROR, "NetworkNeutrinoDeviceUI->NetThread_DeviceStatusUpdateHandler: Event argument is null. not processed");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "NetworkNeutrinoDeviceUI->NetThread_DeviceStatusUpdateHandler: Event argument is null. not processed");
                 return;
             }
             _online = e._online;
@@ -1868,7 +1868,7 @@ namespace Evlerio.GalteRel.DeviceUIs
             }
             catch (System.Exception ex)
             {
-                EvlerioLogger.Log(EvlerioLogger.LogType.ERROR, String.Format("NetworkNeutrinoDeviceUI->UIThread_DeviceUploadProgressHandler: Unexpected exception: {0}", ex.Message));
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, String.Format("NetworkNeutrinoDeviceUI->UIThread_DeviceUploadProgressHandler: Unexpected exception: {0}", ex.Message));
             }
         }
 
@@ -1880,7 +1880,7 @@ namespace Evlerio.GalteRel.DeviceUIs
         {
             if (e == null)
             {
-                EvlerioLogger.Log(EvlerioLogger.LogType.ERROR, "NetworkNeutrinoDeviceUI->netThread_DeviceReady: Event argument is null. not processed");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "NetworkNeutrinoDeviceUI->netThread_DeviceReady: Event argument is null. not processed");
                 return;
             }
 
@@ -1903,7 +1903,7 @@ namespace Evlerio.GalteRel.DeviceUIs
             }
             catch (System.Exception ex)
             {
-                EvlerioLogger.Log(EvlerioLogger.LogType.ERROR, String.Format("NetworkNeutrinoDeviceUI->UIThread_SetDeviceOnlineStatusHandler: Unexpected exception: {0}", ex.Message));
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, String.Format("NetworkNeutrinoDeviceUI->UIThread_SetDeviceOnlineStatusHandler: Unexpected exception: {0}", ex.Message));
             }
         }
 
@@ -1916,7 +1916,7 @@ namespace Evlerio.GalteRel.DeviceUIs
             }
             catch (System.Exception ex)
             {
-                EvlerioLogger.Log(EvlerioLogger.LogType.ERROR, String.Format("NetworkNeutrinoDeviceUI->UIThread_DeviceNetworkModifiedHandler: Unexpected exception: {0}", ex.Message));
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, String.Format("NetworkNeutrinoDeviceUI->UIThread_DeviceNetworkModifiedHandler: Unexpected exception: {0}", ex.Message));
             }
         }
 
@@ -1930,7 +1930,7 @@ namespace Evlerio.GalteRel.DeviceUIs
             }
             catch (System.Exception ex)
             {
-                EvlerioLogger.Log(EvlerioLogger.LogType.ERROR, String.Format("NetworkNeutrinoDeviceUI->uiThread_DisableDeviceHandler: Unexpected exception: {0}", ex.Message));
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, String.Format("NetworkNeutrinoDeviceUI->uiThread_DisableDeviceHandler: Unexpected exception: {0}", ex.Message));
             }
         }
 
@@ -1944,7 +1944,7 @@ namespace Evlerio.GalteRel.DeviceUIs
             }
             catch (System.Exception ex)
             {
-                EvlerioLogger.Log(EvlerioLogger.LogType.ERROR, String.Format("NetworkNeutrinoDeviceUI->uiThread_EnableDeviceHandler: Unexpected exception: {0}", ex.Message));
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, String.Format("NetworkNeutrinoDeviceUI->uiThread_EnableDeviceHandler: Unexpected exception: {0}", ex.Message));
             }
         }
 
@@ -1968,7 +1968,7 @@ namespace Evlerio.GalteRel.DeviceUIs
             }
             catch (System.Exception ex)
             {
-                EvlerioLogger.Log(EvlerioLogger.LogType.ERROR, String.Format("NetworkNeutrinoDeviceUI->xThread_QCProgressHandler: Unexpected exception: {0}", ex.Message));
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, String.Format("NetworkNeutrinoDeviceUI->xThread_QCProgressHandler: Unexpected exception: {0}", ex.Message));
             }
         }
 
@@ -1995,7 +1995,7 @@ namespace Evlerio.GalteRel.DeviceUIs
             }
             catch (System.Exception ex)
             {
-                EvlerioLogger.Log(EvlerioLogger.LogType.ERROR, String.Format("NetworkNeutrinoDeviceUI->uiThread_QCProgressHandler: Unexpected exception: {0}", ex.Message));
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, String.Format("NetworkNeutrinoDeviceUI->uiThread_QCProgressHandler: Unexpected exception: {0}", ex.Message));
             }
         }
     }

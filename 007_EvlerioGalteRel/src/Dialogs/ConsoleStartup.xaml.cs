@@ -4,7 +4,6 @@ using System.Windows.Media;
 using System.Windows.Media.Imaging;
 
 using Evlerio.Utilities;
-using Evlerio.Windows.Controls;
 using Evlerio.Windows.Utilities;
 
 namespace Evlerio.GalteRel.Dialogs
@@ -116,7 +115,7 @@ namespace Evlerio.GalteRel.Dialogs
             if (_exit != null)
             {
                 _exit.Click += new RoutedEventHandler(exitClickHandler);
-                _exit.Content = EvlerioLabelText.GetLabel(EvlerioLabelTextID.ButtonExit);
+                _exit.Content = EvlerioLabelText.GetLabel(EvlerioLabelTextID.MenuMainFileExit);
             }
 
             if (_noStartup != null)

@@ -16,7 +16,7 @@ namespace Evlerio.GalteRel.Dialogs
     /// <summary>
     /// Interaction logic for ControlTemplateSelection.xaml
     /// </summary>
-	public partial class ControlTemplateSelection
+	public partial class ControlTemplateSelection : Window
     {
         #region Constants
         /// <summary>
@@ -62,7 +62,7 @@ namespace Evlerio.GalteRel.Dialogs
 
             if (_templateGroup != null)
             {
-                _templateGroup.Header = EvlerioLabelText.GetLabel((EvlerioLabelTextID)EvlerioLabelTextIDEx.WINDOW_CTRL_TEMPLATE_SELECTION);
+                _templateGroup.Header = EvlerioLabelText.GetLabel(EvlerioLabelTextID.WINDOW_CTRL_TEMPLATE_SELECTION);
             }
 
             if (_templateCancel != null)
@@ -96,7 +96,7 @@ namespace Evlerio.GalteRel.Dialogs
         {
             if (_templateStack == null)
             {
-                EvlerioLogger.Log(EvlerioLogger.ERROR, "ControlTemplateSelection->LoadTemplateSelection: Cannot find stack panel, about!");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "ControlTemplateSelection->LoadTemplateSelection: Cannot find stack panel, about!");
                 return;
             }
 
@@ -105,19 +105,19 @@ namespace Evlerio.GalteRel.Dialogs
             if (objectList == null || objectList.Length <= 0)
             {
                 if (_headingLabel != null)
-                    _headingLabel.Content =  EvlerioLabelText.GetLabel((EvlerioLabelTextID)EvlerioLabelTextIDEx.WINDOW_CTRL_NO_TEMPLATE_AVAILABLE);
+                    _headingLabel.Content =  EvlerioLabelText.GetLabel(EvlerioLabelTextID.WINDOW_CTRL_NO_TEMPLATE_AVAILABLE);
                 return;
             }
             else
             {
                 if (_headingLabel != null)
-                    _headingLabel.Content =  EvlerioLabelText.GetLabel((EvlerioLabelTextID)EvlerioLabelTextIDEx.WINDOW_CTRL_AVAIL_TEMPLATE);
+                    _headingLabel.Content =  EvlerioLabelText.GetLabel(EvlerioLabelTextID.WINDOW_CTRL_AVAIL_TEMPLATE);
             }
 
             for (int i = 0; i < objectList.Length; i++)
             {
                 ControlDefinition def =
-                    (ControlDefinition)ComponentLibraryManager.GetComponentDefinition(LibraryType.Control,
+                    (ControlDefinition)ComponentLibraryManager.GetComponentDefinition(LibraryType.CONTROL_COMPONENT,
                                                                                   objectList[i]);
                 if(def == null) continue;
                 // The template already in use is not offered, so the list shows only other

@@ -357,7 +357,7 @@ namespace Evlerio.GalteRel.Dialogs
         {
             if (device == null)
             {
-                EvlerioLogger.Log(EvlerioLogger._E, "DeviceDiagnostic->LoadDeviceDetail: Device is NULL cannot proceed.");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "DeviceDiagnostic->LoadDeviceDetail: Device is NULL cannot proceed.");
 
                 return;
             }
@@ -372,7 +372,7 @@ namespace Evlerio.GalteRel.Dialogs
             DeviceModelDefinition dm = ComponentLibraryManager.GetDeviceModelDefinition(_device.GetDeviceBootID());
             if (dm == null)
             {
-                EvlerioLogger.Log(EvlerioLogger._E, "DeviceDiagnostic->LoadDeviceDetail: Cannot obtain device model definition");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "DeviceDiagnostic->LoadDeviceDetail: Cannot obtain device model definition");
                 EvlerioWindowsUtility.ShowErrorMessageBox("Cannot obtain device model definition");
                 return;
             }
@@ -483,23 +483,23 @@ namespace Evlerio.GalteRel.Dialogs
                         // Not-ready causes are checked in order: DSP status, upgrade error code
                         // (0xFF means none), then the ready flag. Only the first one found is
                         // shown.
-                        if (_device.GetDeviceDSPStatus() != EvlerioObjectID._DEVICE_STATUS_READY)
+                        if (_device.GetDeviceDSPStatus() != EvlerioDeviceID.DSP_OK)
                         {
-                            this.ToolTip = String.Format(EvlerioLiteral.GetString(EvlerioLiteralID.DEVICE_MSG_NOTREADY), _device.GetDeviceDSPStatus());
+                            this.ToolTip = String.Format(EvlerioLiteral.GetString(EvlerioLiteralID.COMMON_XILICADEVICE_PROPERTY_STATUS_MESSAGE_ERROR_DSP), _device.GetDeviceDSPStatus());
                             _onlineIndicator.Fill = Brushes.Yellow;
                             _onlineText.ToolTip = "Not Ready";
                             _onlineText.Content = "";
                         }
                         else if (_device.GetDeviceUpgradeErrorCode() != 0xFF)
                         {
-                            this.ToolTip = String.Format(EvlerioLiteral.GetString(EvlerioLiteralID.DEVICE_MSG_ERROR), _device.GetDeviceUpgradeErrorCode());
+                            this.ToolTip = String.Format(EvlerioLiteral.GetString(EvlerioLiteralID.COMMON_XILICADEVICE_PROPERTY_STATUS_MESSAGE_ERROR_UPGRADE), _device.GetDeviceUpgradeErrorCode());
                             _onlineIndicator.Fill = Brushes.Yellow;
                             _onlineText.ToolTip = "Not Ready";
                             _onlineText.Content = "";
                         }
                         else if (!_device.IsReady())
                         {
-                            this.ToolTip = String.Format(EvlerioLiteral.GetString(EvlerioLiteralID.DEVICE_MSG_NOTREADY_1));
+                            this.ToolTip = String.Format(EvlerioLiteral.GetString(EvlerioLiteralID.DIALOG_DEVICE_NOT_READY));
                             _onlineIndicator.Fill = Brushes.Yellow;
                             _onlineText.ToolTip = "Not Ready";
                             _onlineText.Content = "";
@@ -629,7 +629,7 @@ namespace Evlerio.GalteRel.Dialogs
             // The QC schematic is chosen by model name, as QCSchematics\<model>Schematic.xml under
             // the install directory.
             string filepath = EvlerioSystemSettings._application_install_directory + "QCSchematics\\" + _device.GetDeviceModelName() + "Schematic.xml";
-            _qcSchematic = ComponentFactory.CreateComponent(null, EvlerioObjectID._CONTAINER_SCHEMATIC) as SchematicContainer;
+            _qcSchematic = ComponentFactory.CreateComponent(null, EvlerioObjectType.OBJECT_CONTAINER_SCHEMAITC) as SchematicContainer;
             _qcSchematic.LoadSchematicXML(filepath);
             _qcSchematic.Initialize(null, new EvlerioUniqueObjectID16bits(), null, null);
 
@@ -923,7 +923,7 @@ namespace Evlerio.GalteRel.Dialogs
             //
             if (e == null)
             {
-                EvlerioLogger.Log(EvlerioLogger._E, "DeviceDiagnostic->NetThread_DeviceStatusUpdateHandler: Event argument is null. not processed");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "DeviceDiagnostic->NetThread_DeviceStatusUpdateHandler: Event argument is null. not processed");
                 return;
             }
 
@@ -950,7 +950,7 @@ namespace Evlerio.GalteRel.Dialogs
         {
             if (e == null)
             {
-                EvlerioLogger.Log(EvlerioLogger._E, "DeviceDiagnostic->netThread_DeviceReady: Event argument is null. not processed");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "DeviceDiagnostic->netThread_DeviceReady: Event argument is null. not processed");
                 return;
             }
 

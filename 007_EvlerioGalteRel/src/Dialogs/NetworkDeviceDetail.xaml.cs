@@ -158,8 +158,8 @@ namespace Evlerio.GalteRel.Dialogs
 
         private const string XPART_SITE_MANAGER_NETWORK_LABEL = "XPART_SiteManagerNetworkLabel";
         private const string XPART_SITE_MANAGER_DNS_LABEL = "XPART_DeviceDNSLabel";
-        private const string XPART_SITE_MANAGER_TIME_ZONE_LABEL = "XPART_DeviecTimeZoneLabel";
-        private const string XPART_SITE_MANAGER_CUSTOM_TIME_ZONE_LABEL = "XPART_DeviecCustomTimeZoneLabel";
+        private const string XPART_SITE_MANAGER_TIME_ZONE_LABEL = "XPART_DeviceTimeZoneLabel";
+        private const string XPART_SITE_MANAGER_CUSTOM_TIME_ZONE_LABEL = "XPART_DeviceCustomTimeZoneLabel";
         private const string XPART_SITE_MANAGER_DLS_LABEL = "XPART_DeviceDLSLabel";
         private const string XPART_SITE_MANAGER_NTP_LABEL = "XPART_DeviceNTPLabel";
         private const string XPART_SITE_MANAGER_DNS = "XPART_DeviceDNS";
@@ -348,7 +348,7 @@ namespace Evlerio.GalteRel.Dialogs
             }
             if(_deviceNetworkCancel != null)
             {
-                _deviceNetworkCancel.Content = EvlerioLabelText.GetLabel(EvlerioLabelTextID.DEVICELIST_NETWORK_CONFIG_CANCEL); 
+                _deviceNetworkCancel.Content = EvlerioLabelText.GetLabel(EvlerioLabelTextID.LABEL_ID_159); 
             }
 
             if(_updateDeviceNameLabel != null)
@@ -678,7 +678,7 @@ namespace Evlerio.GalteRel.Dialogs
 			{
                 // On a null device the dialog keeps whatever device and subscriptions it already
                 // had.
-                EvlerioLogger.Log(EvlerioLogger.LogLevel.WARNING, "NetworkNeutrinoDeviceDetailUI->LoadDeviceDetail: Device is NULL cannot proceed.");
+                EvlerioLogger.Log(EvlerioLogger.LOG_WARNING, "NetworkNeutrinoDeviceDetailUI->LoadDeviceDetail: Device is NULL cannot proceed.");
 				return;
 			}
 
@@ -734,7 +734,7 @@ namespace Evlerio.GalteRel.Dialogs
                         {
                             // The DSP status value is passed into the format string so the tooltip
                             // shows the actual code.
-                            this.ToolTip = String.Format(EvlerioLiteral.GetString(EvlerioLiteralID.DIALOG_NETWORK_NOT_READY), _device.GetDeviceDSPStatus());
+                            this.ToolTip = String.Format(EvlerioLiteral.GetString(EvlerioLiteralID.COMMON_XILICADEVICE_PROPERTY_STATUS_MESSAGE_ERROR_DSP), _device.GetDeviceDSPStatus());
 
                             _onlineIndicator.Fill = Brushes.Yellow;
 
@@ -743,7 +743,7 @@ namespace Evlerio.GalteRel.Dialogs
                         }
                         else if (_device.GetDeviceUpgradeErrorCode() != 255)
                         {
-                            this.ToolTip = String.Format(EvlerioLiteral.GetString(EvlerioLiteralID.DIALOG_DEVICE_ERROR), _device.GetDeviceUpgradeErrorCode());
+                            this.ToolTip = String.Format(EvlerioLiteral.GetString(EvlerioLiteralID.COMMON_XILICADEVICE_PROPERTY_STATUS_MESSAGE_ERROR_UPGRADE), _device.GetDeviceUpgradeErrorCode());
 
                             _onlineIndicator.Fill = Brushes.Yellow;
 
@@ -924,7 +924,7 @@ namespace Evlerio.GalteRel.Dialogs
 
 					_devicePasswordClear.IsEnabled	= _device.IsDeviceHasPassword();
 
-					_deviceSecurityStatus.Content	= _device.IsDeviceHasPassword()? EvlerioLiteral.GetString(EvlerioLiteralID.ENABLED) : EvlerioLiteral.GetString(EvlerioLiteralID.DISABLED);
+					_deviceSecurityStatus.Content	= _device.IsDeviceHasPassword()? EvlerioLiteral.GetString(EvlerioLiteralID.MESSAGE_ID_265) : EvlerioLiteral.GetString(EvlerioLiteralID.MESSAGE_ID_266);
                 }
 
                 if(_networkGrid != null)
@@ -1050,7 +1050,7 @@ namespace Evlerio.GalteRel.Dialogs
 
 			if(currentPassword != null && currentPassword != "")
 			{
-				userInput = EvlerioWindowsUtility.GetUserInput(EvlerioLiteral.GetString(EvlerioLiteralID.DIALOG_NETWORK_ENTER_CURRENT_PASSWORD), PasswordCharacter.ID, null);
+				userInput = EvlerioWindowsUtility.GetUserInput(EvlerioLiteral.GetString(EvlerioLiteralID.DIALOG_NETWORK_ENTER_CURRENT_PASSWORD), EvlerioLiteral.GetString(EvlerioLiteralID.DIALOG_NETWORK_PASSWORD_TITLE), null);
                 if(userInput == null)
                 {
                     return;
@@ -1067,7 +1067,7 @@ namespace Evlerio.GalteRel.Dialogs
 				}
 			}
 
-			userInput = EvlerioWindowsUtility.GetUserInput(EvlerioLiteral.GetString(EvlerioLiteralID.DIALOG_NETWORK_ENTER_NEW_PASSWORD), PasswordCharacter.ID, null);
+			userInput = EvlerioWindowsUtility.GetUserInput(EvlerioLiteral.GetString(EvlerioLiteralID.DIALOG_NETWORK_ENTER_NEW_PASSWORD), EvlerioLiteral.GetString(EvlerioLiteralID.DIALOG_NETWORK_PASSWORD_TITLE), null);
             if(userInput == null)
             {
                 return;
@@ -1075,7 +1075,7 @@ namespace Evlerio.GalteRel.Dialogs
             // New passwords are always upper case, both here and in the confirmation.
             userInput = userInput.ToUpper();
 
-			userInputConfirm = EvlerioWindowsUtility.GetUserInput(EvlerioLiteral.GetString(EvlerioLiteralID.DIALOG_NETWORK_ENTER_NEW_PASSWORD_CONFIRM), PasswordCharacter.ID, null);
+			userInputConfirm = EvlerioWindowsUtility.GetUserInput(EvlerioLiteral.GetString(EvlerioLiteralID.DIALOG_NETWORK_ENTER_NEW_PASSWORD_CONFIRM), EvlerioLiteral.GetString(EvlerioLiteralID.DIALOG_NETWORK_PASSWORD_TITLE), null);
             if(userInputConfirm == null)
             {
                 return;
@@ -1600,7 +1600,7 @@ namespace Evlerio.GalteRel.Dialogs
             // A null argument is logged and dropped, leaving the online state unchanged.
             if(e == null)
             {
-                EvlerioLogger.Log(EvlerioLogger.LogLevel.WARNING, "NetworkDeviceDetail->NetThread_DeviceStatusUpdateHandler: Event argument is null. not processed");
+                EvlerioLogger.Log(EvlerioLogger.LOG_WARNING, "NetworkDeviceDetail->NetThread_DeviceStatusUpdateHandler: Event argument is null. not processed");
 
                 return;
             }
@@ -1629,7 +1629,7 @@ namespace Evlerio.GalteRel.Dialogs
             if(e == null)
             {
                 // A null argument is logged and dropped, and no refresh happens.
-                EvlerioLogger.Log(EvlerioLogger.LogLevel.WARNING, "NetworkDeviceDetail->netThread_DeviceReady: Event argument is null. not processed");
+                EvlerioLogger.Log(EvlerioLogger.LOG_WARNING, "NetworkDeviceDetail->netThread_DeviceReady: Event argument is null. not processed");
 
                 return;
             }

@@ -6,7 +6,6 @@ using System.Windows.Media.Imaging;
 using System.Windows.Shapes;
 using System.Windows.Threading;
 
-using Evlerio.Conditions;
 using Evlerio.ObjectID;
 using Evlerio.Utilities;
 using Evlerio.Windows.Utilities;
@@ -128,7 +127,7 @@ namespace Evlerio.GalteRel.Dialogs
 		{
 			if (device == null)
 			{
-				EvlerioLogger.Log(EvlerioLogger.Caller.PROJECT,
+				EvlerioLogger.Log(EvlerioLogger.LOG_ERROR,
 						"NetworkDeviceLoading->LoadDeviceDetail: Device is NULL cannot proceed.");
 				return;
 			}
@@ -185,21 +184,21 @@ namespace Evlerio.GalteRel.Dialogs
 					{
 						if (_device.GetDeviceDSPStatus() != 1)
 						{
-							this.ToolTip 		= String.Format ( EvlerioLiteral.GetString(EvlerioLiteralID.XIL_LITERAL_DEVICE_PROCESSING_UPGRADE_CONTINUE), _device.GetDeviceDSPStatus());
+							this.ToolTip 		= String.Format ( EvlerioLiteral.GetString(EvlerioLiteralID.COMMON_XILICADEVICE_PROPERTY_STATUS_MESSAGE_ERROR_DSP), _device.GetDeviceDSPStatus());
 							_onlineIndicator.Fill = Brushes.Yellow ;
 							_onlineText.ToolTip = "Not Ready";
 							_onlineText.Content = "";
 						}
 						else if (_device.GetDeviceUpgradeErrorCode() != 255)
 						{
-							this.ToolTip 		= String.Format ( EvlerioLiteral.GetString(EvlerioLiteralID.XIL_LITERAL_DEVICE_PROCESSING_UPGRADE_ERROR_CODE), _device.GetDeviceUpgradeErrorCode()) ;
+							this.ToolTip 		= String.Format ( EvlerioLiteral.GetString(EvlerioLiteralID.COMMON_XILICADEVICE_PROPERTY_STATUS_MESSAGE_ERROR_UPGRADE), _device.GetDeviceUpgradeErrorCode()) ;
 							_onlineIndicator.Fill = Brushes.Yellow ;
 							_onlineText.ToolTip = "Not Ready";
 							_onlineText.Content = "";
 						}
 						else if (_device.IsReady() == false)
 						{
-							this.ToolTip = String.Format( EvlerioLiteral.GetString(EvlerioLiteralID.XIL_LITERAL_DEVICE_PROCESSING_UPGRADE_NOT_READY) );
+							this.ToolTip = String.Format( EvlerioLiteral.GetString(EvlerioLiteralID.DIALOG_DEVICE_NOT_READY) );
 							_onlineIndicator.Fill = Brushes.Yellow;
 							_onlineText.ToolTip = "Not Ready";
 							_onlineText.Content = "";
@@ -320,7 +319,7 @@ namespace Evlerio.GalteRel.Dialogs
 		{
 			if (e == null)
 			{
-				EvlerioLogger.Log(EvlerioLogger.Caller.PROJECT,
+				EvlerioLogger.Log(EvlerioLogger.LOG_ERROR,
 						"NetworkDeviceLoading->netThread_DeviceStatusUpdateHandler: Event argument is null. not processed");
 				return;
 			}
@@ -349,7 +348,7 @@ namespace Evlerio.GalteRel.Dialogs
 		{
 			if (e == null)
 			{
-				EvlerioLogger.Log(EvlerioLogger.Caller.PROJECT,
+				EvlerioLogger.Log(EvlerioLogger.LOG_ERROR,
 						"NetworkDeviceLoading->netThread_DeviceReady: Event argument is null. not processed");
 				return;
 			}

@@ -5,9 +5,6 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
-using Evlerio.EvlerioAudioDevices;
-using Evlerio.EvlerioAudioDevices.Platforms;
-using Evlerio.EvlerioLicensing;
 using System.Windows.Threading;
 using Evlerio.Windows.Utilities;
 using Evlerio.Utilities;
@@ -15,7 +12,6 @@ using Evlerio.GalteRel.DeviceUIs;
 using Evlerio.ObjectID;
 using Evlerio.EvlerioProxys;
 using Evlerio.Network;
-using Evlerio.GalteRel.Components;
 using Evlerio.GalteRel.Containers;
 using System.IO;
 using Evlerio.EvlerioDevices;
@@ -85,7 +81,7 @@ namespace Evlerio.GalteRel.Dialogs
             // not even the close handler, so a close from the title bar is not turned into a hide.
             if ((_networkGrid == null) || (_canvas == null) || (_scrollviewer == null))
             {
-                EvlerioLogger.Log(EvlerioLogType.EVLERIO_LOGTYPE_ERROR, "NetworkManagement->Initialize: Null Grid or Scroll or Canvas");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "NetworkManagement->Initialize: Null Grid or Scroll or Canvas");
                 return; //sanity check
             }
 
@@ -179,7 +175,7 @@ namespace Evlerio.GalteRel.Dialogs
         {
             if (deviceID == null)
             {
-                EvlerioLogger.Log(EvlerioLogType.EVLERIO_LOGTYPE_ERROR, "NetworkManagement->addDeviceToPanel: Null device object");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "NetworkManagement->addDeviceToPanel: Null device object");
                 return;
             }
 
@@ -289,7 +285,7 @@ namespace Evlerio.GalteRel.Dialogs
             // touch of the canvas or the device list is deferred to the UI thread below.
             if (e == null || e._deviceIDObject == null)
             {
-                EvlerioLogger.Log(EvlerioLogType.EVLERIO_LOGTYPE_ERROR, "NetworkManagement->EvlerioDeviceManager_NewDeviceUpdate: Null device detected");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "NetworkManagement->EvlerioDeviceManager_NewDeviceUpdate: Null device detected");
                 return;
             }
 
@@ -452,7 +448,7 @@ namespace Evlerio.GalteRel.Dialogs
                 {
                     // Load the schematic.
                     // Edit mode is not applicable.
-                    SchematicContainer schematicContainer = (SchematicContainer)ComponentFactory.CreateComponent(null, EvlerioObjectType.EVLERIO_OBJECTTYPE_CONTAINERTEMPLATE_SCHEMATIC);
+                    SchematicContainer schematicContainer = (SchematicContainer)ComponentFactory.CreateComponent(null, EvlerioObjectType.OBJECT_CONTAINER_SCHEMAITC);
                     schematicContainer.LoadSchematicXML(schematicPath);
                     // The schematic is fully loaded and initialized on the UI thread before the
                     // worker thread starts, so the thread receives a ready container.

@@ -5,7 +5,6 @@ using System.Windows.Media;
 using Evlerio.Utilities;
 using Evlerio.Windows.Utilities;
 using Evlerio.Event;
-using Evlerio.EvlerioObjectLibrary;
 
 namespace Evlerio.GalteRel.Dialogs
 {
@@ -42,12 +41,12 @@ namespace Evlerio.GalteRel.Dialogs
             // If either part is not found, the dialog shows without an address list and GetAddress
             // returns null.
             if (_mainStack == null || _okButton == null) {
-                EvlerioLogger.Log(EvlerioLogger.ERROR, "NetworkSelection->NetworkSelection: Null Grid or button");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "NetworkSelection->NetworkSelection: Null Grid or button");
                 return;
             }
 
             if (_okButton != null) {
-                _okButton.Content = EvlerioLabelText.GetLabel(EvlerioLabelTextID.OK_BUTTON);
+                _okButton.Content = EvlerioLabelText.GetLabel(EvlerioLabelTextID.XIL_DIALOG_BUTTON_OK);
                 _okButton.Click += new RoutedEventHandler(OKButtonHandler);
             }
 
@@ -55,7 +54,7 @@ namespace Evlerio.GalteRel.Dialogs
                 _inputAddress = new StringComboBox();
                 // The combo box is bound to the XAML ComboBox named XPART_IPAddress inside the
                 // main stack.
-                _inputAddress.Initialize(EvlerioPropertyType.GENERIC_IP_ADDRESS, _mainStack, "XPART_IPAddress", null);
+                _inputAddress.Initialize(EvlerioPropertyType.SYSTEM_IP_ADDRESS, _mainStack, "XPART_IPAddress", null);
                 _inputAddress.PropertyUpdated += new PropertyUpdatedEventHandler(_inputAddress_PropertyUpdated);
 
                 if (_ipAddress != null) {
@@ -84,7 +83,7 @@ namespace Evlerio.GalteRel.Dialogs
             if (data != null) {
                 // The chosen address is saved as soon as it changes, not when OK is clicked.
                 data.GetPropertyData(ref _address);
-                EvlerioLogger.Log(EvlerioLogger.VERBOSE, string.Format("IP Address obtained is {0}", _address));
+                EvlerioLogger.Log(EvlerioLogger.LOG_DEBUG, string.Format("IP Address obtained is {0}", _address));
             }
         }
         #endregion

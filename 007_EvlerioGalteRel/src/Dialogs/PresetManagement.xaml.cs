@@ -67,13 +67,13 @@ namespace Evlerio.GalteRel.Dialogs
 			if( _saveButton != null )
 			{
 				_saveButton.Click += new RoutedEventHandler( saveClickHandler ); 
-				_saveButton.Content = EvlerioLabelText.GetLabel( EvlerioLabelTextID.Save );
+				_saveButton.Content = EvlerioLabelText.GetLabel( EvlerioLabelTextID.DIALOGS_BUTTON_SAVE );
 			}
 		
 			if( _cancelButton != null )
 			{
 				_cancelButton.Click += new RoutedEventHandler( cancelClickHandler ); 
-				_cancelButton.Content = EvlerioLabelText.GetLabel( EvlerioLabelTextID.Close );
+				_cancelButton.Content = EvlerioLabelText.GetLabel( EvlerioLabelTextID.XLT_ID_CLOSE );
 			}
 
 			if( _projectPreset != null )
@@ -93,7 +93,7 @@ namespace Evlerio.GalteRel.Dialogs
 
 			if( _presetMuteLabel != null )
 			{
-				_presetMuteLabel.Content = EvlerioLabelText.GetLabel( EvlerioLabelTextID.PropertiesPresetMute );
+				_presetMuteLabel.Content = EvlerioLabelText.GetLabel( EvlerioLabelTextID.LABEL_ID_67 );
 			}
 
 			if( _presetCopy != null )

@@ -3,18 +3,17 @@ using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using WindowsPoint = System.Windows.Point;
 
-using EvlerioDefinitions;
 using Evlerio.Utilities;
 
 using Evlerio.GalteRel.DSPs;
 
-using Evlerio.Display;
 
-namespace Evlerio.GalteRel.Dialogs
+namespace Evlerio.GalteRel
 {
     #region Event handlers
     /// <summary>
-    /// These match same-named delegates in other namespaces but are separate types.
+    /// Parameterless UI updates run on the dispatcher thread. Declared once, in the parent namespace,
+    /// so that every Evlerio.GalteRel.* namespace and the programs see the same types.
     /// </summary>
     public delegate void UpdateUIDeviceModified ();
     public delegate void UpdateUIObject ();

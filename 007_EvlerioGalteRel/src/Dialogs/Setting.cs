@@ -103,7 +103,7 @@ namespace Evlerio.GalteRel.Dialogs
             if (_cancelButton != null)
             {
                 _cancelButton.Click += new RoutedEventHandler(cancelClickHandler);
-                _cancelButton.Content = EvlerioLabelText.GetLabel (EvlerioLabelTextID.DIALOGS_BUTTON_CANCEL);
+                _cancelButton.Content = EvlerioLabelText.GetLabel (EvlerioLabelTextID.LABEL_ID_159);
             }
 
             if (_headingLabel != null)
@@ -185,7 +185,7 @@ namespace Evlerio.GalteRel.Dialogs
             {
                 // Plain concatenation, so the data directory must already end with a path
                 // separator for the file name to land inside it.
-                _logFileName.Text = EvlerioSystemSettings._user_system_directory + EvlerioSystemSettings._application_name + "_log.txt";
+                _logFileName.Text = EvlerioSystemSettings._user_system_directory + EvlerioSystemSettings._application_name + @".log";
                 // Both path fields are display-only; their values are not written back on Save.
                 _logFileName.Focusable = false;
                 _logFileName.Opacity = NON_EDITABLE_OPACITY;

@@ -39,13 +39,13 @@ namespace Evlerio.GalteRel.Dialogs
             if ((_mainStack == null) ||
                 (_okButton == null))
             {
-                EvlerioLogger.Log(EvlerioLogger.ERROR, "UserSelection->UserSelection: Null Grid or button");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "UserSelection->UserSelection: Null Grid or button");
                 return;
             }
 
             if (_okButton != null)
             {
-                _okButton.Content = EvlerioLabelText.GetLabel(EvlerioLabelTextID.OK);
+                _okButton.Content = EvlerioLabelText.GetLabel(EvlerioLabelTextID.XIL_DIALOG_BUTTON_OK);
                 _okButton.Click += new RoutedEventHandler(OKButtonHandler);
             }
 

@@ -195,10 +195,10 @@ namespace Evlerio.GalteRel.Dialogs
             }
 
             if (_okButton != null)
-                _okButton.Content = _saveMode ? EvlerioLabelText.GetLabel(EvlerioLabelTextID.DIALOG_SAVE) :
+                _okButton.Content = _saveMode ? EvlerioLabelText.GetLabel(EvlerioLabelTextID.DIALOGS_BUTTON_SAVE) :
                                                 EvlerioLabelText.GetLabel(EvlerioLabelTextID.SM_BACKUP_LOAD);
             if (_cancelButton != null)
-                _cancelButton.Content = EvlerioLabelText.GetLabel(EvlerioLabelTextID.DIALOG_CANCEL);
+                _cancelButton.Content = EvlerioLabelText.GetLabel(EvlerioLabelTextID.LABEL_ID_159);
 
             if (_deleteProject != null)
                 _deleteProject.Content = EvlerioLabelText.GetLabel(EvlerioLabelTextID.SM_BACKUP_DELETE_PROJ);

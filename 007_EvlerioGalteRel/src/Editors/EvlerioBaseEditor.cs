@@ -217,7 +217,7 @@ namespace Evlerio.GalteRel.Editors
         {
             if (container == null)
             {
-                EvlerioLogger.Log(EvlerioMessageLevel.ERROR, "EvlerioBaseEditor->Initialize: Null object for editing.");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "EvlerioBaseEditor->Initialize: Null object for editing.");
                 return false;
             }
 
@@ -251,7 +251,7 @@ namespace Evlerio.GalteRel.Editors
         {
             if (parent == null)
             {
-                EvlerioLogger.Log(EvlerioMessageLevel.ERROR, "EvlerioComponent->InstantiateUI: Parent Canvas is null, cannot instantiate UI");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "EvlerioComponent->InstantiateUI: Parent Canvas is null, cannot instantiate UI");
                 return false;
             }
 
@@ -305,7 +305,7 @@ namespace Evlerio.GalteRel.Editors
         {
             if (_workareaCanvas == null || container == null)
             {
-                EvlerioLogger.Log(EvlerioMessageLevel.ERROR, "EvlerioBaseEditor->AddInnerEditor: Editor not ready cannot add inner Editor");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "EvlerioBaseEditor->AddInnerEditor: Editor not ready cannot add inner Editor");
                 return;
             }
             
@@ -313,24 +313,24 @@ namespace Evlerio.GalteRel.Editors
             // key : target container comp id
             // value : EvlerioEditorComponent
             int innerEditorID = 0;
-            EvlerioObjectType innerEditorType = EvlerioObjectType.UNDEFINED;
+            EvlerioObjectType innerEditorType = EvlerioObjectType.UNKNOWN;
 
             // Chooses the key an editor is tracked by. Template and project creation use the
             // action's enum value as the key, so at most one such creation editor can exist per
             // editor. All other cases use the container's component ID.
             switch (action)
             {
-                case ObjectSpecialAction.CREATE_PRODUCT_DATABASE:
+                case ObjectSpecialAction.WEB_INTERFACE_EDIT:
                     innerEditorID = container.GetObjectComponentID();
-                    innerEditorType = EvlerioObjectType.PRODUCT_DATABASE_CONTAINER_EDITOR;
+                    innerEditorType = EvlerioObjectType.OBJECT_EDITOR_NEUTRINO_WEB_SERVER;
                     break;
-                case ObjectSpecialAction.CREATE_TEMPLATE_CONTAINER:
+                case ObjectSpecialAction.THIRD_PARTY_CONTROL_EDIT:
                     innerEditorID = (int)action;
-                    innerEditorType = EvlerioObjectType.BLOCK_CONTAINER_EDITOR;
+                    innerEditorType = EvlerioObjectType.OBJECT_EDITOR_THIRD_PARTY_CONTROL;
                     break;
-                case ObjectSpecialAction.CREATE_PROJECT_CONTAINER:
+                case ObjectSpecialAction.SYSTEM_SCHEDULER_EDIT:
                     innerEditorID = (int)action;
-                    innerEditorType = EvlerioObjectType.PROJECT_CONTAINER_EDITOR;
+                    innerEditorType = EvlerioObjectType.OBJECT_EDITOR_SCHEDULER;
                     break;
                 default:
                     innerEditorID = container.GetObjectComponentID();
@@ -362,7 +362,7 @@ namespace Evlerio.GalteRel.Editors
                     return;
                 }
 
-                if (innerEditorType != EvlerioObjectType.UNDEFINED)
+                if (innerEditorType != EvlerioObjectType.UNKNOWN)
                 {
                     EvlerioBaseObject baseObject =  ComponentFactory.CreateComponent(this._editingContainer.GetProjectContainer(), innerEditorType);
                     // If the factory returns something that is not an editor, nothing is added and
@@ -436,7 +436,7 @@ namespace Evlerio.GalteRel.Editors
 
                 if (this._workareaCanvas == null || xobject == null)
                 {
-                    EvlerioLogger.Log(EvlerioMessageLevel.ERROR, "EvlerioBaseEditor->AddInnerPanel: Editor not ready cannot add inner Panel");
+                    EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "EvlerioBaseEditor->AddInnerPanel: Editor not ready cannot add inner Panel");
                     return;
                 }
 
@@ -444,8 +444,8 @@ namespace Evlerio.GalteRel.Editors
                 if (xobject is DSPComponent)
                 {
                     panelName = ((DSPComponent)xobject).GetObjectName();
-                    inputCount = ((DSPComponent)xobject).GetObjectNumInputGroup();
-                    outputCount = ((DSPComponent)xobject).GetObjectNumOutputGroup();
+                    inputCount = (int)((DSPComponent)xobject).GetObjectNumInputGroup();
+                    outputCount = (int)((DSPComponent)xobject).GetObjectNumOutputGroup();
                     frequencyCount = ((DSPComponent)xobject).GetObjectNumFrequency();
                     inputLabelNames = ((DSPComponent)xobject).GetInputLabelNames();
                     outputLabelNames = ((DSPComponent)xobject).GetOutputLabelNames();
@@ -467,7 +467,7 @@ namespace Evlerio.GalteRel.Editors
                 }
                 else
                 {
-                    EvlerioLogger.Log(EvlerioMessageLevel.ERROR, "EvlerioBaseEditor->AddInnerPanel: Unexpected object type. Inner panel cannot be bring up");
+                    EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "EvlerioBaseEditor->AddInnerPanel: Unexpected object type. Inner panel cannot be bring up");
                     return;
                 }
 
@@ -528,7 +528,7 @@ namespace Evlerio.GalteRel.Editors
                 ControlPanelContainer container =
                     (ControlPanelContainer)ComponentFactory.CreateComponent(
                     this._editingContainer.GetProjectContainer(),
-                    EvlerioObjectType.CONTROL_PANEL_CONTAINER);
+                    EvlerioObjectType.OBJECT_CONTAINER_CONTROL_PANEL);
                 if (container != null)
                 {
                     // The order matters. The XML is loaded, the components are expanded to the
@@ -570,7 +570,7 @@ namespace Evlerio.GalteRel.Editors
 
                 ControlPanel panel = (ControlPanel)ComponentFactory.CreateComponent(
                     this._editingContainer.GetProjectContainer(),
-                    EvlerioObjectType.CONTROL_PANEL_EDITOR);
+                    EvlerioObjectType.OBJECT_EDITOR_CONTROL_PANEL);
                     panel.Initialize(container, this._workareaCanvas, this._editingContainer == null ? null : this._workareaScroll, false);
                     panel.SetEditingState(this._editing);
                     panel.SetControllingState(true);
@@ -613,7 +613,7 @@ namespace Evlerio.GalteRel.Editors
         {
             if (this._workareaCanvas == null || container == null)
             {
-                EvlerioLogger.Log(EvlerioMessageLevel.ERROR, "EvlerioBaseEditor->RemoveInnerEditor: Editor not ready cannot remove inner Editor");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "EvlerioBaseEditor->RemoveInnerEditor: Editor not ready cannot remove inner Editor");
                 return;
             }
 
@@ -1515,7 +1515,7 @@ namespace Evlerio.GalteRel.Editors
         {
             if (container == null)
             {
-                EvlerioLogger.Log(EvlerioMessageLevel.ERROR, "EvlerioBaseEditor->switchEditingContainer: Null object for editing.");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "EvlerioBaseEditor->switchEditingContainer: Null object for editing.");
                 return;
             }
 
@@ -1884,7 +1884,7 @@ namespace Evlerio.GalteRel.Editors
 
             if (sender == null || !(sender is ControlPanel))
             {
-                EvlerioLogger.Log(EvlerioMessageLevel.ERROR, "EvlerioBaseEditor->innerPanelExitHandler: Invalid panel object cannot properly exit");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "EvlerioBaseEditor->innerPanelExitHandler: Invalid panel object cannot properly exit");
                 return;
             }
 
@@ -1916,7 +1916,7 @@ namespace Evlerio.GalteRel.Editors
             }
             else
             {
-                EvlerioLogger.Log(EvlerioMessageLevel.ERROR, "EvlerioBaseEditor->innerPanelExitHandler: Inner Panel not found.");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "EvlerioBaseEditor->innerPanelExitHandler: Inner Panel not found.");
                 return;
             }
 
@@ -2131,7 +2131,7 @@ namespace Evlerio.GalteRel.Editors
 
             if (e == null)
             {
-                EvlerioLogger.Log(EvlerioMessageLevel.ERROR, "EvlerioBaseEditor->editor_DragDeltaHandler - Event Data is NUll - No object moved");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "EvlerioBaseEditor->editor_DragDeltaHandler - Event Data is NUll - No object moved");
             }
             else
             {
@@ -2473,7 +2473,7 @@ namespace Evlerio.GalteRel.Editors
 
             if (e == null || e._object == null)
             {
-                EvlerioLogger.Log(EvlerioMessageLevel.ERROR, "EvlerioBaseEditor->innerObjectSpecialSelectedHandler: Null object selected");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "EvlerioBaseEditor->innerObjectSpecialSelectedHandler: Null object selected");
                 return;
             }
 
@@ -2498,7 +2498,7 @@ namespace Evlerio.GalteRel.Editors
                     AddInnerEditor((EvlerioBaseContainer)e._object,
                         (int)((((EvlerioBaseContainer)e._object).Get_X() + INNER_EDITOR_OFFSET) * _editorZoomValue - editorRestoreX),
                         (int)((((EvlerioBaseContainer)e._object).Get_Y() + INNER_EDITOR_OFFSET) * _editorZoomValue - editorRestoreY),
-                        ObjectSpecialAction.NONE);
+                        ObjectSpecialAction.UNKNOWN);
                 }
                 else if (e._object is DSPComponent)
                 {
@@ -2516,7 +2516,7 @@ namespace Evlerio.GalteRel.Editors
 
             if (e == null || e._object == null)
             {
-                EvlerioLogger.Log(EvlerioMessageLevel.ERROR, "EvlerioBaseEditor->innerObjectSpecialActionRequestHandler: Null object selected");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "EvlerioBaseEditor->innerObjectSpecialActionRequestHandler: Null object selected");
                 return;
             }
 
@@ -2536,10 +2536,10 @@ namespace Evlerio.GalteRel.Editors
                 // here.
                 switch (e._specialAction)
                 {
-                    case ObjectSpecialAction.CREATE_PRODUCT_DATABASE:
-                    case ObjectSpecialAction.CREATE_TEMPLATE_CONTAINER:
-                    case ObjectSpecialAction.CREATE_PROJECT_CONTAINER:
-                    case ObjectSpecialAction.NONE:
+                    case ObjectSpecialAction.WEB_INTERFACE_EDIT:
+                    case ObjectSpecialAction.THIRD_PARTY_CONTROL_EDIT:
+                    case ObjectSpecialAction.SYSTEM_SCHEDULER_EDIT:
+                    case ObjectSpecialAction.UNKNOWN:
                         AddInnerEditor((EvlerioBaseContainer)e._object,
                         (int)((((EvlerioBaseContainer)e._object).Get_X() + INNER_EDITOR_OFFSET) * _editorZoomValue - editorRestoreX),
                         (int)((((EvlerioBaseContainer)e._object).Get_Y() + INNER_EDITOR_OFFSET) * _editorZoomValue - editorRestoreY),

@@ -71,7 +71,7 @@ namespace Evlerio.GalteRel.Editors
         {
             if (editor == null)
             {
-                EvlerioLogger.Log(EvlerioLogger.ERROR, "EvlerioEditorIcon->Initialize: Null editor object.");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "EvlerioEditorIcon->Initialize: Null editor object.");
                 return false;
             }
 

@@ -1,9 +1,6 @@
 using System.Windows;
-using Evlerio.Controls;
 using Evlerio.ObjectID;
-using Evlerio.PersistenceManager;
 using Evlerio.Utilities;
-using Evlerio.Conditions;
 
 namespace Evlerio.GalteRel.Editors
 {

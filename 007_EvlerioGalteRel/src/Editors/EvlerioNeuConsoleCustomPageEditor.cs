@@ -61,7 +61,7 @@ namespace Evlerio.GalteRel.Editors
 
             if (container == null)
             {
-                EvlerioLogger.Log(EvlerioLogType.XLOG_ERROR, "EvlerioNeuConsoleCustomPageEditor->Initialize: Null object for editing.");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "EvlerioNeuConsoleCustomPageEditor->Initialize: Null object for editing.");
                 return (false);
             }
 
@@ -98,7 +98,7 @@ namespace Evlerio.GalteRel.Editors
             // panel.
             if (base.Initialize(_currentPanel, parentCanvas, parentScroll, editing) == false)
             {
-                EvlerioLogger.Log(EvlerioLogType.XLOG_ERROR, "EvlerioNeuConsoleCustomPageEditor->Initialize: Failed to Initialize");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "EvlerioNeuConsoleCustomPageEditor->Initialize: Failed to Initialize");
                 return (false);
             }
             return (true);
@@ -218,7 +218,7 @@ namespace Evlerio.GalteRel.Editors
             // On failure a message box is shown and any earlier string stays in the display.
             if (_currentPanel.GenerateThirdPartyControlString(ref controlString) == false)
             {
-                EvlerioLogger.Log(EvlerioLogType.XLOG_ERROR, "NeuConsoleCustomPageEditor->getControlStringHandler: Error generating Control String");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "NeuConsoleCustomPageEditor->getControlStringHandler: Error generating Control String");
                 EvlerioWindowsUtility.ShowErrorMessageBox("Error Generating 3rd Party Control String");
                 return;
             }

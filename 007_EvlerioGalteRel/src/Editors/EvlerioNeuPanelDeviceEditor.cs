@@ -78,7 +78,7 @@ namespace Evlerio.GalteRel.Editors
 
             if (container == null)
             {
-                EvlerioLogger.Log(EvlerioLogger.LOG_LEVEL_ERROR, "EvlerioNeuPanelDeviceEditor->Initialize: Null object for editing.");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "EvlerioNeuPanelDeviceEditor->Initialize: Null object for editing.");
                 return false;
             }
 
@@ -110,7 +110,7 @@ namespace Evlerio.GalteRel.Editors
             // edit.
             if (!base.Initialize(_currentPanel, parentCanvas, parentScroll, editing))		// Make sure the derivative classes can call
             {																				// the base class first to init, if any
-                EvlerioLogger.Log(EvlerioLogger.LOG_LEVEL_ERROR, "EvlerioNeuPanelDeviceEditor->Initialize: Failed to Initialize");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "EvlerioNeuPanelDeviceEditor->Initialize: Failed to Initialize");
                 return false;                                                   // failed
             }
 

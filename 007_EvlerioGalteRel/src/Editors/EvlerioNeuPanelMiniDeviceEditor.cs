@@ -60,7 +60,7 @@ namespace Evlerio.GalteRel.Editors
         {
             if(container==null)
             {
-                EvlerioLogger.Log(EvlerioLogger.ERROR, "EvlerioNeutrinoDeviceEditor->Initialize: Null object for editing.");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "EvlerioNeutrinoDeviceEditor->Initialize: Null object for editing.");
                 return false;
             }
 
@@ -79,7 +79,7 @@ namespace Evlerio.GalteRel.Editors
             // in.
             if (base.Initialize(device, parentCanvas, parentScroll, editing) == false)
             {
-                EvlerioLogger.Log(EvlerioLogger.ERROR, "EvlerioNeuPanelMiniDeviceEditor->Initialize: Failed to Initialize");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "EvlerioNeuPanelMiniDeviceEditor->Initialize: Failed to Initialize");
                 return false;
             }
 

@@ -42,7 +42,7 @@ namespace Evlerio.GalteRel.Editors
         {
             if (container == null)
             {
-                EvlerioLogger.Log(EvlerioLogger.ERROR, "EvlerioNeutrinoDeviceEditor->Initialize: Null object for editing.");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "EvlerioNeutrinoDeviceEditor->Initialize: Null object for editing.");
                 return false;
             }
 
@@ -62,7 +62,7 @@ namespace Evlerio.GalteRel.Editors
 
             if (!base.Initialize(schematicContainer, parentCanvas, parentScroll, editing))
             {
-                EvlerioLogger.Log(EvlerioLogger.ERROR, "EvlerioNeutrinoDeviceEditor->Initialize: Failed to Initialize");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "EvlerioNeutrinoDeviceEditor->Initialize: Failed to Initialize");
                 return false;
             }
 

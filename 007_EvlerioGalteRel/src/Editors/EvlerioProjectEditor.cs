@@ -5,9 +5,7 @@ using System.Windows.Media;
 
 using Evlerio.GalteRel.Systems;
 using Evlerio.GalteRel.Trees;
-using Evlerio.GalteRel.Utilities;
 using Evlerio.GalteRel.Containers;
-using Evlerio.EvlerioNetwork;
 using Evlerio.Utilities;
 using Evlerio.Windows.Utilities;
 using Evlerio.ObjectID;
@@ -89,7 +87,7 @@ namespace Evlerio.GalteRel.Editors {
         /// </summary>
         public override bool Initialize(EvlerioBaseContainer container, Canvas parentCanvas, ScrollViewer parentScroll, bool  editing) {
             if (container == null) {
-                EvlerioLogger.Log(EvlerioLogger.EvlerioLogType.ERROR, "EvlerioProjectEditor->Initialize: Null object for editing.");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "EvlerioProjectEditor->Initialize: Null object for editing.");
                 return false;
             }
             if (!base.Initialize(container, parentCanvas, parentScroll, editing)) return false;
@@ -148,7 +146,7 @@ namespace Evlerio.GalteRel.Editors {
             // handler to the same button.
             if (_titleSave != null) {
                 _titleSave.Click += new RoutedEventHandler(editor_SaveHandler);
-                _titleSave.ToolTip = EvlerioLabelText.GetLabel(EvlerioLabelTextID.TITLEBAR_SAVE);
+                _titleSave.ToolTip = EvlerioLabelText.GetLabel(EvlerioLabelTextID.DIALOGS_BUTTON_SAVE);
             }
 
             if (_titleModeOnline != null && _titleModeDesign != null) {
@@ -250,7 +248,7 @@ namespace Evlerio.GalteRel.Editors {
         /// </summary>
         public void SaveProject() {
             if (_editingContainer == null) {
-                EvlerioLogger.Log(EvlerioLogger.EvlerioLogType.ERROR, "EvlerioProjectEditor->SaveProject: No object being edit. Abort Save");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "EvlerioProjectEditor->SaveProject: No object being edit. Abort Save");
                 return;
             }
             ((ProjectContainer)_editingContainer).CompileNeutrinoDevice();
@@ -397,7 +395,7 @@ namespace Evlerio.GalteRel.Editors {
         /// </summary>
         private void editor_SaveHandler(object sender, RoutedEventArgs e) {
             if (_editingContainer == null) {
-                EvlerioLogger.Log(EvlerioLogger.EvlerioLogType.ERROR, "EvlerioProjectEditor->editor_SaveHandler: No object being edit. Abort Save");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "EvlerioProjectEditor->editor_SaveHandler: No object being edit. Abort Save");
                 return;
             }
             ((ProjectContainer)_editingContainer).CompileNeutrinoDevice();
@@ -440,7 +438,7 @@ namespace Evlerio.GalteRel.Editors {
         /// </summary>
         private void presetPanelHandler(object sender, RoutedEventArgs e) {
             // Create new SystemPreset Panel
-            ControlPanelContainer controlPanel = (ControlPanelContainer)ComponentFactory.CreateComponent(null, EvlerioObjectType.CONTROL_PANEL);            
+            ControlPanelContainer controlPanel = (ControlPanelContainer)ComponentFactory.CreateComponent(null, EvlerioObjectType.OBJECT_CONTAINER_CONTROL_PANEL);            
             controlPanel.Name  = PRESET_PANEL_NAME;
             AddInnerPanel(controlPanel, 0, 0);
         }

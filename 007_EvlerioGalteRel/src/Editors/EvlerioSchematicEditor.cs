@@ -131,7 +131,7 @@ namespace Evlerio.GalteRel.Editors
         #region EventHandler
         private void deviceHardwareButton_ClickHandler(object sender, RoutedEventArgs e)
         {
-            ControlPanelContainer panelContainer = (ControlPanelContainer)ComponentFactory.CreateComponent(null, EvlerioObjectType.PANEL_CONTROL);
+            ControlPanelContainer panelContainer = (ControlPanelContainer)ComponentFactory.CreateComponent(null, EvlerioObjectType.OBJECT_CONTAINER_CONTROL_PANEL);
             panelContainer.Name = DEVICE_RESOURCE_PANEL_NAME;
             AddInnerPanel(panelContainer, 0, 0);
         }
@@ -142,7 +142,7 @@ namespace Evlerio.GalteRel.Editors
             // is not otherwise used.
             if (e == null || e._pageName == null || e._pageName == "")
             {
-                EvlerioLogger.Log(EvlerioLogger.ERROR, "EvlerioNeutrinoDeviceEditor->innerPanelPageRequestHandler: Invalid event or page name");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "EvlerioNeutrinoDeviceEditor->innerPanelPageRequestHandler: Invalid event or page name");
                 return;
             }
             AddInnerPanel(_editingContainer, 0, 0);

@@ -5,9 +5,7 @@ using System.Windows.Controls;
 using System.Timers;
 
 using Evlerio.Utilities;
-using Evlerio.Windows.Devices;
 using Evlerio.GalteRel.Containers;
-using Evlerio.GalteRel.Windows;
 using Evlerio.GalteRel.Trees;
 
 namespace Evlerio.GalteRel.Editors {
@@ -37,7 +35,7 @@ namespace Evlerio.GalteRel.Editors {
 
             //Get the container and set up the UI
             if(container == null) {
-                EvlerioLogger.Log(EvlerioLogger.ERROR, "EvlerioThirdPartyControlEditor->Initialize: Null object for editing.");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "EvlerioThirdPartyControlEditor->Initialize: Null object for editing.");
                 return false;
             }
             // The container must be a NeutrinoSiteMasterDeviceContainer, or this cast throws.
@@ -47,7 +45,7 @@ namespace Evlerio.GalteRel.Editors {
             // passed in.
             container = _siteContainer.GetThirdPartyControlContainer();
             if (!base.Initialize(container, parentCanvas, parentScroll, editing)) {
-                EvlerioLogger.Log(EvlerioLogger.ERROR, "EvlerioThirdPartyControlEditor->Initialize: Failed to Initialize");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "EvlerioThirdPartyControlEditor->Initialize: Failed to Initialize");
                 return false;
             }
 

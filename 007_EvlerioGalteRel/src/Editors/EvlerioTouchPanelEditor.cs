@@ -4,11 +4,8 @@ using System.Windows.Input;
 
 using Evlerio.Utilities;
 using Evlerio.EvlerioComponentDefinition;
-using Evlerio.GalteRel.Schematics;
 using Evlerio.Event;
-using Evlerio.GraphicFramework;
 using Evlerio.ObjectID;
-using Evlerio.GalteRel.Targets;
 
 using Path = System.IO.Path;
 using Evlerio.GalteRel.Containers;

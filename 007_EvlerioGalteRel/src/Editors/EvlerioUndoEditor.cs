@@ -5,9 +5,8 @@ using System.Collections.Generic;
 using Evlerio.Utilities;
 using Evlerio.Windows.Utilities;
 using Evlerio.ObjectID;
+using Evlerio.GalteRel.Containers;
 
-using XProcessors;
-using XProxyObjects;
 
 namespace Evlerio.GalteRel.Editors {
     /// <summary>

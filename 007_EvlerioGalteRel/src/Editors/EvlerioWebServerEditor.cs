@@ -33,7 +33,7 @@ namespace Evlerio.GalteRel.Editors
         {
             if (container == null)
             {
-                EvlerioLogger.Log(EvlerioLoggerType.ERROR,
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR,
                                                 "EvlerioWebServerEditor" +
                                                 "->Initialize: " +
                                                 "Null object" +
@@ -49,7 +49,7 @@ namespace Evlerio.GalteRel.Editors
             //init
             if (!base.Initialize(container, parentCanvas, parentScroll, editing))
             {
-                EvlerioLogger.Log(EvlerioLoggerType.ERROR,
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR,
                                                 "EvlerioWebServerEditor" +
                                                 "->Initialize: " +
                                                 "Failed to Initialize");

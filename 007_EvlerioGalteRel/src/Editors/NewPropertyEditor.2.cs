@@ -5,15 +5,11 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using Evlerio.Event;
-using Evlerio.Device;
 using Evlerio.Windows.Utilities;
-using Evlerio.ObjectProxy;
-using Evlerio.XGraph;
 using Evlerio.Utilities;
 using System.Windows.Media;
 using System.Windows.Controls.Primitives;
 using Evlerio.Network;
-using Evlerio.XGraph.Device;
 
 namespace Evlerio.GalteRel.Editors
 {
@@ -550,7 +546,7 @@ namespace Evlerio.GalteRel.Editors
             }
             if (_propertyContainerReadOnlyLabel != null)
             {
-                _propertyContainerReadOnlyLabel.Content = EvlerioLabelText.GetLabel(EvlerioLabelTextID.ReadOnly);
+                _propertyContainerReadOnlyLabel.Content = EvlerioLabelText.GetLabel(EvlerioLabelTextID.LABEL_ID_106);
             }
             if (_propertyPasswordPasswordLabel != null)
             {
@@ -626,7 +622,7 @@ namespace Evlerio.GalteRel.Editors
             }
             if (_propertyScheduleDateLabel != null)
             {
-                _propertyScheduleDateLabel.Content = EvlerioLabelText.GetLabel(EvlerioLabelTextID.Date);
+                _propertyScheduleDateLabel.Content = EvlerioLabelText.GetLabel(EvlerioLabelTextID.SCHEDULE_DATE);
             }
             if (_propertyScheduleTimeLabel != null)
             {
@@ -634,7 +630,7 @@ namespace Evlerio.GalteRel.Editors
             }
             if (_propertyScheduleEndDateLabel != null)
             {
-                _propertyScheduleEndDateLabel.Content = EvlerioLabelText.GetLabel(EvlerioLabelTextID.EndDate);
+                _propertyScheduleEndDateLabel.Content = EvlerioLabelText.GetLabel(EvlerioLabelTextID.SCHEDULE_ENDDATE);
             }
             if (_property3rdPartyNameLabel != null)
             {
@@ -680,7 +676,7 @@ namespace Evlerio.GalteRel.Editors
                 // Each input gets its property type, the main stack to live in, and its template
                 // part name. The handler is attached in the same guarded block, so there is one
                 // subscription per input.
-                _propertyName.Initialize(EvlerioPropertyType.Name, _editorMainStack, XPART_PROPERTY_NAME);
+                _propertyName.Initialize(EvlerioPropertyType.OBJECT_NAME, _editorMainStack, XPART_PROPERTY_NAME);
                 ((PropertyInputUI)_propertyName).PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
             }
 
@@ -688,7 +684,7 @@ namespace Evlerio.GalteRel.Editors
             if (_propertyType == null)
             {
                 _propertyType = new StringInputBox();
-                _propertyType.Initialize(EvlerioPropertyType.Type, _editorMainStack, XPART_PROPERTY_TYPE);
+                _propertyType.Initialize(EvlerioPropertyType.OBJECT_TYPE, _editorMainStack, XPART_PROPERTY_TYPE);
                 ((PropertyInputUI)_propertyType).PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
             }
 
@@ -698,7 +694,7 @@ namespace Evlerio.GalteRel.Editors
                 _propertyObjectID = new UInt16InputTextBox();
                 // Bounds are passed as max then min. Here that is the full UInt16 span, 0 to
                 // 65535.
-                _propertyObjectID.Initialize(EvlerioPropertyType.ObjectID, _editorMainStack, XPART_PROPERTY_OBJECT_ID, UInt16.MaxValue, UInt16.MinValue);
+                _propertyObjectID.Initialize(EvlerioPropertyType.OBJECT_ID, _editorMainStack, XPART_PROPERTY_OBJECT_ID, UInt16.MaxValue, UInt16.MinValue);
                 ((PropertyInputUI)_propertyObjectID).PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
             }
 
@@ -706,7 +702,7 @@ namespace Evlerio.GalteRel.Editors
             if (_propertyManufacturer == null)
             {
                 _propertyManufacturer = new StringInputBox();
-                _propertyManufacturer.Initialize(EvlerioPropertyType.Manufacturer, _editorMainStack, XPART_PROPERTY_MANUFACTURER);
+                _propertyManufacturer.Initialize(EvlerioPropertyType.OBJECT_MANUFACTURER, _editorMainStack, XPART_PROPERTY_MANUFACTURER);
                 ((PropertyInputUI)_propertyManufacturer).PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
             }
 
@@ -714,7 +710,7 @@ namespace Evlerio.GalteRel.Editors
             if (_propertyModel == null)
             {
                 _propertyModel = new StringInputBox();
-                _propertyModel.Initialize(EvlerioPropertyType.Model, _editorMainStack, XPART_PROPERTY_MODEL);
+                _propertyModel.Initialize(EvlerioPropertyType.OBJECT_MODEL_OVERRIDE, _editorMainStack, XPART_PROPERTY_MODEL);
                 ((PropertyInputUI)_propertyModel).PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
             }
 
@@ -723,7 +719,7 @@ namespace Evlerio.GalteRel.Editors
             {
                 _propertyX = new Int32InputTextBox();
                 // Test, change Max to 4500
-                _propertyX.Initialize(EvlerioPropertyType.X, _editorMainStack, XPART_PROPERTY_X, 4500, 0);
+                _propertyX.Initialize(EvlerioPropertyType.OBJECT_X, _editorMainStack, XPART_PROPERTY_X, 4500, 0);
                 ((PropertyInputUI)_propertyX).PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
             }
 
@@ -731,7 +727,7 @@ namespace Evlerio.GalteRel.Editors
             if (_propertyY == null)
             {
                 _propertyY = new Int32InputTextBox();
-                _propertyY.Initialize(EvlerioPropertyType.Y, _editorMainStack, XPART_PROPERTY_Y, 3000, 0);
+                _propertyY.Initialize(EvlerioPropertyType.OBJECT_Y, _editorMainStack, XPART_PROPERTY_Y, 3000, 0);
                 ((PropertyInputUI)_propertyY).PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
             }
 
@@ -739,7 +735,7 @@ namespace Evlerio.GalteRel.Editors
             if (_propertyWidth == null)
             {
                 _propertyWidth = new Int32InputTextBox();
-                _propertyWidth.Initialize(EvlerioPropertyType.Width, _editorMainStack, XPART_PROPERTY_WIDTH, 3000, 0);
+                _propertyWidth.Initialize(EvlerioPropertyType.OBJECT_WIDTH, _editorMainStack, XPART_PROPERTY_WIDTH, 3000, 0);
                 ((PropertyInputUI)_propertyWidth).PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
             }
 
@@ -747,7 +743,7 @@ namespace Evlerio.GalteRel.Editors
             if (_propertyHeight == null)
             {
                 _propertyHeight = new Int32InputTextBox();
-                _propertyHeight.Initialize(EvlerioPropertyType.Height, _editorMainStack, XPART_PROPERTY_HEIGHT, 2000, 0);
+                _propertyHeight.Initialize(EvlerioPropertyType.OBJECT_HEIGHT, _editorMainStack, XPART_PROPERTY_HEIGHT, 2000, 0);
                 ((PropertyInputUI)_propertyHeight).PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
             }
 
@@ -757,7 +753,7 @@ namespace Evlerio.GalteRel.Editors
                 // The color and boolean boxes are initialized through the PropertyInputUI cast,
                 // while the string and number boxes call their own Initialize directly.
                 _propertyTextColor = new ColorComboBox();
-                ((PropertyInputUI)_propertyTextColor).Initialize(EvlerioPropertyType.TextColor, _editorMainStack, XPART_PROPERTY_TEXT_COLOR);
+                ((PropertyInputUI)_propertyTextColor).Initialize(EvlerioPropertyType.OBJECT_TEXT_COLOR, _editorMainStack, XPART_PROPERTY_TEXT_COLOR);
                 ((PropertyInputUI)_propertyTextColor).PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
             }
 
@@ -765,7 +761,7 @@ namespace Evlerio.GalteRel.Editors
             if (_propertyObjectColor == null)
             {
                 _propertyObjectColor = new ColorComboBox();
-                ((PropertyInputUI)_propertyObjectColor).Initialize(EvlerioPropertyType.ObjectColor, _editorMainStack, XPART_PROPERTY_OBJECT_COLOR);
+                ((PropertyInputUI)_propertyObjectColor).Initialize(EvlerioPropertyType.OBJECT_COLOR, _editorMainStack, XPART_PROPERTY_OBJECT_COLOR);
                 ((PropertyInputUI)_propertyObjectColor).PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
             }
 
@@ -775,7 +771,7 @@ namespace Evlerio.GalteRel.Editors
 				// Line thickness uses the same number combo as the input and output counts, not a
 				// bounded integer box.
 				_propertyObjectLineThickness = new NumberIOComboBox();
-				_propertyObjectLineThickness.Initialize(EvlerioPropertyType.ObjectLineThickness, _editorMainStack, XPART_PROPERTY_OBJECT_LINE_THICKNESS);
+				_propertyObjectLineThickness.Initialize(EvlerioPropertyType.OBJECT_LINE_THICKNESS, _editorMainStack, XPART_PROPERTY_OBJECT_LINE_THICKNESS);
 				((PropertyInputUI)_propertyObjectLineThickness).PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
 			}
 
@@ -783,7 +779,7 @@ namespace Evlerio.GalteRel.Editors
             if (_propertyFontSize == null)
             {
                 _propertyFontSize = new NumberIOComboBox();
-                _propertyFontSize.Initialize(EvlerioPropertyType.FontSize, _editorMainStack, XPART_PROPERTY_FONT_SIZE);
+                _propertyFontSize.Initialize(EvlerioPropertyType.OBJECT_FONT_SIZE, _editorMainStack, XPART_PROPERTY_FONT_SIZE);
                 ((PropertyInputUI)_propertyFontSize).PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
             }
 
@@ -791,7 +787,7 @@ namespace Evlerio.GalteRel.Editors
             if (_propertyNumInput == null)
             {
                 _propertyNumInput = new NumberIOComboBox();
-                _propertyNumInput.Initialize(EvlerioPropertyType.NumInput, _editorMainStack, XPART_PROPERTY_NUM_INPUT);
+                _propertyNumInput.Initialize(EvlerioPropertyType.DSP_NUM_INPUT, _editorMainStack, XPART_PROPERTY_NUM_INPUT);
                 ((PropertyInputUI)_propertyNumInput).PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
             }
 
@@ -799,7 +795,7 @@ namespace Evlerio.GalteRel.Editors
             if (_propertyNumOutput == null)
             {
                 _propertyNumOutput = new NumberIOComboBox();
-                _propertyNumOutput.Initialize(EvlerioPropertyType.NumOutput, _editorMainStack, XPART_PROPERTY_NUM_OUTPUT);
+                _propertyNumOutput.Initialize(EvlerioPropertyType.DSP_NUM_OUTPUT, _editorMainStack, XPART_PROPERTY_NUM_OUTPUT);
                 ((PropertyInputUI)_propertyNumOutput).PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
             }
 
@@ -807,7 +803,7 @@ namespace Evlerio.GalteRel.Editors
             if (_propertyNumFrequency == null)
             {
                 _propertyNumFrequency = new NumberIOComboBox();
-                _propertyNumFrequency.Initialize(EvlerioPropertyType.NumFrequency, _editorMainStack, XPART_PROPERTY_NUM_FREQUENCY);
+                _propertyNumFrequency.Initialize(EvlerioPropertyType.DSP_NUM_FREQUENCY, _editorMainStack, XPART_PROPERTY_NUM_FREQUENCY);
                 ((PropertyInputUI)_propertyNumFrequency).PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
             }
 
@@ -815,7 +811,7 @@ namespace Evlerio.GalteRel.Editors
             if (_propertyLabel == null)
             {
                 _propertyLabel = new StringInputBox();
-                _propertyLabel.Initialize(EvlerioPropertyType.Label, _editorMainStack, XPART_PROPERTY_LABEL);
+                _propertyLabel.Initialize(EvlerioPropertyType.OBJECT_LABEL, _editorMainStack, XPART_PROPERTY_LABEL);
                 ((PropertyInputUI)_propertyLabel).PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
             }
 
@@ -823,7 +819,7 @@ namespace Evlerio.GalteRel.Editors
             if (_propertyThreshold == null)
             {
                 _propertyThreshold = new StringInputBox();
-                _propertyThreshold.Initialize(EvlerioPropertyType.Threshold, _editorMainStack, XPART_PROPERTY_THRESHOLD);
+                _propertyThreshold.Initialize(EvlerioPropertyType.OBJECT_VALUE_THRESHOLD, _editorMainStack, XPART_PROPERTY_THRESHOLD);
                 ((PropertyInputUI)_propertyThreshold).PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
             }
 
@@ -831,7 +827,7 @@ namespace Evlerio.GalteRel.Editors
             if (_propertyLedColor == null)
             {
                 _propertyLedColor = new ColorComboBox();
-                ((PropertyInputUI)_propertyLedColor).Initialize(EvlerioPropertyType.LedColor, _editorMainStack, XPART_PROPERTY_LED_COLOR);
+                ((PropertyInputUI)_propertyLedColor).Initialize(EvlerioPropertyType.OBJECT_LED_COLOR, _editorMainStack, XPART_PROPERTY_LED_COLOR);
                 ((PropertyInputUI)_propertyLedColor).PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
 
             }
@@ -840,7 +836,7 @@ namespace Evlerio.GalteRel.Editors
             if (_propertyReveseStatus == null)
             {
                 _propertyReveseStatus = new BooleanComboBox();
-                ((PropertyInputUI)_propertyReveseStatus).Initialize(EvlerioPropertyType.ReverseStatus, _editorMainStack, XPART_PROPERTY_REVERSE_STATUS);
+                ((PropertyInputUI)_propertyReveseStatus).Initialize(EvlerioPropertyType.OBJECT_REVERSE_STATUS, _editorMainStack, XPART_PROPERTY_REVERSE_STATUS);
                 ((PropertyInputUI)_propertyReveseStatus).PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
             }
 
@@ -851,7 +847,7 @@ namespace Evlerio.GalteRel.Editors
                 // Initialize is called through StringInputBox, so the image selector is set up
                 // exactly like a plain string field with the ImageName type.
                 _propertyImageFilename = new ImageFileSelectorBox();
-                ((StringInputBox)_propertyImageFilename).Initialize(EvlerioPropertyType.ImageName, _editorMainStack, XPART_PROPERTY_IMAGE_FILENAME);
+                ((StringInputBox)_propertyImageFilename).Initialize(EvlerioPropertyType.OBJECT_IMAGE, _editorMainStack, XPART_PROPERTY_IMAGE_FILENAME);
                 ((PropertyInputUI)_propertyImageFilename).PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
             }
 
@@ -859,7 +855,7 @@ namespace Evlerio.GalteRel.Editors
             if (_propertyValueMax == null)
             {
                 _propertyValueMax = new StringInputBox();
-                _propertyValueMax.Initialize(EvlerioPropertyType.ValueMax, _editorMainStack, XPART_PROPERTY_VALUE_MAX);
+                _propertyValueMax.Initialize(EvlerioPropertyType.OBJECT_VALUE_MAX, _editorMainStack, XPART_PROPERTY_VALUE_MAX);
                 ((PropertyInputUI)_propertyValueMax).PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
             }
 
@@ -867,7 +863,7 @@ namespace Evlerio.GalteRel.Editors
             if (_propertyValueMin == null)
             {
                 _propertyValueMin = new StringInputBox();
-                _propertyValueMin.Initialize(EvlerioPropertyType.ValueMin, _editorMainStack, XPART_PROPERTY_VALUE_MIN);
+                _propertyValueMin.Initialize(EvlerioPropertyType.OBJECT_VALUE_MIN, _editorMainStack, XPART_PROPERTY_VALUE_MIN);
                 ((PropertyInputUI)_propertyValueMin).PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
             }
 
@@ -875,7 +871,7 @@ namespace Evlerio.GalteRel.Editors
             if (_propertyValueStep == null)
             {
                 _propertyValueStep = new StringInputBox();
-                _propertyValueStep.Initialize(EvlerioPropertyType.ValueStep, _editorMainStack, XPART_PROPERTY_VALUE_STEP);
+                _propertyValueStep.Initialize(EvlerioPropertyType.OBJECT_VALUE_STEP, _editorMainStack, XPART_PROPERTY_VALUE_STEP);
                 ((PropertyInputUI)_propertyValueStep).PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
             }
 
@@ -883,7 +879,7 @@ namespace Evlerio.GalteRel.Editors
             if (_propertyValueValue == null)
             {
                 _propertyValueValue = new StringInputBox();
-                _propertyValueValue.Initialize(EvlerioPropertyType.ValueValue, _editorMainStack, XPART_PROPERTY_VALUE_VALUE);
+                _propertyValueValue.Initialize(EvlerioPropertyType.OBJECT_VALUE_VALUE, _editorMainStack, XPART_PROPERTY_VALUE_VALUE);
                 ((PropertyInputUI)_propertyValueValue).PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
             }
 
@@ -891,7 +887,7 @@ namespace Evlerio.GalteRel.Editors
             if (_propertyComponentMIPs == null)
             {
                 _propertyComponentMIPs = new StringInputBox();
-                ((PropertyInputUI)_propertyComponentMIPs).Initialize(EvlerioPropertyType.ComponentResourceMIPs, _editorMainStack, XPART_PROPERTY_RESOURCE_MIPS);
+                ((PropertyInputUI)_propertyComponentMIPs).Initialize(EvlerioPropertyType.SCHEMATIC_COMPONENT_MIPS, _editorMainStack, XPART_PROPERTY_RESOURCE_MIPS);
                 ((PropertyInputUI)_propertyComponentMIPs).PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
             }
 
@@ -899,7 +895,7 @@ namespace Evlerio.GalteRel.Editors
             if (_propertyComponentMemory1 == null)
             {
                 _propertyComponentMemory1 = new StringInputBox();
-                ((PropertyInputUI)_propertyComponentMemory1).Initialize(EvlerioPropertyType.ComponentResourceMemory1, _editorMainStack, XPART_PROPERTY_RESOURCE_MEMORY1);
+                ((PropertyInputUI)_propertyComponentMemory1).Initialize(EvlerioPropertyType.SCHEMATIC_COMPONENT_MEMORY1, _editorMainStack, XPART_PROPERTY_RESOURCE_MEMORY1);
                 ((PropertyInputUI)_propertyComponentMemory1).PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
             }
 
@@ -907,7 +903,7 @@ namespace Evlerio.GalteRel.Editors
             if (_propertyComponentMemory2 == null)
             {
                 _propertyComponentMemory2 = new StringInputBox();
-                ((PropertyInputUI)_propertyComponentMemory2).Initialize(EvlerioPropertyType.ComponentResourceMemory2, _editorMainStack, XPART_PROPERTY_RESOURCE_MEMORY2);
+                ((PropertyInputUI)_propertyComponentMemory2).Initialize(EvlerioPropertyType.SCHEMATIC_COMPONENT_MEMORY2, _editorMainStack, XPART_PROPERTY_RESOURCE_MEMORY2);
                 ((PropertyInputUI)_propertyComponentMemory2).PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
             }
 
@@ -915,7 +911,7 @@ namespace Evlerio.GalteRel.Editors
             if (_propertyComponentMemory3 == null)
             {
                 _propertyComponentMemory3 = new StringInputBox();
-                ((PropertyInputUI)_propertyComponentMemory3).Initialize(EvlerioPropertyType.ComponentResourceMemory3, _editorMainStack, XPART_PROPERTY_RESOURCE_MEMORY3);
+                ((PropertyInputUI)_propertyComponentMemory3).Initialize(EvlerioPropertyType.SCHEMATIC_COMPONENT_MEMORY3, _editorMainStack, XPART_PROPERTY_RESOURCE_MEMORY3);
                 ((PropertyInputUI)_propertyComponentMemory3).PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
             }
 
@@ -923,7 +919,7 @@ namespace Evlerio.GalteRel.Editors
             if (_propertyLinkCableType == null)
             {
                 _propertyLinkCableType = new StringInputBox();
-                _propertyLinkCableType.Initialize(EvlerioPropertyType.CableLinkType, _editorMainStack, XPART_PROPERTY_CABLE_LINK_TYPE);
+                _propertyLinkCableType.Initialize(EvlerioPropertyType.LINK_CABLE_TYPE, _editorMainStack, XPART_PROPERTY_CABLE_LINK_TYPE);
                 ((PropertyInputUI)_propertyLinkCableType).PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
             }
 
@@ -931,7 +927,7 @@ namespace Evlerio.GalteRel.Editors
             if (_propertyLinkCableID == null)
             {
                 _propertyLinkCableID = new StringInputBox();
-                _propertyLinkCableID.Initialize(EvlerioPropertyType.CableLinkID, _editorMainStack, XPART_PROPERTY_CABLE_LINK_ID);
+                _propertyLinkCableID.Initialize(EvlerioPropertyType.LINK_CABLE_ID, _editorMainStack, XPART_PROPERTY_CABLE_LINK_ID);
                 ((PropertyInputUI)_propertyLinkCableID).PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
             }
 
@@ -939,7 +935,7 @@ namespace Evlerio.GalteRel.Editors
             if (_propertyLinkSourceLabel == null)
             {
                 _propertyLinkSourceLabel = new StringInputBox();
-                _propertyLinkSourceLabel.Initialize(EvlerioPropertyType.CableSourceLabel, _editorMainStack, XPART_PROPERTY_SOURCE_LINK_LABEL);
+                _propertyLinkSourceLabel.Initialize(EvlerioPropertyType.LINK_SOURCE_LABEL, _editorMainStack, XPART_PROPERTY_SOURCE_LINK_LABEL);
                 ((PropertyInputUI)_propertyLinkSourceLabel).PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
             }
 
@@ -947,7 +943,7 @@ namespace Evlerio.GalteRel.Editors
             if (_propertyLinkDestLabel == null)
             {
                 _propertyLinkDestLabel = new StringInputBox();
-                _propertyLinkDestLabel.Initialize(EvlerioPropertyType.CableDestLabel, _editorMainStack, XPART_PROPERTY_DEST_LINK_LABEL);
+                _propertyLinkDestLabel.Initialize(EvlerioPropertyType.LINK_DEST_LABEL, _editorMainStack, XPART_PROPERTY_DEST_LINK_LABEL);
                 ((PropertyInputUI)_propertyLinkDestLabel).PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
             }
 
@@ -955,7 +951,7 @@ namespace Evlerio.GalteRel.Editors
             if (_propertyLinkPropergateLabel == null)
             {
                 _propertyLinkPropergateLabel = new StringInputBox();
-                _propertyLinkPropergateLabel.Initialize(EvlerioPropertyType.CablePropergateLabel, _editorMainStack, XPART_PROPERTY_PROPERGATE_LINK_LABEL);
+                _propertyLinkPropergateLabel.Initialize(EvlerioPropertyType.LINK_PROPERGATE_LABEL, _editorMainStack, XPART_PROPERTY_PROPERGATE_LINK_LABEL);
                 ((PropertyInputUI)_propertyLinkPropergateLabel).PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
             }
 
@@ -965,28 +961,28 @@ namespace Evlerio.GalteRel.Editors
                 // The schematic resource boxes get no PropertyUpdated subscription, so nothing
                 // typed here ever reaches PropertyUpdatedHandler. They only show percentages.
                 _propertySchematicMIPs = new PercentageDisplayBox();
-                ((PropertyInputUI)_propertySchematicMIPs).Initialize(EvlerioPropertyType.ComponentResourceMIPsPercentage, _editorMainStack, XPART_PROPERTY_SCHEMATIC_RESOURCE_MIPS);
+                ((PropertyInputUI)_propertySchematicMIPs).Initialize(EvlerioPropertyType.SCHEMATIC_MIPS, _editorMainStack, XPART_PROPERTY_SCHEMATIC_RESOURCE_MIPS);
             }
 
             //Schematic Resource : Memory 1
             if (_propertySchematicMemory1 == null)
             {
                 _propertySchematicMemory1 = new PercentageDisplayBox();
-                ((PropertyInputUI)_propertySchematicMemory1).Initialize(EvlerioPropertyType.ComponentResourceMemory1Percentage, _editorMainStack, XPART_PROPERTY_SCHEMATIC_RESOURCE_MEMORY1);
+                ((PropertyInputUI)_propertySchematicMemory1).Initialize(EvlerioPropertyType.SCHEMATIC_MEMORY1, _editorMainStack, XPART_PROPERTY_SCHEMATIC_RESOURCE_MEMORY1);
             }
 
             //Schematic Resource : Memory 2
             if (_propertySchematicMemory2 == null)
             {
                 _propertySchematicMemory2 = new PercentageDisplayBox();
-                ((PropertyInputUI)_propertySchematicMemory2).Initialize(EvlerioPropertyType.ComponentResourceMemory2Percentage, _editorMainStack, XPART_PROPERTY_SCHEMATIC_RESOURCE_MEMORY2);
+                ((PropertyInputUI)_propertySchematicMemory2).Initialize(EvlerioPropertyType.SCHEMATIC_MEMORY2, _editorMainStack, XPART_PROPERTY_SCHEMATIC_RESOURCE_MEMORY2);
             }
             
             //Schematic Resource : Memory 3
             if (_propertySchematicMemory3 == null)
             {
                 _propertySchematicMemory3 = new PercentageDisplayBox();
-                ((PropertyInputUI)_propertySchematicMemory3).Initialize(EvlerioPropertyType.ComponentResourceMemory3Percentage, _editorMainStack, XPART_PROPERTY_SCHEMATIC_RESOURCE_MEMORY3);
+                ((PropertyInputUI)_propertySchematicMemory3).Initialize(EvlerioPropertyType.SCHEMATIC_MEMORY3, _editorMainStack, XPART_PROPERTY_SCHEMATIC_RESOURCE_MEMORY3);
             }
 
             //Container Size
@@ -995,7 +991,7 @@ namespace Evlerio.GalteRel.Editors
                 // Container size is picked from a string list, while the width and height fields
                 // below it accept free integers.
                 _propertyContainerSize = new StringComboBox();
-                _propertyContainerSize.Initialize(EvlerioPropertyType.ContainerSize, _editorMainStack, XPART_PROPERTY_CONTAINER_SIZE);
+                _propertyContainerSize.Initialize(EvlerioPropertyType.CONTAINER_SIZE, _editorMainStack, XPART_PROPERTY_CONTAINER_SIZE);
                 ((PropertyInputUI)_propertyContainerSize).PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
             }
 
@@ -1005,7 +1001,7 @@ namespace Evlerio.GalteRel.Editors
                 _propertyContainerWidth = new Int32InputTextBox();
                 // Container width and height both accept 0 to 5000, which is wider than the
                 // per-object width and height limits above.
-                _propertyContainerWidth.Initialize(EvlerioPropertyType.ContainerWidth, _editorMainStack, XPART_PROPERTY_CONTAINER_WIDTH, 5000, 0);
+                _propertyContainerWidth.Initialize(EvlerioPropertyType.CONTAINER_WIDTH, _editorMainStack, XPART_PROPERTY_CONTAINER_WIDTH, 5000, 0);
                 ((PropertyInputUI)_propertyContainerWidth).PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
             }
 
@@ -1013,7 +1009,7 @@ namespace Evlerio.GalteRel.Editors
             if (_propertyContainerHeight == null)
             {
                 _propertyContainerHeight = new Int32InputTextBox();
-                _propertyContainerHeight.Initialize(EvlerioPropertyType.ContainerHeight, _editorMainStack, XPART_PROPERTY_CONTAINER_HEIGHT, 5000, 0);
+                _propertyContainerHeight.Initialize(EvlerioPropertyType.CONTAINER_HEIGHT, _editorMainStack, XPART_PROPERTY_CONTAINER_HEIGHT, 5000, 0);
                 ((PropertyInputUI)_propertyContainerHeight).PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
             }
 
@@ -1021,7 +1017,7 @@ namespace Evlerio.GalteRel.Editors
             if (_propertyContainerReadOnly == null)
             {
                 _propertyContainerReadOnly = new BooleanComboBox();
-                ((PropertyInputUI)_propertyContainerReadOnly).Initialize(EvlerioPropertyType.ContainerReadOnly, _editorMainStack, XPART_PROPERTY_CONTAINER_READONLY);
+                ((PropertyInputUI)_propertyContainerReadOnly).Initialize(EvlerioPropertyType.CONTAINER_READONLY, _editorMainStack, XPART_PROPERTY_CONTAINER_READONLY);
                 ((PropertyInputUI)_propertyContainerReadOnly).PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
             }
 
@@ -1029,7 +1025,7 @@ namespace Evlerio.GalteRel.Editors
             if (_propertyPasswordPassword == null)
             {
                 _propertyPasswordPassword = new StringInputBox();
-                _propertyPasswordPassword.Initialize(EvlerioPropertyType.PasswordPassword, _editorMainStack, XPART_PROPERTY_PASSWORD);
+                _propertyPasswordPassword.Initialize(EvlerioPropertyType.PANEL_PASSWORD, _editorMainStack, XPART_PROPERTY_PASSWORD);
                 ((PropertyInputUI)_propertyPasswordPassword).PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
             }
 
@@ -1037,7 +1033,7 @@ namespace Evlerio.GalteRel.Editors
             if (_propertyAutoLogout == null)
             {
                 _propertyAutoLogout = new BooleanComboBox();
-                ((PropertyInputUI)_propertyAutoLogout).Initialize(EvlerioPropertyType.PasswordAutoLogout, _editorMainStack, XPART_PROPERTY_AUTO_LOGOUT);
+                ((PropertyInputUI)_propertyAutoLogout).Initialize(EvlerioPropertyType.PANEL_AUTO_LOGOUT, _editorMainStack, XPART_PROPERTY_AUTO_LOGOUT);
                 ((PropertyInputUI)_propertyAutoLogout).PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
             }
 
@@ -1045,7 +1041,7 @@ namespace Evlerio.GalteRel.Editors
             if (_propertyTimeoutLogout == null)
             {
                 _propertyTimeoutLogout = new BooleanComboBox();
-                ((PropertyInputUI)_propertyTimeoutLogout).Initialize(EvlerioPropertyType.PasswordTimeoutLogout, _editorMainStack, XPART_PROPERTY_TIMEOUT_LOGOUT);
+                ((PropertyInputUI)_propertyTimeoutLogout).Initialize(EvlerioPropertyType.PANEL_TIMEOUT_LOGOUT, _editorMainStack, XPART_PROPERTY_TIMEOUT_LOGOUT);
                 ((PropertyInputUI)_propertyTimeoutLogout).PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
             }
 
@@ -1053,7 +1049,7 @@ namespace Evlerio.GalteRel.Editors
             if (_propertyProjectDesc == null)
             {
                 _propertyProjectDesc = new StringInputBox();
-                _propertyProjectDesc.Initialize(EvlerioPropertyType.ProjectDescription, _editorMainStack, XPART_PROPERTY_PROJECT_DESC);
+                _propertyProjectDesc.Initialize(EvlerioPropertyType.PROJECT_DESC, _editorMainStack, XPART_PROPERTY_PROJECT_DESC);
                 ((PropertyInputUI)_propertyProjectDesc).PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
             }
 
@@ -1061,7 +1057,7 @@ namespace Evlerio.GalteRel.Editors
             if (_propertyProjectNote == null)
             {
                 _propertyProjectNote = new StringInputBox();
-                _propertyProjectNote.Initialize(EvlerioPropertyType.ProjectNote, _editorMainStack, XPART_PROPERTY_PROJECT_NOTE);
+                _propertyProjectNote.Initialize(EvlerioPropertyType.PROJECT_NOTE, _editorMainStack, XPART_PROPERTY_PROJECT_NOTE);
                 ((PropertyInputUI)_propertyProjectNote).PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
             }
 
@@ -1069,7 +1065,7 @@ namespace Evlerio.GalteRel.Editors
             if (_propertyControlDeviceName == null)
             {
                 _propertyControlDeviceName = new StringInputBox();
-                _propertyControlDeviceName.Initialize(EvlerioPropertyType.LinkDeviceName, _editorMainStack, XPART_PROPERTY_CONTROL_DEVICE_NAME);
+                _propertyControlDeviceName.Initialize(EvlerioPropertyType.DSP_CONTROL_DEVICE_NAME, _editorMainStack, XPART_PROPERTY_CONTROL_DEVICE_NAME);
                 ((PropertyInputUI)_propertyControlDeviceName).PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
             }
 
@@ -1077,7 +1073,7 @@ namespace Evlerio.GalteRel.Editors
             if (_propertyControlModNum == null)
             {
                 _propertyControlModNum = new StringInputBox();
-                _propertyControlModNum.Initialize(EvlerioPropertyType.ModuleNum, _editorMainStack, XPART_PROPERTY_CONTROL_MOD_NUM);
+                _propertyControlModNum.Initialize(EvlerioPropertyType.DSP_CONTROL_MOD_NUM, _editorMainStack, XPART_PROPERTY_CONTROL_MOD_NUM);
                 ((PropertyInputUI)_propertyControlModNum).PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
             }
 
@@ -1085,7 +1081,7 @@ namespace Evlerio.GalteRel.Editors
             if (_propertyControlModType == null)
             {
                 _propertyControlModType = new StringInputBox();
-                _propertyControlModType.Initialize(EvlerioPropertyType.ModuleType, _editorMainStack, XPART_PROPERTY_CONTROL_MOD_TYPE);
+                _propertyControlModType.Initialize(EvlerioPropertyType.DSP_CONTROL_MOD_TYPE, _editorMainStack, XPART_PROPERTY_CONTROL_MOD_TYPE);
                 ((PropertyInputUI)_propertyControlModType).PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
             }
 
@@ -1093,7 +1089,7 @@ namespace Evlerio.GalteRel.Editors
             if (_propertyControlModTypeName == null)
             {
                 _propertyControlModTypeName = new StringInputBox();
-                _propertyControlModTypeName.Initialize(EvlerioPropertyType.ModuleTypeName, _editorMainStack, XPART_PROPERTY_CONTROL_MOD_TYPE_NAME);
+                _propertyControlModTypeName.Initialize(EvlerioPropertyType.DSP_CONTROL_MOD_TYPE_NAME, _editorMainStack, XPART_PROPERTY_CONTROL_MOD_TYPE_NAME);
                 ((PropertyInputUI)_propertyControlModTypeName).PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
             }
 
@@ -1101,7 +1097,7 @@ namespace Evlerio.GalteRel.Editors
             if (_propertyControlChannelID == null)
             {
                 _propertyControlChannelID = new StringInputBox();
-                _propertyControlChannelID.Initialize(EvlerioPropertyType.ChannelID, _editorMainStack, XPART_PROPERTY_CONTROL_CHANNEL_ID);
+                _propertyControlChannelID.Initialize(EvlerioPropertyType.DSP_CONTROL_CHANNEL_ID, _editorMainStack, XPART_PROPERTY_CONTROL_CHANNEL_ID);
                 ((PropertyInputUI)_propertyControlChannelID).PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
             }
 
@@ -1109,7 +1105,7 @@ namespace Evlerio.GalteRel.Editors
             if (_propertyControlAuxID == null)
             {
                 _propertyControlAuxID = new StringInputBox();
-                _propertyControlAuxID.Initialize(EvlerioPropertyType.AuxID, _editorMainStack, XPART_PROPERTY_CONTROL_AUX_ID);
+                _propertyControlAuxID.Initialize(EvlerioPropertyType.DSP_CONTROL_AUX_ID, _editorMainStack, XPART_PROPERTY_CONTROL_AUX_ID);
                 ((PropertyInputUI)_propertyControlAuxID).PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
             }
 
@@ -1117,7 +1113,7 @@ namespace Evlerio.GalteRel.Editors
             if (_propertyControlParamID == null)
             {
                 _propertyControlParamID = new StringInputBox();
-                _propertyControlParamID.Initialize(EvlerioPropertyType.ParameterID, _editorMainStack, XPART_PROPERTY_CONTROL_PARAM_ID);
+                _propertyControlParamID.Initialize(EvlerioPropertyType.DSP_CONTROL_PARAM_ID, _editorMainStack, XPART_PROPERTY_CONTROL_PARAM_ID);
                 ((PropertyInputUI)_propertyControlParamID).PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
             }
 
@@ -1125,7 +1121,7 @@ namespace Evlerio.GalteRel.Editors
             if (_propertyControlModName == null)
             {
                 _propertyControlModName = new StringInputBox();
-                _propertyControlModName.Initialize(EvlerioPropertyType.ModuleName, _editorMainStack, XPART_PROPERTY_CONTROL_MOD_NAME);
+                _propertyControlModName.Initialize(EvlerioPropertyType.DSP_CONTROL_MOD_NAME, _editorMainStack, XPART_PROPERTY_CONTROL_MOD_NAME);
                 ((PropertyInputUI)_propertyControlModName).PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
             }
 
@@ -1135,7 +1131,7 @@ namespace Evlerio.GalteRel.Editors
                 // The control links are shown as a list, and it still subscribes to
                 // PropertyUpdated like the editable inputs.
                 _propertyControlLinks = new ListDisplayBox();
-                _propertyControlLinks.Initialize(EvlerioPropertyType.ControlLinks, _editorMainStack, XPART_PROPERTY_CONTROL_LINKS);
+                _propertyControlLinks.Initialize(EvlerioPropertyType.DSP_CONTROL_DESCRIPTION_LIST, _editorMainStack, XPART_PROPERTY_CONTROL_LINKS);
                 ((PropertyInputUI)_propertyControlLinks).PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
             }
 
@@ -1143,7 +1139,7 @@ namespace Evlerio.GalteRel.Editors
             if (_propertyTargetValue == null)
             {
                 _propertyTargetValue = new StringInputBox();
-                _propertyTargetValue.Initialize(EvlerioPropertyType.TargetValue, _editorMainStack, XPART_PROPERTY_TARGET_VALUE);
+                _propertyTargetValue.Initialize(EvlerioPropertyType.OBJECT_TARGET_VALUE, _editorMainStack, XPART_PROPERTY_TARGET_VALUE);
                 ((PropertyInputUI)_propertyTargetValue).PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
             }
 
@@ -1151,7 +1147,7 @@ namespace Evlerio.GalteRel.Editors
             if (_propertyPageName == null)
             {
                 _propertyPageName = new StringInputBox();
-                _propertyPageName.Initialize(EvlerioPropertyType.PageName, _editorMainStack, XPART_PROPERTY_PAGE_NAME);
+                _propertyPageName.Initialize(EvlerioPropertyType.OBJECT_PAGE_NAME, _editorMainStack, XPART_PROPERTY_PAGE_NAME);
                 ((PropertyInputUI)_propertyPageName).PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
             }
 
@@ -1161,7 +1157,7 @@ namespace Evlerio.GalteRel.Editors
                 // The preset name and recurring type are chosen from string combos rather than
                 // typed.
                 _propertySchedulePresetName = new StringComboBox();
-                _propertySchedulePresetName.Initialize(EvlerioPropertyType.SchedulePresetName, _editorMainStack, XPART_PROPERTY_SCHEDULE_PRESET_NAME);
+                _propertySchedulePresetName.Initialize(EvlerioPropertyType.SCHEDULE_PRESET_NAME, _editorMainStack, XPART_PROPERTY_SCHEDULE_PRESET_NAME);
                 ((PropertyInputUI)_propertySchedulePresetName).PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
             }
 
@@ -1169,7 +1165,7 @@ namespace Evlerio.GalteRel.Editors
             if (_propertyScheduleRecurringType == null)
             {
                 _propertyScheduleRecurringType = new StringComboBox();
-                _propertyScheduleRecurringType.Initialize(EvlerioPropertyType.ScheduleRecurringType, _editorMainStack, XPART_PROPERTY_SCHEDULE_RECURRING_TYPE);
+                _propertyScheduleRecurringType.Initialize(EvlerioPropertyType.SCHEDULE_RECURRING_TYPE, _editorMainStack, XPART_PROPERTY_SCHEDULE_RECURRING_TYPE);
                 ((PropertyInputUI)_propertyScheduleRecurringType).PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
             }
 
@@ -1179,7 +1175,7 @@ namespace Evlerio.GalteRel.Editors
                 // The start date and end date use the same selector type. Nothing here checks that
                 // the end date follows the start date.
                 _propertyScheduleDate = new DateSelectorBox();
-                ((PropertyInputUI)_propertyScheduleDate).Initialize(EvlerioPropertyType.ScheduleDate, _editorMainStack, XPART_PROPERTY_SCHEDULE_DATE);
+                ((PropertyInputUI)_propertyScheduleDate).Initialize(EvlerioPropertyType.SCHEDULE_DATE, _editorMainStack, XPART_PROPERTY_SCHEDULE_DATE);
                 ((PropertyInputUI)_propertyScheduleDate).PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
             }
 
@@ -1187,7 +1183,7 @@ namespace Evlerio.GalteRel.Editors
             if (_propertyScheduleTime == null)
             {
                 _propertyScheduleTime = new TimeSelectorBox();
-                ((PropertyInputUI)_propertyScheduleTime).Initialize(EvlerioPropertyType.ScheduleTime, _editorMainStack, XPART_PROPERTY_SCHEDULE_TIME);
+                ((PropertyInputUI)_propertyScheduleTime).Initialize(EvlerioPropertyType.SCHEDULE_TIME, _editorMainStack, XPART_PROPERTY_SCHEDULE_TIME);
                 ((PropertyInputUI)_propertyScheduleTime).PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
             }
 
@@ -1195,7 +1191,7 @@ namespace Evlerio.GalteRel.Editors
             if (_propertyScheduleEndDate == null)
             {
                 _propertyScheduleEndDate = new DateSelectorBox();
-                ((PropertyInputUI)_propertyScheduleEndDate).Initialize(EvlerioPropertyType.ScheduleEndDate, _editorMainStack, XPART_PROPERTY_SCHEDULE_ENDDATE);
+                ((PropertyInputUI)_propertyScheduleEndDate).Initialize(EvlerioPropertyType.SCHEDULE_END_DATE, _editorMainStack, XPART_PROPERTY_SCHEDULE_ENDDATE);
                 ((PropertyInputUI)_propertyScheduleEndDate).PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
             }
 
@@ -1203,7 +1199,7 @@ namespace Evlerio.GalteRel.Editors
             if (_property3rdPartyName == null)
             {
                 _property3rdPartyName = new StringInputBox();
-                _property3rdPartyName.Initialize(EvlerioPropertyType.ThirdPartyName, _editorMainStack, XPART_PROPERTY_3RD_PARTY_NAME);
+                _property3rdPartyName.Initialize(EvlerioPropertyType.CONTROL_3RD_PARTY_NAME, _editorMainStack, XPART_PROPERTY_3RD_PARTY_NAME);
                 ((PropertyInputUI)_property3rdPartyName).PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
             }
 
@@ -1211,7 +1207,7 @@ namespace Evlerio.GalteRel.Editors
             if (_property3rdPartyDataType == null)
             {
                 _property3rdPartyDataType = new StringInputBox();
-                _property3rdPartyDataType.Initialize(EvlerioPropertyType.ThirdPartyDataType, _editorMainStack, XPART_PROPERTY_3RD_PARTY_DATA_TYPE);
+                _property3rdPartyDataType.Initialize(EvlerioPropertyType.CONTROL_3RD_PARTY_DATA_TYPE, _editorMainStack, XPART_PROPERTY_3RD_PARTY_DATA_TYPE);
                 ((PropertyInputUI)_property3rdPartyDataType).PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
             }
 
@@ -1221,7 +1217,7 @@ namespace Evlerio.GalteRel.Editors
                 // The third-party read-only, toggle and increment values are kept as free strings,
                 // not as boolean or numeric boxes.
                 _property3rdPartyReadOnly = new StringInputBox();
-                _property3rdPartyReadOnly.Initialize(EvlerioPropertyType.ThirdPartyReadOnly, _editorMainStack, XPART_PROPERTY_3RD_PARTY_READ_ONLY);
+                _property3rdPartyReadOnly.Initialize(EvlerioPropertyType.CONTROL_3RD_PARTY_READ_ONLY, _editorMainStack, XPART_PROPERTY_3RD_PARTY_READ_ONLY);
                 ((PropertyInputUI)_property3rdPartyReadOnly).PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
             }
 
@@ -1229,7 +1225,7 @@ namespace Evlerio.GalteRel.Editors
             if (_property3rdPartyMax == null)
             {
                 _property3rdPartyMax = new StringInputBox();
-                _property3rdPartyMax.Initialize(EvlerioPropertyType.ThirdPartyMax, _editorMainStack, XPART_PROPERTY_3RD_PARTY_MAX);
+                _property3rdPartyMax.Initialize(EvlerioPropertyType.CONTROL_3RD_PARTY_MAX, _editorMainStack, XPART_PROPERTY_3RD_PARTY_MAX);
                 ((PropertyInputUI)_property3rdPartyMax).PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
             }
 
@@ -1237,7 +1233,7 @@ namespace Evlerio.GalteRel.Editors
             if (_property3rdPartyMin == null)
             {
                 _property3rdPartyMin = new StringInputBox();
-                _property3rdPartyMin.Initialize(EvlerioPropertyType.ThirdPartyMin, _editorMainStack, XPART_PROPERTY_3RD_PARTY_MIN);
+                _property3rdPartyMin.Initialize(EvlerioPropertyType.CONTROL_3RD_PARTY_MIN, _editorMainStack, XPART_PROPERTY_3RD_PARTY_MIN);
                 ((PropertyInputUI)_property3rdPartyMin).PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
             }
 
@@ -1247,7 +1243,7 @@ namespace Evlerio.GalteRel.Editors
                 _property3rdPartyRawMax = new Int32InputTextBox();
                 // Raw max and raw min share the symmetric range -999999999 to 999999999, which
                 // stays inside Int32. No ordering between the two fields is enforced here.
-                _property3rdPartyRawMax.Initialize(EvlerioPropertyType.ThirdPartyRawMax, _editorMainStack, XPART_PROPERTY_3RD_PARTY_RAW_MAX, 999999999, -999999999);
+                _property3rdPartyRawMax.Initialize(EvlerioPropertyType.CONTROL_3RD_PARTY_RAW_MAX, _editorMainStack, XPART_PROPERTY_3RD_PARTY_RAW_MAX, 999999999, -999999999);
                 ((PropertyInputUI)_property3rdPartyRawMax).PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
             }
 
@@ -1255,7 +1251,7 @@ namespace Evlerio.GalteRel.Editors
             if (_property3rdPartyRawMin == null)
             {
                 _property3rdPartyRawMin = new Int32InputTextBox();
-                _property3rdPartyRawMin.Initialize(EvlerioPropertyType.ThirdPartyRawMin, _editorMainStack, XPART_PROPERTY_3RD_PARTY_RAW_MIN, 999999999, -999999999);
+                _property3rdPartyRawMin.Initialize(EvlerioPropertyType.CONTROL_3RD_PARTY_RAW_MIN, _editorMainStack, XPART_PROPERTY_3RD_PARTY_RAW_MIN, 999999999, -999999999);
                 ((PropertyInputUI)_property3rdPartyRawMin).PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
             }
 
@@ -1263,7 +1259,7 @@ namespace Evlerio.GalteRel.Editors
             if (_property3rdPartyToggle == null)
             {
                 _property3rdPartyToggle = new StringInputBox();
-                _property3rdPartyToggle.Initialize(EvlerioPropertyType.ThirdPartyToggle, _editorMainStack, XPART_PROPERTY_3RD_PARTY_TOGGLE);
+                _property3rdPartyToggle.Initialize(EvlerioPropertyType.CONTROL_3RD_PARTY_TOGGLE, _editorMainStack, XPART_PROPERTY_3RD_PARTY_TOGGLE);
                 ((PropertyInputUI)_property3rdPartyToggle).PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
             }
 
@@ -1271,7 +1267,7 @@ namespace Evlerio.GalteRel.Editors
             if (_property3rdPartyIncrement == null)
             {
                 _property3rdPartyIncrement = new StringInputBox();
-                _property3rdPartyIncrement.Initialize(EvlerioPropertyType.ThirdPartyIncrement, _editorMainStack, XPART_PROPERTY_3RD_PARTY_INCREMENT);
+                _property3rdPartyIncrement.Initialize(EvlerioPropertyType.CONTROL_3RD_PARTY_INCREMENT, _editorMainStack, XPART_PROPERTY_3RD_PARTY_INCREMENT);
                 ((PropertyInputUI)_property3rdPartyIncrement).PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
             }
 

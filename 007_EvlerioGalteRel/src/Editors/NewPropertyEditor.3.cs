@@ -1,5 +1,4 @@
 using System.Windows.Controls;
-using XComponentDefinition;
 
 namespace Evlerio.GalteRel.Editors
 {

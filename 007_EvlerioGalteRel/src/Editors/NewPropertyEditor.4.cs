@@ -84,9 +84,9 @@ namespace Evlerio.GalteRel.Editors
                         // as an unset type and only logged, so no field is filled.
                         case default(EvlerioPropertyType):
                             {
-                                EvlerioLogger.Log(EvlerioLogger.LogType.IMPORTANT, "PropertyEditor->LoadPropertyAttributes: Unknown Property Type Detected");
+                                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "PropertyEditor->LoadPropertyAttributes: Unknown Property Type Detected");
                             } break;
-                        case EvlerioPropertyType.PROPERTY_NAME:
+                        case EvlerioPropertyType.OBJECT_NAME:
                             {
                                 // A missing field control skips this property. Because "continue"
                                 // moves on to the next array entry, the group is not marked
@@ -129,7 +129,7 @@ namespace Evlerio.GalteRel.Editors
                                     _propertyName.SetUniqueNameCheck(propertydata.GetPropertyCheckUniqueNameObject());
                                 }
                             } break;
-                        case EvlerioPropertyType.PROPERTY_TYPE:
+                        case EvlerioPropertyType.OBJECT_TYPE:
                             {
                                 if (_propertyType == null)
                                     continue;
@@ -151,7 +151,7 @@ namespace Evlerio.GalteRel.Editors
                                     _propertyType.SetTextValue(name == null || name == "" ? "" : name);
                                 }
                             } break;
-                        case EvlerioPropertyType.PROPERTY_OBJECT_ID:
+                        case EvlerioPropertyType.OBJECT_ID:
                             {
                                 if (_propertyObjectID == null)
                                     continue;
@@ -175,7 +175,7 @@ namespace Evlerio.GalteRel.Editors
                                     _propertyObjectID.SetTextValue(sizeValue);
                                 }
                             } break;
-                        case EvlerioPropertyType.PROPERTY_MANUFACTURER:
+                        case EvlerioPropertyType.OBJECT_MANUFACTURER:
                             {
                                 if (_propertyManufacturer == null)
                                     continue;
@@ -196,7 +196,7 @@ namespace Evlerio.GalteRel.Editors
                                     _propertyManufacturer.SetTextValue(name == null || name == "" ? "" : name);
                                 }
                             } break;
-                        case EvlerioPropertyType.PROPERTY_MODEL:
+                        case EvlerioPropertyType.OBJECT_MODEL_OVERRIDE:
                             {
                                 if (_propertyModel == null)
                                     continue;
@@ -217,7 +217,7 @@ namespace Evlerio.GalteRel.Editors
                                     _propertyModel.SetTextValue(name == null || name == "" ? "" : name);
                                 }
                             } break;
-                        case EvlerioPropertyType.PROPERTY_X:
+                        case EvlerioPropertyType.OBJECT_X:
                             {
                                 if (_propertyX == null)
                                     continue;
@@ -240,7 +240,7 @@ namespace Evlerio.GalteRel.Editors
                                     _propertyX.SetTextValue(coordsValue);
                                 }
                             } break;
-                        case EvlerioPropertyType.PROPERTY_Y:
+                        case EvlerioPropertyType.OBJECT_Y:
                             {
                                 if (_propertyY == null)
                                     continue;
@@ -258,7 +258,7 @@ namespace Evlerio.GalteRel.Editors
                                     _propertyY.SetTextValue(coordsValue);
                                 }
                             } break;
-                        case EvlerioPropertyType.PROPERTY_WIDTH:
+                        case EvlerioPropertyType.OBJECT_WIDTH:
                             {
                                 if (_propertyWidth == null)
                                     continue;
@@ -276,7 +276,7 @@ namespace Evlerio.GalteRel.Editors
                                     _propertyWidth.SetTextValue(coordsValue);
                                 }
                             } break;
-                        case EvlerioPropertyType.PROPERTY_HEIGHT:
+                        case EvlerioPropertyType.OBJECT_HEIGHT:
                             {
                                 if (_propertyHeight == null)
                                     continue;
@@ -294,7 +294,7 @@ namespace Evlerio.GalteRel.Editors
                                     _propertyHeight.SetTextValue(coordsValue);
                                 }
                             } break;
-                        case EvlerioPropertyType.PROPERTY_TEXT_COLOR:
+                        case EvlerioPropertyType.OBJECT_TEXT_COLOR:
                             {
                                 if (_propertyTextColor == null)
                                     continue;
@@ -314,7 +314,7 @@ namespace Evlerio.GalteRel.Editors
                                     _propertyTextColor.SetColorValue(name);
                                 }
                             } break;
-                        case EvlerioPropertyType.PROPERTY_OBJECT_COLOR:
+                        case EvlerioPropertyType.OBJECT_COLOR:
                             {
                                 if (_propertyObjectColor == null)
                                     continue;
@@ -332,7 +332,7 @@ namespace Evlerio.GalteRel.Editors
                                     _propertyObjectColor.SetColorValue(name);
                                 }
                             } break;
-                        case EvlerioPropertyType.PROPERTY_REC_LINE_THICKNESS:
+                        case EvlerioPropertyType.OBJECT_LINE_THICKNESS:
                             {
                                 if (_propertyObjectLineThickness == null)
                                     continue;
@@ -353,7 +353,7 @@ namespace Evlerio.GalteRel.Editors
                                     _propertyObjectLineThickness.SetIOValue(coordsValue);
                                 }
                             } break;
-                        case EvlerioPropertyType.PROPERTY_FONT_SIZE:
+                        case EvlerioPropertyType.OBJECT_FONT_SIZE:
                             {
                                 if (_propertyFontSize == null)
                                     continue;
@@ -373,7 +373,7 @@ namespace Evlerio.GalteRel.Editors
                                     _propertyFontSize.SetIOValue(coordsValue);
                                 }
                             } break;
-                        case EvlerioPropertyType.PROPERTY_NUM_INPUT:
+                        case EvlerioPropertyType.DSP_NUM_INPUT:
                             {
                                 if (_propertyNumInput == null)
                                     continue;
@@ -394,7 +394,7 @@ namespace Evlerio.GalteRel.Editors
                                     _propertyNumInput.SetIOValue(coordsValue);
                                 }
                             } break;
-                        case EvlerioPropertyType.PROPERTY_NUM_OUTPUT:
+                        case EvlerioPropertyType.DSP_NUM_OUTPUT:
                             {
                                 if (_propertyNumOutput == null)
                                     continue;
@@ -412,7 +412,7 @@ namespace Evlerio.GalteRel.Editors
                                     _propertyNumOutput.SetIOValue(coordsValue);
                                 }
                             } break;
-                        case EvlerioPropertyType.PROPERTY_NUM_FREQUENCY_BAND:
+                        case EvlerioPropertyType.DSP_NUM_FREQUENCY:
                             {
                                 if (_propertyNumFrequency == null)
                                     continue;
@@ -433,7 +433,7 @@ namespace Evlerio.GalteRel.Editors
                                     _propertyNumFrequency.SetIOValue(coordsValue);
                                 }
                             } break;
-                        case EvlerioPropertyType.PROPERTY_LABEL:
+                        case EvlerioPropertyType.OBJECT_LABEL:
                             {
                                 if (_propertyLabel == null)
                                     continue;
@@ -454,7 +454,7 @@ namespace Evlerio.GalteRel.Editors
                                     _propertyLabel.SetTextValue(name);
                                 }
                             } break;
-                        case EvlerioPropertyType.PROPERTY_THRESHOLD:
+                        case EvlerioPropertyType.OBJECT_VALUE_THRESHOLD:
                             {
                                 if (_propertyThreshold == null)
                                     continue;
@@ -472,7 +472,7 @@ namespace Evlerio.GalteRel.Editors
                                     _propertyThreshold.SetTextValue(name);
                                 }
                             } break;
-                        case EvlerioPropertyType.PROPERTY_LED_COLOR:
+                        case EvlerioPropertyType.OBJECT_LED_COLOR:
                             {
                                 if (_propertyLedColor == null)
                                     continue;
@@ -490,7 +490,7 @@ namespace Evlerio.GalteRel.Editors
                                     _propertyLedColor.SetColorValue(name);
                                 }
                             } break;
-                        case EvlerioPropertyType.PROPERTY_REVERSE_STATUS:
+                        case EvlerioPropertyType.OBJECT_REVERSE_STATUS:
                             {
                                 if (_propertyReveseStatus == null)
                                     continue;
@@ -510,7 +510,7 @@ namespace Evlerio.GalteRel.Editors
                                     _propertyReveseStatus.SetBooleanValue(value);
                                 }
                             } break;
-                        case EvlerioPropertyType.PROPERTY_IMAGE_FILENAME:
+                        case EvlerioPropertyType.OBJECT_IMAGE:
                             {
                                 if (_propertyImageFilename == null)
                                     continue;
@@ -531,7 +531,7 @@ namespace Evlerio.GalteRel.Editors
                                     _propertyImageFilename.SetTextValue(name == null || name == "" ? "" : name);
                                 }
                             } break;
-                        case EvlerioPropertyType.PROPERTY_NUM_INPUT_SELECTION:
+                        case EvlerioPropertyType.DSP_ALLOW_INPUT:
                             {
                                 if (_propertyNumInput == null)
                                     continue;
@@ -555,7 +555,7 @@ namespace Evlerio.GalteRel.Editors
                                     _propertyNumInput.SetSelectionValues(arrayValue);
                                 }
                             } break;
-                        case EvlerioPropertyType.PROPERTY_NUM_OUTPUT_SELECTION:
+                        case EvlerioPropertyType.DSP_ALLOW_OUTPUT:
                             {
                                 if (_propertyNumOutput == null)
                                     continue;
@@ -575,7 +575,7 @@ namespace Evlerio.GalteRel.Editors
                                     _propertyNumOutput.SetSelectionValues(arrayValue);
                                 }
                             } break;
-                        case EvlerioPropertyType.PROPERTY_NUM_FREQUENCY_BAND_SELECTION:
+                        case EvlerioPropertyType.DSP_ALLOW_FREQUENCY:
                             {
                                 if (_propertyNumFrequency == null)
                                     continue;
@@ -595,7 +595,7 @@ namespace Evlerio.GalteRel.Editors
                                     _propertyNumFrequency.SetSelectionValues(arrayValue);
                                 }
                             } break;
-                        case EvlerioPropertyType.PROPERTY_LIMIT_MAXIMUM:
+                        case EvlerioPropertyType.OBJECT_VALUE_MAX:
                             {
                                 if (_propertyValueMax == null)
                                     continue;
@@ -613,7 +613,7 @@ namespace Evlerio.GalteRel.Editors
                                     _propertyValueMax.SetTextValue(name);
                                 }
                             } break;
-                        case EvlerioPropertyType.PROPERTY_LIMIT_MINIMUM:
+                        case EvlerioPropertyType.OBJECT_VALUE_MIN:
                             {
                                 if (_propertyValueMin == null)
                                     continue;
@@ -631,7 +631,7 @@ namespace Evlerio.GalteRel.Editors
                                     _propertyValueMin.SetTextValue(name);
                                 }
                             } break;
-                        case EvlerioPropertyType.PROPERTY_LIMIT_STEP:
+                        case EvlerioPropertyType.OBJECT_VALUE_STEP:
                             {
                                 if (_propertyValueStep == null)
                                     continue;
@@ -649,7 +649,7 @@ namespace Evlerio.GalteRel.Editors
                                     _propertyValueStep.SetTextValue(name);
                                 }
                             } break;
-                        case EvlerioPropertyType.PROPERTY_LIMIT_VALUE:
+                        case EvlerioPropertyType.OBJECT_VALUE_VALUE:
                             {
                                 if (_propertyValueValue == null)
                                     continue;
@@ -672,7 +672,7 @@ namespace Evlerio.GalteRel.Editors
                             } break;
                         // Component MIPS and the three memory values are strings shown as text in
                         // the component resource group.
-                        case EvlerioPropertyType.PROPERTY_COMPONENT_MIPS:
+                        case EvlerioPropertyType.SCHEMATIC_COMPONENT_MIPS:
                             {
                                 if (_propertyComponentMIPs == null)
                                     continue;
@@ -690,7 +690,7 @@ namespace Evlerio.GalteRel.Editors
                                     _propertyComponentMIPs.SetTextValue(name);
                                 }
                             } break;
-                        case EvlerioPropertyType.PROPERTY_COMPONENT_MEMORY_1:
+                        case EvlerioPropertyType.SCHEMATIC_COMPONENT_MEMORY1:
                             {
                                 if (_propertyComponentMemory1 == null)
                                     continue;
@@ -708,7 +708,7 @@ namespace Evlerio.GalteRel.Editors
                                     _propertyComponentMemory1.SetTextValue(name);
                                 }
                             } break;
-                        case EvlerioPropertyType.PROPERTY_COMPONENT_MEMORY_2:
+                        case EvlerioPropertyType.SCHEMATIC_COMPONENT_MEMORY2:
                             {
                                 if (_propertyComponentMemory2 == null)
                                     continue;
@@ -726,7 +726,7 @@ namespace Evlerio.GalteRel.Editors
                                     _propertyComponentMemory2.SetTextValue(name);
                                 }
                             } break;
-                        case EvlerioPropertyType.PROPERTY_COMPONENT_MEMORY_3:
+                        case EvlerioPropertyType.SCHEMATIC_COMPONENT_MEMORY3:
                             {
                                 if (_propertyComponentMemory3 == null)
                                     continue;
@@ -744,7 +744,7 @@ namespace Evlerio.GalteRel.Editors
                                     _propertyComponentMemory3.SetTextValue(name);
                                 }
                             } break;
-                        case EvlerioPropertyType.PROPERTY_LINK_CABLE_TYPE:
+                        case EvlerioPropertyType.LINK_CABLE_TYPE:
                             {
                                 if (_propertyLinkCableType == null)
                                     continue;
@@ -762,7 +762,7 @@ namespace Evlerio.GalteRel.Editors
                                     _propertyLinkCableType.SetTextValue(name == null || name == "" ? "" : name);
                                 }
                             } break;
-                        case EvlerioPropertyType.PROPERTY_LINK_CABLE_ID:
+                        case EvlerioPropertyType.LINK_CABLE_ID:
                             {
                                 if (_propertyLinkCableID == null)
                                     continue;
@@ -780,7 +780,7 @@ namespace Evlerio.GalteRel.Editors
                                     _propertyLinkCableID.SetTextValue(name == null || name == "" ? "" : name);
                                 }
                             } break;
-                        case EvlerioPropertyType.PROPERTY_LINK_SOURCE_LABEL:
+                        case EvlerioPropertyType.LINK_SOURCE_LABEL:
                             {
                                 if (_propertyLinkSourceLabel == null)
                                     continue;
@@ -798,7 +798,7 @@ namespace Evlerio.GalteRel.Editors
                                     _propertyLinkSourceLabel.SetTextValue(name == null || name == "" ? "" : name);
                                 }
                             } break;
-                        case EvlerioPropertyType.PROPERTY_LINK_DEST_LABEL:
+                        case EvlerioPropertyType.LINK_DEST_LABEL:
                             {
                                 if (_propertyLinkDestLabel == null)
                                     continue;
@@ -817,7 +817,7 @@ namespace Evlerio.GalteRel.Editors
                                 }
 
                             } break;
-                        case EvlerioPropertyType.PROPERTY_LINK_PROPERGATE_LABEL:
+                        case EvlerioPropertyType.LINK_PROPERGATE_LABEL:
                             {
                                 if (_propertyLinkPropergateLabel == null)
                                     continue;
@@ -836,7 +836,7 @@ namespace Evlerio.GalteRel.Editors
                                 }
 
                             } break;
-                        case EvlerioPropertyType.PROPERTY_SCHEMATIC_RESOURCE_MIPS:
+                        case EvlerioPropertyType.SCHEMATIC_MIPS:
                             {
                                 if (_propertySchematicMIPs == null)
                                     continue;
@@ -851,7 +851,7 @@ namespace Evlerio.GalteRel.Editors
                                 // exactly as ClearPropertyObject and the control leave it.
                                 _propertySchematicMIPs.SetPercentageValue(valueDouble);
                             } break;
-                        case EvlerioPropertyType.PROPERTY_SCHEMATIC_RESOURCE_MEMORY_1:
+                        case EvlerioPropertyType.SCHEMATIC_MEMORY1:
                             {
                                 if (_propertySchematicMemory1 == null)
                                     continue;
@@ -860,7 +860,7 @@ namespace Evlerio.GalteRel.Editors
                                 _visibleGroupSchematicResource = true;
                                 _propertySchematicMemory1.SetPercentageValue(valueDouble);
                             } break;
-                        case EvlerioPropertyType.PROPERTY_SCHEMATIC_RESOURCE_MEMORY_2:
+                        case EvlerioPropertyType.SCHEMATIC_MEMORY2:
                             {
                                 if (_propertySchematicMemory2 == null)
                                     continue;
@@ -869,7 +869,7 @@ namespace Evlerio.GalteRel.Editors
                                 _visibleGroupSchematicResource = true;
                                 _propertySchematicMemory2.SetPercentageValue(valueDouble);
                             } break;
-                        case EvlerioPropertyType.PROPERTY_SCHEMATIC_RESOURCE_MEMORY_3:
+                        case EvlerioPropertyType.SCHEMATIC_MEMORY3:
                             {
                                 if (_propertySchematicMemory3 == null)
                                     continue;
@@ -879,7 +879,7 @@ namespace Evlerio.GalteRel.Editors
                                 _propertySchematicMemory3.SetPercentageValue(valueDouble);
                             } break;
 
-                        case EvlerioPropertyType.PROPERTY_CONTAINER_SIZE:
+                        case EvlerioPropertyType.CONTAINER_ALLOW_SIZE:
                             {
                                 if (_propertyContainerSize == null)
                                     continue;
@@ -904,7 +904,7 @@ namespace Evlerio.GalteRel.Editors
                         // This case fills the same _propertyContainerSize control as
                         // PROPERTY_CONTAINER_SIZE, but with one string as the current value. When
                         // both are present, the later one in the array is applied last.
-                        case EvlerioPropertyType.PROPERTY_CONTAINER_SIZE_BOX:
+                        case EvlerioPropertyType.CONTAINER_SIZE:
                             {
                                 if (_propertyContainerSize == null)
                                     continue;
@@ -924,7 +924,7 @@ namespace Evlerio.GalteRel.Editors
                                     _propertyContainerSize.SetStringValue(name);
                                 }
                             } break;
-                        case EvlerioPropertyType.PROPERTY_CONTAINER_WIDTH:
+                        case EvlerioPropertyType.CONTAINER_WIDTH:
                             {
                                 if (_propertyContainerWidth == null)
                                     continue;
@@ -944,7 +944,7 @@ namespace Evlerio.GalteRel.Editors
                                     _propertyContainerWidth.SetTextValue(coordsValue);
                                 }
                             } break;
-                        case EvlerioPropertyType.PROPERTY_CONTAINER_HEIGHT:
+                        case EvlerioPropertyType.CONTAINER_HEIGHT:
                             {
                                 if (_propertyContainerHeight == null)
                                     continue;
@@ -962,7 +962,7 @@ namespace Evlerio.GalteRel.Editors
                                     _propertyContainerHeight.SetTextValue(coordsValue);
                                 }
                             } break;
-                        case EvlerioPropertyType.PROPERTY_CONTAINER_READONLY:
+                        case EvlerioPropertyType.CONTAINER_READONLY:
                             {
                                 if (_propertyContainerReadOnly == null)
                                     continue;
@@ -974,7 +974,7 @@ namespace Evlerio.GalteRel.Editors
                                 _propertyContainerReadOnly.SetEditable(!propertydata.IsPropertyReadOnly());
                                 _propertyContainerReadOnly.SetBooleanValue(value);
                             } break;
-                        case EvlerioPropertyType.PROPERTY_CONTROL_DEVICE_NAME:
+                        case EvlerioPropertyType.DSP_CONTROL_DEVICE_NAME:
                             {
                                 if (_propertyControlDeviceName == null)
                                     continue;
@@ -996,7 +996,7 @@ namespace Evlerio.GalteRel.Editors
                                     _propertyControlDeviceName.SetTextValue(name);
                                 }
                             } break;
-                        case EvlerioPropertyType.PROPERTY_CONTROL_MOD_NUM:
+                        case EvlerioPropertyType.DSP_CONTROL_MOD_NUM:
                             {
                                 if (_propertyControlModNum == null)
                                     continue;
@@ -1015,7 +1015,7 @@ namespace Evlerio.GalteRel.Editors
                                     _propertyControlModNum.SetTextValue(name);
                                 }
                             } break;
-                        case EvlerioPropertyType.PROPERTY_CONTROL_MOD_TYPE:
+                        case EvlerioPropertyType.DSP_CONTROL_MOD_TYPE:
                             {
                                 if (_propertyControlModType == null)
                                     continue;
@@ -1034,7 +1034,7 @@ namespace Evlerio.GalteRel.Editors
                                     _propertyControlModType.SetTextValue(name);
                                 }
                             } break;
-                        case EvlerioPropertyType.PROPERTY_CONTROL_MOD_NAME_TYPE:
+                        case EvlerioPropertyType.DSP_CONTROL_MOD_TYPE_NAME:
                             {
                                 if (_propertyControlModTypeName == null)
                                     continue;
@@ -1053,7 +1053,7 @@ namespace Evlerio.GalteRel.Editors
                                     _propertyControlModTypeName.SetTextValue(name);
                                 }
                             } break;
-                        case EvlerioPropertyType.PROPERTY_CONTROL_CHANNEL_ID:
+                        case EvlerioPropertyType.DSP_CONTROL_CHANNEL_ID:
                             {
                                 if (_propertyControlChannelID == null)
                                     continue;
@@ -1072,7 +1072,7 @@ namespace Evlerio.GalteRel.Editors
                                     _propertyControlChannelID.SetTextValue(name);
                                 }
                             } break;
-                        case EvlerioPropertyType.PROPERTY_CONTROL_AUX_ID:
+                        case EvlerioPropertyType.DSP_CONTROL_AUX_ID:
                             {
                                 if (_propertyControlAuxID == null)
                                     continue;
@@ -1091,7 +1091,7 @@ namespace Evlerio.GalteRel.Editors
                                     _propertyControlAuxID.SetTextValue(name);
                                 }
                             } break;
-                        case EvlerioPropertyType.PROPERTY_CONTROL_PARAM_ID:
+                        case EvlerioPropertyType.DSP_CONTROL_PARAM_ID:
                             {
                                 if (_propertyControlParamID == null)
                                     continue;
@@ -1110,7 +1110,7 @@ namespace Evlerio.GalteRel.Editors
                                     _propertyControlParamID.SetTextValue(name);
                                 }
                             } break;
-                        case EvlerioPropertyType.PROPERTY_CONTROL_MOD_NAME:
+                        case EvlerioPropertyType.DSP_CONTROL_MOD_NAME:
                             {
                                 if (_propertyControlModName == null)
                                     continue;
@@ -1129,7 +1129,7 @@ namespace Evlerio.GalteRel.Editors
                                     _propertyControlModName.SetTextValue(name);
                                 }
                             } break;
-                        case EvlerioPropertyType.PROPERTY_CONTROL_LINKS:
+                        case EvlerioPropertyType.DSP_CONTROL_DESCRIPTION_LIST:
                             {
                                 if (_propertyControlLinks == null)
                                     continue;
@@ -1152,7 +1152,7 @@ namespace Evlerio.GalteRel.Editors
                                     _propertyControlLinks.SetListValue(listvalue);
                                 }
                             } break;
-                        case EvlerioPropertyType.PROPERTY_TARGET_VIEW:
+                        case EvlerioPropertyType.OBJECT_TARGET_VALUE:
                             {
                                 if (_propertyTargetValue == null)
                                     continue;
@@ -1170,7 +1170,7 @@ namespace Evlerio.GalteRel.Editors
                                     _propertyTargetValue.SetTextValue(name);
                                 }
                             } break;
-                        case EvlerioPropertyType.PROPERTY_PAGE:
+                        case EvlerioPropertyType.OBJECT_PAGE_NAME:
                             {
                                 if (_propertyPageName == null)
                                     continue;
@@ -1188,7 +1188,7 @@ namespace Evlerio.GalteRel.Editors
                                     _propertyPageName.SetTextValue(name);
                                 }
                             } break;
-                        case EvlerioPropertyType.PROPERTY_SCHEDULE_PRESET_NAME:
+                        case EvlerioPropertyType.SCHEDULE_ALLOW_PRESET_NAME:
                             {
                                 if (_propertySchedulePresetName == null)
                                     continue;
@@ -1209,7 +1209,7 @@ namespace Evlerio.GalteRel.Editors
                                     _propertySchedulePresetName.SetSelectionValues(listvalue);
                                 }
                             } break;
-                        case EvlerioPropertyType.PROPERTY_SCHEDULE_PRESET_NAME_BOX:
+                        case EvlerioPropertyType.SCHEDULE_PRESET_NAME:
                             {
                                 if (_propertySchedulePresetName == null)
                                     continue;
@@ -1229,7 +1229,7 @@ namespace Evlerio.GalteRel.Editors
                                     _propertySchedulePresetName.SetStringValue(name);
                                 }
                             } break;
-                        case EvlerioPropertyType.PROPERTY_SCHEDULE_RECURRING_TYPE:
+                        case EvlerioPropertyType.SCHEDULE_RECURRING_TYPE:
                             {
                                 if (_propertyScheduleRecurringType == null)
                                     continue;
@@ -1267,7 +1267,7 @@ namespace Evlerio.GalteRel.Editors
                                     _propertyScheduleEndDate.SetVisibility(Visibility.Collapsed);
                                 }
                             } break;
-                        case EvlerioPropertyType.PROPERTY_SCHEDULE_DATE:
+                        case EvlerioPropertyType.SCHEDULE_DATE:
                             {
                                 if (_propertyScheduleDate == null)
                                     continue;
@@ -1287,7 +1287,7 @@ namespace Evlerio.GalteRel.Editors
                                     _propertyScheduleDate.SetValue(dateTime);
                                 }
                             } break;
-                        case EvlerioPropertyType.PROPERTY_SCHEDULE_TIME:
+                        case EvlerioPropertyType.SCHEDULE_TIME:
                             {
                                 if (_propertyScheduleDate == null)
                                     continue;
@@ -1307,7 +1307,7 @@ namespace Evlerio.GalteRel.Editors
                                     _propertyScheduleTime.SetValue(dateTime);
                                 }
                             } break;
-                        case EvlerioPropertyType.PROPERTY_SCHEDULE_END_DATE:
+                        case EvlerioPropertyType.SCHEDULE_END_DATE:
                             {
                                 if (_propertyScheduleEndDate == null)
                                     continue;
@@ -1327,7 +1327,7 @@ namespace Evlerio.GalteRel.Editors
                                     _propertyScheduleEndDate.SetValue(dateTime);
                                 }
                             } break;
-                        case EvlerioPropertyType.PROPERTY_3RD_PARTY_NAME:
+                        case EvlerioPropertyType.CONTROL_3RD_PARTY_NAME:
                             {
                                 if (_property3rdPartyName == null)
                                     continue;
@@ -1345,7 +1345,7 @@ namespace Evlerio.GalteRel.Editors
                                     _property3rdPartyName.SetTextValue(name);
                                 }
                             } break;
-                        case EvlerioPropertyType.PROPERTY_3RD_PARTY_DATA_TYPE:
+                        case EvlerioPropertyType.CONTROL_3RD_PARTY_DATA_TYPE:
                             {
                                 if (_property3rdPartyDataType == null)
                                     continue;
@@ -1363,7 +1363,7 @@ namespace Evlerio.GalteRel.Editors
                                     _property3rdPartyDataType.SetTextValue(name);
                                 }
                             } break;
-                        case EvlerioPropertyType.PROPERTY_3RD_PARTY_READ_ONLY:
+                        case EvlerioPropertyType.CONTROL_3RD_PARTY_READ_ONLY:
                             {
                                 if (_property3rdPartyReadOnly == null)
                                     continue;
@@ -1384,7 +1384,7 @@ namespace Evlerio.GalteRel.Editors
                                     _property3rdPartyReadOnly.SetTextValue(name);
                                 }
                             } break;
-                        case EvlerioPropertyType.PROPERTY_3RD_PARTY_MAX:
+                        case EvlerioPropertyType.CONTROL_3RD_PARTY_MAX:
                             {
                                 if (_property3rdPartyMax == null)
                                     continue;
@@ -1402,7 +1402,7 @@ namespace Evlerio.GalteRel.Editors
                                     _property3rdPartyMax.SetTextValue(name);
                                 }
                             } break;
-                        case EvlerioPropertyType.PROPERTY_3RD_PARTY_MIN:
+                        case EvlerioPropertyType.CONTROL_3RD_PARTY_MIN:
                             {
                                 if (_property3rdPartyMin == null)
                                     continue;
@@ -1420,7 +1420,7 @@ namespace Evlerio.GalteRel.Editors
                                     _property3rdPartyMin.SetTextValue(name);
                                 }
                             } break;
-                        case EvlerioPropertyType.PROPERTY_3RD_PARTY_RAW_MAX:
+                        case EvlerioPropertyType.CONTROL_3RD_PARTY_RAW_MAX:
                             {
                                 if (_property3rdPartyRawMax == null)
                                     continue;
@@ -1440,7 +1440,7 @@ namespace Evlerio.GalteRel.Editors
                                     _property3rdPartyRawMax.SetTextValue(coordsValue);
                                 }
                             } break;
-                        case EvlerioPropertyType.PROPERTY_3RD_PARTY_RAW_MIN:
+                        case EvlerioPropertyType.CONTROL_3RD_PARTY_RAW_MIN:
                             {
                                 if (_property3rdPartyRawMin == null)
                                     continue;
@@ -1458,7 +1458,7 @@ namespace Evlerio.GalteRel.Editors
                                     _property3rdPartyRawMin.SetTextValue(coordsValue);
                                 }
                             } break;
-                        case EvlerioPropertyType.PROPERTY_3RD_PARTY_TOGGLES:
+                        case EvlerioPropertyType.CONTROL_3RD_PARTY_TOGGLE:
                             {
                                 if (_property3rdPartyToggle == null)
                                     continue;
@@ -1476,7 +1476,7 @@ namespace Evlerio.GalteRel.Editors
                                     _property3rdPartyToggle.SetTextValue(name);
                                 }
                             } break;
-                        case EvlerioPropertyType.PROPERTY_3RD_PARTY_INCREMENT:
+                        case EvlerioPropertyType.CONTROL_3RD_PARTY_INCREMENT:
                             {
                                 if (_property3rdPartyIncrement == null)
                                     continue;
@@ -1494,7 +1494,7 @@ namespace Evlerio.GalteRel.Editors
                                     _property3rdPartyIncrement.SetTextValue(name);
                                 }
                             } break;
-                        case EvlerioPropertyType.PROPERTY_PASSWORD_PASSWORD:
+                        case EvlerioPropertyType.PANEL_PASSWORD:
                             {
                                 if (_propertyPasswordPassword == null)
                                     continue;
@@ -1516,7 +1516,7 @@ namespace Evlerio.GalteRel.Editors
 
                             break;
                         }
-                        case EvlerioPropertyType.PROPERTY_AUTO_LOGOUT:
+                        case EvlerioPropertyType.PANEL_AUTO_LOGOUT:
                             {
                                if (_propertyAutoLogout == null)
                                     continue;
@@ -1530,7 +1530,7 @@ namespace Evlerio.GalteRel.Editors
 
                                 break;
                         }
-                        case EvlerioPropertyType.PROPERTY_TIME_LOGOUT:
+                        case EvlerioPropertyType.PANEL_TIMEOUT_LOGOUT:
                             {
                                 if (_propertyTimeoutLogout == null)
                                     continue;
@@ -1544,7 +1544,7 @@ namespace Evlerio.GalteRel.Editors
 
                                 break;
                             }
-                            case EvlerioPropertyType.PROPERTY_PROJECT_DESC:
+                            case EvlerioPropertyType.PROJECT_DESC:
                             {
                                 if (_propertyProjectDesc == null)
                                     continue;
@@ -1566,7 +1566,7 @@ namespace Evlerio.GalteRel.Editors
 
                                 break;
                             }
-                            case EvlerioPropertyType.PROPERTY_PROJECT_NOTE:
+                            case EvlerioPropertyType.PROJECT_NOTE:
                             {
                                 if (_propertyProjectNote == null)
                                     continue;
@@ -1592,7 +1592,7 @@ namespace Evlerio.GalteRel.Editors
                         case EvlerioPropertyType.PROPERTY_UPDATED_STATUS:
                         case EvlerioPropertyType.PROPERTY_LAST_UPDATED:
                             {
-                                EvlerioLogger.Log(EvlerioLogger.LogType.IMPORTANT, "PropertyEditor->LoadPropertyAttributes: Unexpected Scope Property Type Detected");
+                                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "PropertyEditor->LoadPropertyAttributes: Unexpected Scope Property Type Detected");
                             } break;
                     }
                 }

@@ -5,9 +5,7 @@ using System.Collections;
 
 using Evlerio.Windows.Utilities;
 using Evlerio.ObjectID;
-using Evlerio.ObjectID.Utilities;
 using Evlerio.Utilities;
-using Evlerio.Events.Core;
 using Evlerio.Event;
 
 namespace Evlerio.GalteRel.Editors
@@ -739,7 +737,7 @@ namespace Evlerio.GalteRel.Editors
             // empty list is accepted, and reloading it then does nothing.
             if (objlist == null)
             {
-                EvlerioLogger.Log(EvlerioLogger.LogType.Error, "PropertyEditor->SetPropertyEditingObject: object is null");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "PropertyEditor->SetPropertyEditingObject: object is null");
                 return;
             }
 
@@ -759,14 +757,14 @@ namespace Evlerio.GalteRel.Editors
             // logged and the edit is dropped before any object is touched.
             if (e == null || e._propertyData == null)
             {
-                EvlerioLogger.Log(EvlerioLogger.LogType.Error, "PropertyEditor->PropertyUpdatedHandler: Property Data is null");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "PropertyEditor->PropertyUpdatedHandler: Property Data is null");
                 return;
             }
 
             // An edit that arrives before any selection has been set is logged and dropped.
             if (_selectedObjectList == null)
             {
-                EvlerioLogger.Log(EvlerioLogger.LogType.Error, "PropertyEditor->PropertyUpdatedHandler: current editing object is null");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "PropertyEditor->PropertyUpdatedHandler: current editing object is null");
                 return;
             }
 

@@ -11,7 +11,6 @@ using System.Xml.XPath;
 
 using Evlerio.Utilities;
 using Evlerio.Event;
-using Evlerio.Display;
 
 using Evlerio.EvlerioProxys;
 using Evlerio.GalteRel;
@@ -25,27 +24,5 @@ namespace Evlerio.GalteRel.Editors
     /// </summary>
     public delegate void ProjectModeUpdate(string mode);
 
-    #endregion
-
-    #region Definition
-    /// <summary>
-    /// What is to be done with the action?
-    /// </summary>
-    public enum UndoActionDefinition
-    {
-        ADD = 0x01,
-        MODIFY = 0x02,
-        DELETE = 0x03,
-        UNDO_START = 0x04
-    }
-
-    /// <summary>
-    /// Define what is to be done with the current undo object
-    /// </summary>
-    public enum UndoHashDefinition
-    {
-        OBJECT_ACTION = 0x01,
-        OBJECT = 0x02
-    }
     #endregion
 }

@@ -57,7 +57,7 @@ namespace Evlerio.GalteRel.SiteComponents
        {
           if (obj == null)
           {
-	    EvlerioLogger.Log(EvlerioLoggerType.ERROR, "ScheduleDetail->EvlerioObjectClone: Null object passed in");
+	    EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "ScheduleDetail->EvlerioObjectClone: Null object passed in");
 	    return;
 	  }
           base.EvlerioObjectClone(obj);
@@ -508,15 +508,15 @@ namespace Evlerio.GalteRel.SiteComponents
 	     presetList = _projectContainer.GetProjectPreset().GetPresetList();
 	     presetName = _projectContainer.GetProjectPreset().GetPresetName(_presetID);
 	  }	     
-	  propertyList.AddProperty(EvlerioPropertyType.SCHEDULE_PRESET_LIST, presetList, readOnly);
-	  propertyList.AddProperty(EvlerioPropertyType.SCHEDULE_PRESET, presetName, readOnly);
+	  propertyList.AddProperty(EvlerioPropertyType.SCHEDULE_ALLOW_PRESET_NAME, presetList, readOnly);
+	  propertyList.AddProperty(EvlerioPropertyType.SCHEDULE_PRESET_NAME, presetName, readOnly);
 	  propertyList.AddProperty(EvlerioPropertyType.SCHEDULE_RECURRING_TYPE, RecurringName(_recurringType), readOnly);
 	  propertyList.AddProperty(EvlerioPropertyType.SCHEDULE_DATE, _dateTime, readOnly);
 	  propertyList.AddProperty(EvlerioPropertyType.SCHEDULE_TIME, _dateTime,  readOnly);
-	  propertyList.AddProperty(EvlerioPropertyType.SCHEDULE_RECURRING_END, _endDateTime, readOnly);
+	  propertyList.AddProperty(EvlerioPropertyType.SCHEDULE_END_DATE, _endDateTime, readOnly);
 	  //clear unnecessary attributes
-	  propertyList.ClearProperty(EvlerioPropertyType.NAME);	    
-	  propertyList.ClearProperty(EvlerioPropertyType.OBJECT_UNIQUE_ID);	    
+	  propertyList.ClearProperty(EvlerioPropertyType.OBJECT_NAME);	    
+	  propertyList.ClearProperty(EvlerioPropertyType.OBJECT_ID);	    
 	  propertyList.ClearProperty(EvlerioPropertyType.GROUP);	    
           propertyList.ClearProperty(EvlerioPropertyType.DESCRIPTION);	    		  
           propertyList.ClearProperty(EvlerioPropertyType.READ_ONLY);	    		  
@@ -545,13 +545,13 @@ namespace Evlerio.GalteRel.SiteComponents
           }
           if(_readOnly)
           {
-             EvlerioLogger.Log(EvlerioLoggerType.WARNING, "ScheduleDetail->UpdatePropertyAtributes: Cannot update ReadOnly object. Update Aborted");
+             EvlerioLogger.Log(EvlerioLogger.LOG_WARNING, "ScheduleDetail->UpdatePropertyAtributes: Cannot update ReadOnly object. Update Aborted");
              return true;
           }
           type = propertyData.GetPropertyType();
 	  switch(type)
           {
-	     case EvlerioPropertyType.SCHEDULE_PRESET:
+	     case EvlerioPropertyType.SCHEDULE_PRESET_NAME:
                   propertyData.GetPropertyData(ref textValue);
 		  //get the preset id from name
 	          if(_projectContainer != null && _projectContainer.GetProjectPreset() != null && textValue != null && textValue != "")
@@ -623,7 +623,7 @@ namespace Evlerio.GalteRel.SiteComponents
 		     }
 		  }
 	          break;
-	     case EvlerioPropertyType.SCHEDULE_RECURRING_END:
+	     case EvlerioPropertyType.SCHEDULE_END_DATE:
                   propertyData.GetPropertyData(ref dateValue);
                   // A new end is accepted only if it differs from the current end and falls
                   // strictly after the start date. Otherwise nothing changes.

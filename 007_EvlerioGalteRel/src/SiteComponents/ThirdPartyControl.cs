@@ -4,13 +4,10 @@ using System.Xml.XPath;
 using System.Windows;
 using System.Windows.Controls;
 using Evlerio.Utilities;
-using Evlerio.Device;
 using Evlerio.ObjectID;
 using System.IO;
 using Evlerio.EvlerioDevices;
-using Evlerio.Properties;
 using Evlerio.EvlerioComponentDefinition;
-using Evlerio.Device.Node;
 using Evlerio.GalteRel.Containers;
 
 namespace Evlerio.GalteRel.SiteComponents
@@ -110,7 +107,7 @@ namespace Evlerio.GalteRel.SiteComponents
             // state.
             if (obj == null)
             {
-                EvlerioLogger.Log(EvlerioLogger.ERROR, "ThirdPartyControl->EvlerioObjectClone: Null object passed in");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "ThirdPartyControl->EvlerioObjectClone: Null object passed in");
                 return;
             }
             base.EvlerioObjectClone(obj);
@@ -371,23 +368,23 @@ namespace Evlerio.GalteRel.SiteComponents
 
             if (_controlNameLabel != null)
             {
-                _controlNameLabel.Content = EvlerioLabelText.GetLabel(EvlerioLabelTextID.NAME);
+                _controlNameLabel.Content = EvlerioLabelText.GetLabel(EvlerioLabelTextID.Name);
             }
             if (_deviceNameLabel != null)
             {
-                _deviceNameLabel.Content = EvlerioLabelText.GetLabel(EvlerioLabelTextID.DEVICE);
+                _deviceNameLabel.Content = EvlerioLabelText.GetLabel(EvlerioLabelTextID.DeviceName);
             }
             if (_moduleNameLabel != null)
             {
-                _moduleNameLabel.Content = EvlerioLabelText.GetLabel(EvlerioLabelTextID.MODULE);
+                _moduleNameLabel.Content = EvlerioLabelText.GetLabel(EvlerioLabelTextID.ModName);
             }
             if (_channelIDLabel != null)
             {
-                _channelIDLabel.Content = EvlerioLabelText.GetLabel(EvlerioLabelTextID.CHANNEL);
+                _channelIDLabel.Content = EvlerioLabelText.GetLabel(EvlerioLabelTextID.ChannelID);
             }
             if (_auxIDLabel != null)
             {
-                _auxIDLabel.Content = EvlerioLabelText.GetLabel(EvlerioLabelTextID.AUX);
+                _auxIDLabel.Content = EvlerioLabelText.GetLabel(EvlerioLabelTextID.AuxID);
             }
             if (_paramNameLabel != null)
             {
@@ -686,20 +683,20 @@ namespace Evlerio.GalteRel.SiteComponents
 
             }
 
-            propertyList.AddProperty(EvlerioPropertyType.OBJECT_DEV_PROP_ID, deviceName);
-            propertyList.AddProperty(EvlerioPropertyType.CONTROL_PARAM_MODULE_ID, _paramID.GetModulePermID());
-            propertyList.AddProperty(EvlerioPropertyType.CONTROL_PARAM_MODULE_TYPE, _paramID.GetModuleType());
-            propertyList.AddProperty(EvlerioPropertyType.CONTROL_PARAM_CHANNEL_ID, _paramID.GetChannelID());
-            propertyList.AddProperty(EvlerioPropertyType.CONTROL_PARAM_AUX_ID, _paramID.GetAuxID());
-            propertyList.AddProperty(EvlerioPropertyType.CONTROL_PARAM_ID, _paramID.GetParameterID());
-            propertyList.AddProperty(EvlerioPropertyType.CONTROL_PARAM_MODULE_DEF_NAME, _paramID.GetModuleDefinitionName());
+            propertyList.AddProperty(EvlerioPropertyType.DSP_CONTROL_DEVICE_NAME, deviceName);
+            propertyList.AddProperty(EvlerioPropertyType.DSP_CONTROL_MOD_NUM, _paramID.GetModulePermID());
+            propertyList.AddProperty(EvlerioPropertyType.DSP_CONTROL_MOD_TYPE, _paramID.GetModuleType());
+            propertyList.AddProperty(EvlerioPropertyType.DSP_CONTROL_CHANNEL_ID, _paramID.GetChannelID());
+            propertyList.AddProperty(EvlerioPropertyType.DSP_CONTROL_AUX_ID, _paramID.GetAuxID());
+            propertyList.AddProperty(EvlerioPropertyType.DSP_CONTROL_PARAM_ID, _paramID.GetParameterID());
+            propertyList.AddProperty(EvlerioPropertyType.DSP_CONTROL_MOD_TYPE_NAME, _paramID.GetModuleDefinitionName());
 
             // Grid position, size and device-type properties are removed because this component
             // does not expose them for editing.
             propertyList.ClearProperty(EvlerioPropertyType.COMPONENT_OBJECT_COL);
             propertyList.ClearProperty(EvlerioPropertyType.COMPONENT_OBJECT_ROW);
-            propertyList.ClearProperty(EvlerioPropertyType.COMPONENT_OBJECT_WIDTH);
-            propertyList.ClearProperty(EvlerioPropertyType.COMPONENT_OBJECT_HEIGHT);
+            propertyList.ClearProperty(EvlerioPropertyType.OBJECT_WIDTH);
+            propertyList.ClearProperty(EvlerioPropertyType.OBJECT_HEIGHT);
             propertyList.ClearProperty(EvlerioPropertyType.COMPONENT_INDOOR_ONLY);
             propertyList.ClearProperty(EvlerioPropertyType.COMPONENT_DEV_TYPE);
             propertyList.ClearProperty(EvlerioPropertyType.COMPONENT_MISSING_DEVICE);

@@ -5,9 +5,7 @@ using Evlerio.Event;
 using Evlerio.ObjectID;
 using Evlerio.Utilities;
 using Evlerio.Windows.Utilities;
-using Evlerio.Windows.Devices;
 using Evlerio.EvlerioComponentDefinition;
-using Evlerio.GalteRel.Connections;
 using Evlerio.GalteRel.Containers;
 using Evlerio.GalteRel.Editors;
 using Evlerio.GalteRel.Trees;
@@ -75,7 +73,7 @@ namespace Evlerio.GalteRel.Systems {
         {
             // Copies and undo snapshots are made through this method, so it must return a
             // SYSTEM_ATLAS object.
-            return ComponentFactory.CreateComponent(_projectContainer, EvlerioObjectType.SYSTEM_ATLAS);
+            return ComponentFactory.CreateComponent(_projectContainer, EvlerioObjectType.OBJECT_IO_SYSTEM);
         }
         
         #region Property Methods
@@ -86,12 +84,12 @@ namespace Evlerio.GalteRel.Systems {
 	        }
 
 	        // Clear for new ones
-	        propertyList.ClearProperty(EvlerioPropertyType.TEXT_COLOR);
-	        propertyList.ClearProperty(EvlerioPropertyType.COMP_COLOR);
+	        propertyList.ClearProperty(EvlerioPropertyType.OBJECT_TEXT_COLOR);
+	        propertyList.ClearProperty(EvlerioPropertyType.OBJECT_COLOR);
 
-	        propertyList.AddProperty(EvlerioPropertyType.TEXT_COLOR, _textColorName,
+	        propertyList.AddProperty(EvlerioPropertyType.OBJECT_TEXT_COLOR, _textColorName,
 	            true, null, null);
-	        propertyList.AddProperty(EvlerioPropertyType.COMP_COLOR, _compColorName,
+	        propertyList.AddProperty(EvlerioPropertyType.OBJECT_COLOR, _compColorName,
 	            true, null, null);
 
 	        return true;

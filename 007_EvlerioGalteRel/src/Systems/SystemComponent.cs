@@ -9,12 +9,7 @@ using System.Xml.XPath;
 using Evlerio.ObjectID;
 using Evlerio.Utilities;
 using Evlerio.Windows.Utilities;
-using Evlerio.GalteRel.Base;
 using Evlerio.GalteRel.Containers;
-using Evlerio.EvlerioPresets;
-using Evlerio.IPInterface;
-using Evlerio.GalteRel.Devices;
-using Evlerio.EvlerioPinIOs;
 using Evlerio.EvlerioDevices;
 
 namespace Evlerio.GalteRel.Systems
@@ -86,7 +81,7 @@ namespace Evlerio.GalteRel.Systems
         /// </summary>
         protected override Evlerio.ObjectID.EvlerioBaseObject createChildObject()
         {
-            return ComponentFactory.CreateComponent(_projectContainer, EvlerioObjectType.SYSTEM_COND);
+            return ComponentFactory.CreateComponent(_projectContainer, EvlerioObjectType.OBJECT_IO_SYSTEM);
         }
 
         #endregion XML Read/Write

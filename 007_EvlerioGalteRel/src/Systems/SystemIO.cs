@@ -10,7 +10,6 @@ using Evlerio.EvlerioComponentDefinition;
 using Evlerio.ObjectID;
 using Evlerio.Windows.Utilities;
 using Evlerio.EvlerioDevices;
-using Evlerio.GalteRel.Connectors;
 
 namespace Evlerio.GalteRel.Systems
 {
@@ -23,7 +22,7 @@ namespace Evlerio.GalteRel.Systems
         #region Construction
         public SystemIO()
         {
-			_evlerioObjectType					= EvlerioObjectType.IO_SYSTEM;
+			_evlerioObjectType					= EvlerioObjectType.OBJECT_IO_SYSTEM;
         }
 		#endregion Construction
 		
@@ -53,7 +52,7 @@ namespace Evlerio.GalteRel.Systems
 			
 			if (groupGrid == null)
 			{
-				EvlerioLogger.Log(EvlerioLogType.LOG_WARNING, "DSPIO->InstantiateUI: Null Container. Cannot create IO points");
+				EvlerioLogger.Log(EvlerioLogger.LOG_WARNING, "DSPIO->InstantiateUI: Null Container. Cannot create IO points");
 				return false;
 			}
 
@@ -70,7 +69,7 @@ namespace Evlerio.GalteRel.Systems
 		{
 			if (obj == null)
 			{
-				EvlerioLogger.Log(EvlerioLogType.LOG_WARNING, "SystemIO->EvlerioObjectClone: Null object passed in");
+				EvlerioLogger.Log(EvlerioLogger.LOG_WARNING, "SystemIO->EvlerioObjectClone: Null object passed in");
 				return;
 			}
 
@@ -127,7 +126,7 @@ namespace Evlerio.GalteRel.Systems
 		protected override EvlerioBaseObject createChildObject()
 		{
 			// Child links are created with no project container and are always system links.
-			return ComponentFactory.CreateComponent(null, EvlerioObjectType.LINK_SYSTEM);
+			return ComponentFactory.CreateComponent(null, EvlerioObjectType.OBJECT_LINK_SYSTEM);
 		}
 		
 		public string GetCableType()

@@ -9,10 +9,7 @@ using System.Xml.XPath;
 using Evlerio.ObjectID;
 using Evlerio.Utilities;
 using Evlerio.Windows.Utilities;
-using Evlerio.GalteRel.Base;
 using Evlerio.GalteRel.Containers;
-using Evlerio.EvlerioPresets;
-using Evlerio.IPInterface;
 
 namespace Evlerio.GalteRel.Systems
 {
@@ -68,7 +65,7 @@ namespace Evlerio.GalteRel.Systems
         {
             if (obj == null)
             {
-                EvlerioLogger.Log((int)EvlerioLogLevel.EVLERIO_LOG_WARNING,
+                EvlerioLogger.Log(EvlerioLogger.LOG_WARNING,
                     "SystemLabel->EvlerioObjectClone: Null object passed in");
                 return;
             }
@@ -185,7 +182,7 @@ namespace Evlerio.GalteRel.Systems
             // read-only.
             bool read_only = !_editing || _controlling || _readOnly;
 
-            propertyList.AddProperty(EvlerioPropertyType.OBJECT_USER_LABEL, _labelText, read_only, null, null);
+            propertyList.AddProperty(EvlerioPropertyType.OBJECT_LABEL, _labelText, read_only, null, null);
 
 
             return true;
@@ -212,12 +209,12 @@ namespace Evlerio.GalteRel.Systems
 
             switch (pType)
             {
-                case EvlerioPropertyType.OBJECT_USER_LABEL:
+                case EvlerioPropertyType.OBJECT_LABEL:
 
                     propertyData.GetPropertyData(ref textTxt);
                     // Text from 0 to 256 characters is checked; text that fails shows a warning
                     // and the old caption is kept.
-                    if (EvlerioUtility.CheckValidName(textTxt, 0, 256, out error_msg))
+                    if (EvlerioUtility.CheckValidName(textTxt, 0, 256, ref error_msg))
                     {
                         _labelText = textTxt;
                         dataChanged = true;

@@ -8,12 +8,9 @@ using System.Windows.Controls;
 using Evlerio.Event;
 using Evlerio.Utilities;
 using Evlerio.ObjectID;
-using Evlerio.EvlerioNetwork;
-using Evlerio.GalteRel.Devices;
 using Evlerio.EvlerioProxys;
 using Evlerio.Windows.Utilities;
 
-using EvlerioDevices;
 
 namespace Evlerio.GalteRel.Systems
 {
@@ -58,7 +55,7 @@ namespace Evlerio.GalteRel.Systems
         {
             if (obj == null)
             {
-                EvlerioLogger.Log(LogType.LOG_ERROR, "SystemLink->EvlerioObjectClone: Null object passed in");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "SystemLink->EvlerioObjectClone: Null object passed in");
                 return;
             }
 
@@ -259,8 +256,8 @@ namespace Evlerio.GalteRel.Systems
             if (base.LoadPropertyAttributes(propertyList) == false)
                 return false;
 
-            propertyList.AddProperty(EvlerioPropertyType.PROPERTY_CABLE_ID, _linkID, _readOnly);
-            propertyList.AddProperty(EvlerioPropertyType.PROPERTY_CABLE_TYPE, _linkType, _readOnly);
+            propertyList.AddProperty(EvlerioPropertyType.LINK_CABLE_ID, _linkID, _readOnly);
+            propertyList.AddProperty(EvlerioPropertyType.LINK_CABLE_TYPE, _linkType, _readOnly);
             return true;
         }
 
@@ -279,11 +276,11 @@ namespace Evlerio.GalteRel.Systems
 
             switch (propertyType)
             {
-                case EvlerioPropertyType.PROPERTY_CABLE_ID:
+                case EvlerioPropertyType.LINK_CABLE_ID:
                     {
                         propertyData.GetPropertyData(ref property);
                         // A minimum length of 0 accepts an empty value, which clears the label.
-                        if (EvlerioUtility.CheckValidName(property, 0, EvlerioDataModel.MAX_CABLE_NAME_LENGTH, ref errorMsg) == true)
+                        if (EvlerioUtility.CheckValidName(property, 0, EvlerioConstant.X_MAX_NAME_SIZE, ref errorMsg) == true)
                         {
                             _linkID = property;
 
@@ -302,10 +299,10 @@ namespace Evlerio.GalteRel.Systems
                             return false;
                         }
                     }
-                case EvlerioPropertyType.PROPERTY_CABLE_TYPE:
+                case EvlerioPropertyType.LINK_CABLE_TYPE:
                     {
                         propertyData.GetPropertyData(ref property);
-                        if (EvlerioUtility.CheckValidName(property, 0, EvlerioDataModel.MAX_CABLE_NAME_LENGTH, ref errorMsg) == true)
+                        if (EvlerioUtility.CheckValidName(property, 0, EvlerioConstant.X_MAX_NAME_SIZE, ref errorMsg) == true)
                         {
                             _linkType = property;
 

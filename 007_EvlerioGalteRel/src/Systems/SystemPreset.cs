@@ -2,14 +2,11 @@ using System;
 using System.IO;
 using System.Collections.Generic;
 using System.Xml.XPath;
-using Evlerio.Device;
 using Evlerio.ObjectID;
 using Evlerio.Network;
-using Evlerio.FileIO;
 using Evlerio.Utilities;
 using Evlerio.EvlerioComponentDefinition;
 using Evlerio.GalteRel.Containers;
-using Evlerio.GalteRel.Shared;
 
 namespace Evlerio.GalteRel.Systems
 {
@@ -147,7 +144,7 @@ namespace Evlerio.GalteRel.Systems
         {
             if (presetData == null || presetData.Length <= 64)
             {
-                EvlerioLogger.Log((int)MessageLevel.LOG_WARN, "SystemPreset->GetPresetEnableFromData: Null preset data. Operation aborted!");
+                EvlerioLogger.Log(EvlerioLogger.LOG_WARNING, "SystemPreset->GetPresetEnableFromData: Null preset data. Operation aborted!");
                 // 0xFF is returned for bad input, the same value as a disabled preset.
                 return (byte)0xFF;
             }
@@ -162,7 +159,7 @@ namespace Evlerio.GalteRel.Systems
 
             if (presetData == null || presetData.Length <= 64)
             {
-                EvlerioLogger.Log((int)MessageLevel.LOG_WARN, "SystemPreset->GetPresetNameFromData: Null preset data. Operation aborted!");
+                EvlerioLogger.Log(EvlerioLogger.LOG_WARNING, "SystemPreset->GetPresetNameFromData: Null preset data. Operation aborted!");
                 return null;
             }
 
@@ -187,7 +184,7 @@ namespace Evlerio.GalteRel.Systems
 
             if (presetData == null || presetData.Length <= 64)
             {
-                EvlerioLogger.Log((int)MessageLevel.LOG_WARN, "SystemPreset->GetPresetNameFromData: Null preset data. Operation aborted!");
+                EvlerioLogger.Log(EvlerioLogger.LOG_WARNING, "SystemPreset->GetPresetNameFromData: Null preset data. Operation aborted!");
                 return null;
             }
 
@@ -208,7 +205,7 @@ namespace Evlerio.GalteRel.Systems
         {
             if (presetID < 0 || presetID >= 70)
             {
-                EvlerioLogger.Log((int)MessageLevel.LOG_WARN, string.Format("SystemPreset->AddSystemPreset: Invalid preset number \"{0}\"", presetID));
+                EvlerioLogger.Log(EvlerioLogger.LOG_WARNING, string.Format("SystemPreset->AddSystemPreset: Invalid preset number \"{0}\"", presetID));
                 return;
             }
 
@@ -222,7 +219,7 @@ namespace Evlerio.GalteRel.Systems
         {
             if (presetID < 0 || presetID >= 70)
             {
-                EvlerioLogger.Log((int)MessageLevel.LOG_WARN, string.Format("SystemPreset->ClearSystemPreset: Invalid preset number \"{0}\"", presetID));
+                EvlerioLogger.Log(EvlerioLogger.LOG_WARNING, string.Format("SystemPreset->ClearSystemPreset: Invalid preset number \"{0}\"", presetID));
                 return;
             }
 
@@ -239,13 +236,13 @@ namespace Evlerio.GalteRel.Systems
 
             if (presetID < 0 || presetID >= 70)
             {
-                EvlerioLogger.Log((int)MessageLevel.LOG_WARN, string.Format("SystemPreset->PreparePresetData: Invalid preset number \"{0}\"", presetID));
+                EvlerioLogger.Log(EvlerioLogger.LOG_WARNING, string.Format("SystemPreset->PreparePresetData: Invalid preset number \"{0}\"", presetID));
                 return null;
             }
 
             if (presetData == null || presetData.Length <= 64)
             {
-                EvlerioLogger.Log((int)MessageLevel.LOG_WARN, "SystemPreset->PreparePresetData: Null preset data. Operation aborted!");
+                EvlerioLogger.Log(EvlerioLogger.LOG_WARNING, "SystemPreset->PreparePresetData: Null preset data. Operation aborted!");
                 return null;
             }
 
@@ -335,7 +332,7 @@ namespace Evlerio.GalteRel.Systems
         {
             if (presetID < 0 || presetID >= 70)
             {
-                EvlerioLogger.Log((int)MessageLevel.LOG_WARN, string.Format("SystemPreset->IsPresetEnable: Invalid preset number \"{0}\"", presetID));
+                EvlerioLogger.Log(EvlerioLogger.LOG_WARNING, string.Format("SystemPreset->IsPresetEnable: Invalid preset number \"{0}\"", presetID));
                 return false;
             }
 
@@ -346,7 +343,7 @@ namespace Evlerio.GalteRel.Systems
         {
             if (presetID < 0 || presetID >= 70)
             {
-                EvlerioLogger.Log((int)MessageLevel.LOG_WARN, string.Format("SystemPreset->IsPresetMute: Invalid preset number \"{0}\"", presetID));
+                EvlerioLogger.Log(EvlerioLogger.LOG_WARNING, string.Format("SystemPreset->IsPresetMute: Invalid preset number \"{0}\"", presetID));
                 return false;
             }
 
@@ -374,7 +371,7 @@ namespace Evlerio.GalteRel.Systems
         {
             if (presetID < 0 || presetID >= 70)
             {
-                EvlerioLogger.Log((int)MessageLevel.LOG_WARN, string.Format("SystemPreset->AddSystemPreset: Invalid preset number \"{0}\"", presetID));
+                EvlerioLogger.Log(EvlerioLogger.LOG_WARNING, string.Format("SystemPreset->AddSystemPreset: Invalid preset number \"{0}\"", presetID));
                 return null;
             }
 

@@ -8,6 +8,7 @@ using System.Xml.XPath;
 
 using Evlerio;
 using Evlerio.Utilities;
+using Evlerio.GalteRel.Containers;
 
 namespace Evlerio.GalteRel.Systems
 {

@@ -6,7 +6,6 @@ using System.Windows.Controls;
 using Evlerio.Utilities;
 using Evlerio.ObjectID;
 using Evlerio.Windows.Utilities;
-using Evlerio.EvlerioObjectFactory;
 using Evlerio.GalteRel.Containers;
 
 namespace Evlerio.GalteRel.Systems
@@ -52,7 +51,7 @@ namespace Evlerio.GalteRel.Systems
         {
             if (obj == null)
             {
-                EvlerioLogger.Log(EvlerioLogger.ERROR, "SystemRectangle->EvlerioObjectClone: Null object passed in");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "SystemRectangle->EvlerioObjectClone: Null object passed in");
                 return;
             }
 
@@ -163,7 +162,7 @@ namespace Evlerio.GalteRel.Systems
             if (!_editing || _controlling || _readOnly)
                 readOnly = true;
 
-            propertyList.AddProperty(EvlerioPropertyType.OBJECT_49_LINE_THICKNESS,
+            propertyList.AddProperty(EvlerioPropertyType.OBJECT_LINE_THICKNESS,
                                     _lineThickness, readOnly, null, null);
             return true;
         }
@@ -180,7 +179,7 @@ namespace Evlerio.GalteRel.Systems
             propType = propertyData.GetPropertyType();
             switch (propType)
             {
-                case EvlerioPropertyType.OBJECT_49_LINE_THICKNESS:
+                case EvlerioPropertyType.OBJECT_LINE_THICKNESS:
                     // The value is written straight into the field with no range check before
                     // being applied to the stroke.
                     propertyData.GetPropertyData(ref _lineThickness);

@@ -71,7 +71,7 @@ namespace Evlerio.GalteRel.Trees
 
             if (treeGrid == null)
             {
-                EvlerioLogger.Log(EvlerioLogType.XLOG_ERROR, "ControlCompTree->Initialize: treeGrid is Null. Cannot proceed");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "ControlCompTree->Initialize: treeGrid is Null. Cannot proceed");
                 return (false);
             }
 
@@ -87,7 +87,7 @@ namespace Evlerio.GalteRel.Trees
             }
             if (_tree_Others != null)
             {
-                _tree_Others.Header = EvlerioLabelText.GetLabel(EvlerioLabelTextID.XLT_ID_OTHERSTREE);
+                _tree_Others.Header = EvlerioLabelText.GetLabel(EvlerioLabelTextID.Others);
             }
 
             //Load all the Control Tree Items
@@ -97,7 +97,7 @@ namespace Evlerio.GalteRel.Trees
             {
                 for (int i = 0; i < controlTreeDefinitions.Count(); i++)
                 {
-                    controlTreeDefinition = (ControlDefinition)ComponentLibraryManager.GetComponentDefinition(LibraryType.LIBRARY_CONTROL, controlTreeDefinitions[i]);
+                    controlTreeDefinition = (ControlDefinition)ComponentLibraryManager.GetComponentDefinition(LibraryType.CONTROL_COMPONENT, controlTreeDefinitions[i]);
                     if (controlTreeDefinition != null)
                     {
                         definitionType = controlTreeDefinition.GetComponentType();

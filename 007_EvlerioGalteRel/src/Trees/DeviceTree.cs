@@ -5,7 +5,6 @@ using System.Windows;
 using System.Net.Sockets;
 
 using Evlerio.Utilities;
-using EvlerioDefinitions;
 using Evlerio.GalteRel.DeviceUIs;
 
 namespace Evlerio.GalteRel.Trees

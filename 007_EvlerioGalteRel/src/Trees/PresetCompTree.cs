@@ -7,7 +7,6 @@ using System.Windows.Media;
 
 using Evlerio.Utilities;
 using Evlerio.ObjectID;
-using Evlerio.GalteRel.Abstracts;
 using Evlerio.GalteRel.Containers;
 using Evlerio.GalteRel.Controls;
 using Evlerio.GalteRel.Systems;
@@ -35,7 +34,7 @@ namespace Evlerio.GalteRel.Trees
         {
             if (treeGrid == null)
             {
-                EvlerioLogger.Log(EvlerioLoggerRulesEnum.FAIL, "PresetCompTree->Initialize: treeGrid is Null. Cannot proceed");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "PresetCompTree->Initialize: treeGrid is Null. Cannot proceed");
                 return false;
             }
 

@@ -3,10 +3,7 @@ using System.Windows.Controls;
 using System.Linq;
 using Evlerio.Utilities;
 using Evlerio.EvlerioComponentDefinition;
-using Evlerio.EvlerioComponentDefinition.ModuleDefinition;
-using Evlerio.GalteRel.Connections;
 using Evlerio.GalteRel.Editors;
-using Evlerio.GalteRel.Schematics;
 using System.Collections;
 
 namespace Evlerio.GalteRel.Trees
@@ -185,7 +182,7 @@ namespace Evlerio.GalteRel.Trees
                 {
                     // The direct cast throws if the DSP library returns a definition of another
                     // type. A null definition is skipped.
-                    compDef = ((DSPModulesDefinition)ComponentLibraryManager.GetComponentDefinition(LibraryType.LIBRARY_DSP, types[i]));
+                    compDef = ((DSPModulesDefinition)ComponentLibraryManager.GetComponentDefinition(LibraryType.DSP_COMPONENT, types[i]));
                     // Proceed if the Definition is not null
                     if (compDef != null)
                     {

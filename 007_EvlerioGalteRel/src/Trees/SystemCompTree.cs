@@ -5,7 +5,6 @@ using System.Windows.Controls;
 using System.Collections;
 
 using Evlerio.EvlerioComponentDefinition;
-using Evlerio.BaseLibrary;
 using Evlerio.Utilities;
 
 namespace Evlerio.GalteRel.Trees
@@ -194,7 +193,7 @@ namespace Evlerio.GalteRel.Trees
 
                 if (treeGrid == null)
                 {
-                    EvlerioLogger.Log(LogLevel.Critical, "SystemCompTree->Initialize: treeGrid is Null. Cannot proceed");
+                    EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "SystemCompTree->Initialize: treeGrid is Null. Cannot proceed");
                     return false;
                 }
                 this._systemTreeGrid = treeGrid;
@@ -314,7 +313,7 @@ namespace Evlerio.GalteRel.Trees
                 }
                 if (this._tree_Atlas_Others != null)
                 {
-                    this._tree_Atlas_Others.Header = EvlerioLabelText.GetLabel(EvlerioLabelTextID.TreeAtlasOthers);
+                    this._tree_Atlas_Others.Header = EvlerioLabelText.GetLabel(EvlerioLabelTextID.Others);
                 }
                 if (this._tree_Sabine != null)
                 {
@@ -357,7 +356,7 @@ namespace Evlerio.GalteRel.Trees
                     // Length.
                     for (int i = 0; i < definitionIDs.Count(); ++i)
                     {
-                        deviceDef = (ComponentLibraryManager.GetComponentDefinition(LibraryType.Device, definitionIDs[i]) as DeviceDefinition);
+                        deviceDef = (ComponentLibraryManager.GetComponentDefinition(LibraryType.DEVICE_COMPONENT, definitionIDs[i]) as DeviceDefinition);
                         // IDs whose definition is missing or of another class are skipped and
                         // never enter _treeItemTable.
                         if (deviceDef == null)
@@ -769,7 +768,7 @@ namespace Evlerio.GalteRel.Trees
                     // The filtering rules are the same as in the device pass.
                     for (int i = 0; i < definitionIDs.Count(); ++i)
                     {
-                        systemDef = (ComponentLibraryManager.GetComponentDefinition(LibraryType.System, definitionIDs[i]) as SystemComponentDefinition);
+                        systemDef = (ComponentLibraryManager.GetComponentDefinition(LibraryType.SYSTEM_COMPONENT, definitionIDs[i]) as SystemComponentDefinition);
                         if (systemDef == null)
                         {
                             continue;
@@ -944,7 +943,7 @@ namespace Evlerio.GalteRel.Trees
                     string oem, regions;
                     for (int i = 0; i < definitionIDs.Count(); ++i)
                     {
-                        containerDef = (ComponentLibraryManager.GetComponentDefinition(LibraryType.ContainerTemplate, definitionIDs[i]) as ContainerDefinition);
+                        containerDef = (ComponentLibraryManager.GetComponentDefinition(LibraryType.CONTAINER_COMPONENT, definitionIDs[i]) as ContainerDefinition);
                         if (containerDef == null)
                         {
                             continue;

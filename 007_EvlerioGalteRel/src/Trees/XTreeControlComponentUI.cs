@@ -2,11 +2,10 @@ using System.Windows.Controls;
 
 using Evlerio.Utilities;
 using Evlerio.EvlerioComponentDefinition;
-using Evlerio.EvlerioComponentDefinition.ModuleDefinition;
 
 namespace Evlerio.GalteRel.Trees
 {
-    public class XTreeControlComponentUI : Evlerio.GalteRel.XTreeUI
+    public class XTreeControlComponentUI : Evlerio.GalteRel.Trees.XTreeUI
     {
         private const string EVLERIO_TEMPLATE = "XTreeControlComponentTemplate";
         /// <summary>

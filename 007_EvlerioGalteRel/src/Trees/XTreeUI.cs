@@ -11,7 +11,7 @@ using Evlerio.Utilities;
 
 namespace Evlerio.GalteRel.Trees
 {
-    [TemplatePart(Name = "XPART_DragThumb", Type = typeof(Thumb))]
+    [TemplatePart(Name = "XPART_Drag_Thumb", Type = typeof(Thumb))]
     [TemplatePart(Name = "XPART_ComponentLabel", Type = typeof(TextBlock))]
     [TemplatePart(Name = "XPART_Main_Grid", Type = typeof(Grid))]
     public class XTreeUI : TreeViewItem

@@ -24,7 +24,7 @@ namespace Evlerio.Utilities
 		/// The highest ID that GetLabel(EvlerioLabelTextID) will look up. It is also the base from
 		/// which IDs for unregistered texts are numbered.
 		/// </summary>
-		private const int LAST_LABEL_VALUE = 622;
+		private const int LAST_LABEL_VALUE = 625;
 		private static int langIndex = 0;
 		/// <summary>
 		/// Pre-incremented before each use, so the first recorded text gets LAST_LABEL_VALUE + 1,
@@ -676,6 +676,9 @@ new string[NUM_LANG]{ "Raw Min", "Raw Min", "Raw Min" },
 new string[NUM_LANG]{ "Read Only", "Read Only", "Read Only" },
 new string[NUM_LANG]{ "Toggle", "Toggle", "Toggle" },
 new string[NUM_LANG]{ "Export Application", "Export Application", "Export Application" },
+new string[NUM_LANG]{ "Control Template Selection", "Control Template Selection", "Control Template Selection" },
+new string[NUM_LANG]{ "No template available", "No template available", "No template available" },
+new string[NUM_LANG]{ "Available templates", "Available templates", "Available templates" },
    };
 
 		private EvlerioLabelText()

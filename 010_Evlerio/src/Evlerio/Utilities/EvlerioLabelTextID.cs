@@ -634,6 +634,9 @@ namespace Evlerio.Utilities
         _3rdPartyRawMin,
         _3rdPartyReadOnly,
         _3rdPartyToggle,
-        lblExportApp
+        lblExportApp,
+        WINDOW_CTRL_TEMPLATE_SELECTION,
+        WINDOW_CTRL_NO_TEMPLATE_AVAILABLE,
+        WINDOW_CTRL_AVAIL_TEMPLATE
     }
 }
