@@ -147,7 +147,7 @@ namespace Evlerio.EvlerioDevices
             if (!File.Exists(userFilename))
             {
                 // Compose the default system designer xml
-                filename = EvlerioSystemSettings._application_install_directory + "XMLs\\" + SYSTEM_DEVICE_XML_FILE;
+                filename = Path.Combine(EvlerioSystemSettings._application_install_directory, "XMLs", SYSTEM_DEVICE_XML_FILE);
                 if (!File.Exists(filename))
                 {
                     EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, String.Format("EvlerioDevice->LoadSystemDevice: File not exists: {0}. Abort Device Loading", filename));
@@ -2727,6 +2727,7 @@ namespace Evlerio.EvlerioDevices
 
                     for (j = 0; j < 8; j++)
                     {
+                        if (_netlistModuleName[i * 8 + j] == 0) break;  // names shorter than 8 chars end in a zero
                         TXT[j] = (char)_netlistModuleName[i * 8 + j];
                     }
 

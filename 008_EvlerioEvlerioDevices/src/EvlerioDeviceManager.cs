@@ -140,7 +140,7 @@ namespace Evlerio.EvlerioDevices
             // in only when no user copy exists, and later saves go to the user copy only.
             if (System.IO.File.Exists(file_name) == false)
             {
-                String sys_file_name = EvlerioSystemSettings._application_install_directory + @"XMLs\" + DEVICE_DEFAULT_XML_FILE;
+                String sys_file_name = System.IO.Path.Combine(EvlerioSystemSettings._application_install_directory, "XMLs", DEVICE_DEFAULT_XML_FILE);
                 if (System.IO.File.Exists(sys_file_name) == false)
                 {
                     EvlerioLogger.Log(2, String.Format("EvlerioDeviceManager->LoadXML: File not exists: {0}. Abort Device Loading", sys_file_name));

@@ -100,7 +100,7 @@ namespace Evlerio.Messaging
             _cpuFileHash.CopyTo(0, fileHash, 0, altLen);
             writer.Write(fileHash);
 
-            writer.Write(_cpuFileSize);
+            writer.Write(EvlerioUtility.SwapUInt32(_cpuFileSize));
 
             return true;
         }

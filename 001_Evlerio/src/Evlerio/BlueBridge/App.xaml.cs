@@ -95,7 +95,7 @@ namespace Evlerio.BlueBridge
             // Load NeuConsole Settings
             // ****************************************************
             EvlerioSystemSettings.LoadXML("Atlas", "BlueBridge", "BlueBridge Designer", "Harbor Audio", "AtlasLogo.png");
-            EvlerioSystemSettings.SetSystemRegion("North_America");
+            EvlerioSystemSettings.SetSystemRegion("North America");
 
             // ****************************************************
             // Initialze Application Level Logger
@@ -132,7 +132,7 @@ namespace Evlerio.BlueBridge
             // is already running.
             if (processes.Length > 1)
             {
-                EvlerioWindowsUtility.ShowErrorMessageBox(EvlerioLiteral.GetString(EvlerioLiteralID.INFO_ANOTHER_CONSOLE_RUNNING));
+                EvlerioWindowsUtility.ShowErrorMessageBox(EvlerioLiteral.GetString(EvlerioLiteralID.LITERAL_MESSAGE_DUPLICATE_APPLICATION_PROCESS));
                 EvlerioLogger.Log(2, "NeuConsole: Detected another NeuConsole is running. Exiting");
                 Close();
                 return;
@@ -919,15 +919,15 @@ namespace Evlerio.BlueBridge
                 && oldPassword != "")
             {
                 newPassword = EvlerioWindowsUtility.GetUserInput(
-                    EvlerioLiteral.GetString(EvlerioLiteralID.INFO_INSTR_PASSWORD_OLD),
-                    EvlerioLiteral.GetString(EvlerioLiteralID.INFO_TITLE_PASSWORD), null);
+                    EvlerioLiteral.GetString(EvlerioLiteralID.DIALOG_NETWORK_ENTER_CURRENT_PASSWORD),
+                    EvlerioLiteral.GetString(EvlerioLiteralID.DIALOG_NETWORK_PASSWORD_TITLE), null);
 
                 if (newPassword == null
                     || newPassword == ""
                     || EvlerioUtility.GeneratePasswordHashCode(newPassword) != oldPassword)
                 {
                     EvlerioWindowsUtility.ShowWarningMessageBox(
-                        EvlerioLiteral.GetString(EvlerioLiteralID.INFO_PASSWORD_WRONG));
+                        EvlerioLiteral.GetString(EvlerioLiteralID.DIALOG_NETWORK_AUTHENTICATION_MESSAGE_INVALID_PASSWORD));
                     return;
                 }
             }
@@ -935,12 +935,12 @@ namespace Evlerio.BlueBridge
             // The new password is asked for twice. If it is empty or the two entries differ,
             // nothing changes.
             newPassword = EvlerioWindowsUtility.GetUserInput(
-                EvlerioLiteral.GetString(EvlerioLiteralID.INFO_INSTR_PASSWORD_NEW_1),
-                EvlerioLiteral.GetString(EvlerioLiteralID.INFO_TITLE_PASSWORD), null);
+                EvlerioLiteral.GetString(EvlerioLiteralID.DIALOG_NETWORK_ENTER_NEW_PASSWORD),
+                EvlerioLiteral.GetString(EvlerioLiteralID.DIALOG_NETWORK_PASSWORD_TITLE), null);
 
             string validatePassword = EvlerioWindowsUtility.GetUserInput(
-                EvlerioLiteral.GetString(EvlerioLiteralID.INFO_INSTR_PASSWORD_NEW_2),
-                EvlerioLiteral.GetString(EvlerioLiteralID.INFO_TITLE_PASSWORD), null);
+                EvlerioLiteral.GetString(EvlerioLiteralID.DIALOG_NETWORK_ENTER_NEW_PASSWORD_CONFIRM),
+                EvlerioLiteral.GetString(EvlerioLiteralID.DIALOG_NETWORK_PASSWORD_TITLE), null);
 
 
 
@@ -949,7 +949,7 @@ namespace Evlerio.BlueBridge
                 || newPassword != validatePassword)
             {
                 EvlerioWindowsUtility.ShowWarningMessageBox(
-                    EvlerioLiteral.GetString(EvlerioLiteralID.INFO_PASSWORD_WRONG));
+                    EvlerioLiteral.GetString(EvlerioLiteralID.DIALOG_NETWORK_AUTHENTICATION_MESSAGE_INVALID_PASSWORD));
                 return;
             }
 
@@ -975,21 +975,21 @@ namespace Evlerio.BlueBridge
                 && oldPassword != "")
             {
                 string newPassword = EvlerioWindowsUtility.GetUserInput(
-                    EvlerioLiteral.GetString(EvlerioLiteralID.INFO_INSTR_PASSWORD_OLD),
-                    EvlerioLiteral.GetString(EvlerioLiteralID.INFO_TITLE_PASSWORD), null);
+                    EvlerioLiteral.GetString(EvlerioLiteralID.DIALOG_NETWORK_ENTER_CURRENT_PASSWORD),
+                    EvlerioLiteral.GetString(EvlerioLiteralID.DIALOG_NETWORK_PASSWORD_TITLE), null);
 
                 if (newPassword == null
                     || newPassword == ""
                     || EvlerioUtility.GeneratePasswordHashCode(newPassword) != oldPassword)
                 {
                     EvlerioWindowsUtility.ShowWarningMessageBox(
-                        EvlerioLiteral.GetString(EvlerioLiteralID.INFO_PASSWORD_WRONG));
+                        EvlerioLiteral.GetString(EvlerioLiteralID.DIALOG_NETWORK_AUTHENTICATION_MESSAGE_INVALID_PASSWORD));
                     return;
                 }
             }
 
             if (!EvlerioWindowsUtility.ShowOKCancelMessageBox(
-                EvlerioLiteral.GetString(EvlerioLiteralID.INFO_CLEAR_PASSWORD)))
+                EvlerioLiteral.GetString(EvlerioLiteralID.DIALOG_NETWORK_CONFIRM_CLEAR_PASSWORD)))
             {
                 return;
             }
@@ -1512,7 +1512,7 @@ namespace Evlerio.BlueBridge
             _currentProject = (GalteRel.Containers.ProjectContainer)
                                 GalteRel.ComponentFactory.CreateComponent(
                                     null,
-                                    EvlerioObjectType.SYSTEM_PROJECT);
+                                    EvlerioObjectType.OBJECT_CONTAINER_PROJECT);
 
             // File.Exists returns false for null, so a new project skips loading. It is marked
             // modified so closing it prompts for a save.
@@ -1531,15 +1531,15 @@ namespace Evlerio.BlueBridge
                 && _currentProject.GetProjectKey() != "")
             {
                 string passWord = EvlerioWindowsUtility.GetUserInput(
-                    EvlerioLiteral.GetString(EvlerioLiteralID.INFO_INSTR_PASSWORD_OLD),
-                    EvlerioLiteral.GetString(EvlerioLiteralID.INFO_TITLE_PASSWORD), null);
+                    EvlerioLiteral.GetString(EvlerioLiteralID.DIALOG_NETWORK_ENTER_CURRENT_PASSWORD),
+                    EvlerioLiteral.GetString(EvlerioLiteralID.DIALOG_NETWORK_PASSWORD_TITLE), null);
 
                 if (passWord == null
                     || passWord == ""
                     || _currentProject.GetProjectKey() != EvlerioUtility.GeneratePasswordHashCode(passWord))
                 {
                     EvlerioWindowsUtility.ShowWarningMessageBox(
-                        EvlerioLiteral.GetString(EvlerioLiteralID.INFO_PASSWORD_ERROR));
+                        EvlerioLiteral.GetString(EvlerioLiteralID.DIALOG_NETWORK_AUTHENTICATION_MESSAGE_INVALID_PASSWORD));
                     return false;
                 }
             }
@@ -1569,7 +1569,7 @@ namespace Evlerio.BlueBridge
             _currentProjectEditor.SetEditorInFocus(true);
             // The editor gets the same size rule as the canvas resize handler: rounded canvas
             // width less 5, and full height.
-            _currentProjectEditor.SetEditorDisplayMode(GalteRel.Editors.EvlerioBaseEditor.EditorDisplayMode.NONE,
+            _currentProjectEditor.SetEditorDisplayMode(GalteRel.Editors.EvlerioBaseEditor.EditorDisplayMode.NORMAL,
                                                         0,
                                                         0,
                                                         System.Convert.ToInt32(_projectCanvas.ActualWidth) - 5,

@@ -1,0 +1,426 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Net;
+using System.Text;
+using System.Threading;
+using System.Xml.XPath;
+using Evlerio.EvlerioDevices;
+using Evlerio.EvlerioProxys;
+using Evlerio.Network;
+using Evlerio.ObjectID;
+using Evlerio.Stubs;
+using Evlerio.Utilities;
+using Xunit;
+
+namespace Evlerio.Tests
+{
+    /// <summary>
+    /// The device jobs of the management window and the panel, run through the program's own classes
+    /// (EvlerioDevice's Start* jobs, EvlerioDeviceProxyObject, EvlerioDSPProxyObject, the config UDP
+    /// server and client, EvlerioConfigMessageTCPClient) against the device stand-in
+    /// (stubs/DeviceStandIn) on a loopback address of its own for each test. The program reaches it
+    /// only through its settings: the UDP destination, the device TCP port, and the device IP that
+    /// discovery reports.
+    /// </summary>
+    public class DeviceJobsTests : IClassFixture<DeviceTestBench>, IDisposable
+    {
+        private const int TIMEOUT_MSEC = 20000;
+        private static readonly byte[] PcMac = { 0x02, 0x50, 0x43, 0x00, 0x00, 0x01 };
+        private static int _testNumber;
+
+        private readonly string _dir;
+        private readonly IPAddress _deviceIp;
+        private readonly DeviceStandIn _standIn;
+        private readonly EvlerioConfigMessageTCPClient _client = new EvlerioConfigMessageTCPClient();
+        private readonly string _savedUserData = EvlerioSystemSettings._user_data_directory;
+        private readonly string _savedUserSystem = EvlerioSystemSettings._user_system_directory;
+        private readonly byte[] _savedMac = EvlerioSystemSettings._macAddress;
+        private readonly object _savedSystemDevice = EvlerioSystemSettings._systemDevice;
+        private readonly string _savedUdpAddress = EvlerioConfigMessageUDPClient._udpDestinationAddress;
+        private readonly int _savedUdpPort = EvlerioConfigMessageUDPClient._udpDestinationPort;
+        private readonly int _savedTcpPort = EvlerioNetwork._deviceTCPPort;
+
+        public DeviceJobsTests(DeviceTestBench bench)
+        {
+            int n = Interlocked.Increment(ref _testNumber);
+            _dir = Path.Combine(Path.GetTempPath(), "devicejobs-" + Guid.NewGuid().ToString("N")) + Path.DirectorySeparatorChar;
+            Directory.CreateDirectory(_dir);
+            EvlerioSystemSettings._user_data_directory = _dir;
+            EvlerioSystemSettings._user_system_directory = _dir;
+            EvlerioSystemSettings._macAddress = PcMac;
+            EvlerioDeviceID pc = new EvlerioDeviceID();
+            pc.SetDeviceMac(PcMac);
+            EvlerioSystemSettings._systemDevice = pc;
+            EvlerioNetwork.StartNetworkService();
+
+            // A device of its own for each test (MAC and address), so that work a job left running
+            // cannot reach the next test's device.
+            _deviceIp = new IPAddress(new byte[] { 127, 0, 0, (byte)(20 + n) });
+            _standIn = new DeviceStandIn(new byte[] { 0x02, 0x44, 0x45, 0x56, 0x00, (byte)n }, "Stage Left", "NEUTRINO_A0808");
+        }
+
+        public void Dispose()
+        {
+            _standIn.Stop();
+            EvlerioNetwork.StopNetworkService();
+            // As a new start of the program, so that no later test finds this test's device.
+            DeviceTestBench.ForgetLoadedDevices();
+            EvlerioSystemSettings._user_data_directory = _savedUserData;
+            EvlerioSystemSettings._user_system_directory = _savedUserSystem;
+            EvlerioSystemSettings._macAddress = _savedMac;
+            EvlerioSystemSettings._systemDevice = _savedSystemDevice;
+            EvlerioConfigMessageUDPClient._udpDestinationAddress = _savedUdpAddress;
+            EvlerioConfigMessageUDPClient._udpDestinationPort = _savedUdpPort;
+            EvlerioNetwork._deviceTCPPort = _savedTcpPort;
+            try { Directory.Delete(_dir, true); } catch (IOException) { }
+        }
+
+        private static bool WaitFor(Func<bool> condition, int timeoutMsec = TIMEOUT_MSEC)
+        {
+            Stopwatch watch = Stopwatch.StartNew();
+            while (watch.ElapsedMilliseconds < timeoutMsec)
+            {
+                if (condition())
+                    return true;
+                Thread.Sleep(20);
+            }
+            return condition();
+        }
+
+        private static byte[] Pattern(int length, int seed)
+        {
+            byte[] data = new byte[length];
+            for (int i = 0; i < length; i++)
+                data[i] = (byte)(i * seed + i / 251);
+            return data;
+        }
+
+        /// <summary>
+        /// Switches the device on: it announces itself, the config UDP server and the device proxy
+        /// put it in the device manager, and its heartbeat brings it online. The program finds it
+        /// through its settings only.
+        /// </summary>
+        private EvlerioPhysicalDevice StartDevice()
+        {
+            _standIn.Start(_deviceIp, 0, 0, new IPEndPoint(IPAddress.Loopback, EvlerioConfigMessageUDPServer._serverPort));
+            EvlerioConfigMessageUDPClient._udpDestinationAddress = _deviceIp.ToString();
+            EvlerioConfigMessageUDPClient._udpDestinationPort = _standIn.UdpPort;
+            EvlerioNetwork._deviceTCPPort = _standIn.TcpPort;
+            Assert.True(WaitFor(() => EvlerioDeviceManager.GetDevice(_standIn.DeviceID) != null));
+            EvlerioPhysicalDevice device = EvlerioDeviceManager.GetDevice(_standIn.DeviceID);
+            // The device jobs run once the heartbeat has brought the device online.
+            Assert.True(WaitFor(device.IsOnline));
+            return device;
+        }
+
+        /// <summary>
+        /// The management window's Refresh (NetworkManagement.refresh_ClickHandler): a device-info
+        /// request from this PC's system device.
+        /// </summary>
+        private static void Refresh()
+        {
+            new EvlerioConfigMessageUDPClient().StartCPUDeviceInfoRequestClient((EvlerioDeviceID)EvlerioSystemSettings._systemDevice);
+        }
+
+        [Fact]
+        public void DiscoveryJob_PutsTheDeviceInTheManagerWithItsNameAndAddress()
+        {
+            EvlerioPhysicalDevice device = StartDevice();
+
+            Assert.Equal("Stage Left", device.GetDeviceName());
+            Assert.Equal(_standIn.Ip, device.GetDeviceIp());
+            Assert.Equal("NEUTRINO_A0808", device.GetDeviceModelName());
+        }
+
+        [Fact]
+        public void ParameterWriteJob_ValueGivenToTheDspProxyReachesTheDevice()
+        {
+            EvlerioPhysicalDevice device = StartDevice();
+            EvlerioDSPParameterID param = new EvlerioDSPParameterID();
+            param.SetDevicePhysicalID(device.GetDeviceID());
+            param.SetModuleDefinitionName("GAIN");
+            param.SetModulePermID(7);
+            param.SetModuleType(3);
+            param.SetChannelID(1);
+            param.SetAuxID(0);
+            param.SetParameterID(2);
+            EvlerioDSPProxyObject proxy = new EvlerioDSPProxyObject();
+            proxy.Initialize(device, param, 0);
+
+            Assert.True(proxy.UpdateNetwork(-1200, 1));
+
+            int value = 0;
+            Assert.True(WaitFor(() => _standIn.TryGetParameter(param.GenerateDSPObjectKey(), out value)));
+            Assert.Equal(-1200, value);
+        }
+
+        [Fact]
+        public void PresetInfoReadJob_ShowsTheDevicePresetNames()
+        {
+            _standIn.LoadPreset(0, 0, "Morning", "A1");
+            _standIn.LoadPreset(65, 0, "Evening", "B2");
+            EvlerioPhysicalDevice device = StartDevice();
+            byte[] enables = new byte[70];
+            string[] names = new string[70];
+            string[] hashs = new string[70];
+
+            Assert.True(_client.SynchronizedPresetInfoReadClient(device, ref enables, ref names, ref hashs));
+
+            Assert.Equal("Morning", names[0]);
+            Assert.Equal("Evening", names[65]);
+            Assert.Equal("B2", hashs[65]);
+            Assert.Equal(0, enables[0]);
+            Assert.Equal("Preset 2", names[1]);
+            Assert.Equal(1, enables[1]);
+        }
+
+        [Fact]
+        public void PresetRecallJob_ChangesTheDevicePresetAndTheDeviceSeesTheUpdate()
+        {
+            _standIn.LoadPreset(3, 0, "Night", "C3");
+            EvlerioPhysicalDevice device = StartDevice();
+            ManualResetEventSlim updated = new ManualResetEventSlim();
+            device.DeviceLastPresetRecallUpdate += (sender, preset) => updated.Set();
+
+            device.ApplyPreset(3);
+
+            Assert.True(updated.Wait(TIMEOUT_MSEC));
+            Assert.Equal(3, _standIn.LastPreset);
+            Assert.Equal(3, device.GetDeviceLastRecalledPreset());
+        }
+
+        [Fact]
+        public void NetlistSchematicUploadJob_InfoReadShowsTheUploadedSizeAndHash()
+        {
+            EvlerioPhysicalDevice device = StartDevice();
+            string files = _dir + device.GetDeviceID();
+            // The project's files in the order loadNetlistDataFromFile reads them; the module-number
+            // table starts with the end mark.
+            byte[] netlistFile = Pattern(65536, 3);
+            netlistFile[4096] = netlistFile[4097] = 0xFF;
+            File.WriteAllBytes(files + "NetlistData.dat", netlistFile);
+            byte[] netlist = new byte[4096];
+            Array.Copy(netlistFile, netlist, netlist.Length);
+            byte[] schematic = Encoding.UTF8.GetBytes("<SCHEMATIC>" + new string('x', 1300) + "</SCHEMATIC>");
+            File.WriteAllBytes(files + "Schematic.xml", schematic);
+            byte[] presets = new byte[70 * 20992];
+            for (int i = 0; i < 70; i++)
+                presets[i * 20992] = 1;
+            presets[0] = 0;
+            Encoding.ASCII.GetBytes("Opening").CopyTo(presets, 1);
+            Encoding.ASCII.GetBytes("H0").CopyTo(presets, 33);
+            Pattern(1000, 11).CopyTo(presets, 4608);
+            File.WriteAllBytes(files + "Preset.dat", presets);
+            byte[] thirdParty = Pattern(8192, 7);
+            thirdParty[0] = 1;
+            File.WriteAllBytes(files + "rdParty.dat", thirdParty);
+            string message = null;
+
+            Assert.True(device.StartDeviceNetlistSchematicLoad("Stage Right", false, ref message));
+
+            // After a new netlist the job ends by running it.
+            Assert.True(WaitFor(() => _standIn.NetlistRunCount == 1, 60000));
+            uint size = 0;
+            string hash = null;
+            Assert.True(_client.SynchronizedNetlistInfoReadClient(device, ref size, ref hash));
+            Assert.Equal(4096u, size);
+            Assert.Equal(EvlerioUtility.GenerateArrayHashCode(netlist), hash);
+            Assert.True(_client.SynchronizedSchematicInfoReadClient(device, ref size, ref hash));
+            Assert.Equal((uint)schematic.Length, size);
+            Assert.Equal(EvlerioUtility.GenerateArrayHashCode(schematic), hash);
+            Assert.Equal(netlist, _standIn.NetlistData);
+            Assert.Equal(thirdParty, _standIn.ThirdParty);
+            Assert.Equal("Opening", _standIn.GetPresetName(0));
+            Assert.Equal(0, _standIn.GetPresetEnable(0));
+            Assert.Equal("Stage Right", _standIn.Name);
+        }
+
+        [Fact]
+        public void RenameJob_ChangesTheDeviceNameAndTheDeviceSeesIt()
+        {
+            EvlerioPhysicalDevice device = StartDevice();
+            string message = null;
+
+            Assert.True(device.StartDeviceNameLoad("Stage Right", ref message));
+
+            Assert.True(WaitFor(() => _standIn.Name == "Stage Right"));
+            Assert.True(WaitFor(() => device.GetDeviceName() == "Stage Right"));
+        }
+
+        [Fact]
+        public void PasswordJob_SetsTheDevicePasswordWhichThenUnlocksIt()
+        {
+            EvlerioPhysicalDevice device = StartDevice();
+
+            Assert.True(device.StartDevicePasswordLoad("1234"));
+
+            Assert.True(WaitFor(() => _standIn.Password0 == "1234"));
+            Assert.True(WaitFor(device.IsDeviceHasPassword));
+            device.SetDeviceAuthentication("1234");
+            Assert.False(device.IsDeviceLocked());
+        }
+
+        [Fact]
+        public void WrongPassword_LeavesTheDeviceLocked()
+        {
+            EvlerioPhysicalDevice device = StartDevice();
+            // A password set at the device itself shows after a Refresh.
+            _standIn.SetPassword0("1234");
+            Refresh();
+            Assert.True(WaitFor(device.IsDeviceHasPassword));
+
+            device.SetDeviceAuthentication("4321");
+
+            Assert.True(device.IsDeviceLocked());
+        }
+
+        [Fact]
+        public void FlashJob_TurnsTheDeviceFlashOnAndTheHeartbeatReportsIt()
+        {
+            EvlerioPhysicalDevice device = StartDevice();
+            string message = null;
+
+            Assert.True(device.StartDeviceSetFlashStatus(1, ref message));
+
+            Assert.True(WaitFor(() => _standIn.Flashing));
+            Assert.True(WaitFor(device.IsFlashing));
+        }
+
+        [Fact]
+        public void MuteJob_MutesTheDeviceAndTheHeartbeatReportsIt()
+        {
+            EvlerioPhysicalDevice device = StartDevice();
+            string message = null;
+
+            Assert.True(device.StartDeviceSetMuteStatus(1, ref message));
+
+            Assert.True(WaitFor(() => _standIn.Muted));
+            Assert.True(WaitFor(device.IsMute));
+        }
+
+        [Fact]
+        public void ResetJob_RestartsTheDevice()
+        {
+            EvlerioPhysicalDevice device = StartDevice();
+
+            device.ResetDevice();
+
+            Assert.True(WaitFor(() => _standIn.ResetCount >= 1));
+        }
+
+        [Fact]
+        public void ClockSyncJob_SetsTheDeviceClockAndClearsTheClockError()
+        {
+            EvlerioPhysicalDevice device = StartDevice();
+            Assert.True(WaitFor(device.IsClockError));
+
+            Assert.True(device.StartDeviceSyncRTC());
+
+            Assert.True(WaitFor(() => _standIn.ClockSet));
+            Assert.InRange((_standIn.Clock - DateTime.Now).TotalSeconds, -5, 5);
+            Assert.True(WaitFor(() => !device.IsClockError()));
+        }
+
+        [Fact]
+        public void NetworkSetupJobs_ChangeTheDeviceAddressDnsAndTimeZone()
+        {
+            EvlerioPhysicalDevice device = StartDevice();
+            byte[] ip = { 127, 0, 1, 20 };
+            byte[] gateway = { 127, 0, 1, 1 };
+            byte[] mask = { 255, 255, 255, 0 };
+            byte[] dns = { 127, 0, 1, 53 };
+
+            Assert.True(device.StartDeviceDNSSetup(dns));
+            Assert.True(device.StartDeviceTimeZoneSetup("Europe/Vienna", true));
+            Assert.True(WaitFor(() => _standIn.TimeZone == "Europe/Vienna"));
+            Assert.True(device.StartDeviceEthernetInfoLoad(ip, gateway, mask, false,
+                new byte[4], new byte[4], new byte[4], false, new byte[4], new byte[4], new byte[4], false));
+
+            Assert.True(WaitFor(() => _standIn.Ip[2] == 1));
+            Assert.Equal(ip, _standIn.Ip);
+            Assert.Equal(gateway, _standIn.Gateway);
+            Assert.Equal(mask, _standIn.SubnetMask);
+            Assert.Equal(dns, _standIn.DnsIp);
+            Assert.True(_standIn.NtpEnabled);
+            Assert.True(WaitFor(() => device.GetDeviceIp()[2] == 1));
+        }
+
+        [Fact]
+        public void ClearUserDataJob_ClearsPresetsAndPassword()
+        {
+            _standIn.LoadPreset(5, 0, "Show", "D4");
+            _standIn.SetPassword0("1234");
+            EvlerioPhysicalDevice device = StartDevice();
+
+            Assert.True(device.StartDeviceClearAllUserData());
+
+            Assert.True(WaitFor(() => _standIn.Password0 == ""));
+            Assert.Equal("Preset 6", _standIn.GetPresetName(5));
+            Assert.Equal(1, _standIn.GetPresetEnable(5));
+        }
+
+        [Fact]
+        public void SiteManagerBackupJob_FileIsListedReadBackAndDeleted()
+        {
+            EvlerioPhysicalDevice device = StartDevice();
+            string remote = "project_files/Hall/v1.pjxml";
+            string local = _dir + "v1.pjxml";
+            byte[] content = Pattern(10000, 5);
+            File.WriteAllBytes(local, content);
+            AutoResetEvent done = new AutoResetEvent(false);
+            device.DeviceFileLoadAllDone += (sender, e) => done.Set();
+            device.DeviceFileReadAllDone += (sender, e) => done.Set();
+            device.DeviceFileDeleteAllDone += (sender, e) => done.Set();
+
+            Assert.True(device.StartDeviceFileListLoad(new[] { local }, new[] { remote }));
+            Assert.True(done.WaitOne(TIMEOUT_MSEC));
+            Assert.Equal(content, _standIn.GetFile(remote));
+
+            string list = _dir + "project_files.xml";
+            Assert.True(device.StartDeviceProjectListRead(list, DeviceStandIn.PROJECT_LIST_FILE));
+            Assert.True(done.WaitOne(TIMEOUT_MSEC));
+            XPathNavigator project = new XPathDocument(list).CreateNavigator().SelectSingleNode("PROJECT_TREE/DIRECTORY[NAME='Hall']/FILE");
+            Assert.Equal("v1.pjxml", project.Value);
+
+            string back = _dir + "back.pjxml";
+            Assert.True(device.StartDeviceFileListRead(new[] { back }, new[] { remote }));
+            Assert.True(done.WaitOne(TIMEOUT_MSEC));
+            Assert.Equal(content, File.ReadAllBytes(back));
+
+            Assert.True(device.StartDeviceFileListDelete(new[] { remote }));
+            Assert.True(done.WaitOne(TIMEOUT_MSEC));
+            Assert.Null(_standIn.GetFile(remote));
+        }
+
+        [Fact]
+        public void FirmwareUploadJob_ImageReachesTheDeviceWhichRunsTheUpgrade()
+        {
+            EvlerioPhysicalDevice device = StartDevice();
+            byte[] image = Pattern(4096, 9);
+            string message = null;
+
+            Assert.True(device.StartDeviceFirmwareUpload(image, 0, ref message));
+
+            Assert.True(WaitFor(() => _standIn.UpgradeRunCount == 1));
+            Assert.Equal(image, _standIn.Firmware);
+        }
+
+        [Fact]
+        public void DeviceOffline_CommandFailsAfterItsRetries()
+        {
+            EvlerioPhysicalDevice device = StartDevice();
+            _standIn.Stop();
+
+            Assert.False(_client.SynchronizedDeviceNameWriteClient(device, "Stage Right"));
+        }
+
+        [Fact]
+        public void ReplyWithNonZeroResult_FileTheDeviceDoesNotHoldIsNotDeleted()
+        {
+            EvlerioPhysicalDevice device = StartDevice();
+
+            Assert.False(_client.SynchronizedFileDeleteClient(device, "project_files/Hall/none.pjxml"));
+        }
+    }
+}
