@@ -182,7 +182,7 @@ namespace BluePanel
             if (1 < app.Length)
             {
                 EvlerioWindowsUtility.ShowErrorMessageBox(EvlerioLiteral.GetString(EvlerioLiteralID.LITERAL_MESSAGE_DUPLICATE_APPLICATION_PROCESS));
-                EvlerioLogger.Log((int)EvlerioLoggerCode.LOG_CLASS_ERROR, "BluePanel: Detected another BlueBridge BluePanel is running. Exiting");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "BluePanel: Detected another BlueBridge BluePanel is running. Exiting");
                 
                 // Close is called before the Closing handler is attached further down, so this
                 // exit never asks the user to confirm. The return skips the rest of the start-up.
@@ -217,7 +217,7 @@ namespace BluePanel
             if(_ipAddresses.Length == 0)
             {
                 EvlerioWindowsUtility.ShowErrorMessageBox(EvlerioLiteral.GetString(EvlerioLiteralID.LITERAL_MESSAGE_NO_IP_AVAILABLE));
-                EvlerioLogger.Log((int)EvlerioLoggerCode.LOG_CLASS_ERROR, "BluePanel: No network interface detected. Exiting");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "BluePanel: No network interface detected. Exiting");
 
                 this.Close();
                 return;
@@ -318,14 +318,14 @@ namespace BluePanel
             // loaded, no network server is started, and the window stays open.
             if((_mainGrid == null) || (_mainCanvas == null))
             {
-                EvlerioLogger.Log((int)EvlerioLoggerCode.LOG_CLASS_ERROR, "BluePanel->MainWindow: Null Main Grid");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "BluePanel->MainWindow: Null Main Grid");
                 return;
             }
 
             // Without the picker controls, start-up stops here the same way.
             if((_panelNamesScroll == null) || (_panelNamesStack == null) || (_panelNameLeft == null) || (_panelNameRight == null))
             {
-                EvlerioLogger.Log((int)EvlerioLoggerCode.LOG_CLASS_ERROR, "BluePanel->MainWindow: Null Panel Name Control");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "BluePanel->MainWindow: Null Panel Name Control");
                 return;
             }
 
@@ -337,7 +337,7 @@ namespace BluePanel
             //
             if(_menuMainFile != null)
             {
-                _menuMainFile.Header = EvlerioLabelText.GetLabel(EvlerioLabelTextID.LABEL_TEXT_MAIN_MENU_FILE);
+                _menuMainFile.Header = EvlerioLabelText.GetLabel(EvlerioLabelTextID.MenuMainFile);
             }
 
             if(_menuMainDevices != null)
@@ -352,12 +352,12 @@ namespace BluePanel
 
             if(_menuMainLogout != null)
             {
-                _menuMainLogout.Header = EvlerioLabelText.GetLabel(EvlerioLabelTextID.LABEL_TEXT_MAIN_MENU_LOGOUT);
+                _menuMainLogout.Header = EvlerioLabelText.GetLabel(EvlerioLabelTextID.DIALOG_NETWORK_AUTHENTICATION_LOGOUT);
             }
 
             if(_menuMainAbout != null)
             {
-                _menuMainAbout.Header = EvlerioLabelText.GetLabel(EvlerioLabelTextID.LABEL_TEXT_MAIN_MENU_ABOUT);
+                _menuMainAbout.Header = EvlerioLabelText.GetLabel(EvlerioLabelTextID.MenuMainHelpAbout);
             }
 
             if(_menuMainHelp != null)
@@ -365,7 +365,7 @@ namespace BluePanel
                 // The help menu is shown only when the help file exists in the install directory.
                 if(File.Exists(EvlerioSystemSettings._application_install_directory + HELP_FILE))
                 {
-                    _menuMainHelp.Header = EvlerioLabelText.GetLabel(EvlerioLabelTextID.LABEL_TEXT_MAIN_MENU_HELP);
+                    _menuMainHelp.Header = EvlerioLabelText.GetLabel(EvlerioLabelTextID.MenuMainHelpHelp);
                 }
                 else
                 {
@@ -385,7 +385,7 @@ namespace BluePanel
 
             if(_menuFilePreference != null)
             {
-                _menuFilePreference.Header = EvlerioLabelText.GetLabel(EvlerioLabelTextID.LABEL_TEXT_CONFIGURATION_BLUEPANEL_SETTING_SCREEN);
+                _menuFilePreference.Header = EvlerioLabelText.GetLabel(EvlerioLabelTextID.MenuMainSettingPreference);
                 _menuFilePreference.Click += new RoutedEventHandler(_menuSetting_Click);
             }
 
@@ -393,7 +393,7 @@ namespace BluePanel
             {
                 // The Exit label has the application's official name appended, such as "Exit" plus
                 // that name.
-                _menuFileExit.Header = EvlerioLabelText.GetLabel(EvlerioLabelTextID.LABEL_TEXT_CONFIGURATION_BLUEPANEL_EXIT_SCREEN) + " " + EvlerioSystemSettings._applicationOfficalName;
+                _menuFileExit.Header = EvlerioLabelText.GetLabel(EvlerioLabelTextID.MenuMainFileExit) + " " + EvlerioSystemSettings._applicationOfficalName;
                 _menuFileExit.Click += new System.Windows.RoutedEventHandler(menuExitHandler);
 
             }
@@ -411,14 +411,14 @@ namespace BluePanel
 
             if(_menuAbout != null)
             {
-                _menuAbout.Header = EvlerioLabelText.GetLabel(EvlerioLabelTextID.LABEL_TEXT_CONFIGURATION_BLUEPANEL_ABOUT_SCREEN);
+                _menuAbout.Header = EvlerioLabelText.GetLabel(EvlerioLabelTextID.MenuMainHelpAbout);
                 _menuAbout.Click += new RoutedEventHandler(_menuAbout_Click);
             }
 
             if(_menuHelp != null)
             {
                 _menuHelp.Click += new RoutedEventHandler(_menuHelp_Click);
-                _menuHelp.Header = EvlerioLabelText.GetLabel(EvlerioLabelTextID.LABEL_TEXT_CONFIGURATION_BLUEPANEL_HELP_SCREEN);
+                _menuHelp.Header = EvlerioLabelText.GetLabel(EvlerioLabelTextID.MenuMainHelpHelp);
             }
 
             if(_flashingLogo != null)
@@ -466,7 +466,7 @@ namespace BluePanel
             _configUDPClient.StartCPUDeviceInfoRequestClient(_systemDevice);
             
             // The system device is marked saved before it is pushed out with UpdateSystemDevice.
-            _systemDevice.SetXMLStatus(DeviceXMLStatus.XML_STATUS_SAVED);
+            _systemDevice.SetXMLStatus(DeviceXMLStatus.XML_UPDATED);
             _systemDevice.UpdateSystemDevice();
 
             //
@@ -542,7 +542,7 @@ namespace BluePanel
 
             if(File.Exists(neu_pc_device_filename))
             {
-                _pcDevice = (NeuPanelPCDeviceContainer)ComponentFactory.CreateComponent(null, EvlerioObjectType.OBJECT_TYPE_NEU_PANEL_PC_DEVICE);
+                _pcDevice = (NeuPanelPCDeviceContainer)ComponentFactory.CreateComponent(null, EvlerioObjectType.OBJECT_CONTAINER_NEUPANEL_PC_DEVICE);
                 _pcDevice.LoadNeuPanelPCXML(neu_pc_device_filename);
 
                 ((EvlerioComponent)_pcDevice).Initialize(null, new EvlerioUniqueObjectID16bits(), null, null);
@@ -563,7 +563,7 @@ namespace BluePanel
             {
                 if(_panelApplication == null)
                 {
-                    _panelApplication = (PanelApplicationContainer)ComponentFactory.CreateComponent(null, EvlerioObjectType.OBJECT_TYPE_PANEL_APPLICATION);
+                    _panelApplication = (PanelApplicationContainer)ComponentFactory.CreateComponent(null, EvlerioObjectType.OBJECT_CONTAINER_PANEL_APPLICATION);
                     _panelApplication.LoadPanelApplicationXML(neu_pc_apps_filename);
                 }
 
@@ -619,7 +619,7 @@ namespace BluePanel
             //
             // make sure the user wants to exit
             //
-            if (EvlerioWindowsUtility.ShowOKCancelMessageBox(EvlerioLiteral.GetString(EvlerioLiteralID.LITERAL_MESSAGE_CONFIRM_EXIT) + " " + EvlerioSystemSettings._applicationOfficalName + "?"))
+            if (EvlerioWindowsUtility.ShowOKCancelMessageBox(EvlerioLiteral.GetString(EvlerioLiteralID.MESSAGE_ID_290) + " " + EvlerioSystemSettings._applicationOfficalName + "?"))
             {
                 if (_configUDPClient != null)
                 {
@@ -760,7 +760,7 @@ namespace BluePanel
                 proc.Start();
             }
             catch (Exception) {
-                EvlerioLogger.Log((int)EvlerioLoggerCode.LOG_CLASS_ERROR, "BluePanel: Cannot start Help file");
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "BluePanel: Cannot start Help file");
             }
         }
 
@@ -811,7 +811,7 @@ namespace BluePanel
                 File.Delete(orginal_neu_pc_device_filename);
             }
 
-            _panelApplication = (PanelApplicationContainer)ComponentFactory.CreateComponent(null, EvlerioObjectType.OBJECT_TYPE_PANEL_APPLICATION);
+            _panelApplication = (PanelApplicationContainer)ComponentFactory.CreateComponent(null, EvlerioObjectType.OBJECT_CONTAINER_PANEL_APPLICATION);
             // Setting _panelApplication makes reloadPanel use this in-memory copy rather than
             // reading the file again.
             _panelApplication.LoadPanelApplicationXML(filename);

@@ -2452,7 +2452,9 @@ namespace Evlerio.EvlerioDevices
                 return false;
             }
 
-            lock (_fileLock)
+            // The buffers are the ones a running check-and-get (device online) replaces, so they are
+            // loaded under its lock
+            lock (_dataLoadingLock)
             {
                 if ((loadNetlistDataFromFile(_netlistDataFileName) == false) || (loadSchematicDataFromFile(_schematicFileName) == false)
                      || (loadPresetDataFromFile(_presetDataFileName) == false) || (load3rdPartyDataFromFile(_3rdPartyConfigFileName) == false))

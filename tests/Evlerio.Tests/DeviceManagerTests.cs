@@ -216,16 +216,24 @@ namespace Evlerio.Tests
 
         private string Database { get { return _dataDir + "Devices.xml"; } }
 
+        // The server and the device table are shared by every device test, and another class's
+        // device may still announce itself late: only this class's devices are looked at.
+        private static ulong[] OwnDevices()
+        {
+            ulong[] ids = EvlerioDeviceManager.GetDeviceIDList() ?? new ulong[0];
+            return ids.Where(id => id == FirstID || id == SecondID).OrderBy(id => id).ToArray();
+        }
+
         [Fact]
         public void AnnouncedDeviceIsAddedToTheLoadedDatabaseWhichLoadsBack()
         {
             File.WriteAllText(Database, DeviceTestBench.DeviceDatabase(First));
             Assert.True(EvlerioDeviceManager.LoadXML());
-            Assert.Equal(new[] { FirstID }, EvlerioDeviceManager.GetDeviceIDList());
+            Assert.Equal(new[] { FirstID }, OwnDevices());
 
             EvlerioDeviceProxyNewDeviceEventArgs added = null;
             ManualResetEventSlim done = new ManualResetEventSlim();
-            NewDeviceEventHandler onNew = (sender, e) => { added = e; done.Set(); };
+            NewDeviceEventHandler onNew = (sender, e) => { if (e._deviceID == SecondID) { added = e; done.Set(); } };
             EvlerioDeviceManager.NewDeviceUpdate += onNew;
             try
             {
@@ -243,7 +251,7 @@ namespace Evlerio.Tests
             // Next start.
             DeviceTestBench.ForgetLoadedDevices();
             Assert.True(EvlerioDeviceManager.LoadXML());
-            Assert.Equal(new[] { FirstID, SecondID }, EvlerioDeviceManager.GetDeviceIDList().OrderBy(id => id));
+            Assert.Equal(new[] { FirstID, SecondID }, OwnDevices());
             EvlerioPhysicalDevice second = EvlerioDeviceManager.GetDevice(SecondID);
             Assert.Equal("second", second.GetDeviceName());
             Assert.Equal("M2", second.GetDeviceModelName());
@@ -260,7 +268,7 @@ namespace Evlerio.Tests
 
             ManualResetEventSlim added = new ManualResetEventSlim();
             ManualResetEventSlim done = new ManualResetEventSlim();
-            NewDeviceEventHandler onNew = (sender, e) => added.Set();
+            NewDeviceEventHandler onNew = (sender, e) => { if (e._deviceID == FirstID) added.Set(); };
             NetworkDeviceModifiedEventHandler onModified = (sender, e) => done.Set();
             EvlerioDeviceManager.NewDeviceUpdate += onNew;
             first.NetworkModified += onModified;
@@ -276,7 +284,7 @@ namespace Evlerio.Tests
                 EvlerioDeviceManager.NewDeviceUpdate -= onNew;
                 first.NetworkModified -= onModified;
             }
-            Assert.Equal(new[] { FirstID }, EvlerioDeviceManager.GetDeviceIDList());
+            Assert.Equal(new[] { FirstID }, OwnDevices());
             Assert.Equal("renamed", first.GetDeviceName());
 
             DeviceTestBench.ForgetLoadedDevices();
@@ -310,7 +318,7 @@ namespace Evlerio.Tests
 
             DeviceTestBench.ForgetLoadedDevices();
             Assert.True(EvlerioDeviceManager.LoadXML());
-            Assert.Equal(new[] { FirstID }, EvlerioDeviceManager.GetDeviceIDList());
+            Assert.Equal(new[] { FirstID }, OwnDevices());
         }
 
         [Fact]
@@ -330,7 +338,7 @@ namespace Evlerio.Tests
         public void WithoutAnyDatabaseLoadAndSaveFailAndWriteNothing()
         {
             Assert.False(EvlerioDeviceManager.LoadXML());
-            Assert.Null(EvlerioDeviceManager.GetDeviceIDList());
+            Assert.Empty(OwnDevices());
 
             Assert.False(EvlerioDeviceManager.UpdateXML());
             Assert.Empty(Directory.GetFiles(_dataDir));

@@ -173,10 +173,8 @@ namespace Evlerio.Messaging
 			}
 				
 			_cpuImageName = name;
-			// Stored after HostToNetworkOrder and swapped back in ReadMessageBuffer. On a
-			// little-endian host, 0x00000100 is stored as 0x00010000.
-			_cpuImageSize = (uint)System.Net.IPAddress.HostToNetworkOrder(
-				(Int32)size);
+			// Kept in host order, as the message size and the reader use it; the writer swaps it.
+			_cpuImageSize = size;
 			_cpuImageData = data;
 		}
 		#endregion
@@ -194,8 +192,7 @@ namespace Evlerio.Messaging
 			name = _cpuImageName;
 			buffer = _cpuImageData;
 
-			// Reverses the swap made in LoadMessageBuffer.
-			return((uint)System.Net.IPAddress.NetworkToHostOrder((Int32)_cpuImageSize));
+			return _cpuImageSize;
 			
 		}
 

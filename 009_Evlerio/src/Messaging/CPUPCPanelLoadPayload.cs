@@ -30,8 +30,7 @@ namespace Evlerio.Messaging
 			uint totalSize = (uint)(base.CalculateMessageSize() +
 									PAYLOAD_SIZE);
 									
-			// The stored size is added as is, so the total is only right when the data array
-			// length equals it.
+			// The stored (rounded) size is what WriteByteArray writes.
 			totalSize += _cpuPanelSize;
 
 			return totalSize;
@@ -116,11 +115,11 @@ namespace Evlerio.Messaging
 			// each character encodes to one byte.
 			writer.Write(panelName);  // null writer array writes phrase to 32 bytes
 			writer.Write(EvlerioUtility.SwapUInt32((UInt32)_cpuPanelSize));
-			// Writes the data array's actual length, which may differ from the size written before
-			// it.
-			for (int count = 0; count < _cpuPanelData.Length; count++)
+			// Writes as many bytes as the size written before it: the data, then zeros up to the
+			// rounded size, so the frame ends where its length says.
+			for (int count = 0; count < _cpuPanelSize; count++)
 			{
-				writer.Write(_cpuPanelData[count]);
+				writer.Write(count < _cpuPanelData.Length ? _cpuPanelData[count] : (byte)0);
 			}
 
 			return true;

@@ -41,6 +41,11 @@ namespace Evlerio.Network
         //--Needed for Inter Thread communication--
         public static uint _schematicSize = 0;
         public static string _schematicID = null;
+
+        /// <summary>
+        /// Port the server listens on (at the local IP address). Tests may point it at another port.
+        /// </summary>
+        public static int _serverPort = TCP_SERVER_PORT;
         # endregion
 
         # region "--Event Handlers and its subscriptors--"
@@ -169,6 +174,11 @@ namespace Evlerio.Network
             if (_tcpServerThread != null)
                 {
 
+                //--Set before the sockets close: closing them wakes the server thread, which must
+                //--then see the stop rather than listen again
+                _keepConnection = false;
+                _performedStop = true;
+
                 if (null != _tcpListener)
                     {
 
@@ -186,9 +196,6 @@ namespace Evlerio.Network
                         _tcpAcceptedClient.Close();
                         _tcpAcceptedClient = null;
                         }
-
-                    _keepConnection = false;
-                    _performedStop = true;
                     } // if (null != _tcpListener) 
 
                 } // if (_tcpServerThread != null)
@@ -227,7 +234,7 @@ namespace Evlerio.Network
 
 	                string ip4Address = EvlerioUtility.IpAddressToString(EvlerioSystemSettings._localIpAddress);
 	                IPAddress local_address = IPAddress.Parse(ip4Address);
-	                _tcpListener = new TcpListener(local_address, TCP_SERVER_PORT);
+	                _tcpListener = new TcpListener(local_address, _serverPort);
 
 	                // call the start of the server here
 	                _tcpListener.Start();
