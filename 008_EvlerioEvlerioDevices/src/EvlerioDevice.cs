@@ -725,9 +725,9 @@ namespace Evlerio.EvlerioDevices
         {
             if (_proxy != null)
             {
-                _proxy.StartDevicePresetRecall(presetNumber);
                 _deviceLastRecalledPreset = 70;
                 _deviceReady = false;
+                _proxy.StartDevicePresetRecall(presetNumber);
                 return;
             }
             EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "EvlerioDevice->ApplyPreset: no proxy found. Cannot Apply Preset");

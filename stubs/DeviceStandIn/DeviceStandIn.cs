@@ -61,6 +61,7 @@ namespace Evlerio.Stubs
         private int _resetCount;
         private int _netlistRunCount;
         private int _upgradeRunCount;
+        private int _schematicInfoReadCount;
         private DateTime _clock = new DateTime(2000, 1, 1);
         private DateTime _clockSetAt = DateTime.Now;
         private bool _clockSet;
@@ -165,6 +166,7 @@ namespace Evlerio.Stubs
         public int ResetCount { get { lock (_lock) return _resetCount; } }
         public int NetlistRunCount { get { lock (_lock) return _netlistRunCount; } }
         public int UpgradeRunCount { get { lock (_lock) return _upgradeRunCount; } }
+        public int SchematicInfoReadCount { get { lock (_lock) return _schematicInfoReadCount; } }
         public bool ClockSet { get { lock (_lock) return _clockSet; } }
         public DateTime Clock { get { lock (_lock) return _clock + (DateTime.Now - _clockSetAt); } }
         public byte[] DnsIp { get { lock (_lock) return (byte[])_dnsIp.Clone(); } }
@@ -713,7 +715,7 @@ namespace Evlerio.Stubs
                 case CPUPayloadCommand.CPU_READ_SCHEMATIC_INFO_REQUEST:
                     {
                         EvlerioCPUSchematicInfoMessage reply = Reply(new EvlerioCPUSchematicInfoMessage(), s, command, true);
-                        lock (_lock) reply.LoadMessageBuffer(_schematicHash, _schematicSize);
+                        lock (_lock) { reply.LoadMessageBuffer(_schematicHash, _schematicSize); _schematicInfoReadCount++; }
                         return reply;
                     }
                 case CPUPayloadCommand.CPU_WRITE_SCHEMATIC_INFO_REQUEST:

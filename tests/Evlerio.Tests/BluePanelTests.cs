@@ -130,6 +130,10 @@ namespace Evlerio.Tests
             Assert.True(WaitFor(() => EvlerioDeviceManager.GetDevice(_standIn.DeviceID) != null));
             EvlerioPhysicalDevice device = EvlerioDeviceManager.GetDevice(_standIn.DeviceID);
             Assert.True(WaitFor(device.IsOnline));
+            // That heartbeat also starts the device's online check (deviceCheckAndGetNetlistSchematic),
+            // which replaces the device's netlist and schematic buffers with what the device holds;
+            // a job starts once the device has answered it (the check holds the buffers' lock till done).
+            Assert.True(WaitFor(() => _standIn.SchematicInfoReadCount >= 1));
             return device;
         }
 

@@ -5,6 +5,7 @@ using System.Net;
 using System.Text;
 using System.Threading;
 using System.Xml.XPath;
+using Evlerio.EvlerioComponentDefinition;
 using Evlerio.EvlerioDevices;
 using Evlerio.EvlerioProxys;
 using Evlerio.Network;
@@ -52,6 +53,9 @@ namespace Evlerio.Tests
             EvlerioDeviceID pc = new EvlerioDeviceID();
             pc.SetDeviceMac(PcMac);
             EvlerioSystemSettings._systemDevice = pc;
+            // The program's start loads the libraries, which hold the device's model definition
+            // (and with it the device's online check); loaded here, not left to an earlier class.
+            Assert.True(ComponentLibraryManager.Initialize());
             EvlerioNetwork.StartNetworkService();
 
             // A device of its own for each test (MAC and address), so that work a job left running
@@ -111,6 +115,10 @@ namespace Evlerio.Tests
             EvlerioPhysicalDevice device = EvlerioDeviceManager.GetDevice(_standIn.DeviceID);
             // The device jobs run once the heartbeat has brought the device online.
             Assert.True(WaitFor(device.IsOnline));
+            // That heartbeat also starts the device's online check (deviceCheckAndGetNetlistSchematic),
+            // which replaces the device's netlist and schematic buffers with what the device holds;
+            // a job starts once the device has answered it (the check holds the buffers' lock till done).
+            Assert.True(WaitFor(() => _standIn.SchematicInfoReadCount >= 1));
             return device;
         }
 
