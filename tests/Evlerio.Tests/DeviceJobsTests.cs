@@ -107,10 +107,14 @@ namespace Evlerio.Tests
         /// </summary>
         private EvlerioPhysicalDevice StartDevice()
         {
-            _standIn.Start(_deviceIp, 0, 0, new IPEndPoint(IPAddress.Loopback, EvlerioConfigMessageUDPServer._serverPort));
+            // The program is pointed at the device before the device is switched on: the heartbeat
+            // that brings it online starts the program's online check, which dials the device.
+            int tcpPort = DeviceTestBench.FreeTcpPort(_deviceIp);
+            int udpPort = DeviceTestBench.FreeUdpPort(_deviceIp);
             EvlerioConfigMessageUDPClient._udpDestinationAddress = _deviceIp.ToString();
-            EvlerioConfigMessageUDPClient._udpDestinationPort = _standIn.UdpPort;
-            EvlerioNetwork._deviceTCPPort = _standIn.TcpPort;
+            EvlerioConfigMessageUDPClient._udpDestinationPort = udpPort;
+            EvlerioNetwork._deviceTCPPort = tcpPort;
+            _standIn.Start(_deviceIp, tcpPort, udpPort, new IPEndPoint(IPAddress.Loopback, EvlerioConfigMessageUDPServer._serverPort));
             Assert.True(WaitFor(() => EvlerioDeviceManager.GetDevice(_standIn.DeviceID) != null));
             EvlerioPhysicalDevice device = EvlerioDeviceManager.GetDevice(_standIn.DeviceID);
             // The device jobs run once the heartbeat has brought the device online.

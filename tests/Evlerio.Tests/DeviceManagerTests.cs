@@ -140,6 +140,25 @@ namespace Evlerio.Tests
             SendFromDevice(new EvlerioCPUCommandMessage(), CPUPayloadCommand.CPU_READ_STATUS_RESPONSE, device, 0);
         }
 
+        /// <summary>
+        /// Free ports on a device's own loopback address, so that the program can be pointed at
+        /// the device before the device is switched on.
+        /// </summary>
+        public static int FreeTcpPort(IPAddress ip)
+        {
+            TcpListener probe = new TcpListener(ip, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            return port;
+        }
+
+        public static int FreeUdpPort(IPAddress ip)
+        {
+            using (UdpClient probe = new UdpClient(new IPEndPoint(ip, 0)))
+                return ((IPEndPoint)probe.Client.LocalEndPoint).Port;
+        }
+
         public static EvlerioDeviceID Announced(ulong id, string name, string model, byte lastIpByte)
         {
             EvlerioDeviceID device = new EvlerioDeviceID();
