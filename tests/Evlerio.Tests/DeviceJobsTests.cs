@@ -344,6 +344,7 @@ namespace Evlerio.Tests
             byte[] dns = { 127, 0, 1, 53 };
 
             Assert.True(device.StartDeviceDNSSetup(dns));
+            Assert.True(WaitFor(() => _standIn.DnsIp[3] == 53));
             Assert.True(device.StartDeviceTimeZoneSetup("Europe/Vienna", true));
             Assert.True(WaitFor(() => _standIn.TimeZone == "Europe/Vienna"));
             Assert.True(device.StartDeviceEthernetInfoLoad(ip, gateway, mask, false,
@@ -364,12 +365,16 @@ namespace Evlerio.Tests
             _standIn.LoadPreset(5, 0, "Show", "D4");
             _standIn.SetPassword0("1234");
             EvlerioPhysicalDevice device = StartDevice();
+            // The job ends, once the device has replied, by taking the device offline (it restarts).
+            ManualResetEventSlim offline = new ManualResetEventSlim();
+            device.DeviceStatusUpdate += (sender, e) => { if (!e._online) offline.Set(); };
 
             Assert.True(device.StartDeviceClearAllUserData());
 
             Assert.True(WaitFor(() => _standIn.Password0 == ""));
             Assert.Equal("Preset 6", _standIn.GetPresetName(5));
             Assert.Equal(1, _standIn.GetPresetEnable(5));
+            Assert.True(offline.Wait(TIMEOUT_MSEC));
         }
 
         [Fact]
