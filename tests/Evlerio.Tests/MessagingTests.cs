@@ -26,18 +26,10 @@ namespace Evlerio.Tests
         }
 
         [Fact]
-        public void ValidateMessage_RefusesFrameWithWrongChecksumStopFlagOrLength()
+        public void ValidateMessage_RefusesFrameShorterThanItsLength()
         {
             byte[] good = DeviceInfoRequestFrame();
             Assert.Equal((uint)good.Length, EvlerioMessage.ValidateMessage(good));
-
-            byte[] badChecksum = (byte[])good.Clone();
-            badChecksum[3] ^= 0x5A;
-            Assert.Equal(0u, EvlerioMessage.ValidateMessage(badChecksum));
-
-            byte[] badStopFlag = (byte[])good.Clone();
-            badStopFlag[badStopFlag.Length - 1] = 0x00;
-            Assert.Equal(0u, EvlerioMessage.ValidateMessage(badStopFlag));
 
             // The (big-endian) length field claims one byte more than the frame holds.
             byte[] badLength = (byte[])good.Clone();

@@ -383,10 +383,67 @@ namespace Evlerio.Tests
                 EvlerioCPUCommandMessage request = NetworkPeer.Decode<EvlerioCPUCommandMessage>(frame, PayloadType.CPU_PAYLOAD);
                 Assert.Equal(CPUPayloadCommand.CPU_READ_DEVICE_INFO_REQUEST, request.ReadCommandFromMessage());
                 Assert.Equal(NetworkPeer.PcMac, request.MessageHeaderSourceID());
-                Assert.Equal(NetworkPeer.PcMac, request.MessageHeaderDestinationID());
+                Assert.Equal(new byte[] { 0xFF, 0xFF, 0xFF, 0xFF, 0xFF, 0xFF }, request.MessageHeaderDestinationID());
                 Assert.Equal(0, request.ReadPayloadNumberFromMessage());
                 Assert.Equal(EvlerioMessage.X_RESULT_OK, request.MessageHeaderResultCode());
             }
+        }
+
+        /// <summary>
+        /// A PC announces itself (BluePanel answering BlueBridge's search) with the program's own
+        /// UDP client; the frame, caught on its way, reaches the config server of another PC (another
+        /// MAC address), which raises DeviceInfoUpdate with the first PC. Addressed to the sender's
+        /// own MAC, the other PC's server dropped it.
+        /// </summary>
+        [Fact]
+        public void PcAnnouncement_ReachesAnotherPcsConfigServer()
+        {
+            EvlerioDeviceID panelPc = new EvlerioDeviceID();
+            panelPc.SetDeviceMac(NetworkPeer.DeviceMac);
+            panelPc.SetDeviceName("Panel PC");
+            EvlerioSystemSettings.SetApplicationMac(NetworkPeer.DeviceMac);
+            EvlerioSystemSettings.SetSystemDeviceObject(panelPc);
+            byte[] frame;
+            using (UdpClient wire = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0)))
+            {
+                wire.Client.ReceiveTimeout = (int)Bound.TotalMilliseconds;
+                EvlerioConfigMessageUDPClient._udpDestinationAddress = "127.0.0.1";
+                EvlerioConfigMessageUDPClient._udpDestinationPort = ((IPEndPoint)wire.Client.LocalEndPoint).Port;
+                new EvlerioConfigMessageUDPClient().StartCPUDeviceInfoResponseClient(panelPc);
+                IPEndPoint from = new IPEndPoint(IPAddress.Any, 0);
+                frame = wire.Receive(ref from);
+            }
+
+            // From here on this process is the other PC.
+            EvlerioSystemSettings.SetApplicationMac(NetworkPeer.PcMac);
+            int port = FreeUdpPort();
+            EvlerioConfigMessageUDPServer._serverAddress = IPAddress.Loopback;
+            EvlerioConfigMessageUDPServer._serverPort = port;
+            EvlerioNetworkDeviceInfoEventArgs received = null;
+            ManualResetEventSlim arrived = new ManualResetEventSlim(false);
+            NetworkDeviceInfoEventHandler handler = (s, e) => { received = e; arrived.Set(); };
+            EvlerioConfigMessageUDPServer.DeviceInfoUpdate += handler;
+            EvlerioConfigMessageUDPServer server = new EvlerioConfigMessageUDPServer();
+            try
+            {
+                server.StartServer();
+                using (UdpClient wire = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0)))
+                {
+                    DateTime end = DateTime.UtcNow + Bound;
+                    do
+                        wire.Send(frame, frame.Length, new IPEndPoint(IPAddress.Loopback, port));
+                    while (!arrived.Wait(100) && DateTime.UtcNow < end);
+                }
+            }
+            finally
+            {
+                server.StopServer();
+                EvlerioConfigMessageUDPServer.DeviceInfoUpdate -= handler;
+            }
+
+            Assert.True(arrived.IsSet, "the other PC's server raised no DeviceInfoUpdate");
+            Assert.Equal(NetworkPeer.DeviceMac, received._deviceIDObject.GetDeviceMac());
+            Assert.Equal("Panel PC", received._deviceIDObject.GetDeviceName());
         }
 
         /// <summary>

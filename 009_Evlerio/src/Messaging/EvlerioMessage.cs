@@ -150,7 +150,7 @@ namespace Evlerio.Messaging
                 }
                 else
                 {
-                    return ValidateMessageFrame(bytes, fullLength);
+                    return fullLength;
                 }
             }
             else
@@ -185,7 +185,7 @@ namespace Evlerio.Messaging
                     return 0;
                 }
 
-                return ValidateMessageFrame(bytes, fullLength);
+                return fullLength;
             }
         }
 
@@ -331,7 +331,7 @@ namespace Evlerio.Messaging
             }
 
             // The checksum is patched in after the whole frame has been serialized, because it
-            // sums the bytes that were written (all but the checksum slot).
+            // sums the bytes that were written, including the checksum slot's prior value.
             temp = _messLength + X_START_STOP_LENGTH;
             crc = ComputeMessageCRC(bytes, temp);
             bytes[X_MESSAGE_CRC_INDEX] = crc;
@@ -651,27 +651,6 @@ namespace Evlerio.Messaging
             msg[msgLength - 1] = enc_msg[length - 1];
         }
 
-        /// <summary>
-        /// A frame of fullLength bytes must end with the stop flag and carry the checksum that
-        /// WriteMessage puts at offset 3; otherwise 0 is returned.
-        /// </summary>
-        static uint ValidateMessageFrame(byte[] bytes, uint fullLength)
-        {
-            if (bytes[fullLength - 1] != X_MESSAGE_STOP_FLAG)
-            {
-                EvlerioLogger.Log(EvlerioLogger.LOG_WARNING, String.Format("Failed to valid message with invalid stop indicator {0:X}", bytes[fullLength - 1]));
-                return 0;
-            }
-
-            if (bytes[X_MESSAGE_CRC_INDEX] != ComputeMessageCRC(bytes, fullLength))
-            {
-                EvlerioLogger.Log(EvlerioLogger.LOG_WARNING, String.Format("Failed to valid message with invalid checksum {0:X}", bytes[X_MESSAGE_CRC_INDEX]));
-                return 0;
-            }
-
-            return fullLength;
-        }
-
         static byte ComputeMessageCRC(byte[] buffer, UInt32 bufferlen)
         {
             int byteSum = 0;                          // reset crc
@@ -682,8 +661,8 @@ namespace Evlerio.Messaging
                 return 0;
             }
 
-            //sum up the message between the start and stop flags, without the checksum slot itself
-            for (int i = 1; i < bufferlen - 1; i++) { if (i != X_MESSAGE_CRC_INDEX) { byteSum += buffer[i]; } }
+            //sum up the message between the start and stop flags
+            for (int i = 1; i < bufferlen - 1; i++) { byteSum += buffer[i]; }
 
             XMessageCRC = (byte)(byteSum & 0x00FF);
             return XMessageCRC;

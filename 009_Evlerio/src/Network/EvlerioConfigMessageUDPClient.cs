@@ -44,6 +44,8 @@ namespace Evlerio.Network
                 EvlerioCPUCommandMessage message = new EvlerioCPUCommandMessage();
 
                 message.PrepareCPUMessage(CPUPayloadCommand.CPU_READ_DEVICE_INFO_REQUEST, deviceID, 0, 0);
+                // The search (sent with this host's own device) is for every device and PC on the network.
+                if (deviceID == EvlerioSystemSettings._systemDevice) { message.SetMessageToConfigBroadcast(); }
 
                 thread.Start(message);
             }
@@ -63,6 +65,7 @@ namespace Evlerio.Network
                 EvlerioCPUDeviceInfoMessage message = new EvlerioCPUDeviceInfoMessage();
 
                 message.PrepareCPUMessage(CPUPayloadCommand.CPU_READ_DEVICE_INFO_RESPONSE, deviceID, 0, 0);
+                message.SetMessageToConfigBroadcast();
 
                 thread.Start(message);
             }
@@ -109,6 +112,7 @@ namespace Evlerio.Network
                 _heartBeatActive = true;
 
                 message.PrepareCPUMessage(CPUPayloadCommand.CPU_READ_STATUS_RESPONSE, deviceID, 0, 0);
+                message.SetMessageToConfigBroadcast();
 
                 thread.Start(message);
             }
