@@ -1100,12 +1100,13 @@ namespace Evlerio.GalteRel
             }
 
             // Any created object that is a EvlerioComponent is tied to the project argument,
-            // whether or not it is a container. project is not checked for null here. When type is
-            // EvlerioProject, the project passed on is the caller's argument, not the
-            // ProjectContainer just created.
+            // whether or not it is a container, and gets its library definition for its type.
+            // project is not checked for null here. When type is EvlerioProject, the project
+            // passed on is the caller's argument, not the ProjectContainer just created.
             if (component is EvlerioComponent)
             {
                 (component as EvlerioComponent).SetProjectContainer(project);
+                (component as EvlerioComponent).LocateComponentDefinition();
             }
 
             return component;

@@ -131,7 +131,7 @@ namespace Evlerio.GalteRel
         {
             _parentContainer = container;
 
-            locateComponentDefinition();
+            LocateComponentDefinition();
 
             if (idChecker != null)
             {
@@ -280,9 +280,13 @@ namespace Evlerio.GalteRel
             if (data != null && data != "")
                 _name = data;
 
+            // A stored definition name replaces the definition the factory found by type.
             data = nav.GetAttribute(XML_COMPONENT_DEF_NAME, string.Empty);
             if (data != null && data != "")
+            {
                 _compDefName = data;
+                _compDef = null;
+            }
 
             data = nav.GetAttribute(XML_COMPONENT_X, string.Empty);
             if (data != null && data != "")
@@ -321,7 +325,7 @@ namespace Evlerio.GalteRel
 
             // The definition is needed before the subclasses read their children, e.g. to build
             // the IO points.
-            locateComponentDefinition();
+            LocateComponentDefinition();
             updateColorBrushes();
             _needUIRefresh = true;
         }
@@ -521,9 +525,11 @@ namespace Evlerio.GalteRel
             if (_textColorBrush != null)
                 Foreground = _textColorBrush;
 
+            // The thumb selects and opens the component in every mode; only a control being
+            // operated on a panel has it hidden, so that the control takes the clicks.
             if (_dragThumb != null)
             {
-                _dragThumb.Visibility = (_editing && !_controlling) ? Visibility.Visible : Visibility.Hidden;
+                _dragThumb.Visibility = (_controlling && this is Controls.BaseControl) ? Visibility.Hidden : Visibility.Visible;
                 _dragThumb.Opacity = _selected ? EDIT_THUMB_SELECT_OPACITY : EDIT_THUMB_NORMAL_OPACITY;
             }
 
@@ -667,21 +673,28 @@ namespace Evlerio.GalteRel
             bool readOnly = !_editing || _controlling || _readOnly;
 
             propertyList.AddProperty(EvlerioPropertyType.OBJECT_TYPE, GetComponentDescription(), true, null, null);
+            propertyList.AddProperty(EvlerioPropertyType.OBJECT_ID, _componentID, true, null, null);
             propertyList.AddProperty(EvlerioPropertyType.OBJECT_NAME, _name, readOnly, null, _uniqueComponentNameChecker);
+            propertyList.AddProperty(EvlerioPropertyType.OBJECT_X, _x, readOnly, null, null);
+            propertyList.AddProperty(EvlerioPropertyType.OBJECT_Y, _y, readOnly, null, null);
+            propertyList.AddProperty(EvlerioPropertyType.OBJECT_WIDTH, _width, readOnly, null, null);
+            propertyList.AddProperty(EvlerioPropertyType.OBJECT_HEIGHT, _height, readOnly, null, null);
             propertyList.AddProperty(EvlerioPropertyType.OBJECT_COLOR, _compColorName, readOnly, null, null);
             propertyList.AddProperty(EvlerioPropertyType.OBJECT_TEXT_COLOR, _textColorName, readOnly, null, null);
+            propertyList.AddProperty(EvlerioPropertyType.OBJECT_FONT_SIZE, (int)_compFontSize, readOnly, null, null);
 
             return true;
         }
 
         /// <summary>
-        /// Asks the owner to record the object for undo, then takes name and colour changes.
-        /// Returns true only for a property taken here.
+        /// Asks the owner to record the object for undo, then takes name, position, size, colour
+        /// and font size changes. Returns true only for a property taken here.
         /// </summary>
         public override bool UpdatePropertyAtributes(EvlerioPropertyData propertyData)
         {
             string text = null;
             string message = null;
+            int value = 0;
 
             // The state before the edit is recorded first, so a property edit can be undone.
             invokeObjectUndoRequestCallback(Evlerio.ObjectID.UndoAction.MODIFY);
@@ -701,6 +714,26 @@ namespace Evlerio.GalteRel
                     SetName(text);
                     break;
 
+                case EvlerioPropertyType.OBJECT_X:
+                    propertyData.GetPropertyData(ref value);
+                    SetPosition(value, _y);
+                    break;
+
+                case EvlerioPropertyType.OBJECT_Y:
+                    propertyData.GetPropertyData(ref value);
+                    SetPosition(_x, value);
+                    break;
+
+                case EvlerioPropertyType.OBJECT_WIDTH:
+                    propertyData.GetPropertyData(ref value);
+                    SetSize(value, _height);
+                    break;
+
+                case EvlerioPropertyType.OBJECT_HEIGHT:
+                    propertyData.GetPropertyData(ref value);
+                    SetSize(_width, value);
+                    break;
+
                 case EvlerioPropertyType.OBJECT_COLOR:
                     propertyData.GetPropertyData(ref text);
                     _compColorName = text;
@@ -711,6 +744,12 @@ namespace Evlerio.GalteRel
                     propertyData.GetPropertyData(ref text);
                     _textColorName = text;
                     updateColorBrushes();
+                    break;
+
+                case EvlerioPropertyType.OBJECT_FONT_SIZE:
+                    propertyData.GetPropertyData(ref value);
+                    _compFontSize = value;
+                    _updatedFontSize = true;
                     break;
 
                 default:
@@ -873,6 +912,24 @@ namespace Evlerio.GalteRel
         }
 
         /// <summary>
+        /// Finds the library definition by definition name, else by object type, unless the
+        /// component already has one. The factory calls it once it has set the type, so that a
+        /// container can check the drag type of a new component before adding it.
+        /// </summary>
+        public void LocateComponentDefinition()
+        {
+            if (_compDef == null)
+            {
+                if (_compDefName != null && _compDefName != "")
+                    _compDef = ComponentLibraryManager.GetComponentDefinition(_compDefName);
+                if (_compDef == null)
+                    _compDef = ComponentLibraryManager.GetComponentDefinition((uint)_evlerioObjectType);
+            }
+            if (_compDef != null && (_compDefName == null || _compDefName == ""))
+                _compDefName = _compDef.GetName();
+        }
+
+        /// <summary>
         /// Changes the type code, e.g. when a control is re-typed. The definition is looked up
         /// again for the new type.
         /// </summary>
@@ -909,23 +966,6 @@ namespace Evlerio.GalteRel
         #endregion
 
         #region Private Functions
-        /// <summary>
-        /// Finds the library definition by definition name, else by object type, unless the
-        /// component already has one.
-        /// </summary>
-        private void locateComponentDefinition()
-        {
-            if (_compDef == null)
-            {
-                if (_compDefName != null && _compDefName != "")
-                    _compDef = ComponentLibraryManager.GetComponentDefinition(_compDefName);
-                if (_compDef == null)
-                    _compDef = ComponentLibraryManager.GetComponentDefinition((uint)_evlerioObjectType);
-            }
-            if (_compDef != null && (_compDefName == null || _compDefName == ""))
-                _compDefName = _compDef.GetName();
-        }
-
         private static Brush colorNameToBrush(string colorName)
         {
             if (colorName == null || colorName == "")
@@ -944,13 +984,10 @@ namespace Evlerio.GalteRel
 
         /// <summary>
         /// Left-click selects (Ctrl toggles); a double-click is the special selection that opens
-        /// the component. Only in editing mode.
+        /// the component, in every mode. Moving and resizing need editing mode.
         /// </summary>
         private void dragThumb_PreviewMouseLeftButtonDownHandler(object sender, MouseButtonEventArgs e)
         {
-            if (!_editing || _controlling)
-                return;
-
             if (e.ClickCount >= 2)
             {
                 invokeObjectSpecialSelectedCallback(new EvlerioObjectEditingEventArgs(_evlerioObjectType, this, _selected));
