@@ -93,9 +93,8 @@ namespace Evlerio.Tests
 
         /// <summary>
         /// The subscriptions are static and would double if made twice, so they are made once per
-        /// run. The keep-alive monitor that SetUpCallback starts is stopped at once (Cleanup, as
-        /// the program does on exit): the tests sweep by hand. No API hands out its thread, so it
-        /// is read by reflection only to wait until its last sweep is over.
+        /// run. SetUpCallback also starts the keep-alive monitor, which sweeps the proxies every
+        /// two seconds for the rest of the run.
         /// </summary>
         private static void SetUpCallbacksOnce()
         {
@@ -106,11 +105,6 @@ namespace Evlerio.Tests
                 EvlerioDSPProxyObject.SetUpCallback();
                 EvlerioDeviceProxyObject.SetUpCallback();
                 EvlerioDeviceManager.Initialize();
-                Thread monitor = (Thread)typeof(EvlerioDeviceKeepAlive)
-                    .GetField("_keepAliveThread", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
-                EvlerioDeviceKeepAlive.Cleanup();
-                if (monitor != null)
-                    monitor.Join(5000);
                 _callbacksSetUp = true;
             }
         }

@@ -1,9 +1,15 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
 using System.Threading;
 using Evlerio.EvlerioDevices;
 using Evlerio.EvlerioProxys;
+using Evlerio.Messaging;
+using Evlerio.Network;
+using Evlerio.ObjectID;
 using Evlerio.Utilities;
 using Xunit;
 
@@ -11,9 +17,9 @@ namespace Evlerio.Tests
 {
     /// <summary>
     /// The online job: a device's status responses (heartbeats) reach its proxy through the
-    /// config UDP server and keep it online; the keep-alive monitor sweeps every proxy
-    /// (EvlerioDeviceProxyObject.CheckAllDeviceOnlineStatus, every 2 s in the program, by hand
-    /// here) and takes a proxy offline once two sweeps pass without a heartbeat.
+    /// config UDP server and keep it online; the keep-alive monitor that the program's start runs
+    /// (EvlerioDeviceKeepAlive, started by EvlerioDeviceProxyObject.SetUpCallback) sweeps every
+    /// proxy every 2 s and takes a proxy offline once two sweeps pass without a heartbeat.
     /// </summary>
     public class DeviceProxyTests : IClassFixture<DeviceTestBench>, IDisposable
     {
@@ -27,6 +33,7 @@ namespace Evlerio.Tests
         private readonly EvlerioDeviceProxyObject _proxy;
         private readonly List<bool> _statusEvents = new List<bool>();
         private readonly AutoResetEvent _heartBeat = new AutoResetEvent(false);
+        private readonly AutoResetEvent _offline = new AutoResetEvent(false);
         private bool _lastHeartBeatOnline;
 
         public DeviceProxyTests(DeviceTestBench bench)
@@ -60,6 +67,8 @@ namespace Evlerio.Tests
         {
             lock (_statusEvents)
                 _statusEvents.Add(e._online);
+            if (!e._online)
+                _offline.Set();
         }
 
         private void OnHeartBeat(object sender, EvlerioDeviceProxyStatusChangedEventArgs e)
@@ -84,19 +93,18 @@ namespace Evlerio.Tests
             Assert.True(_proxy.IsDeviceOnline());
             Assert.True(_device.IsOnline());
             HeartBeat();
+            Stopwatch silence = Stopwatch.StartNew();
 
-            EvlerioDeviceProxyObject.CheckAllDeviceOnlineStatus();
-            Assert.True(_proxy.IsDeviceOnline());          // one missed sweep is allowed
-            EvlerioDeviceProxyObject.CheckAllDeviceOnlineStatus();
-            Assert.False(_proxy.IsDeviceOnline());
+            Assert.True(_offline.WaitOne(10000));
+            Assert.True(silence.ElapsedMilliseconds > 1500);   // one missed sweep is allowed
             Assert.False(_device.IsOnline());
-            EvlerioDeviceProxyObject.CheckAllDeviceOnlineStatus();
+            Thread.Sleep(2500);                                 // a further sweep
 
             HeartBeat();
             Assert.True(_proxy.IsDeviceOnline());
             Assert.True(_device.IsOnline());
             // Listeners see each change once: no repeated online on the second heartbeat, no
-            // repeated offline on the third sweep.
+            // repeated offline on the further sweep.
             lock (_statusEvents)
                 Assert.Equal(new[] { true, false, true }, _statusEvents);
         }
@@ -115,6 +123,54 @@ namespace Evlerio.Tests
             HeartBeat();
             Assert.True(_lastHeartBeatOnline);
             Assert.True(_device.IsOnline());
+        }
+
+        /// <summary>
+        /// Values and meters the device pushes to the PC's DSP data port (EvlerioDSPMessageUDPServer,
+        /// which both programs start) reach the DSP proxy of that parameter.
+        /// </summary>
+        [Fact]
+        public void PushedDspValue_ReachesTheParametersDspProxy()
+        {
+            EvlerioDSPParameterID param = new EvlerioDSPParameterID();
+            param.SetDevicePhysicalID(DeviceID);
+            param.SetModuleDefinitionName("GAIN");
+            param.SetModulePermID(7);
+            param.SetModuleType(3);
+            param.SetChannelID(1);
+            param.SetAuxID(0);
+            param.SetParameterID(2);
+            EvlerioDSPProxyObject proxy = new EvlerioDSPProxyObject();
+            proxy.Initialize(_device, param, 0);
+
+            // The device's frame, from its MAC to this PC's.
+            EvlerioDeviceID pc = new EvlerioDeviceID();
+            pc.SetDeviceMac(EvlerioSystemSettings._macAddress);
+            EvlerioDSPWriteMessage push = new EvlerioDSPWriteMessage();
+            push.LoadMessage(pc, param, -30);
+            push.LoadMessageHeaderSourceID(_device.GetDeviceMac());
+            byte[] frame = new byte[push.MessageLength() + 2];
+            Assert.True(push.WriteMessage(frame));
+
+            int port = DeviceTestBench.FreeUdpPort(IPAddress.Loopback);
+            EvlerioDSPMessageUDPServer server = new EvlerioDSPMessageUDPServer(port);
+            server.StartServer();
+            try
+            {
+                // The server binds on its own thread; the device sends its values again and again.
+                Stopwatch watch = Stopwatch.StartNew();
+                using (UdpClient device = new UdpClient())
+                    while (proxy.GetUIValue() != -30 && watch.ElapsedMilliseconds < 10000)
+                    {
+                        device.Send(frame, frame.Length, new IPEndPoint(IPAddress.Loopback, port));
+                        Thread.Sleep(50);
+                    }
+                Assert.Equal(-30, proxy.GetUIValue());
+            }
+            finally
+            {
+                server.StopServer();
+            }
         }
     }
 }

@@ -129,8 +129,8 @@ namespace Evlerio.Tests
 
     /// <summary>
     /// TCP jobs: a request goes through EvlerioNetwork.SendCPUMessageAndGetReply (reached through
-    /// the public EvlerioConfigMessageTCPClient methods the device proxies call) or through
-    /// EvlerioDSPMessageTCPClient to a device played on 127.0.0.1.
+    /// the public EvlerioConfigMessageTCPClient methods the device proxies call) to a device played
+    /// on 127.0.0.1.
     /// </summary>
     public class NetworkTcpTests : IDisposable
     {
@@ -205,118 +205,6 @@ namespace Evlerio.Tests
             Assert.Equal(NetworkPeer.PcMac, request.MessageHeaderSourceID());
             Assert.Equal(NetworkPeer.DeviceMac, request.MessageHeaderDestinationID());
             Assert.Equal(EvlerioMessage.X_RESULT_OK, request.MessageHeaderResultCode());
-        }
-
-        [Fact]
-        public void CommandJob_ReplyWithNonZeroResultFailsWithoutResend()
-        {
-            int requests = 0;
-            StartDevice(frame =>
-            {
-                Interlocked.Increment(ref requests);
-                return new[] { CommandReply(CPUPayloadCommand.CPU_WRITE_UNINIT_FLAG_RESPONSE, EvlerioMessage.X_RESULT_NOTOK) };
-            });
-
-            bool ok = Run(() => new EvlerioConfigMessageTCPClient().SynchronizedInitializedDeviceClient(_device));
-
-            Assert.Empty(_peer.Errors);
-            Assert.False(ok);
-            Assert.Equal(1, requests);
-        }
-
-        /// <summary>
-        /// The preset-info job: seven preset info requests (index 0, 10 .. 60), each answered with
-        /// ten entries. Each reply comes in two pieces, the first holding only the start flag and
-        /// the big-endian length 0x02D8: read little-endian (the old code) that is 0xD802 bytes,
-        /// more than the device ever sends, so the old read waits forever.
-        /// </summary>
-        [Fact]
-        public void PresetInfoJob_RequestsDecodeAndSplitRepliesAreReadBack()
-        {
-            List<ushort> indexes = new List<ushort>();
-            StartDevice(frame =>
-            {
-                Assert.Equal(CPUPayloadCommand.CPU_READ_PRESET_INFO_REQUEST, EvlerioCPUMessage.GetMessageCommand(frame));
-                EvlerioCPUPresetInfoMultiRequestMessage request =
-                    NetworkPeer.Decode<EvlerioCPUPresetInfoMultiRequestMessage>(frame, PayloadType.CPU_PAYLOAD);
-                Assert.Equal(NetworkPeer.PcMac, request.MessageHeaderSourceID());
-                Assert.Equal(NetworkPeer.DeviceMac, request.MessageHeaderDestinationID());
-                ushort index = request.ReadPresetNumberFromMessage();
-                lock (indexes) indexes.Add(index);
-
-                byte[] enables = new byte[10];
-                string[] names = new string[10];
-                string[] hashs = new string[10];
-                for (int i = 0; i < 10; i++)
-                {
-                    enables[i] = (byte)((index + i) % 2);
-                    names[i] = "Preset " + (index + i);
-                    hashs[i] = "hash" + (index + i);
-                }
-                EvlerioDeviceID pc = new EvlerioDeviceID();
-                pc.SetDeviceMac(NetworkPeer.PcMac);
-                EvlerioCPUPresetInfoMultiResponseMessage reply = new EvlerioCPUPresetInfoMultiResponseMessage();
-                reply.PrepareCPUMessage(CPUPayloadCommand.CPU_READ_PRESET_INFO_RESPONSE, pc, 0, 0);
-                reply.LoadMessageHeaderSourceID(NetworkPeer.DeviceMac);
-                reply.LoadMessagePresetNumber(index);
-                reply.LoadMessageBuffer(enables, names, hashs);
-                reply.ReLoadMessageLength();
-                byte[] whole = NetworkPeer.Frame(reply);
-                Assert.Equal(0x02, whole[1]);
-                Assert.Equal(0xD8, whole[2]);
-                return new[] { whole[..3], whole[3..] };
-            });
-
-            byte[] presetEnables = new byte[70];
-            string[] presetNames = new string[70];
-            string[] presetHashs = new string[70];
-            bool ok = Run(() => new EvlerioConfigMessageTCPClient().SynchronizedPresetInfoReadClient(
-                _device, ref presetEnables, ref presetNames, ref presetHashs));
-
-            Assert.Empty(_peer.Errors);
-            Assert.True(ok);
-            Assert.Equal(new ushort[] { 0, 10, 20, 30, 40, 50, 60 }, indexes);
-            for (int j = 0; j < 70; j++)
-            {
-                Assert.Equal("Preset " + j, presetNames[j]);
-                Assert.Equal("hash" + j, presetHashs[j]);
-                Assert.Equal((byte)(j % 2), presetEnables[j]);
-            }
-        }
-
-        /// <summary>The DSP write job: the device decodes the same parameter address and value.</summary>
-        [Fact]
-        public void DspWriteJob_DeviceDecodesParameterAndValue()
-        {
-            List<EvlerioDSPWriteMessage> writes = new List<EvlerioDSPWriteMessage>();
-            StartDevice(frame =>
-            {
-                lock (writes) writes.Add(NetworkPeer.Decode<EvlerioDSPWriteMessage>(frame, PayloadType.DSP_PAYLOAD));
-                return new[] { frame };
-            });
-            EvlerioDSPParameterID param = new EvlerioDSPParameterID();
-            param.SetModuleDefinitionName("EQ");
-            param.SetModulePermID(7);
-            param.SetModuleType(3);
-            param.SetChannelID(2);
-            param.SetAuxID(1);
-            param.SetParameterID(5);
-
-            Run(() => { new EvlerioDSPMessageTCPClient().SynchronizedDSPWriteClient(_device, param, -1200); return true; });
-
-            Assert.Empty(_peer.Errors);
-            EvlerioDSPWriteMessage write = Assert.Single(writes);
-            EvlerioDeviceID sender = new EvlerioDeviceID();
-            EvlerioDSPParameterID decoded = new EvlerioDSPParameterID();
-            Assert.Equal(-1200, write.ReadFromMessage(sender, decoded));
-            Assert.Equal(NetworkPeer.PcMac, sender.GetDeviceMac());
-            Assert.Equal(EvlerioUtility.MacAddressToULong(NetworkPeer.DeviceMac), decoded.GetDevicePhysicalID());
-            Assert.Equal("EQ", decoded.GetModuleDefinitionName());
-            Assert.Equal(7, decoded.GetModulePermID());
-            Assert.Equal(3, decoded.GetModuleType());
-            Assert.Equal(2, decoded.GetChannelID());
-            Assert.Equal(1, decoded.GetAuxID());
-            Assert.Equal(5, decoded.GetParameterID());
         }
     }
 

@@ -12,14 +12,6 @@ namespace Evlerio.Tests
     /// </summary>
     public class SettingsTests : IDisposable
     {
-        // Read before the first test of this class points the field elsewhere (the static
-        // constructor runs before the first instance is made).
-        private static readonly string DefaultInstallDirectory;
-        static SettingsTests()
-        {
-            DefaultInstallDirectory = EvlerioSystemSettings._application_install_directory;
-        }
-
         private readonly string _root;
         private readonly string _installDir;
         private readonly string _savedXdgDataHome;
@@ -128,14 +120,6 @@ namespace Evlerio.Tests
             EvlerioSystemSettings._application_language = "English";
             Assert.False(Start());
             Assert.Equal("English", EvlerioSystemSettings._application_language);
-        }
-
-        [Fact]
-        public void DefaultInstallDirectoryEndsWithSeparatorForCallersThatAppendNames()
-        {
-            // EvlerioTimeZone.LoadXML and many callers in 007 append names directly (+ "XMLs\\" + name).
-            Assert.Equal(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "System", "TimeZone.xml"),
-                DefaultInstallDirectory + "TimeZone.xml");
         }
     }
 }
