@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Xml.Linq;
+using System.Xml.XPath;
 using Evlerio.EvlerioComponentDefinition;
 using Evlerio.EvlerioDevices;
 using Evlerio.ObjectID;
@@ -132,6 +133,9 @@ namespace Evlerio.Tests
             Assert.Equal((uint)EvlerioObjectType.OBJECT_DEVICE_NEUTRINO_A0808, device.GetDefinitionID());
             Assert.Equal("EvlerioNeutrinoDeviceTreeItem", device.GetDragType());
             Assert.Equal("1.0.0", device.GetDeviceMinFirmwareVersion());
+            // The clock's sync item, time set-up and heartbeat check are offered to both devices.
+            Assert.True(device.IsOnlineCheckClock());
+            Assert.True(((DeviceDefinition)ComponentLibraryManager.GetComponentDefinition(LibraryType.DEVICE_COMPONENT, "NEUTRINO_SITE_MANAGER")).IsOnlineCheckClock());
             Assert.Contains("NEUTRINO_A0808", ComponentLibraryManager.GetDeviceModelDefinition(0x10).GetModelList());
             Assert.True(EvlerioUtility.CheckSystemFileExists("Images" + Path.DirectorySeparatorChar + device.GetImageFile()));
 
@@ -163,6 +167,38 @@ namespace Evlerio.Tests
                 foreach (XElement definition in XDocument.Load(file).Descendants("DEFINITION"))
                     Assert.Equal((uint)definition.Attribute("ID"),
                         ComponentLibraryManager.GetComponentDefinition((string)definition.Attribute("NAME")).GetDefinitionID());
+        }
+
+        [Fact]
+        public void EveryPlacedDSPModuleOpensAPanelOfControlsBoundToItsParameters()
+        {
+            Start();
+            // Double-clicking a module loads XMLs/Evlerio_<definition name>.xml (EvlerioBaseEditor.AddInnerPanel):
+            // every control's link must name that module and a parameter it defines, one per parameter.
+            string xmls = Path.Combine(ProgramInstallDirectory, "XMLs");
+            foreach (XElement definition in XDocument.Load(Path.Combine(xmls, "EvlerioDSPComponentConf.xml")).Descendants("DEFINITION"))
+            {
+                if ((string)definition.Attribute("TYPE") == "HIDDEN")
+                    continue;
+                string name = (string)definition.Attribute("NAME");
+                DSPModulesDefinition module = (DSPModulesDefinition)ComponentLibraryManager.GetComponentDefinition(LibraryType.DSP_COMPONENT, name);
+                XPathNavigator panel = new XPathDocument(Path.Combine(xmls, "Evlerio_" + name + ".xml")).CreateNavigator().SelectSingleNode("EVLERIO/TOUCH_PANEL");
+                Assert.NotNull(panel);
+                var bound = new System.Collections.Generic.List<ushort>();
+                foreach (XPathNavigator control in panel.Select("COMPONENT"))
+                {
+                    Assert.NotNull(ComponentLibraryManager.GetComponentDefinition(LibraryType.CONTROL_COMPONENT, uint.Parse(control.GetAttribute("OBJ_TYPE", ""))));
+                    foreach (XPathNavigator link in control.Select("DSP_CONTROL"))
+                    {
+                        EvlerioDSPParameterID id = new EvlerioDSPParameterID();
+                        id.LoadXML(link);
+                        Assert.Equal(name, id.GetModuleDefinitionName());
+                        Assert.NotNull(module.GetParameterDefinition(id.GetParameterID()));
+                        bound.Add(id.GetParameterID());
+                    }
+                }
+                Assert.Equal(definition.Elements("DSP_PARAMETER").Select(p => (ushort)(uint)p.Attribute("ID")).OrderBy(p => p), bound.OrderBy(p => p));
+            }
         }
 
         [Fact]

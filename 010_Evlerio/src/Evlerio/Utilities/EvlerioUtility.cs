@@ -36,7 +36,8 @@ namespace Evlerio.Utilities
         private static object _obj = new object();
         private static IFormatProvider _invariantFormat = System.Globalization.DateTimeFormatInfo.InvariantInfo;
         private static IFormatProvider _currentFormat = System.Globalization.CultureInfo.CurrentCulture.DateTimeFormat;
-        private static double SHOW_TIME_RANGE;
+        // Days either side of the PC's date within which ValidateDateTime takes a device clock as set.
+        private static double SHOW_TIME_RANGE = 365;
 
         public static EvlerioUtility Instance
         {
