@@ -278,6 +278,41 @@ namespace Evlerio.Tests
         }
 
         /// <summary>
+        /// Starts the config server on a free loopback port and sends it the frame until it raises
+        /// DeviceInfoUpdate (the bind happens on the server's thread); gives that event's arguments.
+        /// </summary>
+        private static EvlerioNetworkDeviceInfoEventArgs DeviceInfoUpdateOn(byte[] frame)
+        {
+            int port = FreeUdpPort();
+            EvlerioConfigMessageUDPServer._serverAddress = IPAddress.Loopback;
+            EvlerioConfigMessageUDPServer._serverPort = port;
+            EvlerioNetworkDeviceInfoEventArgs received = null;
+            ManualResetEventSlim arrived = new ManualResetEventSlim(false);
+            NetworkDeviceInfoEventHandler handler = (s, e) => { received = e; arrived.Set(); };
+            EvlerioConfigMessageUDPServer.DeviceInfoUpdate += handler;
+            EvlerioConfigMessageUDPServer server = new EvlerioConfigMessageUDPServer();
+            try
+            {
+                server.StartServer();
+                using (UdpClient wire = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0)))
+                {
+                    DateTime end = DateTime.UtcNow + Bound;
+                    do
+                        wire.Send(frame, frame.Length, new IPEndPoint(IPAddress.Loopback, port));
+                    while (!arrived.Wait(100) && DateTime.UtcNow < end);
+                }
+            }
+            finally
+            {
+                server.StopServer();
+                EvlerioConfigMessageUDPServer.DeviceInfoUpdate -= handler;
+            }
+
+            Assert.True(arrived.IsSet, "no DeviceInfoUpdate within the bound");
+            return received;
+        }
+
+        /// <summary>
         /// A PC announces itself (BluePanel answering BlueBridge's search) with the program's own
         /// UDP client; the frame, caught on its way, reaches the config server of another PC (another
         /// MAC address), which raises DeviceInfoUpdate with the first PC. Addressed to the sender's
@@ -304,32 +339,7 @@ namespace Evlerio.Tests
 
             // From here on this process is the other PC.
             EvlerioSystemSettings.SetApplicationMac(NetworkPeer.PcMac);
-            int port = FreeUdpPort();
-            EvlerioConfigMessageUDPServer._serverAddress = IPAddress.Loopback;
-            EvlerioConfigMessageUDPServer._serverPort = port;
-            EvlerioNetworkDeviceInfoEventArgs received = null;
-            ManualResetEventSlim arrived = new ManualResetEventSlim(false);
-            NetworkDeviceInfoEventHandler handler = (s, e) => { received = e; arrived.Set(); };
-            EvlerioConfigMessageUDPServer.DeviceInfoUpdate += handler;
-            EvlerioConfigMessageUDPServer server = new EvlerioConfigMessageUDPServer();
-            try
-            {
-                server.StartServer();
-                using (UdpClient wire = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0)))
-                {
-                    DateTime end = DateTime.UtcNow + Bound;
-                    do
-                        wire.Send(frame, frame.Length, new IPEndPoint(IPAddress.Loopback, port));
-                    while (!arrived.Wait(100) && DateTime.UtcNow < end);
-                }
-            }
-            finally
-            {
-                server.StopServer();
-                EvlerioConfigMessageUDPServer.DeviceInfoUpdate -= handler;
-            }
-
-            Assert.True(arrived.IsSet, "the other PC's server raised no DeviceInfoUpdate");
+            EvlerioNetworkDeviceInfoEventArgs received = DeviceInfoUpdateOn(frame);
             Assert.Equal(NetworkPeer.DeviceMac, received._deviceIDObject.GetDeviceMac());
             Assert.Equal("Panel PC", received._deviceIDObject.GetDeviceName());
         }
@@ -337,16 +347,11 @@ namespace Evlerio.Tests
         /// <summary>
         /// The device search's answer: a device broadcasts its device info and the server raises
         /// DeviceInfoUpdate with it. The old StartServer never made its receive thread, so no
-        /// event ever came. The frame is sent until the event arrives (the bind happens on the
-        /// server's thread).
+        /// event ever came.
         /// </summary>
         [Fact]
         public void ConfigServer_DeviceInfoReplyRaisesDeviceInfoUpdateWithSenderFields()
         {
-            int port = FreeUdpPort();
-            EvlerioConfigMessageUDPServer._serverAddress = IPAddress.Loopback;
-            EvlerioConfigMessageUDPServer._serverPort = port;
-
             EvlerioDeviceID sender = new EvlerioDeviceID();
             sender.SetDeviceMac(NetworkPeer.DeviceMac);
             sender.SetDeviceIp(new byte[] { 127, 0, 0, 2 });
@@ -359,29 +364,7 @@ namespace Evlerio.Tests
             info.SetMessageToConfigBroadcast();
             byte[] frame = NetworkPeer.Frame(info);
 
-            EvlerioNetworkDeviceInfoEventArgs received = null;
-            ManualResetEventSlim arrived = new ManualResetEventSlim(false);
-            NetworkDeviceInfoEventHandler handler = (s, e) => { received = e; arrived.Set(); };
-            EvlerioConfigMessageUDPServer.DeviceInfoUpdate += handler;
-            EvlerioConfigMessageUDPServer server = new EvlerioConfigMessageUDPServer();
-            try
-            {
-                server.StartServer();
-                using (UdpClient device = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0)))
-                {
-                    DateTime end = DateTime.UtcNow + Bound;
-                    do
-                        device.Send(frame, frame.Length, new IPEndPoint(IPAddress.Loopback, port));
-                    while (!arrived.Wait(100) && DateTime.UtcNow < end);
-                }
-            }
-            finally
-            {
-                server.StopServer();
-                EvlerioConfigMessageUDPServer.DeviceInfoUpdate -= handler;
-            }
-
-            Assert.True(arrived.IsSet, "no DeviceInfoUpdate within the bound");
+            EvlerioNetworkDeviceInfoEventArgs received = DeviceInfoUpdateOn(frame);
             Assert.Equal(EvlerioUtility.MacAddressToULong(NetworkPeer.DeviceMac), received._deviceID);
             EvlerioDeviceID device2 = received._deviceIDObject;
             Assert.Equal(NetworkPeer.DeviceMac, device2.GetDeviceMac());
