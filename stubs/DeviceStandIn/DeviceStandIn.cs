@@ -2,8 +2,15 @@
 // machine: it listens on a loopback address and ports given to it, reads and writes every frame with
 // the project's own message classes, and answers from the state it holds, which the requests change.
 // UDP: device info at start and when asked, a status heartbeat every second, the last preset after a
-// recall. TCP: the CPU requests of EvlerioConfigMessageTCPClient and the DSP reads and writes of
-// EvlerioDSPMessageTCPClient.
+// recall, "netlist renewed" after a netlist run. TCP: the CPU requests of EvlerioConfigMessageTCPClient
+// and the DSP reads and writes of EvlerioDSPMessageTCPClient.
+// The live values are one buffer in the layout of a preset: DSP writes and reads reach it through the
+// netlist the device holds, a recall replaces it, the live-value read returns it.
+// A reset or an upgrade run restarts the device: it is silent on UDP for RESTART_MSEC (long enough for
+// the program to see it go offline), flash and mute are off, and after an upgrade run it comes up
+// uninitialized until the uninit-flag request. An Ethernet write moves it to its new (loopback) address.
+// The site manager's configuration is the files it holds: clearing it removes all but the project
+// backups and their list.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -31,6 +38,8 @@ namespace Evlerio.Stubs
         public const string PROJECT_LIST_FILE = "project_files.xml";
         public const string PROJECT_FILE_PREFIX = "project_files/";
         public const string CLOCK_FORMAT = "yyyy-MM-ddTHH:mm:ss";
+        /// <summary>Where a preset's (and the live) values start: four bytes, big-endian, per netlist row.</summary>
+        public const int VALUE_OFFSET = 4608;
 
         /// <summary>
         /// Netlist tables in the order of EvlerioCPUNetlistLoadMessage.LoadMessageBuffer: data, perm ID,
@@ -45,6 +54,7 @@ namespace Evlerio.Stubs
         private const ushort STATUS_RTC_ERROR = 0x0020;
 
         private const int HEARTBEAT_INTERVAL_MSEC = 1000;
+        private const int RESTART_MSEC = 6000;
         private const int STOP_WAIT_MSEC = 2000;
         private const ushort RESPONSE_BIT = 0x8000;
 
@@ -58,9 +68,9 @@ namespace Evlerio.Stubs
         private byte _lastPreset;
         private bool _flashing;
         private bool _muted;
-        private int _resetCount;
+        private bool _restarting;
+        private bool _unInitialized;
         private int _netlistRunCount;
-        private int _upgradeRunCount;
         private int _schematicInfoReadCount;
         private DateTime _clock = new DateTime(2000, 1, 1);
         private DateTime _clockSetAt = DateTime.Now;
@@ -68,6 +78,7 @@ namespace Evlerio.Stubs
         private byte[] _dnsIp = new byte[4];
         private string _timeZone = "";
         private bool _ntpEnabled;
+        private string[] _email = { "", "", "", "", "", "" };
         private byte[][] _netlist = NewNetlist();
         private string _netlistHash = "";
         private uint _netlistSize;
@@ -83,7 +94,8 @@ namespace Evlerio.Stubs
         private byte[] _firmware;
         private byte _firmwareLoadType;
         private readonly Dictionary<string, StoredFile> _files = new Dictionary<string, StoredFile>();
-        private readonly Dictionary<string, int> _parameters = new Dictionary<string, int>();
+        /// <summary>Netlist rows a DSP write has reached since the netlist was loaded.</summary>
+        private readonly HashSet<int> _writtenRows = new HashSet<int>();
 
         private class StoredFile
         {
@@ -95,8 +107,8 @@ namespace Evlerio.Stubs
 
         #region Transport
 
-        private TcpListener _listener;
-        private UdpClient _udp;
+        private volatile TcpListener _listener;
+        private volatile UdpClient _udp;
         private IPEndPoint _pcUdp;
         private volatile bool _running;
         private Thread _acceptThread;
@@ -155,23 +167,16 @@ namespace Evlerio.Stubs
         public string Name { get { lock (_lock) return _identity.GetDeviceName(); } }
         public string Password0 { get { lock (_lock) return _identity.GetPassword0(); } }
         public byte[] Ip { get { lock (_lock) return (byte[])_identity.GetDeviceIp().Clone(); } }
-        public byte[] Gateway { get { lock (_lock) return (byte[])_identity.GetDeviceGateway().Clone(); } }
-        public byte[] SubnetMask { get { lock (_lock) return (byte[])_identity.GetDeviceSubnetMask().Clone(); } }
         public bool Dhcp { get { lock (_lock) return _identity.GetDeviceDHCP(); } }
         public ushort BootID { get { lock (_lock) return _identity.GetDeviceBootID(); } }
         public byte ConsoleApp { get { lock (_lock) return _identity.GetConsoleApp(); } }
         public byte LastPreset { get { lock (_lock) return _lastPreset; } }
         public bool Flashing { get { lock (_lock) return _flashing; } }
         public bool Muted { get { lock (_lock) return _muted; } }
-        public int ResetCount { get { lock (_lock) return _resetCount; } }
         public int NetlistRunCount { get { lock (_lock) return _netlistRunCount; } }
-        public int UpgradeRunCount { get { lock (_lock) return _upgradeRunCount; } }
         public int SchematicInfoReadCount { get { lock (_lock) return _schematicInfoReadCount; } }
         public bool ClockSet { get { lock (_lock) return _clockSet; } }
         public DateTime Clock { get { lock (_lock) return _clock + (DateTime.Now - _clockSetAt); } }
-        public byte[] DnsIp { get { lock (_lock) return (byte[])_dnsIp.Clone(); } }
-        public string TimeZone { get { lock (_lock) return _timeZone; } }
-        public bool NtpEnabled { get { lock (_lock) return _ntpEnabled; } }
         public string NetlistHash { get { lock (_lock) return _netlistHash; } }
         public uint NetlistSize { get { lock (_lock) return _netlistSize; } }
         public byte[] NetlistData { get { lock (_lock) return (byte[])_netlist[0].Clone(); } }
@@ -204,10 +209,21 @@ namespace Evlerio.Stubs
             }
         }
 
-        /// <summary>Value held for a DSP parameter, keyed by EvlerioDSPParameterID.GenerateDSPObjectKey.</summary>
+        /// <summary>
+        /// Live value of a DSP parameter of the netlist the device holds, keyed by
+        /// EvlerioDSPParameterID.GenerateDSPObjectKey, once a DSP write has reached it.
+        /// </summary>
         public bool TryGetParameter(string key, out int value)
         {
-            lock (_lock) return _parameters.TryGetValue(key, out value);
+            value = 0;
+            lock (_lock)
+            {
+                int row = ParameterRow(key);
+                if (!_writtenRows.Contains(row))
+                    return false;
+                value = ReadValue(_currentValues, row);
+                return true;
+            }
         }
 
         public void SetPassword0(string password)
@@ -315,7 +331,7 @@ namespace Evlerio.Stubs
                     continue;
                 }
 
-                if (EvlerioMessage.ValidateMessage(data) == 0 ||
+                if (Restarting || EvlerioMessage.ValidateMessage(data) == 0 ||
                     EvlerioMessage.ChecktMessageHeaderPayloadType(data) != PayloadType.CPU_PAYLOAD)
                     continue;
 
@@ -337,8 +353,7 @@ namespace Evlerio.Stubs
                 switch (command)
                 {
                     case CPUPayloadCommand.CPU_WRITE_RESET_DEVICE_REQUEST:
-                        Reset();
-                        SendDeviceInfo();
+                        Restart(false);
                         break;
                     case CPUPayloadCommand.CPU_WRITE_UDP_TEST_REQUEST:
                         EvlerioCPUCommandMessage reply = new EvlerioCPUCommandMessage();
@@ -355,10 +370,13 @@ namespace Evlerio.Stubs
         {
             while (_running)
             {
-                EvlerioCPUCommandMessage heartbeat = new EvlerioCPUCommandMessage();
-                heartbeat.PrepareCPUMessage(CPUPayloadCommand.CPU_READ_STATUS_RESPONSE, _identity, StatusFlags(), EvlerioMessage.X_RESULT_OK);
-                heartbeat.SetMessageToConfigBroadcast();
-                SendUdp(heartbeat);
+                if (!Restarting)
+                {
+                    EvlerioCPUCommandMessage heartbeat = new EvlerioCPUCommandMessage();
+                    heartbeat.PrepareCPUMessage(CPUPayloadCommand.CPU_READ_STATUS_RESPONSE, _identity, StatusFlags(), EvlerioMessage.X_RESULT_OK);
+                    heartbeat.SetMessageToConfigBroadcast();
+                    SendUdp(heartbeat);
+                }
                 _stopEvent.WaitOne(HEARTBEAT_INTERVAL_MSEC);
             }
         }
@@ -381,7 +399,7 @@ namespace Evlerio.Stubs
             lock (_lock)
             {
                 info.PrepareCPUMessage(CPUPayloadCommand.CPU_READ_DEVICE_INFO_RESPONSE, _identity, 0, EvlerioMessage.X_RESULT_OK);
-                info.LoadLastPreset(_lastPreset, false);
+                info.LoadLastPreset(_lastPreset, _unInitialized);
             }
             info.SetMessageToConfigBroadcast();
             SendUdp(info);
@@ -392,6 +410,15 @@ namespace Evlerio.Stubs
             EvlerioCPUCommandMessage message = new EvlerioCPUCommandMessage();
             message.PrepareCPUMessage(CPUPayloadCommand.CPU_READ_LAST_PRESET_NUMBER_RESPONSE, _identity, 0, EvlerioMessage.X_RESULT_OK);
             message.LoadMessagePresetNumber(LastPreset);
+            message.SetMessageToConfigBroadcast();
+            SendUdp(message);
+        }
+
+        /// <summary>The new netlist runs: the program reads it and the live values again.</summary>
+        private void SendNetlistRenewed()
+        {
+            EvlerioCPUCommandMessage message = new EvlerioCPUCommandMessage();
+            message.PrepareCPUMessage(CPUPayloadCommand.CPU_READ_NETLIST_RENEWED_RESPONSE, _identity, 0, EvlerioMessage.X_RESULT_OK);
             message.SetMessageToConfigBroadcast();
             SendUdp(message);
         }
@@ -535,8 +562,9 @@ namespace Evlerio.Stubs
         #region DSP requests
 
         /// <summary>
-        /// A DSP write stores the value under the parameter address; a read returns the value held.
-        /// Both are answered with a DSP write frame carrying the address and the value.
+        /// A DSP write stores the value in the live values, at the netlist row of the parameter
+        /// address; a read returns the live value. Both are answered with a DSP write frame carrying
+        /// the address and the value. An address the netlist lacks changes nothing and is echoed.
         /// </summary>
         private EvlerioMessage AnswerDSP(byte[] frame)
         {
@@ -554,10 +582,14 @@ namespace Evlerio.Stubs
             string key = param.GenerateDSPObjectKey();
             lock (_lock)
             {
-                if (isWrite)
-                    _parameters[key] = value;
-                else
-                    _parameters.TryGetValue(key, out value);
+                int row = ParameterRow(key);
+                if (row >= 0 && isWrite)
+                {
+                    WriteValue(_currentValues, row, value);
+                    _writtenRows.Add(row);
+                }
+                else if (row >= 0)
+                    value = ReadValue(_currentValues, row);
             }
 
             EvlerioDSPWriteMessage reply = new EvlerioDSPWriteMessage();
@@ -575,7 +607,10 @@ namespace Evlerio.Stubs
             {
                 // identity, network and status
                 case CPUPayloadCommand.CPU_WRITE_RESET_DEVICE_REQUEST:
-                    Reset();
+                    s.AfterReply = () => Restart(false);
+                    return Reply(s, command, true);
+                case CPUPayloadCommand.CPU_WRITE_UNINIT_FLAG_REQUEST:
+                    lock (_lock) _unInitialized = false;
                     s.AfterReply = SendDeviceInfo;
                     return Reply(s, command, true);
                 case CPUPayloadCommand.CPU_WRITE_DEVICE_NAME_REQUEST:
@@ -600,6 +635,9 @@ namespace Evlerio.Stubs
                     {
                         EvlerioDeviceID network = new EvlerioDeviceID();
                         Read(new EvlerioCPUEthernetInfoMessage(), s).ReadFromMessage(network, null);
+                        IPAddress ip = new IPAddress(network.GetDeviceIp());
+                        if (!IPAddress.IsLoopback(ip))
+                            return Reply(s, command, false);
                         lock (_lock)
                         {
                             _identity.SetDeviceIp(network.GetDeviceIp());
@@ -607,7 +645,7 @@ namespace Evlerio.Stubs
                             _identity.SetDeviceSubnetMask(network.GetDeviceSubnetMask());
                             _identity.SetDeviceDHCP(network.GetDeviceDHCP());
                         }
-                        s.AfterReply = SendDeviceInfo;
+                        s.AfterReply = () => { MoveTo(ip); SendDeviceInfo(); };
                         return Reply(s, command, true);
                     }
                 case CPUPayloadCommand.CPU_WRITE_DNS_SERVER_REQUEST:
@@ -623,10 +661,16 @@ namespace Evlerio.Stubs
                         lock (_lock) { _timeZone = zone; _ntpEnabled = ntp; }
                         return Reply(s, command, true);
                     }
+                case CPUPayloadCommand.CPU_WRITE_EMAIL_SETUP_REQUEST:
+                    {
+                        string[] email = Read(new StandInEmailSetupMessage(), s).ReadEmailSetup();
+                        lock (_lock) _email = email;
+                        return Reply(s, command, true);
+                    }
                 case CPUPayloadCommand.CPU_READ_CENTROL_INFO_REQUEST:
                     {
                         StandInCentroInfoMessage reply = Reply(new StandInCentroInfoMessage(), s, command, true);
-                        lock (_lock) reply.LoadMessageBuffer(_dnsIp, _timeZone, _ntpEnabled);
+                        lock (_lock) reply.LoadMessageBuffer(_dnsIp, _timeZone, _ntpEnabled, _email);
                         return reply;
                     }
                 case CPUPayloadCommand.CPU_WRITE_DEVICE_FLASH_REQUEST:
@@ -671,6 +715,7 @@ namespace Evlerio.Stubs
                     return Reply(s, command, true);
                 case CPUPayloadCommand.CPU_WRITE_NETLIST_RUN_REQUEST:
                     lock (_lock) _netlistRunCount++;
+                    s.AfterReply = SendNetlistRenewed;
                     return Reply(new EvlerioCPUActionMessage(), s, command, true);
 
                 // netlist
@@ -698,7 +743,7 @@ namespace Evlerio.Stubs
                 case CPUPayloadCommand.CPU_WRITE_NETLIST_LOAD_END_REQUEST:
                     if (s.Netlist == null)
                         return Reply(s, command, false);
-                    lock (_lock) _netlist = s.Netlist;
+                    lock (_lock) { _netlist = s.Netlist; _writtenRows.Clear(); }
                     s.Netlist = null;
                     return Reply(s, command, true);
                 case CPUPayloadCommand.CPU_READ_NETLIST_LOAD_BEGIN_REQUEST:
@@ -904,7 +949,7 @@ namespace Evlerio.Stubs
                         return Reply(reply, s, command, true);
                     }
                 case CPUPayloadCommand.CPU_WRITE_UPGRADE_RUN_REQUEST:
-                    lock (_lock) _upgradeRunCount++;
+                    s.AfterReply = () => Restart(true);
                     return Reply(new EvlerioCPUActionMessage(), s, command, true);
 
                 // files
@@ -980,6 +1025,13 @@ namespace Evlerio.Stubs
                     }
                 case CPUPayloadCommand.CPU_WRITE_UPDATE_PROJECT_LIST_REQUEST:
                     WriteProjectList();
+                    return Reply(s, command, true);
+                case CPUPayloadCommand.CPU_WRITE_CLEAR_CONFIG_REQUEST:
+                    ClearConfig();
+                    return Reply(s, command, true);
+                case CPUPayloadCommand.CPU_WRITE_RELOAD_CONFIG_REQUEST:
+                    // The configuration is the files held, which are served as they are stored:
+                    // there is nothing else to read again.
                     return Reply(s, command, true);
 
                 default:
@@ -1080,15 +1132,118 @@ namespace Evlerio.Stubs
             _presetData[preset] = null;
         }
 
-        private void Reset()
+        private bool Restarting { get { lock (_lock) return _restarting; } }
+
+        /// <summary>
+        /// The device restarts: flash and mute are off, it is silent on UDP for RESTART_MSEC and then
+        /// announces itself (uninitialized after an upgrade run). A reset while it restarts is lost.
+        /// </summary>
+        private void Restart(bool unInitialized)
         {
             lock (_lock)
             {
-                _resetCount++;
+                if (_restarting)
+                    return;
+                _restarting = true;
+                _flashing = false;
+                _muted = false;
+                _unInitialized |= unInitialized;
+            }
+            StartThread(() =>
+            {
+                _stopEvent.WaitOne(RESTART_MSEC);
+                lock (_lock) _restarting = false;
+                SendDeviceInfo();
+            });
+        }
+
+        /// <summary>
+        /// Listens on the new address (same ports) and closes the old sockets and connections; the
+        /// loops go on with the new sockets.
+        /// </summary>
+        private void MoveTo(IPAddress ip)
+        {
+            TcpListener listener = new TcpListener(ip, TcpPort);
+            listener.Start();
+            UdpClient udp = new UdpClient(new IPEndPoint(ip, UdpPort));
+            TcpListener oldListener = _listener;
+            UdpClient oldUdp = _udp;
+            _listener = listener;
+            _udp = udp;
+            oldListener.Stop();
+            oldUdp.Close();
+            lock (_clients)
+            {
+                foreach (TcpClient client in _clients)
+                    client.Close();
             }
         }
 
-        /// <summary>Clears what a user stored: presets, live values, password, files and parameter values.</summary>
+        /// <summary>
+        /// Netlist row of a DSP parameter address (EvlerioDSPParameterID.GenerateDSPObjectKey of this
+        /// device), or -1. The rows are read as the program reads the netlist (applyDeviceCurrentValue):
+        /// module number, type, channel, aux and parameter per row up to the 0xFFFF end mark, the
+        /// module name by the module number from the perm ID and name tables.
+        /// </summary>
+        private int ParameterRow(string key)
+        {
+            byte[][] t = _netlist;
+            Dictionary<int, string> names = new Dictionary<int, string>();
+            for (int i = 0; i < 510; i++)
+            {
+                int perm = (t[1][i * 2] << 8) + t[1][i * 2 + 1];
+                if (!names.ContainsKey(perm))
+                    names[perm] = Encoding.ASCII.GetString(t[9], i * 8, 8).Split('\0')[0];
+            }
+            for (int row = 0; row < 4096; row++)
+            {
+                int module = (t[3][row * 2] << 8) + t[3][row * 2 + 1];
+                if (module == 0xFFFF)
+                    break;
+                string name;
+                if (!names.TryGetValue(module, out name))
+                    continue;
+                EvlerioDSPParameterID param = new EvlerioDSPParameterID();
+                param.SetDevicePhysicalID(_identity.GetDeviceID());
+                param.SetModuleDefinitionName(name);
+                param.SetModulePermID((ushort)module);
+                param.SetModuleType(t[7][row]);
+                param.SetChannelID((ushort)((t[4][row * 2] << 8) + t[4][row * 2 + 1]));
+                param.SetAuxID((ushort)((t[5][row * 2] << 8) + t[5][row * 2 + 1]));
+                param.SetParameterID((ushort)((t[6][row * 2] << 8) + t[6][row * 2 + 1]));
+                if (param.GenerateDSPObjectKey() == key)
+                    return row;
+            }
+            return -1;
+        }
+
+        private static int ReadValue(byte[] values, int row)
+        {
+            int i = VALUE_OFFSET + row * 4;
+            return (values[i] << 24) + (values[i + 1] << 16) + (values[i + 2] << 8) + values[i + 3];
+        }
+
+        private static void WriteValue(byte[] values, int row, int value)
+        {
+            int i = VALUE_OFFSET + row * 4;
+            values[i] = (byte)(value >> 24);
+            values[i + 1] = (byte)(value >> 16);
+            values[i + 2] = (byte)(value >> 8);
+            values[i + 3] = (byte)value;
+        }
+
+        /// <summary>Clears the site manager's configuration: every file but the project backups and their list.</summary>
+        private void ClearConfig()
+        {
+            lock (_lock)
+            {
+                foreach (string name in new List<string>(_files.Keys))
+                    if (name != PROJECT_LIST_FILE && !name.StartsWith(PROJECT_FILE_PREFIX))
+                        _files.Remove(name);
+            }
+        }
+
+        /// <summary>Clears what a user stored: presets, live values, password and files.</summary>
         private void ClearUserData()
         {
             lock (_lock)
@@ -1099,7 +1254,7 @@ namespace Evlerio.Stubs
                 _lastPreset = 0;
                 _identity.SetDevicePassword0("");
                 _files.Clear();
-                _parameters.Clear();
+                _writtenRows.Clear();
             }
         }
 

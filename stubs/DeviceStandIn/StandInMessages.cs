@@ -1,7 +1,7 @@
 // Stand-in for an audio DSP device (not the product): message classes of the device side.
 // The program's message classes are written for the PC side, so a few fields that only a device
-// writes (last preset in the device info, the centre info reply) or only a device reads (DNS and
-// time-zone set-up) have no public member. These subclasses of the project's own classes reach
+// writes (last preset in the device info, the centre info reply) or only a device reads (DNS,
+// time-zone and e-mail set-up) have no public member. These subclasses of the project's own classes reach
 // those protected fields; the wire format stays the project's.
 using System;
 using Evlerio.Messaging;
@@ -78,18 +78,44 @@ namespace Evlerio.Stubs
     }
 
     /// <summary>
-    /// Centre info reply (DNS server, time zone, NTP; no e-mail set-up is held) as the device writes it.
+    /// E-mail set-up request as the device reads it: receiver, sender, server, port, login name, password.
+    /// </summary>
+    public class StandInEmailSetupMessage : EvlerioCPUDeviceEmailSetupMessage
+    {
+        private class Payload : CPUDeviceEmailSetupPayload
+        {
+            public string[] Get() { return new[] { _emailReceiver, _emailSender, _emailServer, _emailPort, _emailLoginName, _emailPassword }; }
+        }
+
+        public StandInEmailSetupMessage()
+        {
+            _messPayload = new Payload();
+        }
+
+        public string[] ReadEmailSetup()
+        {
+            return ((Payload)_messPayload).Get();
+        }
+    }
+
+    /// <summary>
+    /// Centre info reply (DNS server, time zone, NTP, the six e-mail set-up fields) as the device writes it.
     /// </summary>
     public class StandInCentroInfoMessage : EvlerioCPUDeviceCentroInfoMessage
     {
         private class Payload : CPUDeviceCentroInfoPayload
         {
-            public void Load(byte[] dnsIP, string timezone, bool ntpEnable)
+            public void Load(byte[] dnsIP, string timezone, bool ntpEnable, string[] email)
             {
                 Array.Copy(dnsIP, _dnsIPAddress, 4);
                 _timeZone = timezone ?? "";
                 _ntpEnable = (byte)(ntpEnable ? 1 : 0);
-                _emailReceiver = _emailSender = _emailServer = _emailPort = _emailLoginName = _emailPassword = "";
+                _emailReceiver = email[0];
+                _emailSender = email[1];
+                _emailServer = email[2];
+                _emailPort = email[3];
+                _emailLoginName = email[4];
+                _emailPassword = email[5];
             }
         }
 
@@ -98,9 +124,9 @@ namespace Evlerio.Stubs
             _messPayload = new Payload();
         }
 
-        public void LoadMessageBuffer(byte[] dnsIP, string timezone, bool ntpEnable)
+        public void LoadMessageBuffer(byte[] dnsIP, string timezone, bool ntpEnable, string[] email)
         {
-            ((Payload)_messPayload).Load(dnsIP, timezone, ntpEnable);
+            ((Payload)_messPayload).Load(dnsIP, timezone, ntpEnable, email);
         }
     }
 }

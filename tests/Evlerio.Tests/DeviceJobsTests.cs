@@ -127,6 +127,73 @@ namespace Evlerio.Tests
         }
 
         /// <summary>
+        /// Writes the device's project files as the designer leaves them for the upload job
+        /// (loadNetlistDataFromFile reads the netlist file as data 4096, module number, channel, aux and
+        /// parameter 8192 each, module type 4096, default value 16384, module name 4096, network
+        /// configuration, perm ID and dynamic ID 1024 each) and uploads them, forced. The netlist has one
+        /// row, the gain of a Level module (perm ID 7); preset 1 "Opening" holds -6 for it. The job ends
+        /// by running the netlist; the device reports it renewed, the program reads it back and is ready.
+        /// </summary>
+        private string UploadProject(EvlerioPhysicalDevice device)
+        {
+            string files = _dir + device.GetDeviceID();
+            byte[] netlistFile = new byte[64512];
+            Pattern(4096, 3).CopyTo(netlistFile, 0);
+            netlistFile[4097] = 7;
+            netlistFile[4098] = netlistFile[4099] = 0xFF;
+            netlistFile[28673] = 1;
+            Encoding.ASCII.GetBytes("Level").CopyTo(netlistFile, 57344);
+            netlistFile[62465] = 7;
+            File.WriteAllBytes(files + "NetlistData.dat", netlistFile);
+            File.WriteAllBytes(files + "Schematic.xml", Encoding.UTF8.GetBytes("<SCHEMATIC>" + new string('x', 1300) + "</SCHEMATIC>"));
+            byte[] presets = new byte[70 * 20992];
+            for (int i = 0; i < 70; i++)
+                presets[i * 20992] = 1;
+            presets[0] = 0;
+            Encoding.ASCII.GetBytes("Opening").CopyTo(presets, 1);
+            Encoding.ASCII.GetBytes("H0").CopyTo(presets, 33);
+            new byte[] { 0xFF, 0xFF, 0xFF, 0xFA }.CopyTo(presets, 4608);
+            File.WriteAllBytes(files + "Preset.dat", presets);
+            byte[] thirdParty = Pattern(8192, 7);
+            thirdParty[0] = 1;
+            File.WriteAllBytes(files + "rdParty.dat", thirdParty);
+            string message = null;
+
+            Assert.True(device.StartDeviceNetlistSchematicLoad("Stage Right", true, ref message));
+
+            Assert.True(WaitFor(() => _standIn.NetlistRunCount == 1, 60000));
+            Assert.True(WaitFor(device.IsReady));
+            return files;
+        }
+
+        /// <summary>The Level module's gain of the uploaded netlist, as the program keys its DSP proxies.</summary>
+        private static EvlerioDSPParameterID LevelGain(EvlerioPhysicalDevice device)
+        {
+            EvlerioDSPParameterID param = new EvlerioDSPParameterID();
+            param.SetDevicePhysicalID(device.GetDeviceID());
+            param.SetModuleDefinitionName("Level");
+            param.SetModulePermID(7);
+            param.SetModuleType(0);
+            param.SetChannelID(0);
+            param.SetAuxID(0);
+            param.SetParameterID(1);
+            return param;
+        }
+
+        /// <summary>
+        /// The device's DNS server, time zone, NTP and e-mail set-up as the program reads them, or null.
+        /// </summary>
+        private string[] CentreInfo(EvlerioPhysicalDevice device)
+        {
+            byte[] dns = new byte[4];
+            string zone = null, receiver = null, sender = null, server = null, port = null, login = null, password = null;
+            bool ntp = false;
+            if (!_client.SynchronizedCentroInfoReadClient(device, ref dns, ref zone, ref ntp, ref receiver, ref sender, ref server, ref port, ref login, ref password))
+                return null;
+            return new[] { string.Join(".", dns), zone, ntp.ToString(), receiver, sender, server, port, login, password };
+        }
+
+        /// <summary>
         /// The management window's Refresh (NetworkManagement.refresh_ClickHandler): a device-info
         /// request from this PC's system device.
         /// </summary>
@@ -145,26 +212,42 @@ namespace Evlerio.Tests
             Assert.Equal("NEUTRINO_A0808", device.GetDeviceModelName());
         }
 
+        /// <summary>
+        /// A value given to the DSP proxy (the one the program made from the netlist) is the device's live
+        /// value; a preset recall replaces the live values, and a DSP read then gives the preset's value.
+        /// </summary>
         [Fact]
-        public void ParameterWriteJob_ValueGivenToTheDspProxyReachesTheDevice()
+        public void ParameterWriteJob_ValueGivenToTheDspProxyIsTheLiveValueUntilARecall()
         {
             EvlerioPhysicalDevice device = StartDevice();
-            EvlerioDSPParameterID param = new EvlerioDSPParameterID();
-            param.SetDevicePhysicalID(device.GetDeviceID());
-            param.SetModuleDefinitionName("GAIN");
-            param.SetModulePermID(7);
-            param.SetModuleType(3);
-            param.SetChannelID(1);
-            param.SetAuxID(0);
-            param.SetParameterID(2);
-            EvlerioDSPProxyObject proxy = new EvlerioDSPProxyObject();
-            proxy.Initialize(device, param, 0);
+            UploadProject(device);
+            EvlerioDSPParameterID param = LevelGain(device);
+            EvlerioDSPProxyObject proxy = EvlerioDSPProxyObject.GetProxyObject(param.GenerateDSPObjectKey());
+            Assert.NotNull(proxy);
 
-            Assert.True(proxy.UpdateNetwork(-1200, 1));
+            Assert.True(proxy.UpdateNetwork(-20, 1));
 
-            int value = 0;
-            Assert.True(WaitFor(() => _standIn.TryGetParameter(param.GenerateDSPObjectKey(), out value)));
-            Assert.Equal(-1200, value);
+            uint size = 20992;
+            byte[] live = new byte[20992];
+            Assert.True(WaitFor(() => _client.SynchronizeDeviceCurrentValueReadClient(device, ref size, ref live) && live[4611] == 0xEC));
+            Assert.Equal(new byte[] { 0xFF, 0xFF, 0xFF, 0xEC }, live[4608..4612]);
+
+            ManualResetEventSlim recalled = new ManualResetEventSlim();
+            device.DeviceLastPresetRecallUpdate += (sender, preset) => recalled.Set();
+            device.ApplyPreset(0);
+            Assert.True(recalled.Wait(TIMEOUT_MSEC));
+            int? read = null;
+            NetworkDSPEventHandler readBack = (sender, e) => read = e._value;
+            EvlerioDSPMessageTCPClient.DSPValueUpdate += readBack;
+            try
+            {
+                new EvlerioDSPMessageTCPClient().SynchronizedDSPReadClient(device, param);
+            }
+            finally
+            {
+                EvlerioDSPMessageTCPClient.DSPValueUpdate -= readBack;
+            }
+            Assert.Equal(-6, read);
         }
 
         [Fact]
@@ -202,37 +285,21 @@ namespace Evlerio.Tests
             Assert.Equal(3, device.GetDeviceLastRecalledPreset());
         }
 
+        /// <summary>
+        /// The forced upload (UploadProject): the job ends by running the new netlist, and the program
+        /// is ready once the device reports it renewed (what the loading dialog waits for).
+        /// </summary>
         [Fact]
         public void NetlistSchematicUploadJob_InfoReadShowsTheUploadedSizeAndHash()
         {
             EvlerioPhysicalDevice device = StartDevice();
-            string files = _dir + device.GetDeviceID();
-            // The project's files in the order loadNetlistDataFromFile reads them; the module-number
-            // table starts with the end mark.
-            byte[] netlistFile = Pattern(65536, 3);
-            netlistFile[4096] = netlistFile[4097] = 0xFF;
-            File.WriteAllBytes(files + "NetlistData.dat", netlistFile);
+
+            string files = UploadProject(device);
+
             byte[] netlist = new byte[4096];
-            Array.Copy(netlistFile, netlist, netlist.Length);
-            byte[] schematic = Encoding.UTF8.GetBytes("<SCHEMATIC>" + new string('x', 1300) + "</SCHEMATIC>");
-            File.WriteAllBytes(files + "Schematic.xml", schematic);
-            byte[] presets = new byte[70 * 20992];
-            for (int i = 0; i < 70; i++)
-                presets[i * 20992] = 1;
-            presets[0] = 0;
-            Encoding.ASCII.GetBytes("Opening").CopyTo(presets, 1);
-            Encoding.ASCII.GetBytes("H0").CopyTo(presets, 33);
-            Pattern(1000, 11).CopyTo(presets, 4608);
-            File.WriteAllBytes(files + "Preset.dat", presets);
-            byte[] thirdParty = Pattern(8192, 7);
-            thirdParty[0] = 1;
-            File.WriteAllBytes(files + "rdParty.dat", thirdParty);
-            string message = null;
-
-            Assert.True(device.StartDeviceNetlistSchematicLoad("Stage Right", false, ref message));
-
-            // After a new netlist the job ends by running it.
-            Assert.True(WaitFor(() => _standIn.NetlistRunCount == 1, 60000));
+            Array.Copy(File.ReadAllBytes(files + "NetlistData.dat"), netlist, netlist.Length);
+            byte[] schematic = File.ReadAllBytes(files + "Schematic.xml");
+            byte[] thirdParty = File.ReadAllBytes(files + "rdParty.dat");
             uint size = 0;
             string hash = null;
             Assert.True(_client.SynchronizedNetlistInfoReadClient(device, ref size, ref hash));
@@ -312,13 +379,31 @@ namespace Evlerio.Tests
         }
 
         [Fact]
-        public void ResetJob_RestartsTheDevice()
+        public void ResetJob_TheDeviceGoesOfflineAndComesBackWithoutItsFlash()
         {
             EvlerioPhysicalDevice device = StartDevice();
+            string message = null;
+            Assert.True(device.StartDeviceSetFlashStatus(1, ref message));
+            Assert.True(WaitFor(device.IsFlashing));
+            ManualResetEventSlim offline = new ManualResetEventSlim();
+            ManualResetEventSlim online = new ManualResetEventSlim();
+            device.DeviceStatusUpdate += (sender, e) =>
+            {
+                if (!e._online)
+                    offline.Set();
+                else if (offline.IsSet)
+                    online.Set();
+            };
 
-            device.ResetDevice();
+            // The program's keep-alive monitor, stopped in the tests (DeviceTestBench), sweeps every 2 s.
+            using (new Timer(state => EvlerioDeviceProxyObject.CheckAllDeviceOnlineStatus(), null, 0, 2000))
+            {
+                device.ResetDevice();
 
-            Assert.True(WaitFor(() => _standIn.ResetCount >= 1));
+                Assert.True(offline.Wait(TIMEOUT_MSEC));
+                Assert.True(online.Wait(TIMEOUT_MSEC));
+            }
+            Assert.True(WaitFor(() => !device.IsFlashing()));
         }
 
         [Fact]
@@ -334,29 +419,34 @@ namespace Evlerio.Tests
             Assert.True(WaitFor(() => !device.IsClockError()));
         }
 
+        /// <summary>
+        /// DNS, time-zone and e-mail set-up show in the device's centre info; after the Ethernet set-up
+        /// the device reports its new address and answers there.
+        /// </summary>
         [Fact]
-        public void NetworkSetupJobs_ChangeTheDeviceAddressDnsAndTimeZone()
+        public void NetworkSetupJobs_ChangeTheDeviceAddressDnsTimeZoneAndEmail()
         {
             EvlerioPhysicalDevice device = StartDevice();
-            byte[] ip = { 127, 0, 1, 20 };
+            byte[] ip = _deviceIp.GetAddressBytes();
+            ip[2] = 1;
             byte[] gateway = { 127, 0, 1, 1 };
             byte[] mask = { 255, 255, 255, 0 };
-            byte[] dns = { 127, 0, 1, 53 };
 
-            Assert.True(device.StartDeviceDNSSetup(dns));
-            Assert.True(WaitFor(() => _standIn.DnsIp[3] == 53));
+            Assert.True(device.StartDeviceDNSSetup(new byte[] { 127, 0, 1, 53 }));
+            Assert.True(WaitFor(() => CentreInfo(device)?[0] == "127.0.1.53"));
             Assert.True(device.StartDeviceTimeZoneSetup("Europe/Vienna", true));
-            Assert.True(WaitFor(() => _standIn.TimeZone == "Europe/Vienna"));
+            Assert.True(WaitFor(() => CentreInfo(device)?[1] == "Europe/Vienna"));
+            Assert.True(device.StartDeviceEmailSetup("ops@hall", "dsp@hall", "smtp.hall", "25", "dsp", "secret"));
+            Assert.True(WaitFor(() => CentreInfo(device)?[8] == "secret"));
             Assert.True(device.StartDeviceEthernetInfoLoad(ip, gateway, mask, false,
                 new byte[4], new byte[4], new byte[4], false, new byte[4], new byte[4], new byte[4], false));
 
-            Assert.True(WaitFor(() => _standIn.Ip[2] == 1));
-            Assert.Equal(ip, _standIn.Ip);
-            Assert.Equal(gateway, _standIn.Gateway);
-            Assert.Equal(mask, _standIn.SubnetMask);
-            Assert.Equal(dns, _standIn.DnsIp);
-            Assert.True(_standIn.NtpEnabled);
             Assert.True(WaitFor(() => device.GetDeviceIp()[2] == 1));
+            Assert.Equal(ip, device.GetDeviceIp());
+            Assert.Equal(gateway, device.GetDeviceGateway());
+            Assert.Equal(mask, device.GetDeviceSubnetMask());
+            Assert.Equal(new[] { "127.0.1.53", "Europe/Vienna", "True", "ops@hall", "dsp@hall", "smtp.hall", "25", "dsp", "secret" },
+                CentreInfo(device));
         }
 
         [Fact]
@@ -410,17 +500,76 @@ namespace Evlerio.Tests
             Assert.Null(_standIn.GetFile(remote));
         }
 
+        /// <summary>
+        /// The device runs the upgrade and comes up uninitialized, which its device info tells the
+        /// program; the program's initialize request (EvlerioDevice.StartDeviceInitialized) clears it.
+        /// </summary>
+        /// <summary>
+        /// The site master's sync (NeutrinoSiteMasterDeviceContainer -> StartDeviceWebServerFileListLoad)
+        /// clears the site manager's configuration, loads the new files and reloads it: a configuration
+        /// file the sync did not send is gone, the project backups stay.
+        /// </summary>
         [Fact]
-        public void FirmwareUploadJob_ImageReachesTheDeviceWhichRunsTheUpgrade()
+        public void SiteManagerSyncJob_ReplacesTheConfigurationAndKeepsTheProjectBackups()
+        {
+            EvlerioPhysicalDevice device = StartDevice();
+            string local = _dir + "file";
+            File.WriteAllBytes(local, Pattern(3000, 5));
+            AutoResetEvent loaded = new AutoResetEvent(false);
+            device.DeviceFileLoadAllDone += (sender, e) => loaded.Set();
+            Assert.True(device.StartDeviceFileListLoad(new[] { local, local }, new[] { "project_files/Hall/v1.pjxml", "../conf/old.conf" }));
+            Assert.True(loaded.WaitOne(TIMEOUT_MSEC));
+
+            // The job ends, after the files, by setting the device name and raising DeviceReady.
+            ManualResetEventSlim ready = new ManualResetEventSlim();
+            device.DeviceFileLoadAllDone += (sender, e) => ready.Reset();
+            device.DeviceReady += (sender, e) => ready.Set();
+
+            Assert.True(device.StartDeviceWebServerFileListLoad("Stage Left", new[] { local }, new[] { "../conf/project.conf" }));
+
+            Assert.True(loaded.WaitOne(TIMEOUT_MSEC));
+            Assert.True(ready.Wait(TIMEOUT_MSEC));
+            string hash = null;
+            uint size = 1;
+            Assert.True(_client.SynchronizedFileInfoReadClient(device, "../conf/old.conf", ref hash, ref size));
+            Assert.Equal(0u, size);
+            Assert.True(_client.SynchronizedFileInfoReadClient(device, "../conf/project.conf", ref hash, ref size));
+            Assert.Equal(3000u, size);
+            Assert.True(_client.SynchronizedFileInfoReadClient(device, "project_files/Hall/v1.pjxml", ref hash, ref size));
+            Assert.Equal(3000u, size);
+        }
+
+        [Fact]
+        public void FirmwareUploadJob_TheDeviceComesUpUninitializedUntilTheProgramInitializesIt()
         {
             EvlerioPhysicalDevice device = StartDevice();
             byte[] image = Pattern(4096, 9);
             string message = null;
+            ManualResetEventSlim uninitialized = new ManualResetEventSlim();
+            ManualResetEventSlim initialized = new ManualResetEventSlim();
+            NetworkDeviceInfoEventHandler info = (sender, e) =>
+            {
+                if (e._deviceID != device.GetDeviceID())
+                    return;
+                if (e._deviceIDObject.GetDeviceUnInitialized())
+                    uninitialized.Set();
+                else if (uninitialized.IsSet)
+                    initialized.Set();
+            };
+            EvlerioConfigMessageUDPServer.DeviceInfoUpdate += info;
+            try
+            {
+                Assert.True(device.StartDeviceFirmwareUpload(image, 0, ref message));
 
-            Assert.True(device.StartDeviceFirmwareUpload(image, 0, ref message));
-
-            Assert.True(WaitFor(() => _standIn.UpgradeRunCount == 1));
-            Assert.Equal(image, _standIn.Firmware);
+                Assert.True(uninitialized.Wait(TIMEOUT_MSEC));
+                Assert.Equal(image, _standIn.Firmware);
+                device.StartDeviceInitialized();
+                Assert.True(initialized.Wait(TIMEOUT_MSEC));
+            }
+            finally
+            {
+                EvlerioConfigMessageUDPServer.DeviceInfoUpdate -= info;
+            }
         }
 
         [Fact]
