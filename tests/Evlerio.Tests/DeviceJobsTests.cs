@@ -395,14 +395,11 @@ namespace Evlerio.Tests
                     online.Set();
             };
 
-            // The program's keep-alive monitor, stopped in the tests (DeviceTestBench), sweeps every 2 s.
-            using (new Timer(state => EvlerioDeviceProxyObject.CheckAllDeviceOnlineStatus(), null, 0, 2000))
-            {
-                device.ResetDevice();
+            // The program's keep-alive monitor (started with the callbacks) takes it offline.
+            device.ResetDevice();
 
-                Assert.True(offline.Wait(TIMEOUT_MSEC));
-                Assert.True(online.Wait(TIMEOUT_MSEC));
-            }
+            Assert.True(offline.Wait(TIMEOUT_MSEC));
+            Assert.True(online.Wait(TIMEOUT_MSEC));
             Assert.True(WaitFor(() => !device.IsFlashing()));
         }
 
