@@ -94,8 +94,6 @@ namespace Evlerio.Stubs
         private byte[] _firmware;
         private byte _firmwareLoadType;
         private readonly Dictionary<string, StoredFile> _files = new Dictionary<string, StoredFile>();
-        /// <summary>Netlist rows a DSP write has reached since the netlist was loaded.</summary>
-        private readonly HashSet<int> _writtenRows = new HashSet<int>();
 
         private class StoredFile
         {
@@ -206,23 +204,6 @@ namespace Evlerio.Stubs
             {
                 StoredFile file;
                 return _files.TryGetValue(name, out file) ? (byte[])file.Data.Clone() : null;
-            }
-        }
-
-        /// <summary>
-        /// Live value of a DSP parameter of the netlist the device holds, keyed by
-        /// EvlerioDSPParameterID.GenerateDSPObjectKey, once a DSP write has reached it.
-        /// </summary>
-        public bool TryGetParameter(string key, out int value)
-        {
-            value = 0;
-            lock (_lock)
-            {
-                int row = ParameterRow(key);
-                if (!_writtenRows.Contains(row))
-                    return false;
-                value = ReadValue(_currentValues, row);
-                return true;
             }
         }
 
@@ -584,10 +565,7 @@ namespace Evlerio.Stubs
             {
                 int row = ParameterRow(key);
                 if (row >= 0 && isWrite)
-                {
                     WriteValue(_currentValues, row, value);
-                    _writtenRows.Add(row);
-                }
                 else if (row >= 0)
                     value = ReadValue(_currentValues, row);
             }
@@ -743,7 +721,7 @@ namespace Evlerio.Stubs
                 case CPUPayloadCommand.CPU_WRITE_NETLIST_LOAD_END_REQUEST:
                     if (s.Netlist == null)
                         return Reply(s, command, false);
-                    lock (_lock) { _netlist = s.Netlist; _writtenRows.Clear(); }
+                    lock (_lock) _netlist = s.Netlist;
                     s.Netlist = null;
                     return Reply(s, command, true);
                 case CPUPayloadCommand.CPU_READ_NETLIST_LOAD_BEGIN_REQUEST:
@@ -1254,7 +1232,6 @@ namespace Evlerio.Stubs
                 _lastPreset = 0;
                 _identity.SetDevicePassword0("");
                 _files.Clear();
-                _writtenRows.Clear();
             }
         }
 
