@@ -498,10 +498,6 @@ namespace Evlerio.Tests
         }
 
         /// <summary>
-        /// The device runs the upgrade and comes up uninitialized, which its device info tells the
-        /// program; the program's initialize request (EvlerioDevice.StartDeviceInitialized) clears it.
-        /// </summary>
-        /// <summary>
         /// The site master's sync (NeutrinoSiteMasterDeviceContainer -> StartDeviceWebServerFileListLoad)
         /// clears the site manager's configuration, loads the new files and reloads it: a configuration
         /// file the sync did not send is gone, the project backups stay.
@@ -536,6 +532,10 @@ namespace Evlerio.Tests
             Assert.Equal(3000u, size);
         }
 
+        /// <summary>
+        /// The device runs the upgrade and comes up uninitialized, which its device info tells the
+        /// program; the program's initialize request (EvlerioDevice.StartDeviceInitialized) clears it.
+        /// </summary>
         [Fact]
         public void FirmwareUploadJob_TheDeviceComesUpUninitializedUntilTheProgramInitializesIt()
         {
