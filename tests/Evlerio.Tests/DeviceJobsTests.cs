@@ -66,6 +66,10 @@ namespace Evlerio.Tests
 
         public void Dispose()
         {
+            // A job's worker may still be reading the device's reply (the test saw the effect first):
+            // stopping the network under it fails the job. The pooled connection is free once it is done.
+            if (EvlerioNetworkTCPConnectionPool.GetConnection(_deviceIp.ToString(), EvlerioNetwork._deviceTCPPort) != null)
+                EvlerioNetworkTCPConnectionPool.ReleaseConnection(_deviceIp.ToString(), EvlerioNetwork._deviceTCPPort, false);
             _standIn.Stop();
             EvlerioNetwork.StopNetworkService();
             // As a new start of the program, so that no later test finds this test's device.
