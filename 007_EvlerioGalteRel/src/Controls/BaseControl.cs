@@ -1561,8 +1561,8 @@ namespace Evlerio.GalteRel.Controls
 
             if (_offlineThumb != null)
             {
-                // The offline marker shows whenever a controlling control has no live connection.
-                _offlineThumb.Visibility = (_controlling == true && _online == false) ? System.Windows.Visibility.Visible : System.Windows.Visibility.Hidden;
+                // The offline marker shows whenever a controlling DSP control point has no live connection.
+                _offlineThumb.Visibility = (_controlling == true && _online == false && _dspControlPoint) ? System.Windows.Visibility.Visible : System.Windows.Visibility.Hidden;
             }
 
             if (_readOnlyThumb != null)
