@@ -296,6 +296,12 @@ namespace Evlerio.GalteRel.Controls
             // links loaded from XML are in place, before any range or unit getter is used.
             RegenerateParameterDefinitionCache();
 
+            // A control with no device project ID of its own takes its container's (a module panel opened from a device's schematic).
+            if (GetDeviceProjectPermID() == 0 && container != null)
+            {
+                SetDeviceProjectPermID(container.GetDeviceProjectPermID());
+            }
+
             // IMPORTANT For backward support old template-based design, we need to check whether each control have device ID and update it
             if (_controlIDList != null)
             {

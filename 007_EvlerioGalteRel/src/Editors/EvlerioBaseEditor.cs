@@ -535,6 +535,7 @@ namespace Evlerio.GalteRel.Editors
                     // requested counts, and only then are IDs and names initialised, so the
                     // expanded children get IDs too.
                     container.LoadControlPanelXML(xmlFileName);
+                    container.SetDeviceProjectPermID(this._editingContainer.GetDeviceProjectPermID());
 
                     container.ExpandContainerComponents(inputCount, outputCount, frequencyCount, 
                         inputLabelNames, outputLabelNames, layoutComponentID);

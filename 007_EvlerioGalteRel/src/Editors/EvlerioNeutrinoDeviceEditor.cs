@@ -59,6 +59,8 @@ namespace Evlerio.GalteRel.Editors
             // The panel name is set before base initialisation so the hardware button logic sees
             // it when the template is applied.
             schematicContainer.SetHWPanelName (_deviceContainer.GetDeviceHardwarePanel());
+            // The schematic carries its device's project ID, which the module panels opened from it hand to their controls.
+            schematicContainer.SetDeviceProjectPermID(_deviceContainer.GetObjectComponentID());
 
             if (!base.Initialize(schematicContainer, parentCanvas, parentScroll, editing))
             {
