@@ -227,6 +227,35 @@ namespace Evlerio.Tests
             Assert.True(problems.Count == 0, string.Join("\n", problems));
         }
 
+        /// <summary>The property grid's colour rows select by value (ColorComboBox.SetColorValue sets SelectedValue to the
+        /// colour name) and send the item's Content; the font size row selects by text. The lists must offer the
+        /// components' default colours and font size.</summary>
+        [Fact]
+        public void PropertyGridColourAndFontSizeListsOfferTheComponentDefaults()
+        {
+            string root = RepoRoot();
+            XDocument doc = XDocument.Load(Path.Combine(root, ViewsFolder, DictionaryFile));
+            string[] Items(string name, out XElement box)
+            {
+                box = doc.Descendants().Single(e => (string)e.Attribute(X + "Name") == name);
+                return box.Elements().Where(e => e.Name.LocalName == "ComboBoxItem").Select(e => (string)e.Attribute("Content")).ToArray();
+            }
+            string atlas = File.ReadAllText(Path.Combine(root, "007_EvlerioGalteRel/src/Systems/SystemAtlasComponent.cs"));
+            string[] defaults = Regex.Matches(atlas, @"_(?:comp|text)ColorName\s*=\s*""(\w+)""").Cast<Match>().Select(m => m.Groups[1].Value).ToArray();
+            Assert.Equal(2, defaults.Length);
+            foreach (string name in new[] { "XPART_PropertyTextColor", "XPART_PropertyObjectColor" })
+            {
+                string[] colours = Items(name, out XElement box);
+                Assert.Equal("Content", (string)box.Attribute("SelectedValuePath"));
+                Assert.Subset(new HashSet<string>(colours), new HashSet<string>(defaults));
+            }
+            string component = File.ReadAllText(Path.Combine(root, "007_EvlerioGalteRel/src/EvlerioComponent.cs"));
+            string defaultSize = Regex.Match(component, @"DEFAULT_FONT_SIZE\s*=\s*(\d+)").Groups[1].Value;
+            string[] sizes = Items("XPART_PropertyFontSize", out _);
+            Assert.All(sizes, size => int.Parse(size));
+            Assert.Contains(defaultSize, sizes);
+        }
+
         [Fact]
         public void BothProgramsMergeTheViews()
         {
