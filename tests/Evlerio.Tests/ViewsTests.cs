@@ -228,10 +228,10 @@ namespace Evlerio.Tests
         }
 
         /// <summary>The property grid's colour rows select by value (ColorComboBox.SetColorValue sets SelectedValue to the
-        /// colour name) and send the item's Content; the font size row selects by text. The lists must offer the
-        /// components' default colours and font size.</summary>
+        /// colour name) and send the item's Content; the number, true/false, recurring type and time rows select by text
+        /// and read the item's Content. The lists must offer the components' defaults and the values the code writes.</summary>
         [Fact]
-        public void PropertyGridColourAndFontSizeListsOfferTheComponentDefaults()
+        public void PropertyGridListsOfferTheValuesTheCodeSelects()
         {
             string root = RepoRoot();
             XDocument doc = XDocument.Load(Path.Combine(root, ViewsFolder, DictionaryFile));
@@ -243,7 +243,7 @@ namespace Evlerio.Tests
             string atlas = File.ReadAllText(Path.Combine(root, "007_EvlerioGalteRel/src/Systems/SystemAtlasComponent.cs"));
             string[] defaults = Regex.Matches(atlas, @"_(?:comp|text)ColorName\s*=\s*""(\w+)""").Cast<Match>().Select(m => m.Groups[1].Value).ToArray();
             Assert.Equal(2, defaults.Length);
-            foreach (string name in new[] { "XPART_PropertyTextColor", "XPART_PropertyObjectColor" })
+            foreach (string name in new[] { "XPART_PropertyTextColor", "XPART_PropertyObjectColor", "XPART_PropertyLEDColor" })
             {
                 string[] colours = Items(name, out XElement box);
                 Assert.Equal("Content", (string)box.Attribute("SelectedValuePath"));
@@ -254,6 +254,26 @@ namespace Evlerio.Tests
             string[] sizes = Items("XPART_PropertyFontSize", out _);
             Assert.All(sizes, size => int.Parse(size));
             Assert.Contains(defaultSize, sizes);
+
+            string rectangle = File.ReadAllText(Path.Combine(root, "007_EvlerioGalteRel/src/Controls/EvlerioRectangle.cs"));
+            string thickness = Regex.Match(rectangle, @"OBJECT_DEFAULT_LINE_THICKNESS\s*=\s*(\d+)").Groups[1].Value;
+            string[] thicknesses = Items("XPART_PropertyObjectLineThickness", out _);
+            Assert.All(thicknesses, t => int.Parse(t));
+            Assert.Contains(thickness, thicknesses);
+
+            string boolean = File.ReadAllText(Path.Combine(root, "010_Evlerio/src/Evlerio/Windows/Utilities/BooleanComboBox.cs"));
+            Match texts = Regex.Match(boolean, @"_value \? ""(\w+)"" : ""(\w+)""");
+            foreach (string name in new[] { "XPART_PropertyReverseStatus", "XPART_PropertyContainerReadOnly", "XPART_PropertyAutoLogout", "XPART_PropertyTimeoutLogout" })
+                Assert.Equal(new[] { texts.Groups[1].Value, texts.Groups[2].Value }, Items(name, out _).OrderByDescending(t => t));
+
+            string schedule = File.ReadAllText(Path.Combine(root, "007_EvlerioGalteRel/src/SiteComponents/ScheduleDetail.cs"));
+            string[] recurring = Regex.Matches(schedule, @"const string RECURRING_\w+\s*=\s*""(\w+)""").Cast<Match>().Select(m => m.Groups[1].Value).ToArray();
+            Assert.Equal(5, recurring.Length);
+            Assert.Equal(recurring.OrderBy(r => r), Items("XPART_PropertyScheduleRecurringType", out _).OrderBy(r => r));
+
+            // TimeSelectorBox shows hour and minute as "00" text and converts the chosen item back to a number.
+            Assert.Equal(Enumerable.Range(0, 24).Select(h => h.ToString("00")), Items("XPART_PropertyScheduleTimeHour", out _));
+            Assert.Equal(Enumerable.Range(0, 60).Select(m => m.ToString("00")), Items("XPART_PropertyScheduleTimeMinute", out _));
         }
 
         [Fact]
