@@ -844,8 +844,8 @@ namespace Evlerio.GalteRel.Editors
             //Property Filename
             if (_propertyImageFilename == null)
             {
-                // Initialize is called through StringInputBox, so the image selector is set up
-                // exactly like a plain string field with the ImageName type.
+                // Initialize is called through StringInputBox; its set-up is virtual, so the
+                // selector's override runs too and wires the browse button.
                 _propertyImageFilename = new ImageFileSelectorBox();
                 ((StringInputBox)_propertyImageFilename).Initialize(EvlerioPropertyType.OBJECT_IMAGE, _editorMainStack, XPART_PROPERTY_IMAGE_FILENAME);
                 ((PropertyInputUI)_propertyImageFilename).PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);

@@ -36,7 +36,7 @@ namespace Evlerio.Windows.Utilities
         /// <param name="maingrid">UI thread container</param>
         /// <param name="objname">Name of the UIObject</param>
         /// <param name="values">Initieate with none</param>
-        public void Initialize(EvlerioPropertyType type, StackPanel maingrid, string objname, string[] values)
+        public void Initialize(EvlerioPropertyType type, StackPanel maingrid, string objname, string[] values = null)
         {
             base.Initialize(type, maingrid, objname);//not really needed but will be used for error checking
 

@@ -19,7 +19,8 @@ namespace Evlerio.Windows.Utilities
         public StringComboBox()
         {
         }
-        public void Initialize(EvlerioPropertyType type, StackPanel maingrid, String objname, String[] values)
+        // values defaults, so the editor's three-argument call reaches this set-up.
+        public void Initialize(EvlerioPropertyType type, StackPanel maingrid, String objname, String[] values = null)
         {
             base.Initialize(type, maingrid, objname);
 

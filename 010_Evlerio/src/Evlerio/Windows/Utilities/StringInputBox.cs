@@ -23,7 +23,8 @@ namespace Evlerio.Windows.Utilities
 
         }
 
-        public virtual void Initialize(EvlerioPropertyType type, StackPanel maingrid, string objname, int max, int min)
+        // max and min default, so the editor's three-argument call reaches this set-up (and an override of it).
+        public virtual void Initialize(EvlerioPropertyType type, StackPanel maingrid, string objname, int max = 0, int min = 0)
         {
             base.Initialize(type, maingrid, objname);
             if ((maingrid == null) || (objname == null) || (objname == ""))
