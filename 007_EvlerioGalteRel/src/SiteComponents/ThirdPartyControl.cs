@@ -684,11 +684,11 @@ namespace Evlerio.GalteRel.SiteComponents
             }
 
             propertyList.AddProperty(EvlerioPropertyType.DSP_CONTROL_DEVICE_NAME, deviceName);
-            propertyList.AddProperty(EvlerioPropertyType.DSP_CONTROL_MOD_NUM, _paramID.GetModulePermID());
-            propertyList.AddProperty(EvlerioPropertyType.DSP_CONTROL_MOD_TYPE, _paramID.GetModuleType());
-            propertyList.AddProperty(EvlerioPropertyType.DSP_CONTROL_CHANNEL_ID, _paramID.GetChannelID());
-            propertyList.AddProperty(EvlerioPropertyType.DSP_CONTROL_AUX_ID, _paramID.GetAuxID());
-            propertyList.AddProperty(EvlerioPropertyType.DSP_CONTROL_PARAM_ID, _paramID.GetParameterID());
+            propertyList.AddProperty(EvlerioPropertyType.DSP_CONTROL_MOD_NUM, string.Format("{0}", _paramID.GetModulePermID()));
+            propertyList.AddProperty(EvlerioPropertyType.DSP_CONTROL_MOD_TYPE, string.Format("{0}", _paramID.GetModuleType()));
+            propertyList.AddProperty(EvlerioPropertyType.DSP_CONTROL_CHANNEL_ID, string.Format("{0}", _paramID.GetChannelID()));
+            propertyList.AddProperty(EvlerioPropertyType.DSP_CONTROL_AUX_ID, string.Format("{0}", _paramID.GetAuxID()));
+            propertyList.AddProperty(EvlerioPropertyType.DSP_CONTROL_PARAM_ID, string.Format("{0}", _paramID.GetParameterID()));
             propertyList.AddProperty(EvlerioPropertyType.DSP_CONTROL_MOD_TYPE_NAME, _paramID.GetModuleDefinitionName());
 
             // Grid position, size and device-type properties are removed because this component
