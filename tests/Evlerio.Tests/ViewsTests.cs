@@ -264,7 +264,7 @@ namespace Evlerio.Tests
             string boolean = File.ReadAllText(Path.Combine(root, "010_Evlerio/src/Evlerio/Windows/Utilities/BooleanComboBox.cs"));
             Match texts = Regex.Match(boolean, @"_value \? ""(\w+)"" : ""(\w+)""");
             foreach (string name in new[] { "XPART_PropertyReverseStatus", "XPART_PropertyContainerReadOnly", "XPART_PropertyAutoLogout", "XPART_PropertyTimeoutLogout" })
-                Assert.Equal(new[] { texts.Groups[1].Value, texts.Groups[2].Value }, Items(name, out _).OrderByDescending(t => t));
+                Assert.Equal(new[] { texts.Groups[1].Value, texts.Groups[2].Value }.OrderBy(t => t), Items(name, out _).OrderBy(t => t));
 
             string schedule = File.ReadAllText(Path.Combine(root, "007_EvlerioGalteRel/src/SiteComponents/ScheduleDetail.cs"));
             string[] recurring = Regex.Matches(schedule, @"const string RECURRING_\w+\s*=\s*""(\w+)""").Cast<Match>().Select(m => m.Groups[1].Value).ToArray();
