@@ -239,7 +239,8 @@ namespace BluePanel
                 _netDialog.Closed += new EventHandler(_netDialog_Closed);
                 _netDialog.ShowDialog();
 
-                EvlerioUtility.IPAddressToByteArray(_netDialog.GetAddress(), _ip);
+                // Closing the picker from its title bar clears _netDialog, so no address is read then.
+                EvlerioUtility.IPAddressToByteArray((_netDialog != null) ? _netDialog.GetAddress() : null, _ip);
             }
             else
             {
