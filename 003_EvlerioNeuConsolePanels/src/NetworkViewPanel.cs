@@ -119,6 +119,7 @@ namespace Evlerio.NeuConsolePanels
         /// </summary>
         public void Cleanup()
         {
+            EvlerioDeviceManager.NewDeviceUpdate -= new NewDeviceEventHandler(NetworkThread_NewDeviceUpdateHandler);
             lock (_updateLock)
             {
                 foreach (UInt64 item in _deviceList.Keys)

@@ -123,6 +123,7 @@ namespace Evlerio.GalteRel.Dialogs
         /// </remarks>
         public void Cleanup()
         {
+            EvlerioDeviceManager.NewDeviceUpdate -= new NewDeviceEventHandler(this.NetworkThread_NewDeviceUpdateHandler);
             lock (_updateLock)
             {
                 NetworkDialogDeviceUI ndui = null;
