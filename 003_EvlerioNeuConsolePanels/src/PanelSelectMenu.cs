@@ -330,11 +330,17 @@ namespace Evlerio.NeuConsolePanels
                 return;
             }
 
-            // Logout does not detach the panel or clear _currentPanelName, so a logged-out panel
-            // can stay on the editor as the current one.
+            // Logging out the current panel also detaches it from the editor and leaves no
+            // panel current.
             if (panel.IsAuthenticated())
             {
                 panel.Logout();
+            }
+
+            if (panelName == _currentPanelName)
+            {
+                _touchDevice.DetachPanelFromEditor(_currentPanelName);
+                _currentPanelName = null;
             }
 
             highlightSelectedPanel();
