@@ -85,6 +85,26 @@ namespace Evlerio.Tests
             Assert.Equal(4098u, ComponentLibraryManager.ComponentNameToID(LibraryType.DSP_COMPONENT, "Delay"));
         }
 
+        /// <summary>
+        /// A third-party control shows its parameter's range as "min to max (step)"
+        /// (ThirdPartyControl): the ends take their mapped labels, the step stays a number.
+        /// </summary>
+        [Fact]
+        public void ParameterRangeText_MapsTheEndsAndNotTheStep()
+        {
+            WriteAllLibraries();
+            WriteLibrary("EvlerioDSPComponentConf.xml", (int)EvlerioXMLType.SYSTEM_XML,
+                "<DEFINITION ID=\"6\" NAME=\"Mute\" DESC=\"Mute\" TYPE=\"OTHERS\">\r\n" +
+                "<DSP_PARAMETER ID=\"1\" NAME=\"Mute\" D_MIN=\"0\" D_MAX=\"1\" DEFAULT=\"0\" D_STEP=\"1\" MAP_STR=\"TRUE\" STR_0=\"Off\" STR_1=\"On\" />\r\n" +
+                "</DEFINITION>\r\n");
+            Assert.True(ComponentLibraryManager.Initialize());
+
+            DSPParameterDefinition mute = ((DSPModulesDefinition)ComponentLibraryManager.GetComponentDefinition(LibraryType.DSP_COMPONENT, "Mute")).GetParameterDefinition(1);
+            Assert.Equal("Off", mute.GetMinString());
+            Assert.Equal("On", mute.GetMaxString());
+            Assert.Equal("1", mute.GetStepString());
+        }
+
         [Fact]
         public void InitializeFailsWhenALibraryFileIsMissing()
         {

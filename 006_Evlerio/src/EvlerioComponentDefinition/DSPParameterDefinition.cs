@@ -411,12 +411,7 @@ namespace Evlerio.EvlerioComponentDefinition
 
 		public string GetStepString()
 		{
-			//Display the string if possible
-			if (_mapString == true && _mappedStrings != null && _minValue >= 0 && _minValue < PARAMETER_MAX_STRING_VALUE && _mappedStrings[_minValue] != null)
-			{
-				return _mappedStrings[_minValue];
-			}
-
+			// A step is a distance between values, not a value, so it never takes a mapped label.
 			return GetStepString(_step);
 		}
 
