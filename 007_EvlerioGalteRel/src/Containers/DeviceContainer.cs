@@ -57,6 +57,11 @@ namespace Evlerio.GalteRel.Containers
 
         public override void Cleanup()
         {
+            if (_mappedDevice != null)
+            {
+                _mappedDevice.UploadProgress -= new DeviceUploadProgressEventHandler(netThread_DeviceUploadProgressHandler);
+                _mappedDevice.DeviceStatusUpdate -= new StatusChangedEventHandler(netThread_DeviceStatusUpdateHandler);
+            }
             // The offline device is registered in Initialize, so it is released here only when an
             // ID was handed out; zeroing the ID keeps a second Cleanup from releasing it again.
             if (_offlineDeviceID != 0)
