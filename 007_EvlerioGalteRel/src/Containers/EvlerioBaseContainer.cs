@@ -1188,7 +1188,9 @@ namespace Evlerio.GalteRel.Containers
                 foreach (EvlerioComponent component in deleteCompList)
                 {
                     this.removeComponent(component);
+                    this.deSelectObject(component);
                 }
+                this.refreshPropertyEditor();
             }
 
             this.StopUndoBufferMultiObject();
