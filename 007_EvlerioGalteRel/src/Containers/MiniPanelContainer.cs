@@ -265,6 +265,7 @@ namespace Evlerio.GalteRel.Containers
                             }
                             else
                             {
+                                deviceid = 0;
                                 if (_projectContainer != null)
                                 {
                                     comp = _projectContainer.GetProjectComponent(miniControl.GetDeviceProjectPermID());
@@ -278,8 +279,8 @@ namespace Evlerio.GalteRel.Containers
                                     }
                                 }
 
-                                // deviceid is not reset between controls, so a later unmapped
-                                // control may silently reuse the previous control's device.
+                                // deviceid is reset for each control, so an unmapped control
+                                // is reported here.
                                 if (deviceid == (ulong)0)
                                 {
                                     EvlerioLogger.Log(2, String.Format("MiniPanelContainer->CompileMiniPanel: Cannot locate project device ID \"{0}\"for the control object", miniControl.GetDeviceProjectPermID()));
@@ -311,6 +312,7 @@ namespace Evlerio.GalteRel.Containers
                                     }
                                     else
                                     {
+                                        deviceid = 0;
                                         if (_projectContainer != null)
                                         {
                                             comp = _projectContainer.GetProjectComponent(miniControl.GetControlDeviceProjectPermID(l));
@@ -375,13 +377,15 @@ namespace Evlerio.GalteRel.Containers
                                     {
                                         bwr.Write((byte)0xFF);
                                     }
+                                    // Empty slots written before this record are counted as well.
+                                    _compileDataSize = (int)bwr.BaseStream.Position;
                                 }
                             }                            
                         }
                         else
                         {
-                            // A control without data still takes a 64-byte slot in the buffer, but
-                            // _compileDataSize is not increased for it.
+                            // A control without data still takes a 64-byte slot in the buffer; it is
+                            // counted in _compileDataSize once a record is written after it.
                             for (ii = 0; ii < 64; ii++)
                             {
                                 bwr.Write((byte)0xFF);
@@ -391,8 +395,8 @@ namespace Evlerio.GalteRel.Containers
                         if (!miniControl.HasID())
                         {
                             miniControl.SetControllerID(uniqueIndex);
-                            uniqueIndex++;
                         }
+                        uniqueIndex++;
                     }
                 }
             }
