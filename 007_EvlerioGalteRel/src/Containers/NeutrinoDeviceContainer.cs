@@ -1146,14 +1146,6 @@ namespace Evlerio.GalteRel.Containers
                         }
                         if (File.Exists(phySchFileName))
                         {
-                            // Remove current schematic container from panel
-                            if (_componentList != null && _componentList.Count > 0 && _componentList[0] != null)
-                            {
-                                existingContainer = (SchematicContainer)_componentList[0];
-                                existingContainer.invokeContainerDestroyedCallback();
-                                removeComponent(existingContainer);
-                            }
-
                             // GENERATE TEMPORARY DEVICE SCHEMATIC FILE
                             container = (SchematicContainer)ComponentFactory.CreateComponent(null, EvlerioObjectType.OBJECT_CONTAINER_SCHEMAITC);
                             container.LoadSchematicXML(phySchFileName);
@@ -1166,6 +1158,15 @@ namespace Evlerio.GalteRel.Containers
                             {
                                 EvlerioLogger.Log(EvlerioLogger.LOG_WARNING, "NeutrinoDeviceContainer->importDeviceHandler: Error in saving schematic file");
                                 EvlerioWindowsUtility.ShowErrorMessageBox(EvlerioLiteral.GetString(EvlerioLiteralID.STRID_DEVICE_IMPORT_FILE_ERR));
+                                return;
+                            }
+
+                            // Remove current schematic container from panel
+                            if (_componentList != null && _componentList.Count > 0 && _componentList[0] != null)
+                            {
+                                existingContainer = (SchematicContainer)_componentList[0];
+                                existingContainer.invokeContainerDestroyedCallback();
+                                removeComponent(existingContainer);
                             }
 
                             // LOAD TEMPORARY DEVICE SCHEMATIC FILE INTO PROJECT
