@@ -97,6 +97,9 @@ namespace Evlerio.GalteRel.Containers
 					{
 						for (int i = 0; i < deviceProjectIDList.Length; i++)
 						{
+							deviceId								= 0;
+							device									= null;
+							devCont									= null;
 							if(_projectContainer != null)
 							{
 								EvlerioComponent		component2		= (EvlerioComponent) _projectContainer.GetProjectComponent(deviceProjectIDList[i]);
