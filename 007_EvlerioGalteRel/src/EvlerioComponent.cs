@@ -331,8 +331,8 @@ namespace Evlerio.GalteRel
         }
 
         /// <summary>
-        /// Writes the common attributes after the caller's "&lt;NODE". Names are written as they
-        /// are, without XML escaping.
+        /// Writes the common attributes after the caller's "&lt;NODE". In names, the ampersand,
+        /// less-than sign and double quote are escaped; other text is written as it is.
         /// </summary>
         public override void UpdateXMLAttributes(FileStream fs)
         {
@@ -343,7 +343,7 @@ namespace Evlerio.GalteRel
             data = string.Format(" {0}=\"{1}\"", XML_OBJECT_TYPE, (uint)_evlerioObjectType);
             data += string.Format(" {0}=\"{1}\"", XML_COMPONENT_ID, _componentID);
             if (_name != null && _name != "")
-                data += string.Format(" {0}=\"{1}\"", XML_COMPONENT_NAME, _name);
+                data += string.Format(" {0}=\"{1}\"", XML_COMPONENT_NAME, _name.Replace("&", "&amp;").Replace("<", "&lt;").Replace("\"", "&quot;"));
             if (_compDefName != null && _compDefName != "")
                 data += string.Format(" {0}=\"{1}\"", XML_COMPONENT_DEF_NAME, _compDefName);
             data += string.Format(" {0}=\"{1}\"", XML_COMPONENT_X, _x);

@@ -392,15 +392,14 @@ namespace Evlerio.GalteRel.Containers {
             base.UpdateXMLAttributes(fs);
 
             if (_password != null && _password != "") {
-                // Values are written between quotes without escaping. A quote or angle bracket in
-                // the key, description or note would break the XML.
-                buffer += string.Format(" {0}=\"{1}\"", XML_PROJECT_KEY, _password);
+                // Values are XML-escaped and written between quotes.
+                buffer += string.Format(" {0}=\"{1}\"", XML_PROJECT_KEY, System.Security.SecurityElement.Escape(_password));
             }
             if (_description != null && _description != "") {
-                buffer += string.Format(" {0}=\"{1}\"", XML_PROJECT_DESC, _description);
+                buffer += string.Format(" {0}=\"{1}\"", XML_PROJECT_DESC, System.Security.SecurityElement.Escape(_description));
             }
             if (_note != null && _note != "") {
-                buffer += string.Format(" {0}=\"{1}\"", XML_PROJECT_NOTE, _note);
+                buffer += string.Format(" {0}=\"{1}\"", XML_PROJECT_NOTE, System.Security.SecurityElement.Escape(_note));
             }
 
             EvlerioUtility.FileAddText(fs, buffer);
