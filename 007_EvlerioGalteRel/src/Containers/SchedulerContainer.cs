@@ -116,6 +116,7 @@ namespace Evlerio.GalteRel.Containers
             string output = null;
             base.UpdateXMLAttributes(fs);
             output += (string.Format(" {0}=\"{1}\"", XML_SORT_TYPE, _sortType));
+            EvlerioUtility.FileAddText(fs, output);
         }
 
 		protected override void addComponent(EvlerioComponent component)
