@@ -1429,7 +1429,10 @@ namespace Evlerio.GalteRel.Containers
                 // Keys are permanent component IDs, so all later parameter, preset and third-party
                 // writes come out in ascending permanent-ID order. SortedList.Add throws on a
                 // duplicate key.
-                _expandedPermIDSortedComponentList.Add(tempCom.GetObjectComponentID(), tempCom);
+                if (tempCom != null)
+                {
+                    _expandedPermIDSortedComponentList.Add(tempCom.GetObjectComponentID(), tempCom);
+                }
                 i++;
             }
 
@@ -1817,7 +1820,7 @@ namespace Evlerio.GalteRel.Containers
                                                         return false;
                                                     }
 
-                                                    for (i = 0; i < _totalNumModule; i++)
+                                                    for (i = 0; i < _expandedPermIDSortedComponentList.Count; i++)
                                                     {
                                                         tempCom = (DSPComponent)_expandedPermIDSortedComponentList.GetByIndex(i);
                                                         if (tempCom == null)
@@ -1970,7 +1973,7 @@ namespace Evlerio.GalteRel.Containers
                     }
 
 
-                    for (j = 0; j < _totalNumModule; j++)
+                    for (j = 0; j < _expandedPermIDSortedComponentList.Count; j++)
                     {
                         tempCom = (DSPComponent)_expandedPermIDSortedComponentList.GetByIndex(j);
                         if (tempCom == null)
@@ -2053,7 +2056,7 @@ namespace Evlerio.GalteRel.Containers
                     return false;
                 }
 
-                for (j = 0; j < _totalNumModule; j++)
+                for (j = 0; j < _expandedPermIDSortedComponentList.Count; j++)
                 {
                     tempCom = (DSPComponent)_expandedPermIDSortedComponentList.GetByIndex(j);
                     if (tempCom == null)
