@@ -2942,6 +2942,10 @@ namespace Evlerio.GalteRel.Controls
         {
             // The dialog is one static instance shared by all controls and opened modally, and
             // CleanupSelectionDialog closes it.
+            if (_templateSelectionDialog == null)
+            {
+                _templateSelectionDialog = new ControlTemplateSelection();
+            }
             _templateSelectionDialog.LoadTemplateSelection(_supportedControlType, _controlTemplate);
             _templateSelectionDialog.ShowDialog();
 
