@@ -228,14 +228,14 @@ namespace Evlerio.GalteRel.Controls
             if (_dspParameterDefinitionCache == null)
             {
                 // If the module or parameter definition cannot be found, the cache stays null and
-                // the GetName call below throws NullReferenceException.
+                // the parameter name below is left empty.
                 regenerateParameterDefinitionCache();
             }
 
             // The output has the form "Desk" "Mixer(Gain)" Ch-2 Aux-0, with quotes around the
             // device name and module name.
             string label = "\"{0}\" \"{1}({2})\" Ch-{3} Aux-{4}";
-            string description = string.Format(label, _deviceName, _moduleName, _dspParameterDefinitionCache.GetName(), _dspChannelID, _dspAuxID);
+            string description = string.Format(label, _deviceName, _moduleName, _dspParameterDefinitionCache == null ? string.Empty : _dspParameterDefinitionCache.GetName(), _dspChannelID, _dspAuxID);
 
             return description;
         }
@@ -396,7 +396,7 @@ namespace Evlerio.GalteRel.Controls
 
             // Device IDs can never change. But the DSP parameter ID can change
             // so we need to generate a hashKey and see what we should do
-            if (deviceID != null && deviceID != _dspDeviceID)
+            if (deviceID != null && (deviceID != _dspDeviceID || _dspProxy == null))
             {
                 _dspDeviceID = deviceID;
                 _devicePhysicalID = deviceID.GetDeviceID();
