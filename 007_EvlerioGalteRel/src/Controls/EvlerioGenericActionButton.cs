@@ -246,11 +246,12 @@ namespace Evlerio.GalteRel.Controls
             _objectUIValue = _objValue;
             updateNetworkValue();
             // The pressed effect only applies when read-back is disabled; otherwise the mask
-            // follows the compared value. The timer fires Elapsed repeatedly unless AutoReset is
-            // turned off elsewhere.
+            // follows the compared value. The timer fires Elapsed once per click.
             if ((_timer != null) && (_parameterNoRead == true))
             {
                 _buttonDown = true;
+                _timer.Stop();
+                _timer.AutoReset = false;
                 _timer.Start();
             }
             updateButtonDisplay();
