@@ -186,8 +186,8 @@ namespace Evlerio.GalteRel.Controls
 
             // Start the peak hold timer
             _peakTimer.Elapsed += new System.Timers.ElapsedEventHandler(PeakTimer_Elapsed);
-            // OnApplyTemplate subscribes this same handler again when a peak line exists, so the
-            // handler can run more than once per elapse.
+            // OnApplyTemplate subscribes this same handler again when a peak line exists, after
+            // removing this subscription, so the handler runs once per elapse.
             _peakTimer.Start();
 
             return true;
@@ -348,7 +348,8 @@ namespace Evlerio.GalteRel.Controls
             // Check for PEAK_LINE, the most recently added object. If it does not exist, we just stop the timer
             if (this._peakLine != null)
             {
-                // Each call adds another subscription on top of the one made in Initialize.
+                // Any earlier subscription is removed first, so only one remains.
+                _peakTimer.Elapsed -= new System.Timers.ElapsedEventHandler(PeakTimer_Elapsed);
                 _peakTimer.Elapsed += new System.Timers.ElapsedEventHandler(PeakTimer_Elapsed);
                 _peakTimer.Start();
             }
