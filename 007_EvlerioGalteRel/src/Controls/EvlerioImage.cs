@@ -114,7 +114,7 @@ namespace Evlerio.GalteRel.Controls
             {
                 // controlString starts null; += on a null string gives just the appended text, so
                 // no separate first case is needed.
-                controlString += String.Format(" {0}=\"{1}\"", CONTROL_IMAGE, _objImageFilename);
+                controlString += String.Format(" {0}=\"{1}\"", CONTROL_IMAGE, System.Security.SecurityElement.Escape(_objImageFilename));
             }
 
             // SYS is written only when true, so the loader's default of false covers the other
