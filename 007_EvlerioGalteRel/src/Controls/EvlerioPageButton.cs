@@ -115,7 +115,7 @@ namespace Evlerio.GalteRel.Controls
             // Page Name is either construct in constructor or change though property change
             if (_pageName != null && _pageName != "")
             {
-                xmlString += String.Format(" {0}=\"{1}\"", XML_PAGE_NAME, _pageName);
+                xmlString += String.Format(" {0}=\"{1}\"", XML_PAGE_NAME, System.Security.SecurityElement.Escape(_pageName));
             }
 
             EvlerioUtility.FileAddText(fs, xmlString);
