@@ -148,7 +148,7 @@ namespace Evlerio.GalteRel.Controls
             if (_presetNameString != null && _presetNameString != "")
             {
                 // xmlString starts null; += on a null string simply yields the formatted text.
-                xmlString += String.Format(" {0}=\"{1}\"", XML_PRESET_NAME, _presetNameString);
+                xmlString += String.Format(" {0}=\"{1}\"", XML_PRESET_NAME, System.Security.SecurityElement.Escape(_presetNameString));
             }
             // The ID is always written, even the reserved 70, so a reload restores it.
             xmlString += String.Format(" {0}=\"{1}\"", XML_PRESET_ID, _presetID);
