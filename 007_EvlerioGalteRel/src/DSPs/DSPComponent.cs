@@ -397,7 +397,7 @@ namespace Evlerio.GalteRel.DSPs
          */
         public virtual void CalculateModuleResources(uint deviceMIPS, uint maxDM, uint maxPM, uint maxEM, bool Sample48K)
         {
-            uint multiholder = _numInputGroup;
+            uint multiholder = (_numInputGroup == 0) ? 1 : _numInputGroup;
 
             if (_numOutputGroup > 1)
                 multiholder *= _numOutputGroup;
@@ -2869,10 +2869,12 @@ namespace Evlerio.GalteRel.DSPs
                                     maxValue = paramObjectList[innerIndex].GetMaxValue();
                                     stepValue = paramObjectList[innerIndex].GetStepValue();
                                     // The step is at least a tenth of the range, capping a sweep
-                                    // at roughly 10 writes. A zero range gives a zero step; the
-                                    // loop then does not run because min is not below max.
+                                    // at roughly 10 writes, and at least 1. With a zero range the
+                                    // loop does not run because min is not below max.
                                     if (stepValue < (maxValue - minValue)/10)
                                         stepValue = (maxValue - minValue) / 10;
+                                    if (stepValue <= 0)
+                                        stepValue = 1;
 
                                     for (testValue = minValue; testValue < maxValue; testValue += stepValue)
                                     {
