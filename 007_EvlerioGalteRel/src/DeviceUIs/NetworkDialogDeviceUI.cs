@@ -527,7 +527,7 @@ namespace Evlerio.GalteRel.DeviceUIs
                 _menuDeviceSyncClock.Click += new RoutedEventHandler(syncClockHandler);
             }
 
-            if ((_deviceStartControl != null) && !_device.NeedCheckSchematic() && !_device.IsDeviceLocked())
+            if ((_deviceStartControl != null) && (_device != null) && !_device.NeedCheckSchematic() && !_device.IsDeviceLocked())
             {
                 _deviceStartControl.Visibility = Visibility.Hidden;
             }
@@ -590,6 +590,7 @@ namespace Evlerio.GalteRel.DeviceUIs
             _menuAnalogFWUpgrade = null;
             _menuFrontPanelFWUpgrade = null;
             _menuFWRescue = null;
+            _menuClearAllUserData = null;
             _menuRemoteReset = null;
             _menuRemoveDevice = null;
             _menuFlashOn = null;
@@ -603,6 +604,9 @@ namespace Evlerio.GalteRel.DeviceUIs
             _menuDeviceLogout = null;
             _menuDeviceTestSchematic = null;
             _menuDeviceTestSchematicRandom = null;
+            _menuDeviceSyncClock = null;
+            _qcInfo = null;
+            _deviceFirmareUpgradeInProgress = null;
             _deviceStartControl = null;
         }
 
@@ -2149,10 +2153,11 @@ namespace Evlerio.GalteRel.DeviceUIs
                     _qcMessage = "Detected Device OFFLINE";
                     _qcDone = false;
                     _qcError = true;
+                    SchematicContainer qcSchematic = _qcSchematic;
                     Dispatcher.Invoke(new UpdateUIObject(uiThread_QCProgressHandler));
-                    if (_qcSchematic != null)
+                    if (qcSchematic != null)
                     {
-                        _qcSchematic.StopQCTest();
+                        qcSchematic.StopQCTest();
                     }
                 }
             }
