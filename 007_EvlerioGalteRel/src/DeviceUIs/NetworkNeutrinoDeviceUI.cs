@@ -573,11 +573,14 @@ namespace Evlerio.GalteRel.DeviceUIs
             _deviceBusy = null;
             _deviceLocked = null;
             _deviceUnlocked = null;
+            _deviceFirmareUpgradeInProgress = null;
+            _qcInfo = null;
 
             _menuDigitalFWUpgrade = null;
             _menuAnalogFWUpgrade = null;
             _menuFrontPanelFWUpgrade = null;
             _menuFWRescue = null;
+            _menuClearAllUserData = null;
             _menuRemoteReset = null;
             _menuRemoveDevice = null;
             _menuFlashOn = null;
