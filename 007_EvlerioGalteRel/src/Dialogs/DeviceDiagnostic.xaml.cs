@@ -438,7 +438,7 @@ namespace Evlerio.GalteRel.Dialogs
             }
 
             if (_start != null)
-                _start.IsEnabled = true;
+                _start.IsEnabled = (_deviceVersionError == null || _deviceVersionError.Visibility != Visibility.Visible);
             if (_stop != null)
                 _stop.IsEnabled = false;
             if (_done != null)
@@ -655,6 +655,7 @@ namespace Evlerio.GalteRel.Dialogs
                 _sineMute == null || _sineGain == null || _sineTone == null)
             {
                 EvlerioWindowsUtility.ShowErrorMessageBox("Cannot find I/O modules module to perform test. Abort!");
+                uiThread_EndRun();
                 return ;
             }
 
@@ -662,6 +663,7 @@ namespace Evlerio.GalteRel.Dialogs
             if (_delayModule == null)
             {
                 EvlerioWindowsUtility.ShowErrorMessageBox("Cannot find delay module module to perform test. Abort!");
+                uiThread_EndRun();
                 return;
             }
 
@@ -676,6 +678,7 @@ namespace Evlerio.GalteRel.Dialogs
                 if (_inMeters[i] == null)
                 {
                     EvlerioWindowsUtility.ShowErrorMessageBox("Cannot find Meter parameter to perform test. Abort!");
+                    uiThread_EndRun();
                     return;                 
                 }
             }
@@ -777,6 +780,7 @@ namespace Evlerio.GalteRel.Dialogs
                     if ((_distortionFStatus[i] == null) || (_distortionAStatus[i] == null))
                     {
                         EvlerioWindowsUtility.ShowErrorMessageBox("Cannot find Distortion Status to perform test. Abort!");
+                        uiThread_EndRun();
                         return ;
                     }                   
                 }
@@ -800,6 +804,7 @@ namespace Evlerio.GalteRel.Dialogs
                     if (_inLogicState[i] == null)
                     {
                         EvlerioWindowsUtility.ShowErrorMessageBox("Cannot find Logic Meter parameter to perform test. Abort!");
+                        uiThread_EndRun();
                         return ;       
                     }
                 }
@@ -820,6 +825,7 @@ namespace Evlerio.GalteRel.Dialogs
                 if ( danteTest == null || danteTest == "")
                 {
                     EvlerioWindowsUtility.ShowErrorMessageBox(EvlerioLiteral.GetString(EvlerioLiteralID.CONFIGURATION_QC_DANTETEST));
+                    uiThread_EndRun();
                     return ;
                 }
                
@@ -834,6 +840,7 @@ namespace Evlerio.GalteRel.Dialogs
                 if (_danteInputModule == null)
                 {
                     EvlerioWindowsUtility.ShowErrorMessageBox("Cannot find Dante Input module to perform test. Abort!");
+                    uiThread_EndRun();
                     return ; 
                 }
 
@@ -847,6 +854,7 @@ namespace Evlerio.GalteRel.Dialogs
                     if (_danteInMeters[i] == null)
                     {
                         EvlerioWindowsUtility.ShowErrorMessageBox("Cannot find Dante Input Meter to perform test. Abort!");
+                        uiThread_EndRun();
                         return ;                       
                     }
                 }
@@ -1251,7 +1259,22 @@ namespace Evlerio.GalteRel.Dialogs
                 _overallTestOk = false;
                 _finishingTest = false;
                 this.Dispatcher.Invoke(new UpdateUIObject(uiThread_EnableDeviceHandler));
+                this.Dispatcher.Invoke(new UpdateUIObject(uiThread_EndRun));
             }
+        }
+
+        private void uiThread_EndRun()
+        {
+            if (_pleaseWait != null)
+                _pleaseWait.Visibility = System.Windows.Visibility.Hidden;
+            print_LogEnd();
+            if (_start != null)
+                _start.IsEnabled = true;
+            if (_stop != null)
+                _stop.IsEnabled = false;
+            if (_done != null)
+                _done.IsEnabled = true;
+            RefreshObject();
         }
         /// <summary>
         /// A done flag hides the progress controls. Otherwise the percentage and the current
@@ -1399,6 +1422,8 @@ namespace Evlerio.GalteRel.Dialogs
             if (!_device.SynchronizedDeviceQCTestInitialize(_device.GetDeviceName(), _needDanteTest, EvlerioSystemSettings._danteTester, ref label))
             {
                 EvlerioWindowsUtility.ShowErrorMessageBox(label);
+                _startingTest = false;
+                this.Dispatcher.Invoke(new UpdateUIObject(uiThread_EndRun));
             }
         }
 
@@ -1724,11 +1749,11 @@ namespace Evlerio.GalteRel.Dialogs
 
                 for (channel = (short)_testInStart; channel < _testInStart + _testNumberOfChannel && channel < _maxChannel && !_abortTest; channel++)
                 {
-                    // Polling stops when the remaining-round counter reaches the step value or the
-                    // status becomes nonzero. The value of status at that point decides the
-                    // outcome.
+                    // Polling stops when the remaining-round counter reaches the step value, the
+                    // status becomes nonzero or the run is aborted. The value of status at that
+                    // point decides the outcome.
                     while ((_noiseRound[channel].QCGetRawDataValue() < step) &&
-                           (_noiseStatus[channel].QCGetRawDataValue() == 0))
+                           (_noiseStatus[channel].QCGetRawDataValue() == 0) && !_abortTest)
                     {
                         Thread.Sleep(NOISE_RESULT_CHECK_INTERVAL);
                     }
@@ -1916,7 +1941,7 @@ namespace Evlerio.GalteRel.Dialogs
             Thread.Sleep(DEFAULT_COMMAND_WAIT_INTERVAL);
             for (channel = (short)_testOutStart; channel < _testOutStart + _testNumberOfChannel && channel < _maxChannel&& !_abortTest; channel++)
             {
-                _distortionF[channel].SendQCControlCommand(_device,
+                _distortionA[channel].SendQCControlCommand(_device,
                                     (ushort)channel,
                                     EvlerioObjectID._QC_DISTORTION_TRIGGERINSPECTION,
                                     (int)0x01,
@@ -1928,7 +1953,7 @@ namespace Evlerio.GalteRel.Dialogs
             Thread.Sleep(DISTORTION_COMMAND_WAIT_INTERVAL);  // wait until the result coming out
             for (channel = (short)_testInStart; channel < _testInStart + _testNumberOfChannel && channel < _maxChannel && !_abortTest; channel++)
             {
-                verifyStatus(_distortionFStatus[channel], _testInStart - (channel - _testOutStart), channel, 0x00);
+                verifyStatus(_distortionAStatus[channel], _testInStart - (channel - _testOutStart), channel, 0x00);
             }
 
             this.Dispatcher.Invoke(new UpdateUIObject(uiThread_UpdateTestResult));
@@ -2137,6 +2162,7 @@ namespace Evlerio.GalteRel.Dialogs
             // Cancel fails the whole window, because the operator cannot name a single channel.
             if (!EvlerioWindowsUtility.ShowOKCancelMessageBox(text))
             {
+                _overallTestOk = false;
                 for (channel = (short)_testInStart; channel < _testInStart + _testNumberOfChannel ; channel ++)
                 {
                     _testResultOk[_testID, channel] = false;
@@ -2152,6 +2178,7 @@ namespace Evlerio.GalteRel.Dialogs
             text = String.Format(EvlerioLiteral.GetString(EvlerioLiteralID.DEVICE_PROPERTY_QC_START_CON5_HALF), _testInStart + 1 ,  _testInStart + _testNumberOfChannel);
             if (!EvlerioWindowsUtility.ShowOKCancelMessageBox(text))          
             {
+                _overallTestOk = false;
                 for (channel = (short)_testInStart; channel < _testInStart + _testNumberOfChannel; channel++)
                 {
                     _testResultOk[_testID, channel] = false;
@@ -2173,6 +2200,7 @@ namespace Evlerio.GalteRel.Dialogs
             text = String.Format(EvlerioLiteral.GetString(EvlerioLiteralID.DEVICE_PROPERTY_QC_START_CON5_OFF), _testInStart + 1, _testInStart + _testNumberOfChannel);
             if (!EvlerioWindowsUtility.ShowOKCancelMessageBox(text))
             {
+                _overallTestOk = false;
                 for (channel = (short)_testInStart; channel < _testInStart + _testNumberOfChannel; channel++)
                 {
                     _testResultOk[_testID, channel] = false;
@@ -2254,6 +2282,7 @@ namespace Evlerio.GalteRel.Dialogs
             text = String.Format(EvlerioLiteral.GetString(EvlerioLiteralID.DEVICE_PROPERTY_QC_START_CON6_ON), 1, _numOutChannel);
             if (!EvlerioWindowsUtility.ShowOKCancelMessageBox(text))
             {
+                _overallTestOk = false;
                 for (channel = (short)_testInStart; channel < _testInStart + _testNumberOfChannel; channel++)
                 {
                     _testResultOk[_testID, channel] = false;
@@ -2269,6 +2298,7 @@ namespace Evlerio.GalteRel.Dialogs
             text = String.Format(EvlerioLiteral.GetString(EvlerioLiteralID.DEVICE_PROPERTY_QC_START_CON6_HALF), 1, _numOutChannel);
             if (!EvlerioWindowsUtility.ShowOKCancelMessageBox(text))
             {
+                _overallTestOk = false;
                 for (channel = (short)_testInStart; channel < _testInStart + _testNumberOfChannel; channel++)
                 {
                     _testResultOk[_testID, channel] = false;
@@ -2288,6 +2318,7 @@ namespace Evlerio.GalteRel.Dialogs
             text = String.Format(EvlerioLiteral.GetString(EvlerioLiteralID.DEVICE_PROPERTY_QC_START_CON6_OFF), 1, _numOutChannel);
             if (!EvlerioWindowsUtility.ShowOKCancelMessageBox(text))
             {
+                _overallTestOk = false;
                 for (channel = (short)_testInStart; channel < _testInStart + _testNumberOfChannel; channel++)
                 {
                     _testResultOk[_testID, channel] = false;
