@@ -709,6 +709,10 @@ namespace Evlerio.GalteRel.Dialogs
                 // front-panel versions, which are shown next to the firmware version.
                 bool isFWv4 = false;
 
+                // While the network settings are being edited, a refresh leaves the edited fields
+                // and the Apply/Cancel layout as they are.
+                bool editing = (_deviceNetworkApply != null && _deviceNetworkApply.Visibility == Visibility.Visible);
+
                 // Only devices that support firmware upgrade with the "Neutrino_img" type show the
                 // extended version line. That line reads elements [0] and [1] of the analog-board
                 // and front-panel info arrays.
@@ -810,19 +814,19 @@ namespace Evlerio.GalteRel.Dialogs
                     _updateDeviceName.Content = "Device Name : " + _device.GetDeviceName();
                 }
 
-                if(_deviceIp != null)
+                if(!editing && _deviceIp != null)
                 {
                     _deviceIp.Text       = EvlerioUtility.IpAddressToString(_device.GetDeviceIp());
                 }
-                if(_deviceGateway != null)
+                if(!editing && _deviceGateway != null)
                 {
                     _deviceGateway.Text  = EvlerioUtility.IpAddressToString(_device.GetDeviceGateway());
                 }
-                if(_deviceNetmask != null)
+                if(!editing && _deviceNetmask != null)
                 {
                     _deviceNetmask.Text  = EvlerioUtility.IpAddressToString(_device.GetDeviceSubnetMask());
                 }
-                if(_deviceDHCP != null)
+                if(!editing && _deviceDHCP != null)
                 {
                     _deviceDHCP.IsChecked = _device.GetDeviceDHCP();
                 }
@@ -830,38 +834,38 @@ namespace Evlerio.GalteRel.Dialogs
                 // When an audio-network port uses DHCP, its static fields are shown blank instead
                 // of showing the stored addresses.
                 bool isDCP1 = _device.GetDanteDHCP_1();
-                if(_danteIp_1 != null)
+                if(!editing && _danteIp_1 != null)
                 {
                     _danteIp_1.Text      = isDCP1 ? "" : EvlerioUtility.IpAddressToString(_device.GetDanteIp_1());
                 }
-                if (_danteGateway_1 != null)
+                if (!editing && _danteGateway_1 != null)
                 {
                     _danteGateway_1.Text = isDCP1 ? "" : EvlerioUtility.IpAddressToString(_device.GetDanteGateway_1());
                 }
-                if (_danteNetmask_1 != null)
+                if (!editing && _danteNetmask_1 != null)
                 {
                     _danteNetmask_1.Text = isDCP1 ? "" : EvlerioUtility.IpAddressToString(_device.GetDanteSubnetMask_1());
                 }
-                if (_danteDHCP_1 != null)
+                if (!editing && _danteDHCP_1 != null)
                 {
                     _danteDHCP_1.IsChecked = isDCP1;
                 }
 
 
                 bool isDCP2 = _device.GetDanteDHCP_2();
-                if (_danteIp_2 != null)
+                if (!editing && _danteIp_2 != null)
                 {
                     _danteIp_2.Text = isDCP2 ? "" : EvlerioUtility.IpAddressToString(_device.GetDanteIp_2());
                 }
-                if (_danteGateway_2 != null)
+                if (!editing && _danteGateway_2 != null)
                 {
                     _danteGateway_2.Text = isDCP2 ? "" : EvlerioUtility.IpAddressToString(_device.GetDanteGateway_2());
                 }
-                if (_danteNetmask_2 != null)
+                if (!editing && _danteNetmask_2 != null)
                 {
                     _danteNetmask_2.Text = isDCP2 ? "" : EvlerioUtility.IpAddressToString(_device.GetDanteSubnetMask_2());
                 }
-                if (_danteDHCP_2 != null)
+                if (!editing && _danteDHCP_2 != null)
                 {
                     _danteDHCP_2.IsChecked = isDCP2;
                 }
@@ -939,11 +943,14 @@ namespace Evlerio.GalteRel.Dialogs
                         _networkApplyGrid.Visibility = _online ? Visibility.Visible : Visibility.Hidden;
                         _networkApplyGrid.Height     = _online ? double.NaN : 0;
 
-                        // Every refresh puts the buttons back into the not-editing layout: Change
-                        // shown, Apply and Cancel hidden.
-                        _deviceNetworkApply.Visibility = Visibility.Hidden;
-                        _deviceNetworkCancel.Visibility = Visibility.Hidden;
-                        _deviceNetworkChange.Visibility = Visibility.Visible;
+                        // Outside editing, every refresh puts the buttons back into the not-editing
+                        // layout: Change shown, Apply and Cancel hidden.
+                        if(!editing)
+                        {
+                            _deviceNetworkApply.Visibility = Visibility.Hidden;
+                            _deviceNetworkCancel.Visibility = Visibility.Hidden;
+                            _deviceNetworkChange.Visibility = Visibility.Visible;
+                        }
                     }
                 }
 
@@ -958,7 +965,7 @@ namespace Evlerio.GalteRel.Dialogs
                     _deviceUDPTestResult.Text           = EvlerioLiteral.GetString(EvlerioLiteralID.DIALOG_NETWORK_NAME_N_A);
                 }
 
-                if(_device.NeedCheckClock()){
+                if(_device.NeedCheckClock() && !editing){
                     if(_deviceDNS != null)
                     {
                         _deviceDNS.Text      = EvlerioUtility.IpAddressToString(_device.GetDNSIP());
@@ -1566,6 +1573,9 @@ namespace Evlerio.GalteRel.Dialogs
         {
 			if(_device != null)
 			{
+                // Edits not yet applied are dropped, so the next device's refresh fills the fields.
+                if (_deviceNetworkApply != null && _deviceNetworkApply.Visibility == Visibility.Visible)
+                    this.deviceNetworkCancelHandler(sender, e);
                 // Removing with a freshly built delegate works because delegates compare equal by
                 // target and method. These must list the same four handlers that LoadDeviceDetail
                 // attaches.
@@ -1585,7 +1595,7 @@ namespace Evlerio.GalteRel.Dialogs
 
 		private void networkDeviceDetail_ClosingHandler(object sender, System.ComponentModel.CancelEventArgs e)
         {
-            this.Hide();
+            this.doneHandler(sender, null);
 
             // The window is reused rather than destroyed. Closing is cancelled unless ExitDialog
             // set _exit first, so the title-bar close button only hides it, the same as Done.
