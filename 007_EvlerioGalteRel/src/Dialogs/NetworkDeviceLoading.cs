@@ -121,7 +121,7 @@ namespace Evlerio.GalteRel.Dialogs
 
 		/// <summary>
 		/// Call at most once per window: each call adds the five handlers again, and only
-		/// closeHandler removes them.
+		/// closeHandler and uiThread_EnableDeviceHandler remove them.
 		/// </summary>
 		public void LoadDeviceDetail(EvlerioPhysicalDevice device)
 		{
@@ -386,12 +386,19 @@ namespace Evlerio.GalteRel.Dialogs
 		}
 
 		/// <summary>
-		/// Refresh first so the final state is drawn, then close; the device handlers stay attached
-		/// on this path.
+		/// Refresh first so the final state is drawn, then detach the device handlers and close.
 		/// </summary>
 		private void uiThread_EnableDeviceHandler()
 		{
 			this.RefreshObject();
+			if (_device != null)
+			{
+				_device.DevicePropertyChanged -= devicePropertyChangedHandler;
+				_device.DeviceStatusUpdate -= netThread_DeviceStatusUpdateHandler;
+				_device.NetworkModified -= netThread_DeviceNetworkModifiedHandler;
+				_device.DeviceReady -= netThread_DeviceReady;
+				_device.UploadProgress -= netThread_DeviceUploadProgressHandler;
+			}
 			this.Close();
 		}
 
