@@ -359,7 +359,8 @@ namespace Evlerio.GalteRel.Dialogs
                         if (device.IsOnline())
                         {
                             hasOnlineSiteManager = true;
-                            onlineSMItem = item;
+                            if (!hasCurrentSiteManager)
+                                onlineSMItem = item;
                             if (!hasCurrentSiteManager)
                             {
                                 if (device == _currentSM)
@@ -787,10 +788,10 @@ namespace Evlerio.GalteRel.Dialogs
             // completion.
             if (count > 0)
             {
-                _currentSM.StartDeviceFileListRead(localFileNames, remoteFileNames);
-                // These flags are set after the read is started.
+                // These flags are set before the read is started.
                 _ready = false;
                 _readingNote = true;
+                _currentSM.StartDeviceFileListRead(localFileNames, remoteFileNames);
             }
 
             updateUIEnableStatus();
