@@ -1526,6 +1526,8 @@ namespace Evlerio.GalteRel.Editors
                 this._editingContainer.ObjectSpecialActionRequest -= new ObjectSelectedEventHandler(this.innerObjectSpecialActionRequestHandler);
                 this._editingContainer.ContainerSelected -= new ObjectSelectedEventHandler(this.containerSelectedHandler);
                 this._editingContainer.ContainerClearRequest -= new ObjectSelectedEventHandler(this.containerClearRequestHandler);
+                this._editingContainer.ContainerDestroyed -= new ObjectSelectedEventHandler(this.containerDestroyedHandler);
+                this._editingContainer.PanRequest -= new ContainerPanRequestEventHandler(this.containerPanHandler);
                 this._editingContainer.ObjectModified -= new ObjectSelectedEventHandler(this.editorObjectModifiedHandler);
                 this._editingContainer.DetachEditor();
             }
@@ -1538,6 +1540,8 @@ namespace Evlerio.GalteRel.Editors
                 this._editingContainer.ObjectSpecialActionRequest += new ObjectSelectedEventHandler(this.innerObjectSpecialActionRequestHandler);
                 this._editingContainer.ContainerSelected += new ObjectSelectedEventHandler(this.containerSelectedHandler);
                 this._editingContainer.ContainerClearRequest += new ObjectSelectedEventHandler(this.containerClearRequestHandler);
+                this._editingContainer.ContainerDestroyed += new ObjectSelectedEventHandler(this.containerDestroyedHandler);
+                this._editingContainer.PanRequest += new ContainerPanRequestEventHandler(this.containerPanHandler);
                 this._editingContainer.ObjectModified += new ObjectSelectedEventHandler(this.editorObjectModifiedHandler);
                 
                 this._editingContainer.SetEditingState(this._editing);
