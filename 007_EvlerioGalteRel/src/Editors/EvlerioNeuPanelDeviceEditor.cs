@@ -293,10 +293,15 @@ namespace Evlerio.GalteRel.Editors
 
 			if (EvlerioWindowsUtility.ShowOKCancelMessageBox(msg))
 			{
-				// After removal no panel is current, so the rebuilt list has no selection and
-				// delete is hidden.
+				// After removal the first remaining panel, or a new default panel, becomes current
+				// and is edited.
 				_deviceContainer.RemovePanel(_currentPanel);
-				_currentPanel = null;
+				string[] names = _deviceContainer.GetPanelNames();
+				_currentPanel = (names == null || names.Count() <= 0) ? _deviceContainer.GetPanel(DEFAULT_PANEL_NAME) : _deviceContainer.GetPanel(names[0]);
+				if (_currentPanel != null)
+				{
+					switchEditingContainer(_currentPanel);
+				}
 				reConstructPanelSelect();
 			}
 		}
