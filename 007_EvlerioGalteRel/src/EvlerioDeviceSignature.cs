@@ -90,7 +90,7 @@ namespace Evlerio.GalteRel
                 this._schematicData = Convert.FromBase64String(garbage);
 
             garbage = nav.GetAttribute(XML_PRESET_DATA, string.Empty);
-            if (garbage != null)
+            if (garbage != null && garbage != "")
                 this._presetData = Convert.FromBase64String(garbage);
         }
 
