@@ -102,7 +102,7 @@ namespace Evlerio.GalteRel
             // Load the base class XML call and then my own (like added derived class member)
             base.UpdateXMLAttributes(fs);
 
-            header = string.Format(" {0}=\"{1}\"", XML_IMAGE_NAME, _imageName);
+            header = string.Format(" {0}=\"{1}\"", XML_IMAGE_NAME, System.Security.SecurityElement.Escape(_imageName));
             header += string.Format(" {0}=\"{1}\"", XML_IMAGE_SIZE, _imageSize);
             // The data attribute is left out when there is no image, and LoadXMLAttribute then
             // leaves _imageData unset.
