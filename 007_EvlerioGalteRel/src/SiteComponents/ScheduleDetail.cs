@@ -379,16 +379,16 @@ namespace Evlerio.GalteRel.SiteComponents
 	 else
 	 {
 	    //check the range period
-	    if (_dateTime.CompareTo(schedule._dateTime) < 0 && _endDateTime.CompareTo(schedule._endDateTime) < 0)
+	    if ((_recurringType == RecurringType.NONE ? _dateTime : _endDateTime).Date < schedule._dateTime.Date)
 	    {
 	       return false;
 	    }
-	    if (_endDateTime.CompareTo(schedule._dateTime) < 0)
+	    if ((schedule._recurringType == RecurringType.NONE ? schedule._dateTime : schedule._endDateTime).Date < _dateTime.Date)
 	    {
 	       return false;
 	    }
 	    //check daily
-	    if (_recurringType == RecurringType.DAILY)
+	    if (_recurringType == RecurringType.DAILY || schedule._recurringType == RecurringType.DAILY)
 	    {
 	       ConflictDetected = true;
 	    }
