@@ -407,8 +407,7 @@ namespace Evlerio.GalteRel.SiteComponents
         override public void SwitchObjectTemplate(string newTemplate)
         {
             // Clears the cached parts so the next OnApplyTemplate binds to the new template's
-            // elements. The range labels and range text blocks are not cleared here, so they stay
-            // bound to the earlier template's elements.
+            // elements.
             base.SwitchObjectTemplate(newTemplate);
             _controlNameLabel = null;
             _deviceNameLabel = null;
@@ -416,12 +415,16 @@ namespace Evlerio.GalteRel.SiteComponents
             _channelIDLabel = null;
             _auxIDLabel = null;
             _paramNameLabel = null;
+            _paramValueRangeLabel = null;
+            _paramDataRangeLabel = null;
 
             _deviceName = null;
             _moduleName = null;
             _channelID = null;
             _auxID = null;
             _paramName = null;
+            _paramValueRange = null;
+            _paramDataRange = null;
 
         }
 
