@@ -120,7 +120,7 @@ namespace Evlerio.GalteRel.Systems
                     // An empty or null name is omitted, so it loads back as an empty string.
                     if (_presetNames[i] != null && _presetNames[i] != "")
                     {
-                        temp += string.Format(" {0}=\"{1}\"", XML_PRESET_NAME, _presetNames[i]);
+                        temp += string.Format(" {0}=\"{1}\"", XML_PRESET_NAME, System.Security.SecurityElement.Escape(_presetNames[i]));
                     }
 
                     // Only the non-default mute state (false) is written out.
