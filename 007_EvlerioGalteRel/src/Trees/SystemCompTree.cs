@@ -688,10 +688,6 @@ namespace Evlerio.GalteRel.Trees
                     (this._tree_SiteManagers.Parent as TreeViewItem).Items.Remove(this._tree_SiteManagers);
                 }
 
-                if (this._tree_Neutrinos != null && this._hasNeutrino == false)
-                {
-                    (this._tree_Neutrinos.Parent as TreeViewItem).Items.Remove(this._tree_Neutrinos);
-                }
                 if (this._tree_NeutrinosNetwork != null && this._hasNeutrinoNetwork == false)
                 {
                     (this._tree_NeutrinosNetwork.Parent as TreeViewItem).Items.Remove(this._tree_NeutrinosNetwork);
@@ -816,11 +812,12 @@ namespace Evlerio.GalteRel.Trees
                         }
                         switch (typeStr)
                         {
-                            // A system entry placed here does not set _hasNeutrino. That flag has
-                            // already been evaluated by this point anyway.
+                            // A system entry placed here also marks the Neutrino branch as
+                            // non-empty.
                             case TREE_TYPE_NEUTRINO:
                                 if (this._tree_Neutrinos != null)
                                 {
+                                    this._hasNeutrino = true;
                                     this._tree_Neutrinos.Items.Add(xui);
                                 }
                                 else if (this._tree_Others != null)
@@ -994,6 +991,7 @@ namespace Evlerio.GalteRel.Trees
                             case TREE_TYPE_NEUTRINO:
                                 if (this._tree_Neutrinos != null)
                                 {
+                                    this._hasNeutrino = true;
                                     this._tree_Neutrinos.Items.Add(xui);
                                 }
                                 else if (this._tree_Others != null)
@@ -1055,6 +1053,10 @@ namespace Evlerio.GalteRel.Trees
                                 break;
                         }
                     }
+                }
+                if (this._tree_Neutrinos != null && this._hasNeutrino == false)
+                {
+                    (this._tree_Neutrinos.Parent as TreeViewItem).Items.Remove(this._tree_Neutrinos);
                 }
                 return true;
             }
