@@ -548,7 +548,7 @@ namespace Evlerio.EvlerioDevices
         public static EvlerioOfflineDevice GetOfflineDevice(string name)
         {
             EvlerioOfflineDevice xlDev = null;
-            lock (_hashLock)
+            lock (_offlineHashLock)
             {
                 foreach (UInt64 id in _offlineDeviceTable.Keys)
                 {
