@@ -108,8 +108,9 @@ namespace Evlerio.Messaging
 
             head = _cpuPayloadNumber * X_3RD_PARTY_CONFIG_SEGMENT_SIZE;
             tail = head + X_3RD_PARTY_CONFIG_SEGMENT_SIZE;
+            int configMaxOffset = _cpuConfigData.Length;
             for (int i = head; i < tail; i++)
-                writer.Write(_cpuConfigData[i]);
+                writer.Write(i < configMaxOffset ? _cpuConfigData[i] : (byte)0);
 
             return true;
         }
