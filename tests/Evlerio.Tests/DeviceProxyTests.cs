@@ -172,5 +172,29 @@ namespace Evlerio.Tests
                 server.StopServer();
             }
         }
+
+        /// <summary>
+        /// The third-party command text that a control's description shows
+        /// (EvlerioDSPControlID.GenerateThirdPartyControlString) holds the whole write and read frames.
+        /// </summary>
+        [Fact]
+        public void ThirdPartyCommandText_HoldsTheWholeWriteAndReadFrames()
+        {
+            EvlerioDSPParameterID param = new EvlerioDSPParameterID();
+            param.SetDevicePhysicalID(DeviceID);
+            param.SetModuleDefinitionName("GAIN");
+            param.SetModulePermID(8);  // a parameter of its own: DSP proxies are registered once per key
+            param.SetModuleType(3);
+            param.SetChannelID(1);
+            param.SetParameterID(2);
+            EvlerioDSPProxyObject proxy = new EvlerioDSPProxyObject();
+            proxy.Initialize(_device, param, 0);
+
+            foreach (string text in new[] { proxy.GenerateWriteMessageString(-30), proxy.GenerateReadMessageString() })
+            {
+                byte[] frame = Convert.FromHexString(text.Replace("-", ""));
+                Assert.Equal((uint)frame.Length, EvlerioMessage.ValidateMessage(frame));
+            }
+        }
     }
 }

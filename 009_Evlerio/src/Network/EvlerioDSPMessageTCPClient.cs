@@ -50,10 +50,10 @@ namespace Evlerio.Network
                 Char[] arrayData = null;
 
                 // BitConverter.ToString gives "AA-BB-..", about three characters per byte, so
-                // taking lengthOfData characters keeps roughly the first third of the bytes.
+                // the whole converted text is returned to keep every byte.
                 arrayData = System.BitConverter.ToString(buffer, 0, lengthOfData).ToCharArray();
 
-                return new String(arrayData, 0, lengthOfData);
+                return new String(arrayData);
             }
             else
             {
@@ -84,7 +84,7 @@ namespace Evlerio.Network
 
                 arrayData = System.BitConverter.ToString(buffer, 0, lengthOfData).ToCharArray();
 
-                return new String(arrayData, 0, lengthOfData);
+                return new String(arrayData);
             }
             else
             {
