@@ -118,4 +118,45 @@ namespace Evlerio.Tests
             Assert.Equal("Panel PC", received._deviceIDObject.GetDeviceName());
         }
     }
+
+    /// <summary>
+    /// A TCP exchange (EvlerioNetwork, the DSP client) holds its connection from GetConnection to
+    /// ReleaseConnection, while the program's one-second poller runs CheckIdleTimeout.
+    /// </summary>
+    public class NetworkTcpConnectionTests
+    {
+        /// <summary>
+        /// The idle countdown ends a connection the device has gone quiet on, but no second caller
+        /// gets it before the holder releases it.
+        /// </summary>
+        [Fact]
+        public void IdleTimeout_ClosesTheSocketButKeepsTheHoldersClaim()
+        {
+            TcpListener device = new TcpListener(IPAddress.Loopback, 0);
+            device.Start();
+            try
+            {
+                EvlerioNetworkTCPConnection connection = new EvlerioNetworkTCPConnection();
+                Assert.True(connection.Initialize("127.0.0.1", ((IPEndPoint)device.LocalEndpoint).Port, 1000));
+                Assert.True(connection.GetConnection());
+                Assert.True(connection.SendMessage(new byte[] { 1 }, 1));
+
+                for (int tick = 0; tick < 60; tick++)
+                    connection.CheckIdleTimeout();
+
+                byte[] reply = new byte[16];
+                System.Threading.Tasks.Task<int> read = System.Threading.Tasks.Task.Run(() => connection.ReadMessage(reply, reply.Length));
+                Assert.True(read.Wait(5000));
+                Assert.Equal(-1, read.Result);
+                Assert.False(connection.GetConnection());
+                connection.ReleaseConnection();
+                Assert.True(connection.GetConnection());
+                connection.Cleanup();
+            }
+            finally
+            {
+                device.Stop();
+            }
+        }
+    }
 }

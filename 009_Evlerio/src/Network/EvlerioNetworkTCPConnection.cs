@@ -138,7 +138,11 @@ namespace Evlerio.Network
                             _tcpIdleTimeout -= 1000;//timer checking period is 1 second
                         if (_tcpIdleTimeout <= 0)
                         {
+                            // The countdown also ends a read that the device never answers; a
+                            // holder keeps its claim until it calls ReleaseConnection.
+                            bool inUse = _tcpConnInUse;
                             CloseTCPConnection();
+                            _tcpConnInUse = inUse;
                         }
                     }
                 }
