@@ -178,9 +178,13 @@ namespace Evlerio.Utilities
                 property = new EvlerioPropertyData(propertyType);
                 lock (objLock)
                 {
-                    // Assigning through the indexer adds the key or replaces an existing value; it
-                    // does not throw on a duplicate key.
-                    proHashtable[propertyType] = property;
+                    // Another thread may have added the type since the check above; its object is
+                    // used then, so no added value is lost.
+                    EvlerioPropertyData existing = proHashtable[propertyType] as EvlerioPropertyData;
+                    if (existing != null)
+                        property = existing;
+                    else
+                        proHashtable[propertyType] = property;
                 }
             }
             property.AddProperty(data, onlyread, idCheckObject, nameCheckObject);
@@ -201,7 +205,11 @@ namespace Evlerio.Utilities
                 property = new EvlerioPropertyData(propertyType);
                 lock (objLock)
                 {
-                    proHashtable[propertyType] = property;
+                    EvlerioPropertyData existing = proHashtable[propertyType] as EvlerioPropertyData;
+                    if (existing != null)
+                        property = existing;
+                    else
+                        proHashtable[propertyType] = property;
                 }
             }
             property.AddProperty(data, onlyread, idCheckObject, nameCheckObject);
@@ -220,7 +228,11 @@ namespace Evlerio.Utilities
                 property = new EvlerioPropertyData(propertyType);
                 lock (objLock)
                 {
-                    proHashtable[propertyType] = property;
+                    EvlerioPropertyData existing = proHashtable[propertyType] as EvlerioPropertyData;
+                    if (existing != null)
+                        property = existing;
+                    else
+                        proHashtable[propertyType] = property;
                 }
             }
             property.AddProperty(data, onlyread, idCheckObject, nameCheckObject);
@@ -239,7 +251,11 @@ namespace Evlerio.Utilities
                 property = new EvlerioPropertyData(propertyType);
                 lock (objLock)
                 {
-                    proHashtable[propertyType] = property;
+                    EvlerioPropertyData existing = proHashtable[propertyType] as EvlerioPropertyData;
+                    if (existing != null)
+                        property = existing;
+                    else
+                        proHashtable[propertyType] = property;
                 }
             }
             // The value this call returns does not change what this method returns.
@@ -259,7 +275,11 @@ namespace Evlerio.Utilities
                 property = new EvlerioPropertyData(propertyType);
                 lock (objLock)
                 {
-                    proHashtable[propertyType] = property;
+                    EvlerioPropertyData existing = proHashtable[propertyType] as EvlerioPropertyData;
+                    if (existing != null)
+                        property = existing;
+                    else
+                        proHashtable[propertyType] = property;
                 }
             }
             bool result = property.AddProperty(data, onlyread, idCheckObject, nameCheckObject);
@@ -278,7 +298,11 @@ namespace Evlerio.Utilities
                 property = new EvlerioPropertyData(propertyType);
                 lock (objLock)
                 {
-                    proHashtable[propertyType] = property;
+                    EvlerioPropertyData existing = proHashtable[propertyType] as EvlerioPropertyData;
+                    if (existing != null)
+                        property = existing;
+                    else
+                        proHashtable[propertyType] = property;
                 }
             }
             bool result = property.AddProperty(data, onlyread, idCheckObject, nameCheckObject);
@@ -297,7 +321,11 @@ namespace Evlerio.Utilities
                 property = new EvlerioPropertyData(propertyType);
                 lock (objLock)
                 {
-                    proHashtable[propertyType] = property;
+                    EvlerioPropertyData existing = proHashtable[propertyType] as EvlerioPropertyData;
+                    if (existing != null)
+                        property = existing;
+                    else
+                        proHashtable[propertyType] = property;
                 }
             }
             property.AddProperty(data, onlyread, idCheckObject, nameCheckObject);
@@ -316,7 +344,11 @@ namespace Evlerio.Utilities
                 property = new EvlerioPropertyData(propertyType);
                 lock (objLock)
                 {
-                    proHashtable[propertyType] = property;
+                    EvlerioPropertyData existing = proHashtable[propertyType] as EvlerioPropertyData;
+                    if (existing != null)
+                        property = existing;
+                    else
+                        proHashtable[propertyType] = property;
                 }
             }
             bool result = property.AddProperty(data, onlyread, idCheckObject, nameCheckObject);
@@ -338,7 +370,11 @@ namespace Evlerio.Utilities
                 property = new EvlerioPropertyData(propertyType);
                 lock (objLock)
                 {
-                    proHashtable[propertyType] = property;
+                    EvlerioPropertyData existing = proHashtable[propertyType] as EvlerioPropertyData;
+                    if (existing != null)
+                        property = existing;
+                    else
+                        proHashtable[propertyType] = property;
                 }
             }
             bool result = property.AddProperty(data, onlyread, idCheckObject, nameCheckObject);
@@ -360,7 +396,11 @@ namespace Evlerio.Utilities
                 property = new EvlerioPropertyData(propertyType);
                 lock (objLock)
                 {
-                    proHashtable[propertyType] = property;
+                    EvlerioPropertyData existing = proHashtable[propertyType] as EvlerioPropertyData;
+                    if (existing != null)
+                        property = existing;
+                    else
+                        proHashtable[propertyType] = property;
                 }
             }
             property.AddProperty(data, onlyread, idCheckObject, nameCheckObject);
@@ -380,7 +420,11 @@ namespace Evlerio.Utilities
                 property = new EvlerioPropertyData(propertyType);
                 lock (objLock)
                 {
-                    proHashtable[propertyType] = property;
+                    EvlerioPropertyData existing = proHashtable[propertyType] as EvlerioPropertyData;
+                    if (existing != null)
+                        property = existing;
+                    else
+                        proHashtable[propertyType] = property;
                 }
             }
             property.AddProperty(data, onlyread, idCheckObject, nameCheckObject);
