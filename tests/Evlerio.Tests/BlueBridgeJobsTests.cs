@@ -1,3 +1,4 @@
+using System.IO;
 using Evlerio.Utilities;
 using Xunit;
 
@@ -26,6 +27,31 @@ namespace Evlerio.Tests
             Assert.NotEqual(key, EvlerioUtility.GeneratePasswordHashCode("Stage"));
             // editProject asks for a password only when the key is neither null nor "".
             Assert.Null(EvlerioUtility.GeneratePasswordHashCode(""));
+        }
+
+        /// <summary>
+        /// Import Schematic on a fixed-architecture device first checks the file's own hash
+        /// (ValidateFileHashCode): an intact file passes, a file cut inside its hash is refused.
+        /// </summary>
+        [Fact]
+        public void SchematicImportIntegrityCheck_PassesAnIntactFileAndRefusesOneCutInsideItsHash()
+        {
+            string file = Path.GetTempFileName();
+            try
+            {
+                File.WriteAllText(file, "<SCHEMATIC FILE_HASH=\"" + EvlerioConstant.EMPTY_HASH + "\" />");
+                Assert.True(EvlerioUtility.UpdateFileHashCode(file));
+                string message = null;
+                Assert.True(EvlerioUtility.ValidateFileHashCode(file, ref message));
+
+                File.WriteAllBytes(file, File.ReadAllBytes(file)[..50]);
+                Assert.False(EvlerioUtility.ValidateFileHashCode(file, ref message));
+                Assert.Equal("Firmware file is corrupted. Please download new copy", message);
+            }
+            finally
+            {
+                File.Delete(file);
+            }
         }
     }
 }

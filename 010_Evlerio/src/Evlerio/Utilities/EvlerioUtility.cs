@@ -808,6 +808,12 @@ namespace Evlerio.Utilities
             }
             
             hashKeyPos = signaturePos + signatureLen + 1;
+            if(hashKeyPos + hashKeyLen > fileSize)
+            {
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "Invalid hash size.");
+                message = "Firmware file is corrupted. Please download new copy";
+                return false;
+            }
             byte[] keyFromFile = new byte[hashKeyLen];
             for(i=0; i<hashKeyLen; i++)
             {
@@ -941,6 +947,11 @@ namespace Evlerio.Utilities
             }
             
             hashKeyPos = signaturePos + signatureLen + 1;
+            if(hashKeyPos + hashKeyLen > fileSize)
+            {
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "Invalid hash size.");
+                return false;
+            }
 
             // Generate Hashcode from file
             byte[] generateKey = Encoding.UTF8.GetBytes(EvlerioConstant.EMPTY_HASH);
