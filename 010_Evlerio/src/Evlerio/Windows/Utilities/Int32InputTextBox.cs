@@ -47,6 +47,10 @@ namespace Evlerio.Windows.Utilities
             
             txtBoxMaxValue = max;
             txtBoxMinValue = min;
+            if (_textbox == null)
+            {
+                return;
+            }
 
             // Each successful Initialize call attaches another pair of handlers.
             _textbox.KeyDown += new KeyEventHandler(delegate(object s, KeyEventArgs e) { EventHandlerKeypressed(s, e); });
@@ -194,7 +198,7 @@ namespace Evlerio.Windows.Utilities
                 //we allow this case!
             }
             else if (((e.Key == Key.OemMinus) || (e.Key == Key.Subtract))
-                && (_textbox.Text.Length == 1))
+                && (_textbox.Text.Length <= 1))
             {
                 //we allow this case!
             }

@@ -168,6 +168,10 @@ public class Int16InputTextBox : InputTextBox
         }
         this.m_max = max;
         this.m_min = min;
+        if (_textbox == null)
+        {
+            return;
+        }
         TextBox textbox = _textbox;
         textbox.KeyDown += TextBoxKeyDown;
         TextBox textbox2 = _textbox;
@@ -281,7 +285,7 @@ public class Int16InputTextBox : InputTextBox
             ProcessData();
             e.Handled = true;
         }
-        else if (!(((e.Key >= Key.D0 && e.Key <= Key.D9) || (e.Key >= Key.NumPad0 && e.Key <= Key.NumPad9)) || ((e.Key == Key.OemMinus || e.Key == Key.Subtract) && _textbox.Text.Length == 1)))
+        else if (!(((e.Key >= Key.D0 && e.Key <= Key.D9) || (e.Key >= Key.NumPad0 && e.Key <= Key.NumPad9)) || ((e.Key == Key.OemMinus || e.Key == Key.Subtract) && _textbox.Text.Length <= 1)))
         {
             EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "Not a number");
             e.Handled = true;

@@ -41,6 +41,10 @@ namespace Evlerio.Windows.Utilities
 
             _max = max;
             _min = min;
+            if (_textbox == null)
+            {
+                return;
+            }
 
             _textbox.KeyDown += new KeyEventHandler(UIThread_KeyDownHandler);
             _textbox.LostFocus += new RoutedEventHandler(_OnLostFocus);

@@ -39,6 +39,10 @@ namespace Evlerio.Windows.Utilities
             }
             _max_value = max;
             _min_value = min;
+            if (_textbox == null)
+            {
+                return;
+            }
 
             this._textbox.PreviewKeyDown += new KeyEventHandler(this.PreviewKeyDown);
             this._textbox.LostFocus += new RoutedEventHandler(this.LostFocus);
