@@ -18,8 +18,8 @@ namespace Evlerio.Tests
     /// </summary>
     public class ViewsTests
     {
-        private const string ViewsFolder = "007_EvlerioGalteRel/src";
-        private const string DictionaryFile = "Views/EvlerioViews.xaml";
+        private const string ViewsFolder = "Evlerio";
+        private const string DictionaryFile = "GalteRel/Views/EvlerioViews.xaml";
         private static readonly XNamespace X = "http://schemas.microsoft.com/winfx/2006/xaml";
         private static readonly string[] BaseTypes = { "FrameworkElement", "UIElement", "Control", "Panel", "Shape" };
 
@@ -58,22 +58,21 @@ namespace Evlerio.Tests
         {
             var classes = new Dictionary<string, SourceClass>();
             var files = new List<KeyValuePair<string, List<KeyValuePair<int, string>>>>();
-            foreach (string part in Directory.GetDirectories(root).Where(d => Regex.IsMatch(Path.GetFileName(d), @"^0(0[3-9]|10)_")))
+            string library = Path.Combine(root, "Evlerio");
+            foreach (string file in Directory.GetFiles(library, "*.cs", SearchOption.AllDirectories))
             {
-                foreach (string file in Directory.GetFiles(part, "*.cs", SearchOption.AllDirectories))
+                string relative = Path.GetRelativePath(library, file);
+                if (relative.StartsWith("obj" + Path.DirectorySeparatorChar) || relative.StartsWith("bin" + Path.DirectorySeparatorChar)) continue;
+                string text = Regex.Replace(File.ReadAllText(file), @"(?m)^[ \t]*#.*$", "");
+                text = Noise.Replace(text, m => m.Value[0] == '"' || m.Value[0] == '@' || m.Value[0] == '\'' ? m.Value : Regex.Replace(m.Value, @"[^\n]", " "));
+                var decls = new List<KeyValuePair<int, string>>();
+                foreach (Match m in Regex.Matches(text, @"\b(?:class|struct)\s+(\w+)(?:\s*<[^>{]*>)?\s*(?::\s*([\w.]+))?"))
                 {
-                    if (file.Contains(Path.DirectorySeparatorChar + "obj" + Path.DirectorySeparatorChar)) continue;
-                    string text = Regex.Replace(File.ReadAllText(file), @"(?m)^[ \t]*#.*$", "");
-                    text = Noise.Replace(text, m => m.Value[0] == '"' || m.Value[0] == '@' || m.Value[0] == '\'' ? m.Value : Regex.Replace(m.Value, @"[^\n]", " "));
-                    var decls = new List<KeyValuePair<int, string>>();
-                    foreach (Match m in Regex.Matches(text, @"\b(?:class|struct)\s+(\w+)(?:\s*<[^>{]*>)?\s*(?::\s*([\w.]+))?"))
-                    {
-                        decls.Add(new KeyValuePair<int, string>(m.Index, m.Groups[1].Value));
-                        if (!classes.TryGetValue(m.Groups[1].Value, out SourceClass c)) classes[m.Groups[1].Value] = c = new SourceClass();
-                        if (c.Base == null && m.Groups[2].Success) c.Base = m.Groups[2].Value.Split('.').Last();
-                    }
-                    files.Add(new KeyValuePair<string, List<KeyValuePair<int, string>>>(text, decls));
+                    decls.Add(new KeyValuePair<int, string>(m.Index, m.Groups[1].Value));
+                    if (!classes.TryGetValue(m.Groups[1].Value, out SourceClass c)) classes[m.Groups[1].Value] = c = new SourceClass();
+                    if (c.Base == null && m.Groups[2].Success) c.Base = m.Groups[2].Value.Split('.').Last();
                 }
+                files.Add(new KeyValuePair<string, List<KeyValuePair<int, string>>>(text, decls));
             }
             // Each match belongs to the last class declared before it.
             IEnumerable<KeyValuePair<SourceClass, Match>> Find(string pattern)
@@ -240,7 +239,7 @@ namespace Evlerio.Tests
                 box = doc.Descendants().Single(e => (string)e.Attribute(X + "Name") == name);
                 return box.Elements().Where(e => e.Name.LocalName == "ComboBoxItem").Select(e => (string)e.Attribute("Content")).ToArray();
             }
-            string atlas = File.ReadAllText(Path.Combine(root, "007_EvlerioGalteRel/src/Systems/SystemAtlasComponent.cs"));
+            string atlas = File.ReadAllText(Path.Combine(root, "Evlerio/GalteRel/Systems/SystemAtlasComponent.cs"));
             string[] defaults = Regex.Matches(atlas, @"_(?:comp|text)ColorName\s*=\s*""(\w+)""").Cast<Match>().Select(m => m.Groups[1].Value).ToArray();
             Assert.Equal(2, defaults.Length);
             foreach (string name in new[] { "XPART_PropertyTextColor", "XPART_PropertyObjectColor", "XPART_PropertyLEDColor" })
@@ -249,24 +248,24 @@ namespace Evlerio.Tests
                 Assert.Equal("Content", (string)box.Attribute("SelectedValuePath"));
                 Assert.Subset(new HashSet<string>(colours), new HashSet<string>(defaults));
             }
-            string component = File.ReadAllText(Path.Combine(root, "007_EvlerioGalteRel/src/EvlerioComponent.cs"));
+            string component = File.ReadAllText(Path.Combine(root, "Evlerio/GalteRel/EvlerioComponent.cs"));
             string defaultSize = Regex.Match(component, @"DEFAULT_FONT_SIZE\s*=\s*(\d+)").Groups[1].Value;
             string[] sizes = Items("XPART_PropertyFontSize", out _);
             Assert.All(sizes, size => int.Parse(size));
             Assert.Contains(defaultSize, sizes);
 
-            string rectangle = File.ReadAllText(Path.Combine(root, "007_EvlerioGalteRel/src/Controls/EvlerioRectangle.cs"));
+            string rectangle = File.ReadAllText(Path.Combine(root, "Evlerio/GalteRel/Controls/EvlerioRectangle.cs"));
             string thickness = Regex.Match(rectangle, @"OBJECT_DEFAULT_LINE_THICKNESS\s*=\s*(\d+)").Groups[1].Value;
             string[] thicknesses = Items("XPART_PropertyObjectLineThickness", out _);
             Assert.All(thicknesses, t => int.Parse(t));
             Assert.Contains(thickness, thicknesses);
 
-            string boolean = File.ReadAllText(Path.Combine(root, "010_Evlerio/src/Evlerio/Windows/Utilities/BooleanComboBox.cs"));
+            string boolean = File.ReadAllText(Path.Combine(root, "Evlerio/Windows/Utilities/BooleanComboBox.cs"));
             Match texts = Regex.Match(boolean, @"_value \? ""(\w+)"" : ""(\w+)""");
             foreach (string name in new[] { "XPART_PropertyReverseStatus", "XPART_PropertyContainerReadOnly", "XPART_PropertyAutoLogout", "XPART_PropertyTimeoutLogout" })
                 Assert.Equal(new[] { texts.Groups[1].Value, texts.Groups[2].Value }.OrderBy(t => t), Items(name, out _).OrderBy(t => t));
 
-            string schedule = File.ReadAllText(Path.Combine(root, "007_EvlerioGalteRel/src/SiteComponents/ScheduleDetail.cs"));
+            string schedule = File.ReadAllText(Path.Combine(root, "Evlerio/GalteRel/SiteComponents/ScheduleDetail.cs"));
             string[] recurring = Regex.Matches(schedule, @"const string RECURRING_\w+\s*=\s*""(\w+)""").Cast<Match>().Select(m => m.Groups[1].Value).ToArray();
             Assert.Equal(5, recurring.Length);
             Assert.Equal(recurring.OrderBy(r => r), Items("XPART_PropertyScheduleRecurringType", out _).OrderBy(r => r));
@@ -280,11 +279,11 @@ namespace Evlerio.Tests
         public void BothProgramsMergeTheViews()
         {
             string root = RepoRoot();
-            // The library builds 007's XAML as Page items from a glob over 007_EvlerioGalteRel/src, so the page's
-            // resource path is its path under that folder.
+            // The library builds its XAML as Page items, so the page's resource path is its path under the
+            // library's folder.
             string expected = "pack://application:,,,/Evlerio;component/" + DictionaryFile;
             Assert.True(File.Exists(Path.Combine(root, ViewsFolder, DictionaryFile)));
-            foreach (string app in new[] { "001_Evlerio/src/BlueBridge/App.xaml", "002_BluePanel/src/App.xaml" })
+            foreach (string app in new[] { "BlueBridge/src/BlueBridge/App.xaml", "BluePanel/src/App.xaml" })
             {
                 XDocument doc = XDocument.Load(Path.Combine(root, app));
                 var sources = doc.Descendants().Where(e => e.Name.LocalName == "ResourceDictionary" && e.Parent?.Name.LocalName == "ResourceDictionary.MergedDictionaries")
