@@ -1,4 +1,4 @@
-// Written for the first build: the XML text helpers that EvlerioUser.cs calls through its
+// The XML text helpers that EvlerioUser.cs calls through its
 // `Convert` alias. They stand under a name of their own, since a class named Convert in
 // Evlerio.Utilities would hide System.Convert.
 using System;

@@ -5,7 +5,7 @@ using Xunit;
 namespace Evlerio.Tests
 {
     /// <summary>
-    /// The parts of BlueBridge's menu jobs (001 App.xaml.cs) that run without WPF. The device jobs
+    /// The parts of BlueBridge's menu jobs (BlueBridge's MainWindow.xaml.cs) that run without WPF. The device jobs
     /// (tile actions, mute all, backup and retrieve) are covered against the stand-in in
     /// DeviceJobsTests; the preference job in SettingsTests. The other menu jobs (project save and
     /// open, bill of materials, site manager dialogs) run on WPF classes and have no test here.

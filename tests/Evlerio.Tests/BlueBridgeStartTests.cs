@@ -12,7 +12,7 @@ using Xunit;
 namespace Evlerio.Tests
 {
     /// <summary>
-    /// BlueBridge's start (MainWindow constructor, 001 App.xaml.cs) up to the first window part: the
+    /// BlueBridge's start (MainWindow constructor, BlueBridge/src/Evlerio/BlueBridge/MainWindow.xaml.cs) up to the first window part: the
     /// steps that need no WPF, in the program's order, against the data files shipped in
     /// Evlerio/System (the test project copies them to its output's System/ folder, where the
     /// program's own install directory points).

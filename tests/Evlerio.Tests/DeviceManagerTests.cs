@@ -19,7 +19,7 @@ namespace Evlerio.Tests
     /// <summary>
     /// Test bench for the device tests: sets the device layer up in the program's order
     /// (EvlerioDSPProxyObject and EvlerioDeviceProxyObject.SetUpCallback, then EvlerioDeviceManager.Initialize, as
-    /// 001 App.xaml.cs and 002 MainWindow.xaml.cs do; the tests then call LoadXML) and runs the
+    /// BlueBridge's and BluePanel's MainWindow do; the tests then call LoadXML) and runs the
     /// program's config UDP server on loopback, so that frames sent to it take the program's own
     /// path: server -> EvlerioDeviceProxyObject -> EvlerioDevice / EvlerioDeviceManager.
     /// </summary>

@@ -131,7 +131,7 @@ namespace Evlerio.Tests
             Assert.Null(EvlerioUserManager.GetUserNameList());
             Assert.False(File.Exists(UserFile));
 
-            // A file whose root is never closed, as the manager wrote it before the mend.
+            // A file whose root is never closed.
             File.WriteAllText(UserFile,
                 "<EVLERIO><USER><NAME>operator</NAME><FULL_NAME></FULL_NAME><PASSWORD></PASSWORD><ADMIN>FALSE</ADMIN></USER>");
             EvlerioUserManager.Initialize();

@@ -1,6 +1,6 @@
-// Written for the first build: the user status and the user event handlers that EvlerioUser and
-// EvlerioUserManager use but no file declared. They follow the device versions in
-// 008 EvlerioDevice.2.cs (DeviceXMLStatus and the device event handlers).
+// The user status and the user event handlers that EvlerioUser and EvlerioUserManager use. They
+// follow the device versions in EvlerioDevices/EvlerioDeviceKindsAndEvents.cs (DeviceXMLStatus and
+// the device event handlers).
 namespace Evlerio.User
 {
 	/// <summary>
