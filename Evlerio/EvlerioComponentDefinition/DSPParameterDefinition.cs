@@ -82,7 +82,7 @@ namespace Evlerio.EvlerioComponentDefinition
 			// The base class reads its own attributes first, and its result is passed back
 			// unchanged. Numeric attributes that are absent or empty keep their previous values,
 			// and text that does not parse throws a FormatException.
-			uint entityIndex = (uint)(base.LoadXML(nav));
+			uint entityIndex = base.LoadXML(nav);
 
 			nodevalue = nav.GetAttribute(PARAMETER_MAX, string.Empty);
 			if (nodevalue != null && nodevalue != string.Empty)

@@ -936,10 +936,10 @@ namespace Evlerio.GalteRel
                     {
                         // find a decent x value which both input and output are available.
                         int repeat = 0;
-                        xTemp = (uint)_source_IO.GetNextVerticalPosition((int)xTemp);
+                        xTemp = _source_IO.GetNextVerticalPosition((int)xTemp);
                         while (repeat < MAX_LINK_SEARCH_COUNT && !_destination_IO.CheckVerticalPositionAvailable((int)xTemp))
                         {
-                            xTemp = (uint)_source_IO.GetNextVerticalPosition((int)xTemp);
+                            xTemp = _source_IO.GetNextVerticalPosition((int)xTemp);
                             repeat++;
                         }
                     }
@@ -961,12 +961,12 @@ namespace Evlerio.GalteRel
                     xTemp = (uint)(startX + _outputXExtendedOffset);
                     if (_source_IO != null)
                     {
-                        xTemp = (uint)_source_IO.GetNextVerticalPosition((int)xTemp);
+                        xTemp = _source_IO.GetNextVerticalPosition((int)xTemp);
                     }
 
                     if (_destination_IO != null)
                     {
-                        xTemp2 = (uint)_destination_IO.GetNextVerticalPosition(-1);
+                        xTemp2 = _destination_IO.GetNextVerticalPosition(-1);
                     }
                     else
                     {
@@ -978,21 +978,21 @@ namespace Evlerio.GalteRel
                         // find a decent x value which both input and output are available.
                         if (startY > endY)
                         {
-                            yTemp = (uint)_source_IO.GetNextHorizontalPositionAbove(-1);
+                            yTemp = _source_IO.GetNextHorizontalPositionAbove(-1);
                             int repeat = 0;
                             while (repeat < MAX_LINK_SEARCH_COUNT && !_destination_IO.CheckHorizontalPositionAvailable((int)yTemp))
                             {
-                                yTemp = (uint)_source_IO.GetNextHorizontalPositionAbove((int)yTemp);
+                                yTemp = _source_IO.GetNextHorizontalPositionAbove((int)yTemp);
                                 repeat++;
                             }
                         }
                         else
                         {
-                            yTemp = (uint)_source_IO.GetNextHorizontalPositionBelow(-1);
+                            yTemp = _source_IO.GetNextHorizontalPositionBelow(-1);
                             int repeat = 0;
                             while (repeat < MAX_LINK_SEARCH_COUNT && !_destination_IO.CheckHorizontalPositionAvailable((int)yTemp))
                             {
-                                yTemp = (uint)_source_IO.GetNextHorizontalPositionBelow((int)yTemp);
+                                yTemp = _source_IO.GetNextHorizontalPositionBelow((int)yTemp);
                                 repeat++;
                             }
                         }
@@ -1052,22 +1052,22 @@ namespace Evlerio.GalteRel
                     if (i % 2 == 0)
                     {
                         createLine(new System.Windows.Point(
-                            (int)(lastX < _point_x[i] ? _point_x[i] - ARC_RADIUS : _point_x[i] + ARC_RADIUS),
+                            lastX < _point_x[i] ? _point_x[i] - ARC_RADIUS : _point_x[i] + ARC_RADIUS,
                             _point_y[i]
                             ), pathSeg);
                         createArc(new System.Windows.Point(
                             _point_x[i],
-                            (int)(y2 < _point_y[i] ? _point_y[i] - ARC_RADIUS : _point_y[i] + ARC_RADIUS)
+                            y2 < _point_y[i] ? _point_y[i] - ARC_RADIUS : _point_y[i] + ARC_RADIUS
                             ), (_point_x[i] > lastX && y2 > _point_y[i]) || (_point_x[i] < lastX && y2 < _point_y[i]), pathSeg);
                     }
                     else
                     {
                         createLine(new System.Windows.Point(
                             _point_x[i],
-                            (int)(lastY < _point_y[i] ? _point_y[i] - ARC_RADIUS : _point_y[i] + ARC_RADIUS)
+                            lastY < _point_y[i] ? _point_y[i] - ARC_RADIUS : _point_y[i] + ARC_RADIUS
                             ), pathSeg);
                         createArc(new System.Windows.Point(
-                            (int)(x2 < _point_x[i] ? _point_x[i] - ARC_RADIUS : _point_x[i] + ARC_RADIUS),
+                            x2 < _point_x[i] ? _point_x[i] - ARC_RADIUS : _point_x[i] + ARC_RADIUS,
                             _point_y[i]
                             ), (_point_y[i] < lastY && x2 > _point_x[i]) || (_point_y[i] > lastY && x2 < _point_x[i]), pathSeg);
                     }

@@ -11,9 +11,7 @@ namespace Evlerio.Messaging
 	/// </summary>
 	public class CPUFileLoadPayload : CPUPayload
 	{
-		private const ushort	FILE_LOAD_STATIC_SIZE	=	(ushort)
-			(PAYLOAD_STATIC_SIZE
-			);
+		private const ushort	FILE_LOAD_STATIC_SIZE	=	PAYLOAD_STATIC_SIZE;
 
 		/// <summary>
 		/// Segment length in bytes; only the final segment of a file may be shorter.

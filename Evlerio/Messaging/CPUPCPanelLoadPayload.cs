@@ -27,8 +27,8 @@ namespace Evlerio.Messaging
 
 		public override uint CalculateMessageSize()
 		{
-			uint totalSize = (uint)(base.CalculateMessageSize() +
-									PAYLOAD_SIZE);
+			uint totalSize = base.CalculateMessageSize() +
+									PAYLOAD_SIZE;
 									
 			// The stored (rounded) size is what WriteByteArray writes.
 			totalSize += _cpuPanelSize;
@@ -114,7 +114,7 @@ namespace Evlerio.Messaging
 			// Writing a char array uses the writer's encoding, so the output is 32 bytes only when
 			// each character encodes to one byte.
 			writer.Write(panelName);  // null writer array writes phrase to 32 bytes
-			writer.Write(EvlerioUtility.SwapUInt32((UInt32)_cpuPanelSize));
+			writer.Write(EvlerioUtility.SwapUInt32(_cpuPanelSize));
 			// Writes as many bytes as the size written before it: the data, then zeros up to the
 			// rounded size, so the frame ends where its length says.
 			for (int count = 0; count < _cpuPanelSize; count++)

@@ -126,7 +126,7 @@ namespace Evlerio.Messaging
 			writer.Write (Convert.ToUInt32 (this._cpuFirmwareSize));
 			// The whole array is written whatever _cpuFirmwareSize says.
 			for (i = 0; i < this._cpuFirmwareData.Length; i++) {
-				writer.Write ((byte)this._cpuFirmwareData[i]);
+				writer.Write (this._cpuFirmwareData[i]);
 			}
 			return true;
 		}

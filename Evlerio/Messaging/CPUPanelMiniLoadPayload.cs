@@ -11,9 +11,7 @@ namespace Evlerio.Messaging
 	/// </summary>
 	public class CPUPanelMiniLoadPayload : CPUPayload
 	{
-		private const ushort	PANEL_MINI_LOAD_STATIC_SIZE	=	(ushort)
-			(PAYLOAD_STATIC_SIZE
-			);
+		private const ushort	PANEL_MINI_LOAD_STATIC_SIZE	=	PAYLOAD_STATIC_SIZE;
 
 		public const int		X_PANEL_MINI_SEGMENT_SIZE		=	1024;
 
@@ -118,7 +116,7 @@ namespace Evlerio.Messaging
 					}
 					else
 					{
-						writer.Write ((byte)_cpuPanelMiniData[i]);						// write data
+						writer.Write (_cpuPanelMiniData[i]);						// write data
 					}
 				}
 			}

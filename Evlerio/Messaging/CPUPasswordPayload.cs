@@ -45,7 +45,7 @@ namespace Evlerio.Messaging
         public override uint CalculateMessageSize()
         {
 			//Calculate the payload buffer size by adding header + command
-			return (uint)((uint)base.CalculateMessageSize() + PASSWD_SIZE);
+			return base.CalculateMessageSize() + PASSWD_SIZE;
         }
 
         public override bool ReadByteArray(BinaryReader reader)

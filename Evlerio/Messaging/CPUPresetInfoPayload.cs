@@ -99,7 +99,7 @@ namespace Evlerio.Messaging
 			index	= (_cpuPresetHash.Length > MAX_CPU_PRESET_HASH_CHARS ? MAX_CPU_PRESET_HASH_CHARS : _cpuPresetHash.Length);	// get string size
 			_cpuPresetHash.CopyTo (0, hashArray, 0, index);								// copy into fixed size array
 
-			writer.Write ((byte)_cpuPresetEnable);
+			writer.Write (_cpuPresetEnable);
 			writer.Write (nameArray);													// dump in
 			writer.Write (hashArray);													// dump in
 			return	true;

@@ -46,7 +46,7 @@ namespace Evlerio.Messaging
         public override uint CalculateMessageSize()
         {
 			//Calculate the payload buffer size by adding header + command
-			return (uint)((uint)base.CalculateMessageSize() + RTCSIZE);
+			return base.CalculateMessageSize() + RTCSIZE;
         }
 
         public override bool ReadByteArray(BinaryReader reader)

@@ -91,7 +91,7 @@ namespace Evlerio.Messaging
 
 			tempCounter       = 0;
 
-			while ( tempCounter < (int)(_cpuSchematicInfoPayloadSize - 4) && tempArray[tempCounter] != '\0' && (int)tempArray[tempCounter] < 253 )
+			while ( tempCounter < (_cpuSchematicInfoPayloadSize - 4) && tempArray[tempCounter] != '\0' && (int)tempArray[tempCounter] < 253 )
                 {
 
 				tempCounter++;

@@ -66,7 +66,7 @@ namespace Evlerio.Messaging
 				if (this._cpuFirmwareSize > ((_cpuPayloadNumber + 1) * X_ZIP_FIRMWARE_SEGMENT_SIZE)) {
 					size += X_ZIP_FIRMWARE_SEGMENT_SIZE;
 				} else {
-					size += (uint)((uint)this._cpuFirmwareSize - (_cpuPayloadNumber * X_ZIP_FIRMWARE_SEGMENT_SIZE));
+					size += (uint)(this._cpuFirmwareSize - (_cpuPayloadNumber * X_ZIP_FIRMWARE_SEGMENT_SIZE));
 				}
 			}
 			return size;

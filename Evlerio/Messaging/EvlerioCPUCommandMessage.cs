@@ -13,9 +13,7 @@ namespace Evlerio.Messaging
 		/// <summary>
 		/// Equal to the CPU header static size; there is no extra body size.
 		/// </summary>
-		private const ushort	CPU_MESSAGE_SIZE	=	(ushort)
-			(CPU_MESSAGE_STATIC_SIZE
-			);
+		private const ushort	CPU_MESSAGE_SIZE	=	CPU_MESSAGE_STATIC_SIZE;
 
 		public EvlerioCPUCommandMessage ()								/* constructor */
 		{

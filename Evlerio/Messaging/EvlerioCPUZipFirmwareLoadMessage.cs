@@ -12,9 +12,7 @@ namespace Evlerio.Messaging
 		/// <summary>
 		/// Same size as the base CPU message header; the payload adds its size separately.
 		/// </summary>
-		private const ushort	ZIP_FIRMWARE_LOAD_MESSAGE_STATIC_SIZE	=	(ushort)
-			(CPU_MESSAGE_STATIC_SIZE
-			);
+		private const ushort	ZIP_FIRMWARE_LOAD_MESSAGE_STATIC_SIZE	=	CPU_MESSAGE_STATIC_SIZE;
 
 		/// <summary>
 		/// Load type is kept only on this object; it is not written by WriteByteArray here.

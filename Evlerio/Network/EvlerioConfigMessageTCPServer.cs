@@ -264,9 +264,9 @@ namespace Evlerio.Network
 								if ((shouldDataBeMoreThan255) && ( bytesRead >= 25 ))
 									{
 									ushort highWord		  = (ushort) (receivedData[21] + receivedData[22] * 256 );
-									highWord			  = (ushort) EvlerioUtility.SwapUInt16 (highWord );
+									highWord			  = EvlerioUtility.SwapUInt16 (highWord );
 									ushort lowWord		  = (ushort) (receivedData[23] + receivedData[24] * 256 );
-									lowWord				  = (ushort) EvlerioUtility.SwapUInt16 (lowWord );
+									lowWord				  = EvlerioUtility.SwapUInt16 (lowWord );
 									dataLength			  = highWord * 256u * 256u + lowWord;
 									}
 
@@ -280,9 +280,9 @@ namespace Evlerio.Network
 										 ( bytesRead >= 25 ) )
 										{
 										ushort highWord		  = (ushort) (receivedData[21] + receivedData[22] * 256 );
-										highWord			  = (ushort) EvlerioUtility.SwapUInt16 (highWord );
+										highWord			  = EvlerioUtility.SwapUInt16 (highWord );
 										ushort lowWord		  = (ushort) (receivedData[23] + receivedData[24] * 256 );
-										lowWord				  = (ushort) EvlerioUtility.SwapUInt16 (lowWord );
+										lowWord				  = EvlerioUtility.SwapUInt16 (lowWord );
 										dataLength			  = highWord * 256u * 256u + lowWord;
 										}
 

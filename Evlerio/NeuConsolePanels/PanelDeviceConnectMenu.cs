@@ -162,7 +162,7 @@ namespace Evlerio.NeuConsolePanels
                 // The cast to EvlerioPhysicalDevice throws if the manager returns another
                 // EvlerioDevice type.
                 deviceid = (UInt64)deviceMenuitem.DataContext;
-                device = (EvlerioPhysicalDevice)EvlerioDeviceManager.GetDevice(deviceid);
+                device = EvlerioDeviceManager.GetDevice(deviceid);
                 if (_deviceProjectIDList.ContainsKey(deviceid))
                 {
                     projectID = (UInt16)_deviceProjectIDList[deviceid];

@@ -97,7 +97,7 @@ namespace Evlerio.Utilities
         /// Defaults to the first entry of the language list when the settings file has no LANGUAGE
         /// node.
         /// </summary>
-        public static string _application_language = (string)EvlerioLiteral._languageString[0];
+        public static string _application_language = EvlerioLiteral._languageString[0];
 
         public static bool _logToFile = true;
 

@@ -525,7 +525,7 @@ namespace Evlerio.Utilities
 			if(_bigEndian == true)
 				return v;
 			else
-				return (ushort)(((((UInt16)v & 0xFF)) << 8) | ((((UInt16)v >> 8) & 0xFF)));
+				return (ushort)((((v & 0xFF)) << 8) | (((v >> 8) & 0xFF)));
 		} // end of SwapUInt16
 
 		public static Int16 SwapInt16(Int16 v)

@@ -367,8 +367,8 @@ namespace Evlerio.GalteRel.Containers
                             // Re-Calculate the new width and new height of this touch panel
                             newComponentRight = newComponentLeft + newComponent.Get_Width();
                             newComponentBottom = newComponentTop + newComponent.Get_Height();
-                            newPanelWidth = (UInt32)((newPanelWidth > newComponentRight) ? newPanelWidth : (UInt32)newComponentRight);
-                            newPanelHeight = (UInt32)((newPanelHeight > newComponentBottom) ? newPanelHeight : (UInt32)newComponentBottom);
+                            newPanelWidth = (newPanelWidth > newComponentRight) ? newPanelWidth : (UInt32)newComponentRight;
+                            newPanelHeight = (newPanelHeight > newComponentBottom) ? newPanelHeight : (UInt32)newComponentBottom;
                         }
                     }
                 }
@@ -404,8 +404,8 @@ namespace Evlerio.GalteRel.Containers
                     // Re-Calculate the new width and new height of this touch panel
                     newComponentRight = toCopyFrom.Get_X() + toCopyFrom.Get_Width();
                     newComponentBottom = toCopyFrom.Get_Y() + toCopyFrom.Get_Height();
-                    newPanelWidth = (UInt32)((newPanelWidth > newComponentRight) ? newPanelWidth : (UInt32)newComponentRight);
-                    newPanelHeight = (UInt32)((newPanelHeight > newComponentBottom) ? newPanelHeight : (UInt32)newComponentBottom);
+                    newPanelWidth = (newPanelWidth > newComponentRight) ? newPanelWidth : (UInt32)newComponentRight;
+                    newPanelHeight = (newPanelHeight > newComponentBottom) ? newPanelHeight : (UInt32)newComponentBottom;
                 }
             }
             // +20 for the border padding also

@@ -1001,8 +1001,8 @@ namespace Evlerio.GalteRel.Containers
                 // startX/startY are offsets added to the component's own X/Y. For a group drop
                 // they are drop point minus group origin; for a single drop they are the drop
                 // point itself.
-                int temp_x = startX + (int)component.Get_X();
-                int temp_y = startY + (int)component.Get_Y();
+                int temp_x = startX + component.Get_X();
+                int temp_y = startY + component.Get_Y();
                 temp_x = 10 * (temp_x / 10);
                 temp_y = 10 * (temp_y / 10);
                 component.SetPosition(temp_x, temp_y);
@@ -1095,7 +1095,7 @@ namespace Evlerio.GalteRel.Containers
 
                     // The buffer holds separate clones taken at copy time, not the selected
                     // objects themselves.
-                    copyEvlerioObj = (EvlerioBaseObject)ComponentFactory.CreateComponent(this._projectContainer, (EvlerioObjectType)obj.GetEvlerioObjectType());
+                    copyEvlerioObj = ComponentFactory.CreateComponent(this._projectContainer, obj.GetEvlerioObjectType());
 
                     obj.EvlerioObjectClone(copyEvlerioObj);
 
@@ -1432,8 +1432,8 @@ namespace Evlerio.GalteRel.Containers
                     newIDCompArray[idArraySize++] = newcomp.GetObjectComponentID();
 
                     // move to new position
-                    newx = (int)newcomp.Get_X() + (int)this._pasteLocationOffset;
-                    newy = (int)newcomp.Get_Y() + (int)this._pasteLocationOffset;
+                    newx = newcomp.Get_X() + (int)this._pasteLocationOffset;
+                    newy = newcomp.Get_Y() + (int)this._pasteLocationOffset;
                     newcomp.SetPosition(newx, newy);
 
                     newcomp.InitializeUIParent(this._containerCanvas);

@@ -54,12 +54,12 @@ namespace Evlerio.GalteRel.Containers
 
             if (_allowedWidth != null && _allowedWidth.Count() > 0)
             {
-                _container_width = (uint)_allowedWidth[0];
+                _container_width = _allowedWidth[0];
             }
 
             if (_allowedHeight != null && _allowedHeight.Count() > 0)
             {
-                _container_height = (uint)_allowedHeight[0];
+                _container_height = _allowedHeight[0];
             }           
         }
 

@@ -130,7 +130,7 @@ namespace Evlerio.GalteRel.Containers
                 schematicContainerNav = schematicContainerNavi.Current.Clone();
                 objType = (EvlerioObjectType)GetXMLObjectType(schematicContainerNav);
                 container = (EvlerioComponent)ComponentFactory.CreateComponent(_projectContainer, objType);
-                ((EvlerioComponent)container).LoadXML(schematicContainerNav);
+                container.LoadXML(schematicContainerNav);
                 if (container is SchematicContainer)
                 {
                     string compType = ((SchematicContainer)container).GetTargetDeviceModel();
@@ -138,7 +138,7 @@ namespace Evlerio.GalteRel.Containers
                     // one naming another model is dropped with a warning, leaving the list empty.
                     if (compType == null || compType == "" || compType == _compDef.GetName())
                     {
-                        addComponent((EvlerioComponent)container);
+                        addComponent(container);
                         if (container is SchematicContainer)
                         {
                             ((SchematicContainer)container).SetDeviceDefinition((DeviceDefinition)_compDef);

@@ -102,7 +102,7 @@ namespace Evlerio.GalteRel.Containers
 							devCont									= null;
 							if(_projectContainer != null)
 							{
-								EvlerioComponent		component2		= (EvlerioComponent) _projectContainer.GetProjectComponent(deviceProjectIDList[i]);
+								EvlerioComponent		component2		= _projectContainer.GetProjectComponent(deviceProjectIDList[i]);
 								if(component2 != null && component2 is DeviceContainer)
 								{
 									if(component2 is NeutrinoDeviceContainer)

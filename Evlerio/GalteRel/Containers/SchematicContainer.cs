@@ -736,7 +736,7 @@ namespace Evlerio.GalteRel.Containers
             // Example: 16 physical IO plus 64 network IO gives a floor of 80 audio buses, even if
             // the schematic uses fewer.
             minAudioIO = (ushort)((uint)_deviceDefinition.GetDeviceMaxIO() + (uint)_deviceDefinition.GetDeviceMatalveToIO());
-            minLogicIO = (ushort)_deviceDefinition.GetDeviceMaxLogicIO();
+            minLogicIO = _deviceDefinition.GetDeviceMaxLogicIO();
 
             if (!generateNetList(_deviceDefinition.GetDeviceMaxHWChannel(), _deviceDefinition.GetDeviceHWModID(), _deviceDefinition.GetDeviceHWModDef(),
                                 _deviceDefinition.GetDeviceMaxSysChannel(), _deviceDefinition.GetDeviceSysModID(), _deviceDefinition.GetDeviceSysModDef(),

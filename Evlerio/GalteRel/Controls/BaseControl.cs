@@ -1798,10 +1798,10 @@ namespace Evlerio.GalteRel.Controls
                     // Save information needed to retrieve preset value to the EventArg
                     e.SetPresetKey(((EvlerioDSPModuleID)control).GetModuleDefinitionName(),
                                    ((EvlerioDSPModuleID)control).GetModulePermID(),
-                                   ((EvlerioDSPControlID)control).GetModuleType(),
-                                   ((EvlerioDSPControlID)control).GetChannelID(),
-                                   ((EvlerioDSPControlID)control).GetAuxID(),
-                                   ((EvlerioDSPControlID)control).GetParameterID());
+                                   control.GetModuleType(),
+                                   control.GetChannelID(),
+                                   control.GetAuxID(),
+                                   control.GetParameterID());
                     SetPresetData(this, e);
                 }
             }
@@ -1820,10 +1820,10 @@ namespace Evlerio.GalteRel.Controls
                     // Save information needed to retrieve preset value to the EventArg
                     e.SetPresetKey(((EvlerioDSPModuleID)control).GetModuleDefinitionName(),
                                    ((EvlerioDSPModuleID)control).GetModulePermID(),
-                                   ((EvlerioDSPControlID)control).GetModuleType(),
-                                   ((EvlerioDSPControlID)control).GetChannelID(),
-                                   ((EvlerioDSPControlID)control).GetAuxID(),
-                                   ((EvlerioDSPControlID)control).GetParameterID());
+                                   control.GetModuleType(),
+                                   control.GetChannelID(),
+                                   control.GetAuxID(),
+                                   control.GetParameterID());
                     ClearPresetData(this, e);
                 }
             }

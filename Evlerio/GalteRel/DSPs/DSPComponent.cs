@@ -1540,7 +1540,7 @@ namespace Evlerio.GalteRel.DSPs
                                 if (paramCount > 4094) //(1 << 12) - 2)
                                     return false;
 
-                                param = (paramIDList == null) ? (ushort)0 : (ushort)(paramIDList[innerIndex]);
+                                param = (paramIDList == null) ? (ushort)0 : paramIDList[innerIndex];
                                 paramType = (paramObjectList[innerIndex] == null) ? (byte)0 : paramObjectList[innerIndex].GetModType();
                                 paramCreateMod = paramType;
 
@@ -2208,7 +2208,7 @@ namespace Evlerio.GalteRel.DSPs
                 return;
 
             multiGroup = (_numInputGroup <= 0) ? 1 : _numInputGroup;
-            numFirstMultiGroup = (_numOutputGroup <= 0) ? ((_numFrequency <= 0) ? 1 : (uint)_numFrequency) : (uint)(_numOutputGroup);
+            numFirstMultiGroup = (_numOutputGroup <= 0) ? ((_numFrequency <= 0) ? 1 : (uint)_numFrequency) : _numOutputGroup;
             totalParameterNumber = (uint)(_paramDefsCache.Count());
             presetKey = _compDef.GetName();
 
@@ -2828,7 +2828,7 @@ namespace Evlerio.GalteRel.DSPs
                                 (duplicateList[innerIndex] == DSPParameterDuplicatePolicy.PER_CHANNEL_AUX &&
                                    outerIndex < multiGroup))
                             {
-                                param = (paramIDList == null) ? (ushort)0 : (ushort)(paramIDList[innerIndex]);
+                                param = (paramIDList == null) ? (ushort)0 : paramIDList[innerIndex];
                                 paramType = (ushort)((paramObjectList[innerIndex] == null) ? (byte)0 : paramObjectList[innerIndex].GetModType());
 
                                 // Mod types 1 and 7 are not swept.

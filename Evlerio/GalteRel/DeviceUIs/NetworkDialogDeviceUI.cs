@@ -1886,7 +1886,7 @@ namespace Evlerio.GalteRel.DeviceUIs
 
             // begin upload
             message = null;
-            _device.StartDeviceUSBFirmwareUpload(_firmwareData, (int)_firmwareSize, comPort, ref message);
+            _device.StartDeviceUSBFirmwareUpload(_firmwareData, _firmwareSize, comPort, ref message);
         }
 
         private void fwAnalogUpgradeHandler(object sender, RoutedEventArgs e)
@@ -1966,7 +1966,7 @@ namespace Evlerio.GalteRel.DeviceUIs
         private void NetThread_DeviceUploadProgressHandler(object sender, EvlerioDeviceUploadProgressEventArgs e)
         {
             Dispatcher.Invoke(new UploadProgressHandler(UIThread_DeviceUploadProgressHandler), 
-                                                        e._percentage, (string)e._commandName, e._done);
+                                                        e._percentage, e._commandName, e._done);
         }
 
         /// <summary>

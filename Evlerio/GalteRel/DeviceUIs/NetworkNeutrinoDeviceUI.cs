@@ -1086,7 +1086,7 @@ namespace Evlerio.GalteRel.DeviceUIs
                     _firmwareType = fwType;
                     switch (fwType)
                     {
-                        case (byte)EvlerioConstant.EVLERIO_DIGITAL_FIRMWARE:
+                        case EvlerioConstant.EVLERIO_DIGITAL_FIRMWARE:
                             // Verify bootId
                             try
                             {
@@ -1120,7 +1120,7 @@ namespace Evlerio.GalteRel.DeviceUIs
                                 return false;
                             }
                             break;
-                        case (byte)EvlerioConstant.EVLERIO_ANALOG_FIRMWARE:
+                        case EvlerioConstant.EVLERIO_ANALOG_FIRMWARE:
                             // Verify analog
                             try
                             {
@@ -1149,7 +1149,7 @@ namespace Evlerio.GalteRel.DeviceUIs
                                 return false;
                             }
                             break;
-                        case (byte)EvlerioConstant.EVLERIO_FRONTPANEL_FIRMWARE:
+                        case EvlerioConstant.EVLERIO_FRONTPANEL_FIRMWARE:
                             // Verify frontpanel
                             try
                             {
@@ -1707,23 +1707,23 @@ namespace Evlerio.GalteRel.DeviceUIs
             }
             else if (_device.GetSupportFWType() == "Neutrino_zip")
             {
-                if (loadValidateFirmwareFile(_device, (byte)EvlerioConstant.EVLERIO_DIGITAL_FIRMWARE, true, false, false) == false)
+                if (loadValidateFirmwareFile(_device, EvlerioConstant.EVLERIO_DIGITAL_FIRMWARE, true, false, false) == false)
                 {
                     return;
                 }
                 str = null;
-                _device.StartDeviceZipFirmwareUpload(_firmwareData, (byte)EvlerioConstant.EVLERIO_DIGITAL_FIRMWARE, ref str);
+                _device.StartDeviceZipFirmwareUpload(_firmwareData, EvlerioConstant.EVLERIO_DIGITAL_FIRMWARE, ref str);
             }
             else if (_device.GetSupportFWType() == "Neutrino_img")
             {
-                if (loadValidateFirmwareFile(_device, (byte)EvlerioConstant.EVLERIO_DIGITAL_FIRMWARE, true, true, true) == false)
+                if (loadValidateFirmwareFile(_device, EvlerioConstant.EVLERIO_DIGITAL_FIRMWARE, true, true, true) == false)
                 {
                     return;
                 }
                 str = null;
                 // The padded buffer is passed whole, so the device receives a multiple of 512
                 // bytes.
-                _device.StartDeviceFirmwareUpload(_firmwareData, (byte)EvlerioConstant.EVLERIO_DIGITAL_FIRMWARE, ref str);
+                _device.StartDeviceFirmwareUpload(_firmwareData, EvlerioConstant.EVLERIO_DIGITAL_FIRMWARE, ref str);
             }
             else
             {
@@ -1745,7 +1745,7 @@ namespace Evlerio.GalteRel.DeviceUIs
                 return;
             }
 
-            if (loadValidateFirmwareFile(_device, (byte)EvlerioConstant.EVLERIO_DIGITAL_FIRMWARE, false, true, true) == false)
+            if (loadValidateFirmwareFile(_device, EvlerioConstant.EVLERIO_DIGITAL_FIRMWARE, false, true, true) == false)
             {
                 return;
             }
@@ -1777,12 +1777,12 @@ namespace Evlerio.GalteRel.DeviceUIs
             {
                 return;
             }
-            if (loadValidateFirmwareFile(_device, (byte)EvlerioConstant.EVLERIO_ANALOG_FIRMWARE, true, true, true) == false)
+            if (loadValidateFirmwareFile(_device, EvlerioConstant.EVLERIO_ANALOG_FIRMWARE, true, true, true) == false)
             {
                 return;
             }
             str = null;
-            _device.StartDeviceFirmwareUpload(_firmwareData, (byte)EvlerioConstant.EVLERIO_ANALOG_FIRMWARE, ref str);
+            _device.StartDeviceFirmwareUpload(_firmwareData, EvlerioConstant.EVLERIO_ANALOG_FIRMWARE, ref str);
         }
 
         private void fwFrontPanelUpgradeHandler(Object sender, RoutedEventArgs e)
@@ -1793,12 +1793,12 @@ namespace Evlerio.GalteRel.DeviceUIs
             {
                 return;
             }
-            if (loadValidateFirmwareFile(_device, (byte)EvlerioConstant.EVLERIO_FRONTPANEL_FIRMWARE, true, true, true) == false)
+            if (loadValidateFirmwareFile(_device, EvlerioConstant.EVLERIO_FRONTPANEL_FIRMWARE, true, true, true) == false)
             {
                 return;
             }
             str = null;
-            _device.StartDeviceFirmwareUpload(_firmwareData, (byte)EvlerioConstant.EVLERIO_FRONTPANEL_FIRMWARE, ref str);
+            _device.StartDeviceFirmwareUpload(_firmwareData, EvlerioConstant.EVLERIO_FRONTPANEL_FIRMWARE, ref str);
         }
 
         void DevicePropertyChangedHandler(Object sender, EvlerioDevicePropertyChangedEventArgs e)

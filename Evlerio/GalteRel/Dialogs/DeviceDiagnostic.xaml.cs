@@ -749,7 +749,7 @@ namespace Evlerio.GalteRel.Dialogs
                     _delayF.SendQCControlCommand(_device,
                                                0xFF,
                                                EvlerioObjectID._QC_DELAY_EQUALIZE_SWITCHONOFF,
-                                               (int)0x01,
+                                               0x01,
                                                X_COMMAND_WAIT,
                                                ref label);
 
@@ -761,7 +761,7 @@ namespace Evlerio.GalteRel.Dialogs
                      _delayA.SendQCControlCommand(_device,
                                                 0xFF,
                                                 EvlerioObjectID._QC_DELAY_EQUALIZE_SWITCHONOFF,
-                                                (int)0x01,
+                                                0x01,
                                                 X_COMMAND_WAIT,
                                                 ref label);
 
@@ -1542,27 +1542,27 @@ namespace Evlerio.GalteRel.Dialogs
             // meters.
             if (_distortionFMute != null)
                 _distortionFMute.SendQCControlCommand(_device,
-                                 0xFF, EvlerioObjectID._QC_MUTE_TOGGLEMUTE, (int)0x01,
+                                 0xFF, EvlerioObjectID._QC_MUTE_TOGGLEMUTE, 0x01,
                                  X_COMMAND_SHORTWAIT,
                                  ref label);
             if (_distortionAMute != null)
                 _distortionAMute.SendQCControlCommand(_device,
-                                 0xFF, EvlerioObjectID._QC_MUTE_TOGGLEMUTE, (int)0x01,
+                                 0xFF, EvlerioObjectID._QC_MUTE_TOGGLEMUTE, 0x01,
                                  X_COMMAND_SHORTWAIT,
                                  ref label);
 
             _sineMute.SendQCControlCommand(_device,
-                                 0xFF, EvlerioObjectID._QC_MUTE_TOGGLEMUTE, (int)0x00,
+                                 0xFF, EvlerioObjectID._QC_MUTE_TOGGLEMUTE, 0x00,
                                  X_COMMAND_SHORTWAIT,
                                  ref label);
 
             _sineGain.SendQCControlCommand(_device,
-                                 0xFF, EvlerioObjectID._QC_GAIN_GAIN, (int)0x00,
+                                 0xFF, EvlerioObjectID._QC_GAIN_GAIN, 0x00,
                                  X_COMMAND_SHORTWAIT,
                                  ref label);
 
             _sineTone.SendQCControlCommand(_device,
-                                 0xFF, EvlerioObjectID._QC_TONE_TONEGENERATE, (int)0x00,
+                                 0xFF, EvlerioObjectID._QC_TONE_TONEGENERATE, 0x00,
                                  X_COMMAND_SHORTWAIT,
                                  ref label);
 
@@ -1580,7 +1580,7 @@ namespace Evlerio.GalteRel.Dialogs
 
             // mute sine generator and wait ...
             _sineMute.SendQCControlCommand(_device,
-                                 0xFF, EvlerioObjectID._QC_MUTE_TOGGLEMUTE, (int)0x01,
+                                 0xFF, EvlerioObjectID._QC_MUTE_TOGGLEMUTE, 0x01,
                                  X_COMMAND_SHORTWAIT,
                                  ref label);
 
@@ -1597,7 +1597,7 @@ namespace Evlerio.GalteRel.Dialogs
             }
 
             _sineMute.SendQCControlCommand(_device,
-                                0xFF, EvlerioObjectID._QC_MUTE_TOGGLEMUTE, (int)0x00,
+                                0xFF, EvlerioObjectID._QC_MUTE_TOGGLEMUTE, 0x00,
                                 X_COMMAND_SHORTWAIT,
                                 ref label);
 
@@ -1619,23 +1619,23 @@ namespace Evlerio.GalteRel.Dialogs
 
             if (_distortionFMute != null)
                 _distortionFMute.SendQCControlCommand(_device,
-                                 0xFF, EvlerioObjectID._QC_MUTE_TOGGLEMUTE, (int)0x01,
+                                 0xFF, EvlerioObjectID._QC_MUTE_TOGGLEMUTE, 0x01,
                                  X_COMMAND_SHORTWAIT,
                                  ref label);
             if (_distortionAMute != null)
                 _distortionAMute.SendQCControlCommand(_device,
-                                 0xFF, EvlerioObjectID._QC_MUTE_TOGGLEMUTE, (int)0x01,
+                                 0xFF, EvlerioObjectID._QC_MUTE_TOGGLEMUTE, 0x01,
                                  X_COMMAND_SHORTWAIT,
                                  ref label);
 
             // Cleanup leaves the sine muted at gain 0 so the next test starts from a known state.
             _sineMute.SendQCControlCommand(_device,
-                                0xFF, EvlerioObjectID._QC_MUTE_TOGGLEMUTE, (int)0x01,
+                                0xFF, EvlerioObjectID._QC_MUTE_TOGGLEMUTE, 0x01,
                                 X_COMMAND_SHORTWAIT,
                                 ref label);
 
             _sineGain.SendQCControlCommand(_device,
-                                0xFF, EvlerioObjectID._QC_GAIN_GAIN, (int)0x00,
+                                0xFF, EvlerioObjectID._QC_GAIN_GAIN, 0x00,
                                 X_COMMAND_SHORTWAIT,
                                 ref label);
 
@@ -1665,18 +1665,18 @@ namespace Evlerio.GalteRel.Dialogs
 
             if (_distortionFMute != null)
                 _distortionFMute.SendQCControlCommand(_device,
-                                 0xFF, EvlerioObjectID._QC_MUTE_TOGGLEMUTE, (int)0x01,
+                                 0xFF, EvlerioObjectID._QC_MUTE_TOGGLEMUTE, 0x01,
                                  X_COMMAND_SHORTWAIT,
                                  ref label);
             if (_distortionAMute != null)
                 _distortionAMute.SendQCControlCommand(_device,
-                                 0xFF, EvlerioObjectID._QC_MUTE_TOGGLEMUTE, (int)0x01,
+                                 0xFF, EvlerioObjectID._QC_MUTE_TOGGLEMUTE, 0x01,
                                  X_COMMAND_SHORTWAIT,
                                  ref label);
 
             // The sine is muted so the noise measurement sees only the channel's own floor.
             _sineMute.SendQCControlCommand(_device,
-                                0xFF, EvlerioObjectID._QC_MUTE_TOGGLEMUTE, (int)0x01,
+                                0xFF, EvlerioObjectID._QC_MUTE_TOGGLEMUTE, 0x01,
                                 X_COMMAND_SHORTWAIT,
                                 ref label);
 
@@ -1720,12 +1720,12 @@ namespace Evlerio.GalteRel.Dialogs
                     // Speed, limit and target level are sent for every channel before any channel
                     // starts. Startup is a separate loop so all channels begin close together.
                     _noiseSpectrum[channel].SendQCControlCommand(_device,
-                                 0xFF, EvlerioObjectID._QC_WORST_PARAMETER_TRANSITIONSPEED, (int)speed,
+                                 0xFF, EvlerioObjectID._QC_WORST_PARAMETER_TRANSITIONSPEED, speed,
                                  X_COMMAND_SHORTWAIT,
                                  ref label);
 
                     _noiseSpectrum[channel].SendQCControlCommand(_device,
-                                 0xFF, EvlerioObjectID._QC_WORST_PARAMETER_LIMIT, (int)round,
+                                 0xFF, EvlerioObjectID._QC_WORST_PARAMETER_LIMIT, round,
                                  X_COMMAND_SHORTWAIT,
                                  ref label);
 
@@ -1740,7 +1740,7 @@ namespace Evlerio.GalteRel.Dialogs
                 for (channel = (short)_testInStart; channel < _testInStart + _testNumberOfChannel && channel < _maxChannel && !_abortTest; channel++)
                 {
                     _noiseSpectrum[channel].SendQCControlCommand(_device,
-                                        0xFF, EvlerioObjectID._QC_WORST_PARAMETER_STARTUP, (int)0x01,
+                                        0xFF, EvlerioObjectID._QC_WORST_PARAMETER_STARTUP, 0x01,
                                         X_COMMAND_SHORTWAIT,
                                         ref label);
                 }
@@ -1785,17 +1785,17 @@ namespace Evlerio.GalteRel.Dialogs
 
             if (_distortionFMute != null)
                 _distortionFMute.SendQCControlCommand(_device,
-                                 0xFF, EvlerioObjectID._QC_MUTE_TOGGLEMUTE, (int)0x01,
+                                 0xFF, EvlerioObjectID._QC_MUTE_TOGGLEMUTE, 0x01,
                                  X_COMMAND_SHORTWAIT,
                                  ref label);
             if (_distortionAMute != null)
                 _distortionAMute.SendQCControlCommand(_device,
-                                 0xFF, EvlerioObjectID._QC_MUTE_TOGGLEMUTE, (int)0x01,
+                                 0xFF, EvlerioObjectID._QC_MUTE_TOGGLEMUTE, 0x01,
                                  X_COMMAND_SHORTWAIT,
                                  ref label);
 
             _sineMute.SendQCControlCommand(_device,
-                                 0xFF, EvlerioObjectID._QC_MUTE_TOGGLEMUTE, (int)0x01,
+                                 0xFF, EvlerioObjectID._QC_MUTE_TOGGLEMUTE, 0x01,
                                  X_COMMAND_SHORTWAIT,
                                  ref label);
 
@@ -1819,31 +1819,31 @@ namespace Evlerio.GalteRel.Dialogs
 
             /* Set F filter */
             _distortionFMute.SendQCControlCommand(_device,
-                                0xFF, EvlerioObjectID._QC_MUTE_TOGGLEMUTE, (int)0x00,
+                                0xFF, EvlerioObjectID._QC_MUTE_TOGGLEMUTE, 0x00,
                                 X_COMMAND_SHORTWAIT,
                                 ref label);
 
             // Only one distortion chain is unmuted at a time, so each status reflects one chain.
             _distortionAMute.SendQCControlCommand(_device,
-                                0xFF, EvlerioObjectID._QC_MUTE_TOGGLEMUTE, (int)0x01,
+                                0xFF, EvlerioObjectID._QC_MUTE_TOGGLEMUTE, 0x01,
                                 X_COMMAND_SHORTWAIT,
                                 ref label);
 
             if (_delayA != null)
                 _delayA.SendQCControlCommand(_device,
-                                0xFF, EvlerioObjectID._QC_DELAY_EQUALIZE_SWITCHONOFF, (int)0x01,
+                                0xFF, EvlerioObjectID._QC_DELAY_EQUALIZE_SWITCHONOFF, 0x01,
                                 X_COMMAND_SHORTWAIT,
                                 ref label);
 
             if (_delayF != null)
                 _delayF.SendQCControlCommand(_device,
-                                0xFF, EvlerioObjectID._QC_DELAY_EQUALIZE_SWITCHONOFF, (int)0x00,
+                                0xFF, EvlerioObjectID._QC_DELAY_EQUALIZE_SWITCHONOFF, 0x00,
                                 X_COMMAND_SHORTWAIT,
                                 ref label);
 
 
             _sineMute.SendQCControlCommand(_device,
-                                0xFF, EvlerioObjectID._QC_MUTE_TOGGLEMUTE, (int)0x01,
+                                0xFF, EvlerioObjectID._QC_MUTE_TOGGLEMUTE, 0x01,
                                 X_COMMAND_SHORTWAIT,
                                 ref label);
 
@@ -1852,7 +1852,7 @@ namespace Evlerio.GalteRel.Dialogs
                 _distortionF[channel].SendQCControlCommand(_device,
                                         (ushort)channel,
                                         EvlerioObjectID._QC_DISTORTION_SPEED,
-                                        (int)0x64,
+                                        0x64,
                                         X_COMMAND_SHORTWAIT,
                                         ref label);
 
@@ -1862,7 +1862,7 @@ namespace Evlerio.GalteRel.Dialogs
                 _distortionF[channel].SendQCControlCommand(_device,
                                         (ushort)channel,
                                         EvlerioObjectID._QC_DISTORTION_STARTUP,
-                                        (int)0x01,
+                                        0x01,
                                         X_COMMAND_SHORTWAIT,
                                         ref label);
             }
@@ -1873,7 +1873,7 @@ namespace Evlerio.GalteRel.Dialogs
                 _distortionF[channel].SendQCControlCommand(_device,
                                     (ushort)channel,
                                     EvlerioObjectID._QC_DISTORTION_TRIGGERINSPECTION,
-                                    (int)0x01,
+                                    0x01,
                                     X_COMMAND_SHORTWAIT,
                                     ref label);
             }
@@ -1890,18 +1890,18 @@ namespace Evlerio.GalteRel.Dialogs
             this.Dispatcher.Invoke(new UpdateUIObject(uiThread_UpdateTestResult));
 
             _distortionFMute.SendQCControlCommand(_device,
-                            0xFF, EvlerioObjectID._QC_MUTE_TOGGLEMUTE, (int)0x01,
+                            0xFF, EvlerioObjectID._QC_MUTE_TOGGLEMUTE, 0x01,
                             X_COMMAND_SHORTWAIT,
                             ref label);
 
             _distortionAMute.SendQCControlCommand(_device,
-                            0xFF, EvlerioObjectID._QC_MUTE_TOGGLEMUTE, (int)0x00,
+                            0xFF, EvlerioObjectID._QC_MUTE_TOGGLEMUTE, 0x00,
                             X_COMMAND_SHORTWAIT,
                             ref label);
 
 
             _sineMute.SendQCControlCommand(_device,
-                                0xFF, EvlerioObjectID._QC_MUTE_TOGGLEMUTE, (int)0x01,
+                                0xFF, EvlerioObjectID._QC_MUTE_TOGGLEMUTE, 0x01,
                                 X_COMMAND_SHORTWAIT,
                                 ref label);
 
@@ -1912,28 +1912,28 @@ namespace Evlerio.GalteRel.Dialogs
                 _distortionA[channel].SendQCControlCommand(_device,
                                         (ushort)channel,
                                         EvlerioObjectID._QC_DISTORTION_ENVELOPE,
-                                        (int)-80000,
+                                        -80000,
                                         X_COMMAND_SHORTWAIT,
                                         ref label);
 
                 _distortionA[channel].SendQCControlCommand(_device,
                                         (ushort)channel,
                                         EvlerioObjectID._QC_DISTORTION_MAXLEVEL,
-                                        (int)18000,
+                                        18000,
                                         X_COMMAND_SHORTWAIT,
                                         ref label);
 
                 _distortionA[channel].SendQCControlCommand(_device,
                                         (ushort)channel,
                                         EvlerioObjectID._QC_DISTORTION_SPEED,
-                                        (int)1000,
+                                        1000,
                                         X_COMMAND_SHORTWAIT,
                                         ref label);
 
                 _distortionA[channel].SendQCControlCommand(_device,
                                         (ushort)channel,
                                         EvlerioObjectID._QC_DISTORTION_STARTUP,
-                                        (int)0x05,
+                                        0x05,
                                         X_COMMAND_SHORTWAIT,
                                         ref label);
             }
@@ -1944,7 +1944,7 @@ namespace Evlerio.GalteRel.Dialogs
                 _distortionA[channel].SendQCControlCommand(_device,
                                     (ushort)channel,
                                     EvlerioObjectID._QC_DISTORTION_TRIGGERINSPECTION,
-                                    (int)0x01,
+                                    0x01,
                                     X_COMMAND_SHORTWAIT,
                                     ref label);
             }
@@ -1959,12 +1959,12 @@ namespace Evlerio.GalteRel.Dialogs
             this.Dispatcher.Invoke(new UpdateUIObject(uiThread_UpdateTestResult));
 
             _distortionFMute.SendQCControlCommand(_device,
-                            0xFF, EvlerioObjectID._QC_MUTE_TOGGLEMUTE, (int)0x01,
+                            0xFF, EvlerioObjectID._QC_MUTE_TOGGLEMUTE, 0x01,
                             X_COMMAND_SHORTWAIT,
                             ref label);
 
             _distortionAMute.SendQCControlCommand(_device,
-                            0xFF, EvlerioObjectID._QC_MUTE_TOGGLEMUTE, (int)0x01,
+                            0xFF, EvlerioObjectID._QC_MUTE_TOGGLEMUTE, 0x01,
                             X_COMMAND_SHORTWAIT,
                             ref label);
 
@@ -1972,19 +1972,19 @@ namespace Evlerio.GalteRel.Dialogs
             // chains.
             if (_delayA != null)
                 _delayA.SendQCControlCommand(_device,
-                                0xFF, EvlerioObjectID._QC_DELAY_EQUALIZE_SWITCHONOFF, (int)0x01,
+                                0xFF, EvlerioObjectID._QC_DELAY_EQUALIZE_SWITCHONOFF, 0x01,
                                 X_COMMAND_SHORTWAIT,
                                 ref label);
 
             if (_delayF != null)
             _delayF.SendQCControlCommand(_device,
-                            0xFF, EvlerioObjectID._QC_DELAY_EQUALIZE_SWITCHONOFF, (int)0x01,
+                            0xFF, EvlerioObjectID._QC_DELAY_EQUALIZE_SWITCHONOFF, 0x01,
                             X_COMMAND_SHORTWAIT,
                             ref label);
 
 
             _sineMute.SendQCControlCommand(_device,
-                                0xFF, EvlerioObjectID._QC_MUTE_TOGGLEMUTE, (int)0x01,
+                                0xFF, EvlerioObjectID._QC_MUTE_TOGGLEMUTE, 0x01,
                                 X_COMMAND_SHORTWAIT,
                                 ref label);
             Thread.Sleep(DEFAULT_COMMAND_WAIT_INTERVAL);
@@ -2008,35 +2008,35 @@ namespace Evlerio.GalteRel.Dialogs
 
             if (_distortionFMute != null)
                 _distortionFMute.SendQCControlCommand(_device,
-                                0xFF, EvlerioObjectID._QC_MUTE_TOGGLEMUTE, (int)0x01,
+                                0xFF, EvlerioObjectID._QC_MUTE_TOGGLEMUTE, 0x01,
                                 X_COMMAND_SHORTWAIT,
                                 ref label);
             if (_distortionAMute != null)
                 _distortionAMute.SendQCControlCommand(_device,
-                                0xFF, EvlerioObjectID._QC_MUTE_TOGGLEMUTE, (int)0x01,
+                                0xFF, EvlerioObjectID._QC_MUTE_TOGGLEMUTE, 0x01,
                                 X_COMMAND_SHORTWAIT,
                                 ref label);
 
             if (_delayA != null)
                 _delayA.SendQCControlCommand(_device,
-                                0xFF, EvlerioObjectID._QC_DELAY_EQUALIZE_SWITCHONOFF, (int)0x00,
+                                0xFF, EvlerioObjectID._QC_DELAY_EQUALIZE_SWITCHONOFF, 0x00,
                                 X_COMMAND_SHORTWAIT,
                                 ref label);
 
             if (_delayF != null)
                 _delayF.SendQCControlCommand(_device,
-                                0xFF, EvlerioObjectID._QC_DELAY_EQUALIZE_SWITCHONOFF, (int)0x01,
+                                0xFF, EvlerioObjectID._QC_DELAY_EQUALIZE_SWITCHONOFF, 0x01,
                                 X_COMMAND_SHORTWAIT,
                                 ref label);
 
 
             _sineMute.SendQCControlCommand(_device,
-                                0xFF, EvlerioObjectID._QC_MUTE_TOGGLEMUTE, (int)0x00,
+                                0xFF, EvlerioObjectID._QC_MUTE_TOGGLEMUTE, 0x00,
                                 X_COMMAND_SHORTWAIT,
                                 ref label);
 
             _sineGain.SendQCControlCommand(_device,
-                                0xFF, EvlerioObjectID._QC_GAIN_GAIN, (int)-60000,
+                                0xFF, EvlerioObjectID._QC_GAIN_GAIN, -60000,
                                 X_COMMAND_SHORTWAIT,
                                 ref label);
 
@@ -2046,8 +2046,8 @@ namespace Evlerio.GalteRel.Dialogs
                 // used for mutes and gains.
                 _hwModule.SendQCControlCommand(_device,
                                 (ushort)channel,
-                                (ushort)EvlerioObjectID._QC_HARDWARE_SWITCH_MIC_LINE,
-                                (int)0x01,
+                                EvlerioObjectID._QC_HARDWARE_SWITCH_MIC_LINE,
+                                0x01,
                                 X_COMMAND_WAIT,
                                 ref label);
             }
@@ -2067,35 +2067,35 @@ namespace Evlerio.GalteRel.Dialogs
             //
             if (_distortionFMute != null)
                 _distortionFMute.SendQCControlCommand(_device,
-                                0xFF, EvlerioObjectID._QC_MUTE_TOGGLEMUTE, (int)0x01,
+                                0xFF, EvlerioObjectID._QC_MUTE_TOGGLEMUTE, 0x01,
                                 X_COMMAND_SHORTWAIT,
                                 ref label);
             if (_distortionAMute != null)
                 _distortionAMute.SendQCControlCommand(_device,
-                                0xFF, EvlerioObjectID._QC_MUTE_TOGGLEMUTE, (int)0x01,
+                                0xFF, EvlerioObjectID._QC_MUTE_TOGGLEMUTE, 0x01,
                                 X_COMMAND_SHORTWAIT,
                                 ref label);
 
             if (_delayA != null)
                 _delayA.SendQCControlCommand(_device,
-                                0xFF, EvlerioObjectID._QC_DELAY_EQUALIZE_SWITCHONOFF, (int)0x01,
+                                0xFF, EvlerioObjectID._QC_DELAY_EQUALIZE_SWITCHONOFF, 0x01,
                                 X_COMMAND_SHORTWAIT,
                                 ref label);
 
             if (_delayF != null)
                 _delayF.SendQCControlCommand(_device,
-                                0xFF, EvlerioObjectID._QC_DELAY_EQUALIZE_SWITCHONOFF, (int)0x01,
+                                0xFF, EvlerioObjectID._QC_DELAY_EQUALIZE_SWITCHONOFF, 0x01,
                                 X_COMMAND_SHORTWAIT,
                                 ref label);
 
 
             _sineMute.SendQCControlCommand(_device,
-                                0xFF, EvlerioObjectID._QC_MUTE_TOGGLEMUTE, (int)0x01,
+                                0xFF, EvlerioObjectID._QC_MUTE_TOGGLEMUTE, 0x01,
                                 X_COMMAND_SHORTWAIT,
                                 ref label);
 
             _sineGain.SendQCControlCommand(_device,
-                                0xFF, EvlerioObjectID._QC_GAIN_GAIN, (int)0x00,
+                                0xFF, EvlerioObjectID._QC_GAIN_GAIN, 0x00,
                                 X_COMMAND_SHORTWAIT,
                                 ref label);
 
@@ -2105,8 +2105,8 @@ namespace Evlerio.GalteRel.Dialogs
             {
                 _hwModule.SendQCControlCommand(_device,
                                 (ushort)channel,
-                                (ushort)EvlerioObjectID._QC_HARDWARE_SWITCH_MIC_LINE,
-                                (int)0x00,
+                                EvlerioObjectID._QC_HARDWARE_SWITCH_MIC_LINE,
+                                0x00,
                                 X_COMMAND_WAIT,
                                 ref label);
             }
@@ -2134,25 +2134,25 @@ namespace Evlerio.GalteRel.Dialogs
 
             if (_distortionFMute != null)
                 _distortionFMute.SendQCControlCommand(_device,
-                                0xFF, EvlerioObjectID._QC_MUTE_TOGGLEMUTE, (int)0x01,
+                                0xFF, EvlerioObjectID._QC_MUTE_TOGGLEMUTE, 0x01,
                                 X_COMMAND_SHORTWAIT,
                                 ref label);
             if (_distortionAMute != null)
                 _distortionAMute.SendQCControlCommand(_device,
-                                0xFF, EvlerioObjectID._QC_MUTE_TOGGLEMUTE, (int)0x01,
+                                0xFF, EvlerioObjectID._QC_MUTE_TOGGLEMUTE, 0x01,
                                 X_COMMAND_SHORTWAIT,
                                 ref label);
 
             _sineMute.SendQCControlCommand(_device,
-                                0xFF, EvlerioObjectID._QC_MUTE_TOGGLEMUTE, (int)0x00,
+                                0xFF, EvlerioObjectID._QC_MUTE_TOGGLEMUTE, 0x00,
                                 X_COMMAND_SHORTWAIT,
                                 ref label);
             _sineGain.SendQCControlCommand(_device,
-                                0xFF, EvlerioObjectID._QC_GAIN_GAIN, (int)DELAY_COMMAND_WAIT_INTERVAL,
+                                0xFF, EvlerioObjectID._QC_GAIN_GAIN, DELAY_COMMAND_WAIT_INTERVAL,
                                 X_COMMAND_SHORTWAIT,
                                 ref label);
             _sineTone.SendQCControlCommand(_device,
-                                0xFF, EvlerioObjectID._QC_TONE_TONEGENERATE, (int)20000,
+                                0xFF, EvlerioObjectID._QC_TONE_TONEGENERATE, 20000,
                                 X_COMMAND_SHORTWAIT,
                                 ref label);
 
@@ -2189,7 +2189,7 @@ namespace Evlerio.GalteRel.Dialogs
             // The tone stops and gain drops to -80000 for the silence check, so the operator
             // should hear nothing.
             _sineTone.SendQCControlCommand(_device,
-                                0xFF, EvlerioObjectID._QC_TONE_TONEGENERATE, (int)0x00,
+                                0xFF, EvlerioObjectID._QC_TONE_TONEGENERATE, 0x00,
                                 X_COMMAND_SHORTWAIT,
                                 ref label);
             _sineGain.SendQCControlCommand(_device,
@@ -2211,26 +2211,26 @@ namespace Evlerio.GalteRel.Dialogs
 
             if (_distortionFMute != null)
                 _distortionFMute.SendQCControlCommand(_device,
-                                0xFF, EvlerioObjectID._QC_MUTE_TOGGLEMUTE, (int)0x01,
+                                0xFF, EvlerioObjectID._QC_MUTE_TOGGLEMUTE, 0x01,
                                 X_COMMAND_SHORTWAIT,
                                 ref label);
             if (_distortionAMute != null)
                 _distortionAMute.SendQCControlCommand(_device,
-                                0xFF, EvlerioObjectID._QC_MUTE_TOGGLEMUTE, (int)0x01,
+                                0xFF, EvlerioObjectID._QC_MUTE_TOGGLEMUTE, 0x01,
                                 X_COMMAND_SHORTWAIT,
                                 ref label);
 
             _sineMute.SendQCControlCommand(_device,
-                                0xFF, EvlerioObjectID._QC_MUTE_TOGGLEMUTE, (int)0x01,
+                                0xFF, EvlerioObjectID._QC_MUTE_TOGGLEMUTE, 0x01,
                                 X_COMMAND_SHORTWAIT,
                                 ref label);
 
             _sineGain.SendQCControlCommand(_device,
-                                0xFF, EvlerioObjectID._QC_GAIN_GAIN, (int)0x00,
+                                0xFF, EvlerioObjectID._QC_GAIN_GAIN, 0x00,
                                 X_COMMAND_SHORTWAIT,
                                 ref label);
             _sineTone.SendQCControlCommand(_device,
-                                0xFF, EvlerioObjectID._QC_TONE_TONEGENERATE, (int)0x00,
+                                0xFF, EvlerioObjectID._QC_TONE_TONEGENERATE, 0x00,
                                 X_COMMAND_SHORTWAIT,
                                 ref label);
 
@@ -2257,24 +2257,24 @@ namespace Evlerio.GalteRel.Dialogs
 
             if (_distortionFMute != null)
                 _distortionFMute.SendQCControlCommand(_device,
-                                0xFF, EvlerioObjectID._QC_MUTE_TOGGLEMUTE, (int)0x01,
+                                0xFF, EvlerioObjectID._QC_MUTE_TOGGLEMUTE, 0x01,
                                 X_COMMAND_SHORTWAIT,
                                 ref label);
             if (_distortionAMute != null)
                 _distortionAMute.SendQCControlCommand(_device,
-                                0xFF, EvlerioObjectID._QC_MUTE_TOGGLEMUTE, (int)0x01,
+                                0xFF, EvlerioObjectID._QC_MUTE_TOGGLEMUTE, 0x01,
                                 X_COMMAND_SHORTWAIT,
                                 ref label);
             _sineMute.SendQCControlCommand(_device,
-                                0xFF, EvlerioObjectID._QC_MUTE_TOGGLEMUTE, (int)0x00,
+                                0xFF, EvlerioObjectID._QC_MUTE_TOGGLEMUTE, 0x00,
                                 X_COMMAND_SHORTWAIT,
                                 ref label);
             _sineGain.SendQCControlCommand(_device,
-                                0xFF, EvlerioObjectID._QC_GAIN_GAIN, (int)DELAY_COMMAND_WAIT_INTERVAL,
+                                0xFF, EvlerioObjectID._QC_GAIN_GAIN, DELAY_COMMAND_WAIT_INTERVAL,
                                 X_COMMAND_SHORTWAIT,
                                 ref label);
             _sineTone.SendQCControlCommand(_device,
-                                0xFF, EvlerioObjectID._QC_TONE_TONEGENERATE, (int)20000,
+                                0xFF, EvlerioObjectID._QC_TONE_TONEGENERATE, 20000,
                                 X_COMMAND_SHORTWAIT,
                                 ref label);
 
@@ -2291,7 +2291,7 @@ namespace Evlerio.GalteRel.Dialogs
             this.Dispatcher.Invoke(new UpdateUIObject(uiThread_UpdateTestResult));
 
             _sineGain.SendQCControlCommand(_device,
-                                0xFF, EvlerioObjectID._QC_GAIN_GAIN, (int)-20000,
+                                0xFF, EvlerioObjectID._QC_GAIN_GAIN, -20000,
                                 X_COMMAND_SHORTWAIT,
                                 ref label);
 
@@ -2307,7 +2307,7 @@ namespace Evlerio.GalteRel.Dialogs
             this.Dispatcher.Invoke(new UpdateUIObject(uiThread_UpdateTestResult));
 
             _sineTone.SendQCControlCommand(_device,
-                                0xFF, EvlerioObjectID._QC_TONE_TONEGENERATE, (int)0x00,
+                                0xFF, EvlerioObjectID._QC_TONE_TONEGENERATE, 0x00,
                                 X_COMMAND_SHORTWAIT,
                                 ref label);
             _sineGain.SendQCControlCommand(_device,
@@ -2329,26 +2329,26 @@ namespace Evlerio.GalteRel.Dialogs
 
             if (_distortionFMute != null)
                 _distortionFMute.SendQCControlCommand(_device,
-                                0xFF, EvlerioObjectID._QC_MUTE_TOGGLEMUTE, (int)0x01,
+                                0xFF, EvlerioObjectID._QC_MUTE_TOGGLEMUTE, 0x01,
                                 X_COMMAND_SHORTWAIT,
                                 ref label);
             if (_distortionAMute != null)
                 _distortionAMute.SendQCControlCommand(_device,
-                                0xFF, EvlerioObjectID._QC_MUTE_TOGGLEMUTE, (int)0x01,
+                                0xFF, EvlerioObjectID._QC_MUTE_TOGGLEMUTE, 0x01,
                                 X_COMMAND_SHORTWAIT,
                                 ref label);
 
             _sineMute.SendQCControlCommand(_device,
-                                0xFF, EvlerioObjectID._QC_MUTE_TOGGLEMUTE, (int)0x01,
+                                0xFF, EvlerioObjectID._QC_MUTE_TOGGLEMUTE, 0x01,
                                 X_COMMAND_SHORTWAIT,
                                 ref label);
 
             _sineGain.SendQCControlCommand(_device,
-                                0xFF, EvlerioObjectID._QC_GAIN_GAIN, (int)0x00,
+                                0xFF, EvlerioObjectID._QC_GAIN_GAIN, 0x00,
                                 X_COMMAND_SHORTWAIT,
                                 ref label);
             _sineTone.SendQCControlCommand(_device,
-                                0xFF, EvlerioObjectID._QC_TONE_TONEGENERATE, (int)0x00,
+                                0xFF, EvlerioObjectID._QC_TONE_TONEGENERATE, 0x00,
                                 X_COMMAND_SHORTWAIT,
                                 ref label);
 
@@ -2375,22 +2375,22 @@ namespace Evlerio.GalteRel.Dialogs
             // Mute distortion
             //
             if (_distortionFMute != null)
-                _distortionFMute.SendQCControlCommand(_device, 0xFF, EvlerioObjectID._QC_MUTE_TOGGLEMUTE, (int)0x01, X_COMMAND_SHORTWAIT, ref label);
+                _distortionFMute.SendQCControlCommand(_device, 0xFF, EvlerioObjectID._QC_MUTE_TOGGLEMUTE, 0x01, X_COMMAND_SHORTWAIT, ref label);
 
             if (_distortionAMute != null)
-                _distortionAMute.SendQCControlCommand(_device, 0xFF, EvlerioObjectID._QC_MUTE_TOGGLEMUTE, (int)0x01, X_COMMAND_SHORTWAIT, ref label);
+                _distortionAMute.SendQCControlCommand(_device, 0xFF, EvlerioObjectID._QC_MUTE_TOGGLEMUTE, 0x01, X_COMMAND_SHORTWAIT, ref label);
 
-            _sineMute.SendQCControlCommand(_device, 0xFF, EvlerioObjectID._QC_MUTE_TOGGLEMUTE, (int)0x00, X_COMMAND_SHORTWAIT, ref label);
+            _sineMute.SendQCControlCommand(_device, 0xFF, EvlerioObjectID._QC_MUTE_TOGGLEMUTE, 0x00, X_COMMAND_SHORTWAIT, ref label);
             // Large input delay value. The 15 s wait afterwards gives the delayed signal time to
             // reach the meter.
-            _delayModule.SendQCControlCommand(_device, 0xFF, EvlerioObjectID._QC_DELAY_INPUTDELAY, (int)1000000, X_COMMAND_SHORTWAIT, ref label);
-            _sineGain.SendQCControlCommand(_device, 0xFF, EvlerioObjectID._QC_GAIN_GAIN, (int)10000, X_COMMAND_SHORTWAIT, ref label);
+            _delayModule.SendQCControlCommand(_device, 0xFF, EvlerioObjectID._QC_DELAY_INPUTDELAY, 1000000, X_COMMAND_SHORTWAIT, ref label);
+            _sineGain.SendQCControlCommand(_device, 0xFF, EvlerioObjectID._QC_GAIN_GAIN, 10000, X_COMMAND_SHORTWAIT, ref label);
             Thread.Sleep(DELAY_COMMAND_WAIT_INTERVAL);
 
             // Check delay module output if signal is passed thought
             verifyMeter(_inMeters[0], 0, 0, 10000, TORENCE);
 
-            _sineGain.SendQCControlCommand(_device, 0xFF, EvlerioObjectID._QC_GAIN_GAIN, (int)0, X_COMMAND_SHORTWAIT, ref label);
+            _sineGain.SendQCControlCommand(_device, 0xFF, EvlerioObjectID._QC_GAIN_GAIN, 0, X_COMMAND_SHORTWAIT, ref label);
             Thread.Sleep(DELAY_COMMAND_WAIT_INTERVAL);
 
             // Check delay module output if signal is passed through
@@ -2403,29 +2403,29 @@ namespace Evlerio.GalteRel.Dialogs
             //
             if (_distortionFMute != null)
                 _distortionFMute.SendQCControlCommand(_device,
-                                0xFF, EvlerioObjectID._QC_MUTE_TOGGLEMUTE, (int)0x01,
+                                0xFF, EvlerioObjectID._QC_MUTE_TOGGLEMUTE, 0x01,
                                 X_COMMAND_SHORTWAIT,
                                 ref label);
             if (_distortionAMute != null)
                 _distortionAMute.SendQCControlCommand(_device,
-                                0xFF, EvlerioObjectID._QC_MUTE_TOGGLEMUTE, (int)0x01,
+                                0xFF, EvlerioObjectID._QC_MUTE_TOGGLEMUTE, 0x01,
                                 X_COMMAND_SHORTWAIT,
                                 ref label);
 
 
             _sineMute.SendQCControlCommand(_device,
-                                0xFF, EvlerioObjectID._QC_MUTE_TOGGLEMUTE, (int)0x01,
+                                0xFF, EvlerioObjectID._QC_MUTE_TOGGLEMUTE, 0x01,
                                 X_COMMAND_SHORTWAIT,
                                 ref label);
 
             _sineGain.SendQCControlCommand(_device,
-                               0xFF, EvlerioObjectID._QC_GAIN_GAIN, (int)0x00,
+                               0xFF, EvlerioObjectID._QC_GAIN_GAIN, 0x00,
                                X_COMMAND_SHORTWAIT,
                                ref label);
 
             // The delay returns to zero so it does not affect later meter readings.
             _delayModule.SendQCControlCommand(_device,
-                               0xFF, EvlerioObjectID._QC_DELAY_INPUTDELAY, (int)0x00,
+                               0xFF, EvlerioObjectID._QC_DELAY_INPUTDELAY, 0x00,
                                X_COMMAND_SHORTWAIT,
                                ref label);
    
@@ -2454,17 +2454,17 @@ namespace Evlerio.GalteRel.Dialogs
             //
             if (_distortionFMute != null)
                 _distortionFMute.SendQCControlCommand(_device,
-                                0xFF, EvlerioObjectID._QC_MUTE_TOGGLEMUTE, (int)0x01,
+                                0xFF, EvlerioObjectID._QC_MUTE_TOGGLEMUTE, 0x01,
                                 X_COMMAND_SHORTWAIT,
                                 ref label);
             if (_distortionAMute != null)
                 _distortionAMute.SendQCControlCommand(_device,
-                                0xFF, EvlerioObjectID._QC_MUTE_TOGGLEMUTE, (int)0x01,
+                                0xFF, EvlerioObjectID._QC_MUTE_TOGGLEMUTE, 0x01,
                                 X_COMMAND_SHORTWAIT,
                                 ref label);
 
             _sineMute.SendQCControlCommand(_device,       
-                                0xFF, EvlerioObjectID._QC_MUTE_TOGGLEMUTE, (int)0x00,
+                                0xFF, EvlerioObjectID._QC_MUTE_TOGGLEMUTE, 0x00,
                                 X_COMMAND_SHORTWAIT,
                                 ref label);
            
@@ -2483,18 +2483,18 @@ namespace Evlerio.GalteRel.Dialogs
             //
             if (_distortionFMute != null)
                 _distortionFMute.SendQCControlCommand(_device,
-                                0xFF, EvlerioObjectID._QC_MUTE_TOGGLEMUTE, (int)0x01,
+                                0xFF, EvlerioObjectID._QC_MUTE_TOGGLEMUTE, 0x01,
                                 X_COMMAND_SHORTWAIT,
                                 ref label);
             if (_distortionAMute != null)
                 _distortionAMute.SendQCControlCommand(_device,
-                                0xFF, EvlerioObjectID._QC_MUTE_TOGGLEMUTE, (int)0x01,
+                                0xFF, EvlerioObjectID._QC_MUTE_TOGGLEMUTE, 0x01,
                                 X_COMMAND_SHORTWAIT,
                                 ref label);
 
 
             _sineMute.SendQCControlCommand(_device,
-                                0xFF, EvlerioObjectID._QC_MUTE_TOGGLEMUTE, (int)0x01,
+                                0xFF, EvlerioObjectID._QC_MUTE_TOGGLEMUTE, 0x01,
                                 X_COMMAND_SHORTWAIT,
                                 ref label);
 
@@ -2523,13 +2523,13 @@ namespace Evlerio.GalteRel.Dialogs
             _logicButton.SendQCControlCommand(_device,
                                 0x00,
                                 EvlerioObjectID._QC_PUSHBUTTON_CHANGE,
-                                (int)0x01,
+                                0x01,
                                 X_COMMAND_WAIT,
                                 ref label);
             _logicButton.SendQCControlCommand(_device,
                                 0x01,
                                 EvlerioObjectID._QC_PUSHBUTTON_CHANGE,
-                                (int)0x01,
+                                0x01,
                                 X_COMMAND_WAIT,
                                 ref label);
 
@@ -2547,13 +2547,13 @@ namespace Evlerio.GalteRel.Dialogs
             _logicButton.SendQCControlCommand(_device,
                                 0x00,
                                 EvlerioObjectID._QC_PUSHBUTTON_CHANGE,
-                                (int)0x00,
+                                0x00,
                                 X_COMMAND_WAIT,
                                 ref label);
             _logicButton.SendQCControlCommand(_device,
                                 0x01,
                                 EvlerioObjectID._QC_PUSHBUTTON_CHANGE,
-                                (int)0x00,
+                                0x00,
                                 X_COMMAND_WAIT,
                                 ref label);
 
@@ -2587,47 +2587,47 @@ namespace Evlerio.GalteRel.Dialogs
             //
             if (_distortionFMute != null)
                 _distortionFMute.SendQCControlCommand(_device,
-                                0xFF, EvlerioObjectID._QC_MUTE_TOGGLEMUTE, (int)0x01,
+                                0xFF, EvlerioObjectID._QC_MUTE_TOGGLEMUTE, 0x01,
                                 X_COMMAND_SHORTWAIT,
                                 ref label);
             if (_distortionAMute != null)
                 _distortionAMute.SendQCControlCommand(_device,
-                                0xFF, EvlerioObjectID._QC_MUTE_TOGGLEMUTE, (int)0x01,
+                                0xFF, EvlerioObjectID._QC_MUTE_TOGGLEMUTE, 0x01,
                                 X_COMMAND_SHORTWAIT,
                                 ref label);
 
             _sineMute.SendQCControlCommand(_device,
-                                0xFF, EvlerioObjectID._QC_MUTE_TOGGLEMUTE, (int)0x00,
+                                0xFF, EvlerioObjectID._QC_MUTE_TOGGLEMUTE, 0x00,
                                 X_COMMAND_SHORTWAIT,
                                 ref label);
             _sineGain.SendQCControlCommand(_device,
-                                0xFF, EvlerioObjectID._QC_GAIN_GAIN, (int)0,
+                                0xFF, EvlerioObjectID._QC_GAIN_GAIN, 0,
                                 X_COMMAND_SHORTWAIT,
                                 ref label);
 
 
             _hwModule.SendQCControlCommand(_device,
                                 (ushort)0,
-                                (ushort)EvlerioObjectID._QC_HARDWARE_SWITCH_AESEBU,
-                                (int)0x01,
+                                EvlerioObjectID._QC_HARDWARE_SWITCH_AESEBU,
+                                0x01,
                                 X_COMMAND_SHORTWAIT,
                                 ref label);
             _hwModule.SendQCControlCommand(_device,
                                 (ushort)2,
-                                (ushort)EvlerioObjectID._QC_HARDWARE_SWITCH_AESEBU,
-                                (int)0x01,
+                                EvlerioObjectID._QC_HARDWARE_SWITCH_AESEBU,
+                                0x01,
                                 X_COMMAND_SHORTWAIT,
                                 ref label);
             _hwModule.SendQCControlCommand(_device,
                                 (ushort)4,
-                                (ushort)EvlerioObjectID._QC_HARDWARE_SWITCH_AESEBU,
-                                (int)0x01,
+                                EvlerioObjectID._QC_HARDWARE_SWITCH_AESEBU,
+                                0x01,
                                 X_COMMAND_SHORTWAIT,
                                 ref label);
             _hwModule.SendQCControlCommand(_device,
                                 (ushort)6,
-                                (ushort)EvlerioObjectID._QC_HARDWARE_SWITCH_AESEBU,
-                                (int)0x01,
+                                EvlerioObjectID._QC_HARDWARE_SWITCH_AESEBU,
+                                0x01,
                                 X_COMMAND_SHORTWAIT,
                                 ref label);
 
@@ -2647,7 +2647,7 @@ namespace Evlerio.GalteRel.Dialogs
 
 
             _sineMute.SendQCControlCommand(_device,
-                                0xFF, EvlerioObjectID._QC_MUTE_TOGGLEMUTE, (int)0x01,
+                                0xFF, EvlerioObjectID._QC_MUTE_TOGGLEMUTE, 0x01,
                                 X_COMMAND_SHORTWAIT,
                                 ref label);
 
@@ -2661,12 +2661,12 @@ namespace Evlerio.GalteRel.Dialogs
 
 
             _sineMute.SendQCControlCommand(_device,
-                                0xFF, EvlerioObjectID._QC_MUTE_TOGGLEMUTE, (int)0x00,
+                                0xFF, EvlerioObjectID._QC_MUTE_TOGGLEMUTE, 0x00,
                                 X_COMMAND_SHORTWAIT,
                                 ref label);
 
             _sineGain.SendQCControlCommand(_device,
-                                0xFF, EvlerioObjectID._QC_GAIN_GAIN, (int)-10000,
+                                0xFF, EvlerioObjectID._QC_GAIN_GAIN, -10000,
                                 X_COMMAND_SHORTWAIT,
                                 ref label);
 
@@ -2685,22 +2685,22 @@ namespace Evlerio.GalteRel.Dialogs
             //
             if (_distortionFMute != null)
                 _distortionFMute.SendQCControlCommand(_device,
-                                0xFF, EvlerioObjectID._QC_MUTE_TOGGLEMUTE, (int)0x01,
+                                0xFF, EvlerioObjectID._QC_MUTE_TOGGLEMUTE, 0x01,
                                 X_COMMAND_SHORTWAIT,
                                 ref label);
             if (_distortionAMute != null)
                 _distortionAMute.SendQCControlCommand(_device,
-                                0xFF, EvlerioObjectID._QC_MUTE_TOGGLEMUTE, (int)0x01,
+                                0xFF, EvlerioObjectID._QC_MUTE_TOGGLEMUTE, 0x01,
                                 X_COMMAND_SHORTWAIT,
                                 ref label);
 
             _sineMute.SendQCControlCommand(_device,
-                                0xFF, EvlerioObjectID._QC_MUTE_TOGGLEMUTE, (int)0x01,
+                                0xFF, EvlerioObjectID._QC_MUTE_TOGGLEMUTE, 0x01,
                                 X_COMMAND_SHORTWAIT,
                                 ref label);
 
             _sineGain.SendQCControlCommand(_device,
-                                0xFF, EvlerioObjectID._QC_GAIN_GAIN, (int)0x00,
+                                0xFF, EvlerioObjectID._QC_GAIN_GAIN, 0x00,
                                 X_COMMAND_SHORTWAIT,
                                 ref label);
 
@@ -2708,26 +2708,26 @@ namespace Evlerio.GalteRel.Dialogs
             // for later runs.
             _hwModule.SendQCControlCommand(_device,
                                 (ushort)0,
-                                (ushort)EvlerioObjectID._QC_HARDWARE_SWITCH_AESEBU,
-                                (int)0x00,
+                                EvlerioObjectID._QC_HARDWARE_SWITCH_AESEBU,
+                                0x00,
                                 X_COMMAND_SHORTWAIT,
                                 ref label);
             _hwModule.SendQCControlCommand(_device,
                                 (ushort)2,
-                                (ushort)EvlerioObjectID._QC_HARDWARE_SWITCH_AESEBU,
-                                (int)0x00,
+                                EvlerioObjectID._QC_HARDWARE_SWITCH_AESEBU,
+                                0x00,
                                 X_COMMAND_SHORTWAIT,
                                 ref label);
             _hwModule.SendQCControlCommand(_device,
                                 (ushort)4,
-                                (ushort)EvlerioObjectID._QC_HARDWARE_SWITCH_AESEBU,
-                                (int)0x00,
+                                EvlerioObjectID._QC_HARDWARE_SWITCH_AESEBU,
+                                0x00,
                                 X_COMMAND_SHORTWAIT,
                                 ref label);
             _hwModule.SendQCControlCommand(_device,
                                 (ushort)6,
-                                (ushort)EvlerioObjectID._QC_HARDWARE_SWITCH_AESEBU,
-                                (int)0x00,
+                                EvlerioObjectID._QC_HARDWARE_SWITCH_AESEBU,
+                                0x00,
                                 X_COMMAND_SHORTWAIT,
                                 ref label);
 
@@ -2756,21 +2756,21 @@ namespace Evlerio.GalteRel.Dialogs
             //
             if (_distortionFMute != null)
                 _distortionFMute.SendQCControlCommand(_device,
-                                0xFF, EvlerioObjectID._QC_MUTE_TOGGLEMUTE, (int)0x01,
+                                0xFF, EvlerioObjectID._QC_MUTE_TOGGLEMUTE, 0x01,
                                 X_COMMAND_SHORTWAIT,
                                 ref label);
             if (_distortionAMute != null)
                 _distortionAMute.SendQCControlCommand(_device,
-                                0xFF, EvlerioObjectID._QC_MUTE_TOGGLEMUTE, (int)0x01,
+                                0xFF, EvlerioObjectID._QC_MUTE_TOGGLEMUTE, 0x01,
                                 X_COMMAND_SHORTWAIT,
                                 ref label);
 
             _sineMute.SendQCControlCommand(_device,
-                                0xFF, EvlerioObjectID._QC_MUTE_TOGGLEMUTE, (int)0x00,
+                                0xFF, EvlerioObjectID._QC_MUTE_TOGGLEMUTE, 0x00,
                                 X_COMMAND_SHORTWAIT,
                                 ref label);
             _sineGain.SendQCControlCommand(_device,
-                                0xFF, EvlerioObjectID._QC_GAIN_GAIN, (int)0,
+                                0xFF, EvlerioObjectID._QC_GAIN_GAIN, 0,
                                 X_COMMAND_SHORTWAIT,
                                 ref label);
 
@@ -2790,7 +2790,7 @@ namespace Evlerio.GalteRel.Dialogs
 
 
             _sineMute.SendQCControlCommand(_device,
-                                0xFF, EvlerioObjectID._QC_MUTE_TOGGLEMUTE, (int)0x01,
+                                0xFF, EvlerioObjectID._QC_MUTE_TOGGLEMUTE, 0x01,
                                 X_COMMAND_SHORTWAIT,
                                 ref label);
 
@@ -2803,12 +2803,12 @@ namespace Evlerio.GalteRel.Dialogs
 
 
             _sineMute.SendQCControlCommand(_device,
-                                0xFF, EvlerioObjectID._QC_MUTE_TOGGLEMUTE, (int)0x00,
+                                0xFF, EvlerioObjectID._QC_MUTE_TOGGLEMUTE, 0x00,
                                 X_COMMAND_SHORTWAIT,
                                 ref label);
 
             _sineGain.SendQCControlCommand(_device,
-                                0xFF, EvlerioObjectID._QC_GAIN_GAIN, (int)-10000,
+                                0xFF, EvlerioObjectID._QC_GAIN_GAIN, -10000,
                                 X_COMMAND_SHORTWAIT,
                                 ref label);
 
@@ -2837,22 +2837,22 @@ namespace Evlerio.GalteRel.Dialogs
             //
             if (_distortionFMute != null)
                 _distortionFMute.SendQCControlCommand(_device,
-                                0xFF, EvlerioObjectID._QC_MUTE_TOGGLEMUTE, (int)0x01,
+                                0xFF, EvlerioObjectID._QC_MUTE_TOGGLEMUTE, 0x01,
                                 X_COMMAND_SHORTWAIT,
                                 ref label);
             if (_distortionAMute != null)
                 _distortionAMute.SendQCControlCommand(_device,
-                                0xFF, EvlerioObjectID._QC_MUTE_TOGGLEMUTE, (int)0x01,
+                                0xFF, EvlerioObjectID._QC_MUTE_TOGGLEMUTE, 0x01,
                                 X_COMMAND_SHORTWAIT,
                                 ref label);
 
             _sineMute.SendQCControlCommand(_device,
-                                0xFF, EvlerioObjectID._QC_MUTE_TOGGLEMUTE, (int)0x01,
+                                0xFF, EvlerioObjectID._QC_MUTE_TOGGLEMUTE, 0x01,
                                 X_COMMAND_SHORTWAIT,
                                 ref label);
 
             _sineGain.SendQCControlCommand(_device,
-                                0xFF, EvlerioObjectID._QC_GAIN_GAIN, (int)0x00,
+                                0xFF, EvlerioObjectID._QC_GAIN_GAIN, 0x00,
                                 X_COMMAND_SHORTWAIT,
                                 ref label);
 

@@ -380,7 +380,7 @@ namespace Evlerio.GalteRel.Editors
 				}
 				else
 				{
-					panContainer = (PanelContainer)_deviceContainer.GetPanel(itemTag);
+					panContainer = _deviceContainer.GetPanel(itemTag);
 					// Choosing the panel that is already open does nothing, so the rebuild inside
 					// reConstructPanelSelect does not loop back through this handler.
 					if (panContainer != null && panContainer != _currentPanel)		// Switch the tile
