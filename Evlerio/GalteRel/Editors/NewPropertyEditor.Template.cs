@@ -677,7 +677,7 @@ namespace Evlerio.GalteRel.Editors
                 // part name. The handler is attached in the same guarded block, so there is one
                 // subscription per input.
                 _propertyName.Initialize(EvlerioPropertyType.OBJECT_NAME, _editorMainStack, XPART_PROPERTY_NAME);
-                ((PropertyInputUI)_propertyName).PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
+                _propertyName.PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
             }
 
             //Initialize Type Property
@@ -685,7 +685,7 @@ namespace Evlerio.GalteRel.Editors
             {
                 _propertyType = new StringInputBox();
                 _propertyType.Initialize(EvlerioPropertyType.OBJECT_TYPE, _editorMainStack, XPART_PROPERTY_TYPE);
-                ((PropertyInputUI)_propertyType).PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
+                _propertyType.PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
             }
 
             //ObjectID
@@ -695,7 +695,7 @@ namespace Evlerio.GalteRel.Editors
                 // Bounds are passed as max then min. Here that is the full UInt16 span, 0 to
                 // 65535.
                 _propertyObjectID.Initialize(EvlerioPropertyType.OBJECT_ID, _editorMainStack, XPART_PROPERTY_OBJECT_ID, UInt16.MaxValue, UInt16.MinValue);
-                ((PropertyInputUI)_propertyObjectID).PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
+                _propertyObjectID.PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
             }
 
             //Manufacturer
@@ -703,7 +703,7 @@ namespace Evlerio.GalteRel.Editors
             {
                 _propertyManufacturer = new StringInputBox();
                 _propertyManufacturer.Initialize(EvlerioPropertyType.OBJECT_MANUFACTURER, _editorMainStack, XPART_PROPERTY_MANUFACTURER);
-                ((PropertyInputUI)_propertyManufacturer).PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
+                _propertyManufacturer.PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
             }
 
             //Model
@@ -711,7 +711,7 @@ namespace Evlerio.GalteRel.Editors
             {
                 _propertyModel = new StringInputBox();
                 _propertyModel.Initialize(EvlerioPropertyType.OBJECT_MODEL_OVERRIDE, _editorMainStack, XPART_PROPERTY_MODEL);
-                ((PropertyInputUI)_propertyModel).PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
+                _propertyModel.PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
             }
 
             // XPart_Property X
@@ -720,7 +720,7 @@ namespace Evlerio.GalteRel.Editors
                 _propertyX = new Int32InputTextBox();
                 // Test, change Max to 4500
                 _propertyX.Initialize(EvlerioPropertyType.OBJECT_X, _editorMainStack, XPART_PROPERTY_X, 4500, 0);
-                ((PropertyInputUI)_propertyX).PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
+                _propertyX.PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
             }
 
             //Property Y
@@ -728,7 +728,7 @@ namespace Evlerio.GalteRel.Editors
             {
                 _propertyY = new Int32InputTextBox();
                 _propertyY.Initialize(EvlerioPropertyType.OBJECT_Y, _editorMainStack, XPART_PROPERTY_Y, 3000, 0);
-                ((PropertyInputUI)_propertyY).PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
+                _propertyY.PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
             }
 
             //Property Width
@@ -736,7 +736,7 @@ namespace Evlerio.GalteRel.Editors
             {
                 _propertyWidth = new Int32InputTextBox();
                 _propertyWidth.Initialize(EvlerioPropertyType.OBJECT_WIDTH, _editorMainStack, XPART_PROPERTY_WIDTH, 3000, 0);
-                ((PropertyInputUI)_propertyWidth).PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
+                _propertyWidth.PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
             }
 
             //Property Height
@@ -744,7 +744,7 @@ namespace Evlerio.GalteRel.Editors
             {
                 _propertyHeight = new Int32InputTextBox();
                 _propertyHeight.Initialize(EvlerioPropertyType.OBJECT_HEIGHT, _editorMainStack, XPART_PROPERTY_HEIGHT, 2000, 0);
-                ((PropertyInputUI)_propertyHeight).PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
+                _propertyHeight.PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
             }
 
             //Text Color
@@ -754,7 +754,7 @@ namespace Evlerio.GalteRel.Editors
                 // while the string and number boxes call their own Initialize directly.
                 _propertyTextColor = new ColorComboBox();
                 ((PropertyInputUI)_propertyTextColor).Initialize(EvlerioPropertyType.OBJECT_TEXT_COLOR, _editorMainStack, XPART_PROPERTY_TEXT_COLOR);
-                ((PropertyInputUI)_propertyTextColor).PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
+                _propertyTextColor.PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
             }
 
             //Object Color
@@ -762,7 +762,7 @@ namespace Evlerio.GalteRel.Editors
             {
                 _propertyObjectColor = new ColorComboBox();
                 ((PropertyInputUI)_propertyObjectColor).Initialize(EvlerioPropertyType.OBJECT_COLOR, _editorMainStack, XPART_PROPERTY_OBJECT_COLOR);
-                ((PropertyInputUI)_propertyObjectColor).PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
+                _propertyObjectColor.PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
             }
 
 			//Object Line Thikness
@@ -772,7 +772,7 @@ namespace Evlerio.GalteRel.Editors
 				// bounded integer box.
 				_propertyObjectLineThickness = new NumberIOComboBox();
 				_propertyObjectLineThickness.Initialize(EvlerioPropertyType.OBJECT_LINE_THICKNESS, _editorMainStack, XPART_PROPERTY_OBJECT_LINE_THICKNESS);
-				((PropertyInputUI)_propertyObjectLineThickness).PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
+				_propertyObjectLineThickness.PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
 			}
 
             //Font Size
@@ -780,7 +780,7 @@ namespace Evlerio.GalteRel.Editors
             {
                 _propertyFontSize = new NumberIOComboBox();
                 _propertyFontSize.Initialize(EvlerioPropertyType.OBJECT_FONT_SIZE, _editorMainStack, XPART_PROPERTY_FONT_SIZE);
-                ((PropertyInputUI)_propertyFontSize).PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
+                _propertyFontSize.PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
             }
 
             //Number of Input
@@ -788,7 +788,7 @@ namespace Evlerio.GalteRel.Editors
             {
                 _propertyNumInput = new NumberIOComboBox();
                 _propertyNumInput.Initialize(EvlerioPropertyType.DSP_NUM_INPUT, _editorMainStack, XPART_PROPERTY_NUM_INPUT);
-                ((PropertyInputUI)_propertyNumInput).PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
+                _propertyNumInput.PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
             }
 
             //Number of Ouptut
@@ -796,7 +796,7 @@ namespace Evlerio.GalteRel.Editors
             {
                 _propertyNumOutput = new NumberIOComboBox();
                 _propertyNumOutput.Initialize(EvlerioPropertyType.DSP_NUM_OUTPUT, _editorMainStack, XPART_PROPERTY_NUM_OUTPUT);
-                ((PropertyInputUI)_propertyNumOutput).PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
+                _propertyNumOutput.PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
             }
 
             //Number of Frequency
@@ -804,7 +804,7 @@ namespace Evlerio.GalteRel.Editors
             {
                 _propertyNumFrequency = new NumberIOComboBox();
                 _propertyNumFrequency.Initialize(EvlerioPropertyType.DSP_NUM_FREQUENCY, _editorMainStack, XPART_PROPERTY_NUM_FREQUENCY);
-                ((PropertyInputUI)_propertyNumFrequency).PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
+                _propertyNumFrequency.PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
             }
 
             //Property Label
@@ -812,7 +812,7 @@ namespace Evlerio.GalteRel.Editors
             {
                 _propertyLabel = new StringInputBox();
                 _propertyLabel.Initialize(EvlerioPropertyType.OBJECT_LABEL, _editorMainStack, XPART_PROPERTY_LABEL);
-                ((PropertyInputUI)_propertyLabel).PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
+                _propertyLabel.PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
             }
 
             //Threshold
@@ -820,7 +820,7 @@ namespace Evlerio.GalteRel.Editors
             {
                 _propertyThreshold = new StringInputBox();
                 _propertyThreshold.Initialize(EvlerioPropertyType.OBJECT_VALUE_THRESHOLD, _editorMainStack, XPART_PROPERTY_THRESHOLD);
-                ((PropertyInputUI)_propertyThreshold).PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
+                _propertyThreshold.PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
             }
 
             //LED Color
@@ -828,7 +828,7 @@ namespace Evlerio.GalteRel.Editors
             {
                 _propertyLedColor = new ColorComboBox();
                 ((PropertyInputUI)_propertyLedColor).Initialize(EvlerioPropertyType.OBJECT_LED_COLOR, _editorMainStack, XPART_PROPERTY_LED_COLOR);
-                ((PropertyInputUI)_propertyLedColor).PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
+                _propertyLedColor.PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
 
             }
 
@@ -837,7 +837,7 @@ namespace Evlerio.GalteRel.Editors
             {
                 _propertyReveseStatus = new BooleanComboBox();
                 ((PropertyInputUI)_propertyReveseStatus).Initialize(EvlerioPropertyType.OBJECT_REVERSE_STATUS, _editorMainStack, XPART_PROPERTY_REVERSE_STATUS);
-                ((PropertyInputUI)_propertyReveseStatus).PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
+                _propertyReveseStatus.PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
             }
 
 
@@ -848,7 +848,7 @@ namespace Evlerio.GalteRel.Editors
                 // selector's override runs too and wires the browse button.
                 _propertyImageFilename = new ImageFileSelectorBox();
                 ((StringInputBox)_propertyImageFilename).Initialize(EvlerioPropertyType.OBJECT_IMAGE, _editorMainStack, XPART_PROPERTY_IMAGE_FILENAME);
-                ((PropertyInputUI)_propertyImageFilename).PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
+                _propertyImageFilename.PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
             }
 
             //Value Max
@@ -856,7 +856,7 @@ namespace Evlerio.GalteRel.Editors
             {
                 _propertyValueMax = new StringInputBox();
                 _propertyValueMax.Initialize(EvlerioPropertyType.OBJECT_VALUE_MAX, _editorMainStack, XPART_PROPERTY_VALUE_MAX);
-                ((PropertyInputUI)_propertyValueMax).PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
+                _propertyValueMax.PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
             }
 
             //Value Min
@@ -864,7 +864,7 @@ namespace Evlerio.GalteRel.Editors
             {
                 _propertyValueMin = new StringInputBox();
                 _propertyValueMin.Initialize(EvlerioPropertyType.OBJECT_VALUE_MIN, _editorMainStack, XPART_PROPERTY_VALUE_MIN);
-                ((PropertyInputUI)_propertyValueMin).PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
+                _propertyValueMin.PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
             }
 
             //Value Step
@@ -872,7 +872,7 @@ namespace Evlerio.GalteRel.Editors
             {
                 _propertyValueStep = new StringInputBox();
                 _propertyValueStep.Initialize(EvlerioPropertyType.OBJECT_VALUE_STEP, _editorMainStack, XPART_PROPERTY_VALUE_STEP);
-                ((PropertyInputUI)_propertyValueStep).PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
+                _propertyValueStep.PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
             }
 
             //Value Value
@@ -880,7 +880,7 @@ namespace Evlerio.GalteRel.Editors
             {
                 _propertyValueValue = new StringInputBox();
                 _propertyValueValue.Initialize(EvlerioPropertyType.OBJECT_VALUE_VALUE, _editorMainStack, XPART_PROPERTY_VALUE_VALUE);
-                ((PropertyInputUI)_propertyValueValue).PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
+                _propertyValueValue.PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
             }
 
             //Component Resource : MIPs
@@ -888,7 +888,7 @@ namespace Evlerio.GalteRel.Editors
             {
                 _propertyComponentMIPs = new StringInputBox();
                 ((PropertyInputUI)_propertyComponentMIPs).Initialize(EvlerioPropertyType.SCHEMATIC_COMPONENT_MIPS, _editorMainStack, XPART_PROPERTY_RESOURCE_MIPS);
-                ((PropertyInputUI)_propertyComponentMIPs).PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
+                _propertyComponentMIPs.PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
             }
 
             //Component Resource : Memory 1
@@ -896,7 +896,7 @@ namespace Evlerio.GalteRel.Editors
             {
                 _propertyComponentMemory1 = new StringInputBox();
                 ((PropertyInputUI)_propertyComponentMemory1).Initialize(EvlerioPropertyType.SCHEMATIC_COMPONENT_MEMORY1, _editorMainStack, XPART_PROPERTY_RESOURCE_MEMORY1);
-                ((PropertyInputUI)_propertyComponentMemory1).PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
+                _propertyComponentMemory1.PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
             }
 
             //Component Resource : Memory 2
@@ -904,7 +904,7 @@ namespace Evlerio.GalteRel.Editors
             {
                 _propertyComponentMemory2 = new StringInputBox();
                 ((PropertyInputUI)_propertyComponentMemory2).Initialize(EvlerioPropertyType.SCHEMATIC_COMPONENT_MEMORY2, _editorMainStack, XPART_PROPERTY_RESOURCE_MEMORY2);
-                ((PropertyInputUI)_propertyComponentMemory2).PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
+                _propertyComponentMemory2.PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
             }
 
             //Component Resource : Memory 3
@@ -912,7 +912,7 @@ namespace Evlerio.GalteRel.Editors
             {
                 _propertyComponentMemory3 = new StringInputBox();
                 ((PropertyInputUI)_propertyComponentMemory3).Initialize(EvlerioPropertyType.SCHEMATIC_COMPONENT_MEMORY3, _editorMainStack, XPART_PROPERTY_RESOURCE_MEMORY3);
-                ((PropertyInputUI)_propertyComponentMemory3).PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
+                _propertyComponentMemory3.PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
             }
 
             //Cable Link Type
@@ -920,7 +920,7 @@ namespace Evlerio.GalteRel.Editors
             {
                 _propertyLinkCableType = new StringInputBox();
                 _propertyLinkCableType.Initialize(EvlerioPropertyType.LINK_CABLE_TYPE, _editorMainStack, XPART_PROPERTY_CABLE_LINK_TYPE);
-                ((PropertyInputUI)_propertyLinkCableType).PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
+                _propertyLinkCableType.PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
             }
 
             //Cable Link ID
@@ -928,7 +928,7 @@ namespace Evlerio.GalteRel.Editors
             {
                 _propertyLinkCableID = new StringInputBox();
                 _propertyLinkCableID.Initialize(EvlerioPropertyType.LINK_CABLE_ID, _editorMainStack, XPART_PROPERTY_CABLE_LINK_ID);
-                ((PropertyInputUI)_propertyLinkCableID).PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
+                _propertyLinkCableID.PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
             }
 
             //Cable Link Source Label
@@ -936,7 +936,7 @@ namespace Evlerio.GalteRel.Editors
             {
                 _propertyLinkSourceLabel = new StringInputBox();
                 _propertyLinkSourceLabel.Initialize(EvlerioPropertyType.LINK_SOURCE_LABEL, _editorMainStack, XPART_PROPERTY_SOURCE_LINK_LABEL);
-                ((PropertyInputUI)_propertyLinkSourceLabel).PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
+                _propertyLinkSourceLabel.PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
             }
 
             //Cable Link Dest Label
@@ -944,7 +944,7 @@ namespace Evlerio.GalteRel.Editors
             {
                 _propertyLinkDestLabel = new StringInputBox();
                 _propertyLinkDestLabel.Initialize(EvlerioPropertyType.LINK_DEST_LABEL, _editorMainStack, XPART_PROPERTY_DEST_LINK_LABEL);
-                ((PropertyInputUI)_propertyLinkDestLabel).PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
+                _propertyLinkDestLabel.PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
             }
 
             //Cable Link Propergate Label
@@ -952,7 +952,7 @@ namespace Evlerio.GalteRel.Editors
             {
                 _propertyLinkPropergateLabel = new StringInputBox();
                 _propertyLinkPropergateLabel.Initialize(EvlerioPropertyType.LINK_PROPERGATE_LABEL, _editorMainStack, XPART_PROPERTY_PROPERGATE_LINK_LABEL);
-                ((PropertyInputUI)_propertyLinkPropergateLabel).PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
+                _propertyLinkPropergateLabel.PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
             }
 
             //Schematic Resource : MIPs
@@ -992,7 +992,7 @@ namespace Evlerio.GalteRel.Editors
                 // below it accept free integers.
                 _propertyContainerSize = new StringComboBox();
                 _propertyContainerSize.Initialize(EvlerioPropertyType.CONTAINER_SIZE, _editorMainStack, XPART_PROPERTY_CONTAINER_SIZE);
-                ((PropertyInputUI)_propertyContainerSize).PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
+                _propertyContainerSize.PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
             }
 
             //Container Width
@@ -1002,7 +1002,7 @@ namespace Evlerio.GalteRel.Editors
                 // Container width and height both accept 0 to 5000, which is wider than the
                 // per-object width and height limits above.
                 _propertyContainerWidth.Initialize(EvlerioPropertyType.CONTAINER_WIDTH, _editorMainStack, XPART_PROPERTY_CONTAINER_WIDTH, 5000, 0);
-                ((PropertyInputUI)_propertyContainerWidth).PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
+                _propertyContainerWidth.PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
             }
 
             //Container Height
@@ -1010,7 +1010,7 @@ namespace Evlerio.GalteRel.Editors
             {
                 _propertyContainerHeight = new Int32InputTextBox();
                 _propertyContainerHeight.Initialize(EvlerioPropertyType.CONTAINER_HEIGHT, _editorMainStack, XPART_PROPERTY_CONTAINER_HEIGHT, 5000, 0);
-                ((PropertyInputUI)_propertyContainerHeight).PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
+                _propertyContainerHeight.PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
             }
 
             //Container ReadOnly
@@ -1018,7 +1018,7 @@ namespace Evlerio.GalteRel.Editors
             {
                 _propertyContainerReadOnly = new BooleanComboBox();
                 ((PropertyInputUI)_propertyContainerReadOnly).Initialize(EvlerioPropertyType.CONTAINER_READONLY, _editorMainStack, XPART_PROPERTY_CONTAINER_READONLY);
-                ((PropertyInputUI)_propertyContainerReadOnly).PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
+                _propertyContainerReadOnly.PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
             }
 
             //Password Password
@@ -1026,7 +1026,7 @@ namespace Evlerio.GalteRel.Editors
             {
                 _propertyPasswordPassword = new StringInputBox();
                 _propertyPasswordPassword.Initialize(EvlerioPropertyType.PANEL_PASSWORD, _editorMainStack, XPART_PROPERTY_PASSWORD);
-                ((PropertyInputUI)_propertyPasswordPassword).PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
+                _propertyPasswordPassword.PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
             }
 
             //Auto Logout Enable
@@ -1034,7 +1034,7 @@ namespace Evlerio.GalteRel.Editors
             {
                 _propertyAutoLogout = new BooleanComboBox();
                 ((PropertyInputUI)_propertyAutoLogout).Initialize(EvlerioPropertyType.PANEL_AUTO_LOGOUT, _editorMainStack, XPART_PROPERTY_AUTO_LOGOUT);
-                ((PropertyInputUI)_propertyAutoLogout).PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
+                _propertyAutoLogout.PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
             }
 
             //Timeout Logout Enable
@@ -1042,7 +1042,7 @@ namespace Evlerio.GalteRel.Editors
             {
                 _propertyTimeoutLogout = new BooleanComboBox();
                 ((PropertyInputUI)_propertyTimeoutLogout).Initialize(EvlerioPropertyType.PANEL_TIMEOUT_LOGOUT, _editorMainStack, XPART_PROPERTY_TIMEOUT_LOGOUT);
-                ((PropertyInputUI)_propertyTimeoutLogout).PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
+                _propertyTimeoutLogout.PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
             }
 
             //Project Description
@@ -1050,7 +1050,7 @@ namespace Evlerio.GalteRel.Editors
             {
                 _propertyProjectDesc = new StringInputBox();
                 _propertyProjectDesc.Initialize(EvlerioPropertyType.PROJECT_DESC, _editorMainStack, XPART_PROPERTY_PROJECT_DESC);
-                ((PropertyInputUI)_propertyProjectDesc).PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
+                _propertyProjectDesc.PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
             }
 
             //Project Note
@@ -1058,7 +1058,7 @@ namespace Evlerio.GalteRel.Editors
             {
                 _propertyProjectNote = new StringInputBox();
                 _propertyProjectNote.Initialize(EvlerioPropertyType.PROJECT_NOTE, _editorMainStack, XPART_PROPERTY_PROJECT_NOTE);
-                ((PropertyInputUI)_propertyProjectNote).PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
+                _propertyProjectNote.PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
             }
 
             //Control Device Name
@@ -1066,7 +1066,7 @@ namespace Evlerio.GalteRel.Editors
             {
                 _propertyControlDeviceName = new StringInputBox();
                 _propertyControlDeviceName.Initialize(EvlerioPropertyType.DSP_CONTROL_DEVICE_NAME, _editorMainStack, XPART_PROPERTY_CONTROL_DEVICE_NAME);
-                ((PropertyInputUI)_propertyControlDeviceName).PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
+                _propertyControlDeviceName.PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
             }
 
             //Control Module Number
@@ -1074,7 +1074,7 @@ namespace Evlerio.GalteRel.Editors
             {
                 _propertyControlModNum = new StringInputBox();
                 _propertyControlModNum.Initialize(EvlerioPropertyType.DSP_CONTROL_MOD_NUM, _editorMainStack, XPART_PROPERTY_CONTROL_MOD_NUM);
-                ((PropertyInputUI)_propertyControlModNum).PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
+                _propertyControlModNum.PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
             }
 
             //Control Module Type            
@@ -1082,7 +1082,7 @@ namespace Evlerio.GalteRel.Editors
             {
                 _propertyControlModType = new StringInputBox();
                 _propertyControlModType.Initialize(EvlerioPropertyType.DSP_CONTROL_MOD_TYPE, _editorMainStack, XPART_PROPERTY_CONTROL_MOD_TYPE);
-                ((PropertyInputUI)_propertyControlModType).PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
+                _propertyControlModType.PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
             }
 
             //Control Module Type Name
@@ -1090,7 +1090,7 @@ namespace Evlerio.GalteRel.Editors
             {
                 _propertyControlModTypeName = new StringInputBox();
                 _propertyControlModTypeName.Initialize(EvlerioPropertyType.DSP_CONTROL_MOD_TYPE_NAME, _editorMainStack, XPART_PROPERTY_CONTROL_MOD_TYPE_NAME);
-                ((PropertyInputUI)_propertyControlModTypeName).PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
+                _propertyControlModTypeName.PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
             }
 
             //Control Channel ID
@@ -1098,7 +1098,7 @@ namespace Evlerio.GalteRel.Editors
             {
                 _propertyControlChannelID = new StringInputBox();
                 _propertyControlChannelID.Initialize(EvlerioPropertyType.DSP_CONTROL_CHANNEL_ID, _editorMainStack, XPART_PROPERTY_CONTROL_CHANNEL_ID);
-                ((PropertyInputUI)_propertyControlChannelID).PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
+                _propertyControlChannelID.PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
             }
 
             //Control Aux ID
@@ -1106,7 +1106,7 @@ namespace Evlerio.GalteRel.Editors
             {
                 _propertyControlAuxID = new StringInputBox();
                 _propertyControlAuxID.Initialize(EvlerioPropertyType.DSP_CONTROL_AUX_ID, _editorMainStack, XPART_PROPERTY_CONTROL_AUX_ID);
-                ((PropertyInputUI)_propertyControlAuxID).PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
+                _propertyControlAuxID.PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
             }
 
             //Control Parameter ID
@@ -1114,7 +1114,7 @@ namespace Evlerio.GalteRel.Editors
             {
                 _propertyControlParamID = new StringInputBox();
                 _propertyControlParamID.Initialize(EvlerioPropertyType.DSP_CONTROL_PARAM_ID, _editorMainStack, XPART_PROPERTY_CONTROL_PARAM_ID);
-                ((PropertyInputUI)_propertyControlParamID).PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
+                _propertyControlParamID.PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
             }
 
             //Control Module Name
@@ -1122,7 +1122,7 @@ namespace Evlerio.GalteRel.Editors
             {
                 _propertyControlModName = new StringInputBox();
                 _propertyControlModName.Initialize(EvlerioPropertyType.DSP_CONTROL_MOD_NAME, _editorMainStack, XPART_PROPERTY_CONTROL_MOD_NAME);
-                ((PropertyInputUI)_propertyControlModName).PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
+                _propertyControlModName.PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
             }
 
             //Control Links
@@ -1132,7 +1132,7 @@ namespace Evlerio.GalteRel.Editors
                 // PropertyUpdated like the editable inputs.
                 _propertyControlLinks = new ListDisplayBox();
                 _propertyControlLinks.Initialize(EvlerioPropertyType.DSP_CONTROL_DESCRIPTION_LIST, _editorMainStack, XPART_PROPERTY_CONTROL_LINKS);
-                ((PropertyInputUI)_propertyControlLinks).PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
+                _propertyControlLinks.PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
             }
 
             //Target Value
@@ -1140,7 +1140,7 @@ namespace Evlerio.GalteRel.Editors
             {
                 _propertyTargetValue = new StringInputBox();
                 _propertyTargetValue.Initialize(EvlerioPropertyType.OBJECT_TARGET_VALUE, _editorMainStack, XPART_PROPERTY_TARGET_VALUE);
-                ((PropertyInputUI)_propertyTargetValue).PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
+                _propertyTargetValue.PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
             }
 
             //Page Name
@@ -1148,7 +1148,7 @@ namespace Evlerio.GalteRel.Editors
             {
                 _propertyPageName = new StringInputBox();
                 _propertyPageName.Initialize(EvlerioPropertyType.OBJECT_PAGE_NAME, _editorMainStack, XPART_PROPERTY_PAGE_NAME);
-                ((PropertyInputUI)_propertyPageName).PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
+                _propertyPageName.PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
             }
 
             //Schedule Preset Name            
@@ -1158,7 +1158,7 @@ namespace Evlerio.GalteRel.Editors
                 // typed.
                 _propertySchedulePresetName = new StringComboBox();
                 _propertySchedulePresetName.Initialize(EvlerioPropertyType.SCHEDULE_PRESET_NAME, _editorMainStack, XPART_PROPERTY_SCHEDULE_PRESET_NAME);
-                ((PropertyInputUI)_propertySchedulePresetName).PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
+                _propertySchedulePresetName.PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
             }
 
             //Schedule Recurring Type
@@ -1166,7 +1166,7 @@ namespace Evlerio.GalteRel.Editors
             {
                 _propertyScheduleRecurringType = new StringComboBox();
                 _propertyScheduleRecurringType.Initialize(EvlerioPropertyType.SCHEDULE_RECURRING_TYPE, _editorMainStack, XPART_PROPERTY_SCHEDULE_RECURRING_TYPE);
-                ((PropertyInputUI)_propertyScheduleRecurringType).PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
+                _propertyScheduleRecurringType.PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
             }
 
             //Schedule Date
@@ -1176,7 +1176,7 @@ namespace Evlerio.GalteRel.Editors
                 // the end date follows the start date.
                 _propertyScheduleDate = new DateSelectorBox();
                 ((PropertyInputUI)_propertyScheduleDate).Initialize(EvlerioPropertyType.SCHEDULE_DATE, _editorMainStack, XPART_PROPERTY_SCHEDULE_DATE);
-                ((PropertyInputUI)_propertyScheduleDate).PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
+                _propertyScheduleDate.PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
             }
 
             //Schedule Time
@@ -1184,7 +1184,7 @@ namespace Evlerio.GalteRel.Editors
             {
                 _propertyScheduleTime = new TimeSelectorBox();
                 ((PropertyInputUI)_propertyScheduleTime).Initialize(EvlerioPropertyType.SCHEDULE_TIME, _editorMainStack, XPART_PROPERTY_SCHEDULE_TIME);
-                ((PropertyInputUI)_propertyScheduleTime).PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
+                _propertyScheduleTime.PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
             }
 
             //Schedule EndDate
@@ -1192,7 +1192,7 @@ namespace Evlerio.GalteRel.Editors
             {
                 _propertyScheduleEndDate = new DateSelectorBox();
                 ((PropertyInputUI)_propertyScheduleEndDate).Initialize(EvlerioPropertyType.SCHEDULE_END_DATE, _editorMainStack, XPART_PROPERTY_SCHEDULE_ENDDATE);
-                ((PropertyInputUI)_propertyScheduleEndDate).PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
+                _propertyScheduleEndDate.PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
             }
 
             //_3rd Party Name
@@ -1200,7 +1200,7 @@ namespace Evlerio.GalteRel.Editors
             {
                 _property3rdPartyName = new StringInputBox();
                 _property3rdPartyName.Initialize(EvlerioPropertyType.CONTROL_3RD_PARTY_NAME, _editorMainStack, XPART_PROPERTY_3RD_PARTY_NAME);
-                ((PropertyInputUI)_property3rdPartyName).PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
+                _property3rdPartyName.PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
             }
 
             //_3rd Party Data Type
@@ -1208,7 +1208,7 @@ namespace Evlerio.GalteRel.Editors
             {
                 _property3rdPartyDataType = new StringInputBox();
                 _property3rdPartyDataType.Initialize(EvlerioPropertyType.CONTROL_3RD_PARTY_DATA_TYPE, _editorMainStack, XPART_PROPERTY_3RD_PARTY_DATA_TYPE);
-                ((PropertyInputUI)_property3rdPartyDataType).PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
+                _property3rdPartyDataType.PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
             }
 
             //_3rd Party ReadOnly
@@ -1218,7 +1218,7 @@ namespace Evlerio.GalteRel.Editors
                 // not as boolean or numeric boxes.
                 _property3rdPartyReadOnly = new StringInputBox();
                 _property3rdPartyReadOnly.Initialize(EvlerioPropertyType.CONTROL_3RD_PARTY_READ_ONLY, _editorMainStack, XPART_PROPERTY_3RD_PARTY_READ_ONLY);
-                ((PropertyInputUI)_property3rdPartyReadOnly).PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
+                _property3rdPartyReadOnly.PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
             }
 
             //_3rd Party Max            
@@ -1226,7 +1226,7 @@ namespace Evlerio.GalteRel.Editors
             {
                 _property3rdPartyMax = new StringInputBox();
                 _property3rdPartyMax.Initialize(EvlerioPropertyType.CONTROL_3RD_PARTY_MAX, _editorMainStack, XPART_PROPERTY_3RD_PARTY_MAX);
-                ((PropertyInputUI)_property3rdPartyMax).PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
+                _property3rdPartyMax.PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
             }
 
             //_3rd Party Min
@@ -1234,7 +1234,7 @@ namespace Evlerio.GalteRel.Editors
             {
                 _property3rdPartyMin = new StringInputBox();
                 _property3rdPartyMin.Initialize(EvlerioPropertyType.CONTROL_3RD_PARTY_MIN, _editorMainStack, XPART_PROPERTY_3RD_PARTY_MIN);
-                ((PropertyInputUI)_property3rdPartyMin).PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
+                _property3rdPartyMin.PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
             }
 
             //_3rd Party Raw Max
@@ -1244,7 +1244,7 @@ namespace Evlerio.GalteRel.Editors
                 // Raw max and raw min share the symmetric range -999999999 to 999999999, which
                 // stays inside Int32. No ordering between the two fields is enforced here.
                 _property3rdPartyRawMax.Initialize(EvlerioPropertyType.CONTROL_3RD_PARTY_RAW_MAX, _editorMainStack, XPART_PROPERTY_3RD_PARTY_RAW_MAX, 999999999, -999999999);
-                ((PropertyInputUI)_property3rdPartyRawMax).PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
+                _property3rdPartyRawMax.PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
             }
 
             //_3rd Party Raw Min
@@ -1252,7 +1252,7 @@ namespace Evlerio.GalteRel.Editors
             {
                 _property3rdPartyRawMin = new Int32InputTextBox();
                 _property3rdPartyRawMin.Initialize(EvlerioPropertyType.CONTROL_3RD_PARTY_RAW_MIN, _editorMainStack, XPART_PROPERTY_3RD_PARTY_RAW_MIN, 999999999, -999999999);
-                ((PropertyInputUI)_property3rdPartyRawMin).PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
+                _property3rdPartyRawMin.PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
             }
 
             //_3rd Party Toggle
@@ -1260,7 +1260,7 @@ namespace Evlerio.GalteRel.Editors
             {
                 _property3rdPartyToggle = new StringInputBox();
                 _property3rdPartyToggle.Initialize(EvlerioPropertyType.CONTROL_3RD_PARTY_TOGGLE, _editorMainStack, XPART_PROPERTY_3RD_PARTY_TOGGLE);
-                ((PropertyInputUI)_property3rdPartyToggle).PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
+                _property3rdPartyToggle.PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
             }
 
             //_3rd Party Increment
@@ -1268,7 +1268,7 @@ namespace Evlerio.GalteRel.Editors
             {
                 _property3rdPartyIncrement = new StringInputBox();
                 _property3rdPartyIncrement.Initialize(EvlerioPropertyType.CONTROL_3RD_PARTY_INCREMENT, _editorMainStack, XPART_PROPERTY_3RD_PARTY_INCREMENT);
-                ((PropertyInputUI)_property3rdPartyIncrement).PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
+                _property3rdPartyIncrement.PropertyUpdated += new PropertyUpdatedEventHandler(PropertyUpdatedHandler);
             }
 
             // Headers are null-checked even for the three required groups, keeping every header
