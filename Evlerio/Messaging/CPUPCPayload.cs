@@ -51,30 +51,30 @@ namespace Evlerio.Messaging
         /// </summary>
         public void LoadExtendedMessageLength(uint length)
         {
-            UInt16 temp1 = 0;
-            UInt16 temp2 = 0;
+            UInt16 highWord = 0;
+            UInt16 lowWord = 0;
 
 
-            temp1 = (UInt16)((length & 0xFFFF0000) >> 16);
-            temp2 = (UInt16)(length & 0x0000FFFF);
+            highWord = (UInt16)((length & 0xFFFF0000) >> 16);
+            lowWord = (UInt16)(length & 0x0000FFFF);
 
-            this.LoadMessagePresetNumber(temp1);
-            this.LoadMessageSequence(temp2);
+            this.LoadMessagePresetNumber(highWord);
+            this.LoadMessageSequence(lowWord);
 
         }
 
         public uint ReadExtendedMessageLength()
         {
-            UInt16 temp1 = 0;
-            UInt16 temp2 = 0;
+            UInt16 highWord = 0;
+            UInt16 lowWord = 0;
             UInt32 retVal = 0;
 
-            temp1 = this.ReadPresetNumberFromMessage();
-            temp2 = this.ReadPayloadNumberFromMessage();
+            highWord = this.ReadPresetNumberFromMessage();
+            lowWord = this.ReadPayloadNumberFromMessage();
 
             // PresetNumber is the high half and PayloadNumber the low half, as
             // LoadExtendedMessageLength writes them.
-            retVal = temp1 * 256u * 256u + temp2;
+            retVal = highWord * 256u * 256u + lowWord;
 
             return retVal;
         }

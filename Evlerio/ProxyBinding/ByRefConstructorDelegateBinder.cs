@@ -22,16 +22,16 @@ namespace ProxyBinding
 		public static void Bind(int typeToken, int methodToken, int declaringTypeToken)
 		{
 			Type type;
-			ConstructorInfo methodInfo;
+			ConstructorInfo constructorInfo;
 
 			try
 			{
 				type = Type.GetTypeFromHandle(_moduleHandle.ResolveTypeHandle(typeToken));
 
 				if (declaringTypeToken == 16777215)
-					methodInfo = (ConstructorInfo)MethodBase.GetMethodFromHandle(_moduleHandle.ResolveMethodHandle(methodToken));
+					constructorInfo = (ConstructorInfo)MethodBase.GetMethodFromHandle(_moduleHandle.ResolveMethodHandle(methodToken));
 				else
-					methodInfo = (ConstructorInfo)MethodBase.GetMethodFromHandle(_moduleHandle.ResolveMethodHandle(methodToken), _moduleHandle.ResolveTypeHandle(declaringTypeToken));
+					constructorInfo = (ConstructorInfo)MethodBase.GetMethodFromHandle(_moduleHandle.ResolveMethodHandle(methodToken), _moduleHandle.ResolveTypeHandle(declaringTypeToken));
 			}
 			catch (Exception)
 			{
@@ -42,12 +42,12 @@ namespace ProxyBinding
 			{
 				try
 				{
-					ParameterInfo[] parameters = methodInfo.GetParameters();
+					ParameterInfo[] parameters = constructorInfo.GetParameters();
 					int parametersLength = parameters.Length + 1;
 					Type[] types = new Type[parametersLength];
 					// The first argument is a reference to the storage the constructor
 					// initializes.
-					types[0] = methodInfo.DeclaringType.MakeByRefType();
+					types[0] = constructorInfo.DeclaringType.MakeByRefType();
 					for (int i = 1; i < parametersLength; i++)
 					{
 						types[i] = parameters[i - 1].ParameterType;
@@ -69,7 +69,7 @@ namespace ProxyBinding
 						for (int i = 4; i < parametersLength; i++)
 							generator.Emit(OpCodes.Ldarg_S, i);
 					// call rather than newobj, so no new object is allocated.
-					generator.Emit(OpCodes.Call, methodInfo);
+					generator.Emit(OpCodes.Call, constructorInfo);
 					generator.Emit(OpCodes.Ret);
 					Delegate value = dynamicMethod.CreateDelegate(type);
 

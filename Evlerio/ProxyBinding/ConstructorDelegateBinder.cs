@@ -23,16 +23,16 @@ namespace ProxyBinding
 		public static void Bind(int typeToken, int methodToken, int declaringTypeToken)
 		{
 			Type type;
-			ConstructorInfo methodInfo;
+			ConstructorInfo constructorInfo;
 
 			try
 			{
 				type = Type.GetTypeFromHandle(_moduleHandle.ResolveTypeHandle(typeToken));
 
 				if (declaringTypeToken == 16777215)
-					methodInfo = (ConstructorInfo)MethodBase.GetMethodFromHandle(_moduleHandle.ResolveMethodHandle(methodToken));
+					constructorInfo = (ConstructorInfo)MethodBase.GetMethodFromHandle(_moduleHandle.ResolveMethodHandle(methodToken));
 				else
-					methodInfo = (ConstructorInfo)MethodBase.GetMethodFromHandle(_moduleHandle.ResolveMethodHandle(methodToken), _moduleHandle.ResolveTypeHandle(declaringTypeToken));
+					constructorInfo = (ConstructorInfo)MethodBase.GetMethodFromHandle(_moduleHandle.ResolveMethodHandle(methodToken), _moduleHandle.ResolveTypeHandle(declaringTypeToken));
 			}
 			catch (Exception)
 			{
@@ -43,7 +43,7 @@ namespace ProxyBinding
 			{
 				try
 				{
-					ParameterInfo[] parameters = methodInfo.GetParameters();
+					ParameterInfo[] parameters = constructorInfo.GetParameters();
 					// No leading target argument: the delegate takes exactly the constructor's
 					// parameters.
 					int parametersLength = parameters.Length;
@@ -55,7 +55,7 @@ namespace ProxyBinding
 
 					// Returns the declaring type. Owned by the field's type, with visibility
 					// checks skipped.
-					DynamicMethod dynamicMethod = new DynamicMethod(String.Empty, methodInfo.DeclaringType, types, type, true);
+					DynamicMethod dynamicMethod = new DynamicMethod(String.Empty, constructorInfo.DeclaringType, types, type, true);
 					ILGenerator generator = dynamicMethod.GetILGenerator();
 
 					if (parametersLength > 0)
@@ -71,7 +71,7 @@ namespace ProxyBinding
 							generator.Emit(OpCodes.Ldarg_S, i);
 					// newobj allocates, runs the constructor and leaves the instance on the stack
 					// for ret.
-					generator.Emit(OpCodes.Newobj, methodInfo);
+					generator.Emit(OpCodes.Newobj, constructorInfo);
 					generator.Emit(OpCodes.Ret);
 					Delegate value = dynamicMethod.CreateDelegate(type);
 

@@ -38,8 +38,8 @@ namespace Evlerio.USB
 	    int _totalBlocks;
 	    int _blockSize;
 	    int _imageBlockNumber;
-	    int _v1;
-	    int _v2;
+	    int _bootIdHi;
+	    int _bootIdLo;
 	    EvlerioNetworkUploadProgressEventArgs _progressEvent;
 	    ASCIIEncoding _ascii = new ASCIIEncoding();
 		
@@ -81,13 +81,13 @@ namespace Evlerio.USB
 	            return false;
 	        }
 
-	        if (!EvlerioUtility.GetFirmwareInfo(_image, _uploadTotalBytes, ref _totalBlocks, ref _blockSize, ref _v1, ref _v2))
+	        if (!EvlerioUtility.GetFirmwareInfo(_image, _uploadTotalBytes, ref _totalBlocks, ref _blockSize, ref _bootIdHi, ref _bootIdLo))
 	        {
 	            EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, StringLiteral.LOG_USBSTATE_BAD_IMAGE);
 	            return false;
 	        }
 
-	        EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, string.Format(StringLiteral.LOG_USBSTATE_IMAGE_SIZE, _totalBlocks, _blockSize, _v1, _v2));
+	        EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, string.Format(StringLiteral.LOG_USBSTATE_IMAGE_SIZE, _totalBlocks, _blockSize, _bootIdHi, _bootIdLo));
 	        // Rewrites _image in place before the thread starts, so the caller's array no longer
 	        // holds the bytes it passed in.
 	        AssembleHeader(_totalBlocks, _blockSize, productName, logo);
@@ -273,7 +273,7 @@ namespace Evlerio.USB
 								// The boot ID carries the two values derived from the image as
 								// single characters between the fixed prefix and the upload
 								// command.
-								errMsg = ("2.0" + (char)_v1 + (char)_v2 + StringLiteral.USB_UPLOAD_FPGA_IMAGE);
+								errMsg = ("2.0" + (char)_bootIdHi + (char)_bootIdLo + StringLiteral.USB_UPLOAD_FPGA_IMAGE);
 								#endregion
 
 								portPtr.PortTx(errMsg);
@@ -295,7 +295,7 @@ namespace Evlerio.USB
 				            }
 
 							#region Fill in BoodID with FPGA_ID assembling
-							errMsg = ("2.0" + (char)_v1 + (char)_v2 + StringLiteral.USB_UPLOAD_FPGA_IMAGE);
+							errMsg = ("2.0" + (char)_bootIdHi + (char)_bootIdLo + StringLiteral.USB_UPLOAD_FPGA_IMAGE);
 							#endregion
 
 				            portPtr.PortTx(errMsg);

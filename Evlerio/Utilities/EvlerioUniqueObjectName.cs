@@ -63,44 +63,44 @@ namespace Evlerio.Utilities
 			{
 				return basename;
 			}
-			int i = -1;
+			int separatorIndex = -1;
 			for (int j = 0; j < EvlerioUniqueObjectName.s_nameSeparators.Length; j++)
 			{
-				int num = basename.LastIndexOf(EvlerioUniqueObjectName.s_nameSeparators[j]);
-				if (num > i)
+				int index = basename.LastIndexOf(EvlerioUniqueObjectName.s_nameSeparators[j]);
+				if (index > separatorIndex)
 				{
-					i = num;
+					separatorIndex = index;
 				}
 			}
-			int num2 = 1;
-			if (i >= 0)
+			int copyNumber = 1;
+			if (separatorIndex >= 0)
 			{
-				string text = basename.Substring(i + 1);
+				string suffix = basename.Substring(separatorIndex + 1);
 				try
 				{
-					num2 = Convert.ToInt32(text);
-					basename = basename.Substring(0, i + 1);
+					copyNumber = Convert.ToInt32(suffix);
+					basename = basename.Substring(0, separatorIndex + 1);
 				}
 				catch (Exception)
 				{
-					num2 = 1;
+					copyNumber = 1;
 					basename += "_Copy_";
 				}
 			}
 			else
 			{
-				num2 = 1;
+				copyNumber = 1;
 				basename += "_Copy_";
 			}
 			// Copy numbers stop below MAX_COPY_NUMBER. If all are taken, the result is null.
-			while (num2 < EvlerioUniqueObjectName.MAX_COPY_NUMBER)
+			while (copyNumber < EvlerioUniqueObjectName.MAX_COPY_NUMBER)
 			{
-				string text2 = basename + num2.ToString();
-				if (!this.IsObjectNameUsed(text2))
+				string candidate = basename + copyNumber.ToString();
+				if (!this.IsObjectNameUsed(candidate))
 				{
-					return text2;
+					return candidate;
 				}
-				num2++;
+				copyNumber++;
 			}
 			EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "Failed to generate unique name");
 			return null;

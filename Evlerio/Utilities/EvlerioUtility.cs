@@ -72,9 +72,9 @@ namespace Evlerio.Utilities
                 if (mac == null || mac == "")
                     continue;
                 ipproperty = adapters[i].GetIPProperties();
-                foreach (IPAddressInformation ip11 in ipproperty.UnicastAddresses)
+                foreach (IPAddressInformation unicastAddress in ipproperty.UnicastAddresses)
                 {
-                    if (ip11.Address.AddressFamily != global::System.Net.Sockets.AddressFamily.InterNetwork)
+                    if (unicastAddress.Address.AddressFamily != global::System.Net.Sockets.AddressFamily.InterNetwork)
                         continue;
 
                     count++;
@@ -84,26 +84,26 @@ namespace Evlerio.Utilities
             descriptions = new string[count];
             addresses = new string[count];
             count = 0;
-            foreach (var i1 in NetworkInterface.GetAllNetworkInterfaces())
+            foreach (var adapter in NetworkInterface.GetAllNetworkInterfaces())
             {
-                PhysicalAddress address = i1.GetPhysicalAddress();
+                PhysicalAddress address = adapter.GetPhysicalAddress();
                 mac = address.ToString();
-                if (i1.OperationalStatus != OperationalStatus.Up)
+                if (adapter.OperationalStatus != OperationalStatus.Up)
                     continue;
                 if (mac != null)
                 {
                     if (mac == "")
                         continue;
-                    ipproperty = i1.GetIPProperties();
-                    foreach (var i2 in ipproperty.UnicastAddresses)
+                    ipproperty = adapter.GetIPProperties();
+                    foreach (var unicastAddress in ipproperty.UnicastAddresses)
                     {
 
-                        if (i2.Address.AddressFamily != System.Net.Sockets.AddressFamily.InterNetwork)
+                        if (unicastAddress.Address.AddressFamily != System.Net.Sockets.AddressFamily.InterNetwork)
                         {
                             continue;
                         }
-                        descriptions[count] = i1.Description;
-                        addresses[count++] = "" + i2.Address;
+                        descriptions[count] = adapter.Description;
+                        addresses[count++] = "" + unicastAddress.Address;
                     }                    
                 }
             }

@@ -16,10 +16,10 @@ namespace Evlerio.Windows.Utilities
     public class ImageFileSelectorBox : StringInputBox
     {
         // Constants
-        private const String bs = "Selector";
+        private const String SELECTOR_BUTTON_SUFFIX = "Selector";
 
         // Private Variables
-        private Button bt;
+        private Button _selectorButton;
         public ImageFileSelectorBox() : base() 
         {
         }
@@ -36,11 +36,11 @@ namespace Evlerio.Windows.Utilities
             }
             // The browse button is found by convention: its name is the object name followed by
             // "Selector".
-            bt = LogicalTreeHelper.FindLogicalNode(maingrid, objname + bs) as Button;
-            if (bt != null)
+            _selectorButton = LogicalTreeHelper.FindLogicalNode(maingrid, objname + SELECTOR_BUTTON_SUFFIX) as Button;
+            if (_selectorButton != null)
             {
                 // Attach the selector button
-                bt.Click += new RoutedEventHandler(_btn_LBtnClick);
+                _selectorButton.Click += new RoutedEventHandler(_btn_LBtnClick);
             }
         }
         private void _btn_LBtnClick(object e, RoutedEventArgs v)

@@ -143,10 +143,10 @@ public class InputTextBox : PropertyInputUI
 public class Int16InputTextBox : InputTextBox
 {
     /// <summary>
-    /// m_pv is the last accepted value and starts at 0. Typing 0 before any SetTextValue call
+    /// m_lastValue is the last accepted value and starts at 0. Typing 0 before any SetTextValue call
     /// raises no update.
     /// </summary>
-    private short m_pv;
+    private short m_lastValue;
     private short m_max;
     private short m_min;
 
@@ -180,7 +180,7 @@ public class Int16InputTextBox : InputTextBox
 
     public void SetTextValue(short value)
     {
-        // An out-of-range value is reported and dropped, leaving both text and m_pv unchanged.
+        // An out-of-range value is reported and dropped, leaving both text and m_lastValue unchanged.
         if (value > this.m_max || value < this.m_min)
         {
             EvlerioLogger.Log(
@@ -189,10 +189,10 @@ public class Int16InputTextBox : InputTextBox
         }
         if (_textbox != null)
         {
-            // ProcessData compares new input against m_pv, so a value set here does not come back
+            // ProcessData compares new input against m_lastValue, so a value set here does not come back
             // as an update.
-            this.m_pv = value;
-            _textbox.Text = this.m_pv.ToString();
+            this.m_lastValue = value;
+            _textbox.Text = this.m_lastValue.ToString();
         }
     }
 
@@ -236,9 +236,9 @@ public class Int16InputTextBox : InputTextBox
             if ((_isMultiEdit && !_isSameData) || (num >= this.m_min && num <= this.m_max))
             {
                 // The event fires only when the value actually changes.
-                if (this.m_pv != num)
+                if (this.m_lastValue != num)
                 {
-                    this.m_pv = num;
+                    this.m_lastValue = num;
                     EvlerioPropertyData evlerioPropertyData = new EvlerioPropertyData(_type);
                     evlerioPropertyData.AddProperty(num, false, null, null);
                     InvokeUpdatedCallback(evlerioPropertyData);
@@ -248,7 +248,7 @@ public class Int16InputTextBox : InputTextBox
             {
                 EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "Min/Max value error happend.");
                 // Out-of-range input is replaced by the last accepted value.
-                _textbox.Text = this.m_pv.ToString();
+                _textbox.Text = this.m_lastValue.ToString();
             }
         }
         catch (Exception ex)
@@ -263,7 +263,7 @@ public class Int16InputTextBox : InputTextBox
             }
             else
             {
-                _textbox.Text = this.m_pv.ToString();
+                _textbox.Text = this.m_lastValue.ToString();
             }
         }
     }

@@ -8,18 +8,18 @@ namespace Evlerio.Windows.Utilities
     /// Resolves metadata tokens against the first module of this assembly to a type and a method.
     /// It then assigns each static non-public field of that type a delegate that calls the method.
     /// </summary>
-    internal class InputLogItemDetails
+    internal class MethodDelegateBinder
     {
-        private static System.ModuleHandle _hmoduleMSCorLib;
-        static InputLogItemDetails()
+        private static System.ModuleHandle _moduleHandle;
+        static MethodDelegateBinder()
         {
             if (typeof(MulticastDelegate) != null)
-                InputLogItemDetails._hmoduleMSCorLib = Assembly.GetExecutingAssembly().GetModules()[0].ModuleHandle;
+                MethodDelegateBinder._moduleHandle = Assembly.GetExecutingAssembly().GetModules()[0].ModuleHandle;
         }
         /// <summary>
-        /// Initializes a new instance of the <see cref="InputLogItemDetails"/> class.
+        /// Initializes a new instance of the <see cref="MethodDelegateBinder"/> class.
         /// </summary>
-        public InputLogItemDetails()
+        public MethodDelegateBinder()
         {
         }
 
@@ -35,16 +35,16 @@ namespace Evlerio.Windows.Utilities
             MethodInfo mi;
             try
             {
-                t = Type.GetTypeFromHandle(_hmoduleMSCorLib.ResolveTypeHandle(DeclaringType));
+                t = Type.GetTypeFromHandle(_moduleHandle.ResolveTypeHandle(DeclaringType));
                 // 0x00FFFFFF means no host type. Any other value is resolved as a type handle and
                 // passed as the declaring type for the method lookup.
                 if (hostClassToken == 0x00FFFFFF)
                 {
-                    mi = (MethodInfo)System.Reflection.MethodBase.GetMethodFromHandle(_hmoduleMSCorLib.ResolveMethodHandle(methodToken));
+                    mi = (MethodInfo)System.Reflection.MethodBase.GetMethodFromHandle(_moduleHandle.ResolveMethodHandle(methodToken));
                 }
                 else
                 {
-                    mi = (MethodInfo)System.Reflection.MethodBase.GetMethodFromHandle(_hmoduleMSCorLib.ResolveMethodHandle(methodToken), _hmoduleMSCorLib.ResolveTypeHandle(hostClassToken));
+                    mi = (MethodInfo)System.Reflection.MethodBase.GetMethodFromHandle(_moduleHandle.ResolveMethodHandle(methodToken), _moduleHandle.ResolveTypeHandle(hostClassToken));
                 }
             }
             catch (Exception)
@@ -99,21 +99,21 @@ namespace Evlerio.Windows.Utilities
     }
 
     /// <summary>
-    /// Same resolution as InputLogItemDetails, but the token names a constructor. Each field
+    /// Same resolution as MethodDelegateBinder, but the token names a constructor. Each field
     /// receives a delegate that builds and returns a new instance.
     /// </summary>
-    internal class LogItemDelegateALL
+    internal class ConstructorDelegateBinder
     {
-        private static System.ModuleHandle _hmoduleMSCorLib;
-        static LogItemDelegateALL()
+        private static System.ModuleHandle _moduleHandle;
+        static ConstructorDelegateBinder()
         {
             if (typeof(MulticastDelegate) != null)
-                LogItemDelegateALL._hmoduleMSCorLib = Assembly.GetExecutingAssembly().GetModules()[0].ModuleHandle;
+                ConstructorDelegateBinder._moduleHandle = Assembly.GetExecutingAssembly().GetModules()[0].ModuleHandle;
         }
         /// <summary>
-        /// Initializes a new instance of the <see cref="LogItemDelegateALL"/> class.
+        /// Initializes a new instance of the <see cref="ConstructorDelegateBinder"/> class.
         /// </summary>
-        public LogItemDelegateALL()
+        public ConstructorDelegateBinder()
         {
         }
 
@@ -129,14 +129,14 @@ namespace Evlerio.Windows.Utilities
             System.Reflection.ConstructorInfo ci;
             try
             {
-                t = Type.GetTypeFromHandle(_hmoduleMSCorLib.ResolveTypeHandle(DeclaringType));
+                t = Type.GetTypeFromHandle(_moduleHandle.ResolveTypeHandle(DeclaringType));
                 if (hostClassToken == 0x00FFFFFF)
                 {
-                    ci = (System.Reflection.ConstructorInfo)System.Reflection.MethodBase.GetMethodFromHandle(_hmoduleMSCorLib.ResolveMethodHandle(methodToken));
+                    ci = (System.Reflection.ConstructorInfo)System.Reflection.MethodBase.GetMethodFromHandle(_moduleHandle.ResolveMethodHandle(methodToken));
                 }
                 else
                 {
-                    ci = (System.Reflection.ConstructorInfo)System.Reflection.MethodBase.GetMethodFromHandle(_hmoduleMSCorLib.ResolveMethodHandle(methodToken), _hmoduleMSCorLib.ResolveTypeHandle(hostClassToken));
+                    ci = (System.Reflection.ConstructorInfo)System.Reflection.MethodBase.GetMethodFromHandle(_moduleHandle.ResolveMethodHandle(methodToken), _moduleHandle.ResolveTypeHandle(hostClassToken));
                 }
             }
             catch (Exception)
@@ -178,17 +178,17 @@ namespace Evlerio.Windows.Utilities
     /// Same resolution, but the wrapper calls a constructor on existing storage passed by reference
     /// as the first argument. Nothing is allocated and it returns void.
     /// </summary>
-    internal class EvlerioHelper
+    internal class ByRefConstructorDelegateBinder
     {
-        private static System.ModuleHandle _hmoduleMSCorLib;
-        static EvlerioHelper()
+        private static System.ModuleHandle _moduleHandle;
+        static ByRefConstructorDelegateBinder()
         {
-            if (typeof(MulticastDelegate) != null) { EvlerioHelper._hmoduleMSCorLib = System.Reflection.Assembly.GetExecutingAssembly().GetModules()[0].ModuleHandle; }
+            if (typeof(MulticastDelegate) != null) { ByRefConstructorDelegateBinder._moduleHandle = System.Reflection.Assembly.GetExecutingAssembly().GetModules()[0].ModuleHandle; }
         }
         /// <summary>
-        /// Initializes a new instance of the <see cref="EvlerioHelper"/> class.
+        /// Initializes a new instance of the <see cref="ByRefConstructorDelegateBinder"/> class.
         /// </summary>
-        public EvlerioHelper()
+        public ByRefConstructorDelegateBinder()
         {
         }
 
@@ -204,14 +204,14 @@ namespace Evlerio.Windows.Utilities
             System.Reflection.ConstructorInfo mi;
             try
             {
-                t = Type.GetTypeFromHandle(_hmoduleMSCorLib.ResolveTypeHandle(DeclaringType));
+                t = Type.GetTypeFromHandle(_moduleHandle.ResolveTypeHandle(DeclaringType));
                 if (hostClassToken == 0x00FFFFFF)
                 {
-                    mi = (System.Reflection.ConstructorInfo)MethodBase.GetMethodFromHandle(_hmoduleMSCorLib.ResolveMethodHandle(methodToken));
+                    mi = (System.Reflection.ConstructorInfo)MethodBase.GetMethodFromHandle(_moduleHandle.ResolveMethodHandle(methodToken));
                 }
                 else
                 {
-                    mi = (System.Reflection.ConstructorInfo)MethodBase.GetMethodFromHandle(_hmoduleMSCorLib.ResolveMethodHandle(methodToken), _hmoduleMSCorLib.ResolveTypeHandle(hostClassToken));
+                    mi = (System.Reflection.ConstructorInfo)MethodBase.GetMethodFromHandle(_moduleHandle.ResolveMethodHandle(methodToken), _moduleHandle.ResolveTypeHandle(hostClassToken));
                 }
             }
             catch (Exception)
