@@ -321,8 +321,7 @@ namespace Evlerio.EvlerioComponentDefinition
 
         protected override ComponentDefinition GenerateNewDefinition()
         {
-            DeviceDefinition definition = new DeviceDefinition();
-            return definition;
+            return new DeviceDefinition();
         }
     }
 
@@ -334,8 +333,7 @@ namespace Evlerio.EvlerioComponentDefinition
 
         protected override ComponentDefinition GenerateNewDefinition()
         {
-            EditorDefinition definition = new EditorDefinition();
-            return definition;
+            return new EditorDefinition();
         }
     }
 

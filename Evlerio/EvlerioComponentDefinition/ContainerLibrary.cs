@@ -10,9 +10,7 @@ namespace Evlerio.EvlerioComponentDefinition
 
 		protected override ComponentDefinition GenerateNewDefinition ()
 		{
-			ContainerDefinition compDef = new ContainerDefinition ();
-		
-			return compDef;
+			return new ContainerDefinition ();
 		}
 	}
 }

@@ -10,9 +10,7 @@ namespace Evlerio.EvlerioComponentDefinition
 
 		protected override ComponentDefinition GenerateNewDefinition ()
 		{
-			ControlDefinition compDef = new ControlDefinition ();
-		
-			return compDef;
+			return new ControlDefinition ();
 		}
 	}
 }

@@ -12,9 +12,7 @@ namespace Evlerio.EvlerioComponentDefinition
 
 		protected override ComponentDefinition GenerateNewDefinition ()
 		{
-			DSPModulesDefinition compDef = new DSPModulesDefinition ();
-		
-			return compDef;
+			return new DSPModulesDefinition ();
 		}
 		
 		/// <summary>

@@ -10,9 +10,7 @@ namespace Evlerio.EvlerioComponentDefinition
 
 		protected override ComponentDefinition GenerateNewDefinition ()
 		{
-			DeviceModelDefinition compDef = new DeviceModelDefinition ();
-		
-			return compDef;
+			return new DeviceModelDefinition ();
 		}
 
 		/// <summary>

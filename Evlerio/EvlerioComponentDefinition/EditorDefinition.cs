@@ -19,10 +19,7 @@ namespace Evlerio.EvlerioComponentDefinition
         /// </summary>
         public override uint LoadXML(XPathNavigator nav)
         {
-            uint ret_value = base.LoadXML(nav);
-
-
-            return ret_value;
+            return base.LoadXML(nav);
         }
     }
 

@@ -21,8 +21,7 @@ namespace Evlerio.EvlerioComponentDefinition
         /// </summary>
         protected override ComponentDefinition GenerateNewDefinition()
         {
-            IODefinition definition = new IODefinition();
-            return definition;
+            return new IODefinition();
         }
     }
 

@@ -14,9 +14,7 @@ namespace Evlerio.EvlerioComponentDefinition
 
 		public override uint LoadXML(XPathNavigator nav)
 		{
-			uint error = base.LoadXML(nav);
-
-			return error;
+			return base.LoadXML(nav);
 		}
 	}
 }

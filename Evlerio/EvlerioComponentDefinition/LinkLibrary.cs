@@ -16,8 +16,7 @@ namespace Evlerio.EvlerioComponentDefinition
         /// </summary>
         protected override ComponentDefinition  GenerateNewDefinition()
         {
-            LinkDefinition def = new LinkDefinition();
-            return def;
+            return new LinkDefinition();
         }
     }
 }

@@ -10,9 +10,7 @@ namespace Evlerio.EvlerioComponentDefinition
 
 		protected override ComponentDefinition GenerateNewDefinition ()
 		{
-			MiniPanelDefinition compDef = new MiniPanelDefinition ();
-		
-			return compDef;
+			return new MiniPanelDefinition ();
 		}
 
 	}

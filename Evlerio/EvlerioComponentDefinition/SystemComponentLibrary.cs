@@ -13,9 +13,7 @@ namespace Evlerio.EvlerioComponentDefinition
 
 		protected override ComponentDefinition GenerateNewDefinition ()
 		{
-			SystemComponentDefinition compDef = new SystemComponentDefinition ();
-		
-			return compDef;
+			return new SystemComponentDefinition ();
 		}
 	}
 }

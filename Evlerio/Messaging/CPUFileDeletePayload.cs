@@ -42,11 +42,7 @@ namespace Evlerio.Messaging
 		/// </summary>
 		public override uint CalculateMessageSize()
 		{
-			uint messageSize =
-				base.CalculateMessageSize() +
-				CPU_FILE_FULL_NAME_LENGTH;
-				
-			return messageSize;
+			return base.CalculateMessageSize() + CPU_FILE_FULL_NAME_LENGTH;
 		}
 	
 		#endregion

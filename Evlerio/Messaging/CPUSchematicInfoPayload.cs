@@ -57,9 +57,7 @@ namespace Evlerio.Messaging
 		public override uint CalculateMessageSize ()
 			{
 
-			uint CPUPayloadSize = base.CalculateMessageSize () + _cpuSchematicInfoPayloadSize;
-
-			return CPUPayloadSize;
+			return base.CalculateMessageSize () + _cpuSchematicInfoPayloadSize;
 			}
 
         /// <summary>

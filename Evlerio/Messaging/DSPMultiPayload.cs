@@ -47,11 +47,7 @@ namespace Evlerio.Messaging
 		/// </summary>
 		public override uint CalculateMessageSize()
 		{
-			uint messageSize =
-				base.CalculateMessageSize() + 
-				MULTI_DSP_PARAM_COUNT_SIZE;			
-				
-			return messageSize;
+			return base.CalculateMessageSize() + MULTI_DSP_PARAM_COUNT_SIZE;
 		}
 	
 		#endregion

@@ -597,8 +597,7 @@ namespace Evlerio.Utilities
             for (int i = 0; i < bytes.Length; i++)
                 builder.Append(bytes[i].ToString("X2"));
 
-            string result = builder.ToString();
-            return result;
+            return builder.ToString();
         } // end of GenerateArrayHashCode
 
         /// <summary>
@@ -648,8 +647,7 @@ namespace Evlerio.Utilities
                 EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "Invalid Password field.");
                 return null;
             }
-            string result = ""+password.GetHashCode();
-            return result;
+            return ""+password.GetHashCode();
         } // end of GeneratePasswordHashCode
 
         public static bool CheckDeviceVersion(string expectedVersion, string deviceVersion)
@@ -1106,9 +1104,7 @@ namespace Evlerio.Utilities
 		
 		public static string GetTimeComponent(DateTime date)
 		{
-			string result;
-			result = date.ToString("HH:mm:ss", _currentFormat);
-			return result;
+			return date.ToString("HH:mm:ss", _currentFormat);
 		} // end of GetTimeComponent
 		
 		public static string GetDateComponent(DateTime date)
@@ -1123,8 +1119,7 @@ namespace Evlerio.Utilities
 		public static string GetCurrentDateTime()
 		{
 			DateTime date = DateTime.Now;
-			string result = date.ToString("yyy-MM-ddTHH:mm:ss", _invariantFormat).Substring(0,19);
-			return result;
+			return date.ToString("yyy-MM-ddTHH:mm:ss", _invariantFormat).Substring(0,19);
 		} // end of GetCurrentDateTime
 		
 		public static bool ValidateDateTime(string clock)

@@ -106,9 +106,7 @@ namespace Evlerio.Utilities
                 {
 
                     node = iter.Current.Clone();
-                    string val = node.GetAttribute(TAG_EVLERIO_APP_VERSION, String.Empty);
-                   
-                    return val;
+                    return node.GetAttribute(TAG_EVLERIO_APP_VERSION, String.Empty);
                 }
             }
             catch (Exception e)
@@ -147,9 +145,7 @@ namespace Evlerio.Utilities
                 {
 
                     node = iter.Current.Clone();
-                    string val = node.GetAttribute(TAG_EVLERIO_CONSOLE_APP, String.Empty);
-
-                    return val;
+                    return node.GetAttribute(TAG_EVLERIO_CONSOLE_APP, String.Empty);
                 }
             }
 
@@ -188,9 +184,7 @@ namespace Evlerio.Utilities
                 {
 
                     node = iter.Current.Clone();
-                    string val = node.GetAttribute(TAG_EVLERIO_OEM, String.Empty);
-
-                    return val;
+                    return node.GetAttribute(TAG_EVLERIO_OEM, String.Empty);
                 }
             }
             catch (Exception e)
