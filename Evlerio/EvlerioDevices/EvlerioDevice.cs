@@ -461,7 +461,7 @@ namespace Evlerio.EvlerioDevices
 
             // Get preset enable & names
             _presetDataFileName = nav.GetAttribute(DEVICE_PRESET_FILENAME, String.Empty);
-            for (int i = 0; i < 70; i++)
+            for (int i = 0; i < EvlerioConstant.X_MAX_DEVICE_PRESET; i++)
             {
                 _presetNames[i] = nav.GetAttribute(DEVICE_PRESET_NAME + i, String.Empty);
                 _presetHashs[i] = nav.GetAttribute(DEVICE_PRESET_HASH + i, String.Empty);
@@ -631,7 +631,7 @@ namespace Evlerio.EvlerioDevices
                 {
                     tempString += String.Format(" {0}=\"{1}\"", DEVICE_PRESET_FILENAME, SecurityElement.Escape(_presetDataFileName));
                 }
-                for (i = 0; i < 70; i++)
+                for (i = 0; i < EvlerioConstant.X_MAX_DEVICE_PRESET; i++)
                 {
                     if (_presetNames[i] != null && _presetNames[i] != "" 
                         && _presetHashs[i] != null && _presetHashs[i] != "")
@@ -725,7 +725,7 @@ namespace Evlerio.EvlerioDevices
         {
             if (_proxy != null)
             {
-                _deviceLastRecalledPreset = 70;
+                _deviceLastRecalledPreset = EvlerioConstant.X_CURRENT_PRESET_ID;
                 _deviceReady = false;
                 _proxy.StartDevicePresetRecall(presetNumber);
                 return;
@@ -1886,10 +1886,10 @@ namespace Evlerio.EvlerioDevices
         public event DeviceUploadProgressEventHandler DeviceFileLoadAllDone;
         public event DeviceUploadProgressEventHandler DeviceFileDeleteAllDone;
 
-        private Byte[][] _presetData = new Byte[70][];
-        private Byte[] _presetEnables = new Byte[70];
-        private String[] _presetNames = new String[70];
-        private String[] _presetHashs = new String[70];
+        private Byte[][] _presetData = new Byte[EvlerioConstant.X_MAX_DEVICE_PRESET][];
+        private Byte[] _presetEnables = new Byte[EvlerioConstant.X_MAX_DEVICE_PRESET];
+        private String[] _presetNames = new String[EvlerioConstant.X_MAX_DEVICE_PRESET];
+        private String[] _presetHashs = new String[EvlerioConstant.X_MAX_DEVICE_PRESET];
         private byte[] _deviceDNSIP = null;
         private string _deviceTimeZone = null;
         private bool _deviceNTPEnable = false;
@@ -2673,8 +2673,8 @@ namespace Evlerio.EvlerioDevices
                 // Update current parameter values
                 errorMsg = null;
 
-                UInt32 currentValueBufferSize = 20992;
-                Byte[] currentValueBuffer = new byte[20992];
+                UInt32 currentValueBufferSize = EvlerioConstant.X_MAX_PRESET_SIZE;
+                Byte[] currentValueBuffer = new byte[EvlerioConstant.X_MAX_PRESET_SIZE];
                 if (_proxy == null || _proxy.SynchronizedCurrentValueRead(ref currentValueBufferSize, ref currentValueBuffer, ref errorMsg) == false)
                 {
                     EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "EvlerioDevice->deviceCheckAndGetNetlistSchematic: Error getting current value");
@@ -3075,12 +3075,12 @@ namespace Evlerio.EvlerioDevices
                             return;
                         }
 
-                        _deviceLastRecalledPreset = 70;
+                        _deviceLastRecalledPreset = EvlerioConstant.X_CURRENT_PRESET_ID;
                     }
                     else
                     {
-                        UInt32 currentValueBufferSize = 20992;
-                        Byte[] currentValueBuffer = new byte[20992];
+                        UInt32 currentValueBufferSize = EvlerioConstant.X_MAX_PRESET_SIZE;
+                        Byte[] currentValueBuffer = new byte[EvlerioConstant.X_MAX_PRESET_SIZE];
                         if (_proxy.SynchronizedCurrentValueRead(ref currentValueBufferSize, ref currentValueBuffer, ref errorMsg) == false)
                         {
                            EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "EvlerioDevice->deviceDefaultNetlistSchematicInitialize: Error getting current value");
@@ -3157,12 +3157,12 @@ namespace Evlerio.EvlerioDevices
                             return;
                         }
 
-                        _deviceLastRecalledPreset = 70;
+                        _deviceLastRecalledPreset = EvlerioConstant.X_CURRENT_PRESET_ID;
                     }
                     else
                     {
-                        UInt32 currentValueBufferSize = 20992;
-                        Byte[] currentValueBuffer = new byte[20992];
+                        UInt32 currentValueBufferSize = EvlerioConstant.X_MAX_PRESET_SIZE;
+                        Byte[] currentValueBuffer = new byte[EvlerioConstant.X_MAX_PRESET_SIZE];
                         if (_proxy.SynchronizedCurrentValueRead(ref currentValueBufferSize, ref currentValueBuffer, ref errorMsg) == false)
                         {
                             EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "EvlerioDevice->deviceNetlistSchematicLoad: Error getting current value");
@@ -4255,13 +4255,13 @@ namespace Evlerio.EvlerioDevices
         {
             int i, j;
             FileStream fh;
-            Byte[] presetBuffer = new Byte[20992];
+            Byte[] presetBuffer = new Byte[EvlerioConstant.X_MAX_PRESET_SIZE];
             char[] nameChars = new char[32];
             char[] hashChars = new char[32];
 
             try
             {
-                for (i = 0; i < 70; i++)
+                for (i = 0; i < EvlerioConstant.X_MAX_DEVICE_PRESET; i++)
                 {
                     _presetNames[i] = null;
                     _presetHashs[i] = null;
@@ -4269,9 +4269,9 @@ namespace Evlerio.EvlerioDevices
                 }
 
                 fh = File.Open(filename, FileMode.Open);
-                for (i = 0; i < 70; i++)
+                for (i = 0; i < EvlerioConstant.X_MAX_DEVICE_PRESET; i++)
                 {
-                    fh.Read(presetBuffer, 0, 20992);
+                    fh.Read(presetBuffer, 0, EvlerioConstant.X_MAX_PRESET_SIZE);
                     _presetEnables[i] = presetBuffer[0];
                     if (_presetEnables[i] == 0)
                     {
@@ -4295,7 +4295,7 @@ namespace Evlerio.EvlerioDevices
                         }
                         _presetHashs[i] = new string(hashChars, 0, j);
 
-                        _presetData[i] = new Byte[20992];
+                        _presetData[i] = new Byte[EvlerioConstant.X_MAX_PRESET_SIZE];
                         presetBuffer.CopyTo(_presetData[i], 0);
                     }
                     else

@@ -1155,10 +1155,10 @@ namespace Evlerio.EvlerioProxys
 
 			// The device holds 70 presets, and each preset read-back buffer is 20992 bytes. All
 			// four input arrays must have at least 70 entries.
-			byte[] rdPresetEnables = new byte[70];
-			string[] rdPresetNames = new string[70];
-			string[] rdPresetHashs = new string[70];
-            byte[] rdPresetData = new byte[20992];
+			byte[] rdPresetEnables = new byte[Evlerio.Utilities.EvlerioConstant.X_MAX_DEVICE_PRESET];
+			string[] rdPresetNames = new string[Evlerio.Utilities.EvlerioConstant.X_MAX_DEVICE_PRESET];
+			string[] rdPresetHashs = new string[Evlerio.Utilities.EvlerioConstant.X_MAX_DEVICE_PRESET];
+            byte[] rdPresetData = new byte[Evlerio.Utilities.EvlerioConstant.X_MAX_PRESET_SIZE];
 
             if (!_netConfigClient.SynchronizedPresetInfoReadClient(_deviceID, ref rdPresetEnables, ref rdPresetNames, ref rdPresetHashs))
 			{
@@ -1168,7 +1168,7 @@ namespace Evlerio.EvlerioProxys
                 return false;
 			}
 			
-			for(int preset = 0; preset < 70; preset++)
+			for(int preset = 0; preset < Evlerio.Utilities.EvlerioConstant.X_MAX_DEVICE_PRESET; preset++)
 			{
 				// Only presets whose enable byte is 0 and whose name or hash differs from the
 				// device are uploaded. Any other preset is left as it is on the device.
@@ -1194,7 +1194,7 @@ namespace Evlerio.EvlerioProxys
                     // All 20992 bytes are compared. Each uploaded preset's data array must
                     // therefore be at least that long, and the upload itself sends its full
                     // length.
-                    for (int i = 0; match && i < 20992; i++)
+                    for (int i = 0; match && i < Evlerio.Utilities.EvlerioConstant.X_MAX_PRESET_SIZE; i++)
                     {
                         if (rdPresetData[i] != presetData[preset][i])
                             match = false;

@@ -368,10 +368,10 @@ public class EvlerioConfigMessageTCPClient : EvlerioNetwork{
 	        // plus a 276-byte remainder, so 3 sections; exactly 1024 gives 2.
 	        int sectionNum = 0;
 			// data section + dummy sectioin len
-			if (sendingBytes%512 == 0)
-	        	sectionNum = (int)(sendingBytes/512);
+			if (sendingBytes%CPUSchematicLoadPayload.X_SCHEMATIC_SEGMENT_SIZE == 0)
+	        	sectionNum = (int)(sendingBytes/CPUSchematicLoadPayload.X_SCHEMATIC_SEGMENT_SIZE);
 			else
-	        	sectionNum = (int)(sendingBytes/512)+1;
+	        	sectionNum = (int)(sendingBytes/CPUSchematicLoadPayload.X_SCHEMATIC_SEGMENT_SIZE)+1;
 	
             bReturn = SendCPUMessageSequenceAndGetReply(deviceID, netlistLoadMsg, null,
                 sectionNum,
@@ -453,10 +453,10 @@ public class EvlerioConfigMessageTCPClient : EvlerioNetwork{
 	            schematicSize = schematicInfoMessage.ReadMessageBuffer(ref fileHash);
 
 				// data section + dummy sectioin len
-				if (schematicSize%512 == 0)
-		        	sectionNum = (int)(schematicSize/512);
+				if (schematicSize%CPUSchematicLoadPayload.X_SCHEMATIC_SEGMENT_SIZE == 0)
+		        	sectionNum = (int)(schematicSize/CPUSchematicLoadPayload.X_SCHEMATIC_SEGMENT_SIZE);
 				else
-		        	sectionNum = (int)(schematicSize/512)+1;
+		        	sectionNum = (int)(schematicSize/CPUSchematicLoadPayload.X_SCHEMATIC_SEGMENT_SIZE)+1;
 
 	            // The message size is updated before the transfer so the read buffer matches the
 	            // device's reported length.
@@ -511,10 +511,10 @@ public class EvlerioConfigMessageTCPClient : EvlerioNetwork{
             presetLoadMsg.LoadMessagePresetNumber(presetNum);
 
 			// data section + dummy sectioin len
-			if (presetSize%512 == 0)
-	        	sectionNum = (int)(presetSize/512);
+			if (presetSize%CPUPresetLoadPayload.X_PRESET_SEGMENT_SIZE == 0)
+	        	sectionNum = (int)(presetSize/CPUPresetLoadPayload.X_PRESET_SEGMENT_SIZE);
 			else
-	        	sectionNum = (int)(presetSize/512)+1;
+	        	sectionNum = (int)(presetSize/CPUPresetLoadPayload.X_PRESET_SEGMENT_SIZE)+1;
 
 			// The number is shown 1-based in the progress text, so preset 0 appears as 1.
 			string desc = StringTable.Get(26917) + (presetNum + 1);
@@ -568,12 +568,12 @@ public class EvlerioConfigMessageTCPClient : EvlerioNetwork{
                                                 deviceID,0,0);
             presetLoadMsg.LoadMessageBuffer(presetSize,presetData);
             presetLoadMsg.LoadMessagePresetNumber(presetNum);
-            presetLoadMsg.LoadMessageSize(0x5200);
+            presetLoadMsg.LoadMessageSize(EvlerioConstant.X_MAX_PRESET_SIZE);
 
 			string desc = StringTable.Get(27133) + (presetNum + 1);
 
 			// 0x5200 is exactly 20992 bytes, so this is 41 sections of 512 with no remainder.
-			sectionNum = 0x5200/512;
+			sectionNum = EvlerioConstant.X_MAX_PRESET_SIZE/CPUPresetLoadPayload.X_PRESET_SEGMENT_SIZE;
 			EvlerioNetworkUploadProgressEventArgs progressArgs = new EvlerioNetworkUploadProgressEventArgs(
 				            deviceID.GetDeviceID(), desc, false, 0, 0 /*progress*/, true);
 
@@ -589,7 +589,7 @@ public class EvlerioConfigMessageTCPClient : EvlerioNetwork{
             if (DevicePresetReadDone != null)
             {
 				EvlerioNetworkUploadProgressEventArgs readargs = new EvlerioNetworkUploadProgressEventArgs(
-					            deviceID.GetDeviceID(), StringTable.Get(27176), true, 0x5200, 100, bReturn);
+					            deviceID.GetDeviceID(), StringTable.Get(27176), true, EvlerioConstant.X_MAX_PRESET_SIZE, 100, bReturn);
                 DevicePresetReadDone(this, readargs);
             }
 
@@ -986,8 +986,8 @@ public class EvlerioConfigMessageTCPClient : EvlerioNetwork{
             presetLoadMsg = new EvlerioCPUPresetLoadMessage();
             presetLoadMsg.PrepareCPUMessage(CPUPayloadCommand.CPU_READ_PRESET_LOAD_RESPONSE, deviceID,0,0);
             presetLoadMsg.LoadMessageBuffer(dataSize,valueData);
-            presetLoadMsg.LoadMessagePresetNumber(70);
-            presetLoadMsg.LoadMessageSize(0x5200);
+            presetLoadMsg.LoadMessagePresetNumber(EvlerioConstant.X_CURRENT_PRESET_ID);
+            presetLoadMsg.LoadMessageSize(EvlerioConstant.X_MAX_PRESET_SIZE);
 
 
 			EvlerioNetworkUploadProgressEventArgs args = new EvlerioNetworkUploadProgressEventArgs(
@@ -1000,7 +1000,7 @@ public class EvlerioConfigMessageTCPClient : EvlerioNetwork{
 			
 			
 			// data section + dummy sectioin len
-			sectionNum = 0x5200/512;
+			sectionNum = EvlerioConstant.X_MAX_PRESET_SIZE/CPUPresetLoadPayload.X_PRESET_SEGMENT_SIZE;
 
             bReturn = SendCPUMessageSequenceAndGetReply(deviceID, null, presetLoadMsg, sectionNum,
                 presetNum, 0,
@@ -1012,7 +1012,7 @@ public class EvlerioConfigMessageTCPClient : EvlerioNetwork{
             {
 				EvlerioNetworkUploadProgressEventArgs readargs = new EvlerioNetworkUploadProgressEventArgs(
 					            deviceID.GetDeviceID(), StringTable.Get(30506), true,
-					            0x5200, 100, bReturn);
+					            EvlerioConstant.X_MAX_PRESET_SIZE, 100, bReturn);
                 DeviceValueReadDone(this,readargs);
             }
 
@@ -1054,10 +1054,10 @@ public class EvlerioConfigMessageTCPClient : EvlerioNetwork{
 			uint sendingBytes = panelLoadMsg.GetBufferDataSize();
 			
 			// data section + dummy sectioin len
-			if (sendingBytes%1024 == 0)
-				sectionNum = (int)(sendingBytes/1024);
+			if (sendingBytes%CPUPanelMiniLoadPayload.X_PANEL_MINI_SEGMENT_SIZE == 0)
+				sectionNum = (int)(sendingBytes/CPUPanelMiniLoadPayload.X_PANEL_MINI_SEGMENT_SIZE);
 			else
-				sectionNum = (int)(sendingBytes/1024)+1;
+				sectionNum = (int)(sendingBytes/CPUPanelMiniLoadPayload.X_PANEL_MINI_SEGMENT_SIZE)+1;
 
 			bReturn = SendCPUMessageSequenceAndGetReply(deviceID, panelLoadMsg, null,
 										sectionNum, 0, 0, 
@@ -1136,10 +1136,10 @@ public class EvlerioConfigMessageTCPClient : EvlerioNetwork{
 	            panelSize = netlistInfoMessage.ReadMessageBuffer(ref hashCode);
 
 				// data section + dummy sectioin len
-				if (panelSize%1024 == 0)
-					sectionNum = (int)(panelSize/1024);
+				if (panelSize%CPUPanelMiniLoadPayload.X_PANEL_MINI_SEGMENT_SIZE == 0)
+					sectionNum = (int)(panelSize/CPUPanelMiniLoadPayload.X_PANEL_MINI_SEGMENT_SIZE);
 				else
-					sectionNum = (int)(panelSize/1024)+1;
+					sectionNum = (int)(panelSize/CPUPanelMiniLoadPayload.X_PANEL_MINI_SEGMENT_SIZE)+1;
 
 				panelLoadMsg.LoadMessageSize(panelSize);
 
@@ -1874,10 +1874,10 @@ public class EvlerioConfigMessageTCPClient : EvlerioNetwork{
 				            deviceID.GetDeviceID(), StringTable.Get(38165), false, 0, 0 /*progress*/, true);
 
 			// data section + dummy sectioin len
-			if (fileSize%4096 == 0)
-	        	sectionNum = (int)(fileSize/4096);
+			if (fileSize%CPUFileLoadPayload.X_FILE_SEGMENT_SIZE == 0)
+	        	sectionNum = (int)(fileSize/CPUFileLoadPayload.X_FILE_SEGMENT_SIZE);
 			else
-	        	sectionNum = (int)(fileSize/4096)+1;
+	        	sectionNum = (int)(fileSize/CPUFileLoadPayload.X_FILE_SEGMENT_SIZE)+1;
 
 
             bReturn = SendCPUMessageSequenceAndGetReply(deviceID, fileLoadMessage, null, sectionNum,
@@ -1957,10 +1957,10 @@ public class EvlerioConfigMessageTCPClient : EvlerioNetwork{
 				            deviceID.GetDeviceID(), StringTable.Get(38348), false, 0, 0 /*progress*/, true);
 
 			// data section + dummy sectioin len
-			if (fileSize%4096 == 0)
-	        	sectionNum = (int)(fileSize/4096);
+			if (fileSize%CPUFileLoadPayload.X_FILE_SEGMENT_SIZE == 0)
+	        	sectionNum = (int)(fileSize/CPUFileLoadPayload.X_FILE_SEGMENT_SIZE);
 			else
-	        	sectionNum = (int)(fileSize/4096)+1;
+	        	sectionNum = (int)(fileSize/CPUFileLoadPayload.X_FILE_SEGMENT_SIZE)+1;
 
 
             bReturn = SendCPUMessageSequenceAndGetReply(deviceID, readFileRequestMsg, fileLoadMessage,sectionNum,
