@@ -375,7 +375,7 @@ namespace Evlerio.Utilities
         /// </summary>
         public const int X_MAX_SCHEMATIC_SIZE = 0x040000;		//256KB
         /// <summary>
-        /// 0x5200 is 21,012? No: 0x5200 is 20,992 bytes, that is 20 × 1024 + 512, the same value as
+        /// 0x5200 is 20,992 bytes, that is 20 × 1024 + 512, the same value as
         /// NETLIST_PRESET_ARRAY_SIZE, so the two limits must be changed together.
         /// </summary>
         public const int X_MAX_PRESET_SIZE = 0x5200;			//20KByte + 512 Byte
