@@ -101,7 +101,7 @@ namespace Evlerio.GalteRel
         private Path _path;
         protected Canvas _rootContainer;
         private Thumb[] _thumbs = new Thumb[MAX_NUM_THUMB];
-        private TranslateTransform[] _tTs = new TranslateTransform[MAX_NUM_THUMB];
+        private TranslateTransform[] _thumbTransforms = new TranslateTransform[MAX_NUM_THUMB];
         
         // Old Descriptors
         // Old link type is used for link menu option and 
@@ -330,8 +330,8 @@ namespace Evlerio.GalteRel
                 _rootContainer.Children.Add(_thumbs[i]);
                 Panel.SetZIndex(_thumbs[i], THUMB_INDEX);
                 
-                _tTs[i] = new TranslateTransform();
-                _thumbs[i].RenderTransform = _tTs[i];
+                _thumbTransforms[i] = new TranslateTransform();
+                _thumbs[i].RenderTransform = _thumbTransforms[i];
             }
 
             // RefreshObject() will place the links in position
@@ -1091,8 +1091,8 @@ namespace Evlerio.GalteRel
             {
                 if (_thumbs[i] != null)
                 {
-                    _tTs[i].X = _point_x[i] - THUMB_SIZE;
-                    _tTs[i].Y = _point_y[i] - THUMB_SIZE;
+                    _thumbTransforms[i].X = _point_x[i] - THUMB_SIZE;
+                    _thumbTransforms[i].Y = _point_y[i] - THUMB_SIZE;
                     // A thumb is shown only for a used corner that is selected, and never when
                     // read-only.
                     _thumbs[i].Visibility = ((i < _maxPoint) && _pointSelected[i] && !_readOnly) ? Visibility.Visible : Visibility.Hidden;

@@ -694,15 +694,15 @@ namespace Evlerio.GalteRel.Containers
             DrawingVisual drawingVisual = new DrawingVisual();
             DrawingContext drawingContext = drawingVisual.RenderOpen();
 
-            Pen pen = new Pen(Brushes.Black, 5);
-            Pen pen1 = new Pen(Brushes.Black, 3);
+            Pen borderPen = new Pen(Brushes.Black, 5);
+            Pen titleRowPen = new Pen(Brushes.Black, 3);
 
             // Rendered in three layers: a white page with a border, then the canvas itself, then
             // the title block on top.
             using (drawingContext)
             {
                 RectangleGeometry rectGeometry = new RectangleGeometry(new Rect(0, 0, printWidth, printHeight));
-                GeometryDrawing gd = new GeometryDrawing(Brushes.White, pen, rectGeometry);
+                GeometryDrawing gd = new GeometryDrawing(Brushes.White, borderPen, rectGeometry);
                 drawingContext.DrawDrawing(gd);
             }
 
@@ -716,16 +716,16 @@ namespace Evlerio.GalteRel.Containers
                 // The title block is anchored to the bottom-right corner. Its height is the fixed
                 // box plus the note area, and its rows are PRINT_TITLE_*_HEIGHT apart.
                 RectangleGeometry rectGeometry = new RectangleGeometry(new Rect(printWidth - PRINT_TITLE_BOX_WIDTH, printHeight - titleHeight, PRINT_TITLE_BOX_WIDTH, titleHeight));
-                GeometryDrawing gd = new GeometryDrawing(Brushes.White, pen, rectGeometry);
+                GeometryDrawing gd = new GeometryDrawing(Brushes.White, borderPen, rectGeometry);
                 drawingContext.DrawDrawing(gd);
                 LineGeometry lineGeometry = new LineGeometry(new Point(printWidth - PRINT_TITLE_BOX_WIDTH, printHeight - titleHeight + PRINT_TITLE_PROJECT_HEIGHT), new Point(printWidth, printHeight - titleHeight + PRINT_TITLE_PROJECT_HEIGHT));
-                gd = new GeometryDrawing(Brushes.White, pen1, lineGeometry);
+                gd = new GeometryDrawing(Brushes.White, titleRowPen, lineGeometry);
                 drawingContext.DrawDrawing(gd);
                 lineGeometry = new LineGeometry(new Point(printWidth - PRINT_TITLE_BOX_WIDTH, printHeight - titleHeight + PRINT_TITLE_PROJECT_HEIGHT + PRINT_TITLE_DRAWING_HEIGHT), new Point(printWidth, printHeight - titleHeight + PRINT_TITLE_PROJECT_HEIGHT + PRINT_TITLE_DRAWING_HEIGHT));
-                gd = new GeometryDrawing(Brushes.White, pen1, lineGeometry);
+                gd = new GeometryDrawing(Brushes.White, titleRowPen, lineGeometry);
                 drawingContext.DrawDrawing(gd);
                 lineGeometry = new LineGeometry(new Point(printWidth - PRINT_TITLE_BOX_WIDTH, printHeight - titleHeight + PRINT_TITLE_PROJECT_HEIGHT + PRINT_TITLE_DRAWING_HEIGHT + PRINT_TITLE_DATE_HEIGHT), new Point(printWidth, printHeight - titleHeight + PRINT_TITLE_PROJECT_HEIGHT + PRINT_TITLE_DRAWING_HEIGHT + PRINT_TITLE_DATE_HEIGHT));
-                gd = new GeometryDrawing(Brushes.White, pen1, lineGeometry);
+                gd = new GeometryDrawing(Brushes.White, titleRowPen, lineGeometry);
                 drawingContext.DrawDrawing(gd);
 
 

@@ -85,7 +85,7 @@ namespace Evlerio.GalteRel.Containers
         {
             XPathDocument doc = null;
             XPathNavigator nav = null;
-            XPathNavigator nav2 = null;
+            XPathNavigator containerNode = null;
             XPathNodeIterator nodeIt = null;
 
             // A missing or empty file is logged and the current content is left untouched.
@@ -105,8 +105,8 @@ namespace Evlerio.GalteRel.Containers
                 // Only the first matching container node is read; any extra ones are ignored.
                 if (nodeIt.MoveNext())
                 {
-                    nav2 = nodeIt.Current.Clone();
-                    this.LoadXML(nav2);
+                    containerNode = nodeIt.Current.Clone();
+                    this.LoadXML(containerNode);
                 }
             }
             catch (Exception e)

@@ -217,16 +217,16 @@ namespace Evlerio.GalteRel.Controls
                 menuPreset.HorizontalAlignment = System.Windows.HorizontalAlignment.Left;
                 menuPreset.Items.Add(_popupMenuControlSavePreset);
 
-                System.Windows.Controls.StackPanel sp1 = new System.Windows.Controls.StackPanel();
-                sp1.Width = 260;
-                sp1.Background = System.Windows.Media.Brushes.LightGray;
-                sp1.Children.Add(menuPreset);
-                sp1.Children.Add(_popupMenuControlClearPreset);
-                sp1.Children.Add(_popupMenuControlClear3rdParty);
+                System.Windows.Controls.StackPanel popupStack = new System.Windows.Controls.StackPanel();
+                popupStack.Width = 260;
+                popupStack.Background = System.Windows.Media.Brushes.LightGray;
+                popupStack.Children.Add(menuPreset);
+                popupStack.Children.Add(_popupMenuControlClearPreset);
+                popupStack.Children.Add(_popupMenuControlClear3rdParty);
 
                 _popupMenu = new System.Windows.Controls.Primitives.Popup();
                 _popupMenu.Placement = System.Windows.Controls.Primitives.PlacementMode.MousePoint;
-                _popupMenu.Child = sp1;
+                _popupMenu.Child = popupStack;
 
             }
 
@@ -418,7 +418,7 @@ namespace Evlerio.GalteRel.Controls
 
         public override void LoadXMLAttribute(System.Xml.XPath.XPathNavigator nav)
         {
-            string str, str1, str2, str3, str4, str8, str9, str12, str13, str14, str15, str16, str17, str18, str19, str20;
+            string str, perChannelInput, perChannelOutput, perChannelFrequency, perChannelDirection, useAux, singleElementOnline, dynamicInputMax, dynamicOutputMax, dynamicFrequencyMax, dynamicInputLabel, dynamicOutputLabel, toAllDevices, nonControllable, toAllDeviceIds, hasDynamicName;
             int i;
 
             EvlerioDSPControlID controlID = new EvlerioDSPControlID();
@@ -523,28 +523,28 @@ namespace Evlerio.GalteRel.Controls
                 _objValue = Convert.ToInt32(str);
             }
 
-            str1 = nav.GetAttribute(CONTROL_PERCHANNEL_INPUT, string.Empty);
-            str2 = nav.GetAttribute(CONTROL_PERCHANNEL_OUTPUT, string.Empty);
-            str3 = nav.GetAttribute(CONTROL_PERCHANNEL_FREQUENCY, string.Empty);
-            str4 = nav.GetAttribute(CONTROL_PERCHANNEL_DIRECTION, string.Empty);
-            str8 = nav.GetAttribute(CONTROL_USE_AUX, string.Empty);
+            perChannelInput = nav.GetAttribute(CONTROL_PERCHANNEL_INPUT, string.Empty);
+            perChannelOutput = nav.GetAttribute(CONTROL_PERCHANNEL_OUTPUT, string.Empty);
+            perChannelFrequency = nav.GetAttribute(CONTROL_PERCHANNEL_FREQUENCY, string.Empty);
+            perChannelDirection = nav.GetAttribute(CONTROL_PERCHANNEL_DIRECTION, string.Empty);
+            useAux = nav.GetAttribute(CONTROL_USE_AUX, string.Empty);
 
-            str12 = nav.GetAttribute(CONTROL_DYNAMIC_INPUT_MAX, string.Empty);
-            str13 = nav.GetAttribute(CONTROL_DYNAMIC_OUTPUT_MAX, string.Empty);
-            str14 = nav.GetAttribute(CONTROL_DYNAMIC_FREQUENCY_MAX, string.Empty);
-            str15 = nav.GetAttribute(CONTROL_DYNAMIC_INPUT_LABEL, string.Empty);
-            str16 = nav.GetAttribute(CONTROL_DYNAMIC_OUTPUT_LABEL, string.Empty);
+            dynamicInputMax = nav.GetAttribute(CONTROL_DYNAMIC_INPUT_MAX, string.Empty);
+            dynamicOutputMax = nav.GetAttribute(CONTROL_DYNAMIC_OUTPUT_MAX, string.Empty);
+            dynamicFrequencyMax = nav.GetAttribute(CONTROL_DYNAMIC_FREQUENCY_MAX, string.Empty);
+            dynamicInputLabel = nav.GetAttribute(CONTROL_DYNAMIC_INPUT_LABEL, string.Empty);
+            dynamicOutputLabel = nav.GetAttribute(CONTROL_DYNAMIC_OUTPUT_LABEL, string.Empty);
 
-            str17 = nav.GetAttribute(CONTROL_TO_ALL_DEVICES, string.Empty);
-            str18 = nav.GetAttribute(CONTROL_NON_CONTROLLABLE, string.Empty);
+            toAllDevices = nav.GetAttribute(CONTROL_TO_ALL_DEVICES, string.Empty);
+            nonControllable = nav.GetAttribute(CONTROL_NON_CONTROLLABLE, string.Empty);
             _controlParentDeviceDragType = nav.GetAttribute(CONTROL_PARENT_DEVICE_DRAG_TYPE, string.Empty);
 
 
 
-            str19 = nav.GetAttribute(CONTROL_TO_ALL_DEVICE_ID, string.Empty);
-            str20 = nav.GetAttribute(CONTROL_HAS_DYNAMIC_NAME, string.Empty);
+            toAllDeviceIds = nav.GetAttribute(CONTROL_TO_ALL_DEVICE_ID, string.Empty);
+            hasDynamicName = nav.GetAttribute(CONTROL_HAS_DYNAMIC_NAME, string.Empty);
 
-            str9 = nav.GetAttribute(CONTROL_SINGLE_ELEMENT_ONLINE, string.Empty);
+            singleElementOnline = nav.GetAttribute(CONTROL_SINGLE_ELEMENT_ONLINE, string.Empty);
 
             str = nav.GetAttribute(CONTROL_DYNAMIC_MAX_OFFSET, string.Empty);
             if (str != null && str != "")
@@ -554,33 +554,33 @@ namespace Evlerio.GalteRel.Controls
 
             // Only the exact uppercase text TRUE sets a flag. A missing attribute comes back as an
             // empty string and leaves the flag false.
-            _perInputChannel = str1 != null && str1 == "TRUE";
-            _perOutputChannel = str2 != null && str2 == "TRUE";
-            _perFrequencyChannel = str3 != null && str3 == "TRUE";
+            _perInputChannel = perChannelInput != null && perChannelInput == "TRUE";
+            _perOutputChannel = perChannelOutput != null && perChannelOutput == "TRUE";
+            _perFrequencyChannel = perChannelFrequency != null && perChannelFrequency == "TRUE";
             // Anything other than the exact word Vertical, including a missing attribute, means
             // horizontal.
-            _perChannelVertical = str4 != null && str4 == PERCHANNEL_DIRECTION_VERTICAL;
-            _useAux = str8 != null && str8 == "TRUE";
+            _perChannelVertical = perChannelDirection != null && perChannelDirection == PERCHANNEL_DIRECTION_VERTICAL;
+            _useAux = useAux != null && useAux == "TRUE";
 
-            _dynamicInputMax = str12 != null && str12 == "TRUE";
-            _dynamicOutputMax = str13 != null && str13 == "TRUE";
-            _dynamicFrequencyMax = str14 != null && str14 == "TRUE";
-            _dynamicInputLabel = str15 != null && str15 == "TRUE";
-            _dynamicOutputLabel = str16 != null && str16 == "TRUE";
+            _dynamicInputMax = dynamicInputMax != null && dynamicInputMax == "TRUE";
+            _dynamicOutputMax = dynamicOutputMax != null && dynamicOutputMax == "TRUE";
+            _dynamicFrequencyMax = dynamicFrequencyMax != null && dynamicFrequencyMax == "TRUE";
+            _dynamicInputLabel = dynamicInputLabel != null && dynamicInputLabel == "TRUE";
+            _dynamicOutputLabel = dynamicOutputLabel != null && dynamicOutputLabel == "TRUE";
 
-            _toAllDevices = str17 != null && str17 == "TRUE";
-            _nonControllable = str18 != null && str18 == "TRUE";
+            _toAllDevices = toAllDevices != null && toAllDevices == "TRUE";
+            _nonControllable = nonControllable != null && nonControllable == "TRUE";
 
-            _hasDynamicDisplayNames = str20 != null && str20 == "TRUE";
+            _hasDynamicDisplayNames = hasDynamicName != null && hasDynamicName == "TRUE";
 
-            _singleElementOnline = str9 != null && str9 == "TRUE";
+            _singleElementOnline = singleElementOnline != null && singleElementOnline == "TRUE";
 
-            if (str19 != null && str19 != "")
+            if (toAllDeviceIds != null && toAllDeviceIds != "")
             {
                 // Device IDs are separated by single spaces. An entry that fails to parse becomes
                 // 0, and because zeros are skipped when saving, such entries disappear on the next
                 // save.
-                string[] item = str19.Split(' ');
+                string[] item = toAllDeviceIds.Split(' ');
                 if (item != null)
                 {
                     _deviceList = new ulong[item.Count()];
