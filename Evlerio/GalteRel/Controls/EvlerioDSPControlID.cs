@@ -235,9 +235,7 @@ namespace Evlerio.GalteRel.Controls
             // The output has the form "Desk" "Mixer(Gain)" Ch-2 Aux-0, with quotes around the
             // device name and module name.
             string label = "\"{0}\" \"{1}({2})\" Ch-{3} Aux-{4}";
-            string description = string.Format(label, _deviceName, _moduleName, _dspParameterDefinitionCache == null ? string.Empty : _dspParameterDefinitionCache.GetName(), _dspChannelID, _dspAuxID);
-
-            return description;
+            return string.Format(label, _deviceName, _moduleName, _dspParameterDefinitionCache == null ? string.Empty : _dspParameterDefinitionCache.GetName(), _dspChannelID, _dspAuxID);
         }
 
         /// <summary> Check if the control has preset data available </summary>
