@@ -220,7 +220,7 @@ namespace Evlerio.GalteRel.Containers
                 newControlUseAuxIndex = (toCopyFrom.IsUseAux() && ((numIn > 0) || (numOut > 0) || (numFrequency > 0))) ? true : false;
 
                 // Check for MAX
-                if (toCopyFrom.GetControlMax() == 999999999)
+                if (toCopyFrom.GetControlMax() == BaseControl.DEFAULT_MAX_VALUE)
                 {
                     if (toCopyFrom.IsDynamicInputMax() && (_numIn > 0))
                     {

@@ -1288,7 +1288,7 @@ namespace Evlerio.GalteRel.Containers
             }
 
             // Offers a new preset only below 70 entries, matching the reserved preset ID 70.
-            if (presetList.Count() < 70)
+            if (presetList.Count() < EvlerioConstant.X_MAX_DEVICE_PRESET)
             {
                 popupItem = new MenuItem();
                 popupItem.Header = NEW_PRESET;

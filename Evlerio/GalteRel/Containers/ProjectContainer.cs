@@ -558,7 +558,7 @@ namespace Evlerio.GalteRel.Containers {
             if (_projectPresets != null) return _projectPresets.GetLastAppliedOfflinePreset();
             // 70 is what this class returns when there are no project presets, and it is the same
             // value written as the last applied online preset when going online.
-            return 70;
+            return EvlerioConstant.X_CURRENT_PRESET_ID;
         }
 
         /// <summary>
@@ -1118,7 +1118,7 @@ namespace Evlerio.GalteRel.Containers {
             if (_projectPresets != null) {
                 // Resets the last applied online preset to 70 before synchronising, the same value
                 // used as the no-preset result above.
-                _projectPresets.SetLastAppliedOnlinePreset(70);
+                _projectPresets.SetLastAppliedOnlinePreset(EvlerioConstant.X_CURRENT_PRESET_ID);
             }
 
             //train online
@@ -1211,7 +1211,7 @@ namespace Evlerio.GalteRel.Containers {
                         {
                             // 70 is the same value this class uses for the last online preset
                             // after going online.
-                            dev.SetDeviceLastRecalledPreset(70);
+                            dev.SetDeviceLastRecalledPreset(EvlerioConstant.X_CURRENT_PRESET_ID);
                         }
                     }
                 }

@@ -603,8 +603,8 @@ namespace Evlerio.GalteRel.Controls
             {
                 // The names array always has 70 slots. A missing attribute yields an empty string,
                 // which convertObjectValueDisplayString treats as no name for that position.
-                _dynamicDisplayNames = new string[70];	// enough for 16 source and 70 switches
-                for (i = 0; i < 70; i++)
+                _dynamicDisplayNames = new string[DSPParameterDefinition.PARAMETER_MAX_STRING_VALUE];	// enough for 16 source and 70 switches
+                for (i = 0; i < DSPParameterDefinition.PARAMETER_MAX_STRING_VALUE; i++)
                 {
                     str = CONTROL_DYNAMIC_NAME_PREFIX + i;
                     _dynamicDisplayNames[i] = nav.GetAttribute(str, string.Empty);
@@ -743,7 +743,7 @@ namespace Evlerio.GalteRel.Controls
                 string str;
                 // Only non-empty names are written, at fixed indexes 0 to 69. Entries past 69 in a
                 // longer array are not saved.
-                for (int i = 0; i < 70; i++)
+                for (int i = 0; i < DSPParameterDefinition.PARAMETER_MAX_STRING_VALUE; i++)
                 {
                     str = CONTROL_DYNAMIC_NAME_PREFIX + i;
                     if (_dynamicDisplayNames != null && _dynamicDisplayNames.Length > i && _dynamicDisplayNames[i] != null && _dynamicDisplayNames[i] != "")
@@ -989,7 +989,7 @@ namespace Evlerio.GalteRel.Controls
 
             // Presets are only offered while editing a control point. The comment below covers the
             // ID 70 exclusion.
-            if (!(_dspControlPoint && _editing && (presetID != 70))) // uses are not allowed to save ID70 which is system reserved
+            if (!(_dspControlPoint && _editing && (presetID != EvlerioConstant.X_CURRENT_PRESET_ID))) // uses are not allowed to save ID70 which is system reserved
             {
                 // These need specific operation, cannot save either
                 _hasPresetData = false;
@@ -2803,7 +2803,7 @@ namespace Evlerio.GalteRel.Controls
             }
 
             // The new-preset entry is offered only while there are fewer than 70 presets.
-            if (presetList.Count() < 70)
+            if (presetList.Count() < EvlerioConstant.X_MAX_DEVICE_PRESET)
             {
                 MenuItem newPreset = new MenuItem();
                 newPreset.Header = NEW_PRESET;

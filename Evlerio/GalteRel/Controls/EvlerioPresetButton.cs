@@ -45,7 +45,7 @@ namespace Evlerio.GalteRel.Controls
         private SystemPreset _systemPreset = null;
 
         // preset button related param
-        private ushort _presetID = 70;
+        private ushort _presetID = EvlerioConstant.X_CURRENT_PRESET_ID;
 
         // private sub-component
         private Button _presetButton = null;
@@ -419,7 +419,7 @@ namespace Evlerio.GalteRel.Controls
                 if (dspControl != null && neuDeviceList != null && neuDeviceList.Length > 0 && _editing == false)
                 {
                     // ID 70 is not a device preset, so no device strings are produced for it.
-                    if (_presetID < 70)
+                    if (_presetID < EvlerioConstant.X_MAX_DEVICE_PRESET)
                     {
                         for (int i = 0; i < neuDeviceList.Length; i++)
                         {
@@ -566,7 +566,7 @@ namespace Evlerio.GalteRel.Controls
 
             if (_deviceList != null && _deviceList.Length > 0 && _editing == false)
             {
-                if (_presetID < 70)
+                if (_presetID < EvlerioConstant.X_MAX_DEVICE_PRESET)
                 {
                     EvlerioDevice dev;
                     for (int i = 0; i < _deviceList.Length; i++)
@@ -594,28 +594,28 @@ namespace Evlerio.GalteRel.Controls
             // succeeds. ID 70 is recorded without applying.
             if (_editing == true)
             {
-                if (_presetID < 70)
+                if (_presetID < EvlerioConstant.X_MAX_DEVICE_PRESET)
                 {
                     if (_projectContainer.ApplyPresetToAllDevices(_presetID) == true)
                     {
                         _systemPreset.SetLastAppliedOfflinePreset(_presetID);
                     }
                 }
-                else if (_presetID == 70)
+                else if (_presetID == EvlerioConstant.X_CURRENT_PRESET_ID)
                 {
                     _systemPreset.SetLastAppliedOfflinePreset(_presetID);
                 }
             }
             else
             {
-                if (_presetID < 70)
+                if (_presetID < EvlerioConstant.X_MAX_DEVICE_PRESET)
                 {
                     if (_projectContainer.ApplyPresetToAllDevices(_presetID) == true)
                     {
                         _systemPreset.SetLastAppliedOnlinePreset(_presetID);
                     }
                 }
-                else if (_presetID == 70)
+                else if (_presetID == EvlerioConstant.X_CURRENT_PRESET_ID)
                 {
                     // Online ID 70 clears every device's last recall before it is recorded.
                     _projectContainer.ResetLastRecallPresetToAllDevices();

@@ -137,7 +137,7 @@ namespace Evlerio.GalteRel.Controls {
                 // Only presets 0 to 69 count as real, so 70, set when going online or after
                 // pulling device data, shows the initial text and the disable thumb; the unsigned
                 // value is never below 0.
-                if (_editing && preset >= 0 && preset < 70) {
+                if (_editing && preset >= 0 && preset < EvlerioConstant.X_MAX_DEVICE_PRESET) {
                     _presetName.Text = string.Format(EvlerioLiteral.GetString(EvlerioLiteralID.PROJECT_PRESET_NAME_UPDATE), presetName);
                     _presetDisable.Visibility = Visibility.Hidden;
                 } else {

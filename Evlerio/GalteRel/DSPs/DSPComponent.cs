@@ -176,7 +176,7 @@ namespace Evlerio.GalteRel.DSPs
                 if (_currentParamValue != null)
                 {
                     // Creates the working-value preset in slot 70 when none was loaded.
-                    _currentParamValue.SetPresetID(70);
+                    _currentParamValue.SetPresetID(EvlerioConstant.X_CURRENT_PRESET_ID);
                     addPresetObject(_currentParamValue);
                 }
             }
@@ -251,7 +251,7 @@ namespace Evlerio.GalteRel.DSPs
             if(_currentParamValue == null)
             {
                 DSPPreset newPreset = (DSPPreset)ComponentFactory.CreateComponent(_projectContainer, EvlerioObjectType.OBJECT_DSP_PRESET);
-                newPreset.SetPresetID(70);
+                newPreset.SetPresetID(EvlerioConstant.X_CURRENT_PRESET_ID);
                 addPresetObject(newPreset);
             }
 
@@ -456,7 +456,7 @@ namespace Evlerio.GalteRel.DSPs
         {
             DSPPreset existingPresetObject;
 
-            if (presetID < 0 || presetID >= 70)
+            if (presetID < 0 || presetID >= EvlerioConstant.X_MAX_DEVICE_PRESET)
             {
                 EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, string.Format("DSPComponent->ClearPreset: Invalid Preset Number {0}", presetID));
                 return;
@@ -477,7 +477,7 @@ namespace Evlerio.GalteRel.DSPs
         {
             DSPPreset existingPresetObject;
 
-            if (presetID < 0 || presetID >= 70)
+            if (presetID < 0 || presetID >= EvlerioConstant.X_MAX_DEVICE_PRESET)
             {
                 EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, string.Format("DSPComponent->ClearPreset: Invalid Preset Number {0}", presetID));
                 return;
@@ -501,7 +501,7 @@ namespace Evlerio.GalteRel.DSPs
         {
             DSPPreset presetToSave;
 
-            if (presetID < 0 || presetID >= 70)
+            if (presetID < 0 || presetID >= EvlerioConstant.X_MAX_DEVICE_PRESET)
             {
                 EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, string.Format("DSPComponent->CopyCurrentToPreset: Invalid Preset Number {0}", presetID));
                 return;
@@ -528,7 +528,7 @@ namespace Evlerio.GalteRel.DSPs
         {
             DSPPreset presetObject;
 
-            if (presetID < 0 || presetID >= 70)
+            if (presetID < 0 || presetID >= EvlerioConstant.X_MAX_DEVICE_PRESET)
             {
                 EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, string.Format("DSPComponent->CopyCurrentToPreset: Invalid Preset Number {0}", presetID));
                 return;
@@ -570,7 +570,7 @@ namespace Evlerio.GalteRel.DSPs
         {
             DSPPreset copyPresetObject;
 
-            if (presetID < 0 || presetID >= 70)
+            if (presetID < 0 || presetID >= EvlerioConstant.X_MAX_DEVICE_PRESET)
             {
                 EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, string.Format("DSPComponent->CopyPresetToCurrent: Invalid Preset Number {0}", presetID));
                 return;
@@ -614,8 +614,8 @@ namespace Evlerio.GalteRel.DSPs
         {
             DSPPreset fromPreset, toPreset;
 
-            if (fromPresetID < 0 || fromPresetID >= 70
-                || toPresetID < 0 || toPresetID >= 70)
+            if (fromPresetID < 0 || fromPresetID >= EvlerioConstant.X_MAX_DEVICE_PRESET
+                || toPresetID < 0 || toPresetID >= EvlerioConstant.X_MAX_DEVICE_PRESET)
             {
                 EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, string.Format("DSPComponent->CopyPresetToOther: Invalid Preset Number {0} -> {1}", fromPresetID, toPresetID));
                 return;
@@ -800,7 +800,7 @@ namespace Evlerio.GalteRel.DSPs
             DSPPreset presetObject;
 
             // Slot 70 is the working buffer, so it never counts as stored preset data.
-            if (presetID == 70)
+            if (presetID == EvlerioConstant.X_CURRENT_PRESET_ID)
             {   // No, We can't have preset value in current buffer 
                 _hasPresetData = false;
                 updateMenuItemState();
@@ -825,7 +825,7 @@ namespace Evlerio.GalteRel.DSPs
         {
             DSPPreset presetObject;
 
-            if (presetID == 70)
+            if (presetID == EvlerioConstant.X_CURRENT_PRESET_ID)
             {   // No, We can't have preset value in current buffer 
                 return false;
             }
@@ -966,7 +966,7 @@ namespace Evlerio.GalteRel.DSPs
         {
             DSPPreset existingPresetObject;
 
-            if (presetID < 0 || presetID >= 70)
+            if (presetID < 0 || presetID >= EvlerioConstant.X_MAX_DEVICE_PRESET)
             {
                 EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, string.Format("DSPComponent->RemovePreset: Invalid Preset Number {0}", presetID));
                 return;
@@ -989,7 +989,7 @@ namespace Evlerio.GalteRel.DSPs
         {
             DSPPreset presetToUpdate;
 
-            if (presetID < 0 || presetID >= 70)
+            if (presetID < 0 || presetID >= EvlerioConstant.X_MAX_DEVICE_PRESET)
             {
                 EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, string.Format("DSPComponent->UpdateCurrentToPreset: Invalid Preset Number {0}", presetID));
                 return;
@@ -1738,7 +1738,7 @@ namespace Evlerio.GalteRel.DSPs
             presetID = presetObject.GetPresetID();
             // ID 70 is the slot for the current, unsaved values. Stored presets use 0..69, which
             // the range checks elsewhere enforce.
-            if (presetID == 70)
+            if (presetID == EvlerioConstant.X_CURRENT_PRESET_ID)
             {   // If input object is the curret buffer
                 if (_currentParamValue != null && _currentParamValue != presetObject && _presetList.ContainsKey(presetID) == true)
                 {   // current buffer with existing different object
@@ -1773,7 +1773,7 @@ namespace Evlerio.GalteRel.DSPs
             }
 
             // If we removed the current object, assign current to null
-            if (presetID == 70)
+            if (presetID == EvlerioConstant.X_CURRENT_PRESET_ID)
                 _currentParamValue = null;
         }
 
@@ -2193,7 +2193,7 @@ namespace Evlerio.GalteRel.DSPs
 
             if (newPreset != null)
             {
-                newPreset.SetPresetID(70);
+                newPreset.SetPresetID(EvlerioConstant.X_CURRENT_PRESET_ID);
                 if (_currentParamValue != null)
                 {
                     newPreset.SetPresetName(_currentParamValue.GetPresetName());
@@ -2521,7 +2521,7 @@ namespace Evlerio.GalteRel.DSPs
 
             // presetList is used here even on the branch where it was null, and the new-preset
             // item only appears while fewer than 70 presets exist.
-            if (presetList.Count() < 70)
+            if (presetList.Count() < EvlerioConstant.X_MAX_DEVICE_PRESET)
             {   //create the new preset item
                 MenuItem presetItem = new MenuItem();
                 presetItem.Header = NEW_PRESET;

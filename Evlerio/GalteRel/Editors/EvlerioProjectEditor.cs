@@ -332,7 +332,7 @@ namespace Evlerio.GalteRel.Editors {
             reConstructPresetMode();
             // Online mode passes 70, a value outside the 0 to 69 range the preset button treats as
             // a real preset.
-            CheckPresetAvailable(70);
+            CheckPresetAvailable(EvlerioConstant.X_CURRENT_PRESET_ID);
             Check3rdPartyControlAvailable();
         }
 
@@ -352,8 +352,8 @@ namespace Evlerio.GalteRel.Editors {
                 ((ProjectContainer)_editingContainer).GetDataFromOnlineDevice();
                 // The preset is marked modified only when the value actually changes, avoiding a
                 // spurious modified event.
-                if (systemPreset != null && systemPreset.GetLastAppliedOfflinePreset() != 70) {
-                    systemPreset.SetLastAppliedOfflinePreset(70);
+                if (systemPreset != null && systemPreset.GetLastAppliedOfflinePreset() != EvlerioConstant.X_CURRENT_PRESET_ID) {
+                    systemPreset.SetLastAppliedOfflinePreset(EvlerioConstant.X_CURRENT_PRESET_ID);
                     systemPreset.SetPresetModified();
                 }
                 break;

@@ -24,7 +24,7 @@ namespace Evlerio.GalteRel.SiteComponents
        /// 70 marks "no preset chosen". RefreshObject leaves the preset text blank while the ID
        /// still holds this value.
        /// </summary>
-       private ushort _presetID = 70;
+       private ushort _presetID = EvlerioConstant.X_CURRENT_PRESET_ID;
        public enum RecurringType {NONE, DAILY, WEEKLY, MONTHLY, YEARLY};
        private DateTime _dateTime;
        private RecurringType _recurringType;
@@ -309,7 +309,7 @@ namespace Evlerio.GalteRel.SiteComponents
 	     // One-time entries are shown light gray and recurring entries a darker gray.
 	     _componentGrid.Background = _recurringType == RecurringType.NONE ? Brushes.LightGray : Brushes.Gray;
 	  }
-          if (_preset != null && _presetID != 70)
+          if (_preset != null && _presetID != EvlerioConstant.X_CURRENT_PRESET_ID)
 	  {
 	     // Preset IDs are zero-based, but they are shown one-based, for example ID 0 shows as "(1)
 	     // name".

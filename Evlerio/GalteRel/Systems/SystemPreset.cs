@@ -33,16 +33,16 @@ namespace Evlerio.GalteRel.Systems
         /// Fixed table of 70 preset slots indexed by preset ID. The value 70 is used throughout as
         /// "no preset".
         /// </summary>
-        private bool[] _presetEnable = new bool[70];
-        private string[] _presetNames = new string[70];
+        private bool[] _presetEnable = new bool[EvlerioConstant.X_MAX_DEVICE_PRESET];
+        private string[] _presetNames = new string[EvlerioConstant.X_MAX_DEVICE_PRESET];
         /// <summary>
         /// Stores whether the preset relay mutes. The default is true, and the XML records only the
         /// opposite case as NOMUTE="TRUE".
         /// </summary>
-        private bool[] _presetMute = new bool[70];
+        private bool[] _presetMute = new bool[EvlerioConstant.X_MAX_DEVICE_PRESET];
 
-        private uint _lastAppliedOnlinePreset = 70;
-        private uint _lastAppliedOfflinePreset = 70;
+        private uint _lastAppliedOnlinePreset = EvlerioConstant.X_CURRENT_PRESET_ID;
+        private uint _lastAppliedOfflinePreset = EvlerioConstant.X_CURRENT_PRESET_ID;
         #endregion
 
         /// <summary>
@@ -53,7 +53,7 @@ namespace Evlerio.GalteRel.Systems
         {
             int i;
 
-            for (i = 0; i < 70; i++)
+            for (i = 0; i < EvlerioConstant.X_MAX_DEVICE_PRESET; i++)
             {
                 _presetEnable[i] = false;
                 _presetNames[i] = null;
@@ -78,7 +78,7 @@ namespace Evlerio.GalteRel.Systems
             string mute;
             // pid is declared outside the loop, so a node with no ID attribute reuses the ID of
             // the previous node. A first node with no ID is skipped because pid starts at 70.
-            UInt32 pid = 70;
+            UInt32 pid = EvlerioConstant.X_CURRENT_PRESET_ID;
 
             infoIterator = nav.Select("./" + XML_PRESET_NODE);
 
@@ -95,7 +95,7 @@ namespace Evlerio.GalteRel.Systems
                     pid = System.Convert.ToUInt32(tmp);
                 }
 
-                if (pid >= 0 && pid < 70)
+                if (pid >= 0 && pid < EvlerioConstant.X_MAX_DEVICE_PRESET)
                 {
                     _presetEnable[pid] = true;
                     _presetNames[pid] = name;
@@ -110,7 +110,7 @@ namespace Evlerio.GalteRel.Systems
             int i;
             string temp = null;
 
-            for (i = 0; i < 70; i++)
+            for (i = 0; i < EvlerioConstant.X_MAX_DEVICE_PRESET; i++)
             {
                 if (_presetEnable[i] == true)
                 {
@@ -203,7 +203,7 @@ namespace Evlerio.GalteRel.Systems
 
         public void AddSystemPreset(uint presetID, string presetName, bool mute)
         {
-            if (presetID < 0 || presetID >= 70)
+            if (presetID < 0 || presetID >= EvlerioConstant.X_MAX_DEVICE_PRESET)
             {
                 EvlerioLogger.Log(EvlerioLogger.LOG_WARNING, string.Format("SystemPreset->AddSystemPreset: Invalid preset number \"{0}\"", presetID));
                 return;
@@ -217,7 +217,7 @@ namespace Evlerio.GalteRel.Systems
 
         public void ClearSystemPreset(uint presetID)
         {
-            if (presetID < 0 || presetID >= 70)
+            if (presetID < 0 || presetID >= EvlerioConstant.X_MAX_DEVICE_PRESET)
             {
                 EvlerioLogger.Log(EvlerioLogger.LOG_WARNING, string.Format("SystemPreset->ClearSystemPreset: Invalid preset number \"{0}\"", presetID));
                 return;
@@ -234,7 +234,7 @@ namespace Evlerio.GalteRel.Systems
             char[] name = new char[32];
             char[] hashcode = new char[32];
 
-            if (presetID < 0 || presetID >= 70)
+            if (presetID < 0 || presetID >= EvlerioConstant.X_MAX_DEVICE_PRESET)
             {
                 EvlerioLogger.Log(EvlerioLogger.LOG_WARNING, string.Format("SystemPreset->PreparePresetData: Invalid preset number \"{0}\"", presetID));
                 return null;
@@ -305,7 +305,7 @@ namespace Evlerio.GalteRel.Systems
 
             // The first pass counts entries to size the array, and the second fills it. Both use
             // the same condition, so slots that are enabled but have no name are never listed.
-            for (i = 0; i < 70; i++)
+            for (i = 0; i < EvlerioConstant.X_MAX_DEVICE_PRESET; i++)
             {
                 if (_presetEnable[i] == true && _presetNames[i] != null && _presetNames[i] != "")
                 {
@@ -317,7 +317,7 @@ namespace Evlerio.GalteRel.Systems
             i = 0;
             count = 0;
 
-            for (i = 0; i < 70; i++)
+            for (i = 0; i < EvlerioConstant.X_MAX_DEVICE_PRESET; i++)
             {
                 if (_presetEnable[i] == true && _presetNames[i] != null && _presetNames[i] != "")
                 {
@@ -330,7 +330,7 @@ namespace Evlerio.GalteRel.Systems
 
         public bool IsPresetEnable(uint presetID)
         {
-            if (presetID < 0 || presetID >= 70)
+            if (presetID < 0 || presetID >= EvlerioConstant.X_MAX_DEVICE_PRESET)
             {
                 EvlerioLogger.Log(EvlerioLogger.LOG_WARNING, string.Format("SystemPreset->IsPresetEnable: Invalid preset number \"{0}\"", presetID));
                 return false;
@@ -341,7 +341,7 @@ namespace Evlerio.GalteRel.Systems
 
         public bool IsPresetMute(uint presetID)
         {
-            if (presetID < 0 || presetID >= 70)
+            if (presetID < 0 || presetID >= EvlerioConstant.X_MAX_DEVICE_PRESET)
             {
                 EvlerioLogger.Log(EvlerioLogger.LOG_WARNING, string.Format("SystemPreset->IsPresetMute: Invalid preset number \"{0}\"", presetID));
                 return false;
@@ -354,7 +354,7 @@ namespace Evlerio.GalteRel.Systems
         {
             uint i;
 
-            for (i = 0; i < 70; i++)
+            for (i = 0; i < EvlerioConstant.X_MAX_DEVICE_PRESET; i++)
             {
                 // Returns the lowest matching ID, or 70 when none matches. Unlike IsPresetEnable,
                 // this does not check for an empty name.
@@ -369,7 +369,7 @@ namespace Evlerio.GalteRel.Systems
 
         public string GetPresetName(uint presetID)
         {
-            if (presetID < 0 || presetID >= 70)
+            if (presetID < 0 || presetID >= EvlerioConstant.X_MAX_DEVICE_PRESET)
             {
                 EvlerioLogger.Log(EvlerioLogger.LOG_WARNING, string.Format("SystemPreset->AddSystemPreset: Invalid preset number \"{0}\"", presetID));
                 return null;
@@ -399,7 +399,7 @@ namespace Evlerio.GalteRel.Systems
 
             // Name comparison is exact and case-sensitive. A null name is never reported as
             // unique.
-            for (i = 0; i < 70; i++)
+            for (i = 0; i < EvlerioConstant.X_MAX_DEVICE_PRESET; i++)
             {
                 if (_presetEnable[i] == true && _presetNames[i] == name)
                 {
@@ -424,7 +424,7 @@ namespace Evlerio.GalteRel.Systems
 
             uint i;
 
-            for (i = 0; i < 70; i++)
+            for (i = 0; i < EvlerioConstant.X_MAX_DEVICE_PRESET; i++)
             {
                 // The slot being renamed is excluded, so keeping its own name still counts as
                 // unique.
@@ -441,7 +441,7 @@ namespace Evlerio.GalteRel.Systems
         {
             uint i;
 
-            for (i = 0; i < 70; i++)
+            for (i = 0; i < EvlerioConstant.X_MAX_DEVICE_PRESET; i++)
             {
                 // A slot that is enabled but has no name is treated as free. Returns 70 when all
                 // slots are used.
@@ -493,7 +493,7 @@ namespace Evlerio.GalteRel.Systems
         {
             // Only IDs below 70 index the table. The initial value of 70 means nothing has been
             // applied yet, which gives null.
-            if (_lastAppliedOnlinePreset < 70)
+            if (_lastAppliedOnlinePreset < EvlerioConstant.X_MAX_DEVICE_PRESET)
             {
                 return _presetNames[_lastAppliedOnlinePreset];
             }
@@ -508,7 +508,7 @@ namespace Evlerio.GalteRel.Systems
 
         public string GetLastAppliedOfflinePresetName()
         {
-            if (_lastAppliedOfflinePreset < 70)
+            if (_lastAppliedOfflinePreset < EvlerioConstant.X_MAX_DEVICE_PRESET)
             {
                 return _presetNames[_lastAppliedOfflinePreset];
             }
