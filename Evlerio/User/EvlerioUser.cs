@@ -116,7 +116,8 @@ namespace Evlerio.User
 			// Add the user name into the XML document
 			//
 			if((m_userStatus == EvlerioUserStatus.XML_UPDATED ||
-				 m_userStatus == EvlerioUserStatus.PENDING_UPDATE ))
+				 m_userStatus == EvlerioUserStatus.PENDING_UPDATE ||
+				 m_userStatus == EvlerioUserStatus.MODIFIED ))
 			{
 				// Create XML Root
 				strXML = Convert.ToXMLTag(true, c_strUserRootNode);
@@ -293,7 +294,8 @@ namespace Evlerio.User
 
 				case EvlerioPropertyType.USER_PASSWORD:
 					propertyData.GetPropertyData(ref strValue);
-					m_userPassword = strValue;
+					// Only the password's hash is kept and saved, as for the project password.
+					m_userPassword = EvlerioUtility.GeneratePasswordHashCode(strValue);
 					bUpdated = true;					
 					break;
 

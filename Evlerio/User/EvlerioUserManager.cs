@@ -204,8 +204,7 @@ namespace Evlerio.User
 			string userFilePath        = storageDirectory + "\\" + c_SystemUserFileName;
 			FileStream fs              = null;
 			bool bDelArrayChanged      = false;
-			string szDeletedUserName   = null;
-			EvlerioUser delUser          = null;
+			ArrayList deletedUserNames = new ArrayList();
 			DeleteUserEventHandler eventHandler = UserDeleteEvent;
 			EvlerioUserPropertyChangedEventArgs e = null;
 
@@ -241,7 +240,8 @@ namespace Evlerio.User
 							if(thisUser != null)
 							{
 								if(thisUser.GetUserXMLStatus() == EvlerioUserStatus.PENDING_UPDATE ||
-									thisUser.GetUserXMLStatus() == EvlerioUserStatus.XML_UPDATED)
+									thisUser.GetUserXMLStatus() == EvlerioUserStatus.XML_UPDATED ||
+									thisUser.GetUserXMLStatus() == EvlerioUserStatus.MODIFIED)
 								{
 									thisUser.UpdateXML(fs);
 									continue;
@@ -253,8 +253,7 @@ namespace Evlerio.User
 								if(thisUser.GetUserXMLStatus() == EvlerioUserStatus.PENDING_DELETE)
 								{
 									bDelArrayChanged = true;
-									szDeletedUserName = key;
-									delUser = thisUser;
+									deletedUserNames.Add(key);
 								}
 							}
 						}
@@ -263,16 +262,20 @@ namespace Evlerio.User
 
 				if(bDelArrayChanged == true)
 				{
-					lock(m_userListingSync)
+					foreach(string szDeletedUserName in deletedUserNames)
 					{
-						m_userListing.Remove(szDeletedUserName);
-						m_uniqueUserName.RemoveObjectName(szDeletedUserName);
-					}
+						EvlerioUser delUser = (EvlerioUser)m_userListing[szDeletedUserName];
+						lock(m_userListingSync)
+						{
+							m_userListing.Remove(szDeletedUserName);
+							m_uniqueUserName.RemoveObjectName(szDeletedUserName);
+						}
 
-					if(eventHandler != null)
-					{
-						e = new EvlerioUserPropertyChangedEventArgs();
-						eventHandler(delUser, e);
+						if(eventHandler != null)
+						{
+							e = new EvlerioUserPropertyChangedEventArgs();
+							eventHandler(delUser, e);
+						}
 					}
 
 				}

@@ -94,6 +94,37 @@ namespace Evlerio.Tests
             Assert.NotNull(EvlerioUserManager.CreateNewUser("operator"));
         }
 
+        /// <summary>
+        /// An edited user (status MODIFIED) is written with the next save, with its password
+        /// only as a hash; users marked for deletion together all leave the file.
+        /// </summary>
+        [Fact]
+        public void EditedUsersAreSavedAndUsersDeletedTogetherAllLeave()
+        {
+            EvlerioUserManager.CreateNewUser("operator");
+            EvlerioUserManager.CreateNewUser("guest");
+            EvlerioUserManager.CreateNewUser("tech");
+            EvlerioPropertyData fullName = new EvlerioPropertyData(EvlerioPropertyType.USER_FULL_NAME);
+            fullName.AddProperty("Front of House", false, null, null);
+            EvlerioPropertyData password = new EvlerioPropertyData(EvlerioPropertyType.USER_PASSWORD);
+            password.AddProperty("stage-left", false, null, null);
+            EvlerioUser edited = EvlerioUserManager.GetUser("operator");
+            Assert.True(edited.UpdatePropertyAtributes(fullName));
+            Assert.True(edited.UpdatePropertyAtributes(password));
+            EvlerioUserManager.GetUser("guest").SetUserXMLStatus(EvlerioUserStatus.PENDING_DELETE);
+            EvlerioUserManager.GetUser("tech").SetUserXMLStatus(EvlerioUserStatus.PENDING_DELETE);
+
+            EvlerioUserManager.UpdateSystemUserXML();
+            Assert.DoesNotContain("stage-left", File.ReadAllText(UserFile));
+            Assert.Equal(new[] { "operator" }, EvlerioUserManager.GetUserNameList());
+
+            ForgetLoadedUsers();
+            EvlerioUserManager.Initialize();
+            Assert.Equal(new[] { "operator" }, EvlerioUserManager.GetUserNameList());
+            Assert.Equal("Front of House", EvlerioUserManager.GetUser("operator").GetUserFullName());
+            Assert.Equal(EvlerioUtility.GeneratePasswordHashCode("stage-left"), EvlerioUserManager.GetUser("operator").GetUserPassword());
+        }
+
         [Fact]
         public void CreateNewUserRefusesNullAndTakenNames()
         {
