@@ -76,6 +76,13 @@ namespace Evlerio.Messaging
             loginNameBuffer = reader.ReadChars(EMAIL_NAME_SIZE);
             passwordBuffer = reader.ReadChars(EMAIL_NAME_SIZE);
 
+            // The fields are read in turn, so a body that ends early leaves the last one short.
+            if (passwordBuffer.Length < EMAIL_NAME_SIZE)
+            {
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "Email setup body not fully read");
+                return false;
+            }
+
             // A field ends at the first 0 or at any value of 253 or more. A field with neither
             // yields all 33 characters, and a leading terminator yields an empty string.
             for (index = 0; index < EMAIL_NAME_SIZE; ++index)

@@ -130,8 +130,13 @@ namespace Evlerio.Messaging
             //Write the segment selected by the payload number, or an empty segment
             if (GetSegment(out segmentBuffer, out segmentStart))
             {
-                // Unlike the read path, the table length is not checked here; a table shorter than
-                // start plus 1024 bytes throws an index exception part way through the write.
+                // As in the read path, the table must hold a whole segment from its start offset.
+                if (segmentBuffer.Length - segmentStart < X_NETLIST_SEGMENT_SIZE)
+                {
+                    EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "CPUNetlistLoadPayload.WriteByteArray: Netlist Segment Out Of Range");
+                    return false;
+                }
+
                 for (i = segmentStart; i < segmentStart + X_NETLIST_SEGMENT_SIZE; i++)
                 {
                     writer.Write(segmentBuffer[i]);

@@ -124,7 +124,7 @@ namespace Evlerio.Messaging
 			base.LoadMessage (deviceID, paramID, value);
 			if ( paramID != null )
 				{
-				 this.LoadMessageHeaderPayloadType (PayloadType.DSP_PAYLOAD);
+				 this.LoadMessageHeaderPayloadType (PayloadType.MULTI_DSP_PAYLOAD);
 				}
 
 			if ( _messPayload == null )
