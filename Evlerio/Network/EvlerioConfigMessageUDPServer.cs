@@ -182,8 +182,9 @@ namespace Evlerio.Network
             }
             catch (Exception err)
             {
-                // A setup failure is only logged. Execution carries on into the receive loop.
+                // A setup failure is logged and ends the thread: an unbound socket receives nothing.
                 Debug.WriteLine(UDPServerText._udpServerConfigErrorMesg + err.ToString());
+                return;
             }
 
             try

@@ -76,19 +76,18 @@ namespace Evlerio.Network
 
 			try
 			{
+				ipAddr = EvlerioUtility.IpAddressToString (EvlerioSystemSettings._localIpAddress);					// save server ip address
+				IPAddress addr = IPAddress.Parse (ipAddr);									// get IP addr class
+				// One listener takes the clients one after another.
+				_tcpListener = new TcpListener (addr, TCP_SERVER_PORT);					// unlimited time to block
+				_tcpListener.Start ();														// bind listener
+
 				while (true)																// forever loop
 				{
-					ipAddr = EvlerioUtility.IpAddressToString (EvlerioSystemSettings._localIpAddress);					// save server ip address
-					IPAddress addr = IPAddress.Parse (ipAddr);								// get IP addr class
-					// A new listener is created and started for every client connection.
-					_tcpListener = new TcpListener (addr, TCP_SERVER_PORT);				// unlimited time to block
-					_tcpListener.Start ();													// bind listener
-
 					TcpClient xClient = _tcpListener.AcceptTcpClient ();
 					NetworkStream xNwStream = xClient.GetStream ();
 
-					// After one client disconnects, repeat stays false, so later clients are
-					// accepted and closed without their data being read.
+					repeat = true;															// read this client
 					while (repeat)															// initial loop forever
 					{
 						try
@@ -121,6 +120,7 @@ namespace Evlerio.Network
 						catch (Exception ex1)
 						{
 							EvlerioLogger.Log (2, "EvlerioDSPMessageTCPServer() - Network X-DSP Receiver Thread caught: " + ex1);
+							repeat = xClient.Connected;										// a failed read ends the client
 						}
 					}
 					xNwStream.Close();														// free stream

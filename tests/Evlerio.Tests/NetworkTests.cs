@@ -1,7 +1,10 @@
 using System;
+using System.Collections.Concurrent;
+using System.Reflection;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
+using Evlerio.Messaging;
 using Evlerio.Network;
 using Evlerio.ObjectID;
 using Evlerio.Utilities;
@@ -116,6 +119,101 @@ namespace Evlerio.Tests
             EvlerioNetworkDeviceInfoEventArgs received = DeviceInfoUpdateOn(frame);
             Assert.Equal(PanelPcMac, received._deviceIDObject.GetDeviceMac());
             Assert.Equal("Panel PC", received._deviceIDObject.GetDeviceName());
+        }
+    }
+
+    /// <summary>
+    /// The PC's own listeners: the DSP value server (EvlerioDSPMessageTCPServer) takes one client
+    /// after another, and the config server (EvlerioConfigMessageUDPServer) ends its thread when
+    /// its port cannot be bound.
+    /// </summary>
+    public class NetworkServerTests : IDisposable
+    {
+        private readonly byte[] _savedLocalIp = (byte[])EvlerioSystemSettings._localIpAddress.Clone();
+        private readonly IPAddress _savedServerAddress = EvlerioConfigMessageUDPServer._serverAddress;
+        private readonly int _savedServerPort = EvlerioConfigMessageUDPServer._serverPort;
+
+        public NetworkServerTests()
+        {
+            EvlerioSystemSettings.SetApplicationLocalIP(new byte[] { 127, 0, 0, 1 });
+        }
+
+        public void Dispose()
+        {
+            EvlerioSystemSettings.SetApplicationLocalIP(_savedLocalIp);
+            EvlerioConfigMessageUDPServer._serverAddress = _savedServerAddress;
+            EvlerioConfigMessageUDPServer._serverPort = _savedServerPort;
+        }
+
+        private static Thread ServerThread(object server, string field)
+        {
+            return (Thread)server.GetType().GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(server);
+        }
+
+        /// <summary>Connects once the server's thread has started to listen.</summary>
+        private static TcpClient ConnectToDspServer()
+        {
+            for (int attempt = 0; ; attempt++)
+            {
+                try { return new TcpClient("127.0.0.1", EvlerioNetwork.TCP_SERVER_PORT); }
+                catch (SocketException) when (attempt < 100) { Thread.Sleep(50); }
+            }
+        }
+
+        [Fact]
+        public void DspServer_ReadsEachClientInTurn()
+        {
+            EvlerioDeviceID pc = new EvlerioDeviceID();
+            pc.SetDeviceMac(new byte[] { 0x02, 0x00, 0x00, 0x00, 0x00, 0x01 });
+            EvlerioDSPParameterID param = new EvlerioDSPParameterID();
+            param.SetModuleDefinitionName("GAIN");
+            param.SetModulePermID(9);
+            param.SetModuleType(3);
+            param.SetChannelID(1);
+            param.SetParameterID(2);
+            EvlerioDSPWriteMessage write = new EvlerioDSPWriteMessage();
+            write.LoadMessage(pc, param, -12);
+            byte[] frame = new byte[write.MessageLength() + 2];
+            Assert.True(write.WriteMessage(frame));
+
+            BlockingCollection<int> values = new BlockingCollection<int>();
+            NetworkDSPEventHandler handler = (s, e) => values.Add(e._value);
+            EvlerioDSPMessageTCPServer.DSPValueUpdate += handler;
+            EvlerioDSPMessageTCPServer server = new EvlerioDSPMessageTCPServer();
+            Thread thread = ServerThread(server, "_TalveToListenerThread");
+            thread.IsBackground = true;
+            server.StartServer();
+            try
+            {
+                for (int client = 0; client < 2; client++)
+                    using (TcpClient sender = ConnectToDspServer())
+                    {
+                        sender.GetStream().Write(frame, 0, frame.Length);
+                        Assert.True(values.TryTake(out int value, 5000), "client " + client + " was not read");
+                        Assert.Equal(-12, value);
+                    }
+            }
+            finally
+            {
+                EvlerioDSPMessageTCPServer.DSPValueUpdate -= handler;
+                server.StopServer();
+                thread.Join(5000);
+            }
+        }
+
+        [Fact]
+        public void ConfigServer_EndsItsThreadWhenThePortIsTaken()
+        {
+            using (UdpClient holder = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0)))
+            {
+                EvlerioConfigMessageUDPServer._serverAddress = IPAddress.Loopback;
+                EvlerioConfigMessageUDPServer._serverPort = ((IPEndPoint)holder.Client.LocalEndPoint).Port;
+                EvlerioConfigMessageUDPServer server = new EvlerioConfigMessageUDPServer();
+                server.StartServer();
+                bool ended = ServerThread(server, "_UDPServerThread").Join(5000);
+                server.StopServer();
+                Assert.True(ended, "the receive loop kept running on an unbound socket");
+            }
         }
     }
 
