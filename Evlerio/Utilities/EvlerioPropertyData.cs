@@ -444,17 +444,13 @@ namespace Evlerio.Utilities
                 this._multiedit = true;
                 this._readonly = (this._readonly || onlyread);
                 // A null array on either side, or a length difference, always counts as different,
-                // even when both arrays are null. This also replaces any earlier equality result
-                // instead of ANDing with it.
+                // even when both arrays are null. An earlier difference is kept.
                 if (this._uint16arraydata == null || data == null || this._uint16arraydata.Length != data.Length)
                 {
                     this._iscleared = false;
                 }
                 else
                 {
-                    // This resets equality from the element compare alone, so only the latest pair
-                    // of arrays decides the result.
-                    this._iscleared = true;
                     for (i = 0; i < this._uint16arraydata.Length; i++)
                     {
                         if (this._uint16arraydata[i] != data[i])
@@ -499,7 +495,6 @@ namespace Evlerio.Utilities
                 }
                 else
                 {
-                    this._iscleared = true;
                     for (i = 0; i < this._stringarraydata.Length; i++)
                     {
                         if (this._stringarraydata[i] != data[i])

@@ -44,13 +44,14 @@ namespace Evlerio.Utilities
 			EvlerioUtility.FileAddText(fs, "<style>\r\n<!--\\r\n" + "/* Font Definitions */\r\n" + "@font-face\r\n" + "\t{font-family:\"Malgun Gothic\";\r\n" + "\tpanose-1:2 11 5 3 2 0 0 2 0 4;\r\n" + "\tmso-font-charset:129;\r\n" + "\tmso-generic-font-family:modern;\r\n" + "\tmso-font-pitch:variable;\r\n" + "\tmso-font-signature:1342177283 709720080 22 0 524289 0;}\r\n");
 			EvlerioUtility.FileAddText(fs, "/* Style Definitions */\r\np.MsoNormal, li.MsoNormal, div.MsoNormal\r\n{\r\n" + "font-family:\"Times New Roman\";\r\n" + "font-size:10.0pt;\r\n" + "mso-style-parent:\"\";\r\n" + "margin:0in;\r\nmargin-bottom:.0001pt;\r\n" + "text-align:justify;\r\n}\r\n");
 			EvlerioUtility.FileAddText(fs, "@page WordSection1\r\n" + "\t{size:8.5in 11.0in;\r\n" + "\tmargin:1.0in 1.0in 1.0in 1.0in;\r\n" + "\tmso-header-margin:.5in;\r\n" + "\tmso-footer-margin:.5in;\r\n" + "\tmso-paper-source:0;}\r\n" + "div.WordSection1\r\n" + "\t{page:WordSection1;}\r\n" + "-->\r\n" + "</style>\r\n" + "</head>\r\n");
-			EvlerioUtility.FileAddText(fs, "<body lang=ENG-US link=blue vlink=purple style='tab-interval:1.0in'>\r\n" + "<div class=WordSection1>\r\n" + "<span lang=EN>\r\n" + "<br clear=all style='page-break-before:always'>\r\n" + "</span>\r\n" + "</div>\r\n" + "</body>\r\n" + "</html>\r\n");
+			EvlerioUtility.FileAddText(fs, "<body lang=ENG-US link=blue vlink=purple style='tab-interval:1.0in'>\r\n" + "<div class=WordSection1>\r\n" + "<span lang=EN>\r\n" + "<br clear=all style='page-break-before:always'>\r\n" + "</span>\r\n");
 		}
 
 		public static void EndDoc(System.IO.FileStream fs)
 		{
 			EvlerioUtility.FileAddText(fs, "<w:Zoom>0</w:Zoom>\r\n" + "<w:TrackMoves />\r\n" + "<w:TrackFormatting />\r\n" + "<w:PunctuationKerning/>\r\n" + "<w:DrawingGridHorizontalSpacing>9.35 pt</w:DrawingGridHorizontalSpacing>\r\n" + "<w:DrawingGridVerticalSpacing>9.35 pt</w:DrawingGridVerticalSpacing>\r\n" + "<w:DisplayHorizontalDrawingGridEvery>0</w:DisplayHorizontalDrawingGridEvery>\r\n" + "<w:DisplayVerticalDrawingGridEvery>0</w:DisplayVerticalDrawingGridEvery>\r\n" + "<w:ValidateAgainstSchemas/>\r\n" + "<w:SaveIfXMLInvalid>false</w:SaveIfXMLInvalid>\r\n" + "<w:DoNotOrganizeInFolder/>\r\n" + "<w:DoNotUseEastAsianBreakRules />\r\n" + "<w:DoNotValidateAgainstSchema />\r\n" + "<w:SaveInvalidXMLInPackageFile />\r\n" + "<w:IgnoreMixedContent />\r\n" + "<w:AlwaysShowPlaceholderText />\r\n" + "<w:DoNotDemarcateInvalidXml />\r\n" + "<w:CompatibilityMode>12</w:CompatibilityMode>\r\n" + "<w:BrowserLevel>MicrosoftInternetExplorer4</w:BrowserLevel>\r\n");
 			EvlerioUtility.FileAddText(fs, "</xml>" + "</o:OfficeDocumentSettings>\r\n" + "</o:OfficeDocumentSettings>\r\n" + "<o:DisableFeatures>" + "<o:DisableFeature>" + "DispFormulaAnim" + "</o:DisableFeature>\r\n" + "<o:DisableFeature>" + "DispFormulaOnScreen" + "</o:DisableFeature>\r\n" + "<o:DisableFeature>" + "ConvMailMergeEsc" + "</o:DisableFeature>" + "\r\n");
+			EvlerioUtility.FileAddText(fs, "</div>\r\n" + "</body>\r\n" + "</html>\r\n");
 		}
 
 		public static void WriteTitle(System.IO.FileStream fs, int size, string title)
@@ -109,11 +110,12 @@ namespace Evlerio.Utilities
 			for (int i = 0; i < data.Length; i++)
 			{
 				string text;
+				EvlerioUtility.FileAddText(fs, "<td style='border:none;");
 				if (i == 0 && sidelineThickness > 0)
 				{
 					// The thickness follows a decimal point in the side borders, so 5 gives
 					// ".5pt".
-					text = string.Format("<td style='border:none;mso-border-alt:solid windowtext {0}pt;mso-border-left-alt:solid windowtext .{0}pt;", sidelineThickness);
+					text = string.Format("mso-border-alt:solid windowtext {0}pt;mso-border-left-alt:solid windowtext .{0}pt;", sidelineThickness);
 					EvlerioUtility.FileAddText(fs, text);
 				}
 				if (i == data.Length - 1 && sidelineThickness > 0)

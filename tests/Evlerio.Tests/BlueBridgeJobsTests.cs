@@ -1,4 +1,5 @@
 using System.IO;
+using System.Text.RegularExpressions;
 using Evlerio.Utilities;
 using Xunit;
 
@@ -8,7 +9,8 @@ namespace Evlerio.Tests
     /// The parts of BlueBridge's menu jobs (BlueBridge's MainWindow.xaml.cs) that run without WPF. The device jobs
     /// (tile actions, mute all, backup and retrieve) are covered against the stand-in in
     /// DeviceJobsTests; the preference job in SettingsTests. The other menu jobs (project save and
-    /// open, bill of materials, site manager dialogs) run on WPF classes and have no test here.
+    /// open, site manager dialogs) run on WPF classes and have no test here; of the bill of
+    /// materials, the file writer runs here, and of the property editor, the multi-edit rule.
     /// </summary>
     public class BlueBridgeJobsTests
     {
@@ -52,6 +54,53 @@ namespace Evlerio.Tests
             {
                 File.Delete(file);
             }
+        }
+
+        /// <summary>
+        /// Project ▸ Bill of Materials writes a Word HTML file (WordDocWriter): every cell of a row
+        /// is a table cell, and the document closes after its content.
+        /// </summary>
+        [Fact]
+        public void BillOfMaterials_EachValueIsACellAndTheDocumentClosesAtItsEnd()
+        {
+            string file = Path.GetTempFileName();
+            try
+            {
+                using (FileStream fs = File.Open(file, FileMode.Create))
+                {
+                    WordDocWriter.BeginDoc(fs, "BOM");
+                    WordDocWriter.WriteBeginTable(fs, 2);
+                    WordDocWriter.WriteTableRow(fs, new[] { "1", "Amplifier" }, 20, false, false, false, 0, 12);
+                    WordDocWriter.WriteEndTable(fs);
+                    WordDocWriter.EndDoc(fs);
+                }
+                string html = File.ReadAllText(file);
+                Assert.Equal(2, Regex.Matches(html, "<td ").Count);
+                Assert.Single(Regex.Matches(html, "</html>"));
+                Assert.EndsWith("</html>\r\n", html);
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
+
+        /// <summary>
+        /// Selecting several objects: each adds its value to the property editor's list, which
+        /// shows one value only when every object's value is the same, arrays included.
+        /// </summary>
+        [Fact]
+        public void MultiEdit_ArraysAreTheSameOnlyWhenEveryObjectsArrayIs()
+        {
+            EvlerioPropertyData numbers = new EvlerioPropertyData(EvlerioPropertyType.OBJECT_NAME);
+            foreach (ushort[] value in new[] { new ushort[] { 1 }, new ushort[] { 2 }, new ushort[] { 2 } })
+                numbers.AddProperty(value, false, null, null);
+            Assert.False(numbers.IsPropertySameData());
+
+            EvlerioPropertyData texts = new EvlerioPropertyData(EvlerioPropertyType.OBJECT_NAME);
+            foreach (string[] value in new[] { new[] { "In 1" }, new[] { "In 2" }, new[] { "In 2" } })
+                texts.AddProperty(value, false, null, null);
+            Assert.False(texts.IsPropertySameData());
         }
     }
 }

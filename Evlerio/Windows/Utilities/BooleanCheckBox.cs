@@ -65,6 +65,7 @@ namespace Evlerio.Windows.Utilities
             {
                 return;
             }
+            Boolean previousValue = _value;
             try
             {
                 // IsChecked.Value throws while IsChecked is null. That lands in the catch below.
@@ -83,6 +84,7 @@ namespace Evlerio.Windows.Utilities
             }
             catch (Exception error)
             {
+                _value = previousValue; // back to the value from before this edit
                 EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "checkbox changes value error" + error.Message);
                 // Setting IsChecked here re-enters the handler. It equals _value there, so no
                 // second write happens.

@@ -77,6 +77,7 @@ namespace Evlerio.Windows.Utilities
             {
                 return;
             }
+            Boolean previousValue = _value;
             try
             {
                 text = (String)((ComboBoxItem)_comboBox.SelectedItem).Content;
@@ -102,6 +103,7 @@ namespace Evlerio.Windows.Utilities
             }
             catch (Exception error)
             {
+                _value = previousValue; // back to the value from before this edit
                 EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "combox changes failed due to" + error.Message);
                 // The rollback sets Text with handlers attached. The handler then sees _value and
                 // writes nothing.

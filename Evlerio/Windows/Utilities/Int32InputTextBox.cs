@@ -121,6 +121,7 @@ namespace Evlerio.Windows.Utilities
             // committed.
             if (CheckNotSameValue(_textbox.Text))
                 return; //we're rolling back the value of this instance; no event required.
+            int previousValue = txtBoxValue;
             try
             {
                 textValue = Int32.Parse(_textbox.Text);
@@ -129,9 +130,9 @@ namespace Evlerio.Windows.Utilities
                 // is taken. Otherwise it must lie within [min, max].
                 if ((_isMultiEdit && _isSameData == false) || (textValue >= txtBoxMinValue && textValue <= txtBoxMaxValue))
                 {
-                    // An unchanged value writes nothing. So Enter followed by focus loss commits
-                    // only once.
-                    if (txtBoxValue != textValue)
+                    // An unchanged value writes nothing, so Enter followed by focus loss commits
+                    // only once; in a differing multi-edit it is written to every item.
+                    if ((_isMultiEdit && _isSameData == false) || txtBoxValue != textValue)
                     {
                         txtBoxValue = textValue;
 
@@ -151,6 +152,7 @@ namespace Evlerio.Windows.Utilities
             }
             catch (Exception error)
             {
+                txtBoxValue = previousValue; // back to the value from before this edit
                 EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "UInt32InputTextBox set value failed!" + error.Message);
                 // In a differing multi-edit, a failed parse or write puts the multiple-values
                 // placeholder back, since there is no single previous value.

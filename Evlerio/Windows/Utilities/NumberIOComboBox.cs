@@ -133,6 +133,7 @@ namespace Evlerio.Windows.Utilities
             {
                 return;
             }
+            int previousValue = _value;
             try
             {
                 // Items may be ComboBoxItems (built here or in XAML) or plain values.
@@ -158,6 +159,7 @@ namespace Evlerio.Windows.Utilities
             }
             catch (Exception error)
             {
+                _value = previousValue; // back to the value from before this edit
                 EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "number combo box change failed: " + error.Message);
 
                 if (_isMultiEdit && _isSameData == false)

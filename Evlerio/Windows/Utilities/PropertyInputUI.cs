@@ -227,6 +227,7 @@ public class Int16InputTextBox : InputTextBox
         {
             return;
         }
+        short previousValue = this.m_lastValue;
         try
         {
             // Text outside -32768..32767 (for example "40000") makes short.Parse throw, and the
@@ -235,8 +236,8 @@ public class Int16InputTextBox : InputTextBox
             // Multi-edit over differing data skips the range check.
             if ((_isMultiEdit && !_isSameData) || (num >= this.m_min && num <= this.m_max))
             {
-                // The event fires only when the value actually changes.
-                if (this.m_lastValue != num)
+                // The event fires only when the value changes, or in a differing multi-edit.
+                if ((_isMultiEdit && !_isSameData) || this.m_lastValue != num)
                 {
                     this.m_lastValue = num;
                     EvlerioPropertyData evlerioPropertyData = new EvlerioPropertyData(_type);
@@ -253,6 +254,7 @@ public class Int16InputTextBox : InputTextBox
         }
         catch (Exception ex)
         {
+            this.m_lastValue = previousValue; // back to the value from before this edit
             EvlerioLogger.Log(
                 EvlerioLogger.LOG_ERROR, string.Format("Failed to parse 16bit int data, Exception={0}", ex.Message));
             if (_isMultiEdit && !_isSameData)

@@ -152,6 +152,7 @@ namespace Evlerio.Windows.Utilities
             {
                 return;
             }
+            String previousValue = _value;
             try
             {
                 // Items must be ComboBoxItems with string content. Anything else throws into the
@@ -183,6 +184,7 @@ namespace Evlerio.Windows.Utilities
             }
             catch (Exception error)
             {
+                _value = previousValue; // back to the value from before this edit
                 EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "combox changes failed due to" + error.Message);
 
                 // In a differing multi-edit there is no single previous value, so the

@@ -113,6 +113,7 @@ namespace Evlerio.Windows.Utilities
             // Returns when the helper reports the string as bad, leaving the text as typed.
             if (CheckNotSameValue(_textbox.Text)) return; //return when the string is bad, this check is here in case this method becomes a handler                
 
+            UInt16 previousValue = _current;
             try
             {
                 // Throws on empty text, non digits, or values above 65535; the catch handles all
@@ -125,7 +126,7 @@ namespace Evlerio.Windows.Utilities
                 {
                     // Unchanged values send nothing, so leaving focus after Return does not send
                     // the same value twice.
-                    if (_current != temp)//update only when the values are different
+                    if ((_isMultiEdit && !_isSameData) || _current != temp)//update only when the values are different, or all items get one value
                     {
                         _current = temp;
 
@@ -143,6 +144,7 @@ namespace Evlerio.Windows.Utilities
             }
             catch (Exception e)
             {
+                _current = previousValue; // back to the value from before this edit
                 EvlerioLogger.Log(EvlerioLogger.LOG_INFO, string.Format("Error Saving UInt16 Value {0}", e.Message));
                 // With differing values in a multi-edit there is no single value to restore, so
                 // the multiple-values placeholder is shown instead.

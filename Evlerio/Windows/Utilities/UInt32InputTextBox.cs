@@ -104,6 +104,7 @@ namespace Evlerio.Windows.Utilities
                 return;
             }
 
+            UInt32 previousValue = _value;
             try
             {
                 value = UInt32.Parse(_textbox.Text);
@@ -112,9 +113,10 @@ namespace Evlerio.Windows.Utilities
                 // value is sent.
                 if ((_isMultiEdit == true && _isSameData == false) || ((value >= _min) && (value <= _max)))
                 {
-                    // Nothing is sent when the parsed value equals the stored one. Pressing Enter
-                    // and then losing focus therefore reports at most once.
-                    if (_value != value)
+                    // Nothing is sent when the parsed value equals the stored one, outside a
+                    // differing multi-edit. Pressing Enter and then losing focus therefore reports
+                    // at most once.
+                    if ((_isMultiEdit == true && _isSameData == false) || _value != value)
                     {
                         _value = value;
                         data = new EvlerioPropertyData(_type);
@@ -130,6 +132,7 @@ namespace Evlerio.Windows.Utilities
             }
             catch (Exception ex)
             {
+                _value = previousValue; // back to the value from before this edit
                 // UInt32.Parse throws on empty text, non-digits, or values above 4294967295. The
                 // text then reverts to the last stored value, or the UI is refreshed in mixed
                 // multi-edit.

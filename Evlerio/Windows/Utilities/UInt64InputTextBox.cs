@@ -97,6 +97,7 @@ namespace Evlerio.Windows.Utilities
             // if input text is same as stored text, just return
             if (this.CheckNotSameValue(this._textbox.Text)) return;
 
+            UInt64 previousValue = _value_stored;
             try
             {
                 data = UInt64.Parse(this._textbox.Text);
@@ -104,8 +105,9 @@ namespace Evlerio.Windows.Utilities
                 // check, so one value can be applied to all items.
                 if (_isMultiEdit && !_isSameData || ((data >= _min_value) && (data <= _max_value)))
                 {
-                    // A change is sent only when the value differs from the stored one.
-                    if (_value_stored != data)
+                    // A change is sent only when the value differs from the stored one, or to
+                    // give every item of a differing multi-edit the one value.
+                    if ((_isMultiEdit && !_isSameData) || _value_stored != data)
                     {
                         _value_stored = data;
                         param = new EvlerioPropertyData(_type);
@@ -121,6 +123,7 @@ namespace Evlerio.Windows.Utilities
             }
             catch (Exception e)
             {
+                _value_stored = previousValue; // back to the value from before this edit
                 EvlerioLogger.Log(EvlerioLogger.LOG_WARNING, String.Format(Strings.LogWarn_exception + "{0}", e));
                 if (_isMultiEdit && !_isSameData)
                     this.SetMultipleDataValue();

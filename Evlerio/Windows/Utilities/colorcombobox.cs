@@ -100,6 +100,7 @@ namespace Evlerio.Windows.Utilities
             if (this.m_comboBox == null || this.m_comboBox.SelectedItem == null)
                 return;
 
+            string previousValue = m_previousData;
             try
             {
                 string newData = (string)((ComboBoxItem)this.m_comboBox.SelectedItem).Content;
@@ -118,6 +119,7 @@ namespace Evlerio.Windows.Utilities
             }
             catch (Exception ex)
             {
+                m_previousData = previousValue; // back to the value from before this edit
                 EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "Editable control fails to update data. " + ex.ToString());
                 // Puts back the last good value in the box after a failed update.
                 this.m_comboBox.SelectedValue = m_previousData;
