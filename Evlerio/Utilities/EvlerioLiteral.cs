@@ -741,10 +741,10 @@ namespace Evlerio.Utilities
             // already be present in the settings values. For example, a directory of "C:\Data\"
             // and a name of "App" give "C:\Data\AppNewLiteral.txt".
             string unknown_file_path = EvlerioSystemSettings._user_system_directory + EvlerioSystemSettings._application_name + _file_name;
-            // OpenOrCreate keeps an existing file rather than replacing it. If opening fails, the
+            // Append keeps an existing file and adds after its end. If opening fails, the
             // error is reported and writer stays null, so the program continues without logging
             // new literals.
-            try { writer = File.Open( unknown_file_path, FileMode.OpenOrCreate );}
+            try { writer = File.Open( unknown_file_path, FileMode.Append );}
             catch (Exception unknown_exception) { EvlerioLogger.Log(1, "Unable to open File: System Dir"+ unknown_exception.ToString()); }
         }
 

@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using Evlerio.Utilities;
 using Xunit;
 
@@ -57,6 +58,42 @@ namespace Evlerio.Tests
                 Assert.True(EvlerioLiteral.GetString(id) != "NULL-LITERAL", "literal " + id + " has no row");
             foreach (EvlerioLabelTextID id in Enum.GetValues(typeof(EvlerioLabelTextID)))
                 Assert.True(EvlerioLabelText.GetLabel(id) != EvlerioLiteral.HYPHEN, "label " + id + " has no row");
+        }
+
+        /// <summary>
+        /// Texts missing from the table are logged to the new-literal file at start
+        /// (LiteralInit); a later start adds to the file and keeps the earlier entries.
+        /// </summary>
+        [Fact]
+        public void NewLiteralLog_ALaterStartAddsToTheFile()
+        {
+            string savedDirectory = EvlerioSystemSettings._user_system_directory;
+            string savedName = EvlerioSystemSettings._application_name;
+            string directory = Path.Combine(Path.GetTempPath(), "evlerio-literals-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(directory);
+            EvlerioSystemSettings._user_system_directory = directory + Path.DirectorySeparatorChar;
+            EvlerioSystemSettings._application_name = "Test";
+            try
+            {
+                string first = "first run " + Guid.NewGuid();
+                string second = "second, later run " + Guid.NewGuid();
+                EvlerioLiteral.LiteralInit();
+                EvlerioLiteral.GetString(first);
+                EvlerioLiteral.LiteralCleanUp();
+                EvlerioLiteral.LiteralInit();
+                EvlerioLiteral.GetString(second);
+                EvlerioLiteral.LiteralCleanUp();
+
+                string log = File.ReadAllText(Path.Combine(directory, "TestNewLiteral.txt"));
+                Assert.Contains("/" + first + "/", log);
+                Assert.Contains("/" + second + "/", log);
+            }
+            finally
+            {
+                EvlerioSystemSettings._user_system_directory = savedDirectory;
+                EvlerioSystemSettings._application_name = savedName;
+                Directory.Delete(directory, true);
+            }
         }
     }
 }
