@@ -3891,12 +3891,14 @@ namespace Evlerio.EvlerioDevices
                         if (_proxy.SynchronizedDeviceFileRead(_remoteFileNames[i], ref hashCode, ref fileSize, ref fileData, ref errorMsg) == false)
                         {
                             EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, String.Format("EvlerioDevice->deviceFileListRead: Error reading File from Device : {0}", _remoteFileNames[i]));
+                            continue;
                         }
                     }
 
-                    fh = File.Open(_localFileNames[i], FileMode.Create);
-                    fh.Write(fileData, 0, (int)fileSize);
-                    fh.Close();
+                    using (fh = File.Open(_localFileNames[i], FileMode.Create))
+                    {
+                        fh.Write(fileData, 0, (int)fileSize);
+                    }
                 }
                 catch (Exception ex)
                 {
@@ -3938,12 +3940,14 @@ namespace Evlerio.EvlerioDevices
                         if (_proxy.SynchronizedDeviceProjectListFileRead(_remoteFileNames[i], ref hashCode, ref fileSize, ref fileData, ref errorMsg) == false)
                         {
                             EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, String.Format("EvlerioDevice->deviceProjectListRead: Error reading File from Device : {0}", _remoteFileNames[i]));
+                            continue;
                         }
                     }
 
-                    fh = File.Open(_localFileNames[i], FileMode.Create);
-                    fh.Write(fileData, 0, (int)fileSize);
-                    fh.Close();
+                    using (fh = File.Open(_localFileNames[i], FileMode.Create))
+                    {
+                        fh.Write(fileData, 0, (int)fileSize);
+                    }
                 }
                 catch (Exception ex)
                 {

@@ -242,12 +242,10 @@ namespace Evlerio.NeuConsolePanels
                         // aborted it.
                         isConnected = !netLoader.IsAborted();
                     }
-                    // Runs even after an aborted upload, so the proxy points at the device whether
-                    // or not isConnected is true.
-                    _pcDevice.RemapDSPProxy(projectID, deviceid);
-
+                    // An aborted upload leaves the proxy where it was.
                     if (isConnected == true)
                     {
+                        _pcDevice.RemapDSPProxy(projectID, deviceid);
                         EvlerioWindowsUtility.ShowInfoMessageBox(EvlerioLiteral.GetString(EvlerioLiteralID.MMC_CONNECT_DEVICE_SUCCESS));
                         if (parentMenuItem != null)
                         {

@@ -384,6 +384,7 @@ namespace Evlerio.USB
 			}
 			catch (Exception ex) {
 				EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, StringLiteral.USB_UPLOAD_ERROR_REASON + ex.ToString());
+				portPtr.CloseSerialPort();
 				_inUse = false;
 				if (uploadInfoEvt != null && _progressEvent != null) {
 					_progressEvent._percentage = 0;

@@ -270,18 +270,17 @@ namespace Evlerio.GalteRel.Controls
                 return;
             }
 
-            // Labels are rewritten only when the limits change. If the label parts are missing at
-            // that moment, they stay stale until the next limit change.
             if (max != _meter_max || min != _meter_min)
             {
                 _meter_max = max;
                 _meter_min = min;
+            }
 
-                if (_labelMaxTB != null && _labelMinTB != null)
-                {
-                    _labelMaxTB.Text = GetUIMaxString() + GetUnitString();
-                    _labelMinTB.Text = GetUIMinString() + GetUnitString();
-                }
+            // Labels are written on every call, so a new template's labels get the limits too.
+            if (_labelMaxTB != null && _labelMinTB != null)
+            {
+                _labelMaxTB.Text = GetUIMaxString() + GetUnitString();
+                _labelMinTB.Text = GetUIMinString() + GetUnitString();
             }
         }
 
