@@ -264,9 +264,10 @@ namespace Evlerio.User
 				{
 					foreach(string szDeletedUserName in deletedUserNames)
 					{
-						EvlerioUser delUser = (EvlerioUser)m_userListing[szDeletedUserName];
+						EvlerioUser delUser;
 						lock(m_userListingSync)
 						{
+							delUser = (EvlerioUser)m_userListing[szDeletedUserName];
 							m_userListing.Remove(szDeletedUserName);
 							m_uniqueUserName.RemoveObjectName(szDeletedUserName);
 						}
