@@ -65,13 +65,15 @@ namespace Evlerio.Network
 			EvlerioDSPWriteMessage xDspMessage = new EvlerioDSPWriteMessage ();				// data structure to hold parameter data
 			EvlerioDeviceID xDev = new EvlerioDeviceID ();									// just like the cat !
 			EvlerioDSPParameterID xParam = new EvlerioDSPParameterID ();						// (dito)
-			// One Read may return part of a message or several messages; each Read result is
-			// parsed as one message.
+			// A frame is read up to the length in its bytes 1 and 2 plus the start and stop flags, so
+			// a frame that comes in parts is completed and the next frame waits for the next pass.
 			byte[] packetData = new byte[4194304];											// buffer size = 4Mb
 			int packetLength;																// number of bytes in buffer
+			int frameLength;																// bytes in this frame
+			int count;																		// bytes of the last read
 			Boolean repeat = true;															// init flag
-			// The handler set is captured once at thread start, so handlers added later are not
-			// raised by this thread.
+			// The handler set is read again for each message, so handlers added or removed while
+			// the server runs take effect.
 			NetworkDSPEventHandler networkDSPEvent	=	_TalveToDSPEvent;					// who's using now
 
 			try
@@ -92,8 +94,17 @@ namespace Evlerio.Network
 					{
 						try
 						{
-							packetLength = xNwStream.Read (packetData, 0, packetData.Length);	// replace udp
-							if (packetLength > 0)												// have data
+							packetLength = 0;
+							frameLength = 3;													// start flag and length first
+							count = 1;
+							while (packetLength < frameLength && count > 0)
+							{
+								count = xNwStream.Read (packetData, packetLength, frameLength - packetLength);	// replace udp
+								packetLength += count;
+								if (packetLength >= 3)
+									frameLength = packetData[1] * 256 + packetData[2] + 2;
+							}
+							if (count > 0)														// have data
 							{
 								EvlerioLogger.DumpMsg (packetData, "EvlerioDSPMessageTCPServer()", packetLength);
 								if (!xDspMessage.ReadMessage (packetData))				// failed to load
@@ -103,6 +114,7 @@ namespace Evlerio.Network
 								else
 								{
 									int updateValue = xDspMessage.ReadFromMessage (xDev, xParam);	// read back individual value
+									networkDSPEvent = _TalveToDSPEvent;							// who's using now
 									if (networkDSPEvent != null)									// if event is created
 									{
 										EvlerioNetworkDSPEventArgs eventInfo = new EvlerioNetworkDSPEventArgs (updateValue, xDev.GetDeviceID (), xParam.GenerateDSPObjectKey ());	// create new event argument
@@ -113,7 +125,8 @@ namespace Evlerio.Network
 							}
 							else															// no connection; not data
 							{
-								// A zero-byte Read means the peer closed the connection.
+								// A zero-byte Read means the peer closed the connection, a part
+								// of a frame included.
 								repeat = false;												// terminate
 							}
 						}

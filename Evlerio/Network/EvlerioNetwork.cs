@@ -109,15 +109,15 @@ namespace Evlerio.Network
 
         /// <summary>
         /// The readiness flag is set before the worker threads start because both worker loops exit
-        /// as soon as they see it false. Each worker is created only while its field is null, and
-        /// nothing here clears those fields.
+        /// as soon as they see it false. A worker is created when there is none or when the one
+        /// before it has ended after a StopNetworkService.
         /// </summary>
         public static void StartNetworkService()
         {
             EvlerioNetworkTCPConnectionPool.StartTCPConnectionPool();
             _networkServerReady = true;
 
-            if (_evlerioDeviceInfoEventThread == null)
+            if (_evlerioDeviceInfoEventThread == null || !_evlerioDeviceInfoEventThread.IsAlive)
             {
                 _evlerioDeviceInfoEventThread = new Thread(new ThreadStart(EvlerioDeviceInfoEvent));
                 if (_evlerioDeviceInfoEventThread != null)
@@ -128,7 +128,7 @@ namespace Evlerio.Network
                     EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, "Failed to start Evlerio Device Info Event thread.");
             }
 
-            if (_evlerioCPUHeartBeatEventThread == null)
+            if (_evlerioCPUHeartBeatEventThread == null || !_evlerioCPUHeartBeatEventThread.IsAlive)
             {
                 _evlerioCPUHeartBeatEventThread = new Thread(new ThreadStart(EvlerioCPUHeartBeatEvent));
                 if (_evlerioCPUHeartBeatEventThread != null)

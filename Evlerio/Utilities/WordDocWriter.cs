@@ -38,9 +38,9 @@ namespace Evlerio.Utilities
 			// markup.
 			string text = string.Format("<title>{0}</title>\r\n", title);
 			EvlerioUtility.FileAddText(fs, text);
-			text = string.Format("<o:LastAuthor>{0}</o:LastAuthor>\r\n", EvlerioSystemSettings._applicationOfficalName);
+			text = string.Format("<xml>\r\n<o:DocumentProperties>\r\n<o:LastAuthor>{0}</o:LastAuthor>\r\n", EvlerioSystemSettings._applicationOfficalName);
 			EvlerioUtility.FileAddText(fs, text);
-			EvlerioUtility.FileAddText(fs, "<o:Version>10.2625</o:Version>\r\n" + "</o:DocumentProperties>\r\n" + "<o:OfficeDocumentSettings>\r\n" + "<o:DisableFeatures>" + "<o:DisableFeature>" + "DispFormulaAnim" + "</o:DisableFeature>\r\n" + "<o:DisableFeature>" + "DispFormulaOnScreen" + "</o:DisableFeature>\r\n" + "<o:DisableFeature>" + "ConvMailMergeEsc" + "</o:DisableFeature>\r\n");
+			EvlerioUtility.FileAddText(fs, "<o:Version>10.2625</o:Version>\r\n" + "</o:DocumentProperties>\r\n" + "<o:OfficeDocumentSettings>\r\n" + "<o:DisableFeatures>" + "<o:DisableFeature>" + "DispFormulaAnim" + "</o:DisableFeature>\r\n" + "<o:DisableFeature>" + "DispFormulaOnScreen" + "</o:DisableFeature>\r\n" + "<o:DisableFeature>" + "ConvMailMergeEsc" + "</o:DisableFeature>\r\n" + "</o:DisableFeatures>\r\n" + "</o:OfficeDocumentSettings>\r\n" + "</xml>\r\n");
 			EvlerioUtility.FileAddText(fs, "<style>\r\n<!--\\r\n" + "/* Font Definitions */\r\n" + "@font-face\r\n" + "\t{font-family:\"Malgun Gothic\";\r\n" + "\tpanose-1:2 11 5 3 2 0 0 2 0 4;\r\n" + "\tmso-font-charset:129;\r\n" + "\tmso-generic-font-family:modern;\r\n" + "\tmso-font-pitch:variable;\r\n" + "\tmso-font-signature:1342177283 709720080 22 0 524289 0;}\r\n");
 			EvlerioUtility.FileAddText(fs, "/* Style Definitions */\r\np.MsoNormal, li.MsoNormal, div.MsoNormal\r\n{\r\n" + "font-family:\"Times New Roman\";\r\n" + "font-size:10.0pt;\r\n" + "mso-style-parent:\"\";\r\n" + "margin:0in;\r\nmargin-bottom:.0001pt;\r\n" + "text-align:justify;\r\n}\r\n");
 			EvlerioUtility.FileAddText(fs, "@page WordSection1\r\n" + "\t{size:8.5in 11.0in;\r\n" + "\tmargin:1.0in 1.0in 1.0in 1.0in;\r\n" + "\tmso-header-margin:.5in;\r\n" + "\tmso-footer-margin:.5in;\r\n" + "\tmso-paper-source:0;}\r\n" + "div.WordSection1\r\n" + "\t{page:WordSection1;}\r\n" + "-->\r\n" + "</style>\r\n" + "</head>\r\n");
@@ -49,15 +49,15 @@ namespace Evlerio.Utilities
 
 		public static void EndDoc(System.IO.FileStream fs)
 		{
-			EvlerioUtility.FileAddText(fs, "<w:Zoom>0</w:Zoom>\r\n" + "<w:TrackMoves />\r\n" + "<w:TrackFormatting />\r\n" + "<w:PunctuationKerning/>\r\n" + "<w:DrawingGridHorizontalSpacing>9.35 pt</w:DrawingGridHorizontalSpacing>\r\n" + "<w:DrawingGridVerticalSpacing>9.35 pt</w:DrawingGridVerticalSpacing>\r\n" + "<w:DisplayHorizontalDrawingGridEvery>0</w:DisplayHorizontalDrawingGridEvery>\r\n" + "<w:DisplayVerticalDrawingGridEvery>0</w:DisplayVerticalDrawingGridEvery>\r\n" + "<w:ValidateAgainstSchemas/>\r\n" + "<w:SaveIfXMLInvalid>false</w:SaveIfXMLInvalid>\r\n" + "<w:DoNotOrganizeInFolder/>\r\n" + "<w:DoNotUseEastAsianBreakRules />\r\n" + "<w:DoNotValidateAgainstSchema />\r\n" + "<w:SaveInvalidXMLInPackageFile />\r\n" + "<w:IgnoreMixedContent />\r\n" + "<w:AlwaysShowPlaceholderText />\r\n" + "<w:DoNotDemarcateInvalidXml />\r\n" + "<w:CompatibilityMode>12</w:CompatibilityMode>\r\n" + "<w:BrowserLevel>MicrosoftInternetExplorer4</w:BrowserLevel>\r\n");
-			EvlerioUtility.FileAddText(fs, "</xml>" + "</o:OfficeDocumentSettings>\r\n" + "</o:OfficeDocumentSettings>\r\n" + "<o:DisableFeatures>" + "<o:DisableFeature>" + "DispFormulaAnim" + "</o:DisableFeature>\r\n" + "<o:DisableFeature>" + "DispFormulaOnScreen" + "</o:DisableFeature>\r\n" + "<o:DisableFeature>" + "ConvMailMergeEsc" + "</o:DisableFeature>" + "\r\n");
+			EvlerioUtility.FileAddText(fs, "<xml>\r\n" + "<w:WordDocument>\r\n" + "<w:Zoom>0</w:Zoom>\r\n" + "<w:TrackMoves />\r\n" + "<w:TrackFormatting />\r\n" + "<w:PunctuationKerning/>\r\n" + "<w:DrawingGridHorizontalSpacing>9.35 pt</w:DrawingGridHorizontalSpacing>\r\n" + "<w:DrawingGridVerticalSpacing>9.35 pt</w:DrawingGridVerticalSpacing>\r\n" + "<w:DisplayHorizontalDrawingGridEvery>0</w:DisplayHorizontalDrawingGridEvery>\r\n" + "<w:DisplayVerticalDrawingGridEvery>0</w:DisplayVerticalDrawingGridEvery>\r\n" + "<w:ValidateAgainstSchemas/>\r\n" + "<w:SaveIfXMLInvalid>false</w:SaveIfXMLInvalid>\r\n" + "<w:DoNotOrganizeInFolder/>\r\n" + "<w:DoNotUseEastAsianBreakRules />\r\n" + "<w:DoNotValidateAgainstSchema />\r\n" + "<w:SaveInvalidXMLInPackageFile />\r\n" + "<w:IgnoreMixedContent />\r\n" + "<w:AlwaysShowPlaceholderText />\r\n" + "<w:DoNotDemarcateInvalidXml />\r\n" + "<w:CompatibilityMode>12</w:CompatibilityMode>\r\n" + "<w:BrowserLevel>MicrosoftInternetExplorer4</w:BrowserLevel>\r\n");
+			EvlerioUtility.FileAddText(fs, "</w:WordDocument>\r\n" + "</xml>\r\n");
 			EvlerioUtility.FileAddText(fs, "</div>\r\n" + "</body>\r\n" + "</html>\r\n");
 		}
 
 		public static void WriteTitle(System.IO.FileStream fs, int size, string title)
 		{
 			// Size is written as whole points, so 12 becomes "12.0pt".
-			string text = string.Format("<p class=MsoNormal style='text-align:justify'><span style='font-family:\"Malgun Gothic\";mso-ascii-font-family:Calibri; mso-hansi-font-family:Calibri;mso-bidi-font-family:\"Times New Roman\";font-size:{0}.0pt'>{1}", size, title);
+			string text = string.Format("<p class=MsoNormal style='text-align:justify'><span style='font-family:\"Malgun Gothic\";mso-ascii-font-family:Calibri; mso-hansi-font-family:Calibri;mso-bidi-font-family:\"Times New Roman\";font-size:{0}.0pt'>{1}</span></p>", size, title);
 			EvlerioUtility.FileAddText(fs, text);
 		}
 
@@ -66,10 +66,10 @@ namespace Evlerio.Utilities
 			string text = "<table class=MsoNormalTable";
 			text += " border=0 cellspacing=0 cellpadding=0 style='border-collapse:collapse;mso-padding-alt:";
 			text += "0in 5.4pt 0in 5.4pt'>";
-			text += string.Format("<tr><td width=130 valign=top style='width:97.45pt;border:none;mso-border-left-alt:solid {0}.5pt;mso-border-left-themecolor:{0};", color);
-			text += string.Format("mso-border-top-alt:solid {0}.5pt;mso-border-top-themecolor:{0};", color);
-			text += string.Format("mso-border-bottom-alt:solid {0}.5pt;mso-border-bottom-themecolor:{0};", color);
-			text += string.Format("mso-border-right-alt:solid {0}.5pt;mso-border-right-themecolor:{0};", color);
+			text += string.Format("<tr><td width=130 valign=top style='width:97.45pt;border:none;mso-border-left-alt:solid {0} .5pt;mso-border-left-themecolor:{0};", color);
+			text += string.Format("mso-border-top-alt:solid {0} .5pt;mso-border-top-themecolor:{0};", color);
+			text += string.Format("mso-border-bottom-alt:solid {0} .5pt;mso-border-bottom-themecolor:{0};", color);
+			text += string.Format("mso-border-right-alt:solid {0} .5pt;mso-border-right-themecolor:{0};", color);
 			text += "padding:0in 5.4pt 0in 5.4pt'>";
 			text += "<p class=MsoNormal style='margin-right:-9.4pt;text-align:justify'>";
 			// Each indent step is a separate span counted by Word as one tab.
@@ -79,7 +79,7 @@ namespace Evlerio.Utilities
 			}
 			// Size 14 gives "font-size:14.0pt". The title is bold and not escaped.
 			text += string.Format("<span style='font-family:\"Malgun Gothic\";mso-ascii-font-family:Calibri;mso-hansi-font-family:Calibri;mso-bidi-font-family:\"Times New Roman\";font-size:{0}.0pt'><b style='mso-bidi-font-weight:normal'>{1}</b>", size, title);
-			text += "</span></p>" + "</td>" + "</tr>" + "</table>" + "<p class=MsoNormal ";
+			text += "</span></p>" + "</td>" + "</tr>" + "</table>" + "<p class=MsoNormal></p>";
 			EvlerioUtility.FileAddText(fs, text);
 		}
 

@@ -57,8 +57,10 @@ namespace Evlerio.Tests
         }
 
         /// <summary>
-        /// Project ▸ Bill of Materials writes a Word HTML file (WordDocWriter): every cell of a row
-        /// is a table cell, and the document closes after its content.
+        /// Project ▸ Bill of Materials writes a Word HTML file (WordDocWriter), in the calls'
+        /// order of the menu job: every cell of a row is a table cell, the titles and the settings
+        /// close what they open, the box's border gives its color and width apart, and the document
+        /// closes after its content.
         /// </summary>
         [Fact]
         public void BillOfMaterials_EachValueIsACellAndTheDocumentClosesAtItsEnd()
@@ -69,15 +71,26 @@ namespace Evlerio.Tests
                 using (FileStream fs = File.Open(file, FileMode.Create))
                 {
                     WordDocWriter.BeginDoc(fs, "BOM");
+                    WordDocWriter.WriteTitle(fs, 30, "Hall");
+                    WordDocWriter.WriteEmptyLine(fs);
+                    WordDocWriter.WriteBoxedTitle(fs, 50, 1, "FF0000", "BOM");
+                    WordDocWriter.WriteEmptyLine(fs);
                     WordDocWriter.WriteBeginTable(fs, 2);
                     WordDocWriter.WriteTableRow(fs, new[] { "1", "Amplifier" }, 20, false, false, false, 0, 12);
                     WordDocWriter.WriteEndTable(fs);
                     WordDocWriter.EndDoc(fs);
                 }
                 string html = File.ReadAllText(file);
-                Assert.Equal(2, Regex.Matches(html, "<td ").Count);
+                int table = html.IndexOf("<table class=MsoTableGrid");
+                Assert.Equal(2, Regex.Matches(html.Substring(table), "<td ").Count);
                 Assert.Single(Regex.Matches(html, "</html>"));
                 Assert.EndsWith("</html>\r\n", html);
+                string beforeTable = html.Substring(0, table);
+                foreach (string tag in new[] { "p", "span", "table" })
+                    Assert.Equal(Regex.Matches(beforeTable, "<" + tag + "[ >]").Count, Regex.Matches(beforeTable, "</" + tag + ">").Count);
+                foreach (string tag in new[] { "xml", "o:DocumentProperties", "o:OfficeDocumentSettings", "o:DisableFeatures", "w:WordDocument" })
+                    Assert.Equal(Regex.Matches(html, "<" + tag + ">").Count, Regex.Matches(html, "</" + tag + ">").Count);
+                Assert.Contains("solid FF0000 .5pt", html);
             }
             finally
             {

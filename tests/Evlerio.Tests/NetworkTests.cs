@@ -124,8 +124,8 @@ namespace Evlerio.Tests
 
     /// <summary>
     /// The PC's own listeners: the DSP value server (EvlerioDSPMessageTCPServer) takes one client
-    /// after another, and the config server (EvlerioConfigMessageUDPServer) ends its thread when
-    /// its port cannot be bound.
+    /// after another, the network service's event workers start again after a stop, and the
+    /// config server (EvlerioConfigMessageUDPServer) ends its thread when its port cannot be bound.
     /// </summary>
     public class NetworkServerTests : IDisposable
     {
@@ -160,8 +160,7 @@ namespace Evlerio.Tests
             }
         }
 
-        [Fact]
-        public void DspServer_ReadsEachClientInTurn()
+        private static byte[] DspWriteFrame(int value)
         {
             EvlerioDeviceID pc = new EvlerioDeviceID();
             pc.SetDeviceMac(new byte[] { 0x02, 0x00, 0x00, 0x00, 0x00, 0x01 });
@@ -172,32 +171,88 @@ namespace Evlerio.Tests
             param.SetChannelID(1);
             param.SetParameterID(2);
             EvlerioDSPWriteMessage write = new EvlerioDSPWriteMessage();
-            write.LoadMessage(pc, param, -12);
+            write.LoadMessage(pc, param, value);
             byte[] frame = new byte[write.MessageLength() + 2];
             Assert.True(write.WriteMessage(frame));
+            return frame;
+        }
+
+        /// <summary>
+        /// Each client is read in turn, each frame once, whether two come in one read or one comes
+        /// in two parts, and a handler added while the server runs is raised.
+        /// </summary>
+        [Fact]
+        public void DspServer_ReadsEachClientInTurn()
+        {
+            byte[] first = DspWriteFrame(-12);
+            byte[] second = DspWriteFrame(7);
+            byte[] both = new byte[first.Length + second.Length];
+            first.CopyTo(both, 0);
+            second.CopyTo(both, first.Length);
 
             BlockingCollection<int> values = new BlockingCollection<int>();
             NetworkDSPEventHandler handler = (s, e) => values.Add(e._value);
-            EvlerioDSPMessageTCPServer.DSPValueUpdate += handler;
             EvlerioDSPMessageTCPServer server = new EvlerioDSPMessageTCPServer();
             Thread thread = ServerThread(server, "_TalveToListenerThread");
             thread.IsBackground = true;
             server.StartServer();
             try
             {
-                for (int client = 0; client < 2; client++)
-                    using (TcpClient sender = ConnectToDspServer())
+                using (TcpClient sender = ConnectToDspServer())
+                {
+                    // Added once the server listens, as a panel opened later adds its handler.
+                    EvlerioDSPMessageTCPServer.DSPValueUpdate += handler;
+                    sender.GetStream().Write(both, 0, both.Length);
+                    foreach (int expected in new[] { -12, 7 })
                     {
-                        sender.GetStream().Write(frame, 0, frame.Length);
-                        Assert.True(values.TryTake(out int value, 5000), "client " + client + " was not read");
-                        Assert.Equal(-12, value);
+                        Assert.True(values.TryTake(out int value, 5000), "frame " + expected + " was not read");
+                        Assert.Equal(expected, value);
                     }
+                }
+                using (TcpClient sender = ConnectToDspServer())
+                {
+                    sender.NoDelay = true;
+                    sender.GetStream().Write(second, 0, 5);
+                    Thread.Sleep(200);
+                    sender.GetStream().Write(second, 5, second.Length - 5);
+                    Assert.True(values.TryTake(out int value, 5000), "the second client was not read");
+                    Assert.Equal(7, value);
+                }
+                Assert.False(values.TryTake(out int extra, 500), "a frame was read more than once");
             }
             finally
             {
                 EvlerioDSPMessageTCPServer.DSPValueUpdate -= handler;
                 server.StopServer();
                 thread.Join(5000);
+            }
+        }
+
+        /// <summary>
+        /// A stop and a new start of the network service (each program's close and start) dispatch
+        /// the queued device-info events again.
+        /// </summary>
+        [Fact]
+        public void NetworkService_DispatchesDeviceInfoAfterARestart()
+        {
+            FieldInfo worker = typeof(EvlerioNetwork).GetField("_evlerioDeviceInfoEventThread", BindingFlags.NonPublic | BindingFlags.Static);
+            EvlerioNetwork.StartNetworkService();
+            EvlerioNetwork.StopNetworkService();
+            Assert.True(((Thread)worker.GetValue(null)).Join(5000));
+            EvlerioNetwork.StartNetworkService();
+            try
+            {
+                ManualResetEventSlim dispatched = new ManualResetEventSlim(false);
+                EvlerioNetworkHandlerThreadArguments args = new EvlerioNetworkHandlerThreadArguments();
+                args._eventType = NetworkEventType.DEVICE_INFO_EVENT;
+                args._networkDeviceInfoHandler = (s, e) => dispatched.Set();
+                args._handlerEvent = new EvlerioNetworkDeviceInfoEventArgs(1, new EvlerioDeviceID(), 0);
+                EvlerioNetwork.ProcessDeviceInfoEvent(args);
+                Assert.True(dispatched.Wait(5000), "the device-info event was not dispatched");
+            }
+            finally
+            {
+                EvlerioNetwork.StopNetworkService();
             }
         }
 

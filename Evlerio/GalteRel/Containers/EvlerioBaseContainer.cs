@@ -245,9 +245,10 @@ namespace Evlerio.GalteRel.Containers
             }
         }
 
-        public void SaveContainerXML(string filename)
+        public bool SaveContainerXML(string filename)
         {
-            // A null argument saves again to the last loaded or saved path.
+            // A null argument saves again to the last loaded or saved path. Returns false when
+            // nothing was saved.
             if (filename != null)
             {
                 this._filename = filename;
@@ -256,7 +257,7 @@ namespace Evlerio.GalteRel.Containers
             if ((this._filename == null) || (this._filename == string.Empty))
             {
                 EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, string.Format("EvlerioBaseContainer->SaveContainerXML: Container file \"{0}\" is empty. Container NOT saved!", this._filename));
-                return;
+                return false;
             }
 
             // The schematic is written to a side file first. The existing file is deleted and
@@ -285,8 +286,10 @@ namespace Evlerio.GalteRel.Containers
             }
             catch (Exception e)
             {
-                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, string.Format("EvlerioBaseContainer->LoadContainerXML: Save Error {0}", (e != null) ? e.Message : "Null Exception e"));
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, string.Format("EvlerioBaseContainer->SaveContainerXML: Save Error {0}", (e != null) ? e.Message : "Null Exception e"));
+                return false;
             }
+            return true;
         }
 
 

@@ -104,7 +104,7 @@ namespace Evlerio.GalteRel.Containers
 
             if (filename == null || filename == "" || !File.Exists(filename))
             {
-                EvlerioLogger.Log(EvlerioLogger.LOG_DEBUG, String.Format("SolaroPanelContainer->LoadTouchPanelXML: TouchPanel file \"{0}\" not found!", filename));
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, String.Format("SolaroPanelContainer->LoadTouchPanelXML: TouchPanel file \"{0}\" not found!", filename));
                 return;
             }
 
@@ -148,7 +148,7 @@ namespace Evlerio.GalteRel.Containers
                 {
                     str = "Null Exception e";
                 }
-                EvlerioLogger.Log(EvlerioLogger.LOG_DEBUG, string.Format("SolaroPanelContainer->LoadTouchPanelXML: Load Error {0}", str));
+                EvlerioLogger.Log(EvlerioLogger.LOG_ERROR, string.Format("SolaroPanelContainer->LoadTouchPanelXML: Load Error {0}", str));
             }
         }
 

@@ -119,10 +119,11 @@ namespace Evlerio.Windows.Utilities
                         }
                     }
 
-                    // Handlers are attached here, so this selection reaches
-                    // EventHandlerValueChanged. It writes only if the item differs from _value or
-                    // a differing multi-edit is active.
+                    // Handlers are detached while the item is selected, as in SetStringValue, so
+                    // filling the list writes nothing to the property.
+                    _comboBox.SelectionChanged -= (SelectionChangedEventHandler)EventHandlerValueChanged;
                     _comboBox.SelectedItem = comboxItem;
+                    _comboBox.SelectionChanged += (SelectionChangedEventHandler)EventHandlerValueChanged;
                 }
             }
         }
