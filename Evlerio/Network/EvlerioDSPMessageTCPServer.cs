@@ -74,7 +74,7 @@ namespace Evlerio.Network
 			Boolean repeat = true;															// init flag
 			// The handler set is read again for each message, so handlers added or removed while
 			// the server runs take effect.
-			NetworkDSPEventHandler networkDSPEvent	=	_TalveToDSPEvent;					// who's using now
+			NetworkDSPEventHandler networkDSPEvent;													// who's using now
 
 			try
 			{
